@@ -1,0 +1,12 @@
+namespace Quest.Toad.SqlServer.Doe.Indexes
+{
+    /// <summary>
+    /// Exposes an index's columns, its type and its Trl.
+    /// </summary>
+    public interface IIndexProperties
+    {
+        IndexColumnsList IndexColumns { get; }
+        EnumIndexType IndexType { get; }
+        Trl.ITrl Trl { get; }
+    }
+}

@@ -1,0 +1,16 @@
+using Quest.Toad.GlobalizedProperties;
+using Torritix.Common.Attributes;
+
+namespace Quest.Toad.SqlServer.Doe.Indexes
+{
+    /// <summary>
+    /// Values are grid densities, not ordinals: 16, 64 and 256.
+    /// </summary>
+    public enum SpatialLevel : int
+    {
+        None = 0,
+        Low = 16,
+        Medium = 64,
+        High = 256
+    }
+}

@@ -1,0 +1,60 @@
+namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard
+{
+    partial class SelectEventsStep
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+        private EventSelectControl eventSelectControl;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.eventSelectControl = new EventSelectControl();
+            this.SuspendLayout();
+            // 
+            // eventSelectControl
+            // 
+            this.eventSelectControl.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.helpTopicProvider.SetHelpFile(this.eventSelectControl, "");
+            this.helpTopicProvider.SetHelpTopic(this.eventSelectControl, "");
+            this.eventSelectControl.Location = new System.Drawing.Point(0, 0);
+            this.eventSelectControl.Name = "eventSelectControl";
+            this.eventSelectControl.Size = new System.Drawing.Size(576, 434);
+            this.eventSelectControl.TabIndex = 0;
+            // 
+            // SelectEventsStep
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.eventSelectControl);
+            this.helpTopicProvider.SetHelpFile(this, "");
+            this.helpTopicProvider.SetHelpTopic(this, "");
+            this.Name = "SelectEventsStep";
+            this.Size = new System.Drawing.Size(576, 434);
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+    }
+}

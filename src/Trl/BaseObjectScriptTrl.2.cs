@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace Quest.Toad.SqlServer.Trl
+{
+	/// <summary>
+	/// Receives the previous control so the callback can reuse or replace it.
+	/// </summary>
+	public delegate Control ScriptControlCreationCallback(BaseObjectScriptTrl trl, Control old);
+}
