@@ -25,7 +25,6 @@ namespace Quest.Toad.SqlServer
     using SqlServer.Trl.Udfs;
     using Quest.FastData;
 
-    using UDIDotNET;
     using Db;
     using Trl;
 

@@ -1,5 +1,6 @@
 namespace Quest.Toad.SqlServer
 {
+    using Quest.QP5;
     using Quest.Toad;
     using Quest.Toad.CodeInsight;
     using Quest.Toad.Controls;

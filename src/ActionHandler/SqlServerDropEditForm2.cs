@@ -37,9 +37,7 @@ using Quest.Toad.SqlServer.Norlera.Activity;
 using Quest.Toad.SqlServer.Doe;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Trl.FunctionAndStoredProcedures;
-using Quest.MaintenancePlan.PL.Constants;
 using Quest.Toad.SqlServer.Trl.SystemObjectTrl;
-using Quest.MaintenancePlan.Factory.Exceptions;
 
 
 namespace Quest.Toad.SqlServer.ActionHandler

@@ -17,6 +17,7 @@ namespace Quest.Toad.SqlServer.Common
 		[ScriptString("RESTRICTED_USER")]
 		Restricted = 0x1,
 		[ScriptString("SINGLE_USER")]
-		Single = 0x2
+		Single = 0x2,
+		Unknown = -1
 	}
 }

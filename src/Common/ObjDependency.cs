@@ -26,5 +26,7 @@ namespace Quest.Toad.SqlServer.Common
         Assembly = 1000,
         PartitionScheme = 201,
         PartitionFunction = 202,
+        UDDT_Referenced_By = UDDT,
+        UDDT_Referenced_By_CLR = UDT,
     }
 }

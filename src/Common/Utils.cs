@@ -30,8 +30,6 @@ using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.SchemaBrowser;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.MaintenancePlan;
-using Quest.MaintenancePlan.Interfaces;
 using Quest.Toad.SqlServer.Extensions;
 using RawPlatformPointer = Quest.Toad.SqlServer.Doe.Base.SSSqlPlatforms;
 using Microsoft.Win32;

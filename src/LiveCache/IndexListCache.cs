@@ -7,8 +7,6 @@ using Quest.Toad.LiveCache;
 
 using DevExpress.XtraCharts;
 using Quest.Toad.ComponentModel;
-using Torritix.Forms.Charts.DataSources;
-using Torritix.Forms.Charts.Controllers;
 using System.Collections.Generic;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Doe.Utils;

@@ -6,7 +6,6 @@ namespace Quest.Toad.SqlServer.Norlera
    using System.ComponentModel;
    using System.Collections.Generic;
    using System.Windows.Forms;
-   using NJFLib.Controls;
    using DevExpress.XtraBars;
    using DevExpress.XtraEditors;
 
@@ -29,7 +28,6 @@ namespace Quest.Toad.SqlServer.Norlera
    using Quest.Toad.SqlServer.Common.Base.XtraEditors;
    using Quest.Toad.Controls;
    using System.ServiceModel;
-   using Quest.Toad.SqlServer.Activities.Design.OuterControls;
    using System.Drawing;
     #endregion
 

@@ -7,7 +7,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.Trl.ori_pro;
 using Quest.Toad.Trl.Parser;
 using Quest.Toad.SqlServer.Trl.Tables;
-using Quest.Toad.SqlServer.Trl.ori_pro;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Utils;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Query;
-using Quest.Toad.SqlServer.Doe.Profiler;
 using Quest.Toad.SqlServer.Doe.Utils;
 
 namespace Quest.Toad.SqlServer.Norlera

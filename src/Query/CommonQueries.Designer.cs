@@ -77,6 +77,18 @@ namespace Quest.Toad.SqlServer.Query
             }
         }
         
+        internal static string ExtendedPropertiesList2005 {
+            get {
+                return ResourceManager.GetString("ExtendedPropertiesList2005", resourceCulture);
+            }
+        }
+        
+        internal static string ExtendedPropertiesList2K {
+            get {
+                return ResourceManager.GetString("ExtendedPropertiesList2K", resourceCulture);
+            }
+        }
+        
         internal static string ObjDependency2005 {
             get {
                 return ResourceManager.GetString("ObjDependency2005", resourceCulture);

@@ -16,7 +16,7 @@ using Quest.Toad.SqlServer.Norlera;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using System.Text;
-using Dell.Common.LiveTime;
+using Torritix.Common.LiveTime;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

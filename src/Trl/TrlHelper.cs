@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ActiproSoftware.SyntaxEditor;
-using Quest.Common.Messages;
 using Quest.Toad.Db;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Filter;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Torritix.Common.LiveTime;
-using Quest.Compare.General.Sys;
 using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Trl

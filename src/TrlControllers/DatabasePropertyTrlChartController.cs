@@ -1,8 +1,6 @@
 using System;
-using Torritix.Forms.Charts.Controllers;
 using Quest.FastData;
 using Quest.Toad.Norlera;
-using Torritix.Forms.Charts.DataSources;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Trl;

@@ -497,7 +497,7 @@ namespace Quest.Toad.SqlServer.ActionHandler.Scripting
 					{
 						UdfTrl		udfTrl	= itrlPar as UdfTrl;
 						// Scalar functions and function TRLs that are not UdfTrl are excluded.
-						if(udfTrl == null || udfTrl.FunctionType == UDFType.Scalar)
+						if(udfTrl == null || udfTrl.FunctionType == UdfType.Scalar)
 						{
 							bFlagAppropriate	= false;
 						}

@@ -1,5 +1,5 @@
 using System;
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 
 namespace Quest.Toad.SqlServer.Common.Async
 {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 
 namespace Quest.Toad.SqlServer.Common.Async
 {

@@ -1,6 +1,6 @@
 using System;
 
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 
 namespace Quest.Toad.SqlServer.Common.Attributes
 {
@@ -31,7 +31,7 @@ namespace Quest.Toad.SqlServer.Common.Attributes
 		Inherited			= true
 		)
 	]
-	public sealed class DoNotUseAttribute : Attribute, Dell.Common.IValued<string>
+	public sealed class DoNotUseAttribute : Attribute, Torritix.Common.IValued<string>
 	{
 		/// <summary>
 		/// Starts as an empty string, so Value is never null when the parameterless constructor is

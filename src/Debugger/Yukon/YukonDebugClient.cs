@@ -15,8 +15,6 @@ using System.Runtime.Remoting.Contexts;
 using System.Threading;
 using System.Windows;
 using System.Windows.Forms;
-using ActiproSoftware.Products;
-using ActiproSoftware.SyntaxEditor;
 using Quest.Toad.Db;
 using Quest.Toad.Debugger;
 using Quest.Toad.Exceptions;
@@ -25,7 +23,6 @@ using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Debugger.Yukon.COMInterOp;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using QuestElevation;
 using Quest.Toad.Util.Iterators;
 using ToadSqlServerSDActivities.Debug;
 

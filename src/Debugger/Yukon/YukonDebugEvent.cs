@@ -7,8 +7,6 @@ using Quest.Toad.Util;
 using Quest.Toad.Debugger;
 using Quest.Toad.Database;
 using Quest.Toad.Session;
-using Quest.Toad.SqlServer.Database;
-using Quest.Toad.SqlServer.Database.Yukon;
 
 using Quest.Toad.SqlServer.Debugger.Yukon.COMInterOp;
 

@@ -1,5 +1,3 @@
-using ActiproSoftware.Docking.WinForms;
-using ActiproSoftware.SyntaxEditor;
 using DevExpress.XtraVerticalGrid;
 
 namespace Quest.Toad.SqlServer.Doe.Action

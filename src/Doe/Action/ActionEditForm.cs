@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ActiproSoftware.SyntaxEditor;
 
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -14,7 +13,6 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.XtraVerticalGrid.Rows;
 
-using NJFLib;
 
 using Quest.FastData;
 using Quest.Toad.ActionManagement;

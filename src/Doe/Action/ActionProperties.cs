@@ -41,7 +41,6 @@ using Quest.Toad.SqlServer.Doe.SSServerSettings;
 using Quest.Toad.SqlServer.Doe.Databases;
 using Quest.Toad.SqlServer.Common.Processes;
 using Quest.Compare.General.Sys;
-using Torritix.Common.Connections;
 using Quest.Toad.SqlServer.Trl.Logins;
 using Quest.Toad.SqlServer.Trl.Security;
 using Quest.Toad.SqlServer.Trl.Sequences;
@@ -300,7 +299,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
             {
                 script.Append(", NOINDEX");
             }
-            if (options.RepairType != EnumCheckDbTableOption.none)
+            if (options.RepairType != Trl.Databases.CheckDatabaseRepairTypes.NO_REPAIR)
             {
                 // The repair enum's name is written into the statement as is, so its members must
                 // be spelled as the T-SQL repair keywords.
@@ -314,7 +313,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
                 script.Append("WITH");
                 // Each option is written with a trailing comma. The last comma is removed below,
                 // so any subset of options produces a valid WITH list.
-                if (options.MessagingType != EnumCheckDbMessagingType.none)
+                if (options.MessagingType != Trl.Databases.CheckDatabaseMessagingType.Default)
                 {
                     script.AppendFormat(" {0},", options.MessagingType);
                 }

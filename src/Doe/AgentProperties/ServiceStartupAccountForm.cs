@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using Torritix.Common.Attributes;
-using Torritix.Db;
 using DevExpress.XtraEditors.Controls;
 using Quest.Toad.Enum;
 using Quest.Toad.Notification;

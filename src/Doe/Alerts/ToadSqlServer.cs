@@ -24,15 +24,15 @@ namespace Quest.Toad.SqlServer.Doe.Alerts {
     public enum EnumCounterConditions {
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Falls Below")]
-        [Dell.Common.Attributes.ScriptStringAttribute("<")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("<")]
         FallsBelow,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("=")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("=")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Becomes Equal To")]
         BecomeEqualsTo,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Raises Above")]
-        [Dell.Common.Attributes.ScriptStringAttribute(">")]
+        [Torritix.Common.Attributes.ScriptStringAttribute(">")]
         RaisesAbove,
     }
     
@@ -59,102 +59,102 @@ namespace Quest.Toad.SqlServer.Doe.Alerts {
     public enum EnumSeverityLevel {
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"1 - Miscellaneous System Information")]
-        [Dell.Common.Attributes.ScriptStringAttribute("1")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("1")]
         MiscSysInfo = 2,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"2 - Reserved")]
-        [Dell.Common.Attributes.ScriptStringAttribute("2")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("2")]
         Reserved2 = 4,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("3")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("3")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"3 - Reserved")]
         Reserved3 = 8,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"4 - Reserved")]
-        [Dell.Common.Attributes.ScriptStringAttribute("4")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("4")]
         Reserved4 = 16,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"5 - Reserved")]
-        [Dell.Common.Attributes.ScriptStringAttribute("5")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("5")]
         Reserved5 = 32,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("6")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("6")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"6 - Reserved")]
         Reserved6 = 64,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"7 - Notification: Status Information")]
-        [Dell.Common.Attributes.ScriptStringAttribute("7")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("7")]
         Notification1 = 128,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("8")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("8")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"8 - Notification: User Intervention Required")]
         Notification2 = 256,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"9 - User Defined")]
-        [Dell.Common.Attributes.ScriptStringAttribute("9")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("9")]
         UserDefined = 512,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("10")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("10")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"10 - Information")]
         Information2 = 1024,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("11")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("11")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"11 - Specified Database Object Not Found")]
         ObjectNotFound = 2048,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("12")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("12")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"12 - Unused")]
         Unused = 4096,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"13 - User Transaction Syntax Error")]
-        [Dell.Common.Attributes.ScriptStringAttribute("13")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("13")]
         UserTransSyntaxError = 8192,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("14")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("14")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"14 - Insufficient Permissions")]
         UnsufficiantPermissions = 16384,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("15")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("15")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"15 - Syntax Error in SQL Statement")]
         SyntaxErrorInStatement = 32768,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"16 - Miscellaneous User Error")]
-        [Dell.Common.Attributes.ScriptStringAttribute("16")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("16")]
         MiscUserError = 65536,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("17")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("17")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"17 - Insufficient Resource")]
         InsufficientResource = 131072,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("18")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("18")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"18 - Non Fatal Internal Error")]
         NonFatalInternalError = 262144,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"19 - Fatal Error in Resource")]
-        [Dell.Common.Attributes.ScriptStringAttribute("19")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("19")]
         FatalErrorInResource = 524288,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("20")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("20")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"20 - Fatal Error In Current Process")]
         FatalErrorInCurrentProcess = 1048576,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("21")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("21")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"21 - Fatal Error in Database Process")]
         FatalErrorInDbProcess = 2097152,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("22")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("22")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"22 - Fatal Error: Table Integrity Suspect")]
         FatalErrorTableIntegritySuspect = 4194304,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"23 - Fatal Error: Database Integrity Suspect")]
-        [Dell.Common.Attributes.ScriptStringAttribute("23")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("23")]
         FatalErrorDbIntegritySuspect = 8388608,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("24")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("24")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"24 - Fatal Error: Hardware Error")]
         FatalErrorHardwareError = 16777216,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("25")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("25")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"25 - Fatal Error")]
         FatalError = 33554432,
     }
@@ -258,6 +258,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.DataTypes {
         Output = 32,
         
         Clr = 32768,
+        
+        UserData = 64,
     }
     
     /// <summary>
@@ -460,24 +462,78 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
     /// <summary>
     /// Create and CreateLike both script as CREATE. Code that needs to tell them apart has to
     /// compare the enum value, not the generated keyword.
+    /// The editors name the same actions in several ways (Edit, Modify, ALTER for Alter; New,
+    /// CreateDatabase for Create; Copy, Clone for CreateLike; Delete for Drop); those names are
+    /// aliases of the same values. NotSet is the action of a form not yet given one.
     /// </summary>
     public enum EnumActionType {
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Alter")]
-        [Dell.Common.Attributes.ScriptStringAttribute("ALTER")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("ALTER")]
         Alter,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Create")]
-        [Dell.Common.Attributes.ScriptStringAttribute("CREATE")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("CREATE")]
         Create,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Create Like")]
-        [Dell.Common.Attributes.ScriptStringAttribute("CREATE")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("CREATE")]
         CreateLike,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Drop")]
-        [Dell.Common.Attributes.ScriptStringAttribute("DROP")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("DROP")]
         Drop,
+        
+        Edit = Alter,
+        
+        EDIT = Alter,
+        
+        ALTER = Alter,
+        
+        Modify = Alter,
+        
+        EditObject = Alter,
+        
+        AlterProperties = Alter,
+        
+        AlterMinimal = Alter,
+        
+        New = Create,
+        
+        CreateNew = Create,
+        
+        CreateDatabase = Create,
+        
+        AlterLike = CreateLike,
+        
+        Copy = CreateLike,
+        
+        Clone = CreateLike,
+        
+        Delete = Drop,
+        
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Not Set")]
+        NotSet = -1,
+        
+        Unknown = NotSet,
+        
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Default Action")]
+        DefaultAction = 100,
+        
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"View")]
+        View = 101,
+        
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Drop and Create")]
+        DropCreate = 102,
+        
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Rebuild")]
+        Rebuild = 103,
+        
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Edit or Add")]
+        EditOrAdd = 104,
+        
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"New Script")]
+        NewScript = 105,
     }
     
     public enum EnumAgentLogMessageType {
@@ -702,35 +758,35 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
     public enum EnumBackupDeviceType {
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Non-CD-ROM database file")]
-        [Dell.Common.Attributes.ScriptStringAttribute("NONCDROM")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("NONCDROM")]
         NonCDROM = 0,
         
-        [Dell.Common.Attributes.ScriptStringAttribute("DISK")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("DISK")]
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Disk backup file")]
         Disk = 2,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Diskette backup file")]
-        [Dell.Common.Attributes.ScriptStringAttribute("DISKETTE")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("DISKETTE")]
         Diskette = 3,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Tape backup file")]
-        [Dell.Common.Attributes.ScriptStringAttribute("TAPE")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("TAPE")]
         Tape = 5,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Named-pipe fil")]
-        [Dell.Common.Attributes.ScriptStringAttribute("NAMEDPIPE")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("NAMEDPIPE")]
         Named = 6,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"File LS")]
-        [Dell.Common.Attributes.ScriptStringAttribute("FileLS")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("FileLS")]
         FileLS = 7,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Permanent Disk")]
-        [Dell.Common.Attributes.ScriptStringAttribute("PermanentDisk")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("PermanentDisk")]
         PermanentDisk = 102,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Permanent Tape")]
-        [Dell.Common.Attributes.ScriptStringAttribute("PermanentTape")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("PermanentTape")]
         PermanentTape = 105,
     }
     
@@ -756,6 +812,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Tape")]
         Tape,
+        
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Undefined")]
+        Undefingd = -1,
     }
     
     /// <summary>
@@ -799,6 +858,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Differential")]
         Differential,
+        
+        Database = Full,
     }
     
     /// <summary>
@@ -844,6 +905,11 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         PrivateKeyFile,
         
         JobStepOutputFile,
+        
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Files")]
+        HDD,
+        
+        Folder = FoldersOnly,
     }
     
     /// <summary>
@@ -857,6 +923,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"True")]
         Match = 1,
+        
+        Sensitive = Match,
     }
     
     public enum EnumCatalogAction {
@@ -923,15 +991,17 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
     public enum EnumColumnsSortingDirection {
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Default")]
-        [Dell.Common.Attributes.ScriptStringAttribute("")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("")]
         Default = 0,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Ascending")]
-        [Dell.Common.Attributes.ScriptStringAttribute("ASC")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("ASC")]
         Ascending = 1,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Descending")]
-        [Dell.Common.Attributes.ScriptStringAttribute("DESC")]
+        [Torritix.Common.Attributes.ScriptStringAttribute("DESC")]
         Descending = 2,
+        
+        none = Default,
     }
 }

@@ -7,6 +7,7 @@ using Quest.Toad.Doe.Base;
 using Quest.Toad.Trl;
 using DevExpress.XtraEditors;
 using System.ComponentModel;
+using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.Doe;
 using Quest.Toad.Notification;

@@ -734,7 +734,14 @@ namespace Quest.Toad.SqlServer.Doe.Base
 			/// This is a marker passed to DefineTrlsToLoad to request the full mask of trls. It is
 			/// not a state stored in _simpleEnumStates.
 			/// </summary>
-			GetTrlsMaskAll = 0x8000
+			GetTrlsMaskAll = 0x8000,
+			Silent = 0x0004,
+			PropertiesCreated = 0x0008,
+			PropertiesMask = PropertiesCreated,
+			WasInitialized = 0x0010,
+			FormateeNotified = 0x0020,
+			SupportsNewDEProperties = 0x0040,
+			OptionCreateNoOwner = 0x0080,
 		}
 
 		private static void Dispose(BaseSqlObject<TSqlObjectProperties> baseSqlObjectThis, bool bNotFromFinalizer)
@@ -785,7 +792,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
 
 			DatabaseVersionValProperty =
 				DependencyProperty.Register("DatabaseVersionVal", typeof(DatabaseVersion),
-					typeof(BaseSqlObject<TSqlObjectProperties>), new UIPropertyMetadata(Utils.MinDatabaseVersion(SSSqlPlatforms.EnumSSSqlPlatforms.SS2005)));
+					typeof(BaseSqlObject<TSqlObjectProperties>), new UIPropertyMetadata(SqlServer.Common.Utils.MinDatabaseVersion(SSSqlPlatforms.EnumSSSqlPlatforms.SS2005)));
 
 			ActionTypeProperty =
 				DependencyProperty.Register("ActionType", typeof(EnumActionType),

@@ -33,7 +33,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
         {
             // A null connection is classed by the minimum SQL Server 2008 version with an unknown
             // edition, so it gives SS2008OrLater.
-            DatabaseVersion version = (iconnection == null) ? Utils.MinDatabaseVersion(EnumSSSqlPlatforms.SS2008OrLater) : iconnection.Version;
+            DatabaseVersion version = (iconnection == null) ? SqlServer.Common.Utils.MinDatabaseVersion(EnumSSSqlPlatforms.SS2008OrLater) : iconnection.Version;
             // A non-null connection must be a SqlServerConnection; any other IConnection makes
             // this cast throw InvalidCastException.
             EnumEngineEdition enumEngineEdition = (iconnection == null) ? EnumEngineEdition.Unknown : ((SqlServerConnection) iconnection).EngineEdition;

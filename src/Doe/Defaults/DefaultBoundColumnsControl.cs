@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Forms;
 
-using ActiproSoftware.SyntaxEditor;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.DXErrorProvider;

@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Defaults;
 using Quest.Toad.UI;
 using System.Windows.Forms;
-using Torritix.Common.Attributes;
 
 namespace Quest.Toad.SqlServer.Doe.Defaults
 {

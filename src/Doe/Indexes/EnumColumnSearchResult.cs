@@ -8,6 +8,8 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         ColumnNotExists = 0,
         ColumnExists = 1,
         IndexKeyColumnExists = 2,
-        IncludedColumnExists = 3
+        IncludedColumnExists = 3,
+        MovedFromIncludedToKey = 4,
+        MovedFromKeyToIncluded = 5
     }
 }

@@ -28,7 +28,10 @@ namespace Quest.Toad.SqlServer.Doe.Indexes {
         [GlobalizedNameAttribute("Columnstore")]
         [Browsable(false)]
         [ScriptStringAttribute("NONCLUSTERED COLUMNSTORE")]
-        Columnstore = 6
+        Columnstore = 6,
+        NonClustered = Nonclustered,
+        Xml = XML,
+        ColumnStore = Columnstore
     }
 
     /// <summary>
@@ -49,6 +52,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes {
         SecondaryValue,
         [GlobalizedNameAttribute("Property secondary XML index")]
         [ScriptStringAttribute("PROPERTY")]
-        SecondaryProperty
+        SecondaryProperty,
+        None = Default
     }
 }

@@ -31,14 +31,12 @@ using Quest.Toad.Doe.ActionTypes;
 using Quest.Toad.Notification;
 using Quest.Toad.SqlServer.Doe.Storage;
 using Quest.Toad.SqlServer.Trl.Databases;
-using Quest.QBuilder.Database;
 using Quest.Toad.Gui.Confirmations;
 using Quest.Toad.DatabaseBrowser;
 using Quest.Toad.ActionManagement;
 
 using Quest.Toad.Exceptions;
-using Dell.Common.Attributes;
-using Dell.Common.Bootstrap.Logging.Trace;
+using Torritix.Common.Attributes;
 using System.Linq;
 
 namespace Quest.Toad.SqlServer.Doe.Indexes

@@ -1,5 +1,4 @@
 using Quest.Toad.GlobalizedProperties;
-using Torritix.Common.Attributes;
 
 namespace Quest.Toad.SqlServer.Doe.Indexes
 {
@@ -11,6 +10,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         None = 0,
         Low = 16,
         Medium = 64,
-        High = 256
+        High = 256,
+        NONE = None
     }
 }

@@ -14,6 +14,8 @@ namespace Quest.Toad.SqlServer.Doe.Job
         [GlobalizedNameAttribute("Weekly")][ScriptString("8")]
         Weekly =1,
         [GlobalizedNameAttribute("Monthly")][ScriptString("16")]
-        Monthly=2
+        Monthly=2,
+        Monthly_when = 16,
+        Monthly_the = 32
     }
 }

@@ -267,7 +267,7 @@ namespace Quest.Toad.SqlServer.Doe.Logins
 			ScriptOptions scriptOptions = ScriptOptions.GetScriptOptionsForDOE(null);
 			ScriptInfo si = new ScriptInfo();
 
-            var isAzure = Utils.IsAzure(Connection);
+            var isAzure = SqlServer.Common.Utils.IsAzure(Connection);
 			if (!isAzure)
 			{
 			StringBuilder sb = new StringBuilder();
@@ -559,7 +559,7 @@ namespace Quest.Toad.SqlServer.Doe.Logins
                 // Only the first login's connection is checked, so all selected logins are treated
                 // as being on the same server. The command is hidden, not just disabled, on major
                 // version 8 or lower and on Azure.
-                if ((trls[0].Connection.Version.Major <= 8) || Utils.IsAzure(trls[0].Connection))
+                if ((trls[0].Connection.Version.Major <= 8) || SqlServer.Common.Utils.IsAzure(trls[0].Connection))
                 {
                     item.Enabled = false;
                     item.Visibility = BarItemVisibility.Never;
@@ -603,7 +603,7 @@ namespace Quest.Toad.SqlServer.Doe.Logins
                     return;
                 }
 
-                if ((trls[0].Connection.Version.Major <= 8) || Utils.IsAzure(trls[0].Connection))
+                if ((trls[0].Connection.Version.Major <= 8) || SqlServer.Common.Utils.IsAzure(trls[0].Connection))
                 {
                     item.Enabled = false;
                     item.Visibility = BarItemVisibility.Never;
@@ -645,7 +645,7 @@ namespace Quest.Toad.SqlServer.Doe.Logins
 
                 // Unlock is hidden on the same servers as grant and deny, and is enabled only when
                 // at least one selected login is locked.
-                if ((trls[0].Connection.Version.Major <= 8) || Utils.IsAzure(trls[0].Connection))
+                if ((trls[0].Connection.Version.Major <= 8) || SqlServer.Common.Utils.IsAzure(trls[0].Connection))
                 {
                     item.Enabled = false;
                     item.Visibility = BarItemVisibility.Never;

@@ -9,7 +9,6 @@ using Quest.Toad.SqlServer.Doe.Utils;
 using System.Collections.Generic;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
-using Quest.MaintenancePlan.PL.Utils.Objects;
 using Quest.Toad.Notification;
 using System.Windows.Forms;
 using System.Threading;

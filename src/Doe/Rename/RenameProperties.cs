@@ -32,7 +32,7 @@ using Quest.Toad.Util;
 using Quest.Toad.Util.Extensions;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.CoerceUI;
 using Quest.Toad.SqlServer.Trl.Indexes;
 

@@ -381,7 +381,7 @@ namespace Quest.Toad.SqlServer.Doe.Roles
             get
             {
                 // On Azure the role type is always reported as DatabaseRole, whatever was stored.
-                if (Utils.IsAzure(this.Trl.Connection))
+                if (SqlServer.Common.Utils.IsAzure(this.Trl.Connection))
                     return EnumRoleType.DatabaseRole;
 
                 return _roleType;
@@ -496,7 +496,7 @@ namespace Quest.Toad.SqlServer.Doe.Roles
         protected override void CalculateEditable()
         {
             // The role type cannot change once the role exists, and it is fixed on Azure.
-            SetEditable("RoleType", ActionType != EnumActionType.Alter && !Utils.IsAzure(this.Trl.Connection));
+            SetEditable("RoleType", ActionType != EnumActionType.Alter && !SqlServer.Common.Utils.IsAzure(this.Trl.Connection));
 
             bool ownerEditable = RoleType == EnumRoleType.DatabaseRole;
             // On servers before major version 9, an existing role's owner is shown but cannot be
@@ -802,7 +802,7 @@ namespace Quest.Toad.SqlServer.Doe.Roles
                 // USE is added only when the action produced some real SQL, and never on Azure.
                 if (sql.Length > 3)
                 {
-                    if (ScriptOptions.UseStatementEnabled && !Utils.IsAzure(this.Trl.Connection))
+                    if (ScriptOptions.UseStatementEnabled && !SqlServer.Common.Utils.IsAzure(this.Trl.Connection))
                     {
                         script.AppendFormat("USE {0};", DoeUtils.EncloseInSquareBrackets(Database));
                         ScriptUtils.AppendGoCommand(script, ScriptOptions);

@@ -13,7 +13,6 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Repository;
 using DevExpress.XtraGrid.Views.Grid;
-using NJFLib.Controls;
 using Quest.Toad.Grid;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;

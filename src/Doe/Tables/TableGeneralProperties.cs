@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Doe.Databases;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Doe.Common.Grid;
-using Quest.Database.Standard.Objects;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Common.Grid.Columns;
 

@@ -3,7 +3,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables
     using System;
     using System.Collections;
     using System.Text;
-    using Dell.Common.Attributes;
+    using Torritix.Common.Attributes;
     using Quest.Toad.Db;
     using Quest.Toad.GlobalizedProperties;
     using Quest.Toad.SqlServer;
@@ -571,7 +571,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables
                 cTrl.Length,
                 cTrl.IsIdentity,
                 cTrl.AllowNulls,
-                cTrl.Datatype.ToLower() == Dell.Common.Attributes.AttributeUtils.GetScriptString(EnumDataTypeStandard.xml_).ToLower());
+                cTrl.Datatype.ToLower() == Torritix.Common.Attributes.AttributeUtils.GetScriptString(EnumDataTypeStandard.xml_).ToLower());
 
                 availColumns.Add(column);
             }

@@ -27,7 +27,6 @@ using Quest.Toad.Db.Scripting;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Common.Operation;
-using Breeze.Services.Dependencies;
 
 
 namespace Quest.Toad.SqlServer.Doe.Triggers

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Quest.Common.Utils;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Base;

@@ -5,7 +5,6 @@ namespace Quest.Toad.SqlServer.Doe.UDF
     using System.Drawing;
     using System.Text;
     using System.Windows.Forms;
-    using ActiproSoftware.SyntaxEditor;
 using Quest.Toad.Doe.Base;
 using Quest.Toad.Editor;
 using Quest.Toad.SqlServer;

@@ -1,4 +1,3 @@
-using Quest.Common.Data;
 using Quest.Toad.Controls;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Common.Attributes;
@@ -51,7 +50,7 @@ namespace Quest.Toad.SqlServer.Doe.Users {
         [ScriptString("FROM LOGIN")]
         [IconIndex(621)]
         [DatabaseVersions("11.0")]
-        FromWinPrincipal
-
+        FromWinPrincipal,
+        SqlServerLogin = Login
     }
 }

@@ -15,7 +15,6 @@ namespace Quest.Toad.SqlServer.Doe.Users
     using DevExpress.XtraGrid.Views.Base;
     using DevExpress.XtraGrid.Views.Grid;
     using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-    using NJFLib;
     using Quest.Toad.Controls;
     using Quest.Toad.Doe.Components;
     using Quest.Toad.Filter;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using DevExpress.XtraTreeList;
-using Quest.Common.Utils;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;

@@ -8,7 +8,6 @@ namespace Quest.Toad.SqlServer.Norlera.Activity
   using Quest.Toad.Db;
   using Quest.Toad.Notification;
   using Quest.Toad.Plugin;
-  using Quest.Toad.SqlServer.Db;
 
   /// <summary>
   /// Runs one query at a time on a pool thread over its own SqlConnection, reporting through

@@ -1,5 +1,4 @@
 using System.Drawing;
-using Torritix.Toad.Plugin.Commands;
 using Quest.Toad.Db;
 using Quest.Toad.PerformanceMonitor;
 using Quest.Toad.Util;

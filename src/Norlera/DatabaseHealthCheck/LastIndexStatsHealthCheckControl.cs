@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
-using Quest.Toad.SqlServer.Database;
 using Quest.Toad.SqlServer.Trl.Databases.HealthCheckTrls;
 using Quest.Toad.SqlServer.Trl.Indexes;
 using Quest.FastData;

@@ -1,4 +1,3 @@
-using Quest.Toad.SqlServer.Entities;
 
 using System.Collections.Generic;
 

@@ -5,7 +5,6 @@ using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Indexes;
-using Quest.Toad.SqlServer.Doe.Results;
 using Quest.Toad.SqlServer.Doe.Tables;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.Indexes;

@@ -10,7 +10,6 @@ using Quest.Toad.Gui;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Trl.LinkedServers;
 using System.Windows.Forms;
-using Quest.Toad.SqlServer.Commands.LinkedServers;
 
 namespace Quest.Toad.SqlServer.Norlera.LinkedServers
     {

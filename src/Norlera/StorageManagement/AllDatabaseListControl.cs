@@ -9,7 +9,6 @@ using DevExpress.XtraEditors.Controls;
 using Quest.Toad.TreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraBars;
-using Quest.Toad.SqlServer.Trl.StorageManagement;
 using Quest.Toad.SqlServer.Norlera.StorageManagement.Data;
 using Quest.Toad.SqlServer.Trl.Databases;
 using DevExpress.XtraTreeList.Nodes;

@@ -4,8 +4,6 @@ using Quest.Toad.Db;
 using Quest.Toad.Entities;
 using Quest.Toad.Utils;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
-using Quest.Toad.SqlServer.Doe.Common.Interfaces;
-using Quest.Toad.SqlServer.Doe.ProviderStuff.Entities;
 
 using System.Drawing.Printing;
 using System.Windows.Forms;

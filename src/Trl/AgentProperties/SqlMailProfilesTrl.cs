@@ -5,7 +5,6 @@ using Quest.Toad.Db;
 using Quest.Toad.DB2.Trl;
 using Quest.Toad.Cache;
 using Quest.Toad.Trl;
-using Torritix.Data;
 using Quest.FastData;
 
 namespace Quest.Toad.SqlServer.Trl.AgentProperties

@@ -1,6 +1,5 @@
 using System;
 
-using Quest.BayouSwamp.Common;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
 using Quest.Toad.LiveCache;

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Dell.Common.Attributes;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Providers;

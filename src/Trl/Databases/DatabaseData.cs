@@ -9,7 +9,8 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 		[Quest.Toad.GlobalizedProperties.GlobalizedName("Suppresses all informational messages")]
 		NO_INFOMSGS, 
 		[Quest.Toad.GlobalizedProperties.GlobalizedName("Displays all reported errors per object")]
-		ALL_ERRORMSGS
+		ALL_ERRORMSGS,
+		AllErrorMessages = ALL_ERRORMSGS
 	}
 	
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Runtime.CompilerServices;
-using Dell.Common.Attributes;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Query;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Providers;

@@ -18,7 +18,6 @@ using System.Data.SqlClient;
 using Quest.Toad.Profiler;
 using Quest.Toad.Util;
 using Quest.Toad.SqlScript;
-using TreeViewAdv.Tree;
 using Quest.Toad.SqlServer.UserObjects;
 
 namespace Quest.Toad.SqlServer.Trl.FullTextCatalog

@@ -85,8 +85,8 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
 			switch (freqType)
 			{
 				case (int)Doe.Job.EnumScheduleType.OneTime:
-				case (int)Doe.Job.EnumScheduleType.WhenSQLServerStarts:
-				case (int)Doe.Job.EnumScheduleType.WhenSQLAgentStarts:
+				case (int)Doe.Job.EnumScheduleType.WithAgent:
+				case (int)Doe.Job.EnumScheduleType.WhenCPUIdle:
 					schedule.Type = (Doe.Job.EnumScheduleType)freqType;
 					break;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using ActiproSoftware.SyntaxEditor.Addons.T_SQL;
-using ActiproSoftware.SyntaxEditor.Addons.T_SQL.Semantics;
 using Quest.FastData;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;

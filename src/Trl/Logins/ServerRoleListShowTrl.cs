@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Threading;
 using System.Windows.Forms;
 using Torritix.Common.Attributes;
-using Torritix.Diagnostics;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;

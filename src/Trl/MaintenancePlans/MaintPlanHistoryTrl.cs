@@ -9,7 +9,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
-using Quest.MaintenancePlan.PL;
 using Quest.MaintenancePlan.Interfaces;
 using Quest.MaintenancePlan.Factory;
 using Quest.MaintenancePlan.Interfaces.Enumerations;

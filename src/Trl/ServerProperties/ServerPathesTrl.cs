@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using ActiproSoftware.SyntaxEditor;
 using Quest.FastData;
 using Quest.Toad.Cache;
 using Quest.Toad.Common;

@@ -15,7 +15,6 @@ using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.Cache;
 using Quest.Toad.Util;
 using Quest.Toad.Controls;
-using ActiproSoftware.SyntaxEditor;
 using Quest.Toad.InterOp;
 using Quest.Toad.InterOp.XE;
 using Quest.Toad.SqlServer.SSHelpers;

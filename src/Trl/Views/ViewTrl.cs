@@ -1,6 +1,5 @@
 namespace Quest.Toad.SqlServer.Trl.Views
 {
-    using Quest.Compare.General.Sys;
     using Quest.Toad.Cache;
     using Quest.Toad.Controls;
     using Quest.Toad.Db;

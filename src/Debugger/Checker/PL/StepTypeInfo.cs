@@ -6,6 +6,7 @@ namespace Quest.Toad.SqlServer.Debugger.Checker.PL
 	internal enum ErrorTypes
 	{
 		SuccessOrUnknown = 0,
+		NoError = 0,
 		sqlbgNotFoundOrNotRegistered = 1,
 		sdiclntNotFoundOrNotRegistered = 2,
 		sdiclntVersionIncorrect = 3,
@@ -49,6 +50,7 @@ namespace Quest.Toad.SqlServer.Debugger.Checker.PL
 	internal enum StepTypeInfo 
 	{
 		NotSpecified = 0,
+		None = 0,
 		MSSDI98VersionCheck = 1,
 		SQLDBGVersionCheck = 2,
 		SQLDBREG2VersionCheck = 3

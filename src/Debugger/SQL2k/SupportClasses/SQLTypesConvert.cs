@@ -4,7 +4,6 @@ namespace Quest.Toad.SqlServer.Debugger.SQL2k.SupportClasses
 	using System.Collections;
 	using System.Windows.Forms;
 
-	using SDICLNTLibWrapper;
 
 	/// <summary>
 	///  translates the types sent by the server into meaningful data for the UI

@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlTypes;
 using System.Text;
-using Quest.Toad.SqlServer.Debugger.SQL2k.Utility;
 using SDICLNTLib;
 
 namespace Quest.Toad.SqlServer.Debugger.SQL2k.SupportClasses

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using NJFLib.DrivenUI.Generic;
 
 namespace Quest.Toad.SqlServer.Doe.Base.Tree
 {

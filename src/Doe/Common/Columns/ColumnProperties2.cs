@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing.Design;
 using System.Text;
 using Torritix.Common.Attributes;
-using Torritix.Utils.Strings;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
 using Quest.Toad.GlobalizedProperties;

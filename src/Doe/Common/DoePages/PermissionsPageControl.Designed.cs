@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NJFLib;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;

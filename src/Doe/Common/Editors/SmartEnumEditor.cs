@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Text;
 using Quest.Toad.Util;
 using Quest.Toad.GlobalizedProperties;
-using Torritix.Collections;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using System.Collections;
 

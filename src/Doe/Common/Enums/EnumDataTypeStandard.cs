@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Common.Attributes;
 

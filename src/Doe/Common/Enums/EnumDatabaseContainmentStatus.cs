@@ -16,6 +16,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
         None = 0,
         [GlobalizedName("Partial")]
         [ScriptString("PARTIAL")]
-        Partial = 1
+        Partial = 1,
+        NONE = None,
+        ContainmentNone = None
     }
 }

@@ -15,6 +15,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
         [GlobalizedName("Filestream Data")]
         Filestream = 2,
         [GlobalizedName("File")]
-        File = 3
+        File = 3,
+        FileStream = Filestream,
+        Rows = Data
     }
 }

@@ -18,6 +18,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
         [GlobalizedName("Right")]
         [ScriptString("RIGHT")]
         Right,
+        LEFT = Left,
+        RIGHT = Right,
     }
 
 }

@@ -11,6 +11,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
 		Unchanged,
 		Added,
 		Altered,
-		Deleted
+		Deleted,
+		Unspecified = -1
 	}
 }

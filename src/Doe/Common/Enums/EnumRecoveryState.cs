@@ -1,5 +1,4 @@
 using Quest.Toad.GlobalizedProperties;
-using Torritix.Common.Attributes;
 
 namespace Quest.Toad.SqlServer.Doe.Common.Enums
 {

@@ -16,6 +16,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
         WriteToFile,
         [ScriptString("")]
         [GlobalizedName("Execute")]
-        Execute
+        Execute,
+        OpenInEditor = SendToEditor,
+        ScriptObjects = SendToEditor
     }
 }

@@ -1,5 +1,4 @@
-using Dell;
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 using Quest.Toad.SqlServer.Common.Attributes;
 
 namespace Quest.Toad.SqlServer.Doe.Common.Enums

@@ -1,4 +1,4 @@
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 
 namespace Quest.Toad.SqlServer.Doe.Common.Enums
 {

@@ -1,4 +1,4 @@
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 using Quest.Toad.GlobalizedProperties;
 
 namespace Quest.Toad.SqlServer.Doe.Common.Enums
@@ -38,7 +38,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
 		[ScriptString("Running"), GlobalizedName("Running")] Running 		= 4,
 		[ScriptString("Continue_Pending"), GlobalizedName("Continue Pending")] Continue_Pending 	= 5,
 		[ScriptString("Pause_Pending"), GlobalizedName("Pause Pending")] Pause_Pending 	= 6,
-		[ScriptString("Paused"), GlobalizedName("Paused")] Paused 		= 7
+		[ScriptString("Paused"), GlobalizedName("Paused")] Paused 		= 7,
+    Starting = Start_Pending,
+    Stopping = Stop_Pending
 	}
 
 	/// <summary>

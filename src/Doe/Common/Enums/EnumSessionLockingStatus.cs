@@ -16,6 +16,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
 
 		[IconIndex(363)]
 		[GlobalizedName("Blocking")]
-		Blocking = 2
+		Blocking = 2,
+		BlockingLessThan2005 = 3
 	}
 }

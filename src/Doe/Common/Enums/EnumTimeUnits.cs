@@ -1,4 +1,4 @@
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Common.Attributes;
 

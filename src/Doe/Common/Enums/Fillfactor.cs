@@ -324,7 +324,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
         /// </summary>
         [ScriptString("100")]
         [GlobalizedName("100")]
-        _H100 = 100
+        _H100 = 100,
+        _0 = _00
     }
 
     /// <summary>

@@ -8,8 +8,7 @@ using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.Utility;
 using Quest.Toad.PL;
 
-using Dell.Common;
-using Dell.Common.Attributes;
+using Torritix.Common.Attributes;
 
 namespace Quest.Toad.SqlServer.Doe.Common.Enums
 {
@@ -28,7 +27,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
 
         [GlobalizedName("Row")]
         [ScriptString("ROW ")]
-        Row = 2
+        Row = 2,
+        Default = None
     }
 
     public enum EnumCompressOption
@@ -80,5 +80,6 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
         [GlobalizedName("External Foreign Key")]
         [IconIndex(83)]
         ExtFK = 0x8000,
+        UK = Uniq,
     }
 }

@@ -598,7 +598,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
         /// </summary>
         public static void InvalidateOwnTrls(DBObjectIDStruct dbObjectIDStruct, ParametersCollection parametersCollectionTarget, ParametersCollection parametersCollectionOriginal, IConnection iconnection)
         {
-            if (!Utils.IsAzure(iconnection))
+            if (!SqlServer.Common.Utils.IsAzure(iconnection))
                 foreach (ParameterProperties parameterProperties in parametersCollectionTarget)
                 {
                     int nIndexOriginal = parametersCollectionOriginal.IndexOf(parameterProperties);

@@ -988,6 +988,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
 			TwoMinuses = 0x0001,
 			SlashAsterisk = 0x0002,
 			Default = SlashAsterisk,
+			UseMinimums = TwoMinuses,
+			UseAsterisk = SlashAsterisk,
 		}
 
 		[Flags]

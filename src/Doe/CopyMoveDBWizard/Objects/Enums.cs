@@ -10,7 +10,9 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects
         Success = 1,
         Failure = 2,
         GoToNextStep = 3,
-        GoToStepID = 4
+        GoToStepID = 4,
+        QuitWithSuccess = Success,
+        QuitWithFailure = Failure
     }
     enum LoggingMode
     {

@@ -1,4 +1,3 @@
-using Quest.Common;
 using System.Windows.Forms;
 
 namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL

@@ -196,8 +196,8 @@ namespace Quest.Toad.SqlServer.Doe.Databases.Shrink
             if(reorganizeFiles && shrinkMode != DatabaseShrinkActionEnum.TRUNCATEONLY)
                 sb.Append(ConstStrings.SqlDelimiter_Comma).Append(ConstStrings.SqlDelimiter_Blank).Append(MaximumSpace);
             // A mode with no script string, such as NONE if it has none, adds no third argument.
-            if (!string.IsNullOrEmpty(Dell.Common.Attributes.AttributeUtils.GetScriptString(this.shrinkMode)))
-                sb.Append(ConstStrings.SqlDelimiter_Comma).Append(ConstStrings.SqlDelimiter_Blank).Append(Dell.Common.Attributes.AttributeUtils.GetScriptString(this.shrinkMode));
+            if (!string.IsNullOrEmpty(Torritix.Common.Attributes.AttributeUtils.GetScriptString(this.shrinkMode)))
+                sb.Append(ConstStrings.SqlDelimiter_Comma).Append(ConstStrings.SqlDelimiter_Blank).Append(Torritix.Common.Attributes.AttributeUtils.GetScriptString(this.shrinkMode));
 
             sb.Append(ConstStrings.SqlDelimiter_RoundClose);
 

@@ -2,7 +2,6 @@ namespace Quest.Toad.SqlServer.Doe.Tables.Constraints
 {
 	using System;
 	using Torritix.Common.Attributes;
-	using Torritix.Parsing;
 	using Quest.Toad.SqlServer.Doe.Common.Enums;
 	using Quest.Toad.SqlServer.Doe.Tables.Columns;
 

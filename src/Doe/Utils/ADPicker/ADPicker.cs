@@ -163,7 +163,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils.ADPicker
 		{
 			bool isSelected = false;
 			string userName = null;
-			string serverName = Quest.Toad.SqlServer.Doe.Common.DoeUtils.GetServerName(connection);
+			string serverName = Quest.Toad.SqlServer.Doe.Utils.DoeUtils.GetServerName(connection);
 
 			if (string.IsNullOrEmpty(serverName))
 			{
@@ -236,7 +236,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils.ADPicker
 			}
 
 			// A name of only blanks counts as no name.
-			if (!string.IsNullOrEmpty(userName) && Quest.Toad.SqlServer.Doe.Common.DoeUtils.IsBlankOrEmptyString(userName))
+			if (!string.IsNullOrEmpty(userName) && Quest.Toad.SqlServer.Doe.Utils.DoeUtils.IsBlankOrEmptyString(userName))
 			{
 				userName = null;
 			}

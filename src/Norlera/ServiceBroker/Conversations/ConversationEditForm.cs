@@ -6,7 +6,6 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.Constants;
 using Quest.Toad.Doe.Base;
 using Quest.Toad.Doe;
 using Quest.Toad.Util;

@@ -7,6 +7,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Endpoint
     {
         DISABLED,
         SUPPORTED,
-        REQUIRED
+        REQUIRED,
+        Disabled = DISABLED
     }
 }

@@ -95,8 +95,8 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.EventNotification
             }
 
             EnumScopeType scopeType = trl.Parser.Type == "SERVICEBROKERSERVEREVENTNOTIFICATIONS"
-                ? EnumScopeType.Server
-                : EnumScopeType.Database;
+                ? EnumScopeType.SERVER
+                : EnumScopeType.DATABASE;
             eventSelectControl.Init(trl, scopeType, eventNotificationList);
             eventSelectControl.SelectionChanged += new EventHandler(SelectionChanged);
         }

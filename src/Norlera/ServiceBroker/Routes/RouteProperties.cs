@@ -5,7 +5,6 @@ using Quest.Toad.NativeQuery;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.Trl;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.ServiceBroker;
 using Quest.Toad.Trl;

@@ -86,7 +86,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.ServerLevel
         /// databaseName is not used because event notifications here are server-wide and are listed
         /// per connection.
         /// </summary>
-        protected override Trl.SqlTrl GetTrl( Quest.Toad.Db.IConnection connection, string databaseName )
+        protected override SqlTrl GetTrl( Quest.Toad.Db.IConnection connection, string databaseName )
         {
             return ServiceBrokerServerEventNotificationListTrl.GetTrl( connection );
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Quest.Toad.SqlServer.Norlera.StorageManagement.Implementation;
 
 namespace Quest.Toad.SqlServer.Norlera.StorageManagement.Data
 {

@@ -42,7 +42,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
 		{
 			// Database scope stores an empty initiating queue rather than any stale combo text.
 			Context.InitiatingQueue = ceDatabase.Checked ? string.Empty : cbQueue.Text;
-			Context.ScopeType = ceDatabase.Checked ? EnumScopeType.Database : EnumScopeType.Queue;
+			Context.ScopeType = ceDatabase.Checked ? EnumScopeType.DATABASE : EnumScopeType.QUEUE;
 			return true;
 		}
 	}

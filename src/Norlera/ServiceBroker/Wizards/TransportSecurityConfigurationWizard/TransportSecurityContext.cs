@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.ServerProperties;
 using Quest.Toad.SqlServer.Trl.ServiceBroker;
@@ -40,7 +39,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityCo
 		public string TargetUser { get; set; }
 		public string InitiatorUser { get; set; }
 
-		public EnumScriptAction ScriptAction { get; set; }
+		public EnumCreateScriptAction ScriptAction { get; set; }
 
 		public bool InitiatorNewEndpoint { get; set; }
 		public bool TargetNewEndpoint { get; set; }

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-using Quest.Ralnovik.SqlServer.Doe.Utils;
-using Quest.Ralnovik.SqlServer.Doe.Common.Enums;
+using Quest.Toad.SqlServer.Doe.Utils;
+using Quest.Toad.SqlServer.Doe.Common.Enums;
 
-namespace Quest.Ralnovik.SqlServer.Doe.Operators
+namespace Quest.Toad.SqlServer.Doe.Operators
 {
     /// <summary>
     /// Auto layout lets the runtime order the fields, so this struct has no fixed unmanaged layout.

@@ -1,0 +1,83 @@
+using System;
+using System.Collections;
+
+namespace Quest.Toad.SqlServer.Doe.Common.Editors
+{
+    /// <summary>
+    /// The value of a property edited through a drop-down or dialog editor: the chosen value
+    /// (ObjectValue), the text shown for it (ToStringValue) and the values offered
+    /// (ValuesList). The grid shows ToString, which is ToStringValue when set and the value's
+    /// own text otherwise.
+    /// </summary>
+    [Serializable]
+    public class EditorData
+    {
+        private object _objectValue;
+        private string _toStringValue;
+        private ArrayList _valuesList;
+
+        public EditorData()
+        {
+        }
+
+        /// <summary>
+        /// An editor value holding the text, as both the value and the text shown.
+        /// </summary>
+        public EditorData(string value)
+        {
+            _objectValue = value;
+            _toStringValue = value;
+        }
+
+        /// <summary>
+        /// The chosen value.
+        /// </summary>
+        public object ObjectValue
+        {
+            get { return _objectValue; }
+            set { _objectValue = value; }
+        }
+
+        /// <summary>
+        /// The text shown for the value; null to show the value's own text.
+        /// </summary>
+        public string ToStringValue
+        {
+            get { return _toStringValue; }
+            set { _toStringValue = value; }
+        }
+
+        /// <summary>
+        /// The values the editor offers; null or empty when it offers none.
+        /// </summary>
+        public ArrayList ValuesList
+        {
+            get { return _valuesList; }
+            set { _valuesList = value; }
+        }
+
+        public override string ToString()
+        {
+            if (_toStringValue != null)
+                return _toStringValue;
+            return _objectValue == null ? string.Empty : _objectValue.ToString();
+        }
+
+        /// <summary>
+        /// Two editor values are equal when they hold equal values shown with the same text; the
+        /// lists offered don't count.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            EditorData other = obj as EditorData;
+            if (other == null)
+                return false;
+            return object.Equals(_objectValue, other._objectValue) && ToString() == other.ToString();
+        }
+
+        public override int GetHashCode()
+        {
+            return ToString().GetHashCode();
+        }
+    }
+}

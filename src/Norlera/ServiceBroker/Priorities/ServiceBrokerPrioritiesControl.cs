@@ -1,0 +1,97 @@
+namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Priorities
+{
+    using System;
+    using Quest.FastData;
+    using Quest.Toad.ActionManagement;
+    using Quest.Toad.Db;
+    using Quest.Toad.Doe;
+    using Quest.Toad.SqlServer.Doe.Utils;
+    using Quest.Toad.SqlServer.Trl.ServiceBroker;
+    using Quest.Toad.Trl;
+
+    /// <summary>
+    /// Grid page listing the conversation priorities of the selected database, with drop action.
+    /// </summary>
+    public class ServiceBrokerPrioritiesControl : ServiceBrokerBaseObjectControl
+    {
+        protected override SqlTrl GetTrl(IConnection connection, string databaseName)
+        {
+            return ServiceBrokerPriorityListTrl.GetTrl(connection, databaseName);
+        }
+
+        /// <summary>
+        /// Conversation priorities came with SQL Server 2008.
+        /// </summary>
+        public override bool CheckVisibility(IConnection connection)
+        {
+            return connection != null && connection.Version.Major >= 10;
+        }
+
+        internal override int ObjectIcon
+        {
+            get { return 870; }
+        }
+
+        /// <summary>
+        /// Only rows that match a listed object can be altered or dropped.
+        /// </summary>
+        protected override bool IsAlterableObject(int objectRowHandle)
+        {
+            return GetTrlByRowHandle(objectRowHandle) != null;
+        }
+
+        /// <summary>
+        /// These objects have no editor here, so only drop and refresh are offered.
+        /// </summary>
+        protected override void AddBarLinks()
+        {
+            toolbar.ItemLinks.Add(barButtonDrop);
+            toolbar.ItemLinks.Add(barButtonRefresh);
+        }
+
+        protected override void DropObjectClicked()
+        {
+            ServiceBrokerPriorityTrl trl = GetTrlByRowHandle(Grid.GridView.FocusedRowHandle);
+            if (trl != null)
+            {
+                // Drop goes through Alter with the drop action entry, so the drop form receives
+                // the selected object as an existing one.
+                BaseDoeForm.Alter(GetDropActionEntry(), new ITrl[] { trl });
+            }
+        }
+
+        /// <summary>
+        /// Finds the listed object of a grid row; null for an invalid handle or no match.
+        /// </summary>
+        private ServiceBrokerPriorityTrl GetTrlByRowHandle(int rowHandle)
+        {
+            ServiceBrokerPriorityListTrl list = SqlTrl as ServiceBrokerPriorityListTrl;
+            if (list == null)
+            {
+                return null;
+            }
+            FastRow row = Grid.GridView.GetRow(rowHandle) as FastRow;
+            if (row == null)
+            {
+                return null;
+            }
+            string name = DoeUtils.ReadSqlStringField(row, "Priority Name");
+            foreach (ServiceBrokerPriorityTrl trl in list.GetTrls())
+            {
+                if (trl.Parser.DatabaseObject == name)
+                {
+                    return trl;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The shared drop form, opened through its Alter entry.
+        /// </summary>
+        private ActionEntry GetDropActionEntry()
+        {
+            return GetActionEntry("ServiceBrokerPriorities", "Quest.Toad.SqlServer.ActionHandler.SqlServerDropEditForm2.Alter");
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Data;
+using Quest.Toad.Db;
+using Quest.Toad.SqlServer.Doe.Common.Enums;
+using Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues;
+using Quest.Toad.SqlServer.Trl.ServiceBroker;
+
+namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard
+{
+    /// <summary>
+    /// Defines a new queue for the wizard's target service, with the queue editor's general page,
+    /// and gives its creation script.
+    /// </summary>
+    public partial class CreateQueueControl : Quest.Toad.Controls.BaseUserControl
+    {
+        private IConnection _connection;
+        private QueueProperties _properties;
+
+        public CreateQueueControl()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Raised with true when the queue can be created as defined, false otherwise.
+        /// </summary>
+        public event Action<bool> Valid;
+
+        /// <summary>
+        /// Starts a new queue in the database.
+        /// </summary>
+        public void Init(IConnection connection, string databaseName)
+        {
+            _connection = connection;
+            ServiceBrokerQueueListTrl trl = ServiceBrokerQueueListTrl.GetTrl(connection, databaseName);
+            _properties = new QueueProperties(trl, false);
+
+            generalEditQueueControl.ObjectNameChanged += QueueNameChanged;
+            generalEditQueueControl.Init(trl, EnumActionType.Create, _properties);
+            RaiseValid();
+        }
+
+        /// <summary>
+        /// The CREATE QUEUE script.
+        /// </summary>
+        public string GetCreationScript()
+        {
+            return _properties.GetScript();
+        }
+
+        public string QueueName
+        {
+            get { return _properties == null ? string.Empty : _properties.QueueName; }
+        }
+
+        /// <summary>
+        /// The bracketed name of the activation procedure; empty without activation.
+        /// </summary>
+        public string ProcedureName
+        {
+            get { return (_properties == null || !_properties.UseActivation) ? string.Empty : _properties.ProcedureName; }
+        }
+
+        /// <summary>
+        /// The definition of the activation procedure as stored on the server; empty without
+        /// activation.
+        /// </summary>
+        public string ProcedureScript
+        {
+            get
+            {
+                string procedureName = ProcedureName;
+                if (string.IsNullOrEmpty(procedureName))
+                {
+                    return string.Empty;
+                }
+
+                using (IDbCommand command = _connection.CreateCommand("SELECT OBJECT_DEFINITION(OBJECT_ID(@ProcedureName))"))
+                {
+                    IDbDataParameter parameter = command.CreateParameter();
+                    parameter.ParameterName = "@ProcedureName";
+                    parameter.DbType = DbType.String;
+                    parameter.Value = procedureName;
+                    command.Parameters.Add(parameter);
+
+                    object value = command.ExecuteScalar();
+                    return (value == null || value is DBNull) ? string.Empty : (string)value;
+                }
+            }
+        }
+
+        private void QueueNameChanged(string name)
+        {
+            RaiseValid();
+        }
+
+        private void RaiseValid()
+        {
+            if (Valid != null)
+            {
+                Valid(!string.IsNullOrEmpty(QueueName));
+            }
+        }
+    }
+}

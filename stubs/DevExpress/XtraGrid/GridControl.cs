@@ -1,0 +1,137 @@
+// Stand-in for DevExpress.XtraGrid: the grid control, which shows its MainView (rows of DataSource) in a DataGridView.
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Windows.Forms;
+using DevExpress.LookAndFeel;
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraGrid.Views.Base;
+
+namespace DevExpress.XtraGrid
+{
+	/// <summary>The views a grid control owns.</summary>
+	public class ViewRepositoryCollection : CollectionBase
+	{
+		public BaseView this[int index] { get { return (BaseView)List[index]; } }
+		public int Add(BaseView view) { return List.Contains(view) ? List.IndexOf(view) : List.Add(view); }
+		public void AddRange(BaseView[] views) { foreach (var v in views) Add(v); }
+		public void Remove(BaseView view) { List.Remove(view); }
+		public bool Contains(BaseView view) { return List.Contains(view); }
+	}
+
+	/// <summary>A grid: shows the rows of DataSource through its MainView.</summary>
+	public class GridControl : Control, ISupportInitialize
+	{
+		public const int InvalidRowHandle = int.MinValue;
+		public const int NewItemRowHandle = int.MinValue + 1;
+		public const int AutoFilterRowHandle = int.MinValue + 2;
+		readonly DataGridView grid;
+		BaseView mainView;
+		object dataSource;
+		string dataMember = "";
+		int initLock;
+		UserLookAndFeel lookAndFeel;
+		ToolTipController toolTipController;
+		public GridControl()
+		{
+			grid = new DataGridView
+			{
+				Dock = DockStyle.Fill,
+				AllowUserToAddRows = false,
+				AllowUserToDeleteRows = false,
+				RowHeadersWidth = 24,
+				BackgroundColor = System.Drawing.SystemColors.Window,
+				BorderStyle = BorderStyle.None,
+				AutoGenerateColumns = false,
+				EditMode = DataGridViewEditMode.EditOnKeystrokeOrF2,
+			};
+			grid.KeyDown += (s, e) => { ProcessGridKey?.Invoke(this, e); if (!e.Handled) OnKeyDown(e); };
+			grid.MouseDown += (s, e) => OnMouseDown(e);
+			grid.MouseUp += (s, e) => OnMouseUp(e);
+			grid.MouseMove += (s, e) => OnMouseMove(e);
+			grid.Click += (s, e) => OnClick(e);
+			grid.DoubleClick += (s, e) => OnDoubleClick(e);
+			grid.PreviewKeyDown += (s, e) => OnPreviewKeyDown(e);
+			Controls.Add(grid);
+			Size = new System.Drawing.Size(400, 200);
+		}
+		public GridControl(BaseView mainView) : this() { MainView = mainView; }
+		public event EventHandler DataSourceChanged;
+		public event ViewOperationEventHandler DefaultViewChanged;
+		public event KeyEventHandler ProcessGridKey;
+		/// <summary>The DataGridView that shows the rows.</summary>
+		protected internal DataGridView InnerGrid { get { return grid; } }
+		public ViewRepositoryCollection ViewCollection { get; } = new ViewRepositoryCollection();
+		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
+		public PersistentRepository ExternalRepository { get; set; }
+		public bool UseEmbeddedNavigator { get; set; }
+		public bool ShowOnlyPredefinedDetails { get; set; }
+		public UserLookAndFeel LookAndFeel { get { return lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this)); } }
+		public ToolTipController ToolTipController { get { return toolTipController; } set { toolTipController = value; value?.Attach(grid); } }
+		/// <summary>The view shown.</summary>
+		public BaseView MainView
+		{
+			get { return mainView; }
+			set
+			{
+				if (mainView == value) return;
+				var old = mainView;
+				if (old != null) old.Detach(grid);
+				mainView = value;
+				if (value != null)
+				{
+					ViewCollection.Add(value);
+					if (value.GridControl != this) value.GridControl = this;
+					value.Attach(grid);
+				}
+				DefaultViewChanged?.Invoke(this, new ViewOperationEventArgs(value));
+			}
+		}
+		public BaseView DefaultView { get { return mainView; } }
+		public BaseView FocusedView { get { return mainView; } set { } }
+		public object DataSource
+		{
+			get { return dataSource; }
+			set
+			{
+				if (ReferenceEquals(dataSource, value)) return;
+				dataSource = value;
+				Bind();
+			}
+		}
+		public string DataMember { get { return dataMember; } set { dataMember = value ?? ""; Bind(); } }
+		void Bind()
+		{
+			if (initLock > 0) return;
+			mainView?.HideEditor();
+			try { grid.DataSource = null; grid.DataMember = dataMember; grid.DataSource = dataSource; }
+			catch (ArgumentException) { grid.DataSource = null; }
+			mainView?.OnDataSourceChanged();
+			DataSourceChanged?.Invoke(this, EventArgs.Empty);
+		}
+		/// <summary>Re-reads the rows of DataSource.</summary>
+		public void RefreshDataSource()
+		{
+			if (dataSource != null && BindingContext != null)
+			{
+				try { (BindingContext[dataSource, dataMember] as CurrencyManager)?.Refresh(); } catch (ArgumentException) { }
+			}
+			mainView?.RefreshData();
+			grid.Invalidate();
+		}
+		public void ForceInitialize() { if (initLock > 0) { initLock = 0; Bind(); } }
+		public void BeginInit() { initLock++; }
+		public void EndInit() { if (initLock > 0 && --initLock == 0) { Bind(); mainView?.LayoutChanged(); } }
+		public void BeginUpdate() { grid.SuspendLayout(); }
+		public void EndUpdate() { grid.ResumeLayout(); grid.Invalidate(); }
+		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); grid.Focus(); }
+	}
+
+	public class ViewOperationEventArgs : EventArgs
+	{
+		public ViewOperationEventArgs(BaseView view) { View = view; }
+		public BaseView View { get; }
+	}
+	public delegate void ViewOperationEventHandler(object sender, ViewOperationEventArgs e);
+}

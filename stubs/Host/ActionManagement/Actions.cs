@@ -1,0 +1,365 @@
+// Stand-in for the host IDE's action management: named actions, the class and method that run them, and where they were invoked.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DevExpress.XtraBars;
+using Quest.Toad.Db;
+using Quest.Toad.Trl;
+
+namespace Quest.Toad.ActionManagement
+{
+	/// <summary>The class (and static method, if any) that runs an action.</summary>
+	public class ActionInvoker
+	{
+		private readonly Type _actionType;
+		private readonly string _methodName;
+
+		public ActionInvoker(Type actionType, string methodName)
+		{
+			_actionType = actionType;
+			_methodName = methodName;
+		}
+
+		/// <summary>The class that runs the action: an editor form, an action handler, or a class with a static handler method.</summary>
+		public Type ActionType
+		{
+			get { return _actionType; }
+		}
+
+		/// <summary>The static handler method of ActionType; null when ActionType is an action handler.</summary>
+		public string MethodName
+		{
+			get { return _methodName; }
+		}
+
+		public bool Invoke(ActionEntry entry, ITrl trl)
+		{
+			return Invoke(entry, trl == null ? new ITrl[0] : new ITrl[] { trl });
+		}
+
+		/// <summary>Runs the action on the given Trls.</summary>
+		public bool Invoke(ActionEntry entry, ITrl[] trls)
+		{
+			if (_actionType == null)
+			{
+				return false;
+			}
+			trls = trls ?? new ITrl[0];
+
+			if (string.IsNullOrEmpty(_methodName) && typeof(BaseObjectModelActionHandler).IsAssignableFrom(_actionType))
+			{
+				BaseObjectModelActionHandler handler = (BaseObjectModelActionHandler)Activator.CreateInstance(_actionType);
+				handler.Entry = entry;
+				ITrl trl = trls.Length > 0 ? trls[0] : null;
+				handler.Trl = trl;
+				if (trl != null)
+				{
+					handler.SetObjectModelConnection(trl.Connection);
+				}
+				return handler.Run(trl);
+			}
+
+			if (string.IsNullOrEmpty(_methodName))
+			{
+				return false;
+			}
+			foreach (MethodInfo method in _actionType.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy))
+			{
+				if (method.Name != _methodName)
+				{
+					continue;
+				}
+				ParameterInfo[] parameters = method.GetParameters();
+				if (parameters.Length == 2 && parameters[1].ParameterType == typeof(ITrl[]))
+				{
+					object result = method.Invoke(null, new object[] { entry, trls });
+					return !(result is bool) || (bool)result;
+				}
+				if (parameters.Length == 2 && parameters[1].ParameterType == typeof(ITrl))
+				{
+					object result = method.Invoke(null, new object[] { entry, trls.Length > 0 ? trls[0] : null });
+					return !(result is bool) || (bool)result;
+				}
+			}
+			return false;
+		}
+	}
+
+	/// <summary>A named action of the host: its name, what runs it, and its image.</summary>
+	public class ActionEntry
+	{
+		private readonly string _actionID;
+		private readonly ActionInvoker _invoker;
+		private readonly Guid _guid;
+		private UIInvocationPoint _invocationPoint;
+
+		public ActionEntry(string actionID, ActionInvoker invoker)
+			: this(actionID, invoker, Guid.NewGuid())
+		{
+		}
+
+		public ActionEntry(string actionID, ActionInvoker invoker, Guid guid)
+		{
+			_actionID = actionID;
+			_invoker = invoker;
+			_guid = guid;
+			ImageIndex = -1;
+		}
+
+		/// <summary>The action's name, e.g. "SqlServer.CreateStoredProc".</summary>
+		public string ActionID
+		{
+			get { return _actionID; }
+		}
+
+		public string Name
+		{
+			get { return _actionID; }
+		}
+
+		public Guid Guid
+		{
+			get { return _guid; }
+		}
+
+		public ActionInvoker Invoker
+		{
+			get { return _invoker; }
+		}
+
+		/// <summary>The full name of the class that runs the action.</summary>
+		public string InvocationClassName
+		{
+			get { return _invoker != null && _invoker.ActionType != null ? _invoker.ActionType.FullName : string.Empty; }
+		}
+
+		public int ImageIndex { get; set; }
+
+		public System.Drawing.Image Glyph { get; set; }
+
+		public string Caption { get; set; }
+
+		/// <summary>Where the action was last invoked from.</summary>
+		public virtual UIInvocationPoint UIInvocationPoint
+		{
+			get { return _invocationPoint; }
+			set { _invocationPoint = value; }
+		}
+
+		public InvocationPoint InvocationPoint
+		{
+			get { return _invocationPoint; }
+		}
+
+		public override string ToString()
+		{
+			return _actionID;
+		}
+	}
+
+	/// <summary>Where an action is invoked: the action and the UI element it came from.</summary>
+	public class InvocationPoint
+	{
+		private readonly ActionEntry _action;
+
+		public InvocationPoint(ActionEntry action)
+		{
+			_action = action;
+		}
+
+		public ActionEntry Action
+		{
+			get { return _action; }
+		}
+	}
+
+	/// <summary>An invocation from a UI element, with the Trls and connection of its context.</summary>
+	public class UIInvocationPoint : InvocationPoint
+	{
+		private readonly Func<ITrl[]> _dataTrls;
+		private readonly Func<IConnection> _connection;
+
+		public UIInvocationPoint(ActionEntry action, Func<ITrl[]> dataTrls, Func<IConnection> connection)
+			: base(action)
+		{
+			_dataTrls = dataTrls;
+			_connection = connection;
+		}
+
+		/// <summary>The Trls the action works on (the selected objects of the invoking view).</summary>
+		public ITrl[] GetDataTrls()
+		{
+			ITrl[] trls = _dataTrls == null ? null : _dataTrls();
+			return trls ?? new ITrl[0];
+		}
+
+		public ITrl[] GetDataTrls(BarItem item)
+		{
+			return GetDataTrls();
+		}
+
+		public IConnection GetConnection()
+		{
+			if (_connection != null)
+			{
+				return _connection();
+			}
+			ITrl[] trls = GetDataTrls();
+			return trls.Length > 0 && trls[0] != null ? trls[0].Connection : null;
+		}
+	}
+
+	/// <summary>An action bound to a bar item (menu or toolbar button) of a view.</summary>
+	public class UIActionEntry : ActionEntry
+	{
+		private static readonly Dictionary<BarItem, UIActionEntry> s_items = new Dictionary<BarItem, UIActionEntry>();
+		private readonly object _instance;
+
+		public UIActionEntry(ActionEntry action, object instance, Func<ITrl[]> dataTrls, Func<IConnection> connection)
+			: base(action.ActionID, action.Invoker, action.Guid)
+		{
+			_instance = instance;
+			ImageIndex = action.ImageIndex;
+			Glyph = action.Glyph;
+			Caption = action.Caption;
+			UIInvocationPoint = new UIInvocationPoint(this, dataTrls, connection);
+		}
+
+		/// <summary>The view (or object) the bar item belongs to.</summary>
+		public object Instance
+		{
+			get { return _instance; }
+		}
+
+		/// <summary>Binds the action to a bar item: clicking the item runs the action.</summary>
+		public void Bind(BarItem item)
+		{
+			if (item == null) return;
+			lock (s_items)
+			{
+				s_items[item] = this;
+			}
+			item.ItemClick += delegate(object sender, ItemClickEventArgs e) { Invoke(sender, e); };
+		}
+
+		/// <summary>The action bound to a bar item, or null.</summary>
+		public static UIActionEntry GetUIActionEntry(BarItem item)
+		{
+			if (item == null) return null;
+			UIActionEntry entry;
+			lock (s_items)
+			{
+				return s_items.TryGetValue(item, out entry) ? entry : null;
+			}
+		}
+
+		/// <summary>The first Trl the action works on, or null.</summary>
+		public static ITrl GetContextTrl(ActionEntry entry)
+		{
+			if (entry == null || entry.UIInvocationPoint == null) return null;
+			ITrl[] trls = entry.UIInvocationPoint.GetDataTrls();
+			return trls.Length > 0 ? trls[0] : null;
+		}
+
+		/// <summary>Runs the action on the Trls of its context.</summary>
+		public bool Invoke(object sender, ItemClickEventArgs e)
+		{
+			return Invoker != null && Invoker.Invoke(this, UIInvocationPoint.GetDataTrls());
+		}
+	}
+
+	/// <summary>The registry of the actions the host and plug-ins define, by name.</summary>
+	public static class ActionManager
+	{
+		private static readonly Dictionary<string, ActionEntry> s_actions = new Dictionary<string, ActionEntry>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>Adds (or replaces) an action definition.</summary>
+		public static void Register(ActionEntry entry)
+		{
+			if (entry == null) throw new ArgumentNullException("entry");
+			lock (s_actions)
+			{
+				s_actions[entry.ActionID] = entry;
+			}
+		}
+
+		/// <summary>The action of that name, or null when none is defined.</summary>
+		public static ActionEntry GetActionByName(string name)
+		{
+			if (name == null) return null;
+			ActionEntry entry;
+			lock (s_actions)
+			{
+				return s_actions.TryGetValue(name, out entry) ? entry : null;
+			}
+		}
+	}
+
+	/// <summary>Base of the action handlers that work on the object model: an action with a prompt and result messages.</summary>
+	public abstract class BaseObjectModelActionHandler
+	{
+		private ITrl _trl;
+		private ActionEntry _entry;
+
+		/// <summary>The Trl the action was invoked on.</summary>
+		public ITrl Trl
+		{
+			get { return _trl; }
+			set { _trl = value; }
+		}
+
+		/// <summary>The action being run.</summary>
+		public ActionEntry Entry
+		{
+			get { return _entry; }
+			set { _entry = value; }
+		}
+
+		/// <summary>The Trl class the handler works on.</summary>
+		protected virtual Type TrlType
+		{
+			get { return typeof(ITrl); }
+		}
+
+		protected virtual string PromptMessage
+		{
+			get { return string.Empty; }
+		}
+
+		protected virtual string SuccessMessage
+		{
+			get { return string.Empty; }
+		}
+
+		protected virtual string ErrorMessage
+		{
+			get { return string.Empty; }
+		}
+
+		/// <summary>Asks the user to confirm the action on the Trl; true when there is no prompt.</summary>
+		protected virtual bool ShowConfirmation(ITrl trl)
+		{
+			string prompt = PromptMessage;
+			if (string.IsNullOrEmpty(prompt))
+			{
+				return true;
+			}
+			return Quest.Toad.Gui.Confirmations.ConfirmationForm.Show(Quest.Toad.Gui.Confirmations.ConfirmationButtons.YesNo, System.Drawing.SystemIcons.Question, System.Windows.Forms.Application.ProductName, prompt) == System.Windows.Forms.DialogResult.Yes;
+		}
+
+		public virtual void SetObjectModelConnection(IConnection connection)
+		{
+		}
+
+		public abstract bool Run();
+
+		public virtual bool Run(ITrl contextTrl)
+		{
+			if (contextTrl != null)
+			{
+				_trl = contextTrl;
+			}
+			return Run();
+		}
+	}
+}

@@ -1,0 +1,273 @@
+// Stand-in for the host IDE's component providers: help topics, the global image list and tool tips.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.Utils;
+
+namespace Quest.Toad.Controls
+{
+	/// <summary>Gives each control a help file and topic; F1 on the control opens that topic.</summary>
+	[ProvideProperty("HelpFile", typeof(Control))]
+	[ProvideProperty("HelpTopic", typeof(Control))]
+	[ProvideProperty("HelpString", typeof(Control))]
+	public class HelpTopicProvider : Component, IExtenderProvider
+	{
+		private readonly Dictionary<Control, string> _files = new Dictionary<Control, string>();
+		private readonly Dictionary<Control, string> _topics = new Dictionary<Control, string>();
+		private readonly Dictionary<Control, string> _strings = new Dictionary<Control, string>();
+		private readonly HashSet<Control> _hooked = new HashSet<Control>();
+
+		public HelpTopicProvider()
+		{
+		}
+
+		public HelpTopicProvider(IContainer container)
+		{
+			if (container != null)
+			{
+				container.Add(this);
+			}
+		}
+
+		public bool CanExtend(object extendee)
+		{
+			return extendee is Control;
+		}
+
+		public string GetHelpFile(Control control)
+		{
+			string value;
+			return control != null && _files.TryGetValue(control, out value) ? value : null;
+		}
+
+		public void SetHelpFile(Control control, string value)
+		{
+			if (control == null) return;
+			_files[control] = value;
+			Hook(control);
+		}
+
+		public string GetHelpTopic(Control control)
+		{
+			string value;
+			return control != null && _topics.TryGetValue(control, out value) ? value : null;
+		}
+
+		public void SetHelpTopic(Control control, string value)
+		{
+			if (control == null) return;
+			_topics[control] = value;
+			Hook(control);
+		}
+
+		public string GetHelpString(Control control)
+		{
+			string value;
+			return control != null && _strings.TryGetValue(control, out value) ? value : null;
+		}
+
+		public void SetHelpString(Control control, string value)
+		{
+			if (control == null) return;
+			_strings[control] = value;
+			Hook(control);
+		}
+
+		private void Hook(Control control)
+		{
+			if (_hooked.Add(control))
+			{
+				control.HelpRequested += OnHelpRequested;
+			}
+		}
+
+		private void OnHelpRequested(object sender, HelpEventArgs hlpevent)
+		{
+			// The nearest control (itself or a parent) with a help file and topic answers.
+			for (Control control = sender as Control; control != null; control = control.Parent)
+			{
+				string file = GetHelpFile(control);
+				string topic = GetHelpTopic(control);
+				string text = GetHelpString(control);
+				if (!string.IsNullOrEmpty(file))
+				{
+					if (string.IsNullOrEmpty(topic))
+						Help.ShowHelp(control, file);
+					else
+						Help.ShowHelp(control, file, HelpNavigator.Topic, topic);
+					hlpevent.Handled = true;
+					return;
+				}
+				if (!string.IsNullOrEmpty(text))
+				{
+					Help.ShowPopup(control, text, hlpevent.MousePos);
+					hlpevent.Handled = true;
+					return;
+				}
+			}
+		}
+	}
+
+	/// <summary>The host's shared image list, and the component that assigns its images to controls by name.</summary>
+	public class GlobalImageListManager : Component
+	{
+		private static ImageList s_imageList;
+		private readonly Dictionary<object, string[]> _images = new Dictionary<object, string[]>();
+		private int _layoutSuspended;
+
+		public GlobalImageListManager()
+		{
+		}
+
+		public GlobalImageListManager(IContainer container)
+		{
+			if (container != null)
+			{
+				container.Add(this);
+			}
+		}
+
+		/// <summary>The application-wide small image list (16x16) every Trl image index refers to.</summary>
+		public static ImageList ImageList
+		{
+			get
+			{
+				if (s_imageList == null)
+				{
+					s_imageList = new ImageList();
+					s_imageList.ColorDepth = ColorDepth.Depth32Bit;
+					s_imageList.ImageSize = new Size(16, 16);
+				}
+				return s_imageList;
+			}
+		}
+
+		/// <summary>The names of the global images the component shows.</summary>
+		public void SetGlobalImages(object component, string[] imageNames)
+		{
+			if (component == null) return;
+			_images[component] = imageNames;
+			if (_layoutSuspended == 0)
+			{
+				Apply(component, imageNames);
+			}
+		}
+
+		public string[] GetGlobalImages(object component)
+		{
+			string[] names;
+			return component != null && _images.TryGetValue(component, out names) ? names : null;
+		}
+
+		public void SetGlobalImageList(object component, StringCollection imageNames)
+		{
+			string[] names = null;
+			if (imageNames != null)
+			{
+				names = new string[imageNames.Count];
+				imageNames.CopyTo(names, 0);
+			}
+			SetGlobalImages(component, names);
+		}
+
+		public void SuspendLayout()
+		{
+			_layoutSuspended++;
+		}
+
+		public void ResumeLayout()
+		{
+			if (_layoutSuspended > 0 && --_layoutSuspended == 0)
+			{
+				foreach (KeyValuePair<object, string[]> pair in _images)
+				{
+					Apply(pair.Key, pair.Value);
+				}
+			}
+		}
+
+		private static void Apply(object component, string[] imageNames)
+		{
+			if (imageNames == null || imageNames.Length == 0) return;
+			int index = ImageList.Images.IndexOfKey(imageNames[0]);
+			if (index < 0) return;
+			ButtonBase button = component as ButtonBase;
+			if (button != null)
+			{
+				button.ImageList = ImageList;
+				button.ImageIndex = index;
+				return;
+			}
+			Label label = component as Label;
+			if (label != null)
+			{
+				label.ImageList = ImageList;
+				label.ImageIndex = index;
+			}
+		}
+	}
+
+	/// <summary>The host's tool-tip component: plain and rich tool tips on controls.</summary>
+	public class ToadToolTipController : ToolTipController
+	{
+		private readonly DefaultToolTipControllerHolder _default;
+		private int _autoPopDelay = 5000;
+
+		public ToadToolTipController()
+		{
+			_default = new DefaultToolTipControllerHolder(this);
+		}
+
+		public ToadToolTipController(IContainer container)
+			: base(container)
+		{
+			_default = new DefaultToolTipControllerHolder(this);
+		}
+
+		public ToolTipType ToolTipType { get; set; }
+
+		public int AutoPopDelay
+		{
+			get { return _autoPopDelay; }
+			set { _autoPopDelay = value; }
+		}
+
+		/// <summary>The settings the controller was set up with.</summary>
+		public DefaultToolTipControllerHolder DefaultToolTipController
+		{
+			get { return _default; }
+		}
+
+		/// <summary>Sets the rich tool tip of a control; null clears it.</summary>
+		public void SetSuperTip(Control control, object superTip)
+		{
+			if (control == null) return;
+			SetToolTip(control, superTip == null ? null : superTip.ToString());
+		}
+
+		/// <summary>Holds the controller the designer configures (the default one and its set-up copy).</summary>
+		public class DefaultToolTipControllerHolder
+		{
+			private readonly ToolTipController _controller;
+
+			internal DefaultToolTipControllerHolder(ToolTipController controller)
+			{
+				_controller = controller;
+			}
+
+			public ToolTipController DefaultController
+			{
+				get { return _controller; }
+			}
+
+			public ToolTipController SetupTip
+			{
+				get { return _controller; }
+			}
+		}
+	}
+}

@@ -1,0 +1,788 @@
+// Stand-in for the host's database connection base, which plug-ins derive their connections from.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using Quest.FastData;
+using Quest.Toad.Trl;
+using Quest.Toad.ObjectSearch;
+using Quest.Toad.Common.Debugger;
+
+namespace Quest.Toad.Db
+{
+	/// <summary>
+	/// A connection to one server. The plug-in's subclass creates, opens and closes the
+	/// IDbConnections (CreateConnection, OpenConnection, CloseConnection) and finishes the
+	/// connect in DoAfterConnect; this base hands them out, runs commands and queries on them
+	/// with parameters, and reads results into FastTables.
+	/// </summary>
+	public abstract partial class Connection : RowReaderBase, IConnection, IFastConversion
+	{
+		/// <summary>Keys of ConnectOptions.ExtraParameters the host reads.</summary>
+		public const string IsCMSConnectionsInitialized = "IsCMSConnectionsInitialized";
+		public const string NodeDescription = "NodeDescription";
+
+		private static readonly Regex MacroRegex = new Regex(@"\{\{(\w+)\(([^)]*)\)\}\}", RegexOptions.Compiled);
+
+		private readonly object sync = new object();
+		private readonly Dictionary<IDbConnection, object> syncObjects = new Dictionary<IDbConnection, object>();
+		private readonly Dictionary<IDbConnection, object> transactions = new Dictionary<IDbConnection, object>();
+		private readonly HashSet<IDbConnection> suppressedRestart = new HashSet<IDbConnection>();
+		private readonly List<string> startupScripts = new List<string>();
+		private IDbConnection main;
+		private TrlScheme scheme;
+		private string lastSchema;
+
+		protected Connection() { }
+
+		protected Connection(ConnectionProvider provider)
+		{
+			Provider = provider;
+		}
+
+		public ConnectionProvider Provider { get; protected set; }
+		public int ID { get; set; }
+		public virtual string Name { get { return ToString(); } }
+		public virtual string Description { get { return Name; } }
+		public virtual string Hint { get { return Description; } }
+		public virtual string Type { get { return Provider != null ? Provider.Type : GetType().Name; } }
+		public virtual int ImageIndex { get { return -1; } }
+		public bool Connected { get { return main != null && main.State == ConnectionState.Open; } }
+		public string LastSchema { get { return lastSchema ?? DefaultSchema; } }
+		public virtual string DefaultSchema { get { return null; } }
+		public virtual bool SpecifiedDefault { get { return false; } }
+		public virtual string ParameterMarker { get { return ":"; } }
+		public virtual string StatementTerminator { get { return ";"; } }
+		public virtual string BatchTerminator { get; set; }
+		public virtual bool BatchSupported { get { return false; } }
+		public virtual bool BatchDebugSupported { get { return false; } }
+		public virtual bool CanChangePassword { get { return false; } }
+		public virtual bool ChangePassword() { return false; }
+		public virtual ConnectionCapabilities Capabilities { get { return new ConnectionCapabilities(); } }
+		public virtual Quest.Toad.Parser.IParser Parser { get { return null; } }
+		public virtual bool AutoCommit { get; set; } = true;
+		public IList<string> StartupScripts { get { return startupScripts; } }
+
+		/// <summary>The scheme the provider hands the host; the plug-in's provider sets it.</summary>
+		public virtual TrlScheme Scheme { get { return scheme; } set { scheme = value; } }
+
+		public virtual ITrl TypeTrl { get { return null; } }
+		public virtual ITrl SchemaTrl { get { return null; } }
+		public string TypeTrlPath { get { ITrl t = TypeTrl; return t == null ? TypeTrlPathParser.Trl : t.Location; } }
+
+		public DatabaseVersion Version
+		{
+			get { return DatabaseVersion() ?? new DatabaseVersion(0, 0); }
+		}
+
+		/// <summary>A parser positioned at the connection's type list, for building locations.</summary>
+		public TrlParser GetParser() { return new TrlParser(TypeTrlPath); }
+
+		/// <summary>A parser for the connection's base location.</summary>
+		protected TrlParser TypeTrlPathParser
+		{
+			get
+			{
+				TrlParser p = new TrlParser();
+				p.BaseTrl = Type + "://" + TrlParser.Encode(Name) + "/";
+				return p;
+			}
+		}
+
+		/// <summary>The connect string the connection opens with.</summary>
+		public string ConnectString { get; set; }
+
+		/// <summary>Actual execution plans collected from results.</summary>
+		public List<Quest.Toad.ExplainPlan.ActualPlanData> PlanDataList { get; } = new List<Quest.Toad.ExplainPlan.ActualPlanData>();
+
+		protected virtual DatabaseVersion DatabaseVersion() { return null; }
+
+		protected bool DefaultReadOnly() { return false; }
+
+		public void AddStartupScript(string script)
+		{
+			if (!string.IsNullOrEmpty(script)) startupScripts.Add(script);
+		}
+
+		#region opening and closing
+
+		protected abstract IDbConnection CreateConnection();
+
+		protected virtual void OpenConnection(IDbConnection connection)
+		{
+			connection.Open();
+		}
+
+		protected virtual void CloseConnection(IDbConnection connection, EnumDbConnectionCloseBehaviour enumDbConnectionCloseBehaviour = EnumDbConnectionCloseBehaviour.None)
+		{
+			lock (sync)
+			{
+				transactions.Remove(connection);
+				syncObjects.Remove(connection);
+			}
+			if (connection.State != ConnectionState.Closed) connection.Close();
+			connection.Dispose();
+		}
+
+		protected virtual void DoAfterConnect() { }
+
+		protected virtual void SetupForegroundConnection(IDbConnection connection) { }
+
+		protected virtual void EnsureOpenConnection(IDbConnection connection, bool transaction)
+		{
+			if (connection.State != ConnectionState.Open)
+			{
+				OpenConnection(connection);
+				RunStartupScripts(connection);
+			}
+			if (transaction && !AutoCommitEnabled(connection))
+			{
+				lock (sync)
+					if (!transactions.ContainsKey(connection))
+						transactions[connection] = BeginTransaction(connection);
+			}
+		}
+
+		private void RunStartupScripts(IDbConnection connection)
+		{
+			foreach (string script in startupScripts)
+			{
+				using (IDbCommand cmd = connection.CreateCommand())
+				{
+					cmd.CommandText = script;
+					cmd.ExecuteNonQuery();
+				}
+			}
+		}
+
+		/// <summary>Opens the main connection and lets the plug-in finish the connect.</summary>
+		public virtual void Connect()
+		{
+			lock (sync)
+			{
+				if (main == null) main = CreateConnection();
+			}
+			EnsureOpenConnection(main, false);
+			SetupForegroundConnection(main);
+			DoAfterConnect();
+			AfterConnect?.Invoke(this, EventArgs.Empty);
+		}
+
+		public event EventHandler AfterConnect;
+		public event EventHandler Closed;
+
+		public void Close()
+		{
+			IDbConnection c;
+			lock (sync) { c = main; main = null; }
+			if (c != null) CloseConnection(c);
+			Closed?.Invoke(this, EventArgs.Empty);
+		}
+
+		public virtual void ForceClose()
+		{
+			IDbConnection c;
+			lock (sync) { c = main; main = null; }
+			if (c != null) CloseConnection(c, EnumDbConnectionCloseBehaviour.Force);
+			Closed?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>The main connection, opened on first use.</summary>
+		public IDbConnection Db()
+		{
+			lock (sync)
+			{
+				if (main == null) main = CreateConnection();
+			}
+			EnsureOpenConnection(main, true);
+			return main;
+		}
+
+		/// <summary>
+		/// Readers and commands of the main kinds share the main connection; thread-safe,
+		/// background, debug and non-plug-in work gets a connection of its own, closed on Release.
+		/// </summary>
+		public IDbConnection Db(ConnectionType type)
+		{
+			switch (type)
+			{
+				case ConnectionType.ThreadSafe:
+				case ConnectionType.Background:
+				case ConnectionType.Debug:
+				case ConnectionType.NonPlugin:
+				case ConnectionType.NewPrimary:
+				case ConnectionType.ConcurrentReaderSetup:
+					IDbConnection c = CreateConnection();
+					EnsureOpenConnection(c, false);
+					return c;
+				default:
+					return Db();
+			}
+		}
+
+		public IDbConnection DbWithoutTransaction()
+		{
+			lock (sync)
+			{
+				if (main == null) main = CreateConnection();
+			}
+			EnsureOpenConnection(main, false);
+			return main;
+		}
+
+		public void Release(IDbConnection connection)
+		{
+			if (connection == null || connection == main) return;
+			CloseConnection(connection);
+		}
+
+		public void ReleaseConnectionAsync(IDbConnection connection)
+		{
+			System.Threading.ThreadPool.QueueUserWorkItem(_ => Release(connection));
+		}
+
+		public void SuppressRestartOnConnectionLost(IDbConnection connection) { lock (sync) suppressedRestart.Add(connection); }
+		public void UnsuppressRestartOnConnectionLost(IDbConnection connection) { lock (sync) suppressedRestart.Remove(connection); }
+
+		/// <summary>The object to lock while a connection is used from several threads.</summary>
+		protected object SyncObject(IDbConnection connection)
+		{
+			lock (sync)
+			{
+				object o;
+				if (!syncObjects.TryGetValue(connection, out o)) syncObjects[connection] = o = new object();
+				return o;
+			}
+		}
+
+		public virtual string ConnectionIdentifier(IDbConnection dbConnection) { return null; }
+
+		public virtual void ChangeSchema(IDbConnection conn, string database)
+		{
+			if (string.IsNullOrEmpty(database)) return;
+			conn.ChangeDatabase(database);
+			lastSchema = database;
+		}
+
+		public virtual string CurrentSchema(IDbConnection connection) { return connection.Database; }
+
+		#endregion
+
+		#region transactions
+
+		protected virtual object BeginTransaction(IDbConnection connection) { return connection.BeginTransaction(); }
+
+		protected virtual void CommitTransaction(IDbConnection connection, object transaction, bool explicitOrigin)
+		{
+			IDbTransaction t = transaction as IDbTransaction;
+			if (t != null) t.Commit();
+		}
+
+		protected virtual void RollbackTransaction(IDbConnection connection, object transaction, bool explicitOrigin)
+		{
+			IDbTransaction t = transaction as IDbTransaction;
+			if (t != null) t.Rollback();
+		}
+
+		public virtual bool HasExistingTransaction(IDbConnection connection)
+		{
+			lock (sync) return transactions.ContainsKey(connection);
+		}
+
+		public bool AutoCommitEnabled(IDbConnection connection) { return AutoCommit; }
+
+		public void CommitConnection(IDbConnection connection)
+		{
+			object t;
+			lock (sync) { transactions.TryGetValue(connection, out t); transactions.Remove(connection); }
+			CommitTransaction(connection, t, true);
+		}
+
+		public void RollbackConnection(IDbConnection connection)
+		{
+			object t;
+			lock (sync) { transactions.TryGetValue(connection, out t); transactions.Remove(connection); }
+			RollbackTransaction(connection, t, true);
+		}
+
+		private IDbTransaction CurrentTransaction(IDbConnection connection)
+		{
+			object t;
+			lock (sync) transactions.TryGetValue(connection, out t);
+			return t as IDbTransaction;
+		}
+
+		#endregion
+
+		#region error handling
+
+		public virtual void EnableAdvancedErrorHandling(IDbConnection connection) { }
+		public virtual void DisableAdvancedErrorHandling(IDbConnection connection) { }
+		public virtual List<Exception> GetQueuedExceptions(IDbConnection connection, CommandResult result) { return new List<Exception>(); }
+
+		public virtual string EnhanceDbErrorMessage(Exception exception, out string link)
+		{
+			link = null;
+			return exception == null ? null : exception.Message;
+		}
+
+		#endregion
+
+		#region commands and parameters
+
+		public IDbCommand CreateCommand() { return CreateCommand(Db(), null); }
+		public IDbCommand CreateCommand(string sql) { return CreateCommand(Db(), sql); }
+
+		public IDbCommand CreateCommand(IDbConnection connection, string sql)
+		{
+			IDbCommand cmd = connection.CreateCommand();
+			cmd.Transaction = CurrentTransaction(connection);
+			if (sql != null) cmd.CommandText = sql;
+			return cmd;
+		}
+
+		public virtual IDataParameter CreateParameter(string datatype, string other)
+		{
+			using (IDbCommand cmd = CreateCommand())
+			{
+				IDataParameter p = cmd.CreateParameter();
+				AssignParameterType(p, datatype, other);
+				return p;
+			}
+		}
+
+		public virtual IDataParameter CreateParameterEx(ITrl trl, DataRow row) { return CreateParameter(null, null); }
+		public virtual void AssignParameterType(IDataParameter par, string datatype, string other) { }
+		public virtual void AssignParameterValue(IDataParameter param, object val) { param.Value = val ?? DBNull.Value; }
+		public virtual string[] GetDataTypeNames() { return new string[0]; }
+		public virtual string GetDataTypeName(IDataParameter parameter) { return parameter.DbType.ToString(); }
+		public virtual string GetOtherInformation(IDataParameter parameter) { return string.Empty; }
+		public virtual int GetRowCount(IDbCommand command, int rowscount) { return rowscount; }
+
+		/// <summary>
+		/// Fills a command from the host's SQL dialect: {{Quote(x)}} and {{Unquote(x)}} are
+		/// replaced with the argument's text, and each named marker (:Name, or ? for the next
+		/// argument) becomes a parameter. Plain arguments go to the markers in the order the
+		/// markers first appear; IDataParameter arguments are added as they are.
+		/// </summary>
+		protected internal void PrepareCommand(IDbCommand cmd, string sql, object[] args)
+		{
+			List<object> values = new List<object>();
+			if (args != null)
+			{
+				foreach (object a in args)
+				{
+					IDataParameter p = a as IDataParameter;
+					if (p != null) cmd.Parameters.Add(p);
+					else values.Add(a);
+				}
+			}
+
+			Dictionary<string, object> byName = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+			int next = 0;
+			Func<string, object> valueFor = name =>
+			{
+				object v;
+				if (name != "?" && byName.TryGetValue(name, out v)) return v;
+				v = next < values.Count ? values[next++] : null;
+				if (name != "?") byName[name] = v;
+				return v;
+			};
+
+			// Macros first; their markers take arguments in the order they appear.
+			StringBuilder text = new StringBuilder();
+			int pos = 0;
+			foreach (Match m in MacroRegex.Matches(sql ?? string.Empty))
+			{
+				text.Append(ReplaceMarkers(sql.Substring(pos, m.Index - pos), cmd, valueFor));
+				string arg = m.Groups[2].Value.Trim();
+				object v = arg == "?" || arg.StartsWith(":") ? valueFor(arg == "?" ? "?" : arg.Substring(1)) : arg;
+				string s = Convert.ToString(v, CultureInfo.InvariantCulture) ?? string.Empty;
+				switch (m.Groups[1].Value)
+				{
+					case "Quote":
+						text.Append(Scheme != null ? Scheme.Quote(this, s, true) : s);
+						break;
+					default:
+						text.Append(s);
+						break;
+				}
+				pos = m.Index + m.Length;
+			}
+			text.Append(ReplaceMarkers((sql ?? string.Empty).Substring(pos), cmd, valueFor));
+			cmd.CommandText = text.ToString();
+		}
+
+		private string ReplaceMarkers(string sql, IDbCommand cmd, Func<string, object> valueFor)
+		{
+			StringBuilder sb = new StringBuilder();
+			int i = 0;
+			int unnamed = 0;
+			while (i < sql.Length)
+			{
+				char c = sql[i];
+				if (c == '\'' || c == '"' || c == '[')
+				{
+					char close = c == '[' ? ']' : c;
+					int end = sql.IndexOf(close, i + 1);
+					while (end >= 0 && end + 1 < sql.Length && sql[end + 1] == close && close != ']') end = sql.IndexOf(close, end + 2);
+					if (end < 0) end = sql.Length - 1;
+					sb.Append(sql, i, end - i + 1);
+					i = end + 1;
+					continue;
+				}
+				if (c == '-' && i + 1 < sql.Length && sql[i + 1] == '-')
+				{
+					int end = sql.IndexOf('\n', i);
+					if (end < 0) end = sql.Length - 1;
+					sb.Append(sql, i, end - i + 1);
+					i = end + 1;
+					continue;
+				}
+				bool colon = c == ':' && i + 1 < sql.Length && (char.IsLetter(sql[i + 1]) || sql[i + 1] == '_')
+					&& (i == 0 || (sql[i - 1] != ':' && !char.IsLetterOrDigit(sql[i - 1])));
+				if (colon)
+				{
+					int j = i + 1;
+					while (j < sql.Length && (char.IsLetterOrDigit(sql[j]) || sql[j] == '_')) j++;
+					string name = sql.Substring(i + 1, j - i - 1);
+					AddParameter(cmd, name, valueFor(name));
+					sb.Append(ParameterMarker).Append(name);
+					i = j;
+					continue;
+				}
+				if (c == '?')
+				{
+					string name = "p" + (++unnamed);
+					while (ParameterExists(cmd, name)) name = "p" + (++unnamed);
+					AddParameter(cmd, name, valueFor("?"));
+					sb.Append(ParameterMarker).Append(name);
+					i++;
+					continue;
+				}
+				sb.Append(c);
+				i++;
+			}
+			return sb.ToString();
+		}
+
+		private bool ParameterExists(IDbCommand cmd, string name)
+		{
+			foreach (IDataParameter p in cmd.Parameters)
+				if (string.Equals(p.ParameterName.TrimStart('@', ':'), name, StringComparison.OrdinalIgnoreCase)) return true;
+			return false;
+		}
+
+		private void AddParameter(IDbCommand cmd, string name, object value)
+		{
+			if (ParameterExists(cmd, name)) return;
+			IDbDataParameter p = cmd.CreateParameter();
+			p.ParameterName = ParameterMarker == ":" ? name : ParameterMarker + name;
+			AssignParameterValue(p, value);
+			cmd.Parameters.Add(p);
+		}
+
+		#endregion
+
+		#region queries
+
+		public ProxyDataReader Query(string sql, params object[] args) { return Query(ConnectionType.Default, sql, args); }
+
+		public ProxyDataReader Query(ConnectionType type, string sql, params object[] args)
+		{
+			IDbConnection c = Db(type);
+			try
+			{
+				return Query(c, sql, args, () => Release(c));
+			}
+			catch
+			{
+				Release(c);
+				throw;
+			}
+		}
+
+		public ProxyDataReader Query(ConnectionType type, Sql sql, params object[] args) { return Query(type, sql.String(this), args); }
+
+		public ProxyDataReader Query(Sql sql, params object[] args) { return Query(ConnectionType.Default, sql.String(this), args); }
+
+		public ProxyDataReader Query(IDbConnection connection, string sql, params object[] args) { return Query(connection, sql, args, null); }
+
+		private ProxyDataReader Query(IDbConnection connection, string sql, object[] args, Action release)
+		{
+			EnsureOpenConnection(connection, true);
+			IDbCommand cmd = CreateCommand(connection, null);
+			PrepareCommand(cmd, sql, args);
+			return new ProxyDataReader(cmd.ExecuteReader(), cmd, release);
+		}
+
+		public int Execute(string sql, params object[] args) { return Execute(ConnectionType.Default, sql, args); }
+
+		public int Execute(ConnectionType type, string sql, params object[] args)
+		{
+			IDbConnection c = Db(type);
+			try
+			{
+				return Execute(c, sql, args);
+			}
+			finally
+			{
+				Release(c);
+			}
+		}
+
+		public int Execute(IDbConnection connection, string sql, params object[] args)
+		{
+			EnsureOpenConnection(connection, true);
+			using (IDbCommand cmd = CreateCommand(connection, null))
+			{
+				PrepareCommand(cmd, sql, args);
+				return cmd.ExecuteNonQuery();
+			}
+		}
+
+		public int ExecuteWithoutTransaction(ConnectionType type, string sql, params object[] args)
+		{
+			IDbConnection c = Db(type == ConnectionType.Default ? ConnectionType.ThreadSafe : type);
+			try
+			{
+				using (IDbCommand cmd = c.CreateCommand())
+				{
+					PrepareCommand(cmd, sql, args);
+					return cmd.ExecuteNonQuery();
+				}
+			}
+			finally
+			{
+				Release(c);
+			}
+		}
+
+		#endregion
+
+		#region adapters
+
+		/// <summary>The platform's IDbDataAdapter, made by the plug-in.</summary>
+		protected abstract IDbDataAdapter Adapter();
+
+		protected virtual object CommandBuilder(IDbDataAdapter adapter) { return null; }
+
+		public ToadDataAdapter Adapter(string sql, params object[] args) { return Adapter(ConnectionType.Default, sql, args); }
+
+		public ToadDataAdapter Adapter(ConnectionType type, string sql, params object[] args)
+		{
+			return Adapter(Db(type), sql, args);
+		}
+
+		public ToadDataAdapter Adapter(IDbConnection connection, Sql sql, params object[] args)
+		{
+			return Adapter(connection, sql.String(this), args);
+		}
+
+		public ToadDataAdapter Adapter(IDbConnection connection, string sql, params object[] args)
+		{
+			EnsureOpenConnection(connection, true);
+			IDbDataAdapter adapter = Adapter();
+			IDbCommand cmd = CreateCommand(connection, null);
+			PrepareCommand(cmd, sql, args);
+			adapter.SelectCommand = cmd;
+			return new ToadDataAdapter(this, adapter, sql);
+		}
+
+		public object CreateCommandBuilder(IDbDataAdapter adapter) { return CommandBuilder(adapter); }
+
+		protected virtual IDbCommand GetFullInsertCommand(object commandBuilder) { return null; }
+
+		public virtual IDbCommand GetInsertCommand(ToadDataAdapter toadAdapter, object commandBuilder, DataRow row, string[] fields)
+		{
+			return GetInsertCommand(toadAdapter.DbDataAdapter, commandBuilder, row, fields);
+		}
+
+		public virtual IDbCommand GetInsertCommand(IDbDataAdapter adapter, object commandBuilder, DataRow row, string[] fields)
+		{
+			return GetFullInsertCommand(commandBuilder);
+		}
+
+		public virtual IDbCommand GetDeleteCommand(DataTable changes, object commandBuilder) { return null; }
+		public virtual IDbCommand GetUpdateCommand(DataTable changes, object commandBuilder) { return null; }
+		public virtual IDbCommand GetUpdateCommand(ToadDataAdapter toadAdapter, DataTable table, object commandBuilder) { return GetUpdateCommand(table, commandBuilder); }
+
+		#endregion
+
+		#region reading results
+
+		public FastTable CreateTable(IDataReader reader, FastReadOptions options)
+		{
+			FastTable table = new FastTable();
+			ReadSchema(reader, table, options);
+			table.BeginLoadData();
+			int count = 0;
+			while ((options == null || options.MaxRows < 0 || count < options.MaxRows) && reader.Read())
+			{
+				ReadRow(reader, table, options);
+				count++;
+			}
+			RowsReadingFinished(reader, table, options, null);
+			table.EndLoadData();
+			return table;
+		}
+
+		/// <summary>Adds the reader's columns to the table through CreateTableColumn.</summary>
+		public void ReadSchema(IDataReader reader, FastTable table, FastReadOptions options)
+		{
+			DataTable schema = reader.GetSchemaTable();
+			for (int i = 0; i < reader.FieldCount; i++)
+			{
+				FastColumn col = schema != null && i < schema.Rows.Count
+					? CreateTableColumn(reader, schema.Rows[i], i, options ?? new FastReadOptions())
+					: new FastColumn(reader.GetName(i), reader.GetFieldType(i));
+				string name = col.ColumnName;
+				if (string.IsNullOrEmpty(name)) name = "Column" + (i + 1);
+				string unique = name;
+				int n = 1;
+				while (table.Columns.Contains(unique)) unique = name + (n++);
+				col.ColumnName = unique;
+				table.Columns.Add(col);
+			}
+		}
+
+		protected virtual FastColumn CreateTableColumn(IDataReader reader, DataRow schemaRow, int columnIndex, FastReadOptions options)
+		{
+			return new FastColumn(reader.GetName(columnIndex), reader.GetFieldType(columnIndex));
+		}
+
+		protected virtual bool ReadDataColumn(FastColumn column, FastReadOptions options) { return true; }
+
+		public void ReadRow(IDataReader reader, FastTable datatable, FastReadOptions options)
+		{
+			ReadRow(reader, datatable, options ?? new FastReadOptions(), (PrePostProcessHandler)null);
+		}
+
+		public virtual void ReadRow(IDataReader reader, FastTable datatable, FastReadOptions options, ToadDataAdapter.PrePostProcessHandler prePostProcessHandler)
+		{
+			object[] values = new object[datatable.Columns.Count];
+			for (int i = 0; i < reader.FieldCount && i < values.Length; i++)
+				values[i] = ReadDataColumn(datatable.Columns[i], options) ? reader.GetValue(i) : DBNull.Value;
+			if (prePostProcessHandler != null)
+			{
+				PrePostProcessArgs args = new PrePostProcessArgs(values, datatable);
+				prePostProcessHandler(datatable, args);
+				if (args.Data == null) return;
+				values = args.Data;
+			}
+			datatable.AddRowAccepted(values);
+		}
+
+		public virtual void RowsReadingFinished(IDataReader reader, FastTable datatable, FastReadOptions options, PrePostProcessHandler prePostProcessHandler) { }
+
+		public virtual DataTable CreateDataTable(FastTable table) { return table.GetDataTable(); }
+
+		public virtual DataRow LoadDataRow(DataTable table, FastTable fastTable, object[] originalArray, object[] newArray)
+		{
+			DataRow row = table.LoadDataRow(originalArray, true);
+			if (newArray != null) row.ItemArray = newArray;
+			return row;
+		}
+
+		#endregion
+
+		#region import
+
+		protected virtual bool ImportDataAllowedInternal { get { return false; } }
+		public bool ImportDataAllowed { get { return ImportDataAllowedInternal; } }
+
+		protected virtual void ImportDataInternal(IDbConnection dbConnection, string tableName, FastTable fastTable, int[] columnMapping, ref long imported) { }
+
+		public long ImportData(string tableName, FastTable fastTable, int[] columnMapping)
+		{
+			long imported = 0;
+			IDbConnection c = Db();
+			ImportDataInternal(c, tableName, fastTable, columnMapping, ref imported);
+			return imported;
+		}
+
+		#endregion
+
+		#region platform texts and objects
+
+		public virtual string GetSimpleStringDatatype(int size) { return "varchar(" + size + ")"; }
+		public virtual string GetDateDatatype() { return "date"; }
+		public virtual string GetTimeDatatype() { return "time"; }
+		public virtual string GetBooleanDatatype() { return "bit"; }
+		public virtual string GetDbObjectType(params string[] names) { return null; }
+		public virtual ToadObjectType GetToadObjectType(string trlType) { return ToadObjectType.Unknown; }
+		public virtual ITrl GetOwnerList(string database) { return null; }
+		public virtual string GetDefaultOwner(ITrl trl) { return null; }
+		public virtual RunParameterInfo[] GetRunParameters(ITrl trlLocation) { return new RunParameterInfo[0]; }
+		public virtual string GetRunBlock(ITrl procedure, IDataParameter[] parameters) { return null; }
+		public virtual TrlCollection SearchColumnQuery(SearchCriteria searchCriteria, ref List<ObjectSearchResultItem> list, params object[] args) { return new TrlCollection(); }
+
+		/// <summary>The text of an object for the editor and debugger.</summary>
+		protected virtual string GetEditorDebugText(ITrl trl)
+		{
+			ITrlSource source = trl as ITrlSource;
+			return source == null ? null : source.Source;
+		}
+
+		public static string GetEditorDebugText(Connection connection, ITrl trl) { return connection.GetEditorDebugText(trl); }
+
+		/// <summary>A Trl for the connection's context: its current schema.</summary>
+		public static ITrl CreateContextTrl(IConnection connection) { return connection.SchemaTrl; }
+
+		protected virtual Quest.Toad.VersionControl.IVersionControlExtension CreateVersionControlExtension() { return null; }
+
+		private Quest.Toad.VersionControl.IVersionControlExtension versionControl;
+		public Quest.Toad.VersionControl.IVersionControlExtension VersionControlExtension
+		{
+			get { return versionControl ?? (versionControl = CreateVersionControlExtension()); }
+		}
+
+		#endregion
+
+		#region explain plan
+
+		public virtual bool CanExplain() { return false; }
+		public virtual string ExplainPlan { get { return null; } }
+		public virtual DataTable ExplainPlanDataSet { get { return null; } }
+		public virtual string ExplainPlanColDefs { get { return null; } }
+		public virtual string ExplainPlanMetaData { get { return null; } }
+		public virtual double TotalCost { get { return 0; } }
+		public virtual string GenerateExplainPlan(string aSql, string currentSchema, object[] parameters) { return null; }
+		public virtual void SaveExplainPlan(string FileName) { }
+		public virtual void LoadExplainPlan(string plan) { }
+		public virtual string IncludeActualExecutionPlan(string sql) { return sql; }
+		public virtual bool AddActualExecutionPlan(CommandResult result, bool checkOnly) { return false; }
+
+		#endregion
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		protected virtual void Dispose(bool inDispose)
+		{
+			if (inDispose) Close();
+		}
+
+		public override string ToString() { return GetType().Name; }
+	}
+
+	/// <summary>Holds the row handler type shared by connections and adapters.</summary>
+	public abstract class RowReaderBase
+	{
+		public delegate void PrePostProcessHandler(object sender, PrePostProcessArgs args);
+	}
+
+	/// <summary>A row's values before it is added; a handler may replace them, or drop the row by setting Data to null.</summary>
+	public class PrePostProcessArgs : EventArgs
+	{
+		public PrePostProcessArgs(object[] data, FastTable table) { Data = data; Table = table; }
+		public object[] Data { get; set; }
+		public FastTable Table { get; private set; }
+	}
+}

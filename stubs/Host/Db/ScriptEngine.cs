@@ -1,0 +1,77 @@
+// Stand-in for the host's script engine: runs statements and scripts on one connection.
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace Quest.Toad.Db
+{
+	public enum AutoCommitEnum { None, On, Never, Disabled, Commit, Always }
+
+	public class ScriptEngineDoneArgs : EventArgs
+	{
+		public ScriptEngineDoneArgs(IList<CommandResult> results, Exception exception) { Results = results; Exception = exception; }
+		public IList<CommandResult> Results { get; private set; }
+		public Exception Exception { get; private set; }
+	}
+
+	/// <summary>
+	/// Runs statements and scripts on one IDbConnection of a connection, committing after each
+	/// statement when AutoCommit says so.
+	/// </summary>
+	public class ScriptEngine : IDisposable
+	{
+		public ScriptEngine(Connection connection, IDbConnection dbConnection)
+		{
+			Connection = connection;
+			DbConnection = dbConnection;
+			AutoCommit = AutoCommitEnum.None;
+		}
+
+		public Connection Connection { get; private set; }
+		public IDbConnection DbConnection { get; private set; }
+		public AutoCommitEnum AutoCommit { get; set; }
+		public bool Cancelled { get; private set; }
+		public string DefaultSchema { get; set; }
+
+		public void Cancel() { Cancelled = true; }
+
+		public CommandResult ExecuteStatement(string sql, params object[] parameters)
+		{
+			if (!string.IsNullOrEmpty(DefaultSchema)) Connection.ChangeSchema(DbConnection, DefaultSchema);
+			CommandResult result = new CommandResult(Connection) { Sql = sql };
+			result.RowsAffected = Connection.Execute(DbConnection, sql, parameters);
+			if (AutoCommit == AutoCommitEnum.Always || AutoCommit == AutoCommitEnum.Commit || (AutoCommit == AutoCommitEnum.None && Connection.AutoCommitEnabled(DbConnection)))
+				Connection.CommitConnection(DbConnection);
+			return result;
+		}
+
+		/// <summary>Runs each batch of the script (batches end at the connection's batch terminator line).</summary>
+		public IList<CommandResult> ExecuteScript(string script)
+		{
+			List<CommandResult> results = new List<CommandResult>();
+			string terminator = Connection.BatchTerminator;
+			List<string> batches = new List<string>();
+			if (string.IsNullOrEmpty(terminator)) batches.Add(script);
+			else
+			{
+				System.Text.StringBuilder sb = new System.Text.StringBuilder();
+				foreach (string line in (script ?? string.Empty).Split('\n'))
+				{
+					if (string.Equals(line.Trim(), terminator, StringComparison.OrdinalIgnoreCase)) { batches.Add(sb.ToString()); sb.Clear(); }
+					else sb.Append(line).Append('\n');
+				}
+				batches.Add(sb.ToString());
+			}
+			foreach (string b in batches)
+			{
+				if (Cancelled) break;
+				if (b.Trim().Length == 0) continue;
+				results.Add(ExecuteStatement(b));
+			}
+			return results;
+		}
+
+		public void Dispose() { }
+	}
+
+}

@@ -1,0 +1,201 @@
+// Stand-in for the host IDE's SQL editor: the editor control (a syntax editor on a connection) and the SQL editor window.
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using ActiproSoftware.SyntaxEditor;
+using Quest.Toad.Db;
+using Quest.Toad.Gui;
+
+namespace Quest.Toad.Editor
+{
+	/// <summary>A SQL editor control: a syntax editor with the connection and database its text runs in.</summary>
+	public class EditorControl : UserControl
+	{
+		private readonly SyntaxEditor _editor = new SyntaxEditor();
+		private IConnection _connection;
+		private string _selectedDatabase;
+
+		/// <summary>Raised when text was loaded into the editor (LoadString or a file).</summary>
+		public event EventHandler FileLoaded;
+
+		/// <summary>Raised when the user asks to run the text (with the text).</summary>
+		public event EventHandler<SendSqlEventArgs> SendSql;
+
+		public EditorControl()
+		{
+			_editor.Dock = DockStyle.Fill;
+			Controls.Add(_editor);
+		}
+
+		/// <summary>The syntax editor.</summary>
+		[Browsable(false)]
+		public SyntaxEditor Editor
+		{
+			get { return _editor; }
+		}
+
+		/// <summary>The editor window the control belongs to, if any.</summary>
+		[DefaultValue(null)]
+		public EditorForm EditorForm { get; set; }
+
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public IConnection Connection
+		{
+			get { return _connection; }
+			set { _connection = value; }
+		}
+
+		/// <summary>The database the text runs in.</summary>
+		[DefaultValue(null)]
+		public string SelectedDatabase
+		{
+			get { return _selectedDatabase; }
+			set { _selectedDatabase = value; }
+		}
+
+		[DefaultValue(false)]
+		public bool ReadOnly
+		{
+			get { return _editor.Document.ReadOnly; }
+			set { _editor.Document.ReadOnly = value; }
+		}
+
+		/// <summary>The encoding files are loaded and saved with; null for the default.</summary>
+		[DefaultValue(null)]
+		public Encoding Encoding { get; set; }
+
+		public bool HighPerformanceMode { get; set; }
+		public bool AutoList { get; set; }
+		public bool HighlightDateRangeLabels { get; set; }
+		public bool AllowBreakpoints { get; set; }
+
+		/// <summary>Whether the text was changed since it was loaded.</summary>
+		[Browsable(false)]
+		public bool IsModified { get; set; }
+
+		/// <summary>Replaces the text.</summary>
+		public void LoadString(string text)
+		{
+			_editor.Text = text ?? string.Empty;
+			IsModified = false;
+			if (FileLoaded != null) FileLoaded(this, EventArgs.Empty);
+		}
+
+		/// <summary>Loads a file into the editor.</summary>
+		public void LoadFile(string path)
+		{
+			LoadString(Encoding == null ? File.ReadAllText(path) : File.ReadAllText(path, Encoding));
+		}
+
+		/// <summary>Asks the owner to run the text.</summary>
+		public void RequestSendSql()
+		{
+			if (SendSql != null) SendSql(this, new SendSqlEventArgs(_editor.Text));
+		}
+	}
+
+	public class SendSqlEventArgs : EventArgs
+	{
+		public SendSqlEventArgs(string sql)
+		{
+			Sql = sql;
+		}
+
+		public string Sql { get; private set; }
+	}
+
+	/// <summary>The host's SQL editor window.</summary>
+	public class EditorForm : DocumentForm
+	{
+		private readonly EditorControl _editorControl = new EditorControl();
+
+		public EditorForm()
+		{
+			_editorControl.Dock = DockStyle.Fill;
+			_editorControl.EditorForm = this;
+			Controls.Add(_editorControl);
+			Text = "SQL Editor";
+		}
+
+		/// <summary>Opens a new, empty editor window.</summary>
+		public static EditorForm NewEditorForm()
+		{
+			EditorForm form = new EditorForm();
+			Form main = Quest.Toad.Util.Global.MainForm;
+			if (main != null && main.IsMdiContainer)
+			{
+				form.MdiParent = main;
+			}
+			form.Show();
+			return form;
+		}
+
+		/// <summary>Opens a new editor window with the text.</summary>
+		public static EditorForm NewEditorForm(string text)
+		{
+			EditorForm form = NewEditorForm();
+			form.ReceiveSqlResetCursor(text);
+			return form;
+		}
+
+		public EditorControl EditorControl
+		{
+			get { return _editorControl; }
+		}
+
+		public SyntaxEditor Editor
+		{
+			get { return _editorControl.Editor; }
+		}
+
+		public override IConnection Connection
+		{
+			get { return base.Connection; }
+			set
+			{
+				base.Connection = value;
+				_editorControl.Connection = value;
+			}
+		}
+
+		public string SelectedDatabase
+		{
+			get { return _editorControl.SelectedDatabase; }
+			set { _editorControl.SelectedDatabase = value; }
+		}
+
+		/// <summary>The script that selects the editor's database, or empty.</summary>
+		public string DatabaseScript
+		{
+			get { return string.IsNullOrEmpty(SelectedDatabase) ? string.Empty : "USE [" + SelectedDatabase.Replace("]", "]]") + "]"; }
+		}
+
+		/// <summary>Puts the text in the editor with the caret at its start.</summary>
+		public void ReceiveSqlResetCursor(string text)
+		{
+			_editorControl.LoadString(text);
+			Editor.Caret.Offset = 0;
+		}
+
+		/// <summary>Runs the editor's text on its connection, in its database.</summary>
+		public void ExecuteSqlScript()
+		{
+			Connection connection = Connection as Connection;
+			if (connection == null) return;
+			using (ScriptEngine engine = new ScriptEngine(connection, connection.Db()))
+			{
+				if (!string.IsNullOrEmpty(SelectedDatabase)) engine.DefaultSchema = SelectedDatabase;
+				engine.ExecuteScript(Editor.Text);
+			}
+		}
+
+		public override bool CanCopy { get { return true; } }
+		public override bool CanPaste { get { return true; } }
+		public override bool IsModified { get { return _editorControl.IsModified; } }
+		public override void DoCopy() { Editor.SelectedView.CopyToClipboard(); }
+		public override void DoPaste() { Editor.SelectedView.PasteFromClipboard(); }
+	}
+}

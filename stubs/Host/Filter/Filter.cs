@@ -1,0 +1,270 @@
+// Stand-in for the host's list filters: criteria a user sets on a list, turned into SQL conditions.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Text;
+
+namespace Quest.Toad.Filter
+{
+	public enum FilterCriteriaType { None, Equals, Contains, NotLike, SqlDef, OuterTable, FilterNotFiltered, EXCLUDED, And }
+
+	/// <summary>Turns a user's pattern (with * and ?) into a LIKE pattern.</summary>
+	public class PatternConverter
+	{
+		public static readonly PatternConverter Instance = new PatternConverter();
+
+		public virtual string Convert(string pattern)
+		{
+			if (pattern == null) return null;
+			return pattern.Replace("*", "%").Replace("?", "_");
+		}
+	}
+
+	/// <summary>Names the column a filter property applies to, as typed and lower-cased.</summary>
+	[AttributeUsage(AttributeTargets.Property)]
+	public class SqlFilterColumnAttribute : Attribute
+	{
+		public SqlFilterColumnAttribute(string column) : this(column, column) { }
+		public SqlFilterColumnAttribute(string column, string lowerColumn) { Column = column; LowerColumn = lowerColumn; }
+		public string Column { get; private set; }
+		public string LowerColumn { get; private set; }
+	}
+
+	/// <summary>The filter each list shows, by the list's location.</summary>
+	public class FilterContextCollection : Quest.Toad.Trl.TrlContextCollection
+	{
+		public new FilterInfo this[Quest.Toad.Trl.ITrl trl]
+		{
+			get { return (FilterInfo)base[trl]; }
+			set { base[trl] = value; }
+		}
+	}
+
+	[Serializable]
+	public abstract class FilterInfo : ICloneable, ISerializable
+	{
+		protected FilterInfo() { }
+		protected FilterInfo(FilterInfo copy) { }
+
+		/// <summary>True when the filter lets everything through.</summary>
+		[Browsable(false)]
+		public virtual bool Unfiltered { get { return string.IsNullOrEmpty(GetSql()); } }
+
+		/// <summary>The SQL condition, or empty when the filter lets everything through.</summary>
+		public virtual string GetSql() { return string.Empty; }
+
+		/// <summary>Whether a Trl already listed passes the filter (for lists filtered on the client).</summary>
+		public virtual bool IncludeTrl(Quest.Toad.Trl.ITrl trl) { return true; }
+
+		public abstract object Clone();
+
+		public virtual void GetObjectData(SerializationInfo info, StreamingContext context) { }
+
+		public override bool Equals(object obj) { return obj != null && obj.GetType() == GetType(); }
+		public override int GetHashCode() { return GetType().GetHashCode(); }
+	}
+
+	/// <summary>
+	/// A condition on one text value: like, equal to or not like a pattern, or one of a list of
+	/// values. GetSql gives the condition without the column ("LIKE '%a%'").
+	/// </summary>
+	[Serializable]
+	public class StringFilterInfo : FilterInfo
+	{
+		public StringFilterInfo() { CriteriaType = FilterCriteriaType.None; }
+
+		public StringFilterInfo(StringFilterInfo copy) : base(copy)
+		{
+			if (copy == null) return;
+			Criteria = copy.Criteria;
+			CriteriaType = copy.CriteriaType;
+			CaseSensitive = copy.CaseSensitive;
+			Values = copy.Values == null ? null : (string[])copy.Values.Clone();
+		}
+
+		public string Criteria { get; set; }
+		public FilterCriteriaType CriteriaType { get; set; }
+		public bool CaseSensitive { get; set; }
+		/// <summary>When set, the value must be one of these.</summary>
+		public string[] Values { get; set; }
+
+		[Browsable(false)]
+		public virtual PatternConverter PatternConversion { get { return PatternConverter.Instance; } }
+
+		protected virtual string Literal(string value) { return "'" + value.Replace("'", "''") + "'"; }
+
+		public override bool Unfiltered
+		{
+			get
+			{
+				if (CriteriaType == FilterCriteriaType.FilterNotFiltered) return true;
+				return string.IsNullOrEmpty(Criteria) && (Values == null || Values.Length == 0);
+			}
+		}
+
+		/// <summary>The condition without its column, or empty.</summary>
+		public override string GetSql()
+		{
+			if (Values != null && Values.Length > 0)
+				return "IN (" + string.Join(", ", Values.Select(v => Literal(CaseSensitive ? v : v.ToLowerInvariant()))) + ")";
+			if (string.IsNullOrEmpty(Criteria)) return string.Empty;
+			string value = CaseSensitive ? Criteria : Criteria.ToLowerInvariant();
+			switch (CriteriaType)
+			{
+				case FilterCriteriaType.Equals:
+					return "= " + Literal(value);
+				case FilterCriteriaType.NotLike:
+				case FilterCriteriaType.EXCLUDED:
+					return "NOT LIKE " + Literal(PatternConversion.Convert(value));
+				default:
+					return "LIKE " + Literal(PatternConversion.Convert(value));
+			}
+		}
+
+		/// <summary>The condition on a column: "(column LIKE '...')", or empty.</summary>
+		public string GetSql(string column)
+		{
+			string cond = GetSql();
+			return string.IsNullOrEmpty(cond) || string.IsNullOrEmpty(column) ? string.Empty : "(" + column + " " + cond + ")";
+		}
+
+		/// <summary>Whether a text passes the condition.</summary>
+		public bool Matches(string text)
+		{
+			if (Unfiltered) return true;
+			if (text == null) return false;
+			StringComparison cmp = CaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+			if (Values != null && Values.Length > 0) return Values.Any(v => string.Equals(v, text, cmp));
+			if (CriteriaType == FilterCriteriaType.Equals) return string.Equals(Criteria, text, cmp);
+			string pattern = "^" + System.Text.RegularExpressions.Regex.Escape(PatternConversion.Convert(Criteria)).Replace("%", ".*").Replace("_", ".") + "$";
+			bool like = System.Text.RegularExpressions.Regex.IsMatch(text, pattern, CaseSensitive ? System.Text.RegularExpressions.RegexOptions.None : System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			return CriteriaType == FilterCriteriaType.NotLike || CriteriaType == FilterCriteriaType.EXCLUDED ? !like : like;
+		}
+
+		public override bool IncludeTrl(Quest.Toad.Trl.ITrl trl) { return trl != null && Matches(trl.Name); }
+
+		public override object Clone() { return new StringFilterInfo(this); }
+
+		public override bool Equals(object obj)
+		{
+			StringFilterInfo o = obj as StringFilterInfo;
+			return o != null && o.GetType() == GetType() && o.Criteria == Criteria && o.CriteriaType == CriteriaType && o.CaseSensitive == CaseSensitive
+				&& (o.Values ?? new string[0]).SequenceEqual(Values ?? new string[0]);
+		}
+
+		public override int GetHashCode() { return (Criteria ?? string.Empty).GetHashCode() ^ (int)CriteriaType; }
+	}
+
+	/// <summary>A text condition whose literals are unicode (N'...').</summary>
+	[Serializable]
+	public class UnicodeStringFilterInfo : StringFilterInfo
+	{
+		public UnicodeStringFilterInfo() { }
+		public UnicodeStringFilterInfo(UnicodeStringFilterInfo copy) : base(copy) { }
+		protected override string Literal(string value) { return "N" + base.Literal(value); }
+		public override object Clone() { return new UnicodeStringFilterInfo(this); }
+	}
+
+	/// <summary>A filter on an object's name, which may also hide system objects.</summary>
+	[Serializable]
+	public class SimpleFilterInfo : StringFilterInfo
+	{
+		private bool showSystemObjects = true;
+
+		public SimpleFilterInfo() { }
+		public SimpleFilterInfo(SimpleFilterInfo copy) : base(copy) { if (copy != null) showSystemObjects = copy.ShowSystemObjects; }
+
+		/// <summary>
+		/// Whether system objects are listed. A filter class that declares its own ShowSystemObjects
+		/// keeps the value there, so setting it through this type reaches that property.
+		/// </summary>
+		public bool ShowSystemObjects
+		{
+			get
+			{
+				PropertyInfo p = OwnShowSystemObjects();
+				return p != null ? (bool)p.GetValue(this, null) : showSystemObjects;
+			}
+			set
+			{
+				PropertyInfo p = OwnShowSystemObjects();
+				if (p != null) p.SetValue(this, value, null);
+				else showSystemObjects = value;
+			}
+		}
+
+		private PropertyInfo OwnShowSystemObjects()
+		{
+			for (Type t = GetType(); t != null && t != typeof(SimpleFilterInfo); t = t.BaseType)
+			{
+				PropertyInfo p = t.GetProperty("ShowSystemObjects", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+				if (p != null && p.PropertyType == typeof(bool) && p.CanRead && p.CanWrite) return p;
+			}
+			return null;
+		}
+
+		public override bool IncludeTrl(Quest.Toad.Trl.ITrl trl)
+		{
+			if (!ShowSystemObjects)
+			{
+				Quest.Toad.Trl.BaseTrl b = trl as Quest.Toad.Trl.BaseTrl;
+				if (b != null && b.SystemObject) return false;
+			}
+			return base.IncludeTrl(trl);
+		}
+
+		public override object Clone() { return new SimpleFilterInfo(this); }
+	}
+
+	/// <summary>
+	/// A filter over a SQL list: its own name condition (on the column GetColumnName gives)
+	/// joined with AND to the conditions of its [SqlFilterColumn] properties.
+	/// </summary>
+	[Serializable]
+	public abstract class SqlFilterInfo : SimpleFilterInfo
+	{
+		protected SqlFilterInfo() { }
+		protected SqlFilterInfo(SqlFilterInfo copy) : base(copy) { }
+
+		/// <summary>The column the filter's own condition is on.</summary>
+		protected virtual string GetColumnName() { return null; }
+
+		protected virtual string CreateSql()
+		{
+			List<string> parts = new List<string>();
+			if (CriteriaType != FilterCriteriaType.FilterNotFiltered)
+			{
+				string own = GetSql(GetColumnName());
+				if (!string.IsNullOrEmpty(own)) parts.Add(own);
+			}
+			foreach (PropertyInfo p in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+			{
+				SqlFilterColumnAttribute a = (SqlFilterColumnAttribute)Attribute.GetCustomAttribute(p, typeof(SqlFilterColumnAttribute));
+				if (a == null || p.GetIndexParameters().Length > 0) continue;
+				StringFilterInfo sub = p.GetValue(this, null) as StringFilterInfo;
+				if (sub == null) continue;
+				string s = sub.GetSql(sub.CaseSensitive ? a.Column : a.LowerColumn);
+				if (!string.IsNullOrEmpty(s)) parts.Add(s);
+			}
+			return string.Join(" AND ", parts);
+		}
+
+		public override string GetSql() { return CreateSql(); }
+
+		public override bool Unfiltered { get { return string.IsNullOrEmpty(CreateSql()); } }
+	}
+
+	/// <summary>A filter the code fixes for a list, wrapping another filter; the user can't change it.</summary>
+	[Serializable]
+	public class FixedFilterInfo : FilterInfo
+	{
+		public FixedFilterInfo(FilterInfo inner) { Inner = inner; }
+		public FilterInfo Inner { get; private set; }
+		public override string GetSql() { return Inner == null ? string.Empty : Inner.GetSql(); }
+		public override bool IncludeTrl(Quest.Toad.Trl.ITrl trl) { return Inner == null || Inner.IncludeTrl(trl); }
+		public override object Clone() { return new FixedFilterInfo(Inner == null ? null : (FilterInfo)Inner.Clone()); }
+	}
+}

@@ -1,0 +1,474 @@
+// Stand-in for the host IDE's data grid: a grid (with a card view) over a table, with the host's grid options, editors for enum columns and layout keeping.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Card;
+using DevExpress.XtraGrid.Views.Grid;
+using Quest.FastData;
+using Quest.Toad.Controls;
+using Quest.Toad.Db;
+using Quest.Toad.GlobalizedProperties;
+using Quest.Toad.Trl;
+
+namespace Quest.Toad.Grid
+{
+	/// <summary>Gives grid columns editors by the column's data type: registered editors, or image combo boxes for enums.</summary>
+	public class RepositoryGenerator
+	{
+		private readonly object _owner;
+		private readonly Dictionary<Type, RepositoryItem> _editors = new Dictionary<Type, RepositoryItem>();
+		private string _cellNullText = string.Empty;
+
+		public RepositoryGenerator(object owner)
+		{
+			_owner = owner;
+		}
+
+		/// <summary>The text shown for null cells.</summary>
+		public string CellNullText
+		{
+			get { return _cellNullText; }
+			set { _cellNullText = value; }
+		}
+
+		/// <summary>Uses this editor for every column of the type.</summary>
+		public void RegisterCustomEditor(Type type, RepositoryItem editor, bool replaceExisting)
+		{
+			if (type == null || editor == null) return;
+			if (!replaceExisting && _editors.ContainsKey(type)) return;
+			_editors[type] = editor;
+		}
+
+		/// <summary>The editor for a column of the type: the registered one, or an image combo box of an enum's values; null when the default editor does.</summary>
+		public RepositoryItem RepositoryItem(Type type)
+		{
+			if (type == null) return null;
+			RepositoryItem editor;
+			if (_editors.TryGetValue(type, out editor)) return editor;
+			Type underlying = Nullable.GetUnderlyingType(type) ?? type;
+			if (underlying.IsEnum)
+			{
+				RepositoryItemImageComboBox combo = new RepositoryItemImageComboBox();
+				combo.Items.AddRange(GenerateImageItemsForEnum(underlying, true, false));
+				combo.SmallImages = GlobalImageListManager.ImageList;
+				_editors[type] = combo;
+				return combo;
+			}
+			return null;
+		}
+
+		/// <summary>The combo box items of an enum's values: the globalized name as text, and the IconIndex image when images are asked for.</summary>
+		public static ICollection GenerateImageItemsForEnum(Type enumType, bool withImages, bool withNullItem)
+		{
+			List<ImageComboBoxItem> items = new List<ImageComboBoxItem>();
+			if (withNullItem)
+			{
+				items.Add(new ImageComboBoxItem(string.Empty, null, -1));
+			}
+			foreach (FieldInfo field in enumType.GetFields(BindingFlags.Public | BindingFlags.Static))
+			{
+				object value = field.GetValue(null);
+				GlobalizedNameAttribute name = (GlobalizedNameAttribute)Attribute.GetCustomAttribute(field, typeof(GlobalizedNameAttribute));
+				IconIndexAttribute icon = (IconIndexAttribute)Attribute.GetCustomAttribute(field, typeof(IconIndexAttribute));
+				string text = name == null || name.Value == null ? field.Name : Quest.Toad.Util.Global.GetString(enumType, name.Value);
+				items.Add(new ImageComboBoxItem(text, value, withImages && icon != null ? icon.Index : -1));
+			}
+			return items;
+		}
+	}
+
+	/// <summary>Keeps a grid view's focused row (by key columns) across a refresh of its data.</summary>
+	public class GridControlRefreshHelper
+	{
+		private readonly GridView _view;
+		private readonly string[] _keyColumns;
+		private object[] _focusedKey;
+		private int _topRowIndex;
+
+		public GridControlRefreshHelper(GridView view, string[] keyColumns)
+		{
+			_view = view;
+			_keyColumns = keyColumns ?? new string[0];
+		}
+
+		public void SaveViewInfo()
+		{
+			_focusedKey = null;
+			int handle = _view.FocusedRowHandle;
+			if (!_view.IsValidRowHandle(handle)) return;
+			_focusedKey = new object[_keyColumns.Length];
+			for (int i = 0; i < _keyColumns.Length; i++)
+			{
+				_focusedKey[i] = _view.GetRowCellValue(handle, _keyColumns[i]);
+			}
+			_topRowIndex = handle;
+		}
+
+		public void LoadViewInfo()
+		{
+			if (_focusedKey == null) return;
+			for (int handle = 0; handle < _view.RowCount; handle++)
+			{
+				bool match = true;
+				for (int i = 0; i < _keyColumns.Length && match; i++)
+				{
+					match = Equals(_view.GetRowCellValue(handle, _keyColumns[i]), _focusedKey[i]);
+				}
+				if (match)
+				{
+					_view.FocusedRowHandle = handle;
+					return;
+				}
+			}
+			if (_view.RowCount > 0)
+			{
+				_view.FocusedRowHandle = Math.Min(_topRowIndex, _view.RowCount - 1);
+			}
+		}
+	}
+
+	/// <summary>Saves and restores a grid's column layout (order, width, visibility) as a string.</summary>
+	public static class ToadGridCustomization
+	{
+		public static void SaveCustomization(ToadGridControl grid, object layout)
+		{
+			StringCollectionLayout target = layout as StringCollectionLayout;
+			if (grid == null || target == null) return;
+			target.Layout = SaveLayout(grid);
+		}
+
+		public static void ReadCustomization(ToadGridControl grid, object layout)
+		{
+			StringCollectionLayout source = layout as StringCollectionLayout;
+			if (grid == null || source == null) return;
+			LoadLayout(grid, source.Layout);
+		}
+
+		/// <summary>The layout as "field:visibleIndex:width;..."</summary>
+		public static string SaveLayout(ToadGridControl grid)
+		{
+			List<string> parts = new List<string>();
+			foreach (GridColumn column in grid.GridView.Columns)
+			{
+				parts.Add(column.FieldName + ":" + column.VisibleIndex + ":" + column.Width);
+			}
+			return string.Join(";", parts.ToArray());
+		}
+
+		public static void LoadLayout(ToadGridControl grid, string layout)
+		{
+			if (string.IsNullOrEmpty(layout)) return;
+			foreach (string part in layout.Split(';'))
+			{
+				string[] values = part.Split(':');
+				if (values.Length != 3) continue;
+				GridColumn column = grid.GridView.Columns.ColumnByFieldName(values[0]);
+				int index, width;
+				if (column == null) continue;
+				if (int.TryParse(values[1], out index)) column.VisibleIndex = index;
+				if (int.TryParse(values[2], out width)) column.Width = width;
+			}
+		}
+	}
+
+	/// <summary>A saved grid layout.</summary>
+	public class StringCollectionLayout
+	{
+		public string Layout { get; set; }
+	}
+
+	/// <summary>The host's data grid: a grid view (and optional card view) over a table, with the host's grid options.</summary>
+	public class ToadGridControl : UserControl
+	{
+		private readonly GridControl _grid;
+		private readonly GridView _gridView;
+		private readonly CardView _cardView;
+		private readonly RepositoryGenerator _repositoryGenerator;
+		private object _dataSource;
+		private bool _editable = true;
+		private bool _autoPopulateColumns = true;
+		private bool _allowCardView;
+		private bool _showContextMenu = true;
+		private SettingOverride _allowFilter, _allowFooter, _allowGroup, _allowSort, _autoBestFit, _showBatchPanel, _showNavigatorPanel, _commitButtonBatchPanel;
+		private IConnection _connection;
+		private TrlCollection _columnDescriptors;
+
+		/// <summary>Raised after the columns were built from the data source.</summary>
+		public event EventHandler ColumnsPopulated;
+
+		/// <summary>Raised when the user asks for all rows (not only those read so far); Cancel stops it.</summary>
+		public event CancelEventHandler ReadAllRows;
+
+		public ToadGridControl()
+		{
+			_grid = new GridControl();
+			_grid.Dock = DockStyle.Fill;
+			_gridView = new GridView(_grid);
+			_cardView = new CardView(_grid);
+			_grid.MainView = _gridView;
+			_grid.ViewCollection.AddRange(new BaseView[] { _gridView, _cardView });
+			_repositoryGenerator = new RepositoryGenerator(this);
+			Controls.Add(_grid);
+		}
+
+		public GridControl GridControl
+		{
+			get { return _grid; }
+		}
+
+		/// <summary>The table view.</summary>
+		public GridView GridView
+		{
+			get { return _gridView; }
+		}
+
+		/// <summary>The card view.</summary>
+		public CardView CardView
+		{
+			get { return _cardView; }
+		}
+
+		/// <summary>The view shown.</summary>
+		public ColumnView CurrentView
+		{
+			get { return (ColumnView)_grid.MainView; }
+		}
+
+		public RepositoryGenerator RepositoryGenerator
+		{
+			get { return _repositoryGenerator; }
+		}
+
+		/// <summary>The data shown: a FastTable, a DataTable or a list.</summary>
+		[DefaultValue(null)]
+		public object DataSource
+		{
+			get { return _dataSource; }
+			set
+			{
+				object old = _dataSource;
+				_dataSource = value;
+				_grid.DataSource = value;
+				if (_autoPopulateColumns)
+				{
+					PopulateColumns();
+				}
+				if (DisposeOldSource && old != null && !ReferenceEquals(old, value))
+				{
+					IDisposable disposable = old as IDisposable;
+					if (disposable != null) disposable.Dispose();
+				}
+			}
+		}
+
+		/// <summary>Rebuilds the columns from the data source, giving enum columns their editors.</summary>
+		public void PopulateColumns()
+		{
+			_gridView.PopulateColumns();
+			foreach (GridColumn column in _gridView.Columns)
+			{
+				Type type = column.ColumnType;
+				RepositoryItem editor = _repositoryGenerator.RepositoryItem(type);
+				if (editor != null) column.ColumnEdit = editor;
+				column.OptionsColumn.AllowEdit = _editable;
+			}
+			if (_autoBestFit == SettingOverride.Enable) _gridView.BestFitColumns();
+			if (ColumnsPopulated != null) ColumnsPopulated(this, EventArgs.Empty);
+		}
+
+		public void RefreshDataSource()
+		{
+			_grid.RefreshDataSource();
+		}
+
+		/// <summary>Asks the owner to read all rows.</summary>
+		public bool RequestReadAllRows()
+		{
+			CancelEventArgs args = new CancelEventArgs();
+			if (ReadAllRows != null) ReadAllRows(this, args);
+			return !args.Cancel;
+		}
+
+		/// <summary>How many rows the grid can show at once.</summary>
+		[Browsable(false)]
+		public int ObservableRows
+		{
+			get
+			{
+				int rowHeight = Math.Max(Font.Height + 4, 1);
+				return Math.Max(1, ClientSize.Height / rowHeight);
+			}
+		}
+
+		[DefaultValue(true)]
+		public bool Editable
+		{
+			get { return _editable; }
+			set
+			{
+				_editable = value;
+				_gridView.OptionsBehavior.Editable = value;
+				foreach (GridColumn column in _gridView.Columns) column.OptionsColumn.AllowEdit = value;
+			}
+		}
+
+		[DefaultValue(true)]
+		public bool AutoPopulateColumns
+		{
+			get { return _autoPopulateColumns; }
+			set { _autoPopulateColumns = value; }
+		}
+
+		public bool AllowCardView
+		{
+			get { return _allowCardView; }
+			set { _allowCardView = value; }
+		}
+
+		public bool AllowGridView { get; set; }
+		public bool SeparateCardView { get; set; }
+
+		/// <summary>Shows the card view (true) or the table view.</summary>
+		public bool ShowCardView
+		{
+			get { return _grid.MainView == _cardView; }
+			set { _grid.MainView = value && _allowCardView ? (BaseView)_cardView : _gridView; }
+		}
+
+		/// <summary>The connection the data comes from.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public IConnection Connection
+		{
+			get { return _connection; }
+			set { _connection = value; }
+		}
+
+		/// <summary>The adapter still reading the data, if any.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public ToadDataAdapter Adapter { get; set; }
+
+		/// <summary>The column Trls that describe the columns (their names and types).</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public TrlCollection ColumnDescriptors
+		{
+			get { return _columnDescriptors; }
+			set { _columnDescriptors = value; }
+		}
+
+		/// <summary>The schema names in the data are relative to.</summary>
+		public string DefaultSchema { get; set; }
+
+		public SettingOverride AllowFilter
+		{
+			get { return _allowFilter; }
+			set { _allowFilter = value; _gridView.OptionsCustomization.AllowFilter = value != SettingOverride.Disable; }
+		}
+
+		public SettingOverride AllowFooter
+		{
+			get { return _allowFooter; }
+			set { _allowFooter = value; _gridView.OptionsView.ShowFooter = value == SettingOverride.Enable; }
+		}
+
+		public SettingOverride AllowGroup
+		{
+			get { return _allowGroup; }
+			set { _allowGroup = value; _gridView.OptionsCustomization.AllowGroup = value != SettingOverride.Disable; _gridView.OptionsView.ShowGroupPanel = value == SettingOverride.Enable; }
+		}
+
+		public SettingOverride AllowSort
+		{
+			get { return _allowSort; }
+			set { _allowSort = value; _gridView.OptionsCustomization.AllowSort = value != SettingOverride.Disable; }
+		}
+
+		public SettingOverride AutoBestFit
+		{
+			get { return _autoBestFit; }
+			set { _autoBestFit = value; if (value == SettingOverride.Enable) _gridView.BestFitColumns(); }
+		}
+
+		public SettingOverride ShowBatchPanel
+		{
+			get { return _showBatchPanel; }
+			set { _showBatchPanel = value; }
+		}
+
+		public SettingOverride CommitButtonBatchPanel
+		{
+			get { return _commitButtonBatchPanel; }
+			set { _commitButtonBatchPanel = value; }
+		}
+
+		public SettingOverride ShowNavigatorPanel
+		{
+			get { return _showNavigatorPanel; }
+			set { _showNavigatorPanel = value; _grid.UseEmbeddedNavigator = value == SettingOverride.Enable; }
+		}
+
+		public bool UseEmbeddedNavigator
+		{
+			get { return _grid.UseEmbeddedNavigator; }
+			set { _grid.UseEmbeddedNavigator = value; }
+		}
+
+		public bool ShowNavigatorPanelEditButtons { get; set; }
+
+		public bool ShowContextMenu
+		{
+			get { return _showContextMenu; }
+			set { _showContextMenu = value; }
+		}
+
+		public bool ColumnAutoWidth
+		{
+			get { return _gridView.OptionsView.ColumnAutoWidth; }
+			set { _gridView.OptionsView.ColumnAutoWidth = value; }
+		}
+
+		/// <summary>Whether the user may delete rows (and is asked first when ConfirmationRowDeletion is set).</summary>
+		public bool AllowDeleteRow { get; set; }
+		public bool AllowInsertRow { get; set; }
+		public bool ConfirmationRowDeletion { get; set; }
+		public bool ForceReadAll { get; set; }
+		public bool ForceSingleClickEditing { get; set; }
+		public bool ColumnHints { get; set; }
+		public bool ShowLineNumbers { get; set; }
+		public bool ShowPreview { get; set; }
+		public bool DisposeOldSource { get; set; }
+		public bool AllowCustomEditorsForNonFastTableDataSource { get; set; }
+
+		// Commands of the grid's context menu; each keeps whether it is offered.
+		public bool AllowTransformAndCleanse { get; set; }
+		public bool AllowSendToLocalStorage { get; set; }
+		public bool AllowSendToVisualization { get; set; }
+		public bool AllowOpenAsChart { get; set; }
+		public bool AllowOpenInPivotGrid { get; set; }
+		public bool AllowOpenInReportDesigner { get; set; }
+		public bool AllowOpenInTableBrowser { get; set; }
+		public bool AllowPreview { get; set; }
+		public bool AllowDataHistogram { get; set; }
+		public bool AllowPublishing { get; set; }
+		public bool AllowSaveToXSD { get; set; }
+
+		/// <summary>The menu shown on right click, and the bar manager it belongs to.</summary>
+		[DefaultValue(null)]
+		public PopupMenu PopupMenu { get; set; }
+
+		[DefaultValue(null)]
+		public BarManager BarManager { get; set; }
+	}
+}

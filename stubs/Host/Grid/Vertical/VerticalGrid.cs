@@ -1,0 +1,229 @@
+// Stand-in for the host IDE's vertical grid: the fields of one data row shown as name/value lines grouped in categories.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Windows.Forms;
+using Quest.FastData;
+
+namespace Quest.Toad.Grid.Vertical
+{
+	/// <summary>A category (group of lines) of a vertical grid.</summary>
+	public class VerticalGridCategory
+	{
+		private readonly string _caption;
+
+		public VerticalGridCategory(string caption)
+		{
+			_caption = caption;
+		}
+
+		public string Caption
+		{
+			get { return _caption; }
+		}
+
+		public override string ToString()
+		{
+			return _caption;
+		}
+	}
+
+	/// <summary>A line of a vertical grid: a field of the data row, in a category.</summary>
+	public class VerticalGridField
+	{
+		public VerticalGridField(string fieldName, string caption, VerticalGridCategory category)
+		{
+			FieldName = fieldName;
+			Caption = caption;
+			Category = category;
+		}
+
+		public string FieldName { get; private set; }
+		public string Caption { get; set; }
+		public VerticalGridCategory Category { get; set; }
+	}
+
+	public class VerticalGridCategoryCollection : List<VerticalGridCategory>
+	{
+		private readonly ToadVerticalGrid _owner;
+
+		internal VerticalGridCategoryCollection(ToadVerticalGrid owner)
+		{
+			_owner = owner;
+		}
+
+		public VerticalGridCategory Add(string caption)
+		{
+			VerticalGridCategory category = new VerticalGridCategory(caption);
+			base.Add(category);
+			_owner.Rebuild();
+			return category;
+		}
+
+		public void AddRange(IEnumerable<VerticalGridCategory> categories)
+		{
+			base.AddRange(categories);
+			_owner.Rebuild();
+		}
+
+		public new void Clear()
+		{
+			base.Clear();
+			_owner.Rebuild();
+		}
+	}
+
+	public class VerticalGridFieldCollection : List<VerticalGridField>
+	{
+		private readonly ToadVerticalGrid _owner;
+
+		internal VerticalGridFieldCollection(ToadVerticalGrid owner)
+		{
+			_owner = owner;
+		}
+
+		public VerticalGridField Add(string fieldName)
+		{
+			return Add(fieldName, null);
+		}
+
+		public VerticalGridField Add(string fieldName, VerticalGridCategory category)
+		{
+			return Add(fieldName, fieldName, category);
+		}
+
+		public VerticalGridField Add(string fieldName, string caption, VerticalGridCategory category)
+		{
+			VerticalGridField field = new VerticalGridField(fieldName, caption, category);
+			base.Add(field);
+			_owner.Rebuild();
+			return field;
+		}
+
+		public new void Clear()
+		{
+			base.Clear();
+			_owner.Rebuild();
+		}
+	}
+
+	/// <summary>Shows the first row of its data source as name/value lines grouped by category; all columns when no fields are defined.</summary>
+	public class ToadVerticalGrid : UserControl
+	{
+		private readonly DataGridView _view = new DataGridView();
+		private readonly VerticalGridCategoryCollection _categories;
+		private readonly VerticalGridFieldCollection _fields;
+		private object _dataSource;
+
+		public ToadVerticalGrid()
+		{
+			_categories = new VerticalGridCategoryCollection(this);
+			_fields = new VerticalGridFieldCollection(this);
+			_view.Dock = DockStyle.Fill;
+			_view.ReadOnly = true;
+			_view.AllowUserToAddRows = false;
+			_view.AllowUserToDeleteRows = false;
+			_view.RowHeadersVisible = false;
+			_view.ColumnHeadersVisible = false;
+			_view.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+			_view.Columns.Add("Name", "Name");
+			_view.Columns.Add("Value", "Value");
+			Controls.Add(_view);
+		}
+
+		public VerticalGridCategoryCollection Categories
+		{
+			get { return _categories; }
+		}
+
+		public VerticalGridFieldCollection Fields
+		{
+			get { return _fields; }
+		}
+
+		public VerticalGridCategory DefaultCategory { get; set; }
+
+		/// <summary>The data: a FastTable, a DataTable or any list; the first row is shown.</summary>
+		public object DataSource
+		{
+			get { return _dataSource; }
+			set
+			{
+				_dataSource = value;
+				Rebuild();
+			}
+		}
+
+		private bool TryGetValue(string field, out object value)
+		{
+			value = null;
+			FastTable fast = _dataSource as FastTable;
+			if (fast != null)
+			{
+				if (fast.Rows.Count == 0 || !fast.Columns.Contains(field)) return false;
+				value = fast.Rows[0][field];
+				return true;
+			}
+			DataTable table = _dataSource as DataTable;
+			if (table != null)
+			{
+				if (table.Rows.Count == 0 || !table.Columns.Contains(field)) return false;
+				value = table.Rows[0][field];
+				return true;
+			}
+			return false;
+		}
+
+		private IEnumerable<string> AllColumns()
+		{
+			FastTable fast = _dataSource as FastTable;
+			if (fast != null)
+			{
+				foreach (FastColumn column in fast.Columns) yield return column.ColumnName;
+				yield break;
+			}
+			DataTable table = _dataSource as DataTable;
+			if (table != null)
+			{
+				foreach (DataColumn column in table.Columns) yield return column.ColumnName;
+			}
+		}
+
+		internal void Rebuild()
+		{
+			_view.Rows.Clear();
+			if (_dataSource == null) return;
+			if (_fields.Count == 0)
+			{
+				foreach (string column in AllColumns())
+				{
+					object value;
+					if (TryGetValue(column, out value)) _view.Rows.Add(column, value);
+				}
+				return;
+			}
+			List<VerticalGridCategory> order = new List<VerticalGridCategory>(_categories);
+			order.Insert(0, null);
+			foreach (VerticalGridCategory category in order)
+			{
+				bool header = false;
+				foreach (VerticalGridField field in _fields)
+				{
+					VerticalGridCategory fieldCategory = field.Category ?? DefaultCategory;
+					if (fieldCategory != category && !(category == null && fieldCategory != null && !_categories.Contains(fieldCategory))) continue;
+					object value;
+					if (!TryGetValue(field.FieldName, out value)) continue;
+					if (!header && category != null)
+					{
+						int index = _view.Rows.Add(category.Caption, null);
+						_view.Rows[index].DefaultCellStyle.Font = new System.Drawing.Font(Font, System.Drawing.FontStyle.Bold);
+						header = true;
+					}
+					_view.Rows.Add(field.Caption, value);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,63 @@
+// Stand-in for the host IDE's base forms and the editable contract of its dialogs and property objects.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Quest.Toad.Controls;
+
+namespace Quest.Toad.Gui
+{
+	/// <summary>Something whose content the user may or may not edit.</summary>
+	public interface IEditable
+	{
+		bool Editable { get; set; }
+	}
+
+	/// <summary>The host's base form: a WinForms form with the host's help, image and tool-tip providers.</summary>
+	public class BaseForm : Form
+	{
+		protected IContainer components;
+		protected HelpTopicProvider helpTopicProvider;
+		protected GlobalImageListManager globalImageListManager;
+		protected ToadToolTipController toolTip;
+
+		public BaseForm()
+		{
+			components = new Container();
+			helpTopicProvider = new HelpTopicProvider(components);
+			globalImageListManager = new GlobalImageListManager(components);
+			toolTip = new ToadToolTipController(components);
+			Font = SystemFonts.MessageBoxFont ?? Font;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+	}
+
+	/// <summary>The host's base dialog: a fixed-border form that opens centred on its owner.</summary>
+	public class BaseDialogForm : BaseForm
+	{
+		public BaseDialogForm()
+		{
+			StartPosition = FormStartPosition.CenterParent;
+			ShowInTaskbar = false;
+			MinimizeBox = false;
+			KeyPreview = true;
+		}
+	}
+
+	/// <summary>The host's base modal dialog.</summary>
+	public class BaseModalForm : BaseDialogForm
+	{
+		public BaseModalForm()
+		{
+			MaximizeBox = false;
+		}
+	}
+}

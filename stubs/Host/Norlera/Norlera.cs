@@ -1,0 +1,378 @@
+// Stand-in for the host IDE's object views (the right-hand panes of its database browser): grid, property and master-detail views over a Trl.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraGrid.Views.Base;
+using Quest.FastData;
+using Quest.Toad.Controls;
+using Quest.Toad.Db;
+using Quest.Toad.Grid;
+using Quest.Toad.Grid.Vertical;
+using Quest.Toad.Trl;
+
+namespace Quest.Toad.Norlera
+{
+	/// <summary>An object view: shows one Trl.</summary>
+	public interface INorlera
+	{
+		ITrl Trl { get; }
+		void ReleaseLocks();
+	}
+
+	/// <summary>A view that can move to another connection, if the connection suits it.</summary>
+	public interface IChangeConnection
+	{
+		bool TestAcceptabilityConnection(IConnection connection, bool withShowErrorMessage);
+	}
+
+	/// <summary>A view's layout settings the user changed, saved between sessions.</summary>
+	[Serializable]
+	public class UserNorleraCustomization
+	{
+	}
+
+	/// <summary>The base of object views: holds the Trl shown and reacts when its data is updated.</summary>
+	public class NorleraUserControl : BaseUserControl, INorlera
+	{
+		private ITrl _shownTrl;
+
+		/// <summary>The Trl shown. Setting it subscribes to its updates and shows its data.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public virtual ITrl Trl
+		{
+			get { return _shownTrl; }
+			set
+			{
+				BaseTrl old = _shownTrl as BaseTrl;
+				if (old != null) old.Updated -= OnShownTrlUpdated;
+				_shownTrl = value;
+				BaseTrl now = value as BaseTrl;
+				if (now != null) now.Updated += OnShownTrlUpdated;
+				if (value != null) TrlUpdated(value, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>The control that has the view's data (for focus and printing).</summary>
+		[Browsable(false)]
+		public virtual Control MainControl
+		{
+			get { return this; }
+		}
+
+		/// <summary>False once the control is disposing or disposed.</summary>
+		protected bool IsNotDisposingOrDisposed
+		{
+			get { return !Disposing && !IsDisposed; }
+		}
+
+		private void OnShownTrlUpdated(object sender, EventArgs e)
+		{
+			if (!IsNotDisposingOrDisposed) return;
+			if (InvokeRequired)
+			{
+				BeginInvoke((MethodInvoker)delegate { if (IsNotDisposingOrDisposed) TrlUpdated(sender, e); });
+			}
+			else
+			{
+				TrlUpdated(sender, e);
+			}
+		}
+
+		/// <summary>Called (on the UI thread) when the Trl's data changes.</summary>
+		protected virtual void TrlUpdated(object sender, EventArgs eventArgs)
+		{
+		}
+
+		/// <summary>The data of a Trl: its table, when it has one.</summary>
+		protected object GetDataObject(ITrl trl)
+		{
+			BaseSqlTrl sqlTrl = trl as BaseSqlTrl;
+			return sqlTrl == null ? null : sqlTrl.FastTable;
+		}
+
+		public virtual void ReleaseLocks()
+		{
+		}
+
+		public virtual UserNorleraCustomization CreateUserNorleraObject()
+		{
+			return new UserNorleraCustomization();
+		}
+
+		public virtual void SaveUserNorleraCustomization(UserNorleraCustomization customization)
+		{
+		}
+
+		public virtual void ReadUserNorleraCustomization(UserNorleraCustomization customization)
+		{
+		}
+
+		/// <summary>The view's toolbar, context menu and bar manager (none by default).</summary>
+		[Browsable(false)]
+		public virtual Bar Toolbar
+		{
+			get { return null; }
+		}
+
+		[Browsable(false)]
+		public virtual PopupMenu PopupMenu
+		{
+			get { return null; }
+		}
+
+		[Browsable(false)]
+		public virtual BarManager BarManager
+		{
+			get { return null; }
+		}
+
+		/// <summary>Where the view's actions are invoked from (the name its menus are defined under).</summary>
+		public string InvocationPoint { get; set; }
+
+		/// <summary>The connection of the Trl shown.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public IConnection Connection { get; set; }
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				BaseTrl old = _shownTrl as BaseTrl;
+				if (old != null) old.Updated -= OnShownTrlUpdated;
+				_shownTrl = null;
+			}
+			base.Dispose(disposing);
+		}
+	}
+
+	/// <summary>A view that shows a Trl's rows in a grid; double-clicking a row opens the child Trl the callback creates.</summary>
+	public class BaseGridViewControl : NorleraUserControl
+	{
+		protected ToadGridControl grid;
+		private CreateTrlCallback _createChild;
+
+		/// <summary>Raised when the user opens a row's child Trl.</summary>
+		public event EventHandler<ChildTrlEventArgs> ChildTrlOpened;
+
+		public BaseGridViewControl()
+		{
+			grid = new ToadGridControl();
+			grid.Dock = DockStyle.Fill;
+			grid.Editable = false;
+			grid.GridView.DoubleClick += delegate { OpenFocusedChild(); };
+			Controls.Add(grid);
+		}
+
+		/// <summary>The grid.</summary>
+		[Browsable(false)]
+		public ToadGridControl Grid
+		{
+			get { return grid; }
+		}
+
+		public override Control MainControl
+		{
+			get { return grid; }
+		}
+
+		/// <summary>Creates the child Trl of a row.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public CreateTrlCallback CreateChild
+		{
+			get { return _createChild; }
+			set { _createChild = value; }
+		}
+
+		/// <summary>The old control if it is a plain grid view (it is reused), else a new grid view.</summary>
+		public static BaseGridViewControl CheckControl(ShowTrl trl, Control oldControl, CreateTrlCallback createChild)
+		{
+			BaseGridViewControl control = oldControl != null && oldControl.GetType() == typeof(BaseGridViewControl) ? (BaseGridViewControl)oldControl : new BaseGridViewControl();
+			control.CreateChild = createChild;
+			if (trl != null) control.Connection = trl.Connection;
+			return control;
+		}
+
+		protected override void TrlUpdated(object sender, EventArgs eventArgs)
+		{
+			base.TrlUpdated(sender, eventArgs);
+			grid.Connection = Trl == null ? null : Trl.Connection;
+			grid.DataSource = GetDataObject(Trl);
+		}
+
+		private void OpenFocusedChild()
+		{
+			if (_createChild == null || Trl == null) return;
+			FastRow row = grid.CurrentView.GetRow(grid.CurrentView.FocusedRowHandle) as FastRow;
+			if (row == null) return;
+			ITrl child = _createChild(Trl, row);
+			if (child != null && ChildTrlOpened != null) ChildTrlOpened(this, new ChildTrlEventArgs(child));
+		}
+	}
+
+	public class ChildTrlEventArgs : EventArgs
+	{
+		public ChildTrlEventArgs(ITrl trl)
+		{
+			Trl = trl;
+		}
+
+		public ITrl Trl { get; private set; }
+	}
+
+	/// <summary>A grid view with a detail pane: the focused row's properties and description.</summary>
+	public class MasterDetailGridViewControl : BaseGridViewControl
+	{
+		public delegate FastTable FocusedRowGetPropertiesDelegate(FastRow row);
+		public delegate string FocusedRowGetDescriptionDelegate(FastRow row);
+
+		private readonly SplitContainer _split = new SplitContainer();
+		private readonly Label _propertiesCaption = new Label();
+		private readonly ToadGridControl _properties = new ToadGridControl();
+		private readonly Label _detailsCaption = new Label();
+		private readonly TextBox _description = new TextBox();
+
+		public MasterDetailGridViewControl()
+		{
+			Controls.Remove(grid);
+			_split.Dock = DockStyle.Fill;
+			_split.Orientation = Orientation.Horizontal;
+			_split.Panel1.Controls.Add(grid);
+			_propertiesCaption.Dock = DockStyle.Top;
+			_properties.Dock = DockStyle.Fill;
+			_properties.Editable = false;
+			_detailsCaption.Dock = DockStyle.Top;
+			_description.Dock = DockStyle.Bottom;
+			_description.Multiline = true;
+			_description.ReadOnly = true;
+			_description.Height = 60;
+			_split.Panel2.Controls.Add(_properties);
+			_split.Panel2.Controls.Add(_propertiesCaption);
+			_split.Panel2.Controls.Add(_description);
+			_split.Panel2.Controls.Add(_detailsCaption);
+			Controls.Add(_split);
+			grid.GridView.FocusedRowChanged += delegate { ShowFocusedRow(); };
+		}
+
+		public string DetailsCaption
+		{
+			get { return _detailsCaption.Text; }
+			set { _detailsCaption.Text = value; }
+		}
+
+		public string PropertiesCaption
+		{
+			get { return _propertiesCaption.Text; }
+			set { _propertiesCaption.Text = value; }
+		}
+
+		public FocusedRowGetPropertiesDelegate FocusedRowPropertiesDelegate { get; set; }
+
+		public FocusedRowGetDescriptionDelegate FocusedRowDescriptionDelegate { get; set; }
+
+		public new static MasterDetailGridViewControl CheckControl(ShowTrl trl, Control oldControl, CreateTrlCallback createChild)
+		{
+			MasterDetailGridViewControl control = oldControl as MasterDetailGridViewControl ?? new MasterDetailGridViewControl();
+			control.CreateChild = createChild;
+			if (trl != null) control.Connection = trl.Connection;
+			return control;
+		}
+
+		protected override void TrlUpdated(object sender, EventArgs eventArgs)
+		{
+			base.TrlUpdated(sender, eventArgs);
+			ShowFocusedRow();
+		}
+
+		private void ShowFocusedRow()
+		{
+			FastRow row = grid.CurrentView.GetRow(grid.CurrentView.FocusedRowHandle) as FastRow;
+			_properties.DataSource = row != null && FocusedRowPropertiesDelegate != null ? FocusedRowPropertiesDelegate(row) : null;
+			_description.Text = row != null && FocusedRowDescriptionDelegate != null ? FocusedRowDescriptionDelegate(row) : string.Empty;
+		}
+	}
+
+	/// <summary>A view that shows the first row of a Trl's data as a list of named fields grouped in categories.</summary>
+	public class BasePropertyViewControl : NorleraUserControl
+	{
+		private readonly ToadVerticalGrid _verticalGrid = new ToadVerticalGrid();
+
+		public BasePropertyViewControl()
+		{
+			_verticalGrid.Dock = DockStyle.Fill;
+			Controls.Add(_verticalGrid);
+		}
+
+		[Browsable(false)]
+		public ToadVerticalGrid VerticalGrid
+		{
+			get { return _verticalGrid; }
+		}
+
+		public override Control MainControl
+		{
+			get { return _verticalGrid; }
+		}
+
+		[Browsable(false)]
+		public VerticalGridCategoryCollection Categories
+		{
+			get { return _verticalGrid.Categories; }
+		}
+
+		[Browsable(false)]
+		public VerticalGridFieldCollection Fields
+		{
+			get { return _verticalGrid.Fields; }
+		}
+
+		/// <summary>The category of fields added without one.</summary>
+		[DefaultValue(null)]
+		public VerticalGridCategory DefaultCategory
+		{
+			get { return _verticalGrid.DefaultCategory; }
+			set { _verticalGrid.DefaultCategory = value; }
+		}
+
+		/// <summary>The old control if it is a plain property view (it is reused), else a new one.</summary>
+		public static BasePropertyViewControl CheckControl(ShowTrl trl, Control oldControl)
+		{
+			BasePropertyViewControl control = oldControl != null && oldControl.GetType() == typeof(BasePropertyViewControl) ? (BasePropertyViewControl)oldControl : new BasePropertyViewControl();
+			if (trl != null) control.Connection = trl.Connection;
+			return control;
+		}
+
+		protected override void TrlUpdated(object sender, EventArgs eventArgs)
+		{
+			base.TrlUpdated(sender, eventArgs);
+			_verticalGrid.DataSource = GetDataObject(Trl);
+		}
+	}
+
+	/// <summary>A property view of an object with extended properties.</summary>
+	public class ExtendedPropertyViewControl : BasePropertyViewControl
+	{
+		public new static ExtendedPropertyViewControl CheckControl(ShowTrl trl, Control oldControl)
+		{
+			ExtendedPropertyViewControl control = oldControl as ExtendedPropertyViewControl ?? new ExtendedPropertyViewControl();
+			if (trl != null) control.Connection = trl.Connection;
+			return control;
+		}
+	}
+
+	/// <summary>A view of a table's data rows.</summary>
+	public class TableDataViewControl : BaseGridViewControl
+	{
+		public TableDataViewControl()
+		{
+			grid.Editable = true;
+		}
+	}
+}

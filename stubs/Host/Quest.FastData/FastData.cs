@@ -1,0 +1,502 @@
+// Stand-in for the host's fast in-memory result tables (tables, rows, columns) read from data readers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Linq;
+
+namespace Quest.FastData
+{
+	public interface IFastRow
+	{
+		object this[string column] { get; set; }
+		object this[int index] { get; set; }
+		FastTable Table { get; }
+	}
+
+	public class FastColumn
+	{
+		private string caption;
+
+		public FastColumn() { }
+		public FastColumn(string name) : this(name, typeof(string)) { }
+		public FastColumn(string name, Type dataType)
+		{
+			ColumnName = name;
+			DataType = dataType ?? typeof(object);
+			Visible = true;
+		}
+
+		public FastColumn(string name, Type dataType, string caption) : this(name, dataType)
+		{
+			Caption = caption;
+		}
+
+		/// <summary>A DataColumn with this column's name, type and caption.</summary>
+		public DataColumn GetDataColumn()
+		{
+			DataColumn c = new DataColumn(ColumnName, Nullable.GetUnderlyingType(DataType) ?? DataType);
+			c.Caption = Caption;
+			c.ReadOnly = ReadOnly;
+			foreach (System.Collections.DictionaryEntry e in ExtendedProperties) c.ExtendedProperties[e.Key] = e.Value;
+			return c;
+		}
+
+		public string ColumnName { get; set; }
+		public string Name { get { return ColumnName; } set { ColumnName = value; } }
+		public Type DataType { get; set; }
+		public string Caption { get { return caption ?? ColumnName; } set { caption = value; } }
+		public bool Visible { get; set; }
+		public bool ReadOnly { get; set; }
+		public bool AllowDBNull { get; set; } = true;
+		public int MaxLength { get; set; } = -1;
+		public object DefaultValue { get; set; }
+		public object Tag { get; set; }
+		public System.Collections.Hashtable ExtendedProperties { get; } = new System.Collections.Hashtable();
+		public int Ordinal { get { return Table == null ? -1 : Table.Columns.IndexOf(this); } }
+		public FastTable Table { get; internal set; }
+		public override string ToString() { return ColumnName; }
+	}
+
+	public class FastColumnCollection : IEnumerable<FastColumn>
+	{
+		private readonly List<FastColumn> list = new List<FastColumn>();
+		private readonly FastTable table;
+
+		internal FastColumnCollection(FastTable table) { this.table = table; }
+
+		public int Count { get { return list.Count; } }
+		public FastColumn this[int index] { get { return list[index]; } }
+		public FastColumn this[string name] { get { int i = IndexOf(name); return i < 0 ? null : list[i]; } }
+
+		public int IndexOf(string name)
+		{
+			for (int i = 0; i < list.Count; i++)
+				if (string.Equals(list[i].ColumnName, name, StringComparison.OrdinalIgnoreCase)) return i;
+			return -1;
+		}
+		public int IndexOf(FastColumn column) { return list.IndexOf(column); }
+		public bool Contains(string name) { return IndexOf(name) >= 0; }
+		public bool Contains(FastColumn column) { return list.Contains(column); }
+
+		public FastColumn Add(FastColumn column) { Insert(list.Count, column); return column; }
+		public FastColumn Add(string name) { return Add(new FastColumn(name)); }
+		public FastColumn Add(string name, Type type) { return Add(new FastColumn(name, type)); }
+		public void AddRange(IEnumerable<FastColumn> columns) { foreach (FastColumn c in columns) Add(c); }
+
+		public void Insert(int index, FastColumn column)
+		{
+			if (index < 0) index = 0;
+			if (index > list.Count) index = list.Count;
+			column.Table = table;
+			list.Insert(index, column);
+			table.OnColumnInserted(index, column);
+		}
+
+		public void Remove(string name) { int i = IndexOf(name); if (i >= 0) RemoveAt(i); }
+		public void Remove(FastColumn column) { int i = list.IndexOf(column); if (i >= 0) RemoveAt(i); }
+		public void RemoveAt(int index) { list.RemoveAt(index); table.OnColumnRemoved(index); }
+		public void Clear() { while (list.Count > 0) RemoveAt(list.Count - 1); }
+
+		public IEnumerator<FastColumn> GetEnumerator() { return list.GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
+	}
+
+	public class FastRow : IFastRow
+	{
+		internal List<object> values;
+		private object[] original;
+
+		public FastRow(FastTable table)
+		{
+			Table = table;
+			values = new List<object>();
+			for (int i = 0; i < table.Columns.Count; i++) values.Add(DBNull.Value);
+			RowState = DataRowState.Added;
+		}
+
+		public FastTable Table { get; internal set; }
+		public DataRowState RowState { get; set; }
+		public object Tag { get; set; }
+
+		public object this[int index]
+		{
+			get { return index < values.Count ? values[index] : DBNull.Value; }
+			set
+			{
+				if (index < 0 || index >= values.Count) throw new IndexOutOfRangeException("Column " + index + " does not belong to the table.");
+				object[] newValues = values.ToArray();
+				newValues[index] = value ?? DBNull.Value;
+				if (Table != null) Table.OnRowChanging(this, FastRowChangedArgs.RowOperation.Change, values.ToArray(), newValues);
+				if (original == null && RowState == DataRowState.Unchanged) { original = values.ToArray(); RowState = DataRowState.Modified; }
+				for (int i = 0; i < newValues.Length; i++) values[i] = newValues[i] ?? DBNull.Value;
+			}
+		}
+
+		public object this[string column]
+		{
+			get { return this[ColumnIndex(column)]; }
+			set { this[ColumnIndex(column)] = value; }
+		}
+
+		public object this[FastColumn column]
+		{
+			get { return this[Table.Columns.IndexOf(column)]; }
+			set { this[Table.Columns.IndexOf(column)] = value; }
+		}
+
+		private int ColumnIndex(string column)
+		{
+			int i = Table.Columns.IndexOf(column);
+			if (i < 0) throw new ArgumentException("Column '" + column + "' does not belong to table " + Table.TableName + ".");
+			return i;
+		}
+
+		public object[] ItemArray
+		{
+			get { return values.ToArray(); }
+			set { for (int i = 0; i < value.Length && i < values.Count; i++) values[i] = value[i] ?? DBNull.Value; }
+		}
+
+		public object[] OriginalValues { get { return original ?? values.ToArray(); } }
+
+		public bool IsNull(string column) { object v = this[column]; return v == null || v is DBNull; }
+		public bool IsNull(int index) { object v = this[index]; return v == null || v is DBNull; }
+
+		public void AcceptChanges() { original = null; RowState = DataRowState.Unchanged; }
+		public void RejectChanges() { if (original != null) { values = original.ToList(); original = null; } RowState = DataRowState.Unchanged; }
+		public void Delete() { RowState = DataRowState.Deleted; }
+	}
+
+	public class FastRowCollection : IEnumerable<FastRow>
+	{
+		private readonly List<FastRow> list = new List<FastRow>();
+		private readonly FastTable table;
+
+		internal FastRowCollection(FastTable table) { this.table = table; }
+
+		public int Count { get { return list.Count; } }
+		public FastRow this[int index] { get { return list[index]; } }
+		public FastRow Add(FastRow row) { row.Table = table; list.Add(row); table.OnRowAdded(row); return row; }
+		public FastRow Add(params object[] values) { FastRow r = table.NewRow(); r.ItemArray = values; return Add(r); }
+		public void Insert(int index, FastRow row) { row.Table = table; list.Insert(index, row); table.OnRowAdded(row); }
+		public void Remove(FastRow row) { list.Remove(row); }
+		public void RemoveAt(int index) { list.RemoveAt(index); }
+		public int IndexOf(FastRow row) { return list.IndexOf(row); }
+		public bool Contains(FastRow row) { return list.Contains(row); }
+		public void Clear() { list.Clear(); }
+		internal List<FastRow> List { get { return list; } }
+		public IEnumerator<FastRow> GetEnumerator() { return list.GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
+	}
+
+	public class FastRowChangedArgs : EventArgs
+	{
+		public enum RowOperation { Add, Change, Delete }
+
+		public FastRowChangedArgs(FastRow row, RowOperation operation, object[] oldRow, object[] newRow)
+		{
+			Row = row;
+			Operation = operation;
+			OldRow = oldRow;
+			NewRow = newRow;
+		}
+
+		public FastRow Row { get; private set; }
+		public RowOperation Operation { get; private set; }
+		/// <summary>The values before the change; null for an added row.</summary>
+		public object[] OldRow { get; private set; }
+		/// <summary>The values being stored; a handler may change them.</summary>
+		public object[] NewRow { get; private set; }
+	}
+
+	public delegate void FastRowChangedHandler(object sender, FastRowChangedArgs e);
+
+	/// <summary>Turns a FastTable into a DataTable: its columns and each row's values.</summary>
+	public interface IFastConversion
+	{
+		DataTable CreateDataTable(FastTable table);
+		DataRow LoadDataRow(DataTable table, FastTable fastTable, object[] originalArray, object[] newArray);
+	}
+
+	/// <summary>The plain conversion: one DataColumn per column, values copied as they are.</summary>
+	public class DefaultFastConversion : IFastConversion
+	{
+		public virtual DataTable CreateDataTable(FastTable table)
+		{
+			DataTable dt = new DataTable(table.TableName);
+			foreach (FastColumn c in table.Columns) dt.Columns.Add(c.GetDataColumn());
+			return dt;
+		}
+
+		public virtual DataRow LoadDataRow(DataTable table, FastTable fastTable, object[] originalArray, object[] newArray)
+		{
+			DataRow row = table.LoadDataRow(originalArray ?? newArray, true);
+			if (originalArray != null && newArray != null) row.ItemArray = newArray;
+			return row;
+		}
+	}
+
+	/// <summary>A set of named FastTables.</summary>
+	public class FastSet
+	{
+		public FastTableCollection Tables { get; } = new FastTableCollection();
+	}
+
+	public class FastTableCollection : List<FastTable>
+	{
+		public FastTable this[string name] { get { return this.FirstOrDefault(t => t.TableName == name); } }
+		public bool Contains(string name) { return this.Any(t => t.TableName == name); }
+		public void Remove(string name) { RemoveAll(t => t.TableName == name); }
+	}
+
+	public delegate void FastTableHandler(object sender, FastTableArgs e);
+
+	public class FastTableArgs : EventArgs
+	{
+		public FastTableArgs(FastTable table) { Table = table; }
+		public FastTable Table { get; private set; }
+	}
+
+	/// <summary>Options used when rows are read from a data reader.</summary>
+	public class FastReadOptions
+	{
+		public FastReadOptions() { }
+
+		public FastReadOptions(bool readLobs, bool readAll)
+		{
+			ReadLobs = readLobs;
+			if (!readAll) MaxRows = 0;
+		}
+
+		public int MaxRows { get; set; } = -1;
+		/// <summary>Whether large object columns (text, image, varbinary) are read.</summary>
+		public bool ReadLobs { get; set; } = true;
+		public int MaxStringLength { get; set; } = -1;
+		public object Tag { get; set; }
+	}
+
+	public class FastTable : IEnumerable<FastRow>, IDisposable
+	{
+		public FastTable() { Columns = new FastColumnCollection(this); Rows = new FastRowCollection(this); }
+		public FastTable(string name) : this() { TableName = name; }
+
+		public FastColumnCollection Columns { get; private set; }
+		public FastRowCollection Rows { get; private set; }
+		public string TableName { get; set; }
+		public string Name { get { return TableName; } set { TableName = value; } }
+		public object Tag { get; set; }
+		public int Count { get { return Rows.Count; } }
+		public bool IsLoading { get; private set; }
+
+		public event EventHandler<FastRowChangedArgs> RowAdded;
+		/// <summary>Raised before a row's values are stored, so a handler may adjust them.</summary>
+		public event FastRowChangedHandler RowChanged;
+		public ListSortDirection SortDirection { get; set; }
+		/// <summary>The column Sort orders by.</summary>
+		public FastColumn SortColumn { get; set; }
+
+		/// <summary>Orders the rows by SortColumn in SortDirection.</summary>
+		public void Sort()
+		{
+			if (SortColumn == null) return;
+			int i = Columns.IndexOf(SortColumn);
+			Comparison<FastRow> cmp = (a, b) => System.Collections.Comparer.Default.Compare(a[i] is DBNull ? null : a[i], b[i] is DBNull ? null : b[i]);
+			List<FastRow> sorted = Rows.List.ToList();
+			sorted.Sort(SortDirection == ListSortDirection.Descending ? (a, b) => cmp(b, a) : cmp);
+			Rows.List.Clear();
+			Rows.List.AddRange(sorted);
+		}
+
+		internal bool OnRowChanging(FastRow row, FastRowChangedArgs.RowOperation op, object[] oldValues, object[] newValues)
+		{
+			FastRowChangedHandler h = RowChanged;
+			if (h == null) return false;
+			h(this, new FastRowChangedArgs(row, op, oldValues, newValues));
+			return true;
+		}
+
+		public bool HasChanges { get { return Rows.Any(r => r.RowState != DataRowState.Unchanged); } }
+
+		public FastRow FindFirstRow(string column, object value)
+		{
+			int i = Columns.IndexOf(column);
+			if (i < 0) return null;
+			return Rows.FirstOrDefault(r => Equals(r[i], value) || (r[i] != null && value != null && r[i].ToString() == value.ToString() && r[i].GetType() == value.GetType()));
+		}
+
+		/// <summary>A new empty row, added to the table.</summary>
+		public FastRow AddRowEmpty()
+		{
+			FastRow row = NewRow();
+			Rows.Add(row);
+			return row;
+		}
+
+		public void RejectChanges()
+		{
+			Rows.List.RemoveAll(r => r.RowState == DataRowState.Added);
+			foreach (FastRow r in Rows) r.RejectChanges();
+		}
+
+		/// <summary>The changed rows as a DataTable, with their states; null when nothing changed.</summary>
+		public DataTable GetChanges(IFastConversion conversion)
+		{
+			if (!HasChanges) return null;
+			IFastConversion conv = conversion ?? new DefaultFastConversion();
+			DataTable dt = conv.CreateDataTable(this);
+			foreach (FastRow r in Rows)
+			{
+				switch (r.RowState)
+				{
+					case DataRowState.Added:
+						dt.Rows.Add(r.ItemArray);
+						break;
+					case DataRowState.Modified:
+						conv.LoadDataRow(dt, this, r.OriginalValues, r.ItemArray);
+						break;
+					case DataRowState.Deleted:
+						conv.LoadDataRow(dt, this, r.OriginalValues, null).Delete();
+						break;
+				}
+			}
+			return dt;
+		}
+
+		public FastRow this[int index] { get { return Rows[index]; } }
+
+		public FastRow NewRow() { return new FastRow(this); }
+
+		/// <summary>Adds a row holding the values, marked unchanged.</summary>
+		public FastRow AddRowAccepted(object[] values)
+		{
+			FastRow row = NewRow();
+			for (int i = 0; i < values.Length && i < row.values.Count; i++) row.values[i] = values[i] ?? DBNull.Value;
+			Rows.Add(row);
+			row.AcceptChanges();
+			return row;
+		}
+
+		internal void OnColumnInserted(int index, FastColumn column)
+		{
+			foreach (FastRow r in Rows.List) r.values.Insert(index, column.DefaultValue ?? DBNull.Value);
+		}
+		internal void OnColumnRemoved(int index)
+		{
+			foreach (FastRow r in Rows.List) if (index < r.values.Count) r.values.RemoveAt(index);
+		}
+		internal void OnRowAdded(FastRow row)
+		{
+			while (row.values.Count < Columns.Count) row.values.Add(DBNull.Value);
+			object[] newValues = row.values.ToArray();
+			if (OnRowChanging(row, FastRowChangedArgs.RowOperation.Add, null, newValues))
+				for (int i = 0; i < newValues.Length; i++) row.values[i] = newValues[i] ?? DBNull.Value;
+			RowAdded?.Invoke(this, new FastRowChangedArgs(row, FastRowChangedArgs.RowOperation.Add, null, row.values.ToArray()));
+		}
+
+		public void BeginLoadData() { IsLoading = true; }
+		public void EndLoadData() { IsLoading = false; }
+		public void AcceptChanges()
+		{
+			Rows.List.RemoveAll(r => r.RowState == DataRowState.Deleted);
+			foreach (FastRow r in Rows) r.AcceptChanges();
+		}
+		public void Clear() { Rows.Clear(); }
+
+		/// <summary>Reads the reader's schema and all its rows into a new table.</summary>
+		public static FastTable CreateTable(IDataReader reader)
+		{
+			FastTable table = new FastTable();
+			table.Load(reader);
+			return table;
+		}
+
+		/// <summary>Reads the reader's columns (if none yet) and all its rows.</summary>
+		public void Load(IDataReader reader)
+		{
+			if (Columns.Count == 0)
+			{
+				for (int i = 0; i < reader.FieldCount; i++)
+				{
+					string name = reader.GetName(i);
+					if (string.IsNullOrEmpty(name)) name = "Column" + (i + 1);
+					string unique = name; int n = 1;
+					while (Columns.Contains(unique)) unique = name + (n++);
+					Columns.Add(new FastColumn(unique, reader.GetFieldType(i)));
+				}
+			}
+			BeginLoadData();
+			while (reader.Read())
+			{
+				FastRow row = NewRow();
+				for (int i = 0; i < reader.FieldCount && i < Columns.Count; i++) row.values[i] = reader.GetValue(i);
+				Rows.Add(row);
+				row.AcceptChanges();
+			}
+			EndLoadData();
+		}
+
+		public FastTable Copy()
+		{
+			FastTable t = Clone();
+			foreach (FastRow r in Rows) { FastRow n = t.NewRow(); n.ItemArray = r.ItemArray; t.Rows.Add(n); n.RowState = r.RowState; }
+			return t;
+		}
+
+		public FastTable Clone()
+		{
+			FastTable t = new FastTable(TableName);
+			foreach (FastColumn c in Columns) t.Columns.Add(new FastColumn(c.ColumnName, c.DataType) { Caption = c.Caption, Visible = c.Visible, ReadOnly = c.ReadOnly });
+			return t;
+		}
+
+		public DataTable GetDataTable() { return GetDataTable(null); }
+
+		/// <summary>The table as a DataTable, made through the conversion (a connection's, or the plain one).</summary>
+		public DataTable GetDataTable(IFastConversion conversion)
+		{
+			IFastConversion conv = conversion ?? new DefaultFastConversion();
+			DataTable dt = conv.CreateDataTable(this);
+			dt.TableName = TableName ?? string.Empty;
+			foreach (FastRow r in Rows) conv.LoadDataRow(dt, this, r.ItemArray, null);
+			dt.AcceptChanges();
+			return dt;
+		}
+
+		public IEnumerable<FastRow> AsEnumerable() { return Rows; }
+		public IEnumerator<FastRow> GetEnumerator() { return Rows.GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return Rows.GetEnumerator(); }
+		public void Dispose() { }
+	}
+
+	/// <summary>Helpers over FastTable columns.</summary>
+	public static class FastUtil
+	{
+		public static void RenameCaption(this FastTable table, string column, string caption)
+		{
+			if (table == null) return;
+			FastColumn c = table.Columns[column];
+			if (c != null) c.Caption = caption;
+		}
+
+		public static void HideColumn(this FastTable table, string column)
+		{
+			if (table == null) return;
+			FastColumn c = table.Columns[column];
+			if (c != null) c.Visible = false;
+		}
+	}
+
+	/// <summary>Writes and reads values of one column type; serializers are registered per type.</summary>
+	public abstract class FastSerialize
+	{
+		private static readonly Dictionary<Type, FastSerialize> serializers = new Dictionary<Type, FastSerialize>();
+
+		public static void RegisterTypeSerializer(Type type, FastSerialize serializer) { lock (serializers) serializers[type] = serializer; }
+		public static FastSerialize GetTypeSerializer(Type type) { lock (serializers) { FastSerialize s; return serializers.TryGetValue(type, out s) ? s : null; } }
+
+		public abstract object Deserialize(System.IO.BinaryReader inStream);
+		public abstract bool Serialize(System.IO.BinaryWriter outStream, object obj);
+	}
+}

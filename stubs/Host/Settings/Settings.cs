@@ -1,0 +1,35 @@
+// Stand-in for the host's module settings: serialization of settings objects by their public properties.
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Runtime.Serialization;
+
+namespace Quest.Toad.Settings
+{
+	public static class ModuleSettings
+	{
+		/// <summary>Writes the object's readable and writable public properties.</summary>
+		public static void CustomSerializer(object obj, SerializationInfo info, StreamingContext context)
+		{
+			foreach (PropertyInfo p in obj.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (!p.CanRead || p.GetIndexParameters().Length > 0) continue;
+				object v = p.GetValue(obj, null);
+				if (v == null || v.GetType().IsSerializable) info.AddValue(p.Name, v);
+			}
+		}
+
+		/// <summary>Reads back what CustomSerializer wrote into the writable properties.</summary>
+		public static void CustomDeserializer(object obj, SerializationInfo info, StreamingContext context)
+		{
+			foreach (SerializationEntry e in info)
+			{
+				PropertyInfo p = obj.GetType().GetProperty(e.Name, BindingFlags.Public | BindingFlags.Instance);
+				if (p != null && p.CanWrite && p.GetIndexParameters().Length == 0)
+				{
+					try { p.SetValue(obj, e.Value, null); } catch (ArgumentException) { }
+				}
+			}
+		}
+	}
+}

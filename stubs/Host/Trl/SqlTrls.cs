@@ -1,0 +1,484 @@
+// Stand-in for the host's query-backed Trls: they run their Sql on the connection into a FastTable and build child Trls from its rows.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Quest.FastData;
+using Quest.Toad.Db;
+using Quest.Toad.Filter;
+
+namespace Quest.Toad.Trl
+{
+	/// <summary>A Trl whose data is made once and kept until the cache is invalidated.</summary>
+	public class CachedTrl : BaseTrl
+	{
+		private object data;
+		private bool hasData;
+		private readonly object dataLock = new object();
+
+		public CachedTrl(string trl, IConnection conn) : base(trl, conn) { }
+
+		/// <summary>Makes the raw data; called once per cache fill.</summary>
+		protected virtual object GenerateData { get { return null; } }
+
+		/// <summary>Wraps raw data into what Data returns.</summary>
+		protected virtual object EncapsulateData(object data) { return data; }
+
+		public override object Data
+		{
+			get
+			{
+				lock (dataLock)
+				{
+					Quest.Toad.Cache.LiveCache cache = hasData ? data as Quest.Toad.Cache.LiveCache : null;
+					if (!hasData || (cache != null && !cache.Valid))
+					{
+						data = EncapsulateData(GenerateData);
+						hasData = true;
+						cache = data as Quest.Toad.Cache.LiveCache;
+						if (cache != null)
+						{
+							Quest.Toad.Cache.LiveCache.Register(cache);
+							cache.Updated += (s, e) => OnUpdated();
+						}
+					}
+					return cache != null ? cache.Data : data;
+				}
+			}
+		}
+
+		public override void InvalidateCache()
+		{
+			lock (dataLock) { hasData = false; data = null; }
+			Quest.Toad.Cache.LiveCache.InvalidateCache(Location, false);
+			base.InvalidateCache();
+		}
+	}
+
+	/// <summary>A cached Trl whose data is made on a worker thread; Data waits for it.</summary>
+	public class BackgroundCachedTrl : CachedTrl
+	{
+		public BackgroundCachedTrl(string trl, IConnection conn) : base(trl, conn) { }
+
+		/// <summary>The data made in the background.</summary>
+		protected virtual object BackgroundData { get { return null; } }
+
+		protected override object GenerateData
+		{
+			get
+			{
+				object result = null;
+				Exception error = null;
+				Thread t = new Thread(() => { try { result = BackgroundData; } catch (Exception ex) { error = ex; } });
+				t.IsBackground = true;
+				t.Start();
+				t.Join();
+				if (error != null) throw error;
+				return result;
+			}
+		}
+	}
+
+	/// <summary>
+	/// A Trl backed by a query: its Sql (for the connection's platform and version) runs with its
+	/// Parameters into FastTable; QueryDone fires when the table is filled.
+	/// </summary>
+	public class BaseSqlTrl : CachedTrl, ITrlUpdate
+	{
+		private static readonly Regex CountMacro = new Regex(@"\{\{Count\((\w*)\)\}\}", RegexOptions.Compiled);
+		private FastTable fastTable;
+		private volatile bool processing;
+		private readonly IDbConnection fixedConnection;
+
+		public BaseSqlTrl(string trl, IConnection conn) : base(trl, conn)
+		{
+			ReadRows = -1;
+			QueryDone += QueryDone_EventHandler;
+		}
+
+		public BaseSqlTrl(string trl, IConnection conn, IDbConnection idbConnection) : this(trl, conn)
+		{
+			fixedConnection = idbConnection;
+		}
+
+		public Sql Sql { get; set; }
+		public object Parameters { get; set; }
+		/// <summary>The kind of connection the query runs on.</summary>
+		public ConnectionType ConnectionType { get; set; } = ConnectionType.Metadata;
+		/// <summary>The statement text for this connection, as the query runs it (without filter).</summary>
+		public string Statement { get { return Sql == null ? null : PrepareSql(null, false); } }
+		public FilterInfo FilterInfo { get; set; }
+		/// <summary>Rows to read; negative reads all.</summary>
+		public int ReadRows { get; set; }
+		public bool BackgroundProcessing { get; set; }
+		public bool Processing { get { return processing; } }
+		public Exception FetchException { get; protected set; }
+
+		public event EventHandler QueryDone;
+
+		/// <summary>The result table, filled on first use.</summary>
+		public FastTable FastTable
+		{
+			get
+			{
+				if (fastTable == null && !processing) ExecuteQuery();
+				return fastTable;
+			}
+			protected set { fastTable = value; }
+		}
+
+		public bool TryGetFastTableFilled(out FastTable table)
+		{
+			table = fastTable;
+			return table != null && !processing;
+		}
+
+		public FastTable GetFastTable(bool filtered, FilterInfo filter)
+		{
+			FilterInfo old = FilterInfo;
+			if (filtered) FilterInfo = filter;
+			try
+			{
+				return RunQuery();
+			}
+			finally
+			{
+				FilterInfo = old;
+			}
+		}
+
+		/// <summary>The keyword a filter's condition follows in {{Filter}}.</summary>
+		protected virtual string FilterString { get { return " AND "; } }
+
+		/// <summary>Whether the statement has a {{Count(...)}} part for counting rows.</summary>
+		protected virtual bool HasCount { get { return false; } }
+
+		/// <summary>Makes the counting form of the statement.</summary>
+		protected virtual string ReplaceCount(string currentSql)
+		{
+			return CountMacro.Replace(currentSql, string.Empty);
+		}
+
+		/// <summary>The statement text with the filter and count parts filled in.</summary>
+		protected string PrepareSql(FilterInfo filterInfo, bool countOnly)
+		{
+			string sql = Sql.String(Connection);
+			string condition = filterInfo == null ? null : filterInfo.GetSql();
+			sql = sql.Replace("{{Filter}}", string.IsNullOrEmpty(condition) ? string.Empty : " " + FilterString + " " + condition + " ");
+			if (countOnly && HasCount) sql = ReplaceCount(sql);
+			else sql = CountMacro.Replace(sql, string.Empty);
+			return sql;
+		}
+
+		protected virtual ToadDataAdapter CreateAdapter(IDbConnection dBConn, FilterInfo filterInfo, bool countOnly)
+		{
+			object[] args = Parameters as object[] ?? (Parameters == null ? new object[0] : new object[] { Parameters });
+			ToadDataAdapter adapter = ((Connection)Connection).Adapter(dBConn, PrepareSql(filterInfo, countOnly), args);
+			adapter.ReadRows = ReadRows;
+			adapter.UpdatableColumnsSql = this as IUpdatableColumnsSql;
+			return adapter;
+		}
+
+		public ToadDataAdapter CreateAdapter(IDbConnection dBConn)
+		{
+			return CreateAdapter(dBConn, FilterInfo, false);
+		}
+
+		private FastTable RunQuery()
+		{
+			IDbConnection c = fixedConnection ?? Connection.Db(ConnectionType);
+			FastTable table = new FastTable(Name);
+			using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+			{
+				adapter.Fill(table);
+			}
+			return table;
+		}
+
+		/// <summary>Runs the query and keeps its table, then raises QueryDone.</summary>
+		protected virtual void ExecuteQuery()
+		{
+			processing = true;
+			try
+			{
+				FetchException = null;
+				fastTable = RunQuery();
+			}
+			catch (Exception ex)
+			{
+				FetchException = ex;
+				fastTable = null;
+				throw;
+			}
+			finally
+			{
+				processing = false;
+			}
+			Done(this, EventArgs.Empty);
+		}
+
+		/// <summary>Runs the query, on a worker thread when BackgroundProcessing is set.</summary>
+		protected virtual void Execute()
+		{
+			if (!BackgroundProcessing)
+			{
+				ExecuteQuery();
+				return;
+			}
+			processing = true;
+			Thread t = new Thread(() =>
+			{
+				try { ExecuteQuery(); }
+				catch (Exception ex) { FetchException = ex; processing = false; }
+			});
+			t.IsBackground = true;
+			t.Start();
+		}
+
+		protected virtual void Done(object sender, EventArgs args)
+		{
+			QueryDone?.Invoke(sender, args);
+			OnUpdated();
+		}
+
+		protected virtual void QueryDone_EventHandler(object sender, EventArgs e) { }
+
+		protected override object GenerateData { get { return FastTable; } }
+
+		public override void InvalidateCache()
+		{
+			fastTable = null;
+			base.InvalidateCache();
+		}
+
+	}
+
+	/// <summary>A query-backed list: each row of its table becomes a child Trl through CreateTrl.</summary>
+	public class SqlTrl : BaseSqlTrl, ITrlList
+	{
+		public SqlTrl(string trl, IConnection conn) : base(trl, conn) { }
+		public SqlTrl(string trl, IConnection conn, IDbConnection idbConnection) : base(trl, conn, idbConnection) { }
+
+		/// <summary>The child Trl for a row, or null to leave the row out.</summary>
+		protected virtual ITrl CreateTrl(FastRow row) { return null; }
+
+		protected virtual TrlCollection GetListOfTrls()
+		{
+			TrlCollection trls = new TrlCollection();
+			FastTable table = FastTable;
+			if (table == null) return trls;
+			foreach (FastRow row in table.Rows.ToList())
+			{
+				ITrl t = CreateTrl(row);
+				if (t != null) trls.Add(t);
+			}
+			return trls;
+		}
+
+		public override TrlCollection GetTrls() { return GetListOfTrls(); }
+
+		/// <summary>The filter type the list takes; null when it takes none.</summary>
+		public virtual Type FilterInfoType { get { return null; } }
+
+		/// <summary>The children that pass the filter, by running the query with it.</summary>
+		public virtual TrlCollection GetFilteredTrls(FilterInfo info)
+		{
+			FilterInfo old = FilterInfo;
+			FilterInfo = info;
+			try
+			{
+				FastTable = null;
+				return GetListOfTrls();
+			}
+			finally
+			{
+				FilterInfo = old;
+				FastTable = null;
+			}
+		}
+
+		public TrlCollection GetFilteredTrls(FilterInfo info, int offset, int maxCount)
+		{
+			TrlCollection all = GetFilteredTrls(info);
+			return new TrlCollection(all.Skip(offset).Take(maxCount));
+		}
+
+		public int GetFilteredTrlCount(FilterInfo info) { return GetFilteredTrls(info).Count; }
+	}
+
+	/// <summary>A list whose query takes a user filter.</summary>
+	public class FilteredSqlTrl : SqlTrl, ITrlFilter, ITrlExtraColumnsAvailable
+	{
+		public FilteredSqlTrl(string trl, IConnection conn) : base(trl, conn) { }
+
+		public virtual List<TrlExtraColumn> ExtraColumnsAvailable { get { return new List<TrlExtraColumn>(); } }
+	}
+
+	/// <summary>A query-backed Trl the browser shows in a view made by its ShowTrlCallback.</summary>
+	public class ShowTrl : SqlTrl, ITrlShow, ITrlHelpTopic
+	{
+		private readonly ShowTrlCallback showCallback;
+
+		public ShowTrl(string trl, IConnection conn) : base(trl, conn) { }
+
+		public ShowTrl(string trl, IConnection conn, ShowTrlCallback showCallback) : base(trl, conn)
+		{
+			this.showCallback = showCallback;
+		}
+
+		/// <summary>The view for this Trl; the previous view may be reused.</summary>
+		public virtual Control Show(Control previous)
+		{
+			return showCallback == null ? previous : showCallback(this, previous);
+		}
+	}
+
+	/// <summary>A shown list: the view comes from the ShowTrlCallback, the children from the CreateTrlCallback.</summary>
+	public class ShowListTrl : ShowTrl
+	{
+		private readonly CreateTrlCallback createCallback;
+
+		public ShowListTrl(string trl, IConnection conn, ShowTrlCallback showCallback, CreateTrlCallback createCallback)
+			: base(trl, conn, showCallback)
+		{
+			this.createCallback = createCallback;
+		}
+
+		public CreateTrlCallback CreateCallback { get { return createCallback; } }
+
+		protected override ITrl CreateTrl(FastRow row)
+		{
+			return createCallback == null ? null : createCallback(this, row);
+		}
+	}
+
+	/// <summary>A shown Trl for a data tab, with its help file and topic.</summary>
+	public class DataTabShowTrl : ShowTrl, ITrlFilter
+	{
+		public DataTabShowTrl(string trl, IConnection conn, string helpFile, string helpTopic) : base(trl, conn)
+		{
+			HelpFile = helpFile;
+			HelpTopic = helpTopic;
+		}
+	}
+
+	/// <summary>A Trl that writes changed rows back through the given connection.</summary>
+	public class UpdateDataTrl : SqlTrl
+	{
+		public UpdateDataTrl(string trl, IConnection connection, IDbConnection idbConnection) : base(trl, connection, idbConnection) { }
+	}
+
+	/// <summary>A database object in the browser, whose details come from a query.</summary>
+	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages
+	{
+		/// <summary>The folder name system objects are grouped under.</summary>
+		public const string SystemFolderString = "System";
+
+		public ObjectTrl(string trl, IConnection conn) : base(trl, conn) { }
+		public ObjectTrl(ITrlParser parser, IConnection conn) : base(parser.Trl, conn) { }
+
+		public virtual string ParentDescription { get { return null; } }
+		public virtual string SubFolder { get { return null; } }
+		public virtual IEnumerable<string> DescriptionMemoLines { get { return new string[0]; } }
+		public virtual int StateImageIndex { get { return -1; } }
+	}
+
+	/// <summary>An object shown in the object palette of a schema.</summary>
+	public class LhsObjectInSchemaTrl : ObjectTrl, ITrlSource
+	{
+		private ITrlSourceAsynchronous source;
+
+		public LhsObjectInSchemaTrl(string trl, IConnection conn) : base(trl, conn) { }
+		public LhsObjectInSchemaTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { }
+
+		public virtual bool IsCLRType { get { return false; } }
+
+		protected virtual string GetSchema() { return Parser.Schema; }
+
+		/// <summary>Makes the object that prepares this Trl's source text.</summary>
+		protected virtual ITrlSourceAsynchronous CreateTrlSource() { return null; }
+
+		private ITrlSourceAsynchronous TrlSource { get { return source ?? (source = CreateTrlSource()); } }
+
+		public virtual string Source { get { ITrlSourceAsynchronous s = TrlSource; return s == null ? null : s.Source; } }
+		public virtual string RecreateSource { get { ITrlSourceAsynchronous s = TrlSource; return s == null ? null : s.RecreateSource; } }
+	}
+
+	/// <summary>A view of what an object uses and what uses it.</summary>
+	public class DependencyTrl : BaseTrl, ITrlShow, ITrlDependencies
+	{
+		public DependencyTrl(string trl, IConnection conn) : base(trl, conn) { }
+		public DependencyTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { }
+
+		protected virtual TrlCollection GenerateDependUses() { return new TrlCollection(); }
+		protected virtual TrlCollection GenerateDependUsedBy() { return new TrlCollection(); }
+
+		public TrlCollection GetDependUses() { return GenerateDependUses(); }
+		public TrlCollection GetDependUsedBy() { return GenerateDependUsedBy(); }
+
+		public virtual Control Show(Control previous) { return previous; }
+	}
+
+	/// <summary>A declared variable or parameter of a code object.</summary>
+	public class DeclarationTrl : BaseTrl
+	{
+		public DeclarationTrl(string location, IConnection connection, string type, string description)
+			: base(location, connection)
+		{
+			Datatype = type;
+			Description = description;
+		}
+
+		public DeclarationTrl(string location, IConnection connection, string type, string description, ParameterDirection direction)
+			: this(location, connection, type, description)
+		{
+			Direction = direction;
+		}
+
+		public string Datatype { get; set; }
+		public ParameterDirection Direction { get; protected set; }
+	}
+
+	/// <summary>An extra column a list may show: its caption, whether it shows by default, and how its value is read.</summary>
+	public class TrlExtraColumn
+	{
+		public TrlExtraColumn(string caption, bool showByDefault)
+		{
+			Caption = caption;
+			ShowByDefault = showByDefault;
+		}
+
+		public string Caption { get; private set; }
+		public bool ShowByDefault { get; set; }
+
+		/// <summary>The select-list expression the column adds to the list's query; null adds none.</summary>
+		public virtual string GetSqlColumn() { return null; }
+
+		/// <summary>How many columns the expression adds to the result.</summary>
+		public virtual int NumberOfColumns { get { return GetSqlColumn() == null ? 0 : 1; } }
+
+		/// <summary>The value shown for a row; by default the result column at the given index.</summary>
+		public virtual object GetColumnValue(ITrl trl, FastRow row, int currentExtraColumnIndex)
+		{
+			return currentExtraColumnIndex >= 0 && currentExtraColumnIndex < row.Table.Columns.Count ? row[currentExtraColumnIndex] : null;
+		}
+
+		public override string ToString() { return Caption; }
+	}
+
+	/// <summary>An extra column read from one select-list expression.</summary>
+	public class SimpleExtraColumn : TrlExtraColumn
+	{
+		private readonly string sqlColumn;
+
+		public SimpleExtraColumn(string caption, string sqlColumn, bool showByDefault) : base(caption, showByDefault)
+		{
+			this.sqlColumn = sqlColumn;
+		}
+
+		public override string GetSqlColumn() { return sqlColumn; }
+	}
+}

@@ -1,0 +1,239 @@
+// Stand-in for the host's application-wide services: strings, main window, connections, settings, paths.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using System.Xml;
+using Quest.Toad.Db;
+
+namespace Quest.Toad.Util
+{
+	/// <summary>Settings of the host application that plug-ins read.</summary>
+	public class GlobalSettings
+	{
+		public int CommandTimeout { get; set; } = 30;
+		public bool DisplayDatabaseExceptions { get; set; } = true;
+		public bool DisplayIgnoredConfirmations { get; set; }
+		/// <summary>The filter each list shows.</summary>
+		public Quest.Toad.Filter.FilterContextCollection FilterContext { get; } = new Quest.Toad.Filter.FilterContextCollection();
+		public int InitialQueryFetch { get; set; } = 500;
+		public string LastScriptOutput { get; set; }
+		public string LookAndFeel { get; set; }
+		public bool OutputShowConnection { get; set; } = true;
+		public int SearchInstancesTimeout { get; set; } = 15;
+	}
+
+	public enum EventlogEntryType { Output, Information, Warning, Error }
+
+	/// <summary>The application's log of events shown to the user.</summary>
+	public class EventLog
+	{
+		public event EventHandler<EventLogEntryArgs> EntryWritten;
+
+		public void WriteEntry(object source, EventlogEntryType type, string title, string message, params object[] details)
+		{
+			Trace.WriteLine(string.Format("[{0}] {1}: {2}", type, title, message));
+			EntryWritten?.Invoke(source, new EventLogEntryArgs(type, title, message));
+		}
+	}
+
+	public class EventLogEntryArgs : EventArgs
+	{
+		public EventLogEntryArgs(EventlogEntryType type, string title, string message) { Type = type; Title = title; Message = message; }
+		public EventlogEntryType Type { get; private set; }
+		public string Title { get; private set; }
+		public string Message { get; private set; }
+	}
+
+	/// <summary>Loads plug-in assemblies by name from the application directory.</summary>
+	public class AssemblyLoader
+	{
+		public Assembly GetAssembly(string name, bool throwOnError)
+		{
+			try
+			{
+				string path = Path.Combine(Global.ApplicationDirectory, name);
+				if (File.Exists(path)) return Assembly.LoadFrom(path);
+				return Assembly.Load(Path.GetFileNameWithoutExtension(name));
+			}
+			catch (Exception)
+			{
+				if (throwOnError) throw;
+				return null;
+			}
+		}
+	}
+
+	/// <summary>Application-wide services.</summary>
+	public static class Global
+	{
+		private static readonly Dictionary<string, string> translations = new Dictionary<string, string>();
+		private static string applicationDirectory;
+		private static string applicationDataDirectory;
+
+		public static string ApplicationName { get; set; } = "Toad";
+		public static string ApplicationTitle { get; set; } = "Toad";
+		public static bool IsBeta { get; set; }
+		public static bool BatchMode { get; set; }
+		public static bool InDesignMode { get; set; }
+		public static int ApplicationEventsCycleWaitInterval { get; set; } = 50;
+		public static GlobalSettings Settings { get; } = new GlobalSettings();
+		public static EventLog EventLog { get; } = new EventLog();
+		public static AssemblyLoader AssemblyLoader { get; } = new AssemblyLoader();
+		public static StringDictionary CommandLineArguments { get; } = new StringDictionary();
+		public static ImageList ImageList { get; set; } = new ImageList();
+		/// <summary>The main window; set by the host at start.</summary>
+		public static Form MainForm { get; set; }
+		/// <summary>The connection of the active window.</summary>
+		public static IConnection CurrentConnection { get; set; }
+		public static ConnectionCollection Connections { get; } = new ConnectionCollection();
+
+		public static string ApplicationDirectory
+		{
+			get { return applicationDirectory ?? (applicationDirectory = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/')); }
+			set { applicationDirectory = value; }
+		}
+
+		public static string ApplicationDataDirectory
+		{
+			get
+			{
+				if (applicationDataDirectory == null)
+				{
+					applicationDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ApplicationName) + Path.DirectorySeparatorChar;
+				}
+				return applicationDataDirectory;
+			}
+			set { applicationDataDirectory = value; }
+		}
+
+		public static event EventHandler<EventLogEntryArgs> StatusMessage;
+
+		/// <summary>Adds a translation of a key for a type.</summary>
+		public static void AddTranslation(Type type, string key, string text)
+		{
+			lock (translations) translations[(type == null ? string.Empty : type.FullName) + "|" + key] = text;
+		}
+
+		/// <summary>The translation of the key for the type, or the key itself when there is none; formatted with the arguments.</summary>
+		public static string GetString(Type type, string key, params object[] args)
+		{
+			string text;
+			lock (translations)
+			{
+				if (key == null || !translations.TryGetValue((type == null ? string.Empty : type.FullName) + "|" + key, out text))
+					text = key;
+			}
+			if (text != null && args != null && args.Length > 0) text = string.Format(text, args);
+			return text;
+		}
+
+		public static string GetStringForce(Type type, string key, params object[] args) { return GetString(type, key, args); }
+
+		public static bool InvokeRequired { get { Form f = MainForm; return f != null && f.IsHandleCreated && f.InvokeRequired; } }
+
+		public static object Invoke(Delegate method, params object[] args)
+		{
+			Form f = MainForm;
+			if (f != null && f.IsHandleCreated && f.InvokeRequired) return f.Invoke(method, args);
+			return method.DynamicInvoke(args);
+		}
+
+		public static object Invoke(Action action) { return Invoke((Delegate)action); }
+
+		public static IAsyncResult BeginInvoke(Delegate method, params object[] args)
+		{
+			Form f = MainForm;
+			if (f != null && f.IsHandleCreated) return f.BeginInvoke(method, args);
+			method.DynamicInvoke(args);
+			return null;
+		}
+
+		public static IAsyncResult BeginInvoke(Action action) { return BeginInvoke((Delegate)action); }
+
+		public static void DisplayStatusMessage(string message) { DisplayStatusMessage(0, message); }
+
+		public static void DisplayStatusMessage(int timeout, string message)
+		{
+			StatusMessage?.Invoke(null, new EventLogEntryArgs(EventlogEntryType.Information, null, message));
+		}
+
+		/// <summary>The file a layout of the given name is saved to.</summary>
+		public static string LayoutFile(string name)
+		{
+			string dir = Path.Combine(ApplicationDataDirectory, "Layouts");
+			Directory.CreateDirectory(dir);
+			return Path.Combine(dir, name);
+		}
+
+		/// <summary>Collapses runs of white space to single spaces.</summary>
+		public static string SimplifyWhitespace(string text)
+		{
+			return text == null ? null : Regex.Replace(text, @"\s+", " ").Trim();
+		}
+
+		public static string FormatXml(string xml)
+		{
+			if (string.IsNullOrEmpty(xml)) return xml;
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml(xml);
+			StringBuilder sb = new StringBuilder();
+			using (XmlWriter w = XmlWriter.Create(sb, new XmlWriterSettings { Indent = true, OmitXmlDeclaration = true }))
+				doc.Save(w);
+			return sb.ToString();
+		}
+
+		public static bool IsDbTypeStringType(DbType type)
+		{
+			switch (type)
+			{
+				case DbType.String:
+				case DbType.StringFixedLength:
+				case DbType.AnsiString:
+				case DbType.AnsiStringFixedLength:
+				case DbType.Xml:
+					return true;
+				default:
+					return false;
+			}
+		}
+
+		/// <summary>Writes each parameter's value into the text in place of its name, as a literal.</summary>
+		public static string SubstituteParameters(string sql, IDataParameter[] parameters)
+		{
+			if (parameters == null) return sql;
+			foreach (IDataParameter p in parameters.OrderByDescending(x => x.ParameterName.Length))
+			{
+				object v = p.Value;
+				string literal = v == null || v is DBNull ? "NULL"
+					: (v is string || v is DateTime || v is Guid || IsDbTypeStringType(p.DbType)) ? "'" + Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''") + "'"
+					: Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
+				sql = Regex.Replace(sql, Regex.Escape(p.ParameterName) + @"\b", literal.Replace("$", "$$"));
+			}
+			return sql;
+		}
+
+		/// <summary>The parameters a statement names (":name" markers), made by the connection.</summary>
+		public static object[] StatementParameters(Connection connection, string sql)
+		{
+			if (string.IsNullOrEmpty(sql)) return null;
+			List<object> result = new List<object>();
+			HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			foreach (Match m in Regex.Matches(sql, @"(?<![:\w]):([A-Za-z_]\w*)"))
+			{
+				if (!seen.Add(m.Groups[1].Value)) continue;
+				IDataParameter p = connection.CreateParameter(null, null);
+				p.ParameterName = connection.ParameterMarker + m.Groups[1].Value;
+				result.Add(p);
+			}
+			return result.Count == 0 ? null : result.ToArray();
+		}
+	}
+}

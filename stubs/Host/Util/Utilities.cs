@@ -1,0 +1,86 @@
+// Stand-in for the host's small utilities: enum display names, password encoding, CRC32, prerequisites and event args.
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Quest.Toad.Trl;
+
+namespace Quest.Toad.Util
+{
+	/// <summary>Display names of enum values, from their [GlobalizedName] attribute or their name.</summary>
+	public static class EnumExtensions
+	{
+		public static string GlobalizedName(this Enum value)
+		{
+			if (value == null) return null;
+			FieldInfo f = value.GetType().GetField(value.ToString());
+			if (f != null)
+			{
+				Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute a =
+					(Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute)Attribute.GetCustomAttribute(f, typeof(Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute));
+				if (a != null) return Global.GetString(value.GetType(), a.Value);
+			}
+			return value.ToString();
+		}
+
+		public static string[] GlobalizedNames(Type enumType)
+		{
+			return Enum.GetValues(enumType).Cast<Enum>().Select(GlobalizedName).ToArray();
+		}
+	}
+
+	/// <summary>Encodes stored passwords so they are not kept as plain text, and decodes them.</summary>
+	public static class Encryption
+	{
+		private const string Prefix = "enc:";
+
+		public static string Encrypt(string text)
+		{
+			if (string.IsNullOrEmpty(text)) return text;
+			return Prefix + Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+		}
+
+		/// <summary>Decodes text made by Encrypt; other text is returned as it is.</summary>
+		public static string Decrypt(this string text)
+		{
+			if (string.IsNullOrEmpty(text) || !text.StartsWith(Prefix, StringComparison.Ordinal)) return text;
+			return Encoding.UTF8.GetString(Convert.FromBase64String(text.Substring(Prefix.Length)));
+		}
+	}
+
+	/// <summary>The standard CRC-32 (IEEE) of a text's UTF-16 bytes.</summary>
+	public static class CRC32
+	{
+		private static readonly uint[] table = Enumerable.Range(0, 256).Select(i =>
+		{
+			uint c = (uint)i;
+			for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
+			return c;
+		}).ToArray();
+
+		public static uint GetCRC32(byte[] data)
+		{
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in data) crc = table[(crc ^ b) & 0xFF] ^ (crc >> 8);
+			return crc ^ 0xFFFFFFFF;
+		}
+
+		public static uint GetCRC32(string text) { return GetCRC32(Encoding.Unicode.GetBytes(text ?? string.Empty)); }
+	}
+
+	/// <summary>Something that must run before a Trl's data is read; the host calls PrerequisiteCall.</summary>
+	public interface IPrerequisite<TParameters, TResult>
+	{
+		Func<ITrlParser, TParameters, TResult> PrerequisiteCall { get; }
+	}
+}
+
+namespace Quest.Toad.Util.Events
+{
+	public class StateChangeEventArgs<T> : EventArgs
+	{
+		public StateChangeEventArgs(T item, string propertyName) { Item = item; PropertyName = propertyName; }
+		public T Item { get; private set; }
+		public string PropertyName { get; private set; }
+	}
+}
