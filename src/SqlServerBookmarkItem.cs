@@ -1,5 +1,4 @@
 using System;
-using Quest.Toad.SqlServer.Doe.Common.Structures;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 
 namespace Quest.Toad.SqlServer

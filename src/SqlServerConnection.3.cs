@@ -3,7 +3,6 @@ namespace Quest.Toad.SqlServer
     #region Namespace Imports
 
     using Quest.Toad.Common.Debugger;
-    using Quest.Toad.Common.Trl.Udfs;
     using Quest.Toad.Debugger;
     using Quest.Toad.Notification;
     using Quest.Toad.Parser;

@@ -22,10 +22,7 @@ using Quest.Toad.Profiling;
 using Quest.Toad.Profiling.Xml;
 using Quest.Toad.SqlParser;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.DebugParser;
-using Quest.Toad.SqlServer.Formatter;
 using Quest.Toad.SqlServer.Trl;
-using Quest.Toad.SqlServer.Trl.ColumnDefnTrls;
 using Quest.Toad.SqlServer.Trl.Indexes;
 using Quest.Toad.SqlServer.Trl.Schemas;
 using Quest.Toad.SqlServer.Trl.StoredProcs;
@@ -37,9 +34,7 @@ using Quest.Toad.SqlServer.Trl.Views;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using System.Drawing;
-using Quest.Toad.SqlServer.Trl.Constraints;
 using ColumnInfo = Quest.Toad.ImportExport.ColumnInfo;
-using Quest.Toad.SqlServer.ExplainPlan;
 using Quest.Toad.SqlServer.Trl.Sequences;
 
 

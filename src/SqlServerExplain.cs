@@ -12,7 +12,6 @@ using Quest.Toad.SqlServer.Doe.Common;
 
 
 using Quest.Toad.Db;
-using Quest.Toad.Db.Native;
 using Quest.FastData;
 using Quest.Toad.QueryBuilder;
 using Quest.Toad.ExplainPlan;

@@ -11,13 +11,9 @@ using Microsoft.SqlServer.Management.Smo.Broker;
 using Microsoft.SqlServer.Management.Sdk.Sfc;
 
 using Quest.Toad.Db;
-using Quest.Toad.Intelli;
 using Quest.Toad.Notification;
-using Quest.Toad.Plan;
-using Quest.Toad.Query;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Common.SchemaModel;
-using Quest.Toad.SqlServer.Common.Util;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 

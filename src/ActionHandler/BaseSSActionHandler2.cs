@@ -6,7 +6,6 @@ using Quest.Toad.Notification;
 using Quest.Toad.Processing;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Presentation.Common;
 using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.ActionHandler

@@ -3,10 +3,7 @@ using Quest.Toad;
 using Quest.Toad.Db;
 using Quest.Toad.Editor;
 using Quest.Toad.Notification;
-using Quest.Toad.SourceFiles;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Doe.Controllers;
-using Quest.Toad.SqlServer.Editors;
 
 
 

@@ -5,9 +5,6 @@ using Quest.Toad.Notification;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.Doe;
 using Quest.Toad.Db;
-using Quest.Toad.Plugins;
-using Quest.Toad.Navigation;
-using Quest.Toad.SqlServer.Node;
 
 namespace Quest.Toad.SqlServer.ActionHandler
 {

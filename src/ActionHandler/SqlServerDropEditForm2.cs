@@ -20,24 +20,18 @@ using Quest.Toad.Notification;
 using Quest.Toad.SqlServer.Norlera;
 using Quest.Toad.Gui.Confirmations;
 using Quest.Toad.Doe.Base;
-using Quest.Toad.Trl.Attributes;
-using Quest.Toad.ObjectEditor;
 using System.Collections.Generic;
 using System.Linq;
 using Quest.Toad.SqlServer.ActionHandler.Activity;
 using Quest.Toad.Doe.Components;
 using Quest.Toad.SqlServer.Trl;
-using Quest.Toad.Trl.DBObjects;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.ResourceGovernor;
 using Quest.Toad.SqlServer.Doe.MaintenancePlans;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Common.Database;
 using Quest.Toad.SqlServer.Norlera.Activity;
 using Quest.Toad.SqlServer.Doe;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Trl.FunctionAndStoredProcedures;
-using Quest.Toad.SqlServer.Trl.SystemObjectTrl;
 
 
 namespace Quest.Toad.SqlServer.ActionHandler

@@ -21,7 +21,6 @@ using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.Util.Extensions;
 using ScriptMachine = Quest.Toad.SqlServer.Doe.Common.ScriptMachine.ScriptMachine;
 using ScriptingOptions = Quest.Toad.SqlServer.Doe.Common.ScriptMachine.ScriptMachine.ScriptingOptions;
 using ScriptingBehaviour = Quest.Toad.SqlServer.Doe.Common.ScriptMachine.ScriptMachine.ScriptingBehaviour;

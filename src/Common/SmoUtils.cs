@@ -1,4 +1,3 @@
-using AppInt = Quest.Toad.SqlServer.Doe.AppInternals;
 using ConstStrings = Quest.Toad.SqlServer.Doe.Common.ConstStrings;
 using Quest.Toad.SqlServer.Doe.Base;
 

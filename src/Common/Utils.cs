@@ -11,33 +11,19 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.XPath;
 using Quest.Toad.ActionManagement;
-using Quest.Toad.Antlr;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
-using Quest.Toad.Doe.Common.Dml;
-using Quest.Toad.Doe.Common.Hlp;
-using Quest.Toad.SqlServer.Diagnostics.Trace;
-using Quest.Toad.SqlServer.Doe.Common.AgentProperties;
-using Quest.Toad.SqlServer.Doe.Common.SSClientSetupPaths;
-using Quest.Toad.SqlServer.Doe.Common.SSPlatformPaths;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
-using Quest.Toad.SqlServer.Doe.Common.Dml;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Flags;
-using Quest.Toad.SqlServer.Objects;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Databases;
-using Quest.Toad.SqlServer.Trl.SchemaBrowser;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Extensions;
 using RawPlatformPointer = Quest.Toad.SqlServer.Doe.Base.SSSqlPlatforms;
 using Microsoft.Win32;
-using Quest.Toad.SqlServer.Trl.Agent;
 using Quest.Toad.SqlServer.Trl.AgentProperties;
 using Quest.Toad.Notification;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Trl.SQLAssessment;
 using Quest.Toad.SqlServer.Trl.Logins;
 using Quest.Toad.SqlServer.Trl.Users;
 using Quest.Toad.SqlServer.Trl.ServerProperties;
@@ -45,12 +31,7 @@ using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Common.Attributes;
 using Torritix.Common.Attributes;
-using DevExpress.Utils.WXPaint;
 using DevExpress.XtraBars;
-using Quest.Toad.Enums;
-using Quest.Toad.IO.NewOpenSave;
-using Quest.Toad.Notification.ObjectEditorEventArgs;
-using Quest.Toad.SqlServer.CodeFormatter;
 
 
 namespace Quest.Toad.SqlServer.Common {
@@ -1384,7 +1365,7 @@ set @group_number = 1
 				// Non-immediate locations are invalidated before the list notification is sent.
 				// Immediate ones are invalidated after it, so the listeners see the notification
 				// before the forced refreshes.
-				LiveCache.InvalidateCache(sCurLocationNonImmediateUpdated, false);
+				Quest.Toad.Cache.LiveCache.InvalidateCache(sCurLocationNonImmediateUpdated, false);
 			}
 			// This notification is sent exactly once, between the two invalidation passes. Moving
 			// it changes what the listeners observe.
@@ -1397,7 +1378,7 @@ set @group_number = 1
 																.Select(vLocation => {
 																	return vLocation.Location;
 																})) {
-				LiveCache.InvalidateCache(sCurImmediateUpdatedLocation, true);
+				Quest.Toad.Cache.LiveCache.InvalidateCache(sCurImmediateUpdatedLocation, true);
 			}
 
 		}

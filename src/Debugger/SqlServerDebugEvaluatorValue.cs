@@ -3,7 +3,6 @@ using System.Text;
 using System.Data;
 
 using Quest.Toad.Db;
-using Quest.Toad.Expression;
 using Quest.Toad.Debugger;
 
 namespace Quest.Toad.SqlServer.Debugger

@@ -23,7 +23,6 @@ namespace Quest.Toad.SqlServer.Debugger
     using Quest.Toad.SqlServer.Debugger.SQL2k.SupportClasses;
     using Quest.Toad.SqlServer.Trl.Udfs;
     using Quest.Toad.SqlServer.Debugger.Checker;
-    using Quest.Toad.SqlServerWrapper;
 
     using Quest.Toad.Trl;
 
@@ -31,7 +30,6 @@ namespace Quest.Toad.SqlServer.Debugger
     using Quest.Toad.Util;
     using Quest.Toad.Util.Iterators;
 
-    using Quest.Toad.ScriptResults;
     using Quest.Toad.Gui.Confirmations;
     using Quest.Toad.Plugin;
     using Quest.FastData;

@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.Cluster;
 using Quest.Toad.Settings;
 using Quest.Toad.GlobalizedProperties;
 

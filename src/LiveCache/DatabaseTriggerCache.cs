@@ -28,7 +28,7 @@ namespace Quest.Toad.SqlServer.LiveCache
 			ExtendedPropsObjectInfo epInfo = ExtendedPropsObjectInfo.GetDatabaseTriggerObjectInfo(schema, value);
 			string trl = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(connection, epInfo);
 
-			LiveCache.InvalidateCache(trl, update);
+			Quest.Toad.Cache.LiveCache.InvalidateCache(trl, update);
 			base.InvalidateCache(update);
 		}
 	}

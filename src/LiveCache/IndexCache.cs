@@ -4,7 +4,6 @@ using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Trl.Tables;       //for TableTrl
 using Quest.Toad.SqlServer.Trl.Views;        //for ViewTrl
 using Quest.Toad.SqlServer.Trl.Indexes;         
-using Quest.Toad.SqlServer.Trl.Columns;
 using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.LiveCache
@@ -25,7 +24,7 @@ namespace Quest.Toad.SqlServer.LiveCache
         public override void InvalidateCache(bool update)
         {
             TrlParser parser = new TrlParser(TrlPath);
-            LiveCache.InvalidateCache(TrlPath + "/EXTENDEDPROPERTIES", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(TrlPath + "/EXTENDEDPROPERTIES", update);
             Connection conn = TrlScheme.ResolveConnection(TrlPath, false);
             string schemaName = parser.Schema;
             // Extra[1] and Extra[2] are read without a length check, so the path must carry at
@@ -64,23 +63,23 @@ namespace Quest.Toad.SqlServer.LiveCache
             trlLocation = IndexSpatialTrl.GetTrlLocator(conn, schemaName, dbName, pkgName, objName);
             string indexSpatialTrlLocation = trlLocation;
 
-            LiveCache.InvalidateCache(tableTrlLocation, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(tableTrlLocation, update);
             // The INDEXES children are always cleared with true, whatever the caller passes, so
             // the index lists are refreshed even when the parent is only marked stale.
-            LiveCache.InvalidateCache(tableTrlLocation + "/INDEXES", true);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(tableTrlLocation + "/INDEXES", true);
 
-            LiveCache.InvalidateCache(viewTrlLocation, update);
-            LiveCache.InvalidateCache(viewTrlLocation + "/INDEXES", true);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(viewTrlLocation, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(viewTrlLocation + "/INDEXES", true);
 
-            LiveCache.InvalidateCache(indexCmTrlLocation, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(indexCmTrlLocation, update);
             // Fragmentation results are cached separately for each scanning mode, so all three
             // must be cleared or an old result could still be shown.
-            LiveCache.InvalidateCache(indexesFragmentationLimitedTrlLocation, update);
-            LiveCache.InvalidateCache(indexesFragmentationSampledTrlLocation, update);
-            LiveCache.InvalidateCache(indexesFragmentationDetailedTrlLocation, update);
-            LiveCache.InvalidateCache(indexColumnsTrlLocation, update);
-            LiveCache.InvalidateCache(indexPropertiesTrlLocation, update);
-            LiveCache.InvalidateCache(indexSpatialTrlLocation, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(indexesFragmentationLimitedTrlLocation, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(indexesFragmentationSampledTrlLocation, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(indexesFragmentationDetailedTrlLocation, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(indexColumnsTrlLocation, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(indexPropertiesTrlLocation, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(indexSpatialTrlLocation, update);
             
 
             // The base class clears this object's own entry last, after all the views that depend

@@ -3,10 +3,8 @@ using System.Data.Common;
 
 using Quest.Toad.Util;
 using Quest.Toad.Trl;
-using Quest.Toad.LiveCache;
 
 using DevExpress.XtraCharts;
-using Quest.Toad.ComponentModel;
 using System.Collections.Generic;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Doe.Utils;

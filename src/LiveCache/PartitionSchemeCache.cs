@@ -16,11 +16,11 @@ namespace Quest.Toad.SqlServer.LiveCache
         {
             // Clears the cached child nodes stored under this scheme's path (properties,
             // dependencies and script) before the base class invalidates the scheme itself.
-            LiveCache.InvalidateCache(this.TrlPath + "/PROPERTIES", update);
-            LiveCache.InvalidateCache(this.TrlPath + "/FULLDEPENDENCES", update);
-            LiveCache.InvalidateCache(this.TrlPath + "/DEPUSES", update);
-            LiveCache.InvalidateCache(this.TrlPath + "/DEPUSEDBY", update);
-            LiveCache.InvalidateCache(this.TrlPath + "/SCRIPT", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(this.TrlPath + "/PROPERTIES", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(this.TrlPath + "/FULLDEPENDENCES", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(this.TrlPath + "/DEPUSES", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(this.TrlPath + "/DEPUSEDBY", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(this.TrlPath + "/SCRIPT", update);
             base.InvalidateCache(update);
         }
     }

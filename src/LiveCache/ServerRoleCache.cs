@@ -1,7 +1,6 @@
 using System;
 using Quest.Toad.Util;
 using Quest.Toad.Cache;
-using Quest.Toad.Connection;
 
 namespace Quest.Toad.SqlServer.LiveCache
 {

@@ -17,9 +17,9 @@ namespace Quest.Toad.SqlServer.LiveCache
             TrlParser parser = new TrlParser(this.TrlPath);
             // Clears the cached child nodes stored under this object's path (properties,
             // parameters and range values) before the base class invalidates the object itself.
-            LiveCache.InvalidateCache(this.TrlPath + "/PROPERTIES", update);
-            LiveCache.InvalidateCache(this.TrlPath + "/PARAMS", update);
-            LiveCache.InvalidateCache(this.TrlPath + "/PARTITIONFUNCTIONRANGEVALUES", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(this.TrlPath + "/PROPERTIES", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(this.TrlPath + "/PARAMS", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(this.TrlPath + "/PARTITIONFUNCTIONRANGEVALUES", update);
             base.InvalidateCache(update);
         }
     }

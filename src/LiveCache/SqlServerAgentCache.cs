@@ -27,7 +27,7 @@ namespace Quest.Toad.SqlServer.LiveCache
             // agent state entry for the same object is cleared.
             TrlParser parser = new TrlParser(TrlPath);
             parser.Type = "SQLSERVERAGENTSTATE";
-            LiveCache.InvalidateCache(parser.ToString(), update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(parser.ToString(), update);
             // The agent state entry is cleared first, then the base clears this object's own cache
             // with the same update flag.
             base.InvalidateCache(update);

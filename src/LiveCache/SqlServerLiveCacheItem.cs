@@ -4,7 +4,6 @@ using Quest.Toad.Filter;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Doe.Common.Versions;
 using Quest.Toad.SqlServer.Trl.Views;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 using Quest.Toad.SqlServer.Trl.Databases;

@@ -36,7 +36,7 @@ namespace Quest.Toad.SqlServer.LiveCache
                 connection, 
                 info
             );
-            LiveCache.InvalidateCache(location, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(location, update);
 
             // The same lookup for the procedure's parameters, giving a separate list location.
             info = ExtendedPropsObjectInfo.GetProcedureParameterInfo(
@@ -50,10 +50,10 @@ namespace Quest.Toad.SqlServer.LiveCache
                 connection, 
                 info
             );
-            LiveCache.InvalidateCache(location, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(location, update);
 
             // clear fulldependences as well
-            LiveCache.InvalidateCache(this.TrlPath + "/FULLDEPENDENCES", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(this.TrlPath + "/FULLDEPENDENCES", update);
 
             // The base entry is cleared last, after the entries derived from it.
             base.InvalidateCache(update);

@@ -8,7 +8,6 @@ using Quest.Toad.Cache;
 using Quest.Toad.SqlServer.Trl.ExtendedProperties;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
-using Quest.Toad.SqlServer.Doe.Extensions;
 
 namespace Quest.Toad.SqlServer.LiveCache
 {

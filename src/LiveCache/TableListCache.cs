@@ -22,8 +22,8 @@ namespace Quest.Toad.SqlServer.LiveCache
 			TrlParser parser = new TrlParser(TrlPath);
 			parser.Type = "DBOBJECT";
 
-			LiveCache.InvalidateCache(parser.Trl, update);
-			LiveCache.InvalidateCache(TableListGenerateDataScriptTrl.GetTrlLocation(parser.Schema, Trl.Connection), update);
+			Quest.Toad.Cache.LiveCache.InvalidateCache(parser.Trl, update);
+			Quest.Toad.Cache.LiveCache.InvalidateCache(TableListGenerateDataScriptTrl.GetTrlLocation(parser.Schema, Trl.Connection), update);
 
 			base.InvalidateCache(update);
 		}

@@ -31,26 +31,26 @@ namespace Quest.Toad.SqlServer.LiveCache
             ExtendedPropsObjectInfo exInfo;
 
             //Fulldependences cache
-            LiveCache.InvalidateCache(base.TrlPath + "/FULLDEPENDENCES", update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(base.TrlPath + "/FULLDEPENDENCES", update);
 
             //Refresh Parameters:
-            LiveCache.InvalidateCache(UdfTableParameterColumnsTrl.GetTrlLocator(conn, schema, type, function), update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(UdfTableParameterColumnsTrl.GetTrlLocator(conn, schema, type, function), update);
 
 
             // Function, column and parameter extended properties are separate lists, and each has
             // its own locator and is cleared on its own.
             exInfo = ExtendedPropsObjectInfo.GetFunctionInfo(conn.Version, schema, type, function);
             string transl = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(conn, exInfo);
-            LiveCache.InvalidateCache(transl, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(transl, update);
 
             // A null name is passed here, and in the parameter call below.
             exInfo = ExtendedPropsObjectInfo.GetFunctionColumnInfo(conn.Version, schema, type, function, null);
             transl = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(conn, exInfo);
-            LiveCache.InvalidateCache(transl, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(transl, update);
 
             exInfo = ExtendedPropsObjectInfo.GetFunctionParameterInfo(conn.Version, schema, type, function, null);
             transl = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(conn, exInfo);
-            LiveCache.InvalidateCache(transl, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(transl, update);
 
             // The base cache is cleared last, after every related list.
             base.InvalidateCache(update);

@@ -32,7 +32,7 @@ namespace Quest.Toad.SqlServer.LiveCache
             // properties list of this user is cleared with it.
             ExtendedPropsObjectInfo exInfo = ExtendedPropsObjectInfo.GetUserObjectInfo(schema, user);
             string transl = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(conn, exInfo);
-            LiveCache.InvalidateCache(transl, update);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(transl, update);
 
             // The base cache is cleared after the extended properties list.
             base.InvalidateCache(update);

@@ -14,9 +14,6 @@ namespace Quest.Toad.SqlServer.Norlera
    using Quest.Toad.Editor;
    using Quest.Toad.Map;
    using Quest.Toad.Util;
-   using Quest.Toad.Util.Extensions;
-   using Quest.Toad.Parse;
-   using Quest.Toad.Parse.Dql;
    using Quest.Toad.SqlServer.Trl;
    using Quest.Toad.SqlServer.Trl.Tables;
    using Quest.Toad.SqlServer.Trl.Uddts;

@@ -2,7 +2,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Columns;
 using Quest.Toad.Norlera;
-using Quest.Toad.Editor.Parsing;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

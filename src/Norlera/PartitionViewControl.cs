@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using Quest.Toad.Norlera;
 using Quest.FastData;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.ori_pro;
-using Quest.Toad.Trl.Parser;
 using Quest.Toad.SqlServer.Trl.Tables;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Utils;

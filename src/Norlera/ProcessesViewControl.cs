@@ -32,6 +32,7 @@ using Quest.Toad.SqlServer.Common.Shedule;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
+using Quest.Toad.SqlServer.Doe.Common.Wrappers;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe;
 using Quest.Toad.SqlServer.Trl.Activity;

@@ -4,12 +4,8 @@ using Quest.Toad.Trl;
 using Quest.Toad.ActionManagement;
 using Quest.Toad.Common;
 using Quest.Toad.Exceptions;
-using Quest.Toad.Properties;
 using Quest.FastData;
-using Quest.Toad.Usage;
-using Quest.Toad.ContextMenu;
 using Quest.Toad.Filter;
-using Quest.Toad.SqlServer.Properties;
 using Quest.Toad.SqlServer.Common;
 
 

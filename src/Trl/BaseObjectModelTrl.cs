@@ -5,10 +5,8 @@ using Quest.Toad.Trl;
 using Quest.Toad.ActionManagement;
 using Quest.Toad.Common;
 using Quest.Toad.Exceptions;
-using Quest.Toad.Properties;
 using Quest.FastData;
 using Quest.Toad.SqlServer;
-using Quest.Toad.SqlServer.Properties;
 using Quest.Toad.SqlServer.Common;
 
 

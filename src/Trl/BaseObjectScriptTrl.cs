@@ -6,8 +6,6 @@ using Quest.FastData;
 using Quest.Toad.ActionManagement;
 using Quest.Toad.DatabaseBrowser;
 using Quest.Toad.Db;
-using Quest.Toad.Formatting;
-using Quest.Toad.Messaging;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;

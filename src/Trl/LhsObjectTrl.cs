@@ -40,7 +40,7 @@ namespace Quest.Toad.SqlServer.Trl
 
 				// The cache is locked while its data is compared and remembered, and it is always
 				// released in the finally block.
-				ILiveCache c = LiveCache.FindAndLockCache(this);
+				ILiveCache c = Quest.Toad.Cache.LiveCache.FindAndLockCache(this);
 				try
 				{
 					// The icon is computed again when none is set yet, or when the cache now holds

@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Trl.Assemblies;
 using Quest.Toad.SqlServer.Trl.PartitionFunctions;
 using Quest.Toad.SqlServer.Trl.PartitionSchemes;
 using Quest.Toad.SqlServer.Trl.StoredProcs;
-using Quest.Toad.SqlServer.Trl.Syntax;
 using Quest.Toad.SqlServer.Trl.Tables;
 using Quest.Toad.SqlServer.Trl.Triggers;
 using Quest.Toad.SqlServer.Trl.Udfs;

@@ -1,10 +1,8 @@
 using Quest.Toad.Db;
 using Quest.Toad.Filter;
-using Quest.Toad.Shared;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Exceptions;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Common.CustomTrlParser;
 using System;

@@ -3,7 +3,6 @@ namespace Quest.Toad.SqlServer.Trl
     #region using...
     using Quest.Toad.Exceptions;
 
-    using Quest.Toad.SqlServer.Properties;
     #endregion
 
     /// <summary>

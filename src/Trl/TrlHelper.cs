@@ -4,13 +4,10 @@ using Quest.Toad.Db;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Filter;
 using Quest.Toad.Trl;
-using Quest.Toad.Sql;
 using Quest.Toad.SqlServer.Doe;
 using Quest.Toad.Filter;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Trl.Tables;
-using Quest.Toad.SqlServer.Trl.ServerObjects;
-using Quest.Toad.SqlServer.Vlt;
 
 namespace Quest.Toad.SqlServer.Trl
 {

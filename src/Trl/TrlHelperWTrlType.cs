@@ -1,4 +1,3 @@
-using Quest.Toad.FileSystem;
 using Quest.Toad.Trl;
 
 using Quest.Toad.Db;
@@ -13,7 +12,6 @@ using Quest.Toad.SqlServer.Doe.Common.CustomTrlParser;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;
 
-using Quest.Toad.SqlServer.Trl.Extra;
 
 
 namespace  Quest.Toad.SqlServer.Trl

@@ -1,8 +1,5 @@
 using Quest.Toad.Db;
-using Quest.Toad.DoeProvider;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Common.Utils;
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.SqlServer.Trl.ExtendedProperties;
 using Quest.Toad.Trl;
 using System;

@@ -9,7 +9,6 @@ using DevExpress.XtraBars;
 
 using Quest.Toad.ActionManagement;
 using Quest.Toad.Notification;
-using Quest.Toad.Expression;
 using Quest.Toad.Db;
 using Quest.Toad.Debugger;
 

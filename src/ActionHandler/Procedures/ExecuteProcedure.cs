@@ -11,11 +11,9 @@ namespace Quest.Toad.SqlServer.ActionHandler.Procedures
 
    using Quest.Toad.ActionManagement;
    using Quest.Toad.Debugger;
-   using Quest.Toad.Formatting;
    using Quest.Toad.Doe.Base;
    using Quest.Toad.Editor;
    using Quest.Toad.DatabaseBrowser;
-   using Quest.Toad.DbBrowser.Base;
    using Quest.Toad.Trl;
    using Quest.Toad.SqlServer.Common;
 
@@ -30,10 +28,7 @@ namespace Quest.Toad.SqlServer.ActionHandler.Procedures
    using Quest.Toad.CodeInsight;
    using Quest.Toad.Util;
    using Quest.Toad.Gui;
-   using Quest.Toad.Debugger.Resources;
-   using Quest.Toad.Profiling;
    using Quest.Toad.Settings;
-   using Quest.Toad.Settings.General;
 
 	public sealed class ExecuteProcedure
    {

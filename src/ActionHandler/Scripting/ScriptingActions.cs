@@ -22,8 +22,6 @@ using Quest.Toad.SqlServer.Trl.Views;
 using Quest.Toad.SqlServer.Trl.Udfs;
 using Quest.Toad.SqlServer.Trl.StoredProcs;
 using Quest.Toad.Trl;
-using Quest.Toad.Spot;
-using Quest.Toad.SqlServer.Spot;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.CodeInsight;
 using Quest.Toad.SqlServer.Doe.StoredProcs;
@@ -172,7 +170,7 @@ namespace Quest.Toad.SqlServer.ActionHandler.Scripting
 			}
 			// The cache is invalidated first so that the following Get returns a TRL that has to
 			// fetch its data again.
-			LiveCache.InvalidateCache((ITrl)trl);
+			Quest.Toad.Cache.LiveCache.InvalidateCache((ITrl)trl);
 			ITrlData	trlDatabases	= DatabaseListTrl.GetDatabaseListTrl(((ITrl)trl).Connection);
 			c_itrl_FetchngInfinitive = (ITrlUpdateExtended)trlDatabases;
 			c_itrl_FetchngInfinitive.Updated += handlerUpdated;
@@ -181,7 +179,7 @@ namespace Quest.Toad.SqlServer.ActionHandler.Scripting
 			FastTable	fastTable	= (FastTable)trlDatabases.Data;
 			// The data is read once, then invalidated and read again, so the second read overlaps
 			// any background fetch started by the first.
-			LiveCache.InvalidateCache((ITrl)trlDatabases);
+			Quest.Toad.Cache.LiveCache.InvalidateCache((ITrl)trlDatabases);
 			fastTable			= (FastTable)trlDatabases.Data;
 			// When the data is already loaded and nothing is processing, no Updated event is
 			// expected, so the handler is detached and the static reference is cleared.

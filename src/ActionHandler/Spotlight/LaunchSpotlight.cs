@@ -1,9 +1,7 @@
 using System.ComponentModel.Design;
 using Quest.Toad.ActionManagement;
-using Quest.Toad.Spotlight;
 using Quest.Toad.Trl;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 
 namespace Quest.Toad.SqlServer.ActionHandler.Spotlight
 {

@@ -5,7 +5,6 @@ namespace Quest.Toad.SqlServer.ActionHandler.Tables
 	using System.Data;
 	using System.IO;
 	using Quest.Toad.DatabaseBrowser;
-	using Quest.Toad.Formatting;
 	using Quest.Toad.Util;
 	using Quest.Toad.ActionManagement;
 	using Quest.Toad.SqlServer.Trl;

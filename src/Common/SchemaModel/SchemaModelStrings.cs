@@ -1,16 +1,12 @@
 using Quest.Toad;
-using Quest.Toad.Db.Service;
 using Quest.Toad.Db;
 using Quest.Toad.Notification;
 
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.Db.SqlServer;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.Databases;
-using Quest.Toad.SqlServer.Trl.Objects;
 using Quest.Toad.SqlServer.Trl.Schemas;
-using Quest.Toad.SqlServer.Common.ConstantStrings;
 
 namespace Quest.Toad.SqlServer.Common.SchemaModel
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Torritix.Common.LiveTime;
 using Quest.Toad.Trl;
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.Query;
 
 
 namespace Quest.Toad.SqlServer.Common.Shedule

@@ -41,7 +41,7 @@ namespace Quest.Toad.SqlServer.Common.TrlNotification
             // With an empty or null locator no invalidation happens.
             if (!String.IsNullOrEmpty(_trlLocatorForInvalidate))
             {
-                LiveCache.InvalidateCache(_trlLocatorForInvalidate, true);
+                Quest.Toad.Cache.LiveCache.InvalidateCache(_trlLocatorForInvalidate, true);
             }
         }
 

@@ -26,7 +26,8 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 		CallClrFromTsql,
 		CallTsqlFromClr,
 		ReturnToTsql,
-		ReturnToClr
+		ReturnToClr,
+		Unknown
 	}
 
 	/// <summary>

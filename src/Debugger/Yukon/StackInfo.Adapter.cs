@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 using Quest.Toad.Util;
-using Quest.Toad.SqlScript;
-using Quest.Toad.ApplicationContext;
 using Quest.Toad.Db;
 using Quest.Toad.Debugger;
 using Quest.Toad.Trl;

@@ -18,13 +18,11 @@ using System.Windows.Forms;
 using Quest.Toad.Db;
 using Quest.Toad.Debugger;
 using Quest.Toad.Exceptions;
-using Quest.Toad.Services;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Debugger.Yukon.COMInterOp;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Util.Iterators;
-using ToadSqlServerSDActivities.Debug;
 
 namespace Quest.Toad.SqlServer.Debugger.Yukon
 {

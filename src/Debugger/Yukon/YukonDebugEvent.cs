@@ -5,8 +5,6 @@ using Quest.Toad;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Debugger;
-using Quest.Toad.Database;
-using Quest.Toad.Session;
 
 using Quest.Toad.SqlServer.Debugger.Yukon.COMInterOp;
 

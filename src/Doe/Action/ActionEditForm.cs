@@ -26,7 +26,6 @@ using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl;
-using Quest.Toad.SqlServer.Trl.ColumnType;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.FullTextCatalog;
 using Quest.Toad.SqlServer.Trl.Indexes;
@@ -1319,7 +1318,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
                 // Start is offered only when the job exists and its execution status is idle or
                 // zero.
                 item.Enabled = (status != -2
-                        && (status == NativeEnumJobExecutionStatus.Idle || status == 0));
+                        && (status == (int)EnumJobExecutionStatus.Idle || status == 0));
             }
         }
 
@@ -1344,7 +1343,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
                 // Stop is the exact complement of start for an existing job: any status other than
                 // idle or zero enables it.
                 item.Enabled = (status != -2
-                        && (status != NativeEnumJobExecutionStatus.Idle && status != 0));
+                        && (status != (int)EnumJobExecutionStatus.Idle && status != 0));
             }
         }
 

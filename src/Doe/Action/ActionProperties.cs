@@ -12,9 +12,6 @@ using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.RestoreDatabase;
-using Quest.Toad.SqlServer.Doe.SSAgent;
-using Quest.Toad.SqlServer.Doe.SSDatabase;
-using Quest.Toad.SqlServer.Doe.SSSecurity;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Indexes;
@@ -30,23 +27,18 @@ using Quest.Toad.SqlServer.Trl.Defaults;
 using Quest.Toad.SqlServer.Trl.ResourceGovernor;
 using Quest.Toad.SqlServer.Trl.ServerProperties;
 using Quest.Toad.SqlServer.Doe.ServerProperties;
-using Quest.Toad.SqlServer.Common.Files;
 
 using Quest.Toad.SqlServer.Trl.Databases;
 
-using Quest.Toad.SqlServer.Trl.Files;
 
-using Quest.Toad.SqlServer.Doe.SSServerSettings;
 
 using Quest.Toad.SqlServer.Doe.Databases;
 using Quest.Toad.SqlServer.Common.Processes;
 using Quest.Compare.General.Sys;
 using Quest.Toad.SqlServer.Trl.Logins;
-using Quest.Toad.SqlServer.Trl.Security;
 using Quest.Toad.SqlServer.Trl.Sequences;
 using Quest.Toad.SqlServer.Trl.Traces;
 using Quest.Toad.SqlServer.Doe.Traces;
-using Quest.Toad.Util.Extensions;
 
 namespace Quest.Toad.SqlServer.Doe.Action
 {

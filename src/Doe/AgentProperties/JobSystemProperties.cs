@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.AgentProperties;
-using Quest.Toad.SqlServer.Trl.CommonProperties;
 using Quest.Toad.Util;
 using Quest.Toad.Db;
 using System.Text;

@@ -5,14 +5,12 @@ using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Exceptions;
 using Quest.Toad.Util;
-using Quest.Toad.DBAdminConnector.Options;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Trl.AgentProperties;
 using System.Management;
 using System.Xml.Serialization;
 using System.Security.Principal;
-using Quest.Toad.SqlServer.Doe.General;
 
 namespace Quest.Toad.SqlServer.Doe.AgentProperties
 {

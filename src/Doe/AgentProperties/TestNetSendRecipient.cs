@@ -2,24 +2,17 @@ using System;
 using System.Drawing.Design;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DevExpress.XtraGrid.Controls;
-using Quest.Toad.Gui.CommandExecution;
 using Quest.Toad.Notification;
 using Quest.Toad.Doe;
 using Quest.Toad.SqlServer.Doe.AgentProperties;
 using Quest.Toad.SqlServer.Trl;
-using Quest.Toad.Splasher;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Job;
 using Quest.Toad.Db;
 using Quest.Toad.Gui;
-using Quest.Toad.Properties;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Job.Steps;
-using Quest.Toad.SqlServer.Doe.Job.Steps.StepsEditor;
 using Quest.Toad.SqlServer.Doe.Utils;
 
 namespace Quest.Toad.SqlServer.Doe.AgentProperties

@@ -1,5 +1,4 @@
 using System;
-using Quest.Toad.SqlServer.Common.Constants.Alerts;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Doe.Utils;

@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using System.Text;
 using Torritix.Common.Attributes;
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.SqlServer.DoeInfoModel;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

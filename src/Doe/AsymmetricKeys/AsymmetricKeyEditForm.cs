@@ -6,10 +6,8 @@ using Quest.Toad.Doe.Base;
 using Quest.Toad.Notification;
 using Quest.Toad.SqlServer;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.CommonProperties;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.GenericProperty;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.AsymmetricKeys;
@@ -235,7 +233,7 @@ namespace Quest.Toad.SqlServer.Doe.AsymmetricKeys
 			{
 				// The error points at the assembly list or the file editor, depending on the
 				// chosen source kind.
-				ScriptError scriptError2 = new ScriptError(Global.GetString(typeof(AsymmetricKeyEditForm), "Invalid Path"), Global.GetString(typeof(AsymmetricKeyEditForm), "Source for asymmetric key is empty"), this.doePageGeneral, this.gridPropertyAsymmetricKey, (this._asymmetricKeyProperties.SourceForAsymKey == EnumSourceForAsymKey.ASSEMBLY) ? "AsymKeySourceListAssembly" : "AsymKeySourceFileEditor");
+				ScriptError scriptError2 = new ScriptError(Global.GetString(typeof(AsymmetricKeyEditForm), "Invalid Path"), Global.GetString(typeof(AsymmetricKeyEditForm), "Source for asymmetric key is empty"), this.doePageGeneral, this.gridPropertyAsymmetricKey, (this._asymmetricKeyProperties.SourceForAsymKey == EnumSecuritySource.Assembly) ? "AsymKeySourceListAssembly" : "AsymKeySourceFileEditor");
 				script.Errors.Add(scriptError2);
 			}
 			// Password checks run on Create, and on any other action only when the private key is

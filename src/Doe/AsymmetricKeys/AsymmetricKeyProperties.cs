@@ -16,12 +16,10 @@ using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.SSIS;
 using Quest.Toad.SqlServer.Trl.Assemblies;
 using Quest.Toad.SqlServer.Trl.Users;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Common;
-using Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Doe.AsymmetricKeys
 {

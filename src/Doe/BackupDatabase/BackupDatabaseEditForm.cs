@@ -6,11 +6,9 @@ using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 
 using Quest.Toad.Doe;
-using Quest.Toad.Doe.Attributes;
 using Quest.Toad.Doe.Base;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Trl.Databases;

@@ -11,10 +11,8 @@ using System.Data.SqlClient;
 
 using Quest.Compare.General.Sys;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Static;
 using Quest.Toad.Util;
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.PropertyBag;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.BackupDatabase;
@@ -1070,7 +1068,7 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
             {
                 // Only disk media entries are renamed. Other entries in the disk list keep their
                 // names.
-                if (file.TypeMedia == EnumRestoreDatabaseMediaFamilyType.Disk)
+                if (file.TypeMedia == EnumBackupMedia.File)
                 {
                     file.PathFile = file.Name = GetNewNameFile(file, value);
                 }

@@ -4,18 +4,14 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Quest.Toad.Controls;
-using Quest.Toad.Data;
 using Quest.Toad.Gui;
 using Quest.Toad.SqlServer;
 using Quest.Toad.SqlServer.Doe.BackupDevice;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.CommonProperties;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Properties;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.BackupDevice;
 using Quest.Toad.SqlServer.Trl.RestoreDatabase;
-using Quest.Toad.SqlServerActivities;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 

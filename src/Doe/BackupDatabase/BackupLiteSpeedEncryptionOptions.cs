@@ -6,7 +6,6 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
 	using System.ComponentModel;
 	using System.Drawing.Design;
 
-	using Quest.Toad.SqlServer.Doe.Common.Attributes;
 	using Quest.Toad.SqlServer.Doe.Common.Converters;
 	using Quest.Toad.SqlServer.Doe.Common.Editors;
 	using Quest.Toad.SqlServer.Doe.Base;

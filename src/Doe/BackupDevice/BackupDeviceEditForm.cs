@@ -11,7 +11,6 @@ using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.Doe;
 using Quest.Toad.Notification;
-using Quest.Toad.Doe.Exceptions;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.Util;
 namespace Quest.Toad.SqlServer.Doe.BackupDevice

@@ -14,11 +14,9 @@ using DevExpress.XtraGrid.Views.Base;
 using System.Drawing.Design;
 using System.ComponentModel.Design.Serialization;
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.SqlServer.Doe.Base.Standard;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Databases;
 using Quest.Toad.SqlServer.Trl.Databases;
-using Quest.Toad.SqlServer.Trl.Databases.Connectivity;
 
 namespace Quest.Toad.SqlServer.Doe.Base
 {

@@ -12,7 +12,6 @@ namespace Quest.Toad.SqlServer.Doe.Base
 	using Torritix.Common.LiveTime;
 	using Quest.Compare.General.SysInterfaces;
 	using Quest.FastData;
-	using Quest.Toad.Activities;
 	using Quest.Toad.Common.Activities;
 	using Quest.Toad.Common.Workflows;
 	using Quest.Toad.Db;

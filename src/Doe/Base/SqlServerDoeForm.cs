@@ -26,7 +26,6 @@ using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Globalization;
 
 namespace Quest.Toad.SqlServer.Doe.Base
 {

@@ -5,12 +5,10 @@ namespace Quest.Toad.SqlServer.Doe.ChangePassword
 
     using DevExpress.XtraBars;
     using Quest.Toad.ActionManagement;
-    using Quest.Toad.Connection;
     using Quest.Toad.Doe;
     using Quest.Toad.Doe.Base;
     using Quest.Toad.Gui.Confirmations;
     using Quest.Toad.Notification;
-    using Quest.Toad.Options;
     using Quest.Toad.SqlServer.Doe.Base;
     using Quest.Toad.SqlServer.Doe.Common.Controls;
     using Quest.Toad.SqlServer.Doe.Common.Enums;
@@ -20,7 +18,6 @@ namespace Quest.Toad.SqlServer.Doe.ChangePassword
     using Quest.Toad.Util;
     using Quest.Toad.SqlServer.Trl.Logins;
     using Quest.Toad.SqlServer.Trl.Roles;
-    using Quest.Toad.Doe.Utils;
 
     /// <summary>
     /// ChangePasswordForm

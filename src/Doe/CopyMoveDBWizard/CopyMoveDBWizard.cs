@@ -263,7 +263,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard
         {
             wizardParams.Databases = sourceDatabasesControl.SelectedDatabases;
 
-            if (wizardParams.WizardMode == EnumCopyMove.CopyMoveToTheSameServer)
+            if (wizardParams.WizardMode == WizardMode.AttachDetach)
             {
                 // When both sides are the same computer, the files are read from their local
                 // source paths. SharedFilePath is filled here instead of on the file-move page.

@@ -8,8 +8,6 @@ using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Forms;
-using Quest.Toad.SqlServer.Shared;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Credentials;
 using Quest.Toad.Trl;

@@ -3,7 +3,6 @@
 using DevExpress.XtraEditors;
 using Quest.Toad.Doe;
 using Quest.Toad.Doe.Base;
-using Quest.Toad.ExceptionHandling;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;

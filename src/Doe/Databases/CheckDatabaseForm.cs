@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Trl;
 using System.Windows.Forms;
-using Quest.Toad.UI;
 
 namespace Quest.Toad.SqlServer.Doe.Databases
 {

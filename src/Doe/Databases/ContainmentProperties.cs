@@ -6,7 +6,6 @@ using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Common.Trl;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
 using Quest.Toad.SqlServer.Trl;

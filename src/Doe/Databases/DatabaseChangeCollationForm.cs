@@ -7,7 +7,6 @@ using Quest.Toad.Notification;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Trl;
-using Quest.Toad.SqlServer.Base;
 using Quest.Toad.SqlServer.Trl;
 
 namespace Quest.Toad.SqlServer.Doe.Databases

@@ -6,16 +6,13 @@ using System.Text;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Doe.Common.Columns;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Common.Constants.ServerProps;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.ServerProperties;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.Common.Constants;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;
-using Quest.Toad.Util.Extensions;
 
 namespace Quest.Toad.SqlServer.Doe.Databases
 {

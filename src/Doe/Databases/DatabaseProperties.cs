@@ -1245,7 +1245,7 @@ namespace Quest.Toad.SqlServer.Doe.Databases
 		// Unless the user set the path by hand, a type change moves the file to the default data
 		// or log path. Filestream files also get the log path here, because only Data maps to the
 		// data path.
-		if (!file.ExternalState[(int)FilePropertiesRevision.PathWasChangedManually])
+		if (!file.ExternalState[1])
 			file.Path = (file.Type == EnumDatabaseFileType.Data) ? this.defaultDataPath : this.defaultLogPath;
 		// A Filestream file is rebound to the current default Filestream filegroup. That lookup
 		// may promote one.

@@ -7,7 +7,6 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Trl;
-using Quest.Toad.Util.Extensions;
 
 namespace Quest.Toad.SqlServer.Doe.Databases
 {

@@ -912,7 +912,7 @@ namespace Quest.Toad.SqlServer.Doe.Databases
 					// DIRECTORY_NAME is set only while non-transacted access is on and the name is
 					// not empty. It is emitted before NON_TRANSACTED_ACCESS so the directory
 					// exists when access is enabled.
-					if (filestreamTarget.NonTransactedAccess != EnumFileStreamDirectoryOption.OFF)
+					if (filestreamTarget.NonTransactedAccess != EnumNonTransactedAccess.Off)
 					{
 						if (filestreamTarget.NonTransactedDirectoryName != filestreamOriginal.NonTransactedDirectoryName || bDbOptionsChanged)
 						{

@@ -11,7 +11,6 @@ using Quest.Toad.Db;
 using Quest.Compare.General.Sys;
 
 using System.IO;
-using Quest.Toad.SqlServer.Doe.Collections;
 using System.Data.Common;
 
 namespace Quest.Toad.SqlServer.Doe.Databases

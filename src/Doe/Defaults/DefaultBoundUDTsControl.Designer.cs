@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Views.Grid;
-using Quest.Toad.ApplicationLibrary;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.Util;

@@ -15,7 +15,6 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
 
 using Quest.Toad.Doe;
 using Quest.Toad.GlobalizedProperties;
@@ -30,9 +29,6 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Firewall;
-using Quest.Toad.GlobalizedProperties.Types;
-using Quest.Toad.FastDataColumn;
-using Quest.Toad.DoeAngleControlWrappers;
 using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Doe.FirewallRules

@@ -5,9 +5,7 @@ using System.Text;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.Exceptions;
-using Quest.Toad.ExceptionUtils;
 
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Jobs;
 

@@ -4,15 +4,10 @@ using System.ComponentModel.Design.Serialization;
 using System.Collections.Generic;
 using System.Drawing.Design;
 
-using Quest.Toad.Plugin.Com;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Grid;
-using Quest.Toad.Cfg;
 using Quest.Toad.Trl;
-using Quest.Toad.Sys;
-using Quest.Toad.SqlServer.Doe.Util;
-using Quest.Toad.SqlServer.Doe.SharedObjects.Trl;
 
 namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
 {

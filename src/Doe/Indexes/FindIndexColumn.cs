@@ -1,13 +1,10 @@
 using System;
 using System.Windows.Forms;
-using Quest.Toad.ApplicationLibrary;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.OpenDialogs;
-using Quest.Toad.SqlServer.Doe.Security;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.Indexes;
-using Quest.Toad.SqlServer.Trl.Security;
 using Quest.Toad.SqlServer.Doe.Indexes;
 using Quest.Toad.Util;
 

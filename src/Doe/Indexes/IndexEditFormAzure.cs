@@ -11,7 +11,6 @@ using Quest.Toad.Gui.Confirmations;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Common.Interfaces;
 using Quest.Toad.SqlServer.Doe.Tables;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl;

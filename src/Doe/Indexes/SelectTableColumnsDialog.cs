@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Quest.Toad.SqlServer.Doe.Base;
 using System.Resources;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Doe.Domains;
 
 namespace Quest.Toad.SqlServer.Doe.Indexes
 {

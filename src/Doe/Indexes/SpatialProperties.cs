@@ -1,6 +1,5 @@
 using System;
 
-using Quest.Toad.SqlServer.Common.Constants.DataTypes;
 using Quest.Toad.Doe;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.GlobalizedProperties;

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Trl;
-using Quest.Toad.SqlServer.Doe.Common.Selection;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Utils;
 using DevExpress.XtraEditors.Repository;

@@ -8,8 +8,6 @@ namespace Quest.Toad.SqlServer.Doe.Job
     using Quest.Toad.SqlServer.Doe.Base;
     using Quest.Toad.SqlServer.Doe.Base.ScriptExecutionMethodControl;
     using Quest.Toad.SqlServer.Doe.Common.Enums;
-    using Quest.Toad.SqlServer.Doe.Grantee;
-    using Quest.Toad.SqlServer.SystemDatabases;
     using Quest.Toad.SqlServer.Trl.Jobs;
     using Quest.Toad.Trl;
 

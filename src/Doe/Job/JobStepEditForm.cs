@@ -10,7 +10,6 @@ using Quest.Toad.Editor;
 using Quest.Toad.Exceptions;
 using Quest.Toad.Gui.Confirmations;
 using Quest.Toad.Notification;
-using Quest.Toad.SqlServer.Base;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;

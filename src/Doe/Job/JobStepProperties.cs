@@ -11,7 +11,6 @@ using Quest.Toad.SqlServer.Trl.Jobs;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
@@ -19,7 +18,6 @@ using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Trl.Collections;
 
 namespace Quest.Toad.SqlServer.Doe.Job
 {

@@ -7,9 +7,7 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Controller;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.Doe.Types;
 using Quest.Toad.Util;
 using DevExpress.XtraGrid.Views.Base;
 using Quest.Toad.SqlServer.Trl.Jobs;
@@ -17,7 +15,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using Quest.Toad.Exceptions;
 using Quest.Toad.Grid;
-using Quest.Toad.SqlServer.Doe.Base.Common;
 
 namespace Quest.Toad.SqlServer.Doe.Job
 {

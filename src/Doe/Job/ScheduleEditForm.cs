@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Quest.Toad.Doe.Base;
-using Quest.Toad.Doe.Common.Controls;
-using Quest.Toad.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Trl.Jobs;

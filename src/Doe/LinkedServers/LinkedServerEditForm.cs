@@ -16,7 +16,6 @@ namespace Quest.Toad.SqlServer.Doe.LinkedServers
     using Quest.Toad.Trl;
     using Quest.Toad.Util;
 
-    using Shared;
 
     using Strings = Quest.Toad.SqlServer.Common.Strings;
 

@@ -19,7 +19,6 @@ using DevExpress.XtraVerticalGrid;
 using Quest.FastData;
 using Quest.Toad.Controls;
 using Quest.Toad.Norlera;
-using Quest.Toad.FastDataColumn;
 using Quest.Toad.Grid;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Trl.Logins;
@@ -28,10 +27,6 @@ using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.Copari;
-using Quest.Toad.SqlServer.Doe.Syn.Cop;
-using Quest.Toad.SqlServer.Copari;
-using Quest.Toad.Relational;
 using Quest.Toad.SqlServer.Doe;
 
 #endregion

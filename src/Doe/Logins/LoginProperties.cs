@@ -13,25 +13,19 @@ using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
-using Quest.Toad.PL.Common;
 using Quest.Toad.Trl;
-using Quest.Toad.SqlServer.Doe.Common.Properties;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.Certificates;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Trl.AsymmetricKeys;
 using Quest.Toad.SqlServer.Trl.Credentials;
 using System.ComponentModel;
-using Quest.Toad.SqlServer.Doe.Briefcase;
 using Quest.Toad.SqlServer.Trl.Users;
 using Quest.Toad.SqlServer.Doe.Users;
-using Quest.Toad.SqlServer.Doe.Common.Attributes;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Trl.Roles;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Common.Attributes;
-using ToadSqlServerActivities;
-using ToadPlugin;
 using BoolConverter = Quest.Toad.SqlServer.Doe.Common.Converters.BoolConverter;
 
 namespace Quest.Toad.SqlServer.Doe.Logins

@@ -15,7 +15,6 @@ using Quest.Toad.SqlServer.Trl.Logins;
 using Quest.Toad.Trl;
 using System.Text;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Properties;
 using Quest.Toad.Db;
 
 namespace Quest.Toad.SqlServer.Doe.Logins

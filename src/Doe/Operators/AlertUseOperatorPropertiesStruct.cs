@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Util;
 
-using Quest.Toad.SqlServer.Doe.SqlBuilder;
 
 
 namespace Quest.Toad.SqlServer.Doe.Operators

@@ -2,10 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.SqlServer.Applicability;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Idr;
-using Quest.Toad.SqlServer.Applicability.Expressions;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 
 namespace Quest.Toad.SqlServer.Doe.Operators

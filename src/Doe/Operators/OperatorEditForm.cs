@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Quest.Toad.Db;
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.gui;
-using Quest.Toad.Objects;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Operators;
@@ -18,7 +16,6 @@ using Quest.Toad.Doe;
 using Quest.Toad.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Utils;
 using DevExpress.XtraEditors;
-using Quest.Toad.UI.DevEx;
 using System.Linq;
 
 namespace Quest.Toad.SqlServer.Doe.Operators

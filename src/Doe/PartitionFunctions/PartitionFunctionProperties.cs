@@ -6,7 +6,6 @@ using Torritix.Common.Attributes;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Debugger.SQL2k.SupportClasses;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.Columns;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Columns;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;

@@ -1,6 +1,5 @@
 using System;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Functions;
 using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Doe.PartitionSchemes

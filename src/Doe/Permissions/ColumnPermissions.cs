@@ -4,7 +4,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Quest.Toad.SqlServer.Doe.Base;
-using DevExpress.XtraGrid.Controls;
 using DevExpress.XtraEditors.ViewInfo;
 using Quest.Toad.Util;
 using DevExpress.XtraEditors;
@@ -13,10 +12,7 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraEditors.Drawing;
 using Quest.Toad.Grid;
-using Quest.Toad.SqlServer.Doe.Common.UserControls;
-using Quest.Toad.SqlServer.Doe.Controller;
 using Quest.Toad.SqlServer.Common.Attributes;
-using Quest.Toad.SqlServer.Doe.Base.Common;
 
 namespace Quest.Toad.SqlServer.Doe.Permissions
 {

@@ -8,7 +8,6 @@ using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.Logins;
 using Quest.Toad.SqlServer.Trl.Roles;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.ScriptManager;
 using Quest.Toad.Util;
 using System;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Quest.FastData;
 using Quest.Toad.Db;
-using Quest.Toad.IdApi;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Utils;

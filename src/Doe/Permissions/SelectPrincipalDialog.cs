@@ -7,7 +7,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using Quest.Toad.Controls;
 using Quest.Toad.Db;
 using Quest.Toad.Grid;
-using Quest.Toad.GridEdit;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Trl.Roles;
 using Quest.Toad.Trl;

@@ -1,8 +1,6 @@
-using Quest.Toad.Cmn;
 using Quest.Toad.Norlera;
 using Quest.Toad.Db;
 using Quest.Toad.Util;
-using Quest.Toad.Connections;
 using Quest.FastData;
 using Quest.Toad.Settings;
 using Quest.Toad.SqlServer.Trl.Tables;

@@ -16,7 +16,6 @@ using Quest.Toad.DatabaseBrowser;
 using System.Reflection;
 using Quest.Toad.SqlServer.Trl.Views;
 using DevExpress.XtraBars;
-using Quest.Toad.DependencyOnObject;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.Triggers;
 

@@ -12,15 +12,12 @@ using DevExpress.XtraEditors.Controls;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
 using Quest.Toad.Doe.Base;
-using Quest.Toad.Doe.Halo;
 using Quest.Toad.Notification;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Parser;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.PL;
 using Quest.Toad.SqlServer.Trl.Roles;
 using Quest.Toad.SqlServer.Trl.Schemas;
 using Quest.Toad.SqlServer.Doe.Utils;
@@ -28,7 +25,6 @@ using Quest.Toad.SqlServer.Doe.Permissions;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.Doe.Components;
 using Quest.Toad.SqlServer.Trl.Users;
-using Quest.Toad.SqlServer.DoeAssistant;
 
 namespace Quest.Toad.SqlServer.Doe.Rename
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using Quest.Toad.ToadResources;
 using Quest.Toad.Doe;
 using Quest.Toad.Doe.Base;
 

@@ -11,7 +11,6 @@ using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Trl.ResourceGovernor;
 using Quest.Toad.SqlServer.Common.Async;
-using Quest.Toad.Common.Async;
 using Quest.Toad.Doe.Base;
 using Quest.Toad.Notification;
 

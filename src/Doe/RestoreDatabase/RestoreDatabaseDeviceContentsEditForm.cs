@@ -8,7 +8,6 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using Quest.Toad.Gui.Parameters;
 using Quest.Toad.Plugin;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Trl;

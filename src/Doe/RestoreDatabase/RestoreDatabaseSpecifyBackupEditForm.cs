@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DevExpress.XtraLayout;
 using System.Windows.Forms;
 using Quest.Toad.SqlServer.Doe.Base;
 using DevExpress.XtraGrid.Columns;
@@ -9,7 +8,6 @@ using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.OpenDialogs;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.Common.Helpers;
 using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.Db;
 using Quest.Toad.Util;

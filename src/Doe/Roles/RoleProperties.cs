@@ -24,7 +24,6 @@ namespace Quest.Toad.SqlServer.Doe.Roles
     using Quest.Toad.SqlServer.Trl.Users;
     using Quest.Toad.Trl;
     using Quest.Toad.Util;
-    using Quest.Toad.Validation;
 
     public sealed class RoleProperties : BaseGlobalizedObject
     {

@@ -11,7 +11,6 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using Quest.Toad.Grid;
-using Quest.Toad.Help;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Util;
 

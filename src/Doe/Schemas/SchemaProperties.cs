@@ -5,8 +5,6 @@ using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.DependentObjects;
-using Quest.Toad.SqlServer.Exceptions;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Trl.Schemas;
 using System.Data.SqlClient;

@@ -1,5 +1,4 @@
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Doe.Interfaces;
 
 namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage {
    public static class SecurableUtils {

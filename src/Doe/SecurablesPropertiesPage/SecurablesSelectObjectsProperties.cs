@@ -3,7 +3,6 @@ using System.Drawing.Design;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using Quest.Toad.ConnectionManager;
-using Toad.Gui.LayoutControls;
 using Quest.Toad.SqlServer.Trl.Tables;
 using Quest.Toad.SqlServer.Trl.StoredProcs;
 using Quest.Toad.SqlServer.Trl.Udfs;

@@ -9,7 +9,6 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Common.Attributes;
-using Quest.Toad.SqlServer.Doe.ModalTypeEditors.ChooseProxyName;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Utils.ADPicker;

@@ -7,7 +7,6 @@ using Quest.Toad.GlobalizedProperties;
 using System.Collections.Specialized;
 using System.Drawing.Design;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
-using Quest.Toad.SqlServer.Doe.Common.exceptions;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 
 namespace Quest.Toad.SqlServer.Doe.ServerProperties

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Quest.Toad.SqlServer.Common.ReferenceTypes;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

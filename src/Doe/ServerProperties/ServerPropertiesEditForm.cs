@@ -9,8 +9,6 @@ using Quest.Toad.Doe;
 using Quest.Toad.Util;
 using Quest.Toad.Gui.Confirmations;
 using Quest.Toad.Trl;
-using Quest.Toad.Doe.Common;
-using Quest.Toad.Doe.Utils;
 using Quest.Toad.Doe.Base;
 using Quest.Toad.SqlServer;
 using Quest.Toad.SqlServer.Doe.Base;
@@ -20,9 +18,7 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.ServerProperties;
-using Quest.Toad.Doe.Types;
 using Quest.Toad.ActionManagement;
-using Quest.Toad.Doe.Common.Controls;
 
 namespace Quest.Toad.SqlServer.Doe.ServerProperties
 {

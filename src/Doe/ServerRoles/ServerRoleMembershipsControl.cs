@@ -1,12 +1,8 @@
 using System.ComponentModel;
 using System.Drawing;
 using Quest.FastData;
-using Quest.Toad.Doe.CST.Common;
-using Quest.Toad.Doe.CST.MemberOfControl;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.Base.Enums;
 using System.Windows.Forms;
-using Quest.Toad.SqlServer.Doe.Interfaces;
 using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Doe.ServerRoles {

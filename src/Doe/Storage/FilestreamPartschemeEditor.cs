@@ -8,7 +8,6 @@ using Quest.Toad.SqlServer.Doe.Databases;
 using Quest.Toad.SqlServer.Doe.PartitionSchemes;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Doe.StorageProperties;
 using System.Collections;
 using Quest.Toad.SqlServer.Trl.PartitionSchemes;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

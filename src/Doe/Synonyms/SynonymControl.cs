@@ -3,12 +3,10 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using Quest.Toad.Licensing;
 
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.Drawing;
 using Quest.Toad.SqlServer;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
 

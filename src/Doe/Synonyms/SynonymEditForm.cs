@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Data;
 using DevExpress.XtraEditors;
 using Quest.Toad.Db;
-using Quest.Toad.ExecutionEngine;
 using Quest.Toad.Processing.Callbacks;
 using Quest.Toad.Util;
 using Quest.Toad.Notification;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Quest.Toad.Forms;
 using System.Collections;
 
 namespace Quest.Toad.SqlServer.Doe.Tables

@@ -8,7 +8,6 @@ using Quest.Toad.SqlServer.Trl.Tables;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Tables.Constraints;
-using Quest.Toad.SqlServer.Doe.Columns;
 using Quest.Toad.SqlServer.Doe.Indexes;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.Util;

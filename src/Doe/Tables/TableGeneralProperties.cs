@@ -9,9 +9,7 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Doe.Databases;
 using Quest.Toad.SqlServer.Trl.Databases;
-using Quest.Toad.SqlServer.Doe.Common.Grid;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
-using Quest.Toad.SqlServer.Doe.Common.Grid.Columns;
 
 namespace Quest.Toad.SqlServer.Doe.Tables
 {

@@ -20,7 +20,6 @@ using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
-using Quest.Toad.SqlServer.Doe.Managers;
 using Quest.Toad.SqlServer.Doe.Permissions;
 using Quest.Toad.SqlServer.Doe.Storage;
 using Quest.Toad.SqlServer.Doe.Tables.Columns;
@@ -37,8 +36,6 @@ using Quest.Toad.SqlServer.Trl.Tables;
 using Quest.Toad.SqlServer.Trl.Uddts;
 using Quest.Toad.SqlServer.Trl.Users;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Exceptions;
-using Quest.Toad.Util.Extensions;
 
 #endregion
 

@@ -4,26 +4,16 @@ using System.Windows.Forms;
 using System.Data;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.ActionHandler;
-using Quest.Toad.SqlServer.Doe.Template;
 using Quest.Toad.SqlServer.Doe.Utils;
 using DevExpress.XtraEditors;
 using Quest.Toad.Util;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
-using Quest.Toad.DbDoe;
 using Quest.Toad.Gui;
-using Quest.Toad.User;
 using System.Security;
 using Quest.Toad.Editor;
-using Quest.Toad.Licensing.Names;
 using Quest.FastData;
-using Quest.Toad.Licensing;
-using DevExpress.XtraLayout;
 using System.Security.Principal;
-using Quest.Toad.SqlServer.Doe.Optimization.OptimizationWizard;
-using Quest.Toad.SqlServer.Norlera.Monitor;
-using Quest.Toad.Core.Doe;
 
 namespace Quest.Toad.SqlServer.Doe.Traces
 {

@@ -14,14 +14,12 @@ using Quest.Toad.Db;
 using Quest.Toad.Doe;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.Common.Dependency;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.Doe.Base;
 using QuestConstStrings = Quest.Toad.SqlServer.Doe.Common.ConstStrings;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Traces;
 using Quest.Toad.SqlServer.Trl.Traces;
-using Quest.Toad.Uncategorized;
 using Quest.Toad.Util;
 
 

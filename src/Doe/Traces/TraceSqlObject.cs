@@ -15,20 +15,14 @@ using Quest.Toad.Notification;
 using Quest.Toad.GlobalizedProperties;
 
 using Quest.Toad.SqlServer.Trl.Traces;
-using Quest.Toad.SqlServer.Trl.Reference;
-using Quest.Toad.SqlServer.Processes;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Common.Processes;
-using Quest.Toad.SqlServer.Trl.Security;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
-using Quest.Toad.SqlServer.Models.Security;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
-using Quest.Toad.SqlServer.Doe.Common.DataTypeAttributes;
 
 namespace Quest.Toad.SqlServer.Doe.Traces
 {

@@ -8,25 +8,17 @@ using Quest.Toad.Doe.Base;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.Db.Model;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.Notification;
-using Quest.Toad.SqlServer.Doe.Images;
-using Quest.Toad.Schema;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Trl.Views;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.TrlFile;
 using Quest.Toad.SqlServer.Trl.Triggers;
 using Quest.Toad.SqlServer.Trl.Tables;
-using Quest.Toad.Connection;
-using Quest.Toad.Db.Documents;
-using Quest.Toad.Db.Scripting;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Common.Operation;
 
 
 namespace Quest.Toad.SqlServer.Doe.Triggers

@@ -15,11 +15,9 @@ using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer;
 using Quest.Toad.ActionManagement;
-using Quest.Toad.Trl.Script;
 using Quest.Toad.Doe;
 using Quest.Toad.Notification;
 using Quest.Toad.Util;
-using Quest.Toad.Util.Extensions;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Doe.Common;
@@ -34,13 +32,11 @@ using Quest.Toad.SqlServer.Doe.ObjectProperties.Triggers;
 using Quest.Toad.SqlServer.Trl.Users;
 using Quest.Toad.SqlServer.Trl.Triggers;
 using Quest.Toad.SqlServer.Trl.ExtendedProperties;
-using Quest.Toad.SqlServer.Trl.ExtendedProperties.Constants;
 using Quest.Toad.Cache;
 using Torritix.Common.Attributes;
 using System.Collections;
 using Quest.Toad.GlobalizedProperties;		// for globalization
 using System.Collections.Generic;
-using Quest.Toad.Sql;
 
 namespace Quest.Toad.SqlServer.Doe.Triggers
 {

@@ -12,7 +12,6 @@ using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.Common.QP5Parser;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Doe.Common.AssemblyRefByIdControl.Data;
 using BoolConverter = Quest.Toad.SqlServer.Doe.Common.Converters.BoolConverter;
 
 namespace Quest.Toad.SqlServer.Doe.UDF

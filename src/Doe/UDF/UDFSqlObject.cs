@@ -1,4 +1,3 @@
-using Quest.Toad.Trl.Base;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Drawing.Design;
 using System.ComponentModel;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.Common.Heper;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
-using Quest.Toad.SqlServer.Doe.Common.Forms;
-using Quest.Toad.SqlServer.Doe.Trl;
 using Quest.Toad.SqlServer.Doe.Utils;
 
 using Quest.Toad.SqlServer.Trl.Defaults;

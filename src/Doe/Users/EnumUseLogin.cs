@@ -3,7 +3,6 @@ using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.Db;
 using Torritix.Common.Attributes;
-using Quest.Toad.Utilities;
 
 
 namespace Quest.Toad.SqlServer.Doe.Users {

@@ -2,13 +2,9 @@ namespace Quest.Toad.SqlServer.Doe.Users
 {
     using Quest.Toad;
     using Quest.Toad.ActionManagement;
-    using Quest.Toad.Configuration;
     using Quest.Toad.Db;
     using Quest.Toad.Doe;
     using Quest.Toad.Doe.Base;
-    using Quest.Toad.Doe.Forms;
-    using Quest.Toad.Doe.Providers;
-    using Quest.Toad.Integration;
     using Quest.Toad.Notification;
     using Quest.Toad.SqlServer.Common;
     using Quest.Toad.SqlServer.Doe.Base;

@@ -1815,10 +1815,29 @@ namespace Quest.Toad.SqlServer.Doe.Utils
             if (connection == null)
                 return EnumCollationComparisonStyle.None;
             string databaseName = string.IsNullOrEmpty(location) ? null : new TrlParser(location).Schema;
+            return GetDatabaseComparisonStyle(connection, databaseName);
+        }
+
+        /// <summary>
+        /// The comparison style of the collation of a database (of the server when no database is
+        /// named).
+        /// </summary>
+        public static EnumCollationComparisonStyle GetDatabaseComparisonStyle(IConnection connection, string databaseName)
+        {
+            if (connection == null)
+                return EnumCollationComparisonStyle.None;
             object collation = string.IsNullOrEmpty(databaseName)
                 ? ExecuteScalar(connection, "SELECT CONVERT(nvarchar(128), SERVERPROPERTY('Collation'))")
                 : ExecuteScalar(connection, "SELECT CONVERT(nvarchar(128), DATABASEPROPERTYEX(@database, 'Collation'))", new SqlParameter("@database", databaseName));
             return GetCollationComparisonStyle(collation == null ? null : collation.ToString());
+        }
+
+        /// <summary>
+        /// The comparison style of the collation of the database a location is in.
+        /// </summary>
+        public static EnumCollationComparisonStyle GetDatabaseComparisonStyle(ITrl trl)
+        {
+            return trl == null ? EnumCollationComparisonStyle.None : GetDatabaseComparisonStyle(trl.Location, trl.Connection);
         }
 
         private static EnumCollationComparisonStyle GetCollationComparisonStyle(string collation)

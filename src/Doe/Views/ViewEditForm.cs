@@ -16,7 +16,6 @@ using Quest.Toad.Doe;
 using Quest.Toad.Doe.Base;
 using Quest.Toad.Editor;
 using Quest.Toad.Gui.Confirmations;
-using Quest.Toad.Localization;
 using Quest.Toad.Notification;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;

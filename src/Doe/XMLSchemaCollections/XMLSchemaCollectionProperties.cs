@@ -1,16 +1,12 @@
 using System;
 using System.Data.SqlClient;
 using System.Text;
-using Quest.Toad.Connection;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Statements;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Common.ExceptionHandling;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.ExceptionHandling;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 using Quest.Toad.SqlServer.Trl.XMLSchemaCollections;
 namespace Quest.Toad.SqlServer.Doe.XMLSchemaCollections

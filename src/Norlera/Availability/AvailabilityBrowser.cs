@@ -14,7 +14,6 @@ using Quest.Toad.SqlServer.Trl.Availability;
 using Quest.Toad.Trl;
 using Quest.Toad.TreeList;
 using Quest.Toad.Util;
-using Quest.Toad.Util.Extensions;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList; 
 using BoundData = Quest.Toad.SqlServer.Norlera.Availability.AvailabilityBrowser.TreeNodeBoundData;

@@ -12,7 +12,6 @@ using DevExpress.XtraVerticalGrid.Events;
 using DevExpress.XtraVerticalGrid.Rows;
 using Quest.Toad.Controls;
 using Quest.Toad.Grid;
-using Quest.Toad.Properties;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Trl.Availability;
 using Quest.Toad.Trl;

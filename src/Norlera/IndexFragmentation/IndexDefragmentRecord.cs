@@ -2,7 +2,6 @@ using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.Tables;
 using Quest.Toad.SqlServer.Trl.Views;
 using Quest.Toad.Util;
-using Quest.Toad.Util.Extensions;
 
 namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
 {

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using Quest.Toad.Properties;
 using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Norlera.ServiceBroker

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using Quest.Toad.Gui;
-using Quest.Toad.Properties;
 using Quest.Toad.Util;
 using System.Drawing;
 

@@ -12,7 +12,6 @@ using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.EventNotification;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.MessageTypes;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts;
-using Quest.Toad.Trl.Parsers;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Priorities;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.TransmissionQueue;

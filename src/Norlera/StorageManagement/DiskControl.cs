@@ -18,7 +18,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
 
   using Quest.Toad.Controls;
   using Quest.Toad.Gui.Confirmations;
-  using Quest.Toad.Properties;
   using Quest.Toad.SqlServer.Doe.Utils;
   using Quest.Toad.SqlServer.Norlera.StorageManagement.Data;
   using Quest.Toad.SqlServer.Trl.Databases;

@@ -6,7 +6,6 @@ using DevExpress.Skins;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;
 using Quest.Toad.Controls;
-using Quest.Toad.Properties;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.OpenDialogs;
 using Quest.Toad.SqlServer.Doe.Utils;

@@ -190,8 +190,8 @@ SELECT CAST(@total AS bigint) AS TotalBytes, @label AS VolumeName;";
         private Dictionary<string, DiskInfo> ReadVolumes(Dictionary<string, List<DiskListRecord>> filesByVolume)
         {
             Dictionary<string, DiskInfo> disks = new Dictionary<string, DiskInfo>(StringComparer.OrdinalIgnoreCase);
-            Version version = _connection.Version;
-            bool hasVolumeStats = version.Major > 10 || (version.Major == 10 && version.Minor >= 50);
+            int major = _connection.Version.Major;
+            bool hasVolumeStats = major > 10 || (major == 10 && _connection.Version.Minor >= 50);
 
             if (hasVolumeStats)
             {

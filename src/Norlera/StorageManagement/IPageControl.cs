@@ -1,8 +1,4 @@
-using FastData;
-
 using Quest.Toad.Db;
-using Quest.Toad.Entities;
-using Quest.Toad.Utils;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
 
 using System.Drawing.Printing;

@@ -126,7 +126,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             this.gcName.FieldName = "Name";
             this.gcName.Name = "gcName";
             this.gcName.OptionsColumn.AllowEdit = false;
-            this.gcName.Visible = true;
             this.gcName.VisibleIndex = 0;
             this.gcName.Width = 220;
             // 
@@ -136,7 +135,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             this.gcType.FieldName = "Type";
             this.gcType.Name = "gcType";
             this.gcType.OptionsColumn.AllowEdit = false;
-            this.gcType.Visible = true;
             this.gcType.VisibleIndex = 1;
             this.gcType.Width = 100;
             // 
@@ -146,7 +144,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             this.gcGroup.FieldName = "Filegroup";
             this.gcGroup.Name = "gcGroup";
             this.gcGroup.OptionsColumn.AllowEdit = false;
-            this.gcGroup.Visible = true;
             this.gcGroup.VisibleIndex = 2;
             this.gcGroup.Width = 120;
             // 
@@ -156,7 +153,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             this.gcRecords.FieldName = "Records";
             this.gcRecords.Name = "gcRecords";
             this.gcRecords.OptionsColumn.AllowEdit = false;
-            this.gcRecords.Visible = true;
             this.gcRecords.VisibleIndex = 3;
             this.gcRecords.Width = 80;
             // 
@@ -166,7 +162,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             this.gcPages.FieldName = "Pages";
             this.gcPages.Name = "gcPages";
             this.gcPages.OptionsColumn.AllowEdit = false;
-            this.gcPages.Visible = true;
             this.gcPages.VisibleIndex = 4;
             this.gcPages.Width = 70;
             // 
@@ -176,7 +171,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             this.gcSize.FieldName = "Size";
             this.gcSize.Name = "gcSize";
             this.gcSize.OptionsColumn.AllowEdit = false;
-            this.gcSize.Visible = true;
             this.gcSize.VisibleIndex = 5;
             this.gcSize.Width = 80;
             // 
@@ -186,7 +180,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             this.gcPageSpaceUsed.FieldName = "PageSpaceUsed";
             this.gcPageSpaceUsed.Name = "gcPageSpaceUsed";
             this.gcPageSpaceUsed.OptionsColumn.AllowEdit = false;
-            this.gcPageSpaceUsed.Visible = true;
             this.gcPageSpaceUsed.VisibleIndex = 6;
             this.gcPageSpaceUsed.Width = 120;
             // 
@@ -196,7 +189,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             this.gcRecordSize.FieldName = "RecordSize";
             this.gcRecordSize.Name = "gcRecordSize";
             this.gcRecordSize.OptionsColumn.AllowEdit = false;
-            this.gcRecordSize.Visible = true;
             this.gcRecordSize.VisibleIndex = 7;
             this.gcRecordSize.Width = 100;
             // 
@@ -206,7 +198,6 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             this.gcCompressedPages.FieldName = "CompressedPages";
             this.gcCompressedPages.Name = "gcCompressedPages";
             this.gcCompressedPages.OptionsColumn.AllowEdit = false;
-            this.gcCompressedPages.Visible = true;
             this.gcCompressedPages.VisibleIndex = 8;
             this.gcCompressedPages.Width = 100;
             // 

@@ -9,21 +9,17 @@ using System.Windows.Forms;
 
 using Quest.Toad.Norlera;
 using Quest.Toad.SqlServer;
-using Quest.Toad.SqlServer.Interfaces.Norlera;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Modal;
 using Quest.Toad.Db;
 using Quest.FastData;
-using Quest.Toad.Interfaces.Generic;
 using Quest.Toad.Processing;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Common.Shedule;
 using Quest.Toad.SqlServer.Norlera;
-using Quest.Toad.SqlServer.Norlera.Column.Property;
 using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Trl.Activity

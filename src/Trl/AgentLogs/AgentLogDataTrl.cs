@@ -1,11 +1,9 @@
 using System;
 using Quest.Toad.Db;
-using Quest.Toad.Db.SqlMetaData;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Preferences;
 using Quest.Toad.Filter;
 using System.Data;
 using Quest.Toad.SqlServer.LiveCache;

@@ -2,12 +2,10 @@ namespace Quest.Toad.SqlServer.Trl.AgentLogs
 {
 	using System;
 
-	using Quest.Toad.FormComponent;
-	using Quest.Toad.Config;
 	using Quest.Toad.Doe;
 	using Quest.Toad.Db;
 	using Quest.Toad.Trl;
-	using Quest.Toad.FastData;
+	using Quest.FastData;
 
 	using Quest.Toad.SqlServer;
     using Quest.Toad.Filter;

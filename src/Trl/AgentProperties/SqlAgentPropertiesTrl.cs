@@ -8,7 +8,6 @@ using Quest.Toad.Grid.Vertical;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Config;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.Trl;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Quest.Toad.Db;
-using Quest.Toad.DB2.Trl;
 using Quest.Toad.Cache;
 using Quest.Toad.Trl;
 using Quest.FastData;

@@ -4,23 +4,13 @@ using DevExpress.XtraBars;
 using Quest.FastData;
 using Quest.Toad.Norlera;
 using Quest.Toad.Grid;
-using Quest.Toad.Commands;
-using Quest.Toad.Exports;
 using Quest.Toad.Settings;
 using Quest.Toad.Trl;
-using Quest.Toad.UI;
-using Quest.Toad.UnitTest;
-using Quest.Toad.UI.Tree;
 using Quest.Toad.Util;
 using Quest.Toad.Db;
-using Quest.Toad.Db.Utils;
 using Quest.Toad.Cache;
-using Quest.Toad.Cache.Data;
-using Quest.Toad.Grid.Editing;
 
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Trl.DatabaseProperties;
-using Quest.Toad.SqlServer.Trl.Edit;
 
 
 namespace Quest.Toad.SqlServer.Trl.AgentProperties

@@ -1,5 +1,4 @@
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.ComponentModel;
 
 namespace Quest.Toad.SqlServer.Trl.Assemblies
 {

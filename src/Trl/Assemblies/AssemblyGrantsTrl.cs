@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
-using Quest.Toad.SqlServer.Norlera.Assemblies;
 using System.Data.SqlClient;
 using Quest.Toad.SqlServer.Common;
 using Quest.FastData;

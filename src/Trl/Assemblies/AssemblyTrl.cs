@@ -2,10 +2,8 @@ using System;
 
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
-using Quest.Toad.LiveCache;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Doe.Common.Extended;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.LiveCache;

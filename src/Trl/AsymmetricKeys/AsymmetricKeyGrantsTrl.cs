@@ -10,8 +10,6 @@ using Quest.Toad.Util;
 using Quest.Toad.SqlServer.LiveCache;
 using System.Collections.Generic;
 using Quest.Toad.Cache;
-using Quest.Toad.Trl.Caching;
-using Quest.Toad.Parse;
 
 using Quest.Toad.Norlera;
 

@@ -10,12 +10,9 @@ namespace Quest.Toad.SqlServer.Trl.AsymmetricKeys
     using Quest.Toad.SqlServer.Doe.AsymmetricKeys;
     using Quest.Toad.SqlServer.Doe.Common.Enums;
     using Quest.Toad.SqlServer.Trl.Users;
-    using Quest.Toad.Db.DbObjectPlus;
-    using Quest.Toad.SqlServer.Doe.Common.Parser;
     using Quest.Toad.SqlServer.Doe.Common.CustomTrlParser;
     using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
     using Quest.Toad.SqlServer.Doe.Common;
-    using Quest.Toad.SqlServer.Db;
 
     internal class AsymmetricKeyObjectScriptTrl : BaseObjectScriptTrl
     {

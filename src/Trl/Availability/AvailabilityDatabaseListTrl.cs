@@ -6,7 +6,6 @@ using System.Data.SqlTypes;
 using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Doe.Availability;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using FastData;
+using Quest.FastData;
 
 using Quest.Toad.Cache;
 using Quest.Toad.Db;

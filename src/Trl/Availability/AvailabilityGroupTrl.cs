@@ -2,10 +2,8 @@ using System;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
-using Quest.Toad.SqlServer.Base.Settings;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Exceptions;
 using Quest.Toad.Controls;
 
 namespace Quest.Toad.SqlServer.Trl.Availability

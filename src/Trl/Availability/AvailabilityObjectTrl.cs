@@ -5,7 +5,6 @@ using System.Linq;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Common.LhsObjectData;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 
 namespace Quest.Toad.SqlServer.Trl.Availability

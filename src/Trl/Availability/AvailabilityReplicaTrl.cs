@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quest.Toad.Controls;
 using Quest.Toad.Db;
-using Quest.Toad.Print;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

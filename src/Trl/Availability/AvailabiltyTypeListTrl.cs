@@ -4,7 +4,6 @@ using Quest.FastData;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Norlera.Availability;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.Common.Interfaces;
 using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Trl.Availability

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using Quest.Toad.Cache;
-using Quest.Toad.Data;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.BackupDatabase;
 using Quest.Toad.SqlServer.Doe.RestoreDatabase;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.Trl.ObjectTreeTrl;
 using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Trl.BackupDatabase {

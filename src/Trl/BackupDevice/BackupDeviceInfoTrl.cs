@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Quest.Toad.Cache;
-using Quest.Toad.Data;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Query;

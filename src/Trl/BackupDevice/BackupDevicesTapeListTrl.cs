@@ -2,7 +2,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using System.Windows.Forms;
 using System.Data.SqlClient;
-using Quest.Toad.Connection;
 using Quest.Toad.Cache;
 
 namespace Quest.Toad.SqlServer.Trl.BackupDevice

@@ -1,7 +1,6 @@
 using System;
 
 using Quest.FastData;
-using Quest.Toad.SqlServer.Interfaces;
 using Quest.Toad.SqlServer.Filter;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;

@@ -5,11 +5,8 @@ using System.Windows.Forms;
 using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
-using Quest.Toad.ExtendedProperties;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Norlera.Credentials;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.Utils;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 

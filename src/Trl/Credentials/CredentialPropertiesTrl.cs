@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Norlera.Credentials;
 using System.Data.SqlClient;
 using Quest.Toad.Util;
 using Quest.FastData;

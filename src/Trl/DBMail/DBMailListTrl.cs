@@ -1,5 +1,4 @@
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Columns;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common;
 

@@ -5,7 +5,6 @@ using Quest.Toad.Db;
 using Quest.FastData;
 using Quest.Toad.Trl;
 using Quest.Toad.Cache;
-using Quest.Toad.Drw;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe;

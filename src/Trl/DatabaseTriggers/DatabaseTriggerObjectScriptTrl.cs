@@ -5,24 +5,17 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 
 using Quest.FastData;
-using Quest.Toad.Blocks;
 using Quest.Toad.Norlera;
 using Quest.Toad.Grid;
 using Quest.Toad.Trl;
-using Quest.Toad.UI;
-using Quest.Toad.UI.Tree;
 using Quest.Toad.Util;
 using Quest.Toad.Db;
-using Quest.Toad.Db.Utils;
-using Quest.Toad.SqlServer.Trl.ScriptFiles;
-using Quest.Toad.SqlServer.Trl.Script;
 using Q = Quest.Toad.SqlServer.Query.DatabaseTriggers.DatabaseTriggers;
 
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Trl.ScriptCreation;
 using Quest.Toad.SqlServer.Doe.ServerTriggers;
 
 using System.Collections.Specialized;

@@ -7,29 +7,20 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 
 using Quest.FastData;
-using Quest.Toad.Blocks;
 using Quest.Toad.Norlera;
 using Quest.Toad.Grid;
 using Quest.Toad.Grid.Vertical;
 using Quest.Toad.Trl;
-using Quest.Toad.UI;
-using Quest.Toad.UI.Tree;
 using Quest.Toad.Util;
 using Quest.Toad.Db;
-using Quest.Toad.Db.Utils;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Schema;
-using Quest.Toad.SqlServer.Trl.ScriptFiles;
-using Quest.Toad.SqlServer.Trl.Script;
 using Quest.Toad.Cache;
-using Quest.Toad.Cache.Data;
 
 
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Trl.ScriptCreation;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Q = Quest.Toad.SqlServer.Query.DatabaseTriggers.DatabaseTriggers;
 

@@ -3,7 +3,6 @@ using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Doe.Base;
 using System;
 using System.ComponentModel;
-using Quest.Toad.SqlServer.Trl.ServerUtilities;
 
 namespace Quest.Toad.SqlServer.Trl.Databases
 {

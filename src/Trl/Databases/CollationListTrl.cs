@@ -13,7 +13,6 @@ using Quest.Toad.Settings;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Db;
-using Quest.Toad.Db.Utils;
 
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

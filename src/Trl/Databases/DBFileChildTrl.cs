@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Providers;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Common;

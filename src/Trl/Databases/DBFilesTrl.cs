@@ -10,17 +10,12 @@ using Quest.FastData;
 using Quest.Toad;
 using Quest.Toad.Cache;
 using Quest.Toad.Controls;
-using Quest.Toad.Dialogs;
 using Quest.Toad.Norlera;
-using Quest.Toad.Files;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using Quest.Toad.Util;
-using Quest.Toad.Data;
-using Quest.Toad.Properties;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.Util.Controls;
 
 namespace Quest.Toad.SqlServer.Trl.Databases {
     /// <summary>

@@ -4,8 +4,6 @@ using Quest.FastData;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
-using Quest.Toad.Doe.Utils;
-using Quest.Toad.Ex;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;
 

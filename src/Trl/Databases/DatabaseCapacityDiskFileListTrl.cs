@@ -7,7 +7,6 @@ using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Norlera.StorageManagement.Data;
 using System.Collections.Generic;
 using Quest.Toad.SqlServer.Trl;
-using Quest.Toad.SqlServer.Trl.Chapters;
 using System.Data.SqlTypes;
 
 namespace Quest.Toad.SqlServer.Trl.Databases

@@ -1,6 +1,5 @@
 using System;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Doe.StorageManagement;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Norlera.StorageManagement.Data;

@@ -1,5 +1,4 @@
 using Quest.Toad.GlobalizedProperties;
-using PropertiesStrings = Quest.Toad.SqlServer.Doe.Properties.Strings;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 
 namespace Quest.Toad.SqlServer.Trl.Databases

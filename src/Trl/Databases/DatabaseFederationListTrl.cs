@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 
-using FastData;
+using Quest.FastData;
 
 using Quest.Toad.Cache;
 using Quest.Toad.Db;

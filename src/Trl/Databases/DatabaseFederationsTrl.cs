@@ -4,8 +4,6 @@ using System.Data.SqlClient;
 using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.Notification;
-using Quest.Toad.SqlServer.Annotations;
-using Quest.Toad.SqlServer.Doe.Parts;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;

@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Common;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.Util;
 
-using Dsp = Quest.Toad.SqlServer.Dsp;
 using Quest.FastData;
 using Quest.Toad.SqlServer.LiveCache;
 

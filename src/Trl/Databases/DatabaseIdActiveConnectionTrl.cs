@@ -1,6 +1,5 @@
 using System.Data.SqlClient;
 using Quest.Toad.Cache;
-using Quest.Toad.Data;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Query;

@@ -7,7 +7,6 @@ using System.Text;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
 using Quest.Toad.Filter;
-using Quest.Toad.LiveCache;
 using Quest.Toad.Util;
 using Quest.Toad.DatabaseBrowser;
 using Quest.Toad.SqlServer.Common;
@@ -22,9 +21,7 @@ using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Trl.ServerProperties;
 using Quest.Toad.Trl;
-using Quest.Toad.Utilities;
 using Quest.FastData;
-using Quest.Toad.SqlServer.Doe.Common.SqlComponent;
 using Queries = Quest.Toad.SqlServer.Query.Databases;
 
 

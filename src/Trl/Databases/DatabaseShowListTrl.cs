@@ -6,7 +6,6 @@ using System.Threading;
 using Torritix.Common.Attributes;
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Providers;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Common;

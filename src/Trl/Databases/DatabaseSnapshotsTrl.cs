@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.Doe.Database;
 using Quest.FastData;
 
 namespace Quest.Toad.SqlServer.Trl.Databases

@@ -35,7 +35,6 @@ using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
-using Quest.Toad.SqlServer.Doe.DatabaseProperties;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Processing;

@@ -6,7 +6,6 @@ using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using System.Data.SqlClient;
-using Quest.Toad.Connection;
 using System.Data;
 
 namespace Quest.Toad.SqlServer.Trl.Defaults

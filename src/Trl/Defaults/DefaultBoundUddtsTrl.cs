@@ -2,11 +2,7 @@ using System;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 
-using Quest.Toad.UI;
-using Quest.Toad.UI.BehaviorTrees;
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.ToadObjects.Toolbox.DependencyBrowserBehavior;
-using Quest.Toad.ToadObjects.Toolbox.InvestigationCenterBehaviors;
 using Quest.Toad.Util;
 using Quest.Toad.Filter;
 using Quest.Toad.SqlServer.LiveCache;

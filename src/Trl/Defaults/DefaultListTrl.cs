@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Quest.FastData;
 using Quest.Toad.Db;
-using Quest.Toad.LiveCache;
 using Quest.Toad.Processing;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Filter;

@@ -6,7 +6,6 @@ using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Defaults;
-using Quest.Toad.SqlServer.Common.ExceptionHandling;
 
 namespace Quest.Toad.SqlServer.Trl.Defaults
 {

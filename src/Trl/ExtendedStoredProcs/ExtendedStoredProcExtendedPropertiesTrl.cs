@@ -1,12 +1,9 @@
 using FastData = Quest.FastData;
-using Quest.Toad.SqlServer.Providers;
 using Quest.Toad.SqlServer.Query;
 using microsoft = System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using Quest.FastData.Interfaces;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Cache;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Norlera;

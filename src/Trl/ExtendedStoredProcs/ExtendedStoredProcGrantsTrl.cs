@@ -1,18 +1,14 @@
 using FastData = Quest.FastData;
-using Quest.Toad.SqlServer.Providers;
 using Quest.Toad.SqlServer.Query;
 using microsoft = System;
 using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using Quest.FastData;
-using Quest.FastData.Interfaces;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
-using Quest.Toad.SqlServer.Cache;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.Providers;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Norlera;
 using Quest.Toad.SqlServer.Trl;

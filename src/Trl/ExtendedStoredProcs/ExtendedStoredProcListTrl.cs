@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quest.Toad.Cache;
 using Quest.Toad.Trl;
-using Quest.Toad.Ex;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
 using Quest.Toad.SqlServer.Query;
@@ -10,11 +9,9 @@ using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Filter;
 using Quest.FastData;
-using Quest.Toad.Doe.Cmd;
 using System.Text;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;
-using Quest.Toad.Dlg;
 using Quest.Toad.SqlServer.Norlera;
 
 namespace Quest.Toad.SqlServer.Trl.ExtendedStoredProcs

@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Norlera.Properties;
 using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Trl.ExtendedStoredProcs

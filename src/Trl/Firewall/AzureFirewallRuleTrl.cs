@@ -3,7 +3,6 @@ using System.Text;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;
-using Quest.Toad.SqlServer.Preferences;
 using Quest.Toad.Db;
 using System.Data.SqlClient;
 using Quest.FastData;

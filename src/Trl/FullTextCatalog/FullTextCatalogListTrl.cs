@@ -2,19 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Quest.Toad.Cache;
-using Quest.Toad.SqlServer.Norlera.OE.Schema;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Norlera.Grid;
-using Quest.Toad.SqlServer.Norlera.OE.SuppVariables;
-using Quest.Toad.SqlServer.Norlera.OE.Tables;
-using Quest.Toad.SqlServer.Norlera.OE.VirtualTables;
-using Quest.Toad.SqlServer.Norlera.OE.SqlObject;
 using Quest.Toad.SqlServer.Common;
 using System.Xml.Serialization;
 using Quest.Toad.Util;
 using Quest.Toad.Trl;
-using Quest.Toad.SqlServer.Doe.UI;
 using Quest.Toad.SqlServer.Doe.Utils;
 
 namespace Quest.Toad.SqlServer.Trl.FullTextCatalog

@@ -1,23 +1,17 @@
 using Quest.Toad.Db;
-using Quest.Toad.Db.SqlServer;
 using Quest.Toad.Trl;
 using Quest.Toad.Cache;
 using System.Data.SqlClient;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.Doe;
-using Quest.Toad.Fmn;
-using Quest.Toad.Doe.Common;
 using Quest.Toad.Norlera;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.DatabaseDoc;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.FullTextCatalog;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Common.Props;
-using Quest.Toad.SqlServer.Doe.DatabaseRandomData;
 
 namespace Quest.Toad.SqlServer.Trl.FullTextCatalog {
   #region FullTextCatalogObjectScriptTrl

@@ -5,8 +5,6 @@ using System.Data.SqlClient;
 using Quest.FastData;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
-using Quest.Toad.Db.Base;
-using Quest.Toad.Db.Enum;
 using Quest.Toad.SqlServer.Doe.FullTextCatalog;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Query;

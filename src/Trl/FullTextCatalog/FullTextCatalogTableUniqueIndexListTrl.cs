@@ -4,7 +4,6 @@ using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.FullTextCatalog;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Toad4Net.Common;
 using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Trl.FullTextCatalog

@@ -6,19 +6,9 @@ using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Norlera;
-using DependencyTrl;
-using Toad;
-using Quest.Toad.ToadObjects.Toolbox.DependencyBrowserBehavior;
-using Quest.Toad.ToadObjects.Toolbox.InvestigationCenterBehaviors;
-using DependencyTrl.TrlNet;
-using Quest.Toad.ToadObjects.Toolbox.ExploratoryDiagramBehavior;
 using System.Windows.Forms;
-using Quest.Toad.ToadObjects.Toolbox.UserObjects;
 using System.Data.SqlClient;
-using Quest.Toad.Profiler;
 using Quest.Toad.Util;
-using Quest.Toad.SqlScript;
-using Quest.Toad.SqlServer.UserObjects;
 
 namespace Quest.Toad.SqlServer.Trl.FullTextCatalog
 {

@@ -9,10 +9,8 @@ using Quest.Toad.Trl;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Doe.Indexes;
-using Quest.Toad.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.Toolkit;
 #endregion
 
 namespace Quest.Toad.SqlServer.Trl.Indexes

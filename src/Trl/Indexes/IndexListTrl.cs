@@ -6,17 +6,13 @@ using System.Text;
 using Quest.Toad.Db;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.Trl.Diagram;
-using Quest.Toad.SqlServer.Utils;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Filter;
 using Quest.Toad.Filter;
-using Quest.Toad.Trl.Columns;
 using System.Data;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Trl.Data.ByUse;
 using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Trl.Indexes 

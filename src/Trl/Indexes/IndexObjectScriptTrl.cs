@@ -1,9 +1,7 @@
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.ExceptionHandler;
 using Quest.Toad.SqlServer.Doe.Indexes;
-using Quest.Toad.SqlServer.Doe.RuleBase.RuleViolation;
 using Quest.Toad.SqlServer.Doe.Tables;
 using Quest.Toad.Trl;
 using System;

@@ -10,20 +10,13 @@ namespace Quest.Toad.SqlServer.Trl.Indexes {
     using Quest.FastData;
 
     using Quest.Toad;
-    using Quest.Toad.Ado;
     using Quest.Toad.Db;
-    using Quest.Toad.Net;
     using Quest.Toad.Util;
     using Quest.Toad.Cache;
     using Quest.Toad.Trl;
-    using Quest.Toad.Text;
     using Quest.Toad.Controls;
-    using Quest.Toad.Collation;
     using Quest.Toad.Processing;
-    using Quest.Toad.LiveCache;
-    using Quest.Toad.LiveCache.Find;
 
-    using Quest.Toad.SqlServer.Util;
     using Quest.Toad.SqlServer.Query;
     using Quest.Toad.SqlServer.Common;
 
@@ -31,10 +24,7 @@ namespace Quest.Toad.SqlServer.Trl.Indexes {
     using Quest.Toad.SqlServer.Doe.Utils;
     using Quest.Toad.SqlServer.Doe.Indexes;
     using Quest.Toad.SqlServer.Trl.Tables;
-    using Quest.Toad.SqlServer.Doe.Statements;
-    using Quest.Toad.SqlServer.Doe.Columns;
     using Quest.Toad.SqlServer.Doe.Triggers;
-    using Quest.Toad.SqlServer.Doe.Constraints;
     using Quest.Toad.SqlServer.Doe.Common.Enums;
     using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 
@@ -467,7 +457,7 @@ namespace Quest.Toad.SqlServer.Trl.Indexes {
             IndexTrl resultIndex = null;
             // The cache is locked while its data is copied and always released, even when copying
             // throws.
-            ILiveCache cache = LiveCache.FindAndLockCache(this);
+            ILiveCache cache = Quest.Toad.Cache.LiveCache.FindAndLockCache(this);
             if (cache != null)
             {
                 try

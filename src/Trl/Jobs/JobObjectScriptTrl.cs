@@ -3,7 +3,6 @@ namespace Quest.Toad.SqlServer.Trl.Jobs {
     using Common;
     using Doe.Common.Enums;
     using Doe.Common.ExtendedProperties;
-    using Doe.Exceptions;
     using Doe.Job;
     using System;
     using Quest.Toad.Db;

@@ -8,7 +8,6 @@ using Quest.Toad.Db;
 using Quest.Toad.Norlera;
 using Quest.Toad.Filter;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Norlera.Jobs;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.Trl;
 

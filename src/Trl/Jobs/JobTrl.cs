@@ -7,7 +7,6 @@ using Quest.Toad.Cache;
 using Quest.Toad.Controls;
 using Quest.Toad.Processing;
 using Quest.Toad.Util;
-using Quest.Toad.Script;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

@@ -3,7 +3,6 @@ namespace Quest.Toad.SqlServer.Trl.Jobs {
     using Common;
     using Doe.Common.Enums;
     using Doe.Common.ExtendedProperties;
-    using Doe.Exceptions;
     using Doe.Job;
     using Quest.Toad.Db;
     using Quest.Toad.Trl;

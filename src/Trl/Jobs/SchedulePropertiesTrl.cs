@@ -7,14 +7,10 @@ using Quest.FastData;
 using Quest.Toad;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
-using Quest.Toad.Actions;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Controls;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.Util;
-using Quest.Toad.Net;
-using Quest.Toad.SqlServer.LiveCache.Monitor;
 using Quest.Toad.SqlServer.Query;
 
 namespace Quest.Toad.SqlServer.Trl.Jobs {

@@ -1,8 +1,6 @@
 using System;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Job;
-using Quest.Toad.SqlServer.Schedule.Dialogs;
-using Quest.Toad.SqlServer.Trl.Management;
 using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Trl.Jobs

@@ -3,7 +3,6 @@ namespace Quest.Toad.SqlServer.Trl.Jobs {
     using System.Data.SqlClient;
     using System.Collections.Generic;
 
-    using Quest.Toad.SqlServer.Util;
     using Quest.Toad.SqlServer.Query;
     using Quest.Toad.SqlServer.Common;
 

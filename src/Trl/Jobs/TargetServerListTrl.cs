@@ -22,7 +22,7 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
         /// Every adapter made here turns advanced error handling on before the query and off after
         /// it, on the command's own connection.
         /// </summary>
-        protected override ToadDataAdapter CreateAdapter(System.Data.IDbConnection connection, Filter.FilterInfo filterInfo, bool countOnly)
+        protected override ToadDataAdapter CreateAdapter(System.Data.IDbConnection connection, Quest.Toad.Filter.FilterInfo filterInfo, bool countOnly)
         {
             ToadDataAdapter adapter = base.CreateAdapter(connection, filterInfo, countOnly);
             adapter.BeforeExecutionSetup += new EventHandler(adapter_BeforeExecutionSetup);

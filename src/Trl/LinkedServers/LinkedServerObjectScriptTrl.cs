@@ -4,7 +4,6 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.LinkedServers;
 using Quest.Toad.Db;
-using Quest.Toad.Trl.Caching;
 using Quest.Toad.SqlServer.Doe.Databases;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 

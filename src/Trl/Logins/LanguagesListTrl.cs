@@ -3,11 +3,9 @@ using System.Data.SqlClient;
 using Quest.FastData;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Cache;
 using Quest.Toad.SqlServer.Doe.Alerts;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Query;
-using Quest.Toad.SqlServer.Trl.Messages;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Utils;
 

@@ -5,7 +5,6 @@ using Quest.FastData;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
-using Quest.Toad.Ex;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.LiveCache;

@@ -10,7 +10,6 @@ namespace Quest.Toad.SqlServer.Trl.Logins {
     using Quest.Toad.SqlServer.LiveCache;
     using Quest.Toad.Trl;
     using Quest.Toad.Util;
-    using Trl.Security;
 
 
     /// <summary>

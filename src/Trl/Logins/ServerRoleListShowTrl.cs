@@ -7,7 +7,6 @@ using Torritix.Common.Attributes;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
-using Quest.Toad.Properties;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Logins;
 using Quest.Toad.SqlServer.Doe.Common;

@@ -5,26 +5,16 @@ namespace Quest.Toad.SqlServer.Trl.Operators {
     using Quest.Toad;
     using Quest.Toad.Trl;
     using Quest.Toad.Db;
-    using Quest.Toad.Net;
     using Quest.Toad.Util;
-    using Quest.Toad.TALEx;
-    using Quest.Toad.Collation;
-    using Quest.Toad.Text;
     using Quest.Toad.Cache;
-    using Quest.Toad.Enum;
     using Quest.Toad.Controls;
-    using Quest.Toad.LiveCache;
-    using Quest.Toad.Reporter;
 
     using Quest.Toad.SqlServer;
-    using Quest.Toad.SqlServer.Util;
     using Quest.Toad.SqlServer.Query;
     using Quest.Toad.SqlServer.Filter;
-    using Quest.Toad.SqlServer.Controls;
     using Quest.Toad.SqlServer.LiveCache;
     using Quest.Toad.SqlServer.Common;
 
-    using Quest.Toad.SqlServer.Common.Wizard;
 
     using Quest.FastData;
 

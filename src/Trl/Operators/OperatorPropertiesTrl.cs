@@ -14,7 +14,6 @@ using Quest.FastData;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Doe.Utils;
 using System.Windows.Forms;
-using Quest.Toad.SqlServer.Common.Interfaces;
 
 #endregion
 namespace Quest.Toad.SqlServer.Trl.Operators

@@ -3,15 +3,9 @@ using System.Data;
 
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
-using Quest.Toad.LiveCache;
-using Quest.Toad.Command;
 using Quest.Toad.Norlera;
 using Quest.Toad.Processing;
-using Quest.Toad.Repository;
-using Quest.Toad.Res;
-using Quest.Toad.Ui;
 using Quest.Toad.Util;
-using Quest.Toad.Pref;
 
 namespace Quest.Toad.SqlServer.Trl.Operators
 {

@@ -5,7 +5,6 @@ using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Filter;
-using Quest.Toad.SqlServer.Trl.Administration;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.FastData;

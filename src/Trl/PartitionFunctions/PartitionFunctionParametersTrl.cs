@@ -2,12 +2,10 @@ using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Base;
 using System.Windows.Forms;
 using Quest.FastData;
-using Toad.Dialogs;
 using Quest.Toad.Util;
 using System.Data.SqlClient;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Common;
-using Toad.Utility;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 
 namespace Quest.Toad.SqlServer.Trl.PartitionFunctions

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using Quest.FastData;
-using Quest.Toad.SqlServer.Trl.Syntax;
 using System.Data.SqlClient;
 using Quest.Toad.Db;
 using Quest.Toad.Util;

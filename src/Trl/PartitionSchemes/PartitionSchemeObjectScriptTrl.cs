@@ -4,7 +4,6 @@ using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 using Quest.Toad.SqlServer.Doe.PartitionSchemes;
-using Quest.Toad.SqlServer.Resources;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 

@@ -4,13 +4,10 @@ using System.Text;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.Db.SqlServer;
 
 using Quest.Toad.SqlServer.Common;
 using Quest.FastData;
-using Quest.Toad.Doe.Common;
 using System.Data.SqlClient;
-using Quest.Toad.SqlServer.Doe.Common.Props;
 using Quest.Toad.SqlServer.Doe.PartitionSchemes;
 
 namespace Quest.Toad.SqlServer.Trl.PartitionSchemes {

@@ -2,7 +2,6 @@ using System;
 using Quest.FastData;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
-using Quest.Toad.Db.Comparison;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.ResourceGovernor;
 using Quest.Toad.SqlServer.LiveCache;
@@ -10,7 +9,6 @@ using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Doe.Database;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 

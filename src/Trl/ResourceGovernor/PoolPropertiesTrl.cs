@@ -6,8 +6,6 @@ using Quest.Toad.Norlera;
 using Quest.Toad.Grid.Vertical;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Doe.Connections;
-using Quest.Toad.Db.SqlMetaData;
 using System.Windows.Forms;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Query;

@@ -3,7 +3,6 @@ using System.Text;
 using Quest.Toad.Db;
 using System.Data.SqlClient;
 using Quest.Toad.Trl;
-using Quest.Toad.Db.SqlServer;
 using Quest.Toad.Util;
 using Quest.FastData;
 

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using Quest.Toad.Db;
-using Quest.Toad.Db.SqlServer;
 using Quest.Toad.Trl;
 using Quest.Toad.Doe;
 using Quest.Toad.Util;
@@ -12,10 +11,7 @@ using Quest.FastData;
 
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.Cache;
-using Quest.Toad.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Common.Props;
-using Quest.Toad.SqlServer.Doe.DatabaseBackupRestore;
 using Quest.Toad.SqlServer.Doe.RestoreDatabase;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Exceptions;

@@ -5,22 +5,14 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 
 using Quest.Toad.Db;
-using Quest.Toad.Db.SqlServer;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Norlera;
 using Quest.Toad.Cache;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.Norlera.Utils;
-using Quest.Toad.Fmn;
-using Quest.Toad.Doe.ColumnsProperties;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.Role;
-using Quest.Toad.Fmn.Bo;
-using Quest.Toad.SqlServer.Doe.DatabaseProperty;
-using Quest.Toad.SqlServer.Doe.Role.Main.Props;
 
 namespace Quest.Toad.SqlServer.Trl.Roles {
   /// <summary>

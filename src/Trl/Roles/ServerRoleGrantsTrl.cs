@@ -6,7 +6,7 @@ using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.Logins;
 using Quest.Toad.SqlServer.Trl.ServerProperties;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Resources;
+using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.FastData;
 using System.Data;

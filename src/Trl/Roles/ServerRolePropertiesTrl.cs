@@ -4,7 +4,6 @@ using Quest.Toad.Cache;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Query;
-using Quest.Toad.SqlServer.Resources;
 using Quest.Toad.Trl;
 using Quest.FastData;
 using System.Data.SqlTypes;

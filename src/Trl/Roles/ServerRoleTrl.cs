@@ -4,7 +4,6 @@ namespace Quest.Toad.SqlServer.Trl.Roles {
     using Quest.Toad.Cache;
     using Quest.Toad.Db;
     using Quest.Toad.SqlServer.Common;
-    using Quest.Toad.SqlServer.Doe.SecurityObj;
     using Quest.Toad.SqlServer.LiveCache;
     using Quest.Toad.Trl;
     using Quest.Toad.Util;

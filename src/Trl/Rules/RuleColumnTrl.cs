@@ -3,7 +3,6 @@ using System.Text;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.Norlera;
-using Quest.Toad.Norlera.Gen;
 using Quest.FastData;
 using Quest.Toad.Util;
 using Quest.Toad.Controls;

@@ -3,14 +3,9 @@ using System.Data;
 
 using Quest.Toad.Trl;
 using Quest.Toad.Db;
-using Quest.Toad.LiveCache;
-using Quest.Toad.Command;
 using Quest.Toad.Norlera;
 using Quest.Toad.Filter;
-using Quest.Toad.Res;
-using Quest.Toad.Ui;
 using Quest.Toad.Util;
-using Quest.Toad.Pref;
 using Quest.FastData;
 
 using Quest.Toad.SqlServer.LiveCache;

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Quest.Toad.SqlServer.Norlera.OE.Grants;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.Norlera.OE;
-using Quest.Toad.SqlServer.Doe.UI;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.FastData;
-using Quest.Toad.SqlServer.Norlera.OE.SqlObject;
 using System.Windows.Forms;
 using Quest.Toad.Norlera;
 

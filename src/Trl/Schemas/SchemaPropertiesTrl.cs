@@ -4,7 +4,6 @@ using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Util;
-using Toad.Forms;
 
 namespace Quest.Toad.SqlServer.Trl.Schemas
 {

@@ -7,8 +7,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Norlera;
 using Quest.Toad.Cache;
-using Quest.Toad.Fmn;
-using Quest.Toad.Fmn.Bo;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage;
 using Quest.Toad.SqlServer.Doe.Utils;

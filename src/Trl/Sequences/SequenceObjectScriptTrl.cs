@@ -7,7 +7,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Doe.Sequences;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.Cache;
-using Quest.Toad.Query;
 
 namespace Quest.Toad.SqlServer.Trl.ServerBrowse
 {

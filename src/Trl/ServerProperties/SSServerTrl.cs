@@ -1,10 +1,7 @@
 using Quest.Toad.Db;
-using Quest.Toad.Management;
-using Quest.Toad.Network;
 using Quest.Toad.SqlServer;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.Management;
 using Quest.Toad.Trl;
 using Quest.Toad.ConnectionManager;
 using System;

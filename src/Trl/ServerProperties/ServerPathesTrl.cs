@@ -5,11 +5,8 @@ using Quest.Toad.Cache;
 using Quest.Toad.Common;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
-using Quest.Toad.Norlera.HelpProvider;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Generic;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.SSHelpers;
 using Quest.Toad.SqlServer.Norlera;
 
 namespace Quest.Toad.SqlServer.Trl.ServerProperties

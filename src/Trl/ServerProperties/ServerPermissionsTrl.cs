@@ -1,7 +1,6 @@
 using System;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.Common.Interfaces;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.Trl;

@@ -1,6 +1,5 @@
 using System.Data.SqlClient;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Toad4Net.Common;
 using Quest.Toad.Trl;
 
 // ReSharper disable once CheckNamespace

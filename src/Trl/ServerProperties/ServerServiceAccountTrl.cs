@@ -2,7 +2,6 @@ namespace Quest.Toad.SqlServer.Trl.ServerProperties {
     using Quest.Toad.Cache;
     using Quest.Toad.Db;
     using Quest.Toad.Trl;
-    using Common.Enums;
 
     /// <summary>
     /// This class provides read and write functionality specific to the Server's Service Account page.

@@ -1,10 +1,8 @@
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.Db.SqlServer;
 
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.Doe.Common;
 using Quest.Toad.Norlera;
 
 namespace Quest.Toad.SqlServer.Trl.ServerProperties {

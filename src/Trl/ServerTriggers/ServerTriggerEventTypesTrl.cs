@@ -6,7 +6,6 @@ using Quest.Toad.Db;
 using System.Windows.Forms;
 using System.Data.SqlClient;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Doe.Triggers.Nodes;
 using Quest.FastData;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Query.ServerTriggers;

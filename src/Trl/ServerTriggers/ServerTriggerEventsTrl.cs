@@ -12,9 +12,7 @@ using Quest.Toad.SqlServer.Doe.LinkedServers;
 using Quest.Toad.Norlera;
 using Quest.FastData;
 using Quest.Toad.Cache;
-using Quest.Toad.Trl.Caching;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.Parse;
 using Quest.Toad.SqlServer.Query.ServerTriggers;
 
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Quest.FastData; 
 using Quest.Toad.Db;
-using Quest.Toad.LiveCache;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Common;

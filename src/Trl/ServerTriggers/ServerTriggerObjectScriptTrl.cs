@@ -1,8 +1,6 @@
 using System.Collections.Specialized;
 
 using Quest.Toad.Db;
-using Quest.Toad.Db.Base;
-using Quest.Toad.Db.Enum;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;

@@ -10,7 +10,6 @@ using Quest.Toad.Norlera;
 using Quest.Toad.Grid.Vertical;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Query.ServerTriggers;
-using Quest.Toad.SqlServer.Toad4Net.Common;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 

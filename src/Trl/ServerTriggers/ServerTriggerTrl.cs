@@ -143,7 +143,7 @@ namespace Quest.Toad.SqlServer.Trl.ServerTriggers
 
             // The cache is locked so the data cannot change while the flag is copied; Release runs
             // in finally so the lock is never held after this point.
-            ILiveCache oc = LiveCache.FindAndLockCache(this);
+            ILiveCache oc = Quest.Toad.Cache.LiveCache.FindAndLockCache(this);
 
             if (oc != null)
             {

@@ -6,15 +6,10 @@ using System.Windows;
 
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
-using Quest.Toad.Db.SqlServer;
 using Quest.Toad.Doe;
-using Quest.Toad.Doe.Common;
-using Quest.Toad.Fmn;
-using Quest.Toad.Fmn.Bo;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Common.Props;
 using Quest.Toad.SqlServer.Doe.ServerTriggers;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;

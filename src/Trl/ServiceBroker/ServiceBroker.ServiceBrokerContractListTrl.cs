@@ -10,14 +10,9 @@ using Quest.Toad.Db;
 using Quest.Toad.Cache;
 using Quest.Toad.Trl;
 using Quest.Toad.Filter;
-using Quest.Toad.UI;
-using Quest.Toad.UI.BehaviorTrees;
 
-using Quest.Toad.ToadObjects.Toolbox.InvestigationCenterBehaviors;
-using Quest.Toad.SqlServer.ToadObjects.Toolbox.ISBCenterBehaviors;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Services;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.ToadObjects.Toolbox.ISBCenterBehaviors;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker;

@@ -6,7 +6,6 @@ using Quest.Toad.Db;
 using Quest.Toad.Cache;
 using Quest.Toad.Trl;
 
-using Quest.Toad.ToadObjects.Toolbox.InvestigationCenterBehaviors;
 using Quest.Toad.SqlServer.LiveCache;
 
 namespace Quest.Toad.SqlServer.Trl.ServiceBroker

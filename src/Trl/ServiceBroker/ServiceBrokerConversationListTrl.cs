@@ -4,19 +4,14 @@ using System.Collections;
 using Quest.FastData;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Query;
-using Quest.Toad.SqlServer.Common.Transforms;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Trl.ServiceBroker;
 using Quest.Toad.Controls;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations;
 using System.Resources;
-using Quest.Toad.Text;
-using Quest.Toad.SqlServer.Settings;
-using Quest.Toad.Session;
 using Quest.Toad.Exceptions;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.Text.Format;
 
 namespace Quest.Toad.SqlServer.Trl.ServiceBroker
 {

@@ -6,7 +6,6 @@ using Quest.Toad.Db;
 using Quest.Toad.Trl;
 
 using System.Windows.Forms;
-using Quest.Toad.SqlServer.Connection;
 using Quest.Toad.SqlServer.Common;
 
 namespace Quest.Toad.SqlServer.Trl.ServiceBroker

@@ -6,7 +6,6 @@ using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Endpoint;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Query;
-using Quest.Toad.Utility;
 
 namespace Quest.Toad.SqlServer.Trl.ServiceBroker
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Quest.FastData;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Doe.Managers;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Norlera.Properties;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.MessageTypes;
 using Quest.Toad.Trl;
 

@@ -2,7 +2,6 @@ using System;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;
-using Quest.Toad.Doe.Common.Constants;
 
 namespace Quest.Toad.SqlServer.Trl.ServiceBroker
 {

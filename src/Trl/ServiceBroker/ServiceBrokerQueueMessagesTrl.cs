@@ -1,7 +1,6 @@
 using System.Data.SqlClient;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
-using Quest.Toad.Query;
 using Quest.FastData;
 namespace Quest.Toad.SqlServer.Trl.ServiceBroker
 {	

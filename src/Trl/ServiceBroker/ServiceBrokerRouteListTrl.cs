@@ -3,16 +3,11 @@ using System.Data.SqlClient;
 
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
-using Quest.Toad.Command;
 using Quest.Toad.Util;
-using Quest.Toad.Ui;
 using Quest.Toad.Norlera;
 using Quest.Toad.Filter;
-using Quest.Toad.Res;
-using Quest.Toad.Pref;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.Repository;
 
 namespace Quest.Toad.SqlServer.Trl.ServiceBroker
 {

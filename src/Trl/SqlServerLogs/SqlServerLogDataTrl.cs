@@ -8,8 +8,6 @@ using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Norlera.SqlServerLogs;
-using Quest.Toad.SqlServer.Providers;
-using Quest.Toad.Shortcuts;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 

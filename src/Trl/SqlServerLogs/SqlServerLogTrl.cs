@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.Common.Parser;
 using Quest.Toad.SqlServer.Doe.Databases;
 
 namespace Quest.Toad.SqlServer.Trl.SqlServerLogs {

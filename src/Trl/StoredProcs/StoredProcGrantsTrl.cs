@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.Trl;
 using Quest.Toad.Norlera;

@@ -9,18 +9,17 @@ namespace Quest.Toad.SqlServer.Trl.StoredProcs
     using System.Linq;
     using System.Windows.Forms;
 
+    using Quest.FastData;
     using Quest.Toad.Db;
     using Quest.Toad.Doe.Base;
     using Quest.Toad.Doe.Components;
     using Quest.Toad.Filter;
     using Quest.Toad.SqlServer.Common;
-    using Quest.Toad.SqlServer.Doe.StoredProcs.Scripting;
     using Quest.Toad.SqlServer.Filter;
     using Quest.Toad.SqlServer.LiveCache;
     using Quest.Toad.Trl;
     using Quest.Toad.Util;
 
-    using Quest.Toad.SqlServer.Trl.Constraints;
     public sealed class StoredProcListTrl : LhsListInSchemaSqlTrl, ITrlHelpTopic, ITrlImages, ITrlListSource, ITrlShowDoe
     {
         public StoredProcListTrl(string trl, IConnection conn)

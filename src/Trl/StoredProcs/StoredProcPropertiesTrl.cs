@@ -182,7 +182,7 @@ namespace Quest.Toad.SqlServer.Trl.StoredProcs
     /// "1" becomes the localized true text and any other value the localized false text; a
     /// DBNull value becomes propertyReadingError, which the nullable properties turn into null.
     /// </summary>
-    private static object ToLocalizedFlag(object value)
+    private object ToLocalizedFlag(object value)
     {
       if (value == null || value.Equals(DBNull.Value))
       {

@@ -7,12 +7,8 @@ using System.Windows.Forms;
 using Quest.Toad.Cache;
 using Quest.Toad.Controls;
 using Quest.Toad.Db;
-using Quest.Toad.Integration;
 using Quest.Toad.Processing;
-using Quest.Toad.Shortcuts;
-using Quest.Toad.SqlServer.Actions;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Connection;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
@@ -21,9 +17,7 @@ using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.StoredProcs;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.Trl;
-using Quest.Toad.Uil;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Providers;
 using Quest.Toad.SqlServer.Query;
 
 namespace Quest.Toad.SqlServer.Trl.StoredProcs {

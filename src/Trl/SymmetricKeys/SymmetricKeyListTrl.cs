@@ -7,7 +7,6 @@ using Quest.FastData;
 
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
-using Quest.Toad.LiveData;
 using Quest.Toad.Filter;
 using Quest.Toad.Doe;
 using Quest.Toad.Util;

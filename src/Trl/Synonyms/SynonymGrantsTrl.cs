@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using Quest.FastData;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Api;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;
@@ -13,7 +12,6 @@ using Quest.Toad.Util;
 using Query = global::Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Trl.Databases;
-using Quest.Toad.Privilege;
 
 namespace Quest.Toad.SqlServer.Trl.Synonyms
 {

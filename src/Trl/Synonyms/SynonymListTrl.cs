@@ -1,3 +1,4 @@
+using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Filter;

@@ -7,7 +7,6 @@ using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.Filter;
 using Quest.Toad.Util;
-using Quest.Toad.LiveData;
 
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Filter;

@@ -2,8 +2,6 @@ using System.Data.SqlClient;
 
 using Quest.FastData;
 using Quest.Toad.Db;
-using Quest.Toad.Db.Base;
-using Quest.Toad.Db.Enum;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Query;

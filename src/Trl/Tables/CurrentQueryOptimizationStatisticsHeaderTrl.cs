@@ -9,8 +9,6 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Trl.Indexes;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Toad.Dialogs;
-using Toad.Utility;
 
 namespace Quest.Toad.SqlServer.Trl.Tables
 {

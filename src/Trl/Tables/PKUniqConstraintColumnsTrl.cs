@@ -6,7 +6,6 @@ using Quest.Toad.Common;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.SSHelpers;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

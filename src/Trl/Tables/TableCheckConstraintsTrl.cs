@@ -8,7 +8,6 @@ using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Toad.Forms;
 
 namespace Quest.Toad.SqlServer.Trl.Tables
 {

@@ -14,10 +14,6 @@ using Quest.Toad.Cache;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Trl.ExtendedProperties;
-using Quest.Toad.SqlServer.Common.Icons;
-using Quest.Toad.SqlServer.DbgSchema;
-using Quest.Toad.Tools;
-using Quest.Toad.Doe.Editors;
 
 namespace Quest.Toad.SqlServer.Trl.Tables
 {
@@ -190,7 +186,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
             string _sTrlLocation = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(Connection, _oPropObjectInfo);
             // The cached extended property list is dropped so the new description is read back on
             // the next read.
-            LiveCache.InvalidateCache(_sTrlLocation, false);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(_sTrlLocation, false);
         }
 
         public string NotesDescription(ITrl trl)

@@ -6,7 +6,6 @@ using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.Item;
 using Quest.Toad.SqlServer.Trl.Tables;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;
@@ -15,7 +14,6 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 {
     using Quest.Toad.Cache;
     using Query = global::Quest.Toad.SqlServer.Query;
-    using Quest.Toad.SqlServer.Api;
 
 
     /// <summary>

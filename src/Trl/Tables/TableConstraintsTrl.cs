@@ -8,8 +8,6 @@ using DevExpress.XtraEditors.Repository;
 using Quest.FastData;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
-using Quest.Toad.Db.Base;
-using Quest.Toad.Db.Enum;
 using Quest.Toad.Norlera;
 using Quest.Toad.Grid;
 using Quest.Toad.Trl;
@@ -17,8 +15,6 @@ using Quest.Toad.Util;
 
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Constraints;
-using Quest.Toad.SqlServer.Doe.Descriptors;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Common;

@@ -6,7 +6,6 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Storage;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Query;
-using Quest.Toad.SqlServer.Trl.Extensions;
 using Quest.Toad.Trl;
 
 using Quest.Toad.Util;

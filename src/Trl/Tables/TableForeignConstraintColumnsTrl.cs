@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Connection;
 using Quest.FastData;
 using Quest.Toad.Trl;
 using System.Data.SqlClient;

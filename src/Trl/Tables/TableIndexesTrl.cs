@@ -16,7 +16,6 @@ using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.CommonTrl;
 using Quest.Toad.SqlServer.Trl.Indexes;
-using Quest.Toad.SqlServer.Trl.Tables.Columns;
 using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Trl.Tables

@@ -30,10 +30,7 @@ using Quest.Toad.SqlServer.Doe.Triggers;
 using TableTriggerObjectScriptTrl=Quest.Toad.SqlServer.Trl.Triggers.TableTriggerObjectScriptTrl;
 using DMLTriggersTrl=Quest.Toad.SqlServer.Trl.Triggers.DMLTriggersTrl;
 using TablePropertiesTrl = Quest.Toad.SqlServer.Trl.Tables.TableTrl;
-using Quest.Toad.SqlServer.Doe.Base.Enums;
-using Quest.Toad.SqlServer.Doe.Constraints;
 using Quest.Toad.SqlServer.Common.Activities;
-using Quest.Toad.SqlServer.Doe.Ddl;
 
 namespace Quest.Toad.SqlServer.Trl.Tables
 {

@@ -12,10 +12,8 @@ using Quest.Toad.Trl;
 using Common = Quest.Toad.SqlServer.Common;
 using EnumBoolUnavailable = Quest.Toad.SqlServer.Common.EnumBoolUnavailable;
 using Global = Quest.Toad.Util.Global;
-using Quest.Toad.SqlServer.Norlera.Tables;
 using Quest.Toad.Grid.Vertical;
 using Quest.FastData;
-using Quest.Toad.SqlServer.Doe.Utils.Sql;
 
 namespace Quest.Toad.SqlServer.Trl.Tables
 {

@@ -3,7 +3,6 @@ using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Toad4Net.Common;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 

@@ -3,17 +3,12 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Filter;
-using Quest.Toad.Cmn;
-using Quest.Toad.Controls.GridAdv;
 using Quest.Toad.Norlera;
 using Quest.Toad.Db;
 using Quest.Toad.Editor;
 using Quest.Toad.Filter;
-using Quest.Toad.Shell;
-using Quest.Toad.Shell.Grid;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.TrlExplorer;
 using Quest.FastData;
 
 namespace Quest.Toad.SqlServer.Trl.Tables

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.Base.Interfaces;
-using Quest.Toad.SqlServer.Localization;
 using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Trl.Tables

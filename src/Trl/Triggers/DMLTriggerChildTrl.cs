@@ -5,22 +5,12 @@ using Quest.Toad.SqlServer.Norlera;
 using System.Windows.Forms;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Generic;
 using Quest.Toad.Common;
 using Quest.FastData;
-using Quest.Toad.Norlera.HelpProvider;
-using Quest.Toad.SqlServer.SSUIHelpers;
-using Quest.Toad.SqlServer.Common.PList;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.Cache;
 using Quest.Toad.Util;
 using Quest.Toad.Controls;
-using Quest.Toad.InterOp;
-using Quest.Toad.InterOp.XE;
-using Quest.Toad.SqlServer.SSHelpers;
-using Quest.Toad.SqlServer.Common.BrowserProperties;
-using Quest.Toad.SqlServer.Trl.Fields;
-using Quest.Toad.SqlServer.Doe.Functions.NonScalar;
 
 namespace Quest.Toad.SqlServer.Trl.Triggers
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using System.Data.SqlClient;

@@ -10,14 +10,8 @@ using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Utils;
 using System.Data;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Doe.Utils.WorkFlow;
-using Quest.Toad.SqlServer.Trl.ActivationWizard;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.Common.ObjectActivation;
 
-using Quest.Toad.SqlServer.Dbg;
-using Quest.Toad.Tools.General;
-using Quest.Toad.SqlServer.Dbg.WizardPages;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 
 namespace Quest.Toad.SqlServer.Trl.Triggers

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;

@@ -4,11 +4,9 @@ using System.Data.SqlClient;
 using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Common.Uddts;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;
 
-using Quest.Toad.SqlServer.Trl.Extra;
 using Quest.Toad.SqlServer.Doe.Common;
 
 

@@ -1,10 +1,8 @@
-using Quest.Toad.DataAccess;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.Trl;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Quest.Toad.Db;
 using Quest.Toad.Trl;
 
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Common.ExceptionHandling;
 
 using Quest.Toad.SqlServer.Doe;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;

@@ -3,7 +3,6 @@ using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Doe.UI;
 using Quest.Toad.Util;
 using Quest.Toad.Processing;
 using Quest.Toad.Services;

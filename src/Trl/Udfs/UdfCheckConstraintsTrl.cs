@@ -4,8 +4,6 @@ using Quest.Toad.Cache;
 using Quest.Toad.Db;
 using System.Data.SqlClient;
 using Quest.FastData;
-using Quest.Toad.SqlServer.Es;
-using Quest.Toad.Cmd;
 using Quest.Toad.Util;
 using System.Windows.Forms;
 using Quest.Toad.Norlera;

@@ -3,8 +3,6 @@ namespace Quest.Toad.SqlServer.Trl.Udfs
 	using System.Collections.Generic;
 
 	using Quest.Toad.Db;
-	using Quest.Toad.LiveCache;
-	using Quest.Toad.Query;
 
 	using Quest.Toad.SqlServer.Query;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Drawing;
-using FastData.ADO;
 using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.Filter;

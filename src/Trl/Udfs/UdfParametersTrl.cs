@@ -3,13 +3,11 @@ using System.Data.SqlTypes;
 using System.Windows.Forms;
 
 using Quest.FastData;
-using Quest.Toad.ControlPanel;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.UDF;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Norlera.UDF;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 

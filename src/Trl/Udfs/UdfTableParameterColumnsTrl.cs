@@ -4,13 +4,11 @@ using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Query;
-using Quest.Toad.SqlServer.Ddl2;
 using Quest.Toad.SqlServer.Doe.Utils;
 using System.Data.SqlClient;
 using Quest.FastData;
 using Quest.Toad.Util;
 using System.Collections.Generic;
-using ToadCommon.SysClasses;
 
 namespace Quest.Toad.SqlServer.Trl.Udfs
 {

@@ -1,6 +1,5 @@
 using System;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Ddl2;
 using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Trl.Udfs

@@ -5,8 +5,6 @@ using System.Data.SqlTypes;
 using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.Filter;
-using Quest.Toad.Grf;
-using Quest.Toad.Misc;
 using Quest.Toad.SqlServer;
 using Quest.Toad.SqlServer.Doe.Databases;
 using Quest.Toad.SqlServer.Doe.Users;
@@ -16,10 +14,8 @@ using Quest.Toad.SqlServer.Trl.Logins;
 using Quest.Toad.SqlServer.Trl.Schemas;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Schema.Generator;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.Common.Parser;
 
 namespace Quest.Toad.SqlServer.Trl.Users
 {

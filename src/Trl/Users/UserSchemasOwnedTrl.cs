@@ -7,9 +7,7 @@ using Quest.Toad.Norlera;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.Database;
 using Quest.Toad.SqlServer.Query;
 using Quest.FastData;
 

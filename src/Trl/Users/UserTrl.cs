@@ -3,8 +3,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Doe.UI;
-using Quest.Toad.Ui;
 
 namespace Quest.Toad.SqlServer.Trl.Users
 {

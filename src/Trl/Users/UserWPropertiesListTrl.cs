@@ -73,7 +73,7 @@ namespace Quest.Toad.SqlServer.Trl.Users
 		#endregion
 
 		#region Methods
-		protected override ToadDataAdapter CreateAdapter(IDbConnection dBConn, Filter.FilterInfo filterInfo, bool countOnly)
+		protected override ToadDataAdapter CreateAdapter(IDbConnection dBConn, Quest.Toad.Filter.FilterInfo filterInfo, bool countOnly)
 		{
 			ToadDataAdapter ad = base.CreateAdapter(dBConn, filterInfo, countOnly);
 			ad.BeforeExecutionSetup += BeforeExecutionSetup_EventHandler;

@@ -8,7 +8,6 @@ using Quest.FastData;
 using Quest.Toad.Activity;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
-using Quest.Toad.SqlServer.Api;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;

@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Norlera;
-using Quest.Toad.SqlServer.SSObjectNode;
 using Quest.Toad.SqlServer.Trl.CommonTrl;
-using Quest.Toad.SqlServer.Norlera.Tablespaces;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Tables;
 using Quest.Toad.SqlServer.Doe.Common.CustomTrlParser;

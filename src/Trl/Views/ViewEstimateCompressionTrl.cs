@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Common;
 using Quest.FastData;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.Common.StorageInfo;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Storage;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
-using Quest.Toad.Query;
 
 using Quest.Toad.SqlServer.Doe.Storage;
 using Quest.Toad.SqlServer.Doe.Utils;

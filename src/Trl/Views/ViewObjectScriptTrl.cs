@@ -7,6 +7,7 @@ using System.Workflow.Runtime;
 using Quest.Toad.Common.Activities;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common;
+using Quest.Toad.SqlServer.Common.Activities;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Views;

@@ -1,4 +1,3 @@
-using Quest.Toad.SqlServer.Common.Providers;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Trl.Triggers;
 using Quest.Toad.Trl;

@@ -1,5 +1,3 @@
-using Quest.Toad.SqlServer.Common.Utils;
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.SqlServer.Trl.ExtendedProperties;
 using Quest.Toad.CommonPlugin.Nodes;
 using Quest.Toad.CommonPlugin.Properties;

@@ -6,7 +6,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
 
-using Quest.Toad.SqlServer.Trl.Extra;
 
 using Quest.Toad.SqlServer.Doe.Base;
 

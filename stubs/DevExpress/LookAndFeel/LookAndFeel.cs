@@ -19,13 +19,8 @@ namespace DevExpress.LookAndFeel
 		public event EventHandler StyleChanged;
 		public LookAndFeelStyle Style { get { return style; } set { if (style != value) { style = value; useDefault = false; OnStyleChanged(); } } }
 		public bool UseDefaultLookAndFeel { get { return useDefault; } set { if (useDefault != value) { useDefault = value; OnStyleChanged(); } } }
-		public bool UseWindowsXPTheme { get; set; }
-		public string SkinName { get { return skinName; } set { skinName = value ?? ""; OnStyleChanged(); } }
 		/// <summary>The settings in force: the default ones when UseDefaultLookAndFeel is set.</summary>
 		public UserLookAndFeel ActiveLookAndFeel { get { return useDefault && this != defaultLookAndFeel ? defaultLookAndFeel : this; } }
-		public LookAndFeelStyle ActiveStyle { get { return ActiveLookAndFeel.style; } }
-		public string ActiveSkinName { get { return ActiveLookAndFeel.skinName; } }
-		public void SetSkinStyle(string name) { skinName = name ?? ""; style = LookAndFeelStyle.Skin; useDefault = false; OnStyleChanged(); }
 		protected void OnStyleChanged() { StyleChanged?.Invoke(this, EventArgs.Empty); }
 	}
 

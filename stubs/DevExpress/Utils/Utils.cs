@@ -54,6 +54,9 @@ namespace DevExpress.Utils
 		public Font Font { get { return font ?? Control.DefaultFont; } set { font = value; Options.UseFont = value != null; OnChanged(); } }
 		public Image Image { get { return image; } set { image = value; Options.UseImage = value != null; OnChanged(); } }
 		public ContentAlignment ImageAlign { get; set; }
+		public Color BackColor2 { get; set; } = Color.Empty;
+		public object ImageList { get; set; }
+		public int ImageIndex { get; set; } = -1;
 		protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
 		public virtual void Assign(AppearanceObject source)
 		{

@@ -73,6 +73,7 @@ namespace DevExpress.XtraBars
 		public BarShortcut ItemShortcut { get; set; } = BarShortcut.Empty;
 		public object Tag { get; set; }
 		public string Description { get; set; } = "";
+		public BarManagerCategory Category { get; set; }
 		/// <summary>The links that show this item.</summary>
 		public List<BarItemLink> Links { get; } = new List<BarItemLink>();
 		protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
@@ -125,7 +126,7 @@ namespace DevExpress.XtraBars
 		public BarButtonItem(BarManager manager, string caption) { Manager = manager; Caption = caption; }
 		public BarButtonItem(BarManager manager, string caption, int imageIndex) : this(manager, caption) { ImageIndex = imageIndex; }
 		public BarButtonStyle ButtonStyle { get; set; }
-		public PopupMenu DropDownControl { get; set; }
+		public IPopupControl DropDownControl { get; set; }
 		public bool ActAsDropDown { get; set; }
 		public bool AllowAllUp { get; set; }
 		public int GroupIndex { get; set; }
@@ -137,11 +138,18 @@ namespace DevExpress.XtraBars
 		}
 		protected internal override ToolStripItem CreateToolStripItem(BarItemLink link, bool inMenu)
 		{
-			if (DropDownControl != null && (ButtonStyle == BarButtonStyle.DropDown || ActAsDropDown))
+			if (DropDownControl is PopupControlContainer pc && (ButtonStyle == BarButtonStyle.DropDown || ActAsDropDown))
+			{
+				var t = inMenu ? (ToolStripItem)new ToolStripMenuItem() : new ToolStripButton();
+				t.Click += (s, e) => { var owner = t.Owner; if (owner != null) pc.ShowPopup(owner.PointToScreen(new Point(t.Bounds.Left, t.Bounds.Bottom))); PerformClick(link); };
+				return t;
+			}
+			var menu = DropDownControl as PopupMenu;
+			if (menu != null && (ButtonStyle == BarButtonStyle.DropDown || ActAsDropDown))
 			{
 				ToolStripDropDownItem d = inMenu ? (ToolStripDropDownItem)new ToolStripMenuItem() : ActAsDropDown ? (ToolStripDropDownItem)new ToolStripDropDownButton() : new ToolStripSplitButton();
-				d.DropDown = DropDownControl.BuildMenu();
-				d.DropDownOpening += (s, e) => { d.DropDown = DropDownControl.BuildMenu(); };
+				d.DropDown = menu.BuildMenu();
+				d.DropDownOpening += (s, e) => { d.DropDown = menu.BuildMenu(); };
 				if (d is ToolStripSplitButton sb) sb.ButtonClick += (s, e) => PerformClick(link);
 				return d;
 			}
@@ -265,9 +273,28 @@ namespace DevExpress.XtraBars
 		public void AddRange(LinkPersistInfo[] infos) { foreach (var i in infos) Add(i); }
 	}
 
+	/// <summary>Something a drop-down button can open.</summary>
+	public interface IPopupControl { }
+
+	/// <summary>A named group of bar items.</summary>
+	public class BarManagerCategory
+	{
+		public BarManagerCategory(string name) { Name = name; }
+		public string Name { get; }
+		public bool Visible { get; set; } = true;
+	}
+	public class BarManagerCategoryCollection : CollectionBase
+	{
+		public BarManagerCategory this[int index] { get { return (BarManagerCategory)List[index]; } }
+		public BarManagerCategory this[string name] { get { foreach (BarManagerCategory c in List) if (c.Name == name) return c; return null; } }
+		public int Add(BarManagerCategory c) { return List.Add(c); }
+		public BarManagerCategory Add(string name) { var c = new BarManagerCategory(name); List.Add(c); return c; }
+	}
+
 	/// <summary>Something that holds item links (a bar or a menu).</summary>
 	public abstract class LinksHolder : Component
 	{
+		public BarItemLink InsertItem(BarItemLink before, BarItem item) { return ItemLinks.Insert(before, item); }
 		protected LinksHolder() { ItemLinks = new BarItemLinkCollection(this); LinksPersistInfo = new LinksInfo(this); }
 		public BarItemLinkCollection ItemLinks { get; }
 		public LinksInfo LinksPersistInfo { get; }
@@ -292,7 +319,6 @@ namespace DevExpress.XtraBars
 		public bool DisableCustomization { get; set; }
 		public bool DrawDragBorder { get; set; } = true;
 		public bool UseWholeRow { get; set; }
-		public bool MultiLine { get; set; }
 	}
 
 	/// <summary>A tool bar: a ToolStrip in the bar manager's dock control.</summary>
@@ -310,7 +336,6 @@ namespace DevExpress.XtraBars
 		public int DockCol { get; set; }
 		public int DockRow { get; set; }
 		public BarDockStyle DockStyle { get; set; } = BarDockStyle.Top;
-		public Point FloatLocation { get; set; }
 		public BarOptions OptionsBar { get; } = new BarOptions();
 		public bool Visible { get { return visible; } set { visible = value; if (strip != null) strip.Visible = value; } }
 		public void AddItem(BarItem item) { ItemLinks.Add(item); }
@@ -334,7 +359,7 @@ namespace DevExpress.XtraBars
 	}
 
 	/// <summary>A context menu made of item links.</summary>
-	public class PopupMenu : LinksHolder, ISupportInitialize
+	public class PopupMenu : LinksHolder, ISupportInitialize, IPopupControl
 	{
 		BarManager manager;
 		public PopupMenu() { }
@@ -342,7 +367,6 @@ namespace DevExpress.XtraBars
 		public PopupMenu(BarManager manager) { Manager = manager; }
 		public BarManager Manager { get { return manager; } set { manager = value; } }
 		public string Name { get; set; } = "";
-		public string MenuCaption { get; set; } = "";
 		public bool ShowCaption { get; set; }
 		public event CancelEventHandler BeforePopup;
 		public event EventHandler Popup;
@@ -351,7 +375,6 @@ namespace DevExpress.XtraBars
 		public void EndInit() { }
 		public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
 		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
-		public void ClearLinks() { ItemLinks.Clear(); }
 		protected internal override void OnLinksChanged() { }
 		ContextMenuStrip shownMenu;
 		internal ContextMenuStrip BuildMenu()
@@ -378,10 +401,17 @@ namespace DevExpress.XtraBars
 	}
 
 	/// <summary>A panel shown as a drop-down.</summary>
-	public class PopupControlContainer : Panel, ISupportInitialize
+	public class PopupControlContainer : Panel, ISupportInitialize, IPopupControl
 	{
 		ToolStripDropDown dropDown;
-		public PopupControlContainer() { Visible = false; BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle; }
+		public PopupControlContainer() { Visible = false; base.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle; }
+		public new XtraEditors.Controls.BorderStyles BorderStyle
+		{
+			get { return base.BorderStyle == System.Windows.Forms.BorderStyle.None ? XtraEditors.Controls.BorderStyles.NoBorder : XtraEditors.Controls.BorderStyles.Simple; }
+			set { base.BorderStyle = value == XtraEditors.Controls.BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle; }
+		}
+		public PopupControlContainer(IContainer container) : this() { container?.Add(this); }
+		public bool ShowCloseButton { get; set; }
 		public BarManager Manager { get; set; }
 		public void BeginInit() { }
 		public void EndInit() { }
@@ -433,6 +463,8 @@ namespace DevExpress.XtraBars
 		internal BarManagerItems(BarManager manager) { this.manager = manager; }
 		public BarItem this[int index] { get { return (BarItem)List[index]; } }
 		public BarItem this[string name] { get { foreach (BarItem b in List) if (b.Name == name) return b; return null; } }
+		/// <summary>Makes a button item with the caption and adds it.</summary>
+		public BarButtonItem CreateButton(string caption) { var b = new BarButtonItem { Caption = caption, Id = manager.MaxItemId++ }; Add(b); return b; }
 		public int Add(BarItem item) { if (List.Contains(item)) return List.IndexOf(item); int i = List.Add(item); item.Manager = manager; return i; }
 		public void AddRange(BarItem[] items) { foreach (var i in items) Add(i); }
 		public void Remove(BarItem item) { List.Remove(item); }
@@ -451,11 +483,11 @@ namespace DevExpress.XtraBars
 		public BarManagerItems Items { get; }
 		public BarDockControls DockControls { get; }
 		public int MaxItemId { get; set; }
+		public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
 		public object Images { get; set; }
 		public bool AllowCustomization { get; set; } = true;
 		public bool AllowMoveBarOnToolbar { get; set; } = true;
 		public bool AllowQuickCustomization { get; set; } = true;
-		public bool AllowShowToolbarsPopup { get; set; } = true;
 		public event ItemClickEventHandler ItemClick;
 		public event QueryShowPopupMenuEventHandler QueryShowPopupMenu;
 		/// <summary>The control whose edges hold the bars.</summary>
@@ -485,7 +517,6 @@ namespace DevExpress.XtraBars
 			if (menu == null) { contextMenus.Remove(control); control.MouseUp -= OnControlMouseUp; }
 			else { contextMenus[control] = menu; menu.Manager = this; }
 		}
-		public PopupMenu GetPopupContextMenu(Control control) { PopupMenu m; return control != null && contextMenus.TryGetValue(control, out m) ? m : null; }
 		void OnControlMouseUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button != MouseButtons.Right) return;

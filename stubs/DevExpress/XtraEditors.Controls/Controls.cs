@@ -77,7 +77,6 @@ namespace DevExpress.XtraEditors.Controls
 		public void Remove(EditorButton button) { List.Remove(button); }
 		public int IndexOf(EditorButton button) { return List.IndexOf(button); }
 		public bool Contains(EditorButton button) { return List.Contains(button); }
-		public int VisibleCount { get { int n = 0; foreach (EditorButton b in List) if (b.Visible) n++; return n; } }
 		protected override void OnInsertComplete(int index, object value) { ((EditorButton)value).Collection = this; ((EditorButton)value).Changed += ButtonChanged; Raise(CollectionChangeAction.Add, value); }
 		protected override void OnRemoveComplete(int index, object value) { ((EditorButton)value).Changed -= ButtonChanged; Raise(CollectionChangeAction.Remove, value); }
 		protected override void OnClearComplete() { Raise(CollectionChangeAction.Refresh, null); }
@@ -247,7 +246,7 @@ namespace DevExpress.XtraEditors.Controls
 	{
 		public ListBoxItem() { }
 		public ListBoxItem(object value) { Value = value; }
-		public object Value { get; set; }
+		public virtual object Value { get; set; }
 		public object Tag { get; set; }
 		public override string ToString() { return Value == null ? "" : Value.ToString(); }
 	}
@@ -258,12 +257,6 @@ namespace DevExpress.XtraEditors.Controls
 		public ImageListBoxItem() : this(null, -1) { }
 		public ImageListBoxItem(object value) : this(value, -1) { }
 		public ImageListBoxItem(object value, int imageIndex) : base(value) { ImageIndex = imageIndex; }
-		public int ImageIndex { get; set; }
+		public virtual int ImageIndex { get; set; }
 	}
-}
-
-namespace DevExpress.XtraEditors
-{
-	public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
-	public enum ImageLocation { Default, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight, LeftCenter = MiddleLeft }
 }

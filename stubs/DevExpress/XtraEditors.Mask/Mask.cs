@@ -8,15 +8,13 @@ namespace DevExpress.XtraEditors.Mask
 	/// <summary>The mask of a text editor; a RegEx or Numeric mask is checked when the editor validates.</summary>
 	public class MaskProperties
 	{
-		public event EventHandler Changed;
+		public event EventHandler AfterChange;
 		MaskType maskType;
 		string editMask = "";
-		public MaskType MaskType { get { return maskType; } set { maskType = value; Changed?.Invoke(this, EventArgs.Empty); } }
-		public string EditMask { get { return editMask; } set { editMask = value ?? ""; Changed?.Invoke(this, EventArgs.Empty); } }
+		public MaskType MaskType { get { return maskType; } set { maskType = value; AfterChange?.Invoke(this, EventArgs.Empty); } }
+		public string EditMask { get { return editMask; } set { editMask = value ?? ""; AfterChange?.Invoke(this, EventArgs.Empty); } }
 		public bool UseMaskAsDisplayFormat { get; set; }
 		public bool IgnoreMaskBlank { get; set; } = true;
-		public bool ShowPlaceHolders { get; set; } = true;
-		public bool BeepOnError { get; set; }
 		/// <summary>True when the text fits the mask (always for mask kinds not checked here).</summary>
 		public bool IsMatch(string text)
 		{

@@ -23,6 +23,7 @@ namespace DevExpress.XtraEditors.Repository
 		public event ChangingEventHandler EditValueChanging;
 		public event CancelEventHandler Validating;
 		public event EventHandler PropertiesChanged;
+		public event EventHandler Modified;
 		public event ConvertEditValueEventHandler FormatEditValue;
 		public event ConvertEditValueEventHandler ParseEditValue;
 		public event EventHandler Click;
@@ -41,15 +42,16 @@ namespace DevExpress.XtraEditors.Repository
 		public bool IsLoading { get { return lockCount > 0; } }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
-		public AppearanceObject AppearanceFocused { get; } = new AppearanceObject();
-		public AppearanceObject AppearanceReadOnly { get; } = new AppearanceObject();
 		public bool ReadOnly { get { return readOnly; } set { if (readOnly != value) { readOnly = value; OnPropertiesChanged(); } } }
 		public bool AutoHeight { get { return autoHeight; } set { autoHeight = value; OnPropertiesChanged(); } }
 		public bool AllowFocused { get { return allowFocused; } set { allowFocused = value; OnPropertiesChanged(); } }
 		public BorderStyles BorderStyle { get { return borderStyle; } set { borderStyle = value; OnPropertiesChanged(); } }
 		public string NullText { get; set; } = "";
 		public virtual void BeginInit() { lockCount++; }
-		public virtual void EndInit() { if (lockCount > 0 && --lockCount == 0) OnPropertiesChanged(); }
+		public virtual void EndInit() { if (lockCount > 0 && --lockCount == 0) { OnLoaded(); OnPropertiesChanged(); } }
+		/// <summary>Called when initialisation ends.</summary>
+		protected virtual void OnLoaded() { }
+		protected internal void RaiseModified(object sender, EventArgs e) { Modified?.Invoke(sender, e); }
 		public void BeginUpdate() { BeginInit(); }
 		public void EndUpdate() { EndInit(); }
 		/// <summary>Makes an editor of this item's kind, with a copy of these settings.</summary>
@@ -171,6 +173,7 @@ namespace DevExpress.XtraEditors.Repository
 		public event ButtonPressedEventHandler ButtonClick;
 		public event ButtonPressedEventHandler ButtonPressed;
 		public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
+		public BorderStyles ButtonsStyle { get; set; }
 		public virtual TextEditStyles TextEditStyle
 		{
 			get { return fTextEditStyle; }
@@ -248,7 +251,6 @@ namespace DevExpress.XtraEditors.Repository
 		public bool AutoComplete { get; set; } = true;
 		public bool Sorted { get; set; }
 		public bool CaseSensitiveSearch { get; set; }
-		public bool ImmediatePopup { get; set; }
 		/// <summary>The list item that stands for a value, or null.</summary>
 		public virtual object GetItemByValue(object value)
 		{
@@ -339,8 +341,8 @@ namespace DevExpress.XtraEditors.Repository
 		public object ValueGrayed { get; set; }
 		public StyleIndeterminate NullStyle { get; set; }
 		public HorzAlignment GlyphAlignment { get; set; }
+		public bool AutoWidth { get; set; }
 		public Image PictureChecked { get; set; }
-		public Image PictureUnchecked { get; set; }
 		public override string GetDisplayText(object editValue) { return Equals(editValue, ValueChecked) ? "Checked" : Equals(editValue, ValueUnchecked) ? "Unchecked" : ""; }
 		protected internal void RaiseCheckedChanged(object sender, EventArgs e) { CheckedChanged?.Invoke(sender, e); }
 		protected internal void RaiseCheckStateChanged(object sender, EventArgs e) { CheckStateChanged?.Invoke(sender, e); }
@@ -386,6 +388,7 @@ namespace DevExpress.XtraEditors.Repository
 		public bool ShowMenu { get; set; } = true;
 		public Image InitialImage { get; set; }
 		public ContentAlignment PictureAlignment { get; set; } = ContentAlignment.MiddleCenter;
+		public bool AllowScrollViaMouseDrag { get; set; }
 		public override string GetDisplayText(object editValue) { return ""; }
 		protected override void AssignCore(RepositoryItem item)
 		{
@@ -402,7 +405,6 @@ namespace DevExpress.XtraEditors.Repository
 		public int Maximum { get; set; } = 100;
 		public int Step { get; set; } = 10;
 		public bool ShowTitle { get; set; }
-		public bool PercentView { get; set; } = true;
 	}
 
 	public class RepositoryItemMarqueeProgressBar : RepositoryItem
@@ -426,6 +428,7 @@ namespace DevExpress.XtraEditors.Repository
 		public int SmallChange { get; set; } = 1;
 		public int LargeChange { get; set; } = 5;
 		public bool ShowValueToolTip { get; set; }
+		public bool UseParentBackground { get; set; }
 	}
 
 	public class RepositoryItemRangeTrackBar : RepositoryItemTrackBar

@@ -84,6 +84,7 @@ namespace DevExpress.XtraEditors
 		public virtual string ErrorText { get; set; }
 		public Utils.Menu.IDXMenuManager MenuManager { get; set; }
 		public virtual bool IsEditorActive { get { return ContainsFocus; } }
+		public virtual bool IsPopupOpen { get { return false; } }
 		public virtual bool ReadOnly { get { return properties.ReadOnly; } set { properties.ReadOnly = value; } }
 		public new BorderStyles BorderStyle { get { return properties.BorderStyle; } set { properties.BorderStyle = value; } }
 		[Bindable(true)]
@@ -114,7 +115,7 @@ namespace DevExpress.XtraEditors
 		protected virtual void OnEditValueChanged()
 		{
 			UpdateDisplay();
-			if (ContainsFocus) { modified = true; Modified?.Invoke(this, EventArgs.Empty); }
+			if (ContainsFocus) { modified = true; Modified?.Invoke(this, EventArgs.Empty); properties.RaiseModified(this, EventArgs.Empty); }
 			properties.RaiseEditValueChanged(this, EventArgs.Empty);
 			editValueChanged?.Invoke(this, EventArgs.Empty);
 		}
@@ -129,14 +130,6 @@ namespace DevExpress.XtraEditors
 		/// <summary>Shows the current value in the inner control.</summary>
 		protected virtual void UpdateDisplay() { Invalidate(); }
 		public override string Text { get { return GetDisplayText(); } set { EditValue = value; } }
-		/// <summary>Runs validation; false when a handler cancelled it.</summary>
-		public virtual bool DoValidate()
-		{
-			var e = new CancelEventArgs();
-			OnValidating(e);
-			if (!e.Cancel) OnValidated(EventArgs.Empty);
-			return !e.Cancel;
-		}
 		public virtual void Reset() { EditValue = null; }
 		public virtual void SelectAll() { }
 		/// <summary>Forwards the inner control's input events as this editor's.</summary>
@@ -171,7 +164,7 @@ namespace DevExpress.XtraEditors
 		{
 			textBox = CreateTextBox();
 			textBox.Dock = DockStyle.Fill;
-			textBox.TextChanged += (s, e) => { if (!updating) OnTextBoxTextChanged(); };
+			textBox.TextChanged += (s, e) => { if (!updating) { Typing = true; try { OnTextBoxTextChanged(); } finally { Typing = false; } } };
 			textBox.Validating += (s, e) => { if (!Properties.Mask.IsMatch(textBox.Text)) { e.Cancel = true; ErrorText = "Invalid value"; } };
 			HookInner(textBox);
 			Controls.Add(textBox);
@@ -182,15 +175,17 @@ namespace DevExpress.XtraEditors
 		public override string EditorTypeName { get { return "TextEdit"; } }
 		public new RepositoryItemTextEdit Properties { get { return (RepositoryItemTextEdit)base.Properties; } }
 		/// <summary>The inner text box.</summary>
-		public TextBox MaskBox { get { return textBox; } }
 		/// <summary>Typed text becomes the edit value.</summary>
 		protected virtual void OnTextBoxTextChanged()
 		{
 			EditValue = textBox.Text;
 			OnTextChanged(EventArgs.Empty);
 		}
+		/// <summary>True while typed text is being turned into the edit value; the typed text is then left as typed.</summary>
+		protected bool Typing { get; private set; }
 		protected override void UpdateDisplay()
 		{
+			if (Typing) { base.UpdateDisplay(); return; }
 			string text = GetDisplayText();
 			if (textBox.Text != text)
 			{
@@ -353,7 +348,7 @@ namespace DevExpress.XtraEditors
 				if ((e.KeyCode == Keys.Down && e.Alt) || e.KeyCode == Keys.F4) { ShowPopup(); e.Handled = true; }
 			};
 		}
-		public virtual bool IsPopupOpen { get { return false; } }
+		public override bool IsPopupOpen { get { return false; } }
 		protected override void OnClickButton(EditorButton button)
 		{
 			if ((button.Kind == ButtonPredefines.Combo || button.Kind == ButtonPredefines.DropDown) && !Properties.ReadOnly)
@@ -377,7 +372,6 @@ namespace DevExpress.XtraEditors
 		/// <summary>Shows the drop-down content; false when there is none.</summary>
 		protected virtual bool DoShowPopup() { return false; }
 		public void ClosePopup() { DoClosePopup(true); }
-		public void CancelPopup() { DoClosePopup(false); }
 		protected virtual void DoClosePopup(bool accept) { }
 		/// <summary>Called when the drop-down has closed: raises CloseUp and, if accepted, takes the value; then Closed.</summary>
 		protected void RaiseCloseUp(object value, bool accept)
@@ -680,8 +674,6 @@ namespace DevExpress.XtraEditors
 			set { EditValue = Math.Max(Properties.Minimum, Math.Min(Properties.Maximum, value)); }
 		}
 		public void Increment(int value) { Position += value; }
-		public void PerformStep() { Position += Properties.Step; }
-		public void ResetProgress() { Position = Properties.Minimum; }
 		protected override void UpdateDisplay()
 		{
 			if (bar == null) return;

@@ -19,9 +19,9 @@ namespace DevExpress.XtraGrid.Columns
 		public bool ReadOnly { get { return readOnly; } set { readOnly = value; Changed?.Invoke(this, EventArgs.Empty); } }
 		public bool AllowFocus { get; set; } = true;
 		public bool AllowSize { get; set; } = true;
-		public bool AllowSort { get; set; } = true;
-		public bool AllowGroup { get; set; } = true;
-		public bool AllowMerge { get; set; } = true;
+		public DefaultBoolean AllowSort { get; set; } = DefaultBoolean.Default;
+		public DefaultBoolean AllowGroup { get; set; } = DefaultBoolean.Default;
+		public DefaultBoolean AllowMerge { get; set; } = DefaultBoolean.Default;
 		public bool AllowMove { get; set; } = true;
 		public bool FixedWidth { get; set; }
 		public bool ShowCaption { get; set; } = true;
@@ -59,9 +59,7 @@ namespace DevExpress.XtraGrid.Columns
 		public string FieldName { get { return fieldName; } set { fieldName = value ?? ""; OnChanged(); } }
 		/// <summary>The header text: the caption, or the field name when none is set.</summary>
 		public string Caption { get { return caption; } set { caption = value ?? ""; OnChanged(); } }
-		public string CustomizationCaption { get; set; } = "";
 		public string GetCaption() { return caption.Length > 0 ? caption : fieldName; }
-		public string GetTextCaption() { return GetCaption(); }
 		public string ToolTip { get; set; } = "";
 		public bool Visible
 		{
@@ -92,7 +90,6 @@ namespace DevExpress.XtraGrid.Columns
 			set { sortOrder = value; if (value != ColumnSortOrder.None && SortIndex < 0) SortIndex = 0; OnChanged(); View?.ApplySort(this); }
 		}
 		public UnboundColumnType UnboundType { get; set; }
-		public string UnboundExpression { get; set; } = "";
 		public Type ColumnType { get { return View == null ? typeof(object) : View.GetColumnType(this); } }
 		public RepositoryItem ColumnEdit { get { return columnEdit; } set { columnEdit = value; OnChanged(); } }
 		/// <summary>The column's editor: ColumnEdit, or none for the default text editing.</summary>
@@ -107,7 +104,6 @@ namespace DevExpress.XtraGrid.Columns
 		/// <summary>Position of the column in the view's column collection.</summary>
 		public int AbsoluteIndex { get { return View == null ? -1 : View.Columns.IndexOf(this); } set { if (View != null) View.Columns.Move(this, value); } }
 		public int ColumnHandle { get { return AbsoluteIndex; } }
-		public bool IsVisible { get { return visible; } }
 		public void BestFit() { View?.BestFitColumn(this); }
 		protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
 		public override string ToString() { return GetCaption(); }

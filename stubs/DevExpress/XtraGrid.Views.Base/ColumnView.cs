@@ -24,7 +24,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		int updateLock;
 		public string Name { get; set; } = "";
 		public object Tag { get; set; }
-		public string ViewCaption { get; set; } = "";
 		/// <summary>The grid control that shows this view.</summary>
 		public GridControl GridControl
 		{
@@ -50,6 +49,8 @@ namespace DevExpress.XtraGrid.Views.Base
 		/// <summary>Rebuilds the shown columns from the view's settings.</summary>
 		public virtual void LayoutChanged() { }
 		public virtual void RefreshData() { }
+		/// <summary>Takes the data settings (sorting and filtering) of another view.</summary>
+		public virtual void SynchronizeData(BaseView view) { }
 		public virtual void Invalidate() { gridControl?.Invalidate(true); }
 		public virtual bool IsEditing { get { return false; } }
 		public virtual BaseEdit ActiveEditor { get { return null; } }
@@ -59,7 +60,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public virtual bool PostEditor() { return true; }
 		public virtual bool UpdateCurrentRow() { return PostEditor(); }
 		public virtual void CancelUpdateCurrentRow() { HideEditor(); }
-		public virtual bool IsFocusedView { get { return gridControl != null && gridControl.ContainsFocus; } }
 		public void Focus() { gridControl?.Focus(); }
 		/// <summary>Called when a grid control starts or stops showing this view.</summary>
 		protected internal virtual void Attach(DataGridView grid) { }
@@ -174,9 +174,23 @@ namespace DevExpress.XtraGrid.Views.Base
 		protected virtual ColumnViewOptionsFilter CreateOptionsFilter() { return new ColumnViewOptionsFilter(); }
 		public ColumnViewOptionsPrint OptionsPrint { get; } = new ColumnViewOptionsPrint();
 		public bool ActiveFilterEnabled { get; set; } = true;
+		public ShowButtonModeEnum ShowButtonMode { get; set; }
+		public XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+		public ScrollVisibility VertScrollVisibility { get; set; } = ScrollVisibility.Auto;
+		public ScrollVisibility HorzScrollVisibility { get; set; } = ScrollVisibility.Auto;
+		/// <summary>The columns the rows are sorted by, in sort order.</summary>
+		public List<GridColumn> SortedColumns { get { return Columns.Cast<GridColumn>().Where(c => c.SortOrder != ColumnSortOrder.None).OrderBy(c => c.SortIndex).ToList(); } }
+		/// <summary>Validates the active editor's value; false when ValidatingEditor rejects it.</summary>
+		public bool ValidateEditor()
+		{
+			if (activeEditor == null) return true;
+			var e = new BaseContainerValidateEditorEventArgs(activeEditor.EditValue);
+			ValidatingEditor?.Invoke(this, e);
+			if (!e.Valid) activeEditor.ErrorText = e.ErrorText;
+			return e.Valid;
+		}
 		string activeFilterString = "";
 		/// <summary>A filter in row-filter syntax, applied with ActiveFilter.</summary>
-		public string ActiveFilterString { get { return activeFilterString; } set { activeFilterString = value ?? ""; ApplyFilter(); } }
 
 		public event FocusedRowChangedEventHandler FocusedRowChanged;
 		public event FocusedColumnChangedEventHandler FocusedColumnChanged;
@@ -188,12 +202,12 @@ namespace DevExpress.XtraGrid.Views.Base
 		public event EventHandler ShownEditor;
 		public event EventHandler HiddenEditor;
 		public event BaseContainerValidateEditorEventHandler ValidatingEditor;
-		public event ValidateRowEventHandler ValidateRow;
 		public event CustomRowCellEditEventHandler CustomRowCellEdit;
 		public event CustomRowCellEditEventHandler CustomRowCellEditForEditing;
 		public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
 		public event CustomColumnDataEventHandler CustomUnboundColumnData;
 		public event SelectionChangedEventHandler SelectionChanged;
+		public event Grid.InitNewRowEventHandler InitNewRow;
 		public event EventHandler ColumnFilterChanged;
 		public event EventHandler RowCountChanged;
 
@@ -204,18 +218,14 @@ namespace DevExpress.XtraGrid.Views.Base
 			{
 				var gc = GridControl;
 				if (gc == null || gc.DataSource == null) return null;
-				try { return ListBindingHelper.GetList(gc.DataSource, gc.DataMember) as IList; }
-				catch (ArgumentException) { return null; }
+				return DataSourceHelper.GetList(gc.DataSource, gc.DataMember);
 			}
 		}
 		PropertyDescriptorCollection ItemProperties
 		{
 			get
 			{
-				var gc = GridControl;
-				if (gc == null || gc.DataSource == null) return PropertyDescriptorCollection.Empty;
-				try { return ListBindingHelper.GetListItemProperties(gc.DataSource, gc.DataMember, null); }
-				catch (ArgumentException) { return PropertyDescriptorCollection.Empty; }
+				return DataSourceHelper.GetItemProperties(DataList);
 			}
 		}
 		PropertyDescriptor FindProperty(string fieldName)
@@ -243,17 +253,12 @@ namespace DevExpress.XtraGrid.Views.Base
 		public int RowCount { get { var l = DataList; return l == null ? 0 : l.Count; } }
 		public int DataRowCount { get { return RowCount; } }
 		public bool IsValidRowHandle(int rowHandle) { return rowHandle >= 0 && rowHandle < RowCount; }
-		public bool IsDataRow(int rowHandle) { return IsValidRowHandle(rowHandle); }
-		public bool IsNewItemRow(int rowHandle) { return rowHandle == GridControl.NewItemRowHandle; }
 		public int GetRowHandle(int listSourceRowIndex) { return IsValidRowHandle(listSourceRowIndex) ? listSourceRowIndex : InvalidRowHandle; }
 		public int GetDataSourceRowIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rowHandle : -1; }
-		public int GetVisibleRowHandle(int rowVisibleIndex) { return GetRowHandle(rowVisibleIndex); }
-		public int GetVisibleIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rowHandle : -1; }
 		/// <summary>The data object of a row (a DataRowView for table sources).</summary>
 		public object GetRow(int rowHandle) { var l = DataList; return l != null && rowHandle >= 0 && rowHandle < l.Count ? l[rowHandle] : null; }
 		public DataRow GetDataRow(int rowHandle) { var r = GetRow(rowHandle); return r is DataRowView v ? v.Row : r as DataRow; }
 		public object GetFocusedRow() { return GetRow(FocusedRowHandle); }
-		public DataRow GetFocusedDataRow() { return GetDataRow(FocusedRowHandle); }
 		public object GetRowCellValue(int rowHandle, string fieldName) { var c = Columns.ColumnByFieldName(fieldName); return c != null ? GetRowCellValue(rowHandle, c) : GetFieldValue(GetRow(rowHandle), fieldName); }
 		/// <summary>A cell value: the row's field, or for unbound columns the value kept or given by CustomUnboundColumnData.</summary>
 		public object GetRowCellValue(int rowHandle, GridColumn column)
@@ -312,7 +317,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public void SetFocusedRowCellValue(GridColumn column, object value) { SetRowCellValue(FocusedRowHandle, column, value); }
 		public void SetFocusedRowCellValue(string fieldName, object value) { SetRowCellValue(FocusedRowHandle, fieldName, value); }
 		public object GetFocusedValue() { return activeEditor != null ? activeEditor.EditValue : GetRowCellValue(FocusedRowHandle, FocusedColumn); }
-		public object FocusedValue { get { return GetFocusedValue(); } }
 		public void SetFocusedValue(object value)
 		{
 			if (activeEditor != null) activeEditor.EditValue = value;
@@ -376,7 +380,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (item is IEditableObject eo) eo.EndEdit();
 			FocusedRowHandle = handle;
 		}
-		protected virtual void OnInitNewRow(int rowHandle) { }
+		protected virtual void OnInitNewRow(int rowHandle) { InitNewRow?.Invoke(this, new Grid.InitNewRowEventArgs(rowHandle)); }
 		public void DeleteRow(int rowHandle)
 		{
 			var l = DataList;
@@ -447,7 +451,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public void MoveLast() { FocusedRowHandle = RowCount - 1; }
 		public void MoveNext() { if (focusedRowHandle < RowCount - 1) FocusedRowHandle = focusedRowHandle + 1; }
 		public void MovePrev() { if (focusedRowHandle > 0) FocusedRowHandle = focusedRowHandle - 1; }
-		public void MoveBy(int delta) { FocusedRowHandle = Math.Max(0, Math.Min(RowCount - 1, focusedRowHandle + delta)); }
 		/// <summary>The selected rows; the focused row when none is selected.</summary>
 		public int[] GetSelectedRows()
 		{
@@ -461,10 +464,8 @@ namespace DevExpress.XtraGrid.Views.Base
 		public bool IsRowSelected(int rowHandle) { return GetSelectedRows().Contains(rowHandle); }
 		public void SelectRow(int rowHandle) { if (grid != null && rowHandle >= 0 && rowHandle < grid.Rows.Count) grid.Rows[rowHandle].Selected = true; }
 		public void UnselectRow(int rowHandle) { if (grid != null && rowHandle >= 0 && rowHandle < grid.Rows.Count) grid.Rows[rowHandle].Selected = false; }
-		public void SelectRange(int startRowHandle, int endRowHandle) { for (int i = Math.Min(startRowHandle, endRowHandle); i <= Math.Max(startRowHandle, endRowHandle); i++) SelectRow(i); }
 		public void ClearSelection() { grid?.ClearSelection(); }
 		public void SelectAll() { if (OptionsSelection.MultiSelect) grid?.SelectAll(); }
-		public void InvertRowSelection(int rowHandle) { if (IsRowSelected(rowHandle)) UnselectRow(rowHandle); else SelectRow(rowHandle); }
 		public int TopRowIndex
 		{
 			get { return grid == null ? 0 : Math.Max(0, grid.FirstDisplayedScrollingRowIndex); }
@@ -518,13 +519,37 @@ namespace DevExpress.XtraGrid.Views.Base
 			catch (SyntaxErrorException) { }
 			ColumnFilterChanged?.Invoke(this, EventArgs.Empty);
 		}
-		public void ClearColumnsFilter() { ActiveFilter.Clear(); activeFilterString = ""; ApplyFilter(); }
+		/// <summary>Takes the data settings (sorting and filtering) of another view, matching columns by field name.</summary>
+		public override void SynchronizeData(BaseView view)
+		{
+			var source = view as ColumnView;
+			if (source == null || source == this) return;
+			BeginUpdate();
+			try
+			{
+				foreach (GridColumn c in Columns)
+				{
+					var s = source.Columns.ColumnByFieldName(c.FieldName);
+					if (s != null) { c.SortIndex = s.SortIndex; c.SortOrder = s.SortOrder; c.FilterInfo = s.FilterInfo; }
+				}
+				ActiveFilter.Clear();
+				foreach (ViewColumnFilterInfo f in source.ActiveFilter)
+				{
+					var c = Columns.ColumnByFieldName(f.Column.FieldName);
+					if (c != null) ActiveFilter.Add(new ViewColumnFilterInfo(c, f.Filter));
+				}
+				ActiveFilterEnabled = source.ActiveFilterEnabled;
+				activeFilterString = source.activeFilterString;
+			}
+			finally { EndUpdate(); }
+			ApplySortInfo();
+			ApplyFilter();
+		}
 		#endregion
 
 		#region Editing
 		public override bool IsEditing { get { return activeEditor != null || (grid != null && grid.IsCurrentCellInEditMode); } }
 		public override BaseEdit ActiveEditor { get { return activeEditor; } }
-		public object EditingValue { get { return activeEditor?.EditValue; } set { if (activeEditor != null) activeEditor.EditValue = value; } }
 		bool CanEdit(GridColumn column)
 		{
 			return OptionsBehavior.Editable && !OptionsBehavior.ReadOnly && column.OptionsColumn.AllowEdit && !column.OptionsColumn.ReadOnly;
@@ -607,7 +632,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		}
 		GridColumn ColumnOf(int dgvColumnIndex) { return grid != null && dgvColumnIndex >= 0 && dgvColumnIndex < grid.Columns.Count ? grid.Columns[dgvColumnIndex].Tag as GridColumn : null; }
 		public List<GridColumn> VisibleColumns { get { return Columns.Cast<GridColumn>().Where(c => c.Visible).OrderBy(c => c.VisibleIndex).ToList(); } }
-		public GridColumn GetVisibleColumn(int visibleIndex) { var v = VisibleColumns; return visibleIndex >= 0 && visibleIndex < v.Count ? v[visibleIndex] : null; }
 		protected internal override void Attach(DataGridView g)
 		{
 			grid = g;
@@ -717,7 +741,7 @@ namespace DevExpress.XtraGrid.Views.Base
 					col.Width = Math.Max(c.Width, 5);
 					col.MinimumWidth = Math.Max(2, Math.Min(c.MinWidth, col.Width));
 					col.ReadOnly = !CanEdit(c) || (prop == null && c.UnboundType == UnboundColumnType.Bound && !(col is DataGridViewCheckBoxColumn));
-					col.SortMode = c.OptionsColumn.AllowSort && prop != null ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
+					col.SortMode = c.OptionsColumn.AllowSort != DefaultBoolean.False && prop != null ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
 					col.Resizable = c.OptionsColumn.AllowSize && !c.OptionsColumn.FixedWidth ? DataGridViewTriState.True : DataGridViewTriState.False;
 					col.Frozen = c.Fixed == FixedStyle.Left;
 					col.ToolTipText = c.ToolTip;

@@ -11,6 +11,8 @@ using DevExpress.XtraGrid.Columns;
 namespace DevExpress.XtraGrid.Views.Base
 {
 	public enum ShowFilterPanelMode { Default, ShowAlways, Never }
+	public enum ScrollVisibility { Never, Always, Auto }
+	[Flags] public enum ScrollStyleFlags { None = 0, LiveVertScroll = 1, LiveHorzScroll = 2 }
 	public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
 
 	public class FocusedRowChangedEventArgs : EventArgs
@@ -55,6 +57,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		public RowObjectCustomDrawEventArgs(GraphicsCache cache, int rowHandle, Rectangle bounds, AppearanceObject appearance) : base(cache, bounds, appearance) { RowHandle = rowHandle; }
 		public int RowHandle { get; }
 	}
+	public delegate void RowObjectCustomDrawEventHandler(object sender, RowObjectCustomDrawEventArgs e);
 
 	/// <summary>Paint arguments of a cell.</summary>
 	public class RowCellCustomDrawEventArgs : RowObjectCustomDrawEventArgs

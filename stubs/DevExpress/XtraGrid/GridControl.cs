@@ -25,7 +25,6 @@ namespace DevExpress.XtraGrid
 	{
 		public const int InvalidRowHandle = int.MinValue;
 		public const int NewItemRowHandle = int.MinValue + 1;
-		public const int AutoFilterRowHandle = int.MinValue + 2;
 		readonly DataGridView grid;
 		BaseView mainView;
 		object dataSource;
@@ -64,9 +63,37 @@ namespace DevExpress.XtraGrid
 		protected internal DataGridView InnerGrid { get { return grid; } }
 		public ViewRepositoryCollection ViewCollection { get; } = new ViewRepositoryCollection();
 		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
-		public PersistentRepository ExternalRepository { get; set; }
-		public bool UseEmbeddedNavigator { get; set; }
-		public bool ShowOnlyPredefinedDetails { get; set; }
+		ToolStrip navigatorStrip;
+		GridControlNavigator navigator;
+		bool useEmbeddedNavigator;
+		/// <summary>The record navigator shown at the bottom when UseEmbeddedNavigator is set.</summary>
+		public GridControlNavigator EmbeddedNavigator { get { return navigator ?? (navigator = new GridControlNavigator(this)); } }
+		public bool UseEmbeddedNavigator { get { return useEmbeddedNavigator; } set { useEmbeddedNavigator = value; UpdateNavigator(); } }
+		internal void UpdateNavigator()
+		{
+			if (!useEmbeddedNavigator) { if (navigatorStrip != null) navigatorStrip.Visible = false; return; }
+			if (navigatorStrip == null) { navigatorStrip = new ToolStrip { Dock = DockStyle.Bottom, GripStyle = ToolStripGripStyle.Hidden }; Controls.Add(navigatorStrip); }
+			navigatorStrip.Items.Clear();
+			var view = mainView as ColumnView;
+			var b = EmbeddedNavigator.Buttons;
+			Add(b.First, "|<", () => view?.MoveFirst());
+			Add(b.Prev, "<", () => view?.MovePrev());
+			Add(b.Next, ">", () => view?.MoveNext());
+			Add(b.Last, ">|", () => view?.MoveLast());
+			Add(b.Append, "+", () => view?.AddNewRow());
+			Add(b.Remove, "-", () => { if (view != null) view.DeleteRow(view.FocusedRowHandle); });
+			Add(b.Edit, "Edit", () => view?.ShowEditor());
+			Add(b.EndEdit, "OK", () => view?.CloseEditor());
+			Add(b.CancelEdit, "Cancel", () => view?.HideEditor());
+			navigatorStrip.Visible = true;
+		}
+		void Add(NavigatorButton button, string text, Action action)
+		{
+			if (!button.Visible) return;
+			var item = new ToolStripButton(text) { Enabled = button.Enabled, ToolTipText = button.Hint };
+			item.Click += (s, e) => { var ev = new NavigatorButtonClickEventArgs(button); EmbeddedNavigator.RaiseButtonClick(ev); if (!ev.Handled) action(); };
+			navigatorStrip.Items.Add(item);
+		}
 		public UserLookAndFeel LookAndFeel { get { return lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this)); } }
 		public ToolTipController ToolTipController { get { return toolTipController; } set { toolTipController = value; value?.Attach(grid); } }
 		/// <summary>The view shown.</summary>
@@ -89,7 +116,6 @@ namespace DevExpress.XtraGrid
 			}
 		}
 		public BaseView DefaultView { get { return mainView; } }
-		public BaseView FocusedView { get { return mainView; } set { } }
 		public object DataSource
 		{
 			get { return dataSource; }
@@ -126,6 +152,50 @@ namespace DevExpress.XtraGrid
 		public void BeginUpdate() { grid.SuspendLayout(); }
 		public void EndUpdate() { grid.ResumeLayout(); grid.Invalidate(); }
 		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); grid.Focus(); }
+	}
+
+	/// <summary>A button of a record navigator.</summary>
+	public class NavigatorButton
+	{
+		readonly GridControl owner;
+		bool visible = true, enabled = true;
+		internal NavigatorButton(GridControl owner) { this.owner = owner; }
+		public bool Visible { get { return visible; } set { visible = value; owner.UpdateNavigator(); } }
+		public bool Enabled { get { return enabled; } set { enabled = value; owner.UpdateNavigator(); } }
+		public string Hint { get; set; } = "";
+	}
+	public class NavigatorButtons
+	{
+		internal NavigatorButtons(GridControl owner)
+		{
+			First = new NavigatorButton(owner); Prev = new NavigatorButton(owner); Next = new NavigatorButton(owner); Last = new NavigatorButton(owner);
+			Append = new NavigatorButton(owner); Remove = new NavigatorButton(owner); Edit = new NavigatorButton(owner); EndEdit = new NavigatorButton(owner); CancelEdit = new NavigatorButton(owner);
+		}
+		public NavigatorButton First { get; }
+		public NavigatorButton Prev { get; }
+		public NavigatorButton Next { get; }
+		public NavigatorButton Last { get; }
+		public NavigatorButton Append { get; }
+		public NavigatorButton Remove { get; }
+		public NavigatorButton Edit { get; }
+		public NavigatorButton EndEdit { get; }
+		public NavigatorButton CancelEdit { get; }
+	}
+	public class NavigatorButtonClickEventArgs : EventArgs
+	{
+		public NavigatorButtonClickEventArgs(NavigatorButton button) { Button = button; }
+		public NavigatorButton Button { get; }
+		public bool Handled { get; set; }
+	}
+	public delegate void NavigatorButtonClickEventHandler(object sender, NavigatorButtonClickEventArgs e);
+	/// <summary>The record navigator of a grid control.</summary>
+	public class GridControlNavigator
+	{
+		internal GridControlNavigator(GridControl owner) { Buttons = new NavigatorButtons(owner); }
+		public string Name { get; set; } = "";
+		public NavigatorButtons Buttons { get; }
+		public event NavigatorButtonClickEventHandler ButtonClick;
+		internal void RaiseButtonClick(NavigatorButtonClickEventArgs e) { ButtonClick?.Invoke(this, e); }
 	}
 
 	public class ViewOperationEventArgs : EventArgs

@@ -53,6 +53,8 @@ namespace DevExpress.XtraTab
 		public new XtraTabPageCollection TabPages { get; }
 		public event TabPageChangedEventHandler SelectedPageChanged;
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
+		public XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+		public XtraEditors.Controls.BorderStyles BorderStylePage { get; set; }
 		public object Images { get { return ImageList; } set { ImageList = value as ImageList; } }
 		public XtraTabPage SelectedTabPage { get { return SelectedTab as XtraTabPage; } set { SelectedTab = value; } }
 		public int SelectedTabPageIndex { get { return SelectedIndex; } set { SelectedIndex = value; } }

@@ -39,10 +39,8 @@ namespace DevExpress.XtraTreeList
 		public bool AutoNodeHeight { get; set; } = true;
 		public bool DragNodes { get; set; }
 		public bool EnableFiltering { get; set; }
-		public bool ResizeNodes { get; set; } = true;
 		public bool PopulateServiceColumns { get; set; }
 		public bool AllowIncrementalSearch { get; set; }
-		public bool ImmediateEditor { get; set; } = true;
 	}
 
 	public class TreeListOptionsSelection
@@ -50,7 +48,6 @@ namespace DevExpress.XtraTreeList
 		public bool MultiSelect { get; set; }
 		public bool EnableAppearanceFocusedCell { get; set; } = true;
 		public bool EnableAppearanceFocusedRow { get; set; } = true;
-		public bool InvertSelection { get; set; }
 		public bool UseIndicatorForSelection { get; set; }
 	}
 
@@ -71,7 +68,6 @@ namespace DevExpress.XtraTreeList
 		public AppearanceObject EvenRow { get; } = new AppearanceObject();
 		public AppearanceObject OddRow { get; } = new AppearanceObject();
 		public AppearanceObject Empty { get; } = new AppearanceObject();
-		public AppearanceObject TreeLine { get; } = new AppearanceObject();
 	}
 
 	/// <summary>The selected nodes of a tree list.</summary>
@@ -226,18 +222,15 @@ namespace DevExpress.XtraTreeList
 			view.Nodes.Clear();
 			SetFocusedNodeCore(null);
 		}
-		public void DeleteNode(TreeListNode node) { node?.Remove(); }
-		public void DeleteSelectedNodes() { foreach (TreeListNode n in Selection.Cast<TreeListNode>().ToList()) n.Remove(); }
+		/// <summary>The data object behind a node (its row, virtual item or values).</summary>
+		public object GetDataRecordByNode(TreeListNode node) { return node?.Data; }
 		public TreeListNode FindNodeByID(int id) { return AllNodes(nodes).FirstOrDefault(n => n.Id == id); }
 		public TreeListNode FindNodeByFieldValue(string fieldName, object value) { return AllNodes(nodes).FirstOrDefault(n => Equals(n.GetValue(fieldName), value)); }
-		public TreeListNode FindNodeByKeyID(object keyValue) { return FindNodeByFieldValue(KeyFieldName, keyValue); }
 		static IEnumerable<TreeListNode> AllNodes(TreeListNodes list) { foreach (TreeListNode n in list) { yield return n; foreach (var c in AllNodes(n.Nodes)) yield return c; } }
 		public void ExpandAll() { BeginUpdate(); try { foreach (var n in AllNodes(nodes).ToList()) { EnsureChildren(n); n.SetExpandedCore(n.Nodes.Count > 0); } } finally { EndUpdate(); } }
 		public void CollapseAll() { BeginUpdate(); try { foreach (var n in AllNodes(nodes)) n.SetExpandedCore(false); } finally { EndUpdate(); } }
 		public void SetFocusedNode(TreeListNode node) { FocusedNode = node; }
 		public void MoveFirst() { FocusedNode = nodes.FirstNode; }
-		public TreeListNode GetNodeByVisibleIndex(int index) { return VisibleNodes().Skip(index).FirstOrDefault(); }
-		public int GetVisibleIndexByNode(TreeListNode node) { return VisibleNodes().TakeWhile(n => n != node).Count(); }
 		IEnumerable<TreeListNode> VisibleNodes() { return AllNodes(nodes).Where(n => n.IsVisibleExpanded); }
 		internal TreeListColumn ResolveColumn(object columnId)
 		{
@@ -345,7 +338,7 @@ namespace DevExpress.XtraTreeList
 				if (dataSource is IVirtualTreeListData root) AddVirtualChildren(root, nodes);
 				else if (dataSource != null)
 				{
-					var list = ListBindingHelper.GetList(dataSource) as IList;
+					var list = Data.DataSourceHelper.GetList(dataSource, null);
 					if (list != null)
 					{
 						var byKey = new Dictionary<object, TreeListNode>();
@@ -384,7 +377,6 @@ namespace DevExpress.XtraTreeList
 			try { foreach (var n in AllNodes(nodes).ToList()) FilterNode(this, new FilterNodeEventArgs(n)); }
 			finally { EndUpdate(); }
 		}
-		public void FilterNodes() { ApplyFilter(); }
 		#endregion
 
 		#region Update and view
@@ -397,7 +389,6 @@ namespace DevExpress.XtraTreeList
 		public void BeginSort() { BeginUpdate(); }
 		public void EndSort() { EndUpdate(); }
 		public void RefreshDataSource() { LoadFromDataSource(); }
-		public void RefreshNode(TreeListNode node) { if (node?.ViewNode != null) node.ViewNode.Text = NodeText(node); view.Invalidate(); }
 		public void LayoutChanged() { RebuildHeader(); RebuildView(); }
 		public void ForceInitialize() { RebuildView(); }
 		List<TreeListColumn> VisibleColumns { get { return Columns.Cast<TreeListColumn>().Where(c => c.Visible).OrderBy(c => c.VisibleIndex).ToList(); } }
@@ -605,6 +596,68 @@ namespace DevExpress.XtraTreeList
 			if (info.Node != null) info.Column = ColumnAt(p.X, hit.Node);
 			return info;
 		}
+		#region Layout and printing
+		/// <summary>Writes the columns' layout (field, visible index, width, sort) as XML.</summary>
+		public void SaveLayoutToStream(System.IO.Stream stream)
+		{
+			var doc = new System.Xml.Linq.XElement("TreeListLayout",
+				Columns.Cast<TreeListColumn>().Select(c => new System.Xml.Linq.XElement("Column",
+					new System.Xml.Linq.XAttribute("Name", c.Name), new System.Xml.Linq.XAttribute("FieldName", c.FieldName),
+					new System.Xml.Linq.XAttribute("VisibleIndex", c.VisibleIndex), new System.Xml.Linq.XAttribute("Width", c.Width),
+					new System.Xml.Linq.XAttribute("SortOrder", c.SortOrder), new System.Xml.Linq.XAttribute("SortIndex", c.SortIndex))));
+			doc.Save(stream);
+		}
+		/// <summary>Applies a layout written by SaveLayoutToStream, matching columns by name or field.</summary>
+		public void RestoreLayoutFromStream(System.IO.Stream stream)
+		{
+			var doc = System.Xml.Linq.XElement.Load(stream);
+			BeginUpdate();
+			try
+			{
+				foreach (var e in doc.Elements("Column"))
+				{
+					var c = Columns.ColumnByName((string)e.Attribute("Name")) ?? Columns.ColumnByFieldName((string)e.Attribute("FieldName"));
+					if (c == null) continue;
+					c.VisibleIndex = (int)e.Attribute("VisibleIndex");
+					c.Width = (int)e.Attribute("Width");
+					SortOrder so;
+					if (Enum.TryParse((string)e.Attribute("SortOrder"), out so)) c.SortOrder = so;
+					c.SortIndex = (int?)e.Attribute("SortIndex") ?? -1;
+				}
+			}
+			finally { EndUpdate(); }
+		}
+		/// <summary>A document that prints the visible nodes, one line each, with the visible columns.</summary>
+		System.Drawing.Printing.PrintDocument CreatePrintDocument()
+		{
+			var doc = new System.Drawing.Printing.PrintDocument();
+			List<TreeListNode> rows = null;
+			int index = 0;
+			doc.BeginPrint += (s, e) => { rows = VisibleNodes().ToList(); index = 0; };
+			doc.PrintPage += (s, e) =>
+			{
+				var cols = VisibleColumns;
+				float y = e.MarginBounds.Top, lineHeight = Font.GetHeight(e.Graphics) + 2;
+				float colWidth = cols.Count == 0 ? e.MarginBounds.Width : e.MarginBounds.Width / (float)cols.Count;
+				for (int i = 0; i < cols.Count; i++) e.Graphics.DrawString(cols[i].GetCaption(), new Font(Font, FontStyle.Bold), Brushes.Black, e.MarginBounds.Left + i * colWidth, y);
+				y += lineHeight;
+				while (index < rows.Count && y + lineHeight <= e.MarginBounds.Bottom)
+				{
+					var n = rows[index++];
+					for (int i = 0; i < cols.Count; i++)
+					{
+						float indent = i == 0 ? n.Level * 12 : 0;
+						e.Graphics.DrawString(n.GetDisplayText(cols[i]), Font, Brushes.Black, new RectangleF(e.MarginBounds.Left + i * colWidth + indent, y, colWidth - indent, lineHeight));
+					}
+					y += lineHeight;
+				}
+				e.HasMorePages = index < rows.Count;
+			};
+			return doc;
+		}
+		public void Print() { using (var doc = CreatePrintDocument()) doc.Print(); }
+		public void ShowPrintPreview() { using (var doc = CreatePrintDocument()) using (var dlg = new PrintPreviewDialog { Document = doc }) dlg.ShowDialog(FindForm()); }
+		#endregion
 		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); view.Focus(); }
 		protected override void OnResize(EventArgs e) { base.OnResize(e); header?.Invalidate(); view?.Invalidate(); }
 		#endregion

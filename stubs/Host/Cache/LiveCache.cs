@@ -241,6 +241,79 @@ namespace Quest.Toad.Cache
 		}
 	}
 
+	/// <summary>A cache that keeps nothing: every read makes the data again.</summary>
+	[Serializable]
+	public class UncachedCache : LiveCache
+	{
+		public UncachedCache(ITrl trl, object data) : base(trl, data) { InvalidateCache(false); }
+	}
+
+	/// <summary>A list cache that also listens to fixed extra locations.</summary>
+	[Serializable]
+	public class FollowChildAddsConstCache : FollowChildAddsCache
+	{
+		private readonly string[] paths;
+
+		public FollowChildAddsConstCache(ITrl trl, object data, string[] paths) : base(trl, data) { this.paths = paths; }
+
+		public override IEnumerable<string> GetListenPathsAdditional() { return paths; }
+	}
+
+	/// <summary>A cache that holds its data but listens to no change notifications.</summary>
+	[Serializable]
+	public class EmptyStubLiveCache : LiveCache
+	{
+		public EmptyStubLiveCache(ITrl trl, object data) : base(trl, data) { }
+	}
+
+	/// <summary>
+	/// Small values kept per connection and key (a service's state, say). A fetch made in the
+	/// background gives the last value, or the default, until the fetch is done.
+	/// </summary>
+	public static class AuxillaryCache
+	{
+		public delegate object AuxillaryCacheFetchHandler(ITrl trl, string type);
+
+		private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+		private static readonly HashSet<string> fetching = new HashSet<string>();
+
+		public static object FetchAuxillaryCache(ITrl trl, object defaultValue, AuxillaryCacheFetchHandler handler, bool background)
+		{
+			string type = handler.Method.DeclaringType.FullName + "." + handler.Method.Name;
+			string key = (trl == null || trl.Connection == null ? string.Empty : trl.Connection.TypeTrlPath) + "|" + type;
+			lock (values)
+			{
+				object v;
+				if (values.TryGetValue(key, out v)) return v;
+				if (!background)
+				{
+					v = handler(trl, type);
+					values[key] = v;
+					return v;
+				}
+				if (fetching.Add(key))
+				{
+					System.Threading.ThreadPool.QueueUserWorkItem(_ =>
+					{
+						object fetched;
+						try { fetched = handler(trl, type); }
+						catch (Exception) { fetched = defaultValue; }
+						lock (values) { values[key] = fetched; fetching.Remove(key); }
+					});
+				}
+				return defaultValue;
+			}
+		}
+
+		/// <summary>Forgets the values of a connection.</summary>
+		public static void Invalidate(ITrl trl)
+		{
+			string prefix = (trl == null || trl.Connection == null ? string.Empty : trl.Connection.TypeTrlPath) + "|";
+			lock (values)
+				foreach (string k in values.Keys.Where(k => k.StartsWith(prefix, StringComparison.Ordinal)).ToList()) values.Remove(k);
+		}
+	}
+
 	/// <summary>The registry of caches.</summary>
 	public class CacheManager
 	{

@@ -61,6 +61,38 @@ namespace Quest.Toad.ConnectionManager
 
 		public string HostName { get; set; }
 		public bool WindowsAuthentication { get; set; }
+
+		/// <summary>The user the connection really runs as: the Windows user with Windows authentication, else UserName.</summary>
+		public string TrueUserName
+		{
+			get { return WindowsAuthentication ? System.Environment.UserDomainName + "\\" + System.Environment.UserName : UserName; }
+		}
+
+		/// <summary>The options as XML (the saved form of the connection).</summary>
+		public string Xml
+		{
+			get
+			{
+				System.Text.StringBuilder sb = new System.Text.StringBuilder();
+				foreach (System.Reflection.PropertyInfo property in GetType().GetProperties())
+				{
+					if (!property.CanRead || !property.CanWrite || property.GetIndexParameters().Length > 0 || property.Name == "Password") continue;
+					object value = property.GetValue(this, null);
+					sb.Append("<").Append(property.Name).Append(">").Append(System.Security.SecurityElement.Escape(value == null ? string.Empty : value.ToString())).Append("</").Append(property.Name).Append(">");
+				}
+				return sb.ToString();
+			}
+		}
+
+		/// <summary>Whether two mediators connect to the same server as the same user (and, when asked, the same database).</summary>
+		public virtual bool IsEqual(ConnectMediator other, bool compareDatabase)
+		{
+			if (other == null || other.GetType() != GetType()) return false;
+			if (!string.Equals(HostName, other.HostName, System.StringComparison.OrdinalIgnoreCase)) return false;
+			if (WindowsAuthentication != other.WindowsAuthentication) return false;
+			if (!WindowsAuthentication && !string.Equals(UserName, other.UserName, System.StringComparison.OrdinalIgnoreCase)) return false;
+			return !compareDatabase || string.Equals(Database, other.Database, System.StringComparison.OrdinalIgnoreCase);
+		}
 		public string UserName { get; set; }
 		/// <summary>The password, encrypted.</summary>
 		public string Password { get; set; }

@@ -224,3 +224,15 @@ namespace Quest.Toad.Controls
 		}
 	}
 }
+
+namespace Quest.Toad.Controls
+{
+	/// <summary>A page of the host's options dialog; SaveConfig stores what the user set.</summary>
+	public class ConfigControl : BaseUserControl
+	{
+		/// <summary>Stores the page's settings (called when the options dialog is accepted).</summary>
+		public virtual void SaveConfig()
+		{
+		}
+	}
+}

@@ -113,6 +113,9 @@ namespace Quest.Toad.Db
 	{
 		public abstract string Type { get; }
 		public virtual string ConnectionIDName { get { return Type; } }
+
+		/// <summary>The connect string the options make.</summary>
+		public abstract string ConnectString(Quest.Toad.ConnectionManager.ConnectMediator options);
 	}
 
 	public interface IHasConnection
@@ -124,6 +127,7 @@ namespace Quest.Toad.Db
 	{
 		string Name { get; }
 		string Type { get; }
+		Quest.Toad.ConnectionManager.ConnectMediator ConnectOptions { get; }
 		string Description { get; }
 		DatabaseVersion Version { get; }
 		int ImageIndex { get; }
@@ -240,5 +244,14 @@ namespace Quest.Toad.Db
 	/// <summary>The open connections of the application.</summary>
 	public class ConnectionCollection : System.Collections.Generic.List<IConnection>
 	{
+	}
+}
+
+namespace Quest.Toad.Db
+{
+	/// <summary>A column value the server makes (identity, computed), read after a row is written.</summary>
+	public interface IGeneratedValue
+	{
+		object ActualValue(IConnection connection, System.Data.IDbConnection dbConnection, Quest.FastData.IFastRow postedRow);
 	}
 }

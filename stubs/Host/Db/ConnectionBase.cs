@@ -43,9 +43,19 @@ namespace Quest.Toad.Db
 			Provider = provider;
 		}
 
+		protected Connection(ConnectionProvider provider, Quest.Toad.ConnectionManager.ConnectMediator mediator)
+		{
+			Provider = provider;
+			ConnectOptions = mediator;
+			if (provider != null && mediator != null) ConnectString = provider.ConnectString(mediator);
+		}
+
+		/// <summary>The options the connection was made from (server, login, database...).</summary>
+		public Quest.Toad.ConnectionManager.ConnectMediator ConnectOptions { get; protected set; }
+
 		public ConnectionProvider Provider { get; protected set; }
 		public int ID { get; set; }
-		public virtual string Name { get { return ToString(); } }
+		public virtual string Name { get { return ConnectOptions != null ? ConnectOptions.Name : ToString(); } }
 		public virtual string Description { get { return Name; } }
 		public virtual string Hint { get { return Description; } }
 		public virtual string Type { get { return Provider != null ? Provider.Type : GetType().Name; } }
@@ -168,6 +178,9 @@ namespace Quest.Toad.Db
 			EnsureOpenConnection(main, false);
 			SetupForegroundConnection(main);
 			DoAfterConnect();
+			TrlScheme.RegisterConnection(this);
+			lock (Quest.Toad.Util.Global.Connections)
+				if (!Quest.Toad.Util.Global.Connections.Contains(this)) Quest.Toad.Util.Global.Connections.Add(this);
 			AfterConnect?.Invoke(this, EventArgs.Empty);
 		}
 
@@ -179,6 +192,8 @@ namespace Quest.Toad.Db
 			IDbConnection c;
 			lock (sync) { c = main; main = null; }
 			if (c != null) CloseConnection(c);
+			TrlScheme.UnregisterConnection(this);
+			lock (Quest.Toad.Util.Global.Connections) Quest.Toad.Util.Global.Connections.Remove(this);
 			Closed?.Invoke(this, EventArgs.Empty);
 		}
 
@@ -416,6 +431,16 @@ namespace Quest.Toad.Db
 			cmd.CommandText = text.ToString();
 		}
 
+		/// <summary>Expands the {{...}} macros only, leaving parameter markers as they are.</summary>
+		public void PrepareMacros(IDbCommand cmd, string sql)
+		{
+			cmd.CommandText = MacroRegex.Replace(sql ?? string.Empty, m =>
+			{
+				string arg = m.Groups[2].Value.Trim();
+				return m.Groups[1].Value == "Quote" && Scheme != null && !arg.StartsWith(":") && arg != "?" ? Scheme.Quote(this, arg, true) : m.Value;
+			});
+		}
+
 		private string ReplaceMarkers(string sql, IDbCommand cmd, Func<string, object> valueFor)
 		{
 			StringBuilder sb = new StringBuilder();
@@ -533,6 +558,8 @@ namespace Quest.Toad.Db
 				Release(c);
 			}
 		}
+
+		public int Execute(Sql sql, params object[] args) { return Execute(ConnectionType.Default, sql.String(this), args); }
 
 		public int Execute(IDbConnection connection, string sql, params object[] args)
 		{
@@ -714,6 +741,9 @@ namespace Quest.Toad.Db
 		public virtual string GetBooleanDatatype() { return "bit"; }
 		public virtual string GetDbObjectType(params string[] names) { return null; }
 		public virtual ToadObjectType GetToadObjectType(string trlType) { return ToadObjectType.Unknown; }
+
+		/// <summary>The object kind of a Trl, as its connection names it.</summary>
+		public static ToadObjectType GetToadObjectType(ITrl trl) { return trl == null || trl.Connection == null ? ToadObjectType.Unknown : trl.Connection.GetToadObjectType(trl.Parser.Type); }
 		public virtual ITrl GetOwnerList(string database) { return null; }
 		public virtual string GetDefaultOwner(ITrl trl) { return null; }
 		public virtual RunParameterInfo[] GetRunParameters(ITrl trlLocation) { return new RunParameterInfo[0]; }

@@ -7,6 +7,13 @@ namespace Quest.Toad.Db
 {
 	public enum AutoCommitEnum { None, On, Never, Disabled, Commit, Always }
 
+	/// <summary>The result of one statement a script engine ran.</summary>
+	public class ScriptEngineEventArgs : EventArgs
+	{
+		public ScriptEngineEventArgs(CommandResult result) { Result = result; }
+		public CommandResult Result { get; private set; }
+	}
+
 	public class ScriptEngineDoneArgs : EventArgs
 	{
 		public ScriptEngineDoneArgs(IList<CommandResult> results, Exception exception) { Results = results; Exception = exception; }
@@ -20,9 +27,9 @@ namespace Quest.Toad.Db
 	/// </summary>
 	public class ScriptEngine : IDisposable
 	{
-		public ScriptEngine(Connection connection, IDbConnection dbConnection)
+		public ScriptEngine(IConnection connection, IDbConnection dbConnection)
 		{
-			Connection = connection;
+			Connection = (Connection)connection;
 			DbConnection = dbConnection;
 			AutoCommit = AutoCommitEnum.None;
 		}
@@ -32,6 +39,8 @@ namespace Quest.Toad.Db
 		public AutoCommitEnum AutoCommit { get; set; }
 		public bool Cancelled { get; private set; }
 		public string DefaultSchema { get; set; }
+		/// <summary>Rows to read from each result; negative reads all.</summary>
+		public int ReadRows { get; set; } = -1;
 
 		public void Cancel() { Cancelled = true; }
 

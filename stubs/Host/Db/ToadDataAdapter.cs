@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Threading;
 using Quest.FastData;
 
@@ -11,6 +12,8 @@ namespace Quest.Toad.Db
 	public interface IUpdatableColumnsSql
 	{
 		List<string> GetReadonlyColumns(List<string> additionalColumnsForExclude);
+		/// <summary>The select statement limited to the columns that can be written back.</summary>
+		string GetOnlyUpdatableColumnsSql(List<string> additionalColumnsForExclude);
 	}
 
 	/// <summary>
@@ -159,6 +162,44 @@ namespace Quest.Toad.Db
 		}
 
 		public int Update(DataSet dataSet) { return DbDataAdapter.Update(dataSet); }
+
+		/// <summary>Writes the table's added, changed and deleted rows back through the connection's commands.</summary>
+		public int Update(FastTable table)
+		{
+			DataTable changes = table.GetChanges(Connection);
+			if (changes == null) return 0;
+			object builder = Connection.CreateCommandBuilder(DbDataAdapter);
+			int n = 0;
+			foreach (DataRow row in changes.Rows)
+			{
+				IDbCommand cmd;
+				switch (row.RowState)
+				{
+					case DataRowState.Added:
+						string[] fields = changes.Columns.Cast<DataColumn>().Where(c => !(row[c] is DBNull)).Select(c => c.ColumnName).ToArray();
+						cmd = Connection.GetInsertCommand(this, builder, row, fields);
+						break;
+					case DataRowState.Modified:
+						cmd = Connection.GetUpdateCommand(this, changes, builder);
+						break;
+					case DataRowState.Deleted:
+						cmd = Connection.GetDeleteCommand(changes, builder);
+						break;
+					default:
+						continue;
+				}
+				if (cmd == null) continue;
+				DataRowVersion version = row.RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Current;
+				foreach (IDataParameter p in cmd.Parameters)
+				{
+					if (!string.IsNullOrEmpty(p.SourceColumn) && changes.Columns.Contains(p.SourceColumn))
+						p.Value = row[p.SourceColumn, p.SourceVersion == DataRowVersion.Original ? DataRowVersion.Original : version] ?? DBNull.Value;
+				}
+				if (cmd.Connection == null) cmd.Connection = DbDataAdapter.SelectCommand.Connection;
+				n += cmd.ExecuteNonQuery();
+			}
+			return n;
+		}
 
 		public void Dispose()
 		{

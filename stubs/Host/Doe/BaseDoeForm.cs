@@ -57,7 +57,7 @@ namespace Quest.Toad.Doe
 	/// parameterless constructor), give it its Trls and connection, call its Initialize and show it. OK runs Execute:
 	/// GetScript, ScriptModifier, then the script engine.
 	/// </summary>
-	public class BaseDoeForm : BaseDialogForm
+	public class BaseDoeForm : BaseDialogForm, Quest.Toad.Doe.Testing.IDoeFormTesting
 	{
 		#region Fields
 
@@ -264,7 +264,7 @@ namespace Quest.Toad.Doe
 				_connection = value;
 				_cachedScript = null;
 				ConnectionChangedEventHandler handler = (ConnectionChangedEventHandler)Events[s_connectionChanged];
-				if (handler != null) handler(this, EventArgs.Empty);
+				if (handler != null) handler(this, new ConnectionEventArgs(value));
 			}
 		}
 
@@ -437,6 +437,13 @@ namespace Quest.Toad.Doe
 		{
 			get { return _useDefaultIcon; }
 			set { _useDefaultIcon = value; }
+		}
+
+		/// <summary>The caption of the OK button.</summary>
+		public string OKButtonText
+		{
+			get { return _btnOK.Text; }
+			set { _btnOK.Text = value; LayoutButtons(); }
 		}
 
 		/// <summary>The operation shown in the caption, e.g. "Create".</summary>
@@ -708,6 +715,29 @@ namespace Quest.Toad.Doe
 			return new ScriptInfo();
 		}
 
+		/// <summary>Builds the script for a test run (by default GetScript).</summary>
+		protected virtual ScriptInfo GenerateScript(Quest.Toad.Processing.Callbacks.ICallBack callback)
+		{
+			return GetScript();
+		}
+
+		ScriptInfo Quest.Toad.Doe.Testing.IDoeFormTesting.GenerateTestScript(Quest.Toad.Processing.Callbacks.ICallBack callback)
+		{
+			return GenerateScript(callback);
+		}
+
+		/// <summary>Whether the editor can record tests.</summary>
+		protected virtual bool SupportTesting
+		{
+			get { return false; }
+		}
+
+		/// <summary>The controller that records and replays the editor's tests.</summary>
+		protected virtual Quest.Toad.Doe.Testing.IDoeTestController GetTestController()
+		{
+			return null;
+		}
+
 		/// <summary>Changes the script before it runs (for example to wrap it in a job).</summary>
 		protected virtual ScriptInfo ScriptModifier(ScriptInfo originalScript)
 		{
@@ -864,6 +894,15 @@ namespace Quest.Toad.Doe
 			{
 				Close();
 			}
+		}
+
+		/// <summary>True when the script has no errors; otherwise shows the first one.</summary>
+		protected bool CheckErrors(ScriptInfo info)
+		{
+			if (info == null) return false;
+			if (info.Errors.Count == 0) return true;
+			ShowErrors(info.Errors);
+			return false;
 		}
 
 		/// <summary>Shows the first error: brings its page forward, focuses its control and tells the user.</summary>

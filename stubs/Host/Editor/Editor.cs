@@ -67,6 +67,22 @@ namespace Quest.Toad.Editor
 		[DefaultValue(null)]
 		public Encoding Encoding { get; set; }
 
+		/// <summary>The selected text; setting it replaces the selection (or inserts at the caret).</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public string SelectedText
+		{
+			get { return _editor.SelectedView.SelectedText; }
+			set { _editor.SelectedView.InsertText(value ?? string.Empty); }
+		}
+
+		/// <summary>The bar manager and context menu of the editor (set by the owner).</summary>
+		[DefaultValue(null)]
+		public DevExpress.XtraBars.BarManager BarManager { get; set; }
+
+		[DefaultValue(null)]
+		public DevExpress.XtraBars.PopupMenu PopupMenu { get; set; }
+
 		public bool HighPerformanceMode { get; set; }
 		public bool AutoList { get; set; }
 		public bool HighlightDateRangeLabels { get; set; }
@@ -197,5 +213,63 @@ namespace Quest.Toad.Editor
 		public override bool IsModified { get { return _editorControl.IsModified; } }
 		public override void DoCopy() { Editor.SelectedView.CopyToClipboard(); }
 		public override void DoPaste() { Editor.SelectedView.PasteFromClipboard(); }
+	}
+}
+
+namespace Quest.Toad.Editor
+{
+	/// <summary>The editor's syntax languages, by key, and the word lists (lexical patterns) of each database type's SQL language.</summary>
+	public static class EditorLanguages
+	{
+		private static readonly System.Collections.Generic.Dictionary<string, SyntaxLanguage> s_languages = new System.Collections.Generic.Dictionary<string, SyntaxLanguage>(StringComparer.OrdinalIgnoreCase);
+		private static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> s_patterns = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>The language of a key ("XML", "VBScript"...), made once.</summary>
+		public static SyntaxLanguage LanguageForKey(string key)
+		{
+			lock (s_languages)
+			{
+				SyntaxLanguage language;
+				if (!s_languages.TryGetValue(key, out language))
+				{
+					language = new SyntaxLanguage(key);
+					s_languages[key] = language;
+				}
+				return language;
+			}
+		}
+
+		/// <summary>The language of the SQL editor.</summary>
+		public static SyntaxLanguage GetDefaultLanguage()
+		{
+			return LanguageForKey("SQL");
+		}
+
+		/// <summary>Adds words to a pattern group of a database type's language.</summary>
+		public static void RegisterLexicalPatterns(string connectionType, string patternGroup, System.Collections.Generic.IEnumerable<string> words)
+		{
+			lock (s_patterns)
+			{
+				string key = connectionType + "/" + patternGroup;
+				System.Collections.Generic.List<string> list;
+				if (!s_patterns.TryGetValue(key, out list))
+				{
+					list = new System.Collections.Generic.List<string>();
+					s_patterns[key] = list;
+				}
+				list.AddRange(words);
+			}
+		}
+
+		/// <summary>The words of a pattern group of the connection's language.</summary>
+		public static System.Collections.Generic.IEnumerable<string> GetLexicalPatterns(IConnection connection, string patternGroup)
+		{
+			lock (s_patterns)
+			{
+				System.Collections.Generic.List<string> list;
+				string type = connection == null ? string.Empty : connection.Type;
+				return s_patterns.TryGetValue(type + "/" + patternGroup, out list) ? list.ToArray() : new string[0];
+			}
+		}
 	}
 }

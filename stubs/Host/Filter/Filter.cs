@@ -257,6 +257,31 @@ namespace Quest.Toad.Filter
 		public override bool Unfiltered { get { return string.IsNullOrEmpty(CreateSql()); } }
 	}
 
+	/// <summary>The filter of a data view: the columns shown and the user's SQL.</summary>
+	[Serializable]
+	public class DataFilterInfo : FilterInfo
+	{
+		public DataFilterInfo() { }
+
+		public DataFilterInfo(DataFilterInfo copy)
+		{
+			Columns.AddRange(copy.Columns);
+			Sql = copy.Sql;
+			CustomSql = copy.CustomSql;
+		}
+
+		/// <summary>The columns to show, as SQL names.</summary>
+		public List<string> Columns { get; } = new List<string>();
+		/// <summary>The select statement the view runs.</summary>
+		public string Sql { get; set; }
+		/// <summary>Whether Sql was written by the user rather than built from Columns.</summary>
+		public bool CustomSql { get; set; }
+
+		public override bool Unfiltered { get { return string.IsNullOrEmpty(Sql) && Columns.Count == 0; } }
+		public override string GetSql() { return Sql ?? string.Empty; }
+		public override object Clone() { return new DataFilterInfo(this); }
+	}
+
 	/// <summary>A filter the code fixes for a list, wrapping another filter; the user can't change it.</summary>
 	[Serializable]
 	public class FixedFilterInfo : FilterInfo

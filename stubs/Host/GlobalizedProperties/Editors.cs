@@ -115,6 +115,13 @@ namespace Quest.Toad.GlobalizedProperties
 			}
 		}
 
+		/// <summary>The text of a Trl as the attribute shows it.</summary>
+		public static string ConvertTrl(TrlEditorAttribute attribute, ITrl trl)
+		{
+			if (trl == null) return null;
+			return GetDisplayText(trl, attribute == null ? TrlDisplayType.Name : attribute.DisplayType);
+		}
+
 		/// <summary>The items of the property a TrlEditorAttribute names, read from the edited object.</summary>
 		public static ArrayList GetItems(TrlEditorAttribute attribute, ITypeDescriptorContext context)
 		{

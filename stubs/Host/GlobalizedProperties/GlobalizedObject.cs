@@ -292,6 +292,12 @@ namespace Quest.Toad.GlobalizedProperties
 			return new PropertyDescriptorCollection(sorted);
 		}
 
+		/// <summary>The descriptor of a property by name (with its globalized name), or null.</summary>
+		public PropertyDescriptor GetProperty(string name)
+		{
+			return GetProperties()[name];
+		}
+
 		PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties() { return GetProperties(); }
 		PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties(Attribute[] attributes) { return GetProperties(attributes); }
 		AttributeCollection ICustomTypeDescriptor.GetAttributes() { return TypeDescriptor.GetAttributes(this, true); }

@@ -18,11 +18,15 @@ namespace Quest.Toad.Grid
 		Always = Enable,
 		ForceOn = Enable,
 		btnTrue = Enable,
+		On = Enable,
+		@true = Enable,
 
 		Disable = 2,
 		Disabled = Disable,
 		No = Disable,
 		False = Disable,
 		Disallowed = Disable,
+		Hide = Disable,
+		@false = Disable,
 	}
 }

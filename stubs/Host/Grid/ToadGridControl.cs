@@ -41,6 +41,33 @@ namespace Quest.Toad.Grid
 			set { _cellNullText = value; }
 		}
 
+		/// <summary>The editor registered for the type, or null.</summary>
+		public RepositoryItem GetCustomEditor(Type type)
+		{
+			RepositoryItem editor;
+			return type != null && _editors.TryGetValue(type, out editor) ? editor : null;
+		}
+
+		/// <summary>Removes the editor registered for the type; true when there was one.</summary>
+		public bool UnregisterCustomEditor(Type type)
+		{
+			return type != null && _editors.Remove(type);
+		}
+
+		/// <summary>Applies the null text to the generated editors.</summary>
+		public void UpdateSettings()
+		{
+			foreach (RepositoryItem editor in _editors.Values)
+			{
+				editor.NullText = _cellNullText;
+			}
+		}
+
+		public void Dispose()
+		{
+			_editors.Clear();
+		}
+
 		/// <summary>Uses this editor for every column of the type.</summary>
 		public void RegisterCustomEditor(Type type, RepositoryItem editor, bool replaceExisting)
 		{
@@ -249,6 +276,18 @@ namespace Quest.Toad.Grid
 			get { return _repositoryGenerator; }
 		}
 
+		/// <summary>The FastRow of a view's row, or null.</summary>
+		public static FastRow GetFastRow(ColumnView view, int rowHandle)
+		{
+			return view == null ? null : view.GetRow(rowHandle) as FastRow;
+		}
+
+		/// <summary>Focuses a row of a view (when the handle is valid).</summary>
+		public static void SetFocusedHandle(ColumnView view, int rowHandle)
+		{
+			if (view != null && view.IsValidRowHandle(rowHandle)) view.FocusedRowHandle = rowHandle;
+		}
+
 		/// <summary>The data shown: a FastTable, a DataTable or a list.</summary>
 		[DefaultValue(null)]
 		public object DataSource
@@ -368,6 +407,25 @@ namespace Quest.Toad.Grid
 			set { _columnDescriptors = value; }
 		}
 
+		/// <summary>The help file and topic shown on F1.</summary>
+		[DefaultValue(null)]
+		public string HelpFile { get; set; }
+
+		[DefaultValue(null)]
+		public string HelpTopic { get; set; }
+
+		protected override void OnHelpRequested(HelpEventArgs hevent)
+		{
+			if (!string.IsNullOrEmpty(HelpFile))
+			{
+				if (string.IsNullOrEmpty(HelpTopic)) Help.ShowHelp(this, HelpFile);
+				else Help.ShowHelp(this, HelpFile, HelpNavigator.Topic, HelpTopic);
+				hevent.Handled = true;
+				return;
+			}
+			base.OnHelpRequested(hevent);
+		}
+
 		/// <summary>The schema names in the data are relative to.</summary>
 		public string DefaultSchema { get; set; }
 
@@ -470,5 +528,36 @@ namespace Quest.Toad.Grid
 
 		[DefaultValue(null)]
 		public BarManager BarManager { get; set; }
+	}
+}
+
+namespace Quest.Toad.Grid
+{
+	/// <summary>A control whose grid cells are edited through repository editors it manages.</summary>
+	public interface IRepositoryHolder
+	{
+		RepositoryGenerator RepositoryGenerator { get; }
+		DevExpress.XtraEditors.Repository.PersistentRepository Repositories { get; }
+		FastRow GetCurrentRow();
+		void ReadLobs();
+		void ReplaceCurrentEditor(DevExpress.XtraEditors.Repository.RepositoryItem newRepository, bool editing);
+		void SetNewEditValue(object newValue);
+	}
+}
+
+namespace Quest.Toad.Grid
+{
+	/// <summary>Helpers to build grid views in code.</summary>
+	public static class GridControlHelper
+	{
+		/// <summary>Adds a visible column bound to a field; editable decides whether its cells can be edited.</summary>
+		public static GridColumn AddColumn(ColumnView view, string fieldName, string caption, bool editable)
+		{
+			GridColumn column = view.Columns.AddField(fieldName);
+			column.Caption = caption;
+			column.Visible = true;
+			column.OptionsColumn.AllowEdit = editable;
+			return column;
+		}
 	}
 }

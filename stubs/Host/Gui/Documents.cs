@@ -197,3 +197,11 @@ namespace Quest.Toad.Gui
 		}
 	}
 }
+
+namespace Quest.Toad.Gui
+{
+	/// <summary>A document window opened by an action (a tool document on a connection).</summary>
+	public class ActionDocument : DocumentForm
+	{
+	}
+}

@@ -132,6 +132,25 @@ namespace Quest.Toad.Norlera
 			get { return null; }
 		}
 
+		/// <summary>The help file and topic shown on F1.</summary>
+		[DefaultValue(null)]
+		public string HelpFile { get; set; }
+
+		[DefaultValue(null)]
+		public string HelpTopic { get; set; }
+
+		protected override void OnHelpRequested(HelpEventArgs hevent)
+		{
+			if (!string.IsNullOrEmpty(HelpFile))
+			{
+				if (string.IsNullOrEmpty(HelpTopic)) Help.ShowHelp(this, HelpFile);
+				else Help.ShowHelp(this, HelpFile, HelpNavigator.Topic, HelpTopic);
+				hevent.Handled = true;
+				return;
+			}
+			base.OnHelpRequested(hevent);
+		}
+
 		/// <summary>Where the view's actions are invoked from (the name its menus are defined under).</summary>
 		public string InvocationPoint { get; set; }
 
@@ -162,7 +181,13 @@ namespace Quest.Toad.Norlera
 		public event EventHandler<ChildTrlEventArgs> ChildTrlOpened;
 
 		public BaseGridViewControl()
+			: this(null)
 		{
+		}
+
+		public BaseGridViewControl(CreateTrlCallback createTrlCallback)
+		{
+			_createChild = createTrlCallback;
 			grid = new ToadGridControl();
 			grid.Dock = DockStyle.Fill;
 			grid.Editable = false;
@@ -185,17 +210,17 @@ namespace Quest.Toad.Norlera
 		/// <summary>Creates the child Trl of a row.</summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public CreateTrlCallback CreateChild
+		public CreateTrlCallback CreateTrlCallback
 		{
 			get { return _createChild; }
 			set { _createChild = value; }
 		}
 
 		/// <summary>The old control if it is a plain grid view (it is reused), else a new grid view.</summary>
-		public static BaseGridViewControl CheckControl(ShowTrl trl, Control oldControl, CreateTrlCallback createChild)
+		public static BaseGridViewControl CheckControl(ITrl trl, Control oldControl, CreateTrlCallback createChild)
 		{
 			BaseGridViewControl control = oldControl != null && oldControl.GetType() == typeof(BaseGridViewControl) ? (BaseGridViewControl)oldControl : new BaseGridViewControl();
-			control.CreateChild = createChild;
+			control.CreateTrlCallback = createChild;
 			if (trl != null) control.Connection = trl.Connection;
 			return control;
 		}
@@ -277,10 +302,10 @@ namespace Quest.Toad.Norlera
 
 		public FocusedRowGetDescriptionDelegate FocusedRowDescriptionDelegate { get; set; }
 
-		public new static MasterDetailGridViewControl CheckControl(ShowTrl trl, Control oldControl, CreateTrlCallback createChild)
+		public new static MasterDetailGridViewControl CheckControl(ITrl trl, Control oldControl, CreateTrlCallback createChild)
 		{
 			MasterDetailGridViewControl control = oldControl as MasterDetailGridViewControl ?? new MasterDetailGridViewControl();
-			control.CreateChild = createChild;
+			control.CreateTrlCallback = createChild;
 			if (trl != null) control.Connection = trl.Connection;
 			return control;
 		}
@@ -342,7 +367,7 @@ namespace Quest.Toad.Norlera
 		}
 
 		/// <summary>The old control if it is a plain property view (it is reused), else a new one.</summary>
-		public static BasePropertyViewControl CheckControl(ShowTrl trl, Control oldControl)
+		public static BasePropertyViewControl CheckControl(ITrl trl, Control oldControl)
 		{
 			BasePropertyViewControl control = oldControl != null && oldControl.GetType() == typeof(BasePropertyViewControl) ? (BasePropertyViewControl)oldControl : new BasePropertyViewControl();
 			if (trl != null) control.Connection = trl.Connection;
@@ -359,7 +384,7 @@ namespace Quest.Toad.Norlera
 	/// <summary>A property view of an object with extended properties.</summary>
 	public class ExtendedPropertyViewControl : BasePropertyViewControl
 	{
-		public new static ExtendedPropertyViewControl CheckControl(ShowTrl trl, Control oldControl)
+		public new static ExtendedPropertyViewControl CheckControl(ITrl trl, Control oldControl)
 		{
 			ExtendedPropertyViewControl control = oldControl as ExtendedPropertyViewControl ?? new ExtendedPropertyViewControl();
 			if (trl != null) control.Connection = trl.Connection;
@@ -370,9 +395,162 @@ namespace Quest.Toad.Norlera
 	/// <summary>A view of a table's data rows.</summary>
 	public class TableDataViewControl : BaseGridViewControl
 	{
+		private bool _readOnlyForced;
+
+		/// <summary>Makes the grid read-only whatever the data allows.</summary>
+		public void SetReadOnlyGridForce()
+		{
+			_readOnlyForced = true;
+			grid.Editable = false;
+		}
+
+		/// <summary>Called after the grid's columns were set up for the data.</summary>
+		protected virtual void OnAfterSetupGrid()
+		{
+		}
+
+		protected override void TrlUpdated(object sender, EventArgs eventArgs)
+		{
+			base.TrlUpdated(sender, eventArgs);
+			if (_readOnlyForced) grid.Editable = false;
+			OnAfterSetupGrid();
+		}
+
 		public TableDataViewControl()
 		{
 			grid.Editable = true;
+		}
+
+		public TableDataViewControl(CreateTrlCallback createTrlCallback)
+			: base(createTrlCallback)
+		{
+			grid.Editable = true;
+		}
+	}
+
+	/// <summary>A grid view of a Trl's data table.</summary>
+	public class BaseDataTableViewControl : BaseGridViewControl
+	{
+		public BaseDataTableViewControl(ITrl trl, CreateTrlCallback createTrlCallback)
+			: base(createTrlCallback)
+		{
+			Trl = trl;
+		}
+	}
+
+	/// <summary>A host control that holds one view control of a type at a time.</summary>
+	public class NorleraCollectionControl : UserControl
+	{
+		/// <summary>The old control if it is a collection control, else a new one.</summary>
+		public static NorleraCollectionControl CheckControl(Control oldControl)
+		{
+			return oldControl as NorleraCollectionControl ?? new NorleraCollectionControl();
+		}
+
+		/// <summary>The held control of the type, or null.</summary>
+		public Control FindControl(Type controlType)
+		{
+			foreach (Control control in Controls)
+			{
+				if (controlType.IsInstanceOfType(control)) return control;
+			}
+			return null;
+		}
+
+		/// <summary>Shows the control instead of the held control of its type.</summary>
+		public void ReplaceControl(Control control, IConnection connection)
+		{
+			if (control == null) return;
+			Control old = FindControl(control.GetType());
+			if (old == control) return;
+			SuspendLayout();
+			if (old != null)
+			{
+				Controls.Remove(old);
+				old.Dispose();
+			}
+			control.Dock = DockStyle.Fill;
+			Controls.Add(control);
+			ResumeLayout(true);
+		}
+	}
+
+	/// <summary>Builds a pie chart's values (AddValue), title and legend from a Trl.</summary>
+	public abstract class TrlChartController
+	{
+		private readonly List<KeyValuePair<string, double>> _values = new List<KeyValuePair<string, double>>();
+
+		public IList<KeyValuePair<string, double>> Values
+		{
+			get { return _values; }
+		}
+
+		protected abstract string GetTitle();
+
+		protected virtual string GetShowLegendText(DevExpress.XtraCharts.Series series)
+		{
+			return series.Name;
+		}
+
+		protected abstract void FillValues();
+
+		protected void AddValue(string name, double value)
+		{
+			_values.Add(new KeyValuePair<string, double>(name, value));
+		}
+
+		/// <summary>Refills the values; returns the title.</summary>
+		public string Refresh()
+		{
+			_values.Clear();
+			FillValues();
+			return GetTitle();
+		}
+
+		/// <summary>The legend text of a series.</summary>
+		public string LegendText(DevExpress.XtraCharts.Series series)
+		{
+			return GetShowLegendText(series);
+		}
+	}
+
+	/// <summary>A Trl whose view shows a chart.</summary>
+	public interface ITrlPropertyChart
+	{
+		TrlChartController GetController();
+	}
+
+	/// <summary>A view that shows the chart of a Trl's chart controller.</summary>
+	public class BaseNorleraChartControl : NorleraUserControl
+	{
+		private readonly DevExpress.XtraCharts.ChartControl _chart = new DevExpress.XtraCharts.ChartControl();
+		private readonly Label _title = new Label();
+
+		public BaseNorleraChartControl()
+		{
+			_chart.Dock = DockStyle.Fill;
+			_title.Dock = DockStyle.Top;
+			Controls.Add(_chart);
+			Controls.Add(_title);
+		}
+
+		public DevExpress.XtraCharts.ChartControl Chart
+		{
+			get { return _chart; }
+		}
+
+		protected override void TrlUpdated(object sender, EventArgs eventArgs)
+		{
+			base.TrlUpdated(sender, eventArgs);
+			ITrlPropertyChart chartTrl = Trl as ITrlPropertyChart;
+			if (chartTrl == null) return;
+			TrlChartController controller = chartTrl.GetController();
+			_title.Text = controller.Refresh();
+			DataTable table = new DataTable();
+			table.Columns.Add("Name", typeof(string));
+			table.Columns.Add("Value", typeof(double));
+			foreach (KeyValuePair<string, double> value in controller.Values) table.Rows.Add(value.Key, value.Value);
+			_chart.DataSource = table;
 		}
 	}
 }

@@ -64,7 +64,8 @@ namespace Quest.Toad.Notification
 	public class ExceptionEventArgs : EventArgs
 	{
 		public ExceptionEventArgs(Exception exception) { Exception = exception; }
-		public Exception Exception { get; private set; }
+		/// <summary>The error; a subscriber may replace it with a clearer one.</summary>
+		public Exception Exception { get; set; }
 		/// <summary>Set by a subscriber that dealt with the error.</summary>
 		public bool Handled { get; set; }
 	}
@@ -75,7 +76,17 @@ namespace Quest.Toad.Notification
 		public class OutputCategory
 		{
 			public OutputCategory(string name) { Name = name; }
+
+			public OutputCategory(string name, object connection, System.Data.IDbConnection dbConnection) : this(name)
+			{
+				Connection = connection;
+				DbConnection = dbConnection;
+			}
+
 			public string Name { get; private set; }
+			/// <summary>The connection the output came from, if any.</summary>
+			public object Connection { get; private set; }
+			public System.Data.IDbConnection DbConnection { get; private set; }
 			public override string ToString() { return Name; }
 		}
 
@@ -92,8 +103,21 @@ namespace Quest.Toad.Notification
 		public bool Locked { get; private set; }
 	}
 
-	public delegate void ConnectionChangedEventHandler(object sender, EventArgs e);
-	public delegate void ConnectionChangingEventHandler(object sender, EventArgs e);
+	public class ConnectionEventArgs : EventArgs
+	{
+		public ConnectionEventArgs(IConnection connection) { Connection = connection; }
+		public IConnection Connection { get; private set; }
+	}
+
+	/// <summary>Raised before a connection changes; a handler can keep the old one by clearing CanChange.</summary>
+	public class ConnectionChangingEventArgs : ConnectionEventArgs
+	{
+		public ConnectionChangingEventArgs(IConnection connection) : base(connection) { CanChange = true; }
+		public bool CanChange { get; set; }
+	}
+
+	public delegate void ConnectionChangedEventHandler(object sender, ConnectionEventArgs e);
+	public delegate void ConnectionChangingEventHandler(object sender, ConnectionChangingEventArgs e);
 
 	/// <summary>Routes notifications to the subscribers that handle them.</summary>
 	public static class NotificationManager
@@ -104,6 +128,8 @@ namespace Quest.Toad.Notification
 		public static event EventHandler<ConnectionLockedEventArgs> ConnectionLockChanged;
 		public static event ConnectionChangedEventHandler ConnectionChangedEvent;
 		public static event EventHandler DebugStopHandler;
+		/// <summary>Raised with each error no subscriber handled, for the host to show.</summary>
+		public static event EventHandler<ExceptionEventArgs> ExceptionRaised;
 
 		public static void AddSubscriber(object subscriber) { lock (subscribers) if (!subscribers.Contains(subscriber)) subscribers.Add(subscriber); }
 		public static void RemoveSubscriber(object subscriber) { lock (subscribers) subscribers.Remove(subscriber); }
@@ -157,8 +183,15 @@ namespace Quest.Toad.Notification
 		public static void Exception(object sender, Exception exception)
 		{
 			List<IExceptionEventSink> sinks = Subscribers<IExceptionEventSink>();
-			if (sinks.Count == 0) Trace.WriteLine(exception);
-			foreach (IExceptionEventSink s in sinks) s.HandleException(sender, new ExceptionEventArgs(exception));
+			ExceptionEventArgs args = new ExceptionEventArgs(exception);
+			foreach (IExceptionEventSink s in sinks)
+			{
+				s.HandleException(sender, args);
+				if (args.Handled) return;
+			}
+			if (args.Exception is Quest.Toad.Exceptions.IgnoredException) return;
+			ExceptionRaised?.Invoke(sender, args);
+			if (ExceptionRaised == null) Trace.WriteLine(args.Exception);
 		}
 
 		public static void Exception(Exception exception) { Exception(null, exception); }
@@ -180,7 +213,7 @@ namespace Quest.Toad.Notification
 
 		public static void ConnectionLocked(object sender, ConnectionLockedEventArgs args) { ConnectionLockChanged?.Invoke(sender, args); }
 
-		public static void ConnectionChanged(object sender) { ConnectionChangedEvent?.Invoke(sender, EventArgs.Empty); }
+		public static void ConnectionChanged(object sender, IConnection connection) { ConnectionChangedEvent?.Invoke(sender, new ConnectionEventArgs(connection)); }
 
 		public static void DebugStop(object sender) { DebugStopHandler?.Invoke(sender, EventArgs.Empty); }
 	}

@@ -41,6 +41,33 @@ namespace Quest.Toad.Processing
 		bool Processing { get; }
 	}
 
+	/// <summary>Shows a background task in the host's task list while alive.</summary>
+	public sealed class BackgroundProcess : IDisposable
+	{
+		private static readonly List<IBackgroundTask> running = new List<IBackgroundTask>();
+		private IBackgroundTask task;
+
+		public BackgroundProcess(IBackgroundTask task)
+		{
+			this.task = task;
+			lock (running) running.Add(task);
+			Changed?.Invoke(null, EventArgs.Empty);
+		}
+
+		/// <summary>The tasks now running.</summary>
+		public static IList<IBackgroundTask> Running { get { lock (running) return running.ToArray(); } }
+
+		public static event EventHandler Changed;
+
+		public void Dispose()
+		{
+			if (task == null) return;
+			lock (running) running.Remove(task);
+			task = null;
+			Changed?.Invoke(null, EventArgs.Empty);
+		}
+	}
+
 	/// <summary>A background task whose progress is set by its owner.</summary>
 	public class SimpleBackgroundTask : IBackgroundTask, IDisposable
 	{
@@ -95,6 +122,11 @@ namespace Quest.Toad.Processing.Callbacks
 {
 	/// <summary>A callback a long operation reports to.</summary>
 	public interface ICallBack
+	{
+	}
+
+	/// <summary>A callback for a caller that takes no notice of progress.</summary>
+	public class CallBack : ICallBack
 	{
 	}
 }

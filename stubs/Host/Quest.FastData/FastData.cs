@@ -253,6 +253,24 @@ namespace Quest.FastData
 
 	public delegate void FastTableHandler(object sender, FastTableArgs e);
 
+	/// <summary>The parts of a result table the host's readers use.</summary>
+	public interface IFastTable
+	{
+		int TableIndex { get; }
+		FastColumnCollection Columns { get; }
+		FastRowCollection Rows { get; }
+	}
+
+	/// <summary>Whether a row is as read, added, changed or deleted.</summary>
+	public enum FastRowState { Unchanged, Added, Modified, Deleted }
+
+	/// <summary>A long table operation the caller may watch or cancel.</summary>
+	public interface IFastTask
+	{
+		bool Cancelled { get; }
+		void Cancel();
+	}
+
 	public class FastTableArgs : EventArgs
 	{
 		public FastTableArgs(FastTable table) { Table = table; }
@@ -277,7 +295,7 @@ namespace Quest.FastData
 		public object Tag { get; set; }
 	}
 
-	public class FastTable : IEnumerable<FastRow>, IDisposable
+	public class FastTable : IFastTable, IEnumerable<FastRow>, IDisposable
 	{
 		public FastTable() { Columns = new FastColumnCollection(this); Rows = new FastRowCollection(this); }
 		public FastTable(string name) : this() { TableName = name; }
@@ -324,6 +342,15 @@ namespace Quest.FastData
 			int i = Columns.IndexOf(column);
 			if (i < 0) return null;
 			return Rows.FirstOrDefault(r => Equals(r[i], value) || (r[i] != null && value != null && r[i].ToString() == value.ToString() && r[i].GetType() == value.GetType()));
+		}
+
+		/// <summary>Adds a row holding the values.</summary>
+		public FastRow AddRow(object[] values)
+		{
+			FastRow row = NewRow();
+			for (int i = 0; i < values.Length && i < row.values.Count; i++) row.values[i] = values[i] ?? DBNull.Value;
+			Rows.Add(row);
+			return row;
 		}
 
 		/// <summary>A new empty row, added to the table.</summary>
@@ -453,6 +480,24 @@ namespace Quest.FastData
 
 		public DataTable GetDataTable() { return GetDataTable(null); }
 
+		/// <summary>The rows the filter keeps, as a DataTable made through the conversion.</summary>
+		public DataTable GetDataTable(IFastConversion conversion, ref IFastTask task, object state, Func<object[], FastRowState, bool> filter)
+		{
+			IFastConversion conv = conversion ?? new DefaultFastConversion();
+			DataTable dt = conv.CreateDataTable(this);
+			dt.TableName = TableName ?? string.Empty;
+			foreach (FastRow r in Rows)
+			{
+				if (task != null && task.Cancelled) break;
+				object[] values = r.ItemArray;
+				if (filter != null && !filter(values, (FastRowState)Enum.Parse(typeof(FastRowState), r.RowState == DataRowState.Detached ? "Unchanged" : r.RowState.ToString())))
+					continue;
+				conv.LoadDataRow(dt, this, values, null);
+			}
+			dt.AcceptChanges();
+			return dt;
+		}
+
 		/// <summary>The table as a DataTable, made through the conversion (a connection's, or the plain one).</summary>
 		public DataTable GetDataTable(IFastConversion conversion)
 		{
@@ -464,7 +509,10 @@ namespace Quest.FastData
 			return dt;
 		}
 
-		public IEnumerable<FastRow> AsEnumerable() { return Rows; }
+		public Quest.FastData.Linq.EnumerableFastRowCollection<FastRow> AsEnumerable() { return new Quest.FastData.Linq.EnumerableFastRowCollection<FastRow>(Rows); }
+
+		/// <summary>The position of this table among the results of one statement.</summary>
+		public int TableIndex { get; set; }
 		public IEnumerator<FastRow> GetEnumerator() { return Rows.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return Rows.GetEnumerator(); }
 		public void Dispose() { }
@@ -498,5 +546,70 @@ namespace Quest.FastData
 
 		public abstract object Deserialize(System.IO.BinaryReader inStream);
 		public abstract bool Serialize(System.IO.BinaryWriter outStream, object obj);
+	}
+}
+
+namespace Quest.FastData
+{
+	/// <summary>A row condition in DataView syntax ("Name = 'x' AND Type = 'U'").</summary>
+	public class FastViewExpression
+	{
+		public FastViewExpression(string expression) { Expression = expression; }
+		public string Expression { get; private set; }
+	}
+
+	/// <summary>The rows of a table that satisfy an expression.</summary>
+	public class FastView
+	{
+		public FastView(FastTable table, FastViewExpression expression)
+		{
+			Table = table;
+			Expression = expression;
+			Rows = Select(table, expression == null ? null : expression.Expression);
+		}
+
+		public FastTable Table { get; private set; }
+		public FastViewExpression Expression { get; private set; }
+		public List<FastRow> Rows { get; private set; }
+
+		private static List<FastRow> Select(FastTable table, string expression)
+		{
+			if (string.IsNullOrEmpty(expression)) return table.Rows.ToList();
+			DataTable dt = new DataTable();
+			foreach (FastColumn c in table.Columns)
+			{
+				Type t = Nullable.GetUnderlyingType(c.DataType) ?? c.DataType;
+				if (t.Namespace == "System.Data.SqlTypes") t = typeof(string);
+				dt.Columns.Add(c.ColumnName, t);
+			}
+			DataColumn index = dt.Columns.Add("__row", typeof(int));
+			for (int i = 0; i < table.Rows.Count; i++)
+			{
+				object[] values = table.Rows[i].ItemArray;
+				object[] withIndex = new object[values.Length + 1];
+				for (int j = 0; j < values.Length; j++)
+				{
+					object v = values[j];
+					withIndex[j] = v is System.Data.SqlTypes.INullable ? (((System.Data.SqlTypes.INullable)v).IsNull ? (object)DBNull.Value : v.ToString()) : v;
+				}
+				withIndex[values.Length] = i;
+				dt.Rows.Add(withIndex);
+			}
+			return dt.Select(expression).Select(r => table.Rows[(int)r[index]]).ToList();
+		}
+	}
+}
+
+namespace Quest.FastData.Linq
+{
+	/// <summary>The rows of a table, for LINQ queries.</summary>
+	public class EnumerableFastRowCollection<T> : IEnumerable<T> where T : FastRow
+	{
+		private readonly IEnumerable<FastRow> rows;
+
+		public EnumerableFastRowCollection(IEnumerable<FastRow> rows) { this.rows = rows; }
+
+		public IEnumerator<T> GetEnumerator() { return rows.Cast<T>().GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
 }

@@ -270,6 +270,8 @@ namespace Quest.QP5
 			for (int i = 0; i < nameIndex; i++)
 				body.AppendChild(TokenElement(doc, sig[i]));
 			int index = AppendName(doc, body, sig, nameIndex);
+			if (body.Name != "TRIGGER_BODY")
+				index = AppendParameters(doc, body, sig, index, function);
 			int depth = 0;
 			for (; index < sig.Count; index++)
 			{
@@ -293,6 +295,124 @@ namespace Quest.QP5
 				body.AppendChild(TokenElement(doc, sig[k]));
 		}
 
+		/// <summary>
+		/// The parameters after a routine's name: PARAM_SPEC_LIST with one PARAM_SPEC per parameter
+		/// (name, TYPE, DEFAULT). A function's list is in parentheses; a procedure's runs to WITH, FOR or AS.
+		/// </summary>
+		private static int AppendParameters(XmlDocument doc, XmlElement body, List<LexToken> sig, int index, bool function)
+		{
+			int start = index;
+			int end;
+			bool parens = index < sig.Count && sig[index].Text == "(";
+			if (function)
+			{
+				if (!parens)
+					return index;
+				end = SkipParens(sig, index, sig.Count);
+			}
+			else
+			{
+				int depth = 0;
+				end = index;
+				while (end < sig.Count)
+				{
+					LexToken token = sig[end];
+					if (token.Text == "(") depth++;
+					else if (token.Text == ")") depth--;
+					else if (depth == 0 && (token.IsWord("WITH") || token.IsWord("AS") || token.IsWord("FOR")))
+						break;
+					end++;
+				}
+				if (end == index)
+					return index;
+				parens = parens && SkipParens(sig, index, end) == end;
+			}
+			int from = parens ? start + 1 : start;
+			int to = parens ? end - 1 : end;
+			if (parens)
+				body.AppendChild(TokenElement(doc, sig[start]));
+			XmlElement list = Element(doc, "PARAM_SPEC_LIST", sig, from, to);
+			int i = from;
+			while (i < to)
+			{
+				int itemEnd = i;
+				int depth = 0;
+				while (itemEnd < to && !(depth == 0 && sig[itemEnd].Text == ","))
+				{
+					if (sig[itemEnd].Text == "(") depth++;
+					else if (sig[itemEnd].Text == ")") depth--;
+					itemEnd++;
+				}
+				if (itemEnd > i && sig[i].Kind == LexTokenKind.Variable)
+				{
+					XmlElement spec = Element(doc, "PARAM_SPEC", sig, i, itemEnd);
+					spec.AppendChild(TokenElement(doc, sig[i], "QNAME"));
+					AppendTypeAndDefault(doc, spec, sig, i + 1, itemEnd, true);
+					list.AppendChild(spec);
+				}
+				i = itemEnd + 1;
+			}
+			body.AppendChild(list);
+			if (parens)
+				body.AppendChild(TokenElement(doc, sig[end - 1]));
+			return end;
+		}
+
+		/// <summary>[AS] type[(size[, scale])] [= default]: TYPE and DEFAULT elements. A negative number default of a parameter is EXPR cat="unary_minus" around the LITERAL.</summary>
+		private static void AppendTypeAndDefault(XmlDocument doc, XmlElement parent, List<LexToken> sig, int k, int end, bool parameter)
+		{
+			if (k < end && sig[k].IsWord("AS"))
+				k++;
+			int typeStart = k;
+			XmlElement type = doc.CreateElement("TYPE");
+			k = AppendName(doc, type, sig, k);
+			if (k < end && sig[k].Text == "(")
+			{
+				int close = SkipParens(sig, k, end);
+				List<string> args = new List<string>();
+				for (int a = k + 1; a < close - 1; a++)
+					if (sig[a].Text != ",")
+						args.Add(sig[a].Text);
+				if (args.Count > 0)
+					type.AppendChild(Value(doc, "SIZE", args[0]));
+				if (args.Count > 1)
+					type.AppendChild(Value(doc, "SCALE", args[1]));
+				k = close;
+			}
+			if (k > typeStart)
+			{
+				XmlElement typeWithPosition = Element(doc, "TYPE", sig, typeStart, k);
+				while (type.FirstChild != null)
+					typeWithPosition.AppendChild(type.FirstChild);
+				parent.AppendChild(typeWithPosition);
+			}
+			while (k < end && sig[k].Text != "=")
+				k++;
+			if (k + 1 >= end)
+				return;
+			int valueEnd = end;
+			if (parameter)
+				while (valueEnd - 1 > k + 1 && (sig[valueEnd - 1].IsWord("OUT") || sig[valueEnd - 1].IsWord("OUTPUT") || sig[valueEnd - 1].IsWord("READONLY")))
+					valueEnd--;
+			XmlElement def = Element(doc, "DEFAULT", sig, k + 1, valueEnd);
+			if (parameter && valueEnd - (k + 1) == 2 && sig[k + 1].Text == "-" && sig[k + 2].Kind == LexTokenKind.Number)
+			{
+				XmlElement expr = Element(doc, "EXPR", sig, k + 1, valueEnd);
+				expr.SetAttribute("cat", "unary_minus");
+				XmlElement literal = Element(doc, "LITERAL", sig, k + 2, valueEnd);
+				literal.SetAttribute("value", sig[k + 2].Text);
+				expr.AppendChild(literal);
+				def.AppendChild(expr);
+			}
+			else
+			{
+				XmlElement literal = Element(doc, "LITERAL", sig, k + 1, valueEnd);
+				literal.SetAttribute("value", SourceText(sig, k + 1, valueEnd));
+				def.AppendChild(literal);
+			}
+			parent.AppendChild(def);
+		}
+
 		/// <summary>DECLARE @a type [= default], ...: one VAR_DECL per variable with its name, TYPE (name, size, scale) and DEFAULT.</summary>
 		private static void BuildDeclare(XmlDocument doc, XmlElement declare, List<LexToken> sig)
 		{
@@ -313,40 +433,7 @@ namespace Quest.QP5
 					XmlElement varDecl = Element(doc, "VAR_DECL", sig, start, end);
 					XmlElement name = TokenElement(doc, sig[start], "QNAME");
 					varDecl.AppendChild(name);
-					int k = start + 1;
-					if (k < end && sig[k].IsWord("AS"))
-						k++;
-					int typeStart = k;
-					XmlElement type = doc.CreateElement("TYPE");
-					k = AppendName(doc, type, sig, k);
-					if (k < end && sig[k].Text == "(")
-					{
-						int close = SkipParens(sig, k, end);
-						List<string> args = new List<string>();
-						for (int a = k + 1; a < close - 1; a++)
-							if (sig[a].Text != ",")
-								args.Add(sig[a].Text);
-						if (args.Count > 0)
-							type.AppendChild(Value(doc, "SIZE", args[0]));
-						if (args.Count > 1)
-							type.AppendChild(Value(doc, "SCALE", args[1]));
-						k = close;
-					}
-					if (k > typeStart)
-					{
-						XmlElement typeWithPosition = Element(doc, "TYPE", sig, typeStart, k);
-						while (type.FirstChild != null)
-							typeWithPosition.AppendChild(type.FirstChild);
-						varDecl.AppendChild(typeWithPosition);
-					}
-					if (k < end && sig[k].Text == "=" && k + 1 < end)
-					{
-						XmlElement def = Element(doc, "DEFAULT", sig, k + 1, end);
-						XmlElement literal = Element(doc, "LITERAL", sig, k + 1, end);
-						literal.SetAttribute("value", SourceText(sig, k + 1, end));
-						def.AppendChild(literal);
-						varDecl.AppendChild(def);
-					}
+					AppendTypeAndDefault(doc, varDecl, sig, start + 1, end, false);
 					declare.AppendChild(varDecl);
 				}
 				i = end + 1;

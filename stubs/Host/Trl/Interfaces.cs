@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using Quest.FastData;
 using Quest.Toad.Db;
@@ -208,8 +209,6 @@ namespace Quest.Toad.Trl
 
 	public interface ITrlRelation { }
 
-	public interface ITrlPropertyChart { }
-
 	public interface ITrlBased { }
 
 	public interface ITrlAccess { }
@@ -292,5 +291,154 @@ namespace Quest.Toad.Trl
 			lock (contexts) contexts.Clear();
 			ContextChanged?.Invoke(this, new TrlContextChangedArgs(null, null, null));
 		}
+	}
+}
+
+namespace Quest.Toad.Trl
+{
+	/// <summary>Arguments of an asynchronous source preparation: an id and the object that started it.</summary>
+	public class TrlAsynchronousEventArgs : EventArgs
+	{
+		public TrlAsynchronousEventArgs() : this(Guid.NewGuid()) { }
+		public TrlAsynchronousEventArgs(Guid id) { Id = id; }
+
+		public Guid Id { get; private set; }
+		public object OriginalSource { get; set; }
+	}
+
+	/// <summary>A Trl with the table it loaded.</summary>
+	public class TrlDataHolder<TTrl> where TTrl : ITrl
+	{
+		public TrlDataHolder(TTrl trl) { Trl = trl; }
+		public TTrl Trl { get; private set; }
+		public Quest.FastData.FastTable Table { get; set; }
+	}
+
+	public class TrlDataEventArgs<TTrl> : EventArgs where TTrl : ITrl
+	{
+		public TrlDataEventArgs(TrlDataHolder<TTrl> data) { Data = data; }
+		public TrlDataHolder<TTrl> Data { get; private set; }
+	}
+
+	/// <summary>
+	/// Waits for a query-backed Trl's table and hands it to a handler with the host object and a
+	/// tag: at once when the table is already filled, otherwise when the Trl reports an update.
+	/// The handler runs once; on a control host it runs on the control's thread.
+	/// </summary>
+	public class TrlUpdateAndDataHolder<THost, TTrl, TData, TTag> where TTrl : BaseSqlTrl where TData : Quest.FastData.FastTable
+	{
+		public delegate void TrlUpdated(THost host, TData data, TTrl trl, TTag tag);
+
+		public TrlUpdateAndDataHolder(TTrl trl) { Trl = trl; }
+
+		public THost Host { get; set; }
+		public TTrl Trl { get; private set; }
+		public TTag Tag { get; set; }
+		public TrlUpdated TrlUpdatedHandler { get; set; }
+
+		/// <summary>Whether the handler stays attached after the first update.</summary>
+		protected virtual bool Infinite { get { return false; } }
+
+		/// <summary>Gives the table when already filled (and runs the handler); otherwise starts the load and returns false.</summary>
+		public bool InitFastTableFilled(out Quest.FastData.FastTable fastTable)
+		{
+			Trl.Updated += OnUpdated;
+			if (Trl.TryGetFastTableFilled(out fastTable))
+			{
+				if (!Infinite) Trl.Updated -= OnUpdated;
+				Handle(fastTable);
+				return true;
+			}
+			fastTable = Trl.FastTable;
+			if (Trl.TryGetFastTableFilled(out fastTable))
+			{
+				if (!Infinite) Trl.Updated -= OnUpdated;
+				Handle(fastTable);
+				return true;
+			}
+			fastTable = null;
+			return false;
+		}
+
+		/// <summary>Stops waiting: the handler won't run any more.</summary>
+		public void Clear()
+		{
+			Trl.Updated -= OnUpdated;
+			TrlUpdatedHandler = null;
+		}
+
+		private void OnUpdated(object sender, EventArgs e)
+		{
+			Quest.FastData.FastTable table;
+			if (!Trl.TryGetFastTableFilled(out table)) return;
+			if (!Infinite) Trl.Updated -= OnUpdated;
+			Handle(table);
+		}
+
+		private void Handle(Quest.FastData.FastTable table)
+		{
+			TrlUpdated handler = TrlUpdatedHandler;
+			if (handler == null) return;
+			System.Windows.Forms.Control control = Host as System.Windows.Forms.Control;
+			if (control != null && control.IsHandleCreated && control.InvokeRequired)
+				control.BeginInvoke(handler, Host, (TData)table, Trl, Tag);
+			else
+				handler(Host, (TData)table, Trl, Tag);
+		}
+	}
+
+	/// <summary>A holder whose handler runs on every update of the Trl.</summary>
+	public class TrlUpdateAndDataInfiniteHolder<THost, TTrl, TData, TTag> : TrlUpdateAndDataHolder<THost, TTrl, TData, TTag> where TTrl : BaseSqlTrl where TData : Quest.FastData.FastTable
+	{
+		public TrlUpdateAndDataInfiniteHolder(TTrl trl) : base(trl) { }
+		protected override bool Infinite { get { return true; } }
+	}
+}
+
+namespace Quest.Toad.Trl
+{
+	/// <summary>Enumerates the values of a keyed collection.</summary>
+	public class ItemValueListEnumerator<T> : IEnumerator<T>
+	{
+		private readonly IEnumerator<T> inner;
+
+		public ItemValueListEnumerator(IEnumerable<KeyValuePair<Guid, T>> items) { inner = items.Select(kv => kv.Value).ToList().GetEnumerator(); }
+
+		public T Current { get { return inner.Current; } }
+		object System.Collections.IEnumerator.Current { get { return inner.Current; } }
+		public bool MoveNext() { return inner.MoveNext(); }
+		public void Reset() { inner.Reset(); }
+		public void Dispose() { inner.Dispose(); }
+	}
+
+	/// <summary>A batch of SQL from the editor, run or debugged as one object.</summary>
+	public class BatchSQLTrl : BaseTrl, ITrlCode
+	{
+		public BatchSQLTrl(string database, Quest.Toad.Db.IConnection connection, int batchId, string text, object tag)
+			: base(BatchLocation(connection, database, batchId), connection)
+		{
+			BatchId = batchId;
+			Block = text;
+			Tag = tag;
+		}
+
+		private static string BatchLocation(Quest.Toad.Db.IConnection connection, string database, int batchId)
+		{
+			TrlParser p = new TrlParser(connection == null ? string.Empty : connection.TypeTrlPath);
+			p.Type = "BLOCKCODE";
+			p.Schema = database;
+			p.DatabaseObject = batchId.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			return p.Trl;
+		}
+
+		public int BatchId { get; private set; }
+		/// <summary>The SQL text of the batch.</summary>
+		public string Block { get; private set; }
+		/// <summary>What the debugger keeps about the batch.</summary>
+		public string ProviderData { get; set; }
+
+		public string Language { get { return "SQL"; } }
+		public string TextFromServer { get { return Block; } }
+		public bool CanDebugInformation() { return true; }
 	}
 }

@@ -13,7 +13,7 @@ using Quest.Toad.Filter;
 namespace Quest.Toad.Trl
 {
 	/// <summary>A Trl whose data is made once and kept until the cache is invalidated.</summary>
-	public class CachedTrl : BaseTrl
+	public class CachedTrl : BaseTrl, ITrlData
 	{
 		private object data;
 		private bool hasData;
@@ -26,6 +26,22 @@ namespace Quest.Toad.Trl
 
 		/// <summary>Wraps raw data into what Data returns.</summary>
 		protected virtual object EncapsulateData(object data) { return data; }
+
+		/// <summary>Keeps data made elsewhere as this Trl's data, as if GenerateData had made it.</summary>
+		protected void CacheData(object data)
+		{
+			lock (dataLock)
+			{
+				this.data = EncapsulateData(data);
+				hasData = true;
+				Quest.Toad.Cache.LiveCache cache = this.data as Quest.Toad.Cache.LiveCache;
+				if (cache != null)
+				{
+					Quest.Toad.Cache.LiveCache.Register(cache);
+					cache.Updated += (s, e) => OnUpdated();
+				}
+			}
+		}
 
 		public override object Data
 		{
@@ -120,12 +136,20 @@ namespace Quest.Toad.Trl
 		public event EventHandler QueryDone;
 
 		/// <summary>The result table, filled on first use.</summary>
+		/// <summary>
+		/// The result table, filled on first use. With BackgroundProcessing the query starts on a
+		/// worker thread and an empty table is given until it is done; Updated fires then.
+		/// </summary>
 		public FastTable FastTable
 		{
 			get
 			{
-				if (fastTable == null && !processing) ExecuteQuery();
-				return fastTable;
+				if (fastTable == null && !processing)
+				{
+					if (BackgroundProcessing) Execute();
+					else ExecuteQuery();
+				}
+				return fastTable ?? new FastTable(Name);
 			}
 			protected set { fastTable = value; }
 		}
@@ -412,6 +436,8 @@ namespace Quest.Toad.Trl
 	{
 		public DependencyTrl(string trl, IConnection conn) : base(trl, conn) { }
 		public DependencyTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { }
+		public DependencyTrl(ITrlParser parser) : base(parser) { }
+		public DependencyTrl(string trl) : base(trl) { }
 
 		protected virtual TrlCollection GenerateDependUses() { return new TrlCollection(); }
 		protected virtual TrlCollection GenerateDependUsedBy() { return new TrlCollection(); }

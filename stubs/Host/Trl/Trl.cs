@@ -40,6 +40,9 @@ namespace Quest.Toad.Trl
 		public void AddRange(TrlCollection trls) { base.AddRange(trls); }
 
 		public ITrl Find(string location) { return this.FirstOrDefault(t => t.Location == location); }
+
+		/// <summary>The index of the Trl at the location, or -1.</summary>
+		public int IndexOf(string location) { return FindIndex(t => t.Location == location); }
 	}
 
 	/// <summary>

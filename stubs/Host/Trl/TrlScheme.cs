@@ -66,12 +66,12 @@ namespace Quest.Toad.Trl
 		}
 
 		/// <summary>The registered connection whose locations start the way this one does.</summary>
-		public static IConnection ResolveConnection(string trl, bool throwIfMissing)
+		public static Connection ResolveConnection(string trl, bool throwIfMissing)
 		{
 			string baseTrl = new TrlParser(trl).BaseTrl;
 			lock (connections)
 			{
-				IConnection c = connections.FirstOrDefault(x => x.TypeTrlPath == baseTrl);
+				Connection c = connections.OfType<Connection>().FirstOrDefault(x => x.TypeTrlPath == baseTrl);
 				if (c == null && throwIfMissing) throw new InvalidOperationException("No connection for " + trl);
 				return c;
 			}

@@ -94,6 +94,8 @@ namespace Quest.Toad.Util
 		/// <summary>The connection of the active window.</summary>
 		public static IConnection CurrentConnection { get; set; }
 		public static ConnectionCollection Connections { get; } = new ConnectionCollection();
+		/// <summary>The tree of saved connections.</summary>
+		public static Quest.Toad.ConnectionManager.ConnectionHierarchy ConnHierarchy { get { return Quest.Toad.ConnectionManager.ConnectionHierarchy.Instance; } }
 
 		public static string ApplicationDirectory
 		{

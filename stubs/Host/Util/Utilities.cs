@@ -68,6 +68,20 @@ namespace Quest.Toad.Util
 		public static uint GetCRC32(string text) { return GetCRC32(Encoding.Unicode.GetBytes(text ?? string.Empty)); }
 	}
 
+	/// <summary>The settings of an earlier installation being carried over.</summary>
+	public class MigrationCandidate
+	{
+		public MigrationCandidate(string settingsDirectory) { SettingsDirectory = settingsDirectory; }
+		/// <summary>The settings directory of the earlier installation.</summary>
+		public string SettingsDirectory { get; private set; }
+	}
+
+	/// <summary>A module's step in carrying settings over from an earlier installation.</summary>
+	public abstract class MigrationFacility
+	{
+		public abstract void PerformMigration(MigrationCandidate source);
+	}
+
 	/// <summary>Something that must run before a Trl's data is read; the host calls PrerequisiteCall.</summary>
 	public interface IPrerequisite<TParameters, TResult>
 	{
@@ -79,8 +93,10 @@ namespace Quest.Toad.Util.Events
 {
 	public class StateChangeEventArgs<T> : EventArgs
 	{
+		public StateChangeEventArgs(T item) { Item = item; }
 		public StateChangeEventArgs(T item, string propertyName) { Item = item; PropertyName = propertyName; }
 		public T Item { get; private set; }
-		public string PropertyName { get; private set; }
+		/// <summary>The property that changed.</summary>
+		public string PropertyName { get; set; }
 	}
 }

@@ -6,7 +6,6 @@ using Quest.Toad.Util;
 
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Editors.CollectionEditor;
-using Quest.Toad.SqlServer.Doe.Common.Editors.TypeItemEditor;
 
 namespace Quest.Toad.SqlServer.Doe.Common.CheckConstraints
 {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 
 using Quest.Toad.SqlServer.Doe.Common.Editors;
-using Quest.Toad.Common.Files;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

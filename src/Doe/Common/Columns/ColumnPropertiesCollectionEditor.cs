@@ -2,7 +2,6 @@ using Quest.Toad.SqlServer.Doe.Common.Editors.CollectionEditor;
 using System.ComponentModel;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;
-using Quest.Toad.Base;
 using System.Windows.Forms;
 
 namespace Quest.Toad.SqlServer.Doe.Common.Columns

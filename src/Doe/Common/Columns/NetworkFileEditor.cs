@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Quest.Toad.ConnectionUI;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.OpenDialogs;
 using System.Windows.Forms;

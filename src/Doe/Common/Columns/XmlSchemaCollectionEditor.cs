@@ -8,8 +8,6 @@ using Quest.Toad.SqlServer.Trl.XMLSchemaCollections;
 using Quest.Toad.Trl;
 using System.Collections;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
-using Quest.Toad.SqlServer.Doe.Common.Controls.ProxyControls;
-using Quest.Toad.Ctrl.Grids;
 
 namespace Quest.Toad.SqlServer.Doe.Common.Columns
 {

@@ -13,7 +13,6 @@ using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Db;
 using DevExpress.XtraGrid.Columns;
 using Quest.Toad.SqlServer.Doe.Common.OpenDialogs;
-using Quest.Toad.SqlServer.Doe.Common.Selection;
 
 namespace Quest.Toad.SqlServer.Doe.Common.Editors
 {

@@ -5,13 +5,9 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 
 using Quest.Toad.SqlServer.Doe.BackupDatabase;
-using Quest.Toad.SqlServer.Db;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
-using Quest.Toad.SqlServer.Doe.View;
 using Quest.Toad.SqlServer.Doe.Common.Parameters;
-using Quest.Toad.SqlServer.Utils;
-using Quest.Toad.Drawing;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Common;
 

@@ -3,8 +3,6 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors {
     using Quest.Toad.Notification;
     using Quest.Toad.SqlServer.Common.Attributes;
     using Quest.Toad.SqlServer.Doe.Common.Enums;
-    using Quest.Toad.SqlServer.Doe.DbAdmin.IndexDefragmentation.Behavior;
-    using Quest.Toad.SqlServer.Doe.DbAdmin.Statistics.Behavior;
     using System;
     using System.ComponentModel;
     using System.Data;

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using System.ComponentModel;
 
-using Quest.Toad.Gui.Common;
 using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.RestoreDatabase;
 

@@ -3,10 +3,7 @@ using System.Timers;
 
 using Quest.Toad;
 using Quest.Toad.Controls;
-using Quest.Toad.Core;
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.Utility;
-using Quest.Toad.PL;
 
 using Torritix.Common.Attributes;
 

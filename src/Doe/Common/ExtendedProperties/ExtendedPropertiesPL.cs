@@ -13,7 +13,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Notification;
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.PruDb.SqlServer;
 
 namespace Quest.Toad.SqlServer.Doe.Common.ExtendedProperties
 {

@@ -5,7 +5,6 @@ using System.Text;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Common.Attributes;
-using Quest.Toad.SqlServer.Common.ToadSql;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Utils;
 

@@ -1,4 +1,3 @@
-using Quest.Toad.CommonPlugin.Controls.Editors;
 using Quest.Toad.Db;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Common.Attributes;

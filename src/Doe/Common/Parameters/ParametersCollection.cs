@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
-using Quest.Toad.SqlServer.Doe.Common.Interfaces;
 using Quest.Toad.SqlServer.Doe.Common.ScriptMachine;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
@@ -20,7 +19,6 @@ using Quest.Toad.SqlServer.Trl.ExtendedProperties;
 using Quest.Toad.Db;
 
 using Quest.Toad.SqlServer.Common;
-using Quest.Toad.SqlServer.Doe.Udt;
 
 namespace Quest.Toad.SqlServer.Doe.Common.Parameters
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Quest.Toad.Utils;
 using Quest.Toad.SqlServer.Doe.Utils;
 
 namespace Quest.Toad.SqlServer.Doe.Common.UIElements

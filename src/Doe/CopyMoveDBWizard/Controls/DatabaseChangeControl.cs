@@ -20,7 +20,6 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Controls
 
 	using Quest.Toad.Gui.Confirmations;
 	using Quest.Toad.Notification;
-	using Quest.Toad.SqlServer.Base.UI.RemoteFileSystem;
 	using Quest.Toad.SqlServer.Common.Base.XtraEditors;
 	using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Forms;
 	using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects;

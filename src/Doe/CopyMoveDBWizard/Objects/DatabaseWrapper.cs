@@ -6,10 +6,6 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects
     using System.Text;
     using System.Windows.Forms;
     using DevExpress.XtraEditors;
-    using Quest.Toad.SqlServer.Doe.Client;
-    using Quest.Toad.SqlServer.Doe.ContractServices;
-    using Quest.Toad.SqlServer.Doe.ContractServices.DataContracts;
-    using Quest.Toad.SqlServer.Doe.ContractServices.DataContracts.Results;
 
     /// <summary>
     /// Wraps one Database for the copy/move wizard, holding its chosen action, mapped name, error

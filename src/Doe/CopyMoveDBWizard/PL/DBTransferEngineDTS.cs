@@ -6,9 +6,7 @@ using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard;
 using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects;
 using Quest.Toad.SqlServer.Doe.Job;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.Printer.Reports;
 using System.Threading;
-using Quest.Toad.SqlServer.Doe.Printer;
 
 namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL
 {

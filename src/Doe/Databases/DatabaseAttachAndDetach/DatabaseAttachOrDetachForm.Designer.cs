@@ -13,19 +13,14 @@ namespace Quest.Toad.SqlServer.Doe.Databases.DatabaseAttachAndDetach
     using Quest.Toad.Controls;
     using Quest.Toad.Db;
     using Quest.Toad.Doe;
-    using Quest.Toad.Doe.Meta;
-    using Quest.Toad.Doe.Requests;
     using Quest.Toad.Doe.Base;
     using Quest.Toad.Gui.Confirmations;
     using Quest.Toad.Notification;
-    using Quest.Toad.Plugins;
-    using Quest.Toad.SqlServer.Env.Utils;
     using Quest.Toad.SqlServer.Doe.Base;
     using Quest.Toad.SqlServer.Doe.Common;
     using Quest.Toad.SqlServer.Doe.Common.Enums;
     using Quest.Toad.SqlServer.Doe.Utils;
     using Quest.Toad.Trl;
-    using Quest.Toad.Trl.Databases;
     using Quest.Toad.Util;
 
     /// <summary>

@@ -6,13 +6,8 @@ using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Instances;
-using Quest.Toad.SqlServer.Forms;
-using Quest.Toad.SqlServer.Shared;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Databases;
-using Quest.Toad.SqlServer.UI;
-using Quest.Toad.UI;
 
 namespace Quest.Toad.SqlServer.Doe.Databases.DatabaseAttachAndDetach
 {

@@ -3,7 +3,6 @@ using System.Text;
 using System.ComponentModel;
 using System.Collections.Generic;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.Databases.DatabaseAttach;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.Logins;
 using Quest.Toad.Db;

@@ -20,7 +20,6 @@ using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.OpenDialogs;
-using Quest.Toad.SqlServer.Doe.Databases.Base;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;

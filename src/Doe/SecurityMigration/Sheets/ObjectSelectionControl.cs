@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Quest.Toad.SqlServer.Doe.Base;
 
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Localization;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;

@@ -9,19 +9,15 @@ namespace Quest.Toad.SqlServer.Doe.Tables.Columns
     using Quest.Toad.Notification;
     using Quest.Toad.SqlServer.Common;
     using Quest.Toad.SqlServer.Common.Base.XtraEditors;
-    using Quest.Toad.SqlServer.Common.Classes;
-    using Quest.Toad.SqlServer.Common.Properties;
     using Quest.Toad.SqlServer.Doe.Base;
     using Quest.Toad.SqlServer.Doe.Common;
     using Quest.Toad.SqlServer.Doe.Common.DataTypes;
     using Quest.Toad.SqlServer.Doe.Common.Enums;
     using Quest.Toad.SqlServer.Doe.Tables.Constraints;
     using Quest.Toad.SqlServer.Trl.Databases;
-    using Quest.Toad.SqlServer.Trl.Parser.Definitions;
     using Quest.Toad.Trl;
     using Quest.Toad.Util;
 
-    using ToadCore.DbInformationModel;
 
     public sealed partial class ColumnsControl : BaseControl
     {

@@ -1,12 +1,8 @@
 using System.Data;
-using Quest.Toad.Cmn;
 using Quest.Toad.Norlera;
 using Quest.Toad.Db;
 using Quest.Toad.Util;
 using Quest.Toad.Settings;
-using Quest.Toad.Connections;
-using Quest.Toad.Controls.GridAdv;
-using Quest.Toad.Shell;
 using Quest.FastData;
 using Quest.Toad.SqlServer.Doe.Tables.Columns;
 using Quest.Toad.SqlServer.Trl.Tables;

@@ -10,7 +10,6 @@ using Quest.Toad.Notification;
 using Quest.Toad.Util;
 using Quest.FastData;
 using Quest.Toad.Db;
-using Quest.Toad.SqlServer.Dll.GridControl;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 
 namespace Quest.Toad.SqlServer.Doe.Tables.Constraints

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
-using Quest.Toad.SqlServer.Doe.Common.Interfaces;
 using Quest.Toad.SqlServer.Doe.Storage;
 
 namespace Quest.Toad.SqlServer.Doe.Utils.Interfaces

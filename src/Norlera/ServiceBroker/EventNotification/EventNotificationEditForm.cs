@@ -5,6 +5,7 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard;
 using Quest.Toad.SqlServer.Trl.ServiceBroker;
 using Quest.Toad.Trl;
+using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.EventNotification
 {

@@ -8,6 +8,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues
 	using Quest.Toad.Notification;
 	using Quest.Toad.SqlServer.Common;
 	using Quest.Toad.SqlServer.Doe.Base;
+	using Quest.Toad.SqlServer.Doe.Common.Enums;
 	using Quest.Toad.SqlServer.Trl.ServiceBroker;
 	using Quest.Toad.Trl;
 	using Quest.Toad.Util;

@@ -3,12 +3,9 @@ using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using System.Windows.Forms;
 using System.Data.SqlClient;
-using Quest.Toad.SqlServer.Trl.FunctionsAndProcedures;
 using Quest.Toad.SqlServer.LiveCache;
-using Quest.Toad.SqlServer.BrowserTree;
 using Quest.Toad.Norlera;
 using Quest.Toad.SqlServer.Doe;
-using Quest.Toad.SqlServer.Doe.Procedures;
 using Quest.Toad.Cache;
 using Quest.Toad.Util;
 

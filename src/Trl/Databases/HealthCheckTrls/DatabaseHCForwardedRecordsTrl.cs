@@ -3,7 +3,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using System.Windows.Forms;
 using System.Data.SqlClient;
-using Quest.Toad.Connection;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Filter;

@@ -6,7 +6,6 @@ using Quest.FastData;
 using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.ViewEditor;
 
 namespace Quest.Toad.SqlServer.Trl.Databases.HealthCheckTrls
 {

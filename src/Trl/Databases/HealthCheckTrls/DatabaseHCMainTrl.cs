@@ -4,7 +4,6 @@ using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.Trl;
 using System;
-using Quest.Toad.ComplexContent;
 
 namespace Quest.Toad.SqlServer.Trl.Databases.HealthCheckTrls
 {

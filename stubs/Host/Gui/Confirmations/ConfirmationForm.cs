@@ -33,6 +33,7 @@ namespace Quest.Toad.Gui.Confirmations
 	{
 		None = 0,
 		Ok,
+		Error,
 		YesNo,
 		OnGenericError,
 		ExecTime2HasElapse,
@@ -45,6 +46,112 @@ namespace Quest.Toad.Gui.Confirmations
 		DatabaseFileShrinked,
 		Copy_Confirmation,
 		CopySuccess,
+	}
+
+	/// <summary>A button of a confirmation: its text, the result it returns, and whether it is the default.</summary>
+	public class ConfirmationButton
+	{
+		public ConfirmationButton(string text, DialogResult result)
+			: this(text, result, false)
+		{
+		}
+
+		public ConfirmationButton(string text, DialogResult result, bool isDefault)
+		{
+			Text = text;
+			Result = result;
+			IsDefault = isDefault;
+		}
+
+		public string Text { get; private set; }
+		public DialogResult Result { get; private set; }
+		public bool IsDefault { get; private set; }
+	}
+
+	/// <summary>A part of a confirmation given to ConfirmationForm.Show: its buttons, details, caption or icon.</summary>
+	public abstract class ConfPart
+	{
+	}
+
+	/// <summary>The buttons of a confirmation.</summary>
+	public class ConfButtons : ConfPart
+	{
+		private readonly List<ConfirmationButton> _buttons = new List<ConfirmationButton>();
+
+		public ConfButtons(params ConfirmationButton[] buttons)
+		{
+			if (buttons != null) _buttons.AddRange(buttons);
+		}
+
+		/// <summary>Buttons with these texts; the first returns firstResult, the next ones the following results.</summary>
+		public ConfButtons(int firstResult, params string[] texts)
+		{
+			for (int i = 0; texts != null && i < texts.Length; i++)
+			{
+				_buttons.Add(new ConfirmationButton(texts[i], (DialogResult)(firstResult + i), i == 0));
+			}
+		}
+
+		public ConfButtons(string[] texts, bool[] isDefault, DialogResult[] results)
+		{
+			for (int i = 0; texts != null && i < texts.Length; i++)
+			{
+				_buttons.Add(new ConfirmationButton(texts[i], results != null && i < results.Length ? results[i] : DialogResult.None, isDefault != null && i < isDefault.Length && isDefault[i]));
+			}
+		}
+
+		public IList<ConfirmationButton> Buttons
+		{
+			get { return _buttons; }
+		}
+	}
+
+	/// <summary>The details text of a confirmation.</summary>
+	public class ConfExtra : ConfPart
+	{
+		public ConfExtra(string text)
+		{
+			Text = text;
+		}
+
+		public string Text { get; private set; }
+	}
+
+	/// <summary>The caption of a confirmation.</summary>
+	public class ConfCaption : ConfPart
+	{
+		public ConfCaption(string text)
+		{
+			Text = text;
+		}
+
+		public string Text { get; private set; }
+	}
+
+	/// <summary>The icon of a confirmation.</summary>
+	public class ConfIcon : ConfPart
+	{
+		public ConfIcon(MessageBoxIcon icon)
+		{
+			Icon = icon;
+		}
+
+		public MessageBoxIcon Icon { get; private set; }
+
+		internal Icon SystemIcon
+		{
+			get
+			{
+				switch (Icon)
+				{
+					case MessageBoxIcon.Error: return SystemIcons.Error;
+					case MessageBoxIcon.Warning: return SystemIcons.Warning;
+					case MessageBoxIcon.Question: return SystemIcons.Question;
+					case MessageBoxIcon.Information: return SystemIcons.Information;
+					default: return null;
+				}
+			}
+		}
 	}
 
 	/// <summary>A message box with the host's button sets. A named confirmation the user suppressed returns its remembered answer.</summary>
@@ -114,6 +221,61 @@ namespace Quest.Toad.Gui.Confirmations
 			AddButton(buttons, ConfirmationButtons.YesToAll, "Yes to All", DialogResult.Retry);
 			AddButton(buttons, ConfirmationButtons.Yes, "Yes", DialogResult.Yes);
 			AddButton(buttons, ConfirmationButtons.OK, "OK", DialogResult.OK);
+		}
+
+		private void SetupCustom(ConfButtons buttons, Icon icon, string caption, string message, string details)
+		{
+			Setup(ConfirmationButtons.None, icon, caption, message, details, false);
+			_buttons.Controls.Clear();
+			AcceptButton = null;
+			CancelButton = null;
+			IList<ConfirmationButton> list = buttons == null ? new List<ConfirmationButton>() : buttons.Buttons;
+			for (int i = list.Count - 1; i >= 0; i--)
+			{
+				Button button = new Button();
+				button.AutoSize = true;
+				button.Text = list[i].Text;
+				button.DialogResult = list[i].Result;
+				_buttons.Controls.Add(button);
+				if (list[i].IsDefault) AcceptButton = button;
+				if (list[i].Result == DialogResult.Cancel) CancelButton = button;
+			}
+		}
+
+		/// <summary>Shows a confirmation with custom buttons.</summary>
+		public static DialogResult Show(ConfButtons buttons, Icon icon, string caption, string message, string details)
+		{
+			using (ConfirmationForm form = new ConfirmationForm())
+			{
+				form.SetupCustom(buttons, icon, caption, message, details);
+				return form.ShowDialog();
+			}
+		}
+
+		/// <summary>Shows a confirmation put together from parts (buttons, details, caption, icon).</summary>
+		public static DialogResult Show(string message, params ConfPart[] parts)
+		{
+			ConfButtons buttons = null;
+			string details = null;
+			string caption = Application.ProductName;
+			Icon icon = null;
+			foreach (ConfPart part in parts ?? new ConfPart[0])
+			{
+				if (part is ConfButtons) buttons = (ConfButtons)part;
+				else if (part is ConfExtra) details = ((ConfExtra)part).Text;
+				else if (part is ConfCaption) caption = ((ConfCaption)part).Text;
+				else if (part is ConfIcon) icon = ((ConfIcon)part).SystemIcon;
+			}
+			if (buttons == null)
+			{
+				buttons = new ConfButtons(new ConfirmationButton("OK", DialogResult.OK, true));
+			}
+			return Show(buttons, icon, caption, message, details);
+		}
+
+		public static DialogResult Show(Enum confirmation, Icon icon, string caption, string message)
+		{
+			return ShowCore(null, confirmation, ConfirmationButtons.OK, icon, caption, message, null, null);
 		}
 
 		private void AddButton(ConfirmationButtons buttons, ConfirmationButtons flag, string text, DialogResult result)

@@ -7,7 +7,6 @@ using Quest.Toad.Util;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.Db;
 using DevExpress.Accessibility;
-using DevExpress.Data.Browsing;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.XtraGrid.Views.Grid: the table view of a grid, its options, appearances, events and hit info.
+// Stand-in for DevExpress.XtraGrid.Views.Grid: the table view of a grid, its options, appearances and events.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -13,24 +13,22 @@ namespace DevExpress.XtraGrid.Views.Grid
 	public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
 	public enum GridMultiSelectMode { RowSelect, CellSelect, CheckBoxRowSelect }
 	public enum NewItemRowPosition { None, Top, Bottom }
+	[Flags] public enum GridRowCellState { Default = 0, Dirty = 1, Focused = 2, Selected = 4, Pressed = 8, GridFocused = 16, FocusedCell = 32, FocusedAndGridFocused = 18, Even = 64, Odd = 128 }
 	public enum GroupFooterShowMode { Hidden, VisibleIfExpanded, VisibleAlways }
 
 	/// <summary>View options of a table view.</summary>
 	public class GridOptionsView : ColumnViewOptionsView
 	{
-		bool showIndicator = true, showColumnHeaders = true, columnAutoWidth = true, showHorz = true, showVert = true;
+		bool showIndicator = true, showColumnHeaders = true, columnAutoWidth = true;
+		DefaultBoolean showHorz = DefaultBoolean.Default, showVert = DefaultBoolean.Default;
 		NewItemRowPosition newItemRowPosition;
 		public bool ShowGroupPanel { get; set; } = true;
 		public bool ShowIndicator { get { return showIndicator; } set { showIndicator = value; OnChanged(); } }
 		public bool ShowColumnHeaders { get { return showColumnHeaders; } set { showColumnHeaders = value; OnChanged(); } }
 		public bool ColumnAutoWidth { get { return columnAutoWidth; } set { columnAutoWidth = value; OnChanged(); } }
-		public bool ShowHorizontalLines { get { return showHorz; } set { showHorz = value; OnChanged(); } }
-		public bool ShowVerticalLines { get { return showVert; } set { showVert = value; OnChanged(); } }
-		public bool ShowHorzLines { get { return ShowHorizontalLines; } set { ShowHorizontalLines = value; } }
-		public bool ShowVertLines { get { return ShowVerticalLines; } set { ShowVerticalLines = value; } }
+		public DefaultBoolean ShowHorizontalLines { get { return showHorz; } set { showHorz = value; OnChanged(); } }
+		public DefaultBoolean ShowVerticalLines { get { return showVert; } set { showVert = value; OnChanged(); } }
 		public bool ShowFooter { get; set; }
-		public bool ShowAutoFilterRow { get; set; }
-		public bool ShowDetailButtons { get; set; } = true;
 		public bool EnableAppearanceEvenRow { get; set; }
 		public bool EnableAppearanceOddRow { get; set; }
 		public bool RowAutoHeight { get; set; }
@@ -65,7 +63,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 	{
 		public bool UseTabKey { get; set; } = true;
 		public bool AutoMoveRowFocus { get; set; } = true;
-		public bool EnterMoveNextColumn { get; set; }
 	}
 
 	public class GridOptionsDetail
@@ -94,8 +91,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public AppearanceObject SelectedRow { get; } = new AppearanceObject();
 		public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
 		public AppearanceObject Empty { get; } = new AppearanceObject();
-		public AppearanceObject GroupRow { get; } = new AppearanceObject();
-		public AppearanceObject FooterPanel { get; } = new AppearanceObject();
 	}
 
 	public class InitNewRowEventArgs : EventArgs
@@ -108,7 +103,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 	/// <summary>Lets the handler change the appearance of a whole row.</summary>
 	public class RowStyleEventArgs : EventArgs
 	{
-		public RowStyleEventArgs(int rowHandle, AppearanceObject appearance) { RowHandle = rowHandle; Appearance = appearance; }
+		public RowStyleEventArgs(int rowHandle, AppearanceObject appearance, GridRowCellState state) { RowHandle = rowHandle; Appearance = appearance; State = state; }
+		public GridRowCellState State { get; }
 		public int RowHandle { get; }
 		public AppearanceObject Appearance { get; }
 		public bool HighPriority { get; set; }
@@ -147,22 +143,28 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public new GridOptionsFilter OptionsFilter { get { return (GridOptionsFilter)base.OptionsFilter; } }
 		public GridViewAppearances Appearance { get; } = new GridViewAppearances();
 		public DrawFocusRectStyle FocusRectStyle { get; set; } = DrawFocusRectStyle.CellFocus;
-		public string GroupPanelText { get; set; } = "";
 		public int RowHeight { get; set; } = -1;
 		public int IndicatorWidth { get; set; } = -1;
-		public int ColumnPanelRowHeight { get; set; } = -1;
-		public event InitNewRowEventHandler InitNewRow;
 		public event RowStyleEventHandler RowStyle;
 		public event PopupMenuShowingEventHandler PopupMenuShowing;
-		public event RowCellCustomDrawEventHandler CustomDrawRowIndicator;
-		protected override void OnInitNewRow(int rowHandle) { InitNewRow?.Invoke(this, new InitNewRowEventArgs(rowHandle)); }
+		public event RowObjectCustomDrawEventHandler CustomDrawGroupRow;
+		public event RowAllowEventHandler GroupRowExpanding;
+		public event RowAllowEventHandler GroupRowCollapsing;
+		public ScrollStyleFlags ScrollStyle { get; set; } = ScrollStyleFlags.LiveVertScroll | ScrollStyleFlags.LiveHorzScroll;
+		/// <summary>Whether a group row is expanded; there are no group rows here, so none is.</summary>
+		public bool GetRowExpanded(int rowHandle) { return false; }
 		protected override AppearanceObject RowStyleAppearance(int rowHandle, GridColumn column)
 		{
 			var a = base.RowStyleAppearance(rowHandle, column);
 			if (RowStyle == null) return a;
 			var r = new AppearanceObject();
 			if (a != null) r.Assign(a);
-			RowStyle(this, new RowStyleEventArgs(rowHandle, r));
+			var state = GridRowCellState.Default;
+			if (rowHandle == FocusedRowHandle) state |= GridRowCellState.Focused;
+			if (IsRowSelected(rowHandle)) state |= GridRowCellState.Selected;
+			if (GridControl != null && GridControl.ContainsFocus) state |= GridRowCellState.GridFocused;
+			if (rowHandle % 2 == 0) state |= GridRowCellState.Even; else state |= GridRowCellState.Odd;
+			RowStyle(this, new RowStyleEventArgs(rowHandle, r, state));
 			return r;
 		}
 		protected override void ApplyViewOptions(DataGridView g)
@@ -174,9 +176,11 @@ namespace DevExpress.XtraGrid.Views.Grid
 			if (IndicatorWidth > 4) g.RowHeadersWidth = IndicatorWidth;
 			g.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
 			g.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
-			g.CellBorderStyle = OptionsView.ShowHorizontalLines && OptionsView.ShowVerticalLines ? DataGridViewCellBorderStyle.Single
-				: OptionsView.ShowHorizontalLines ? DataGridViewCellBorderStyle.SingleHorizontal
-				: OptionsView.ShowVerticalLines ? DataGridViewCellBorderStyle.SingleVertical : DataGridViewCellBorderStyle.None;
+			bool horz = OptionsView.ShowHorizontalLines != DefaultBoolean.False, vert = OptionsView.ShowVerticalLines != DefaultBoolean.False;
+			g.CellBorderStyle = horz && vert ? DataGridViewCellBorderStyle.Single
+				: horz ? DataGridViewCellBorderStyle.SingleHorizontal
+				: vert ? DataGridViewCellBorderStyle.SingleVertical : DataGridViewCellBorderStyle.None;
+			g.ScrollBars = VertScrollVisibility == ScrollVisibility.Never ? (HorzScrollVisibility == ScrollVisibility.Never ? ScrollBars.None : ScrollBars.Horizontal) : (HorzScrollVisibility == ScrollVisibility.Never ? ScrollBars.Vertical : ScrollBars.Both);
 			g.AllowUserToOrderColumns = OptionsCustomization.AllowColumnMoving;
 			g.AllowUserToResizeColumns = OptionsCustomization.AllowColumnResizing;
 			g.AllowUserToResizeRows = OptionsCustomization.AllowRowSizing;
@@ -226,34 +230,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		}
 		public GridHitInfo CalcHitInfo(int x, int y) { return CalcHitInfo(new Point(x, y)); }
 		public bool IsGroupRow(int rowHandle) { return false; }
-		public int GetDataRowHandleByGroupRowHandle(int groupRowHandle) { return groupRowHandle; }
 		public void ExpandAllGroups() { }
 		public void CollapseAllGroups() { }
-		public void ShowCustomization() { }
-		public void HideCustomization() { }
-	}
-}
-
-namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
-{
-	public enum GridHitTest { None, Column, ColumnEdge, ColumnFilterButton, ColumnPanel, RowCell, RowIndicator, RowGroupButton, Row, RowPreview, GroupPanel, GroupPanelColumn, Footer, EmptyRow, HScrollBar, VScrollBar, MasterTabPageHeader, FilterPanel }
-
-	/// <summary>What is at a point of a table view.</summary>
-	public class GridHitInfo
-	{
-		public GridView View { get; internal set; }
-		public Point HitPoint { get; internal set; }
-		public int RowHandle { get; internal set; } = GridControl.InvalidRowHandle;
-		public GridColumn Column { get; internal set; }
-		public GridHitTest HitTest { get; internal set; }
-		public bool IsValid { get { return HitTest != GridHitTest.None; } }
-		public bool InRow { get { return HitTest == GridHitTest.RowCell || HitTest == GridHitTest.RowIndicator || HitTest == GridHitTest.Row; } }
-		public bool InRowCell { get { return HitTest == GridHitTest.RowCell; } }
-		public bool InDataRow { get { return InRow && RowHandle >= 0; } }
-		public bool InGroupRow { get { return false; } }
-		public bool InColumn { get { return HitTest == GridHitTest.Column; } }
-		public bool InColumnPanel { get { return HitTest == GridHitTest.Column || HitTest == GridHitTest.ColumnPanel; } }
-		public bool InFooter { get { return HitTest == GridHitTest.Footer; } }
-		public bool InGroupPanel { get { return HitTest == GridHitTest.GroupPanel; } }
 	}
 }
