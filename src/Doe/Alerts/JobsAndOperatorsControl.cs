@@ -17,6 +17,7 @@ using Quest.Toad.SqlServer.Doe.Operators;
 using Quest.Toad.SqlServer.Doe.Job;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Base;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.Notification;
 
 namespace Quest.Toad.SqlServer.Doe.Alerts

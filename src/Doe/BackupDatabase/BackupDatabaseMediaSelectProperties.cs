@@ -10,7 +10,6 @@ using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 
-using Quest.Toad.SqlServer.Refresh;
 
 using Quest.Toad.SqlServer.Trl.RestoreDatabase;
 using Quest.Toad.SqlServer.Trl.BackupDevice;

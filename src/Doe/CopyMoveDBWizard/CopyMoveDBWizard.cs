@@ -22,7 +22,6 @@ using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Controls;
 using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects;
 using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Objects.SqlServerObjects;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Trl;
 using Quest.Toad.TreeList;

@@ -18,6 +18,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Layout;
 using Quest.Toad.Gui.Confirmations;
 using Quest.Toad.SqlServer.Doe.Base;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;

@@ -19,6 +19,7 @@ using NJFLib.Controls;
 using Quest.Toad.Db;
 using Quest.Toad.Grid;
 using Quest.Toad.SqlServer.Doe.Base;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Utils;
 

@@ -4,6 +4,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.DXErrorProvider;
 using Quest.Toad.Controls;
 using Quest.Toad.SqlServer.Doe.Base;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
 using Quest.Toad.SqlServer.Trl;

@@ -7,6 +7,6 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
     {
         IndexColumnsList IndexColumns { get; }
         EnumIndexType IndexType { get; }
-        Trl.ITrl Trl { get; }
+        Quest.Toad.Trl.ITrl Trl { get; }
     }
 }

@@ -23,7 +23,6 @@ using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 using Quest.Toad.SqlServer.Doe.Databases;
-using Quest.Toad.SqlServer.Doe.Properties;
 using Quest.Toad.SqlServer.Doe.ServerProperties;
 using Quest.Toad.SqlServer.Doe.Storage;
 using Quest.Toad.SqlServer.Doe.Tables;

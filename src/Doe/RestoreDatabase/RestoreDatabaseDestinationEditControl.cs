@@ -12,6 +12,7 @@ using Quest.Compare.General.Sys;
 using Quest.Toad.Db;
 using Quest.Toad.Gui.Confirmations;
 using Quest.Toad.SqlServer.Doe.Base;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.OpenDialogs;
 using Quest.Toad.SqlServer.Doe.Databases;

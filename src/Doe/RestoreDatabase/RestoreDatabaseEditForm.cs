@@ -121,8 +121,8 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 			this.settingsRestoreDatabase.Activate
 				(
 					restoreDatabaseProperties: _restoreDatabaseProperties,
-					source: this.Trl is DatabaseTrl ? EnumSourceTypeRestoreDB.DbTrl : EnumSourceTypeRestoreDB.PhantomTrl,
-					forceActivation: false
+					enumTypeOfSource: this.Trl is DatabaseTrl ? EnumSourceTypeRestoreDB.DbTrl : EnumSourceTypeRestoreDB.PhantomTrl,
+					bForceReloadData: false
 				);
 
 			var generateNames = new BarButtonItem();

@@ -19,6 +19,7 @@ using Quest.Toad.Db;
 using Quest.Toad.Grid;
 using Quest.Toad.Properties;
 using Quest.Toad.SqlServer.Doe.Base;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.OpenDialogs;

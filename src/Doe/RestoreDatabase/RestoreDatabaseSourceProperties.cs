@@ -67,6 +67,10 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
         /// </summary>
         public bool LiteSpeedBackup { get; set; }
         /// <summary>
+        /// The undo file of a RESTORE ... WITH STANDBY.
+        /// </summary>
+        public string UndoFile { get; set; }
+        /// <summary>
         /// The files or devices the backup set is read from.
         /// </summary>
         public List<RestoreDatabaseBackupMediaSourceProperties> MediaSourceProperties { get; set; }

@@ -4,13 +4,10 @@ using System.Data.SqlClient;
 using Quest.Toad.SqlServer.Doe;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
-using Quest.Toad.SqlServer.Doe.Common.Consts;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.DdlViewer;
 using Quest.Toad.Doe;
 using Quest.Toad.Trl;
-using STrl = Quest.Toad.SqlServer.Doe.Common.Trl;
 
 namespace Quest.Toad.SqlServer.Doe.Roles
 {

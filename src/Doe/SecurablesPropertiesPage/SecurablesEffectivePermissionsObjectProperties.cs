@@ -2,14 +2,10 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using Quest.Toad;
 using Quest.Toad.Doe.Components;
-using Quest.Toad.SqlServer.Common.Security;
 using Quest.Toad.SqlServer.Doe.Base;
 using DevExpress.XtraEditors;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.Util;
-using Quest.Toad.SqlServer.Trl.Security;
-using SSDropList = Quest.Toad.SqlServer.Norlera.SSDropList;
-using SSTrlPathBuilder = Quest.Toad.SqlServer.Trl.SSTrlPathBuilder;
 
 namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
 {

@@ -32,7 +32,6 @@ using System.Collections;
 using Quest.Toad.SqlServer.Trl.ServerProperties;
 using System.Data.SqlClient;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.SqlServer;
 using Quest.Toad.Db.Sql;
 using Quest.Toad.SqlServer.Common;
 using PermObjProps = Quest.Toad.SqlServer.Doe.Permissions.PermissionObjectProperties;

@@ -6,7 +6,7 @@ using System.ComponentModel.Design.Serialization;
 using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.Common.Controls.Ext;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 
 namespace Quest.Toad.SqlServer.Doe.ServerProperties
 {

@@ -12,6 +12,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
 
     using Quest.Toad.Grid;
     using Quest.Toad.SqlServer.Doe.Base;
+    using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
     using Quest.Toad.SqlServer.Doe.Common.Enums;
     using Quest.Toad.Util;
     using DevExpress.XtraGrid.Views.Grid;

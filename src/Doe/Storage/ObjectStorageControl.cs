@@ -16,6 +16,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using Quest.Toad.Grid;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;

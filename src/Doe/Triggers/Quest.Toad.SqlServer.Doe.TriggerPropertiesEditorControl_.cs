@@ -3,6 +3,7 @@ namespace Quest.Toad.SqlServer.Doe.Triggers
     using ActiproSoftware.SyntaxEditor;
     using DevExpress.XtraEditors;
     using Quest.Toad.SqlServer.Doe.Base;
+    using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
     using System;
     using System.ComponentModel;
     using System.Resources;

@@ -1,19 +1,9 @@
 using toad = Quest.Toad;
-using tbase = Quest.Toad.Base;
-using ucdoc = Quest.Toad.UCDoc;
 using ucomm = Quest.Toad.Common;
 using udov = Quest.Toad.Norlera;
 using uutil = Quest.Toad.Util;
-using ubase = Quest.Toad.Base;
-using ulog = Quest.Toad.UCDoc.Log;
 using uplug = Quest.Toad.Plugin;
-using usql = Quest.Toad.Sql;
-using usys = Quest.Toad.Sys;
 using uset = Quest.Toad.Settings;
-using uodt = Quest.Toad.OdbcTypes;
-using uplan = Quest.Toad.Planning;
-using uedit = Quest.Toad.Doe.Editors;
-using ulyt = Quest.Toad.doe.Layout;
 
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
@@ -27,12 +17,8 @@ using odg = Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Trl.DataTypes;
-using Quest.Toad.SqlServer.Doe.Trl;
 using Quest.Toad.SqlServer.Trl.Uddts;
-using toadsys = Quest.Toad.Sys;
 using Quest.Toad.SqlServer.Doe.Tables;
-using Quest.Toad.SqlServer.Doe.Declares;
 
 namespace Quest.Toad.SqlServer.Doe.UDT
 {

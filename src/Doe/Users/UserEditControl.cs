@@ -24,6 +24,7 @@ namespace Quest.Toad.SqlServer.Doe.Users
     using Quest.Toad.Help.Context.RemoteConnection;
     using Quest.Toad.SqlServer.Common.Attributes;
     using Quest.Toad.SqlServer.Doe.Base;
+    using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
     using Quest.Toad.SqlServer.Doe.Common;
     using Quest.Toad.SqlServer.Doe.Common.Controls;
     using Quest.Toad.SqlServer.Doe.Common.Enums;

@@ -1,4 +1,5 @@
 using Quest.Toad.SqlServer.Doe.Base;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.Util;
 using System.Collections.Generic;
 using System.Text;

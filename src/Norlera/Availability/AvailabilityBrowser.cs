@@ -368,7 +368,7 @@ namespace Quest.Toad.SqlServer.Norlera.Availability
             _nodeExpandingCacheCol.Remove(trlReadOnlyParser);
             // The false argument sets how the cache is invalidated; RefreshData passes true for
             // expanded nodes instead.
-            LiveCache.InvalidateCache(trlReadOnlyParser, false);
+            Quest.Toad.Cache.LiveCache.InvalidateCache(trlReadOnlyParser, false);
         }
 
         /// <summary>
@@ -521,7 +521,7 @@ namespace Quest.Toad.SqlServer.Norlera.Availability
             // set off a new update that goes back through OnTrlUpdated.
             foreach (var nodeExpandingBoundData in nodeExpandingBoundDatasToClose)
             {
-                LiveCache.InvalidateCache(nodeExpandingBoundData.Parser, true);
+                Quest.Toad.Cache.LiveCache.InvalidateCache(nodeExpandingBoundData.Parser, true);
             }
         }
 

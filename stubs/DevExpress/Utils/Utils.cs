@@ -134,16 +134,20 @@ namespace DevExpress.Utils
 			if (f != null) tip.Show(text, f, f.PointToClient(new Point(screenLocation.X + 12, screenLocation.Y + 12)), 5000);
 		}
 		public void HideHint() { var f = Form.ActiveForm; if (f != null) tip.Hide(f); }
-		/// <summary>Called by the controls that use this controller: asks the handler what to show at the mouse point.</summary>
-		public void Attach(Control control)
+		/// <summary>Called by a control that uses this controller: on mouse moves over the control (or its parts)
+		/// asks the GetActiveObjectInfo handlers what to show, in the owner's coordinates, and shows it.</summary>
+		public void Attach(Control owner) { Attach(owner, owner); }
+		public void Attach(Control control, Control owner)
 		{
 			if (control == null || !hooked.Add(control)) return;
-			control.MouseMove += (s, e) => ProcessMouse(control, e.Location);
+			control.MouseMove += (s, e) => ProcessMouse(control, owner, e.Location);
+			foreach (Control child in control.Controls) Attach(child, owner);
 		}
 		object lastObject;
-		void ProcessMouse(Control control, Point point)
+		void ProcessMouse(Control control, Control owner, Point point)
 		{
-			var args = new ToolTipControllerGetActiveObjectInfoEventArgs(control, null, null, point);
+			var p = owner == control ? point : owner.PointToClient(control.PointToScreen(point));
+			var args = new ToolTipControllerGetActiveObjectInfoEventArgs(owner, null, null, p);
 			GetActiveObjectInfo?.Invoke(this, args);
 			var obj = args.Info?.Object;
 			if (args.Info == null || string.IsNullOrEmpty(args.Info.Text)) { if (lastObject != null) tip.SetToolTip(control, null); lastObject = null; return; }

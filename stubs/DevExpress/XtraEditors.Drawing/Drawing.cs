@@ -10,7 +10,5 @@ namespace DevExpress.XtraEditors.Drawing
 {
 	/// <summary>Paints an editor from its view info.</summary>
 	public class BaseEditPainter { }
-	public class TextEditPainter : BaseEditPainter { }
-	public class ButtonEditPainter : TextEditPainter { }
-	public class ImageComboBoxEditPainter : ButtonEditPainter { }
+	public class ImageComboBoxEditPainter : BaseEditPainter { }
 }

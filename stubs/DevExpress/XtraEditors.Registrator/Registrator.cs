@@ -52,14 +52,14 @@ namespace DevExpress.XtraEditors.Registrator
 		static readonly EditorRegistrationInfo defaultInfo = new EditorRegistrationInfo();
 		EditorRegistrationInfo()
 		{
-			Add("TextEdit", typeof(TextEdit), typeof(RepositoryItemTextEdit), typeof(ViewInfo.TextEditViewInfo));
-			Add("MemoEdit", typeof(MemoEdit), typeof(RepositoryItemMemoEdit), typeof(ViewInfo.TextEditViewInfo));
-			Add("ButtonEdit", typeof(ButtonEdit), typeof(RepositoryItemButtonEdit), typeof(ViewInfo.ButtonEditViewInfo));
-			Add("HyperLinkEdit", typeof(HyperLinkEdit), typeof(RepositoryItemHyperLinkEdit), typeof(ViewInfo.ButtonEditViewInfo));
-			Add("PopupBaseEdit", typeof(PopupBaseEdit), typeof(RepositoryItemPopupBase), typeof(ViewInfo.PopupBaseEditViewInfo));
-			Add("ComboBoxEdit", typeof(ComboBoxEdit), typeof(RepositoryItemComboBox), typeof(ViewInfo.ComboBoxViewInfo));
+			Add("TextEdit", typeof(TextEdit), typeof(RepositoryItemTextEdit), typeof(ViewInfo.BaseEditViewInfo));
+			Add("MemoEdit", typeof(MemoEdit), typeof(RepositoryItemMemoEdit), typeof(ViewInfo.BaseEditViewInfo));
+			Add("ButtonEdit", typeof(ButtonEdit), typeof(RepositoryItemButtonEdit), typeof(ViewInfo.BaseEditViewInfo));
+			Add("HyperLinkEdit", typeof(HyperLinkEdit), typeof(RepositoryItemHyperLinkEdit), typeof(ViewInfo.BaseEditViewInfo));
+			Add("PopupBaseEdit", typeof(PopupBaseEdit), typeof(RepositoryItemPopupBase), typeof(ViewInfo.BaseEditViewInfo));
+			Add("ComboBoxEdit", typeof(ComboBoxEdit), typeof(RepositoryItemComboBox), typeof(ViewInfo.BaseEditViewInfo));
 			Add("ImageComboBoxEdit", typeof(ImageComboBoxEdit), typeof(RepositoryItemImageComboBox), typeof(ViewInfo.ImageComboBoxEditViewInfo));
-			Add("SpinEdit", typeof(SpinEdit), typeof(RepositoryItemSpinEdit), typeof(ViewInfo.ButtonEditViewInfo));
+			Add("SpinEdit", typeof(SpinEdit), typeof(RepositoryItemSpinEdit), typeof(ViewInfo.BaseEditViewInfo));
 			Add("CheckEdit", typeof(CheckEdit), typeof(RepositoryItemCheckEdit), typeof(ViewInfo.BaseEditViewInfo));
 			Add("RadioGroup", typeof(RadioGroup), typeof(RepositoryItemRadioGroup), typeof(ViewInfo.BaseEditViewInfo));
 			Add("PictureEdit", typeof(PictureEdit), typeof(RepositoryItemPictureEdit), typeof(ViewInfo.BaseEditViewInfo));

@@ -38,13 +38,8 @@ namespace DevExpress.XtraEditors.ViewInfo
 		public override void Reset() { base.Reset(); editValue = null; fDisplayText = ""; }
 	}
 
-	public class TextEditViewInfo : BaseEditViewInfo { public TextEditViewInfo(RepositoryItem item) : base(item) { } }
-	public class ButtonEditViewInfo : TextEditViewInfo { public ButtonEditViewInfo(RepositoryItem item) : base(item) { } }
-	public class PopupBaseEditViewInfo : ButtonEditViewInfo { public PopupBaseEditViewInfo(RepositoryItem item) : base(item) { } }
-	public class ComboBoxViewInfo : PopupBaseEditViewInfo { public ComboBoxViewInfo(RepositoryItem item) : base(item) { } }
-
 	/// <summary>View info of an image combo box: the description and image of the item matching the value.</summary>
-	public class ImageComboBoxEditViewInfo : ComboBoxViewInfo
+	public class ImageComboBoxEditViewInfo : BaseEditViewInfo
 	{
 		public ImageComboBoxEditViewInfo(RepositoryItem item) : base(item) { }
 		public new RepositoryItemImageComboBox Item { get { return (RepositoryItemImageComboBox)base.Item; } }

@@ -247,14 +247,9 @@ namespace DevExpress.XtraEditors
 	/// <summary>A text editor with buttons; raises ButtonPressed and ButtonClick.</summary>
 	public class ButtonEdit : TextEdit
 	{
-		readonly FlowLayoutPanel rightButtons, leftButtons;
+		readonly System.Collections.Generic.List<Button> shownButtons = new System.Collections.Generic.List<Button>();
 		public ButtonEdit()
 		{
-			rightButtons = new FlowLayoutPanel { Dock = DockStyle.Right, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false, Margin = Padding.Empty, Padding = Padding.Empty };
-			leftButtons = new FlowLayoutPanel { Dock = DockStyle.Left, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false, Margin = Padding.Empty, Padding = Padding.Empty };
-			Controls.Add(rightButtons);
-			Controls.Add(leftButtons);
-			textBox.BringToFront();
 			RebuildButtons();
 		}
 		public override string EditorTypeName { get { return "ButtonEdit"; } }
@@ -269,35 +264,63 @@ namespace DevExpress.XtraEditors
 		}
 		/// <summary>The buttons this editor shows (Properties.Buttons unless a derived editor has its own).</summary>
 		protected virtual System.Collections.IEnumerable GetShownButtons() { return Properties.Buttons; }
+		/// <summary>Shows one WinForms button per visible editor button, docked at the editor's right (or left) edge.</summary>
 		protected void RebuildButtons()
 		{
-			if (rightButtons == null) return;
-			rightButtons.Controls.Clear();
-			leftButtons.Controls.Clear();
+			SuspendLayout();
+			foreach (var old in shownButtons) { Controls.Remove(old); old.Dispose(); }
+			shownButtons.Clear();
 			foreach (EditorButton b in GetShownButtons())
 			{
 				if (!b.Visible) continue;
 				var eb = b;
 				var btn = new Button
 				{
-					Text = eb.Image == null ? eb.DisplayText : eb.Caption,
+					Text = "",
 					Image = eb.Image,
 					Enabled = eb.Enabled && Enabled,
 					FlatStyle = FlatStyle.Flat,
 					Margin = Padding.Empty,
 					Padding = Padding.Empty,
 					TabStop = false,
+					Dock = eb.IsLeft ? DockStyle.Left : DockStyle.Right,
 					Width = eb.Width > 0 ? Math.Max(eb.Width, 16) : (eb.Caption.Length > 0 ? TextRenderer.MeasureText(eb.Caption, Font).Width + 10 : 20),
-					Height = Math.Max(16, textBox.PreferredHeight),
 				};
-				btn.FlatAppearance.BorderSize = 0;
+				btn.FlatAppearance.BorderSize = 1;
+				btn.Paint += (s, e) => PaintButtonGlyph(e.Graphics, btn, eb);
 				if (!string.IsNullOrEmpty(eb.ToolTip)) toolTips.SetToolTip(btn, eb.ToolTip);
 				btn.MouseDown += (s, e) => { if (e.Button == MouseButtons.Left) OnButtonPressed(eb); };
 				btn.Click += (s, e) => OnClickButton(eb);
-				(eb.IsLeft ? leftButtons : rightButtons).Controls.Add(btn);
+				Controls.Add(btn);
+				shownButtons.Add(btn);
 			}
+			textBox.BringToFront();
+			ResumeLayout();
 		}
 		static readonly ToolTip toolTips = new ToolTip();
+		/// <summary>Draws a button's caption, or a triangle for the arrow kinds, or "..." otherwise.</summary>
+		static void PaintButtonGlyph(Graphics g, Button btn, EditorButton eb)
+		{
+			if (eb.Image != null) return;
+			var r = btn.ClientRectangle;
+			var color = btn.Enabled ? SystemColors.ControlText : SystemColors.GrayText;
+			int cx = r.Width / 2, cy = r.Height / 2;
+			Point[] tri = null;
+			if (eb.Caption.Length == 0)
+				switch (eb.Kind)
+				{
+					case ButtonPredefines.Combo: case ButtonPredefines.DropDown: case ButtonPredefines.Down: case ButtonPredefines.SpinDown:
+						tri = new[] { new Point(cx - 4, cy - 2), new Point(cx + 4, cy - 2), new Point(cx, cy + 2) }; break;
+					case ButtonPredefines.Up: case ButtonPredefines.SpinUp:
+						tri = new[] { new Point(cx - 4, cy + 2), new Point(cx + 4, cy + 2), new Point(cx, cy - 2) }; break;
+					case ButtonPredefines.Left: case ButtonPredefines.SpinLeft:
+						tri = new[] { new Point(cx + 2, cy - 4), new Point(cx + 2, cy + 4), new Point(cx - 2, cy) }; break;
+					case ButtonPredefines.Right: case ButtonPredefines.SpinRight:
+						tri = new[] { new Point(cx - 2, cy - 4), new Point(cx - 2, cy + 4), new Point(cx + 2, cy) }; break;
+				}
+			if (tri != null) { using (var b = new SolidBrush(color)) g.FillPolygon(b, tri); return; }
+			TextRenderer.DrawText(g, eb.DisplayText, btn.Font, r, color, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding | TextFormatFlags.SingleLine);
+		}
 		/// <summary>Raises ButtonPressed for a button.</summary>
 		protected virtual void OnButtonPressed(EditorButton button)
 		{

@@ -124,17 +124,6 @@ namespace DevExpress.XtraGrid.Views.Base
 	}
 	public delegate void CustomColumnDataEventHandler(object sender, CustomColumnDataEventArgs e);
 
-	/// <summary>Validation of a row before it is posted.</summary>
-	public class ValidateRowEventArgs : EventArgs
-	{
-		public ValidateRowEventArgs(int rowHandle, object row) { RowHandle = rowHandle; Row = row; }
-		public int RowHandle { get; }
-		public object Row { get; }
-		public bool Valid { get; set; } = true;
-		public string ErrorText { get; set; } = "";
-	}
-	public delegate void ValidateRowEventHandler(object sender, ValidateRowEventArgs e);
-
 	/// <summary>A column filter held in a view's ActiveFilter.</summary>
 	public class ViewColumnFilterInfo
 	{

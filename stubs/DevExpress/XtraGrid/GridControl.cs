@@ -95,7 +95,7 @@ namespace DevExpress.XtraGrid
 			navigatorStrip.Items.Add(item);
 		}
 		public UserLookAndFeel LookAndFeel { get { return lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this)); } }
-		public ToolTipController ToolTipController { get { return toolTipController; } set { toolTipController = value; value?.Attach(grid); } }
+		public ToolTipController ToolTipController { get { return toolTipController; } set { toolTipController = value; value?.Attach(grid, this); } }
 		/// <summary>The view shown.</summary>
 		public BaseView MainView
 		{

@@ -146,7 +146,7 @@ namespace DevExpress.XtraTreeList
 		public TreeListAppearanceCollection Appearance { get; } = new TreeListAppearanceCollection();
 		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
 		public UserLookAndFeel LookAndFeel { get { return lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this)); } }
-		public ToolTipController ToolTipController { get { return toolTipController; } set { toolTipController = value; value?.Attach(view); } }
+		public ToolTipController ToolTipController { get { return toolTipController; } set { toolTipController = value; value?.Attach(view, this); } }
 		public Utils.Menu.IDXMenuManager MenuManager { get; set; }
 		public LineStyle TreeLineStyle { get; set; } = LineStyle.Percent50;
 		public XtraEditors.Controls.BorderStyles BorderStyle { get; set; }

@@ -60,20 +60,6 @@ namespace DevExpress.XtraVerticalGrid.Rows
 		/// <summary>The field settings the row shows, one per cell of a record.</summary>
 		internal abstract IEnumerable<RowProperties> AllProperties { get; }
 	}
-	public class EditorRow : BaseRow
-	{
-		public EditorRow() { Properties = new RowProperties { Row = this }; }
-		public EditorRow(string fieldName) : this() { Properties.FieldName = fieldName; }
-		public RowProperties Properties { get; }
-		internal override IEnumerable<RowProperties> AllProperties { get { yield return Properties; } }
-	}
-	public class CategoryRow : BaseRow
-	{
-		public CategoryRow() { Properties = new RowProperties { Row = this }; }
-		public CategoryRow(string caption) : this() { Properties.Caption = caption; }
-		public RowProperties Properties { get; }
-		internal override IEnumerable<RowProperties> AllProperties { get { yield break; } }
-	}
 	public class MultiEditorRow : BaseRow
 	{
 		public MultiEditorRow() { PropertiesCollection = new MultiEditorRowPropertiesCollection(this); }

@@ -129,6 +129,8 @@ namespace Quest.Toad.Cache
 
 		public static void InvalidateCache(ITrl trl) { if (trl != null) InvalidateCache(trl.Location, true); }
 
+		public static void InvalidateCache(ITrlParser parser, bool update) { if (parser != null) InvalidateCache(parser.Trl, update); }
+
 		/// <summary>Drops the cache of the location and the caches that listen to it.</summary>
 		public static void InvalidateCache(string location, bool update)
 		{

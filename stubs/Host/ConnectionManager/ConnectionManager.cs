@@ -320,6 +320,13 @@ namespace Quest.Toad.ConnectionManager
 	public class ConnectionControl : UserControl
 	{
 		private readonly TreeView _tree = new TreeView();
+		private readonly DevExpress.XtraTreeList.TreeList _connectionTree = new DevExpress.XtraTreeList.TreeList();
+
+		/// <summary>The tree of child connections plug-ins add nodes to.</summary>
+		public DevExpress.XtraTreeList.TreeList ConnectionTree
+		{
+			get { return _connectionTree; }
+		}
 
 		/// <summary>Raised when a node of the tree was changed.</summary>
 		public event EventHandler<ConnectHierarchyEventArgs> ConnectionModified;

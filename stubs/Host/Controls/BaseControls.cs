@@ -9,12 +9,12 @@ using DevExpress.XtraEditors;
 namespace Quest.Toad.Controls
 {
 	/// <summary>The host's base user control, with the host's help, image and tool-tip providers.</summary>
-	public class BaseUserControl : UserControl
+	public class BaseUserControl : XtraUserControl
 	{
 		protected IContainer components;
-		protected HelpTopicProvider helpTopicProvider;
-		protected GlobalImageListManager globalImageListManager;
-		protected ToadToolTipController toolTip;
+		public HelpTopicProvider helpTopicProvider;
+		public GlobalImageListManager globalImageListManager;
+		public ToadToolTipController toolTip;
 
 		public BaseUserControl()
 		{

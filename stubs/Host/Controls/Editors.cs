@@ -126,3 +126,16 @@ namespace Quest.Toad.Controls
 		}
 	}
 }
+
+namespace Quest.Toad.Controls
+{
+	/// <summary>Colours the host's controls use.</summary>
+	public static class GraphicsUtils
+	{
+		/// <summary>The background of a window-like area: the window colour when enabled, the control colour when not.</summary>
+		public static System.Drawing.Color GetWindowColor(bool enabled)
+		{
+			return enabled ? System.Drawing.SystemColors.Window : System.Drawing.SystemColors.Control;
+		}
+	}
+}

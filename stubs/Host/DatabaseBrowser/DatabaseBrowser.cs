@@ -186,6 +186,11 @@ namespace Quest.Toad.DatabaseBrowser
 			_columns.Add(new ColumnDefinition(name, caption, visible));
 		}
 
+		protected void AddNode(object[] values, int imageIndex, string description)
+		{
+			AddNode(values, imageIndex, description, null);
+		}
+
 		protected void AddNode(object[] values, int imageIndex, string description, ITrl trl)
 		{
 			_nodes.Add(new PaletteNode(values, imageIndex, description, trl));
@@ -314,18 +319,6 @@ namespace Quest.Toad.DatabaseBrowser
 		public ObjectPaletteControl ObjectPalette
 		{
 			get { return _palette; }
-		}
-	}
-
-	/// <summary>The object details tool window: shows controls added by plug-ins.</summary>
-	public class ObjectDetailsControl : UserControl
-	{
-		public void AddControl(Control control)
-		{
-			if (control == null) return;
-			Controls.Clear();
-			control.Dock = DockStyle.Fill;
-			Controls.Add(control);
 		}
 	}
 }

@@ -116,6 +116,9 @@ namespace Quest.Toad.Db
 
 		/// <summary>The connect string the options make.</summary>
 		public abstract string ConnectString(Quest.Toad.ConnectionManager.ConnectMediator options);
+
+		/// <summary>The scheme the platform's connections use; the provider gives it to the host.</summary>
+		public virtual TrlScheme Scheme { get; protected set; }
 	}
 
 	public interface IHasConnection
@@ -253,5 +256,35 @@ namespace Quest.Toad.Db
 	public interface IGeneratedValue
 	{
 		object ActualValue(IConnection connection, System.Data.IDbConnection dbConnection, Quest.FastData.IFastRow postedRow);
+	}
+}
+
+namespace Quest.Toad.Db
+{
+	/// <summary>The log of what the connections did (opened, changed database, ran...).</summary>
+	public static class ConnectionTrace
+	{
+		public class Entry
+		{
+			public DateTime Time { get; internal set; }
+			public object Connection { get; internal set; }
+			public System.Data.IDbConnection DbConnection { get; internal set; }
+			public string Text { get; internal set; }
+			public object Data { get; internal set; }
+		}
+
+		private static readonly System.Collections.Generic.List<Entry> entries = new System.Collections.Generic.List<Entry>();
+
+		public static event EventHandler EntryAdded;
+
+		public static void AddEntry(object connection, System.Data.IDbConnection dbConnection, string text, object data)
+		{
+			Entry e = new Entry { Time = DateTime.Now, Connection = connection, DbConnection = dbConnection, Text = text, Data = data };
+			lock (entries) entries.Add(e);
+			System.Diagnostics.Trace.WriteLine(text);
+			EntryAdded?.Invoke(e, EventArgs.Empty);
+		}
+
+		public static Entry[] Entries { get { lock (entries) return entries.ToArray(); } }
 	}
 }

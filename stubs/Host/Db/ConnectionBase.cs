@@ -65,7 +65,7 @@ namespace Quest.Toad.Db
 		public virtual string DefaultSchema { get { return null; } }
 		public virtual bool SpecifiedDefault { get { return false; } }
 		public virtual string ParameterMarker { get { return ":"; } }
-		public virtual string StatementTerminator { get { return ";"; } }
+		public virtual string StatementTerminator { get; set; } = ";";
 		public virtual string BatchTerminator { get; set; }
 		public virtual bool BatchSupported { get { return false; } }
 		public virtual bool BatchDebugSupported { get { return false; } }
@@ -77,7 +77,7 @@ namespace Quest.Toad.Db
 		public IList<string> StartupScripts { get { return startupScripts; } }
 
 		/// <summary>The scheme the provider hands the host; the plug-in's provider sets it.</summary>
-		public virtual TrlScheme Scheme { get { return scheme; } set { scheme = value; } }
+		public virtual TrlScheme Scheme { get { return scheme ?? (Provider != null ? Provider.Scheme : null); } set { scheme = value; } }
 
 		public virtual ITrl TypeTrl { get { return null; } }
 		public virtual ITrl SchemaTrl { get { return null; } }
@@ -133,6 +133,7 @@ namespace Quest.Toad.Db
 				transactions.Remove(connection);
 				syncObjects.Remove(connection);
 			}
+			lock (owners) owners.Remove(connection);
 			if (connection.State != ConnectionState.Closed) connection.Close();
 			connection.Dispose();
 		}
@@ -173,7 +174,7 @@ namespace Quest.Toad.Db
 		{
 			lock (sync)
 			{
-				if (main == null) main = CreateConnection();
+				if (main == null) main = NewConnection();
 			}
 			EnsureOpenConnection(main, false);
 			SetupForegroundConnection(main);
@@ -210,7 +211,7 @@ namespace Quest.Toad.Db
 		{
 			lock (sync)
 			{
-				if (main == null) main = CreateConnection();
+				if (main == null) main = NewConnection();
 			}
 			EnsureOpenConnection(main, true);
 			return main;
@@ -230,7 +231,7 @@ namespace Quest.Toad.Db
 				case ConnectionType.NonPlugin:
 				case ConnectionType.NewPrimary:
 				case ConnectionType.ConcurrentReaderSetup:
-					IDbConnection c = CreateConnection();
+					IDbConnection c = NewConnection();
 					EnsureOpenConnection(c, false);
 					return c;
 				default:
@@ -242,7 +243,7 @@ namespace Quest.Toad.Db
 		{
 			lock (sync)
 			{
-				if (main == null) main = CreateConnection();
+				if (main == null) main = NewConnection();
 			}
 			EnsureOpenConnection(main, false);
 			return main;
@@ -263,7 +264,7 @@ namespace Quest.Toad.Db
 		public void UnsuppressRestartOnConnectionLost(IDbConnection connection) { lock (sync) suppressedRestart.Remove(connection); }
 
 		/// <summary>The object to lock while a connection is used from several threads.</summary>
-		protected object SyncObject(IDbConnection connection)
+		public object SyncObject(IDbConnection connection)
 		{
 			lock (sync)
 			{
@@ -308,6 +309,44 @@ namespace Quest.Toad.Db
 		}
 
 		public bool AutoCommitEnabled(IDbConnection connection) { return AutoCommit; }
+
+		/// <summary>Whether the connection that made the IDbConnection commits on its own (true when unknown).</summary>
+		public static bool AutoCommitEnabled(IDbConnection connection, bool lookUpOwner = true)
+		{
+			Connection owner = OwnerOf(connection);
+			return owner == null || owner.AutoCommit;
+		}
+
+		/// <summary>Commits on the IDbConnection through the connection that made it.</summary>
+		public static void CommitConnection(IDbConnection connection, bool lookUpOwner = true)
+		{
+			Connection owner = OwnerOf(connection);
+			if (owner != null) owner.CommitConnection(connection);
+		}
+
+		private static readonly Dictionary<IDbConnection, WeakReference> owners = new Dictionary<IDbConnection, WeakReference>();
+
+		private void Own(IDbConnection connection)
+		{
+			lock (owners) owners[connection] = new WeakReference(this);
+		}
+
+		private static Connection OwnerOf(IDbConnection connection)
+		{
+			if (connection == null) return null;
+			lock (owners)
+			{
+				WeakReference w;
+				return owners.TryGetValue(connection, out w) ? w.Target as Connection : null;
+			}
+		}
+
+		private IDbConnection NewConnection()
+		{
+			IDbConnection c = CreateConnection();
+			Own(c);
+			return c;
+		}
 
 		public void CommitConnection(IDbConnection connection)
 		{
@@ -567,7 +606,15 @@ namespace Quest.Toad.Db
 			using (IDbCommand cmd = CreateCommand(connection, null))
 			{
 				PrepareCommand(cmd, sql, args);
-				return cmd.ExecuteNonQuery();
+				lock (running) running.Add(cmd);
+				try
+				{
+					return cmd.ExecuteNonQuery();
+				}
+				finally
+				{
+					lock (running) running.Remove(cmd);
+				}
 			}
 		}
 
@@ -723,13 +770,64 @@ namespace Quest.Toad.Db
 
 		protected virtual void ImportDataInternal(IDbConnection dbConnection, string tableName, FastTable fastTable, int[] columnMapping, ref long imported) { }
 
-		public long ImportData(string tableName, FastTable fastTable, int[] columnMapping)
+		/// <summary>Writes the table's rows into the server table through the platform's import; gives the count written.</summary>
+		public long Import(string tableName, FastTable fastTable, int[] columnMapping)
 		{
 			long imported = 0;
-			IDbConnection c = Db();
-			ImportDataInternal(c, tableName, fastTable, columnMapping, ref imported);
+			ImportDataInternal(Db(), tableName, fastTable, columnMapping, ref imported);
 			return imported;
 		}
+
+		/// <summary>
+		/// The SQL literal of a value: NULL, numbers and bits as they are, dates and texts to be
+		/// quoted, binary as 0x... False when the value's type has no literal form here.
+		/// </summary>
+		protected static bool ValueToSQLLiteral(object obj, out bool needsQuotes, out string value, bool unicode)
+		{
+			needsQuotes = false;
+			value = null;
+			if (obj == null || obj is DBNull || (obj is System.Data.SqlTypes.INullable && ((System.Data.SqlTypes.INullable)obj).IsNull)) return true;
+			CultureInfo inv = CultureInfo.InvariantCulture;
+			if (obj is System.Data.SqlTypes.SqlBoolean) obj = ((System.Data.SqlTypes.SqlBoolean)obj).Value;
+			if (obj is System.Data.SqlTypes.SqlDateTime) obj = ((System.Data.SqlTypes.SqlDateTime)obj).Value;
+			if (obj is System.Data.SqlTypes.SqlBinary) obj = ((System.Data.SqlTypes.SqlBinary)obj).Value;
+			if (obj is System.Data.SqlTypes.SqlString) obj = ((System.Data.SqlTypes.SqlString)obj).Value;
+			switch (obj)
+			{
+				case bool b: value = b ? "1" : "0"; return true;
+				case byte _: case short _: case int _: case long _: case decimal _: case double _: case float _:
+					value = Convert.ToString(obj, inv); return true;
+				case System.Data.SqlTypes.SqlInt16 _: case System.Data.SqlTypes.SqlInt32 _: case System.Data.SqlTypes.SqlInt64 _:
+				case System.Data.SqlTypes.SqlByte _: case System.Data.SqlTypes.SqlDecimal _: case System.Data.SqlTypes.SqlDouble _:
+				case System.Data.SqlTypes.SqlMoney _: case System.Data.SqlTypes.SqlSingle _:
+					value = obj.ToString(); return true;
+				case DateTime d: value = d.ToString("yyyy-MM-dd HH:mm:ss.fff", inv); needsQuotes = true; return true;
+				case Guid g: value = g.ToString(); needsQuotes = true; return true;
+				case byte[] bytes:
+					StringBuilder sb = new StringBuilder("0x", 2 + bytes.Length * 2);
+					foreach (byte x in bytes) sb.Append(x.ToString("X2", inv));
+					value = sb.ToString();
+					return true;
+				case string str: value = str; needsQuotes = true; return true;
+				default: return false;
+			}
+		}
+
+		private readonly HashSet<IDbCommand> running = new HashSet<IDbCommand>();
+
+		/// <summary>Cancels the commands running on the connection.</summary>
+		public void Cancel()
+		{
+			IDbCommand[] cmds;
+			lock (running) cmds = running.ToArray();
+			foreach (IDbCommand c in cmds)
+			{
+				try { c.Cancel(); } catch (Exception) { }
+			}
+		}
+
+		/// <summary>Whether object search can look for columns in objects of the type.</summary>
+		protected virtual bool SearchColumnQuerySupported(string trlType) { return true; }
 
 		#endregion
 
@@ -768,6 +866,31 @@ namespace Quest.Toad.Db
 		public Quest.Toad.VersionControl.IVersionControlExtension VersionControlExtension
 		{
 			get { return versionControl ?? (versionControl = CreateVersionControlExtension()); }
+		}
+
+		#endregion
+
+		#region services
+
+		private static readonly Dictionary<Type, object> globalServices = new Dictionary<Type, object>();
+		private readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
+
+		/// <summary>The service of the type kept for this connection (or for all, when global), or null.</summary>
+		public T GetService<T>(bool global) where T : class
+		{
+			Dictionary<Type, object> d = global ? globalServices : services;
+			lock (d)
+			{
+				object o;
+				return d.TryGetValue(typeof(T), out o) ? (T)o : null;
+			}
+		}
+
+		/// <summary>Keeps a service for this connection (or for all, when global).</summary>
+		public void AddService<T>(T service, bool global) where T : class
+		{
+			Dictionary<Type, object> d = global ? globalServices : services;
+			lock (d) d[typeof(T)] = service;
 		}
 
 		#endregion

@@ -29,26 +29,33 @@ namespace Quest.Toad.Db
 	{
 		public ScriptEngine(IConnection connection, IDbConnection dbConnection)
 		{
-			Connection = (Connection)connection;
+			Connection = connection;
 			DbConnection = dbConnection;
 			AutoCommit = AutoCommitEnum.None;
 		}
 
-		public Connection Connection { get; private set; }
+		public IConnection Connection { get; private set; }
 		public IDbConnection DbConnection { get; private set; }
 		public AutoCommitEnum AutoCommit { get; set; }
-		public bool Cancelled { get; private set; }
+		/// <summary>Raised when the engine's work is cancelled.</summary>
+		public event EventHandler Cancelled;
+		public bool IsCancelled { get; private set; }
 		public string DefaultSchema { get; set; }
 		/// <summary>Rows to read from each result; negative reads all.</summary>
 		public int ReadRows { get; set; } = -1;
 
-		public void Cancel() { Cancelled = true; }
+		public void Cancel()
+		{
+			IsCancelled = true;
+			((Connection)Connection).Cancel();
+			Cancelled?.Invoke(this, EventArgs.Empty);
+		}
 
 		public CommandResult ExecuteStatement(string sql, params object[] parameters)
 		{
 			if (!string.IsNullOrEmpty(DefaultSchema)) Connection.ChangeSchema(DbConnection, DefaultSchema);
-			CommandResult result = new CommandResult(Connection) { Sql = sql };
-			result.RowsAffected = Connection.Execute(DbConnection, sql, parameters);
+			CommandResult result = new CommandResult(Connection) { Sql = sql, Command = sql };
+			result.RowsAffected = ((Connection)Connection).Execute(DbConnection, sql, parameters);
 			if (AutoCommit == AutoCommitEnum.Always || AutoCommit == AutoCommitEnum.Commit || (AutoCommit == AutoCommitEnum.None && Connection.AutoCommitEnabled(DbConnection)))
 				Connection.CommitConnection(DbConnection);
 			return result;
@@ -58,7 +65,7 @@ namespace Quest.Toad.Db
 		public IList<CommandResult> ExecuteScript(string script)
 		{
 			List<CommandResult> results = new List<CommandResult>();
-			string terminator = Connection.BatchTerminator;
+			string terminator = ((Connection)Connection).BatchTerminator;
 			List<string> batches = new List<string>();
 			if (string.IsNullOrEmpty(terminator)) batches.Add(script);
 			else
@@ -73,7 +80,7 @@ namespace Quest.Toad.Db
 			}
 			foreach (string b in batches)
 			{
-				if (Cancelled) break;
+				if (IsCancelled) break;
 				if (b.Trim().Length == 0) continue;
 				results.Add(ExecuteStatement(b));
 			}

@@ -34,7 +34,8 @@ namespace Quest.Toad.Db
 			public string Database { get { return Platform; } }
 
 			public string Sql { get; set; }
-			public string OriginalSql { get; private set; }
+			/// <summary>The text as registered; callers may change it to rework Sql from.</summary>
+			public string OriginalSql { get; set; }
 			public string Platform { get; private set; }
 			public string VersionText { get; private set; }
 			public DatabaseVersion Version { get; private set; }

@@ -37,7 +37,8 @@ namespace Quest.Toad.Db
 		public Connection Connection { get; private set; }
 		public IDbDataAdapter DbDataAdapter { get; private set; }
 		public IDbCommand SelectCommand { get { return DbDataAdapter.SelectCommand; } }
-		public string OriginalSql { get; private set; }
+		/// <summary>The statement text before the host prepared it; null when the adapter runs user SQL as it is.</summary>
+		public string OriginalSql { get; set; }
 		/// <summary>Rows to read; negative reads all.</summary>
 		public int ReadRows { get; set; }
 		public bool SpoolResults { get; set; }

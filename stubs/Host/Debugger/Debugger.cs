@@ -136,10 +136,15 @@ namespace Quest.Toad.Debugger
 		}
 
 		public Watch(ContextType contextType, string name)
+			: this(contextType, -1, name)
+		{
+		}
+
+		public Watch(ContextType contextType, int contextLevel, string name)
 		{
 			_contextType = contextType;
 			_name = name;
-			ContextLevel = -1;
+			ContextLevel = contextLevel;
 		}
 
 		public string Name

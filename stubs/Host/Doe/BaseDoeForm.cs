@@ -92,7 +92,6 @@ namespace Quest.Toad.Doe
 		private bool _showGroupExecutionPage;
 		private bool _allowBackgroundExecute = true;
 		private bool _scriptCashing = true;
-		private bool _useDefaultIcon = true;
 		private int _pageIndex;
 		private int _redrawSuspended;
 		private bool _loaded;
@@ -431,14 +430,6 @@ namespace Quest.Toad.Doe
 			set { _scriptCashing = value; }
 		}
 
-		/// <summary>Whether the form keeps the default icon (false once an icon is set).</summary>
-		[DefaultValue(true)]
-		public bool UseDefaultIcon
-		{
-			get { return _useDefaultIcon; }
-			set { _useDefaultIcon = value; }
-		}
-
 		/// <summary>The caption of the OK button.</summary>
 		public string OKButtonText
 		{
@@ -701,6 +692,12 @@ namespace Quest.Toad.Doe
 		{
 			Type type = TrlType;
 			return trl != null && (type == null || type.IsInstanceOfType(trl));
+		}
+
+		/// <summary>Runs Initialize for an editor built directly (not through Create/Alter), before it is shown.</summary>
+		public void PreShowInitialize()
+		{
+			Initialize();
 		}
 
 		/// <summary>Called once the Trls, connection and mode are set, before the form is shown.</summary>

@@ -15,14 +15,17 @@ namespace Quest.Toad.Doe
 	public class DropListItem
 	{
 		protected ITrl trl;
-		private readonly object _options;
+		protected object options;
 
 		public DropListItem(ITrl trl)
 		{
 			this.trl = trl;
 			ITrlDropOption dropOption = trl as ITrlDropOption;
-			_options = dropOption == null ? null : dropOption.DropOptions;
+			options = dropOption == null ? null : dropOption.DropOptions;
 		}
+
+		/// <summary>The value shown for the item (its text by default).</summary>
+		public object Value { get; set; }
 
 		public ITrl Trl
 		{
@@ -32,7 +35,7 @@ namespace Quest.Toad.Doe
 		/// <summary>The object's drop options (shown in the dialog's property grid), or null.</summary>
 		public object Options
 		{
-			get { return _options; }
+			get { return options; }
 		}
 
 		/// <summary>The text shown in the list.</summary>
@@ -52,7 +55,7 @@ namespace Quest.Toad.Doe
 
 		public override string ToString()
 		{
-			return Description;
+			return Value != null ? Value.ToString() : Description;
 		}
 	}
 

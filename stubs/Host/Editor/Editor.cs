@@ -20,8 +20,6 @@ namespace Quest.Toad.Editor
 		/// <summary>Raised when text was loaded into the editor (LoadString or a file).</summary>
 		public event EventHandler FileLoaded;
 
-		/// <summary>Raised when the user asks to run the text (with the text).</summary>
-		public event EventHandler<SendSqlEventArgs> SendSql;
 
 		public EditorControl()
 		{
@@ -106,21 +104,12 @@ namespace Quest.Toad.Editor
 			LoadString(Encoding == null ? File.ReadAllText(path) : File.ReadAllText(path, Encoding));
 		}
 
-		/// <summary>Asks the owner to run the text.</summary>
-		public void RequestSendSql()
+		/// <summary>The text to run: the selection, or all the text when nothing is selected.</summary>
+		public string SendSql()
 		{
-			if (SendSql != null) SendSql(this, new SendSqlEventArgs(_editor.Text));
+			string selected = _editor.SelectedView.SelectedText;
+			return string.IsNullOrEmpty(selected) ? _editor.Text : selected;
 		}
-	}
-
-	public class SendSqlEventArgs : EventArgs
-	{
-		public SendSqlEventArgs(string sql)
-		{
-			Sql = sql;
-		}
-
-		public string Sql { get; private set; }
 	}
 
 	/// <summary>The host's SQL editor window.</summary>
@@ -271,5 +260,31 @@ namespace Quest.Toad.Editor
 				return s_patterns.TryGetValue(type + "/" + patternGroup, out list) ? list.ToArray() : new string[0];
 			}
 		}
+	}
+}
+
+namespace Quest.Toad.Editor
+{
+	/// <summary>The SQL editor's settings.</summary>
+	public class EditorSettings
+	{
+		private static readonly EditorSettings s_instance = new EditorSettings();
+
+		public EditorSettings()
+		{
+			ParameterPrefix = ":";
+			ParameterSuffix = string.Empty;
+			ParameterEscape = string.Empty;
+		}
+
+		public static EditorSettings Instance
+		{
+			get { return s_instance; }
+		}
+
+		/// <summary>The characters that start, end and escape a bind parameter in scripts.</summary>
+		public string ParameterPrefix { get; set; }
+		public string ParameterSuffix { get; set; }
+		public string ParameterEscape { get; set; }
 	}
 }

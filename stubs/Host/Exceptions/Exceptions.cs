@@ -72,7 +72,13 @@ namespace Quest.Toad.Exceptions
 	{
 		public InformationException(MessageBoxIcon icon, string message) : base(message) { MessageBoxIcon = icon; }
 		public InformationException(string message) : this(MessageBoxIcon.Information, message) { }
-		public InformationException(System.Drawing.Icon icon, string message) : this(icon, message, null) { }
+		public InformationException(System.Drawing.Icon icon, string message) : this(icon, message, (string)null) { }
+
+		public InformationException(System.Drawing.Icon icon, string message, Exception inner) : base(message, inner)
+		{
+			Icon = icon;
+			MessageBoxIcon = MessageBoxIcon.Information;
+		}
 
 		public InformationException(System.Drawing.Icon icon, string message, string helpTopic) : base(message)
 		{

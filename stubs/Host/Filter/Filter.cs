@@ -9,7 +9,11 @@ using System.Text;
 
 namespace Quest.Toad.Filter
 {
+	/// <summary>How a list filter's own name criteria applies.</summary>
 	public enum FilterCriteriaType { None, Equals, Contains, NotLike, SqlDef, OuterTable, FilterNotFiltered, EXCLUDED, And }
+
+	/// <summary>How a text condition compares.</summary>
+	public enum StringCriteriaType { Like, Equals, Equal, EqualTo, In, OneOf }
 
 	/// <summary>Turns a user's pattern (with * and ?) into a LIKE pattern.</summary>
 	public class PatternConverter
@@ -68,13 +72,13 @@ namespace Quest.Toad.Filter
 	}
 
 	/// <summary>
-	/// A condition on one text value: like, equal to or not like a pattern, or one of a list of
-	/// values. GetSql gives the condition without the column ("LIKE '%a%'").
+	/// A condition on one text value: like or equal to a pattern, or one of a list of values.
+	/// GetSql gives the condition without the column ("LIKE '%a%'").
 	/// </summary>
 	[Serializable]
 	public class StringFilterInfo : FilterInfo
 	{
-		public StringFilterInfo() { CriteriaType = FilterCriteriaType.None; }
+		public StringFilterInfo() { CriteriaType = StringCriteriaType.Like; }
 
 		public StringFilterInfo(StringFilterInfo copy) : base(copy)
 		{
@@ -86,9 +90,9 @@ namespace Quest.Toad.Filter
 		}
 
 		public string Criteria { get; set; }
-		public FilterCriteriaType CriteriaType { get; set; }
+		public StringCriteriaType CriteriaType { get; set; }
 		public bool CaseSensitive { get; set; }
-		/// <summary>When set, the value must be one of these.</summary>
+		/// <summary>The values for In / OneOf.</summary>
 		public string[] Values { get; set; }
 
 		[Browsable(false)]
@@ -96,32 +100,21 @@ namespace Quest.Toad.Filter
 
 		protected virtual string Literal(string value) { return "'" + value.Replace("'", "''") + "'"; }
 
+		private bool IsList { get { return CriteriaType == StringCriteriaType.In || CriteriaType == StringCriteriaType.OneOf || (Values != null && Values.Length > 0 && string.IsNullOrEmpty(Criteria)); } }
+
 		public override bool Unfiltered
 		{
-			get
-			{
-				if (CriteriaType == FilterCriteriaType.FilterNotFiltered) return true;
-				return string.IsNullOrEmpty(Criteria) && (Values == null || Values.Length == 0);
-			}
+			get { return IsList ? Values == null || Values.Length == 0 : string.IsNullOrEmpty(Criteria); }
 		}
 
 		/// <summary>The condition without its column, or empty.</summary>
 		public override string GetSql()
 		{
-			if (Values != null && Values.Length > 0)
-				return "IN (" + string.Join(", ", Values.Select(v => Literal(CaseSensitive ? v : v.ToLowerInvariant()))) + ")";
-			if (string.IsNullOrEmpty(Criteria)) return string.Empty;
+			if (Unfiltered) return string.Empty;
+			if (IsList) return "IN (" + string.Join(", ", Values.Select(v => Literal(CaseSensitive ? v : v.ToLowerInvariant()))) + ")";
 			string value = CaseSensitive ? Criteria : Criteria.ToLowerInvariant();
-			switch (CriteriaType)
-			{
-				case FilterCriteriaType.Equals:
-					return "= " + Literal(value);
-				case FilterCriteriaType.NotLike:
-				case FilterCriteriaType.EXCLUDED:
-					return "NOT LIKE " + Literal(PatternConversion.Convert(value));
-				default:
-					return "LIKE " + Literal(PatternConversion.Convert(value));
-			}
+			if (CriteriaType == StringCriteriaType.Like) return "LIKE " + Literal(PatternConversion.Convert(value));
+			return "= " + Literal(value);
 		}
 
 		/// <summary>The condition on a column: "(column LIKE '...')", or empty.</summary>
@@ -137,11 +130,9 @@ namespace Quest.Toad.Filter
 			if (Unfiltered) return true;
 			if (text == null) return false;
 			StringComparison cmp = CaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
-			if (Values != null && Values.Length > 0) return Values.Any(v => string.Equals(v, text, cmp));
-			if (CriteriaType == FilterCriteriaType.Equals) return string.Equals(Criteria, text, cmp);
-			string pattern = "^" + System.Text.RegularExpressions.Regex.Escape(PatternConversion.Convert(Criteria)).Replace("%", ".*").Replace("_", ".") + "$";
-			bool like = System.Text.RegularExpressions.Regex.IsMatch(text, pattern, CaseSensitive ? System.Text.RegularExpressions.RegexOptions.None : System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-			return CriteriaType == FilterCriteriaType.NotLike || CriteriaType == FilterCriteriaType.EXCLUDED ? !like : like;
+			if (IsList) return Values.Any(v => string.Equals(v, text, cmp));
+			if (CriteriaType != StringCriteriaType.Like) return string.Equals(Criteria, text, cmp);
+			return FilterPattern.Like(text, PatternConversion.Convert(Criteria), CaseSensitive);
 		}
 
 		public override bool IncludeTrl(Quest.Toad.Trl.ITrl trl) { return trl != null && Matches(trl.Name); }
@@ -158,6 +149,16 @@ namespace Quest.Toad.Filter
 		public override int GetHashCode() { return (Criteria ?? string.Empty).GetHashCode() ^ (int)CriteriaType; }
 	}
 
+	internal static class FilterPattern
+	{
+		/// <summary>Whether the text matches a LIKE pattern (% and _).</summary>
+		public static bool Like(string text, string pattern, bool caseSensitive)
+		{
+			string rx = "^" + System.Text.RegularExpressions.Regex.Escape(pattern ?? string.Empty).Replace("%", ".*").Replace("_", ".") + "$";
+			return System.Text.RegularExpressions.Regex.IsMatch(text ?? string.Empty, rx, caseSensitive ? System.Text.RegularExpressions.RegexOptions.None : System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+		}
+	}
+
 	/// <summary>A text condition whose literals are unicode (N'...').</summary>
 	[Serializable]
 	public class UnicodeStringFilterInfo : StringFilterInfo
@@ -168,14 +169,29 @@ namespace Quest.Toad.Filter
 		public override object Clone() { return new UnicodeStringFilterInfo(this); }
 	}
 
-	/// <summary>A filter on an object's name, which may also hide system objects.</summary>
+	/// <summary>A filter on an object's name (a pattern compared a given way), which may also hide system objects.</summary>
 	[Serializable]
-	public class SimpleFilterInfo : StringFilterInfo
+	public class SimpleFilterInfo : FilterInfo
 	{
 		private bool showSystemObjects = true;
 
-		public SimpleFilterInfo() { }
-		public SimpleFilterInfo(SimpleFilterInfo copy) : base(copy) { if (copy != null) showSystemObjects = copy.ShowSystemObjects; }
+		public SimpleFilterInfo() { CriteriaType = FilterCriteriaType.Contains; }
+
+		public SimpleFilterInfo(SimpleFilterInfo copy) : base(copy)
+		{
+			if (copy == null) return;
+			Criteria = copy.Criteria;
+			CriteriaType = copy.CriteriaType;
+			CaseSensitive = copy.CaseSensitive;
+			showSystemObjects = copy.ShowSystemObjects;
+		}
+
+		public string Criteria { get; set; }
+		public FilterCriteriaType CriteriaType { get; set; }
+		public bool CaseSensitive { get; set; }
+
+		[Browsable(false)]
+		public virtual PatternConverter PatternConversion { get { return PatternConverter.Instance; } }
 
 		/// <summary>
 		/// Whether system objects are listed. A filter class that declares its own ShowSystemObjects
@@ -206,17 +222,51 @@ namespace Quest.Toad.Filter
 			return null;
 		}
 
+		/// <summary>Whether the name criteria takes part (the other kinds only restrict system objects).</summary>
+		protected bool NameCriteriaApplies
+		{
+			get
+			{
+				return !string.IsNullOrEmpty(Criteria) && (CriteriaType == FilterCriteriaType.None || CriteriaType == FilterCriteriaType.Contains
+					|| CriteriaType == FilterCriteriaType.Equals || CriteriaType == FilterCriteriaType.NotLike || CriteriaType == FilterCriteriaType.And);
+			}
+		}
+
+		protected string NamePattern
+		{
+			get
+			{
+				string value = PatternConversion.Convert(CaseSensitive ? Criteria : Criteria.ToLowerInvariant());
+				return CriteriaType == FilterCriteriaType.Contains && !value.Contains("%") ? "%" + value + "%" : value;
+			}
+		}
+
+		public override bool Unfiltered { get { return !NameCriteriaApplies && ShowSystemObjects; } }
+
 		public override bool IncludeTrl(Quest.Toad.Trl.ITrl trl)
 		{
+			if (trl == null) return false;
 			if (!ShowSystemObjects)
 			{
 				Quest.Toad.Trl.BaseTrl b = trl as Quest.Toad.Trl.BaseTrl;
 				if (b != null && b.SystemObject) return false;
 			}
-			return base.IncludeTrl(trl);
+			if (!NameCriteriaApplies) return true;
+			if (CriteriaType == FilterCriteriaType.Equals)
+				return string.Equals(trl.Name, Criteria, CaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
+			bool like = FilterPattern.Like(trl.Name, NamePattern, CaseSensitive);
+			return CriteriaType == FilterCriteriaType.NotLike ? !like : like;
 		}
 
 		public override object Clone() { return new SimpleFilterInfo(this); }
+
+		public override bool Equals(object obj)
+		{
+			SimpleFilterInfo o = obj as SimpleFilterInfo;
+			return o != null && o.GetType() == GetType() && o.Criteria == Criteria && o.CriteriaType == CriteriaType && o.CaseSensitive == CaseSensitive && o.ShowSystemObjects == ShowSystemObjects;
+		}
+
+		public override int GetHashCode() { return (Criteria ?? string.Empty).GetHashCode() ^ (int)CriteriaType; }
 	}
 
 	/// <summary>
@@ -235,10 +285,12 @@ namespace Quest.Toad.Filter
 		protected virtual string CreateSql()
 		{
 			List<string> parts = new List<string>();
-			if (CriteriaType != FilterCriteriaType.FilterNotFiltered)
+			string column = GetColumnName();
+			if (NameCriteriaApplies && !string.IsNullOrEmpty(column))
 			{
-				string own = GetSql(GetColumnName());
-				if (!string.IsNullOrEmpty(own)) parts.Add(own);
+				string literal = "'" + (CriteriaType == FilterCriteriaType.Equals ? (CaseSensitive ? Criteria : Criteria.ToLowerInvariant()) : NamePattern).Replace("'", "''") + "'";
+				string op = CriteriaType == FilterCriteriaType.Equals ? "=" : CriteriaType == FilterCriteriaType.NotLike ? "NOT LIKE" : "LIKE";
+				parts.Add("(" + column + " " + op + " N" + literal + ")");
 			}
 			foreach (PropertyInfo p in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
 			{
@@ -255,6 +307,8 @@ namespace Quest.Toad.Filter
 		public override string GetSql() { return CreateSql(); }
 
 		public override bool Unfiltered { get { return string.IsNullOrEmpty(CreateSql()); } }
+
+		public override bool IncludeTrl(Quest.Toad.Trl.ITrl trl) { return base.IncludeTrl(trl); }
 	}
 
 	/// <summary>The filter of a data view: the columns shown and the user's SQL.</summary>

@@ -190,6 +190,39 @@ namespace Quest.Toad.GlobalizedProperties
 			_editorType = editorType;
 		}
 
+		/// <summary>A required property with the error shown when it has no value.</summary>
+		public RequiredAttribute(string errorTitle, string errorDescription)
+		{
+			ErrorTitle = errorTitle;
+			ErrorDescription = errorDescription;
+		}
+
 		public Type EditorType { get { return _editorType; } }
+
+		public string ErrorTitle { get; private set; }
+
+		public string ErrorDescription { get; private set; }
+	}
+}
+
+namespace Quest.Toad.GlobalizedProperties
+{
+	/// <summary>A display name given by a resource key (for grids that read DisplayNameAttribute).</summary>
+	[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
+	public class GlobalizedDisplayNameAttribute : System.ComponentModel.DisplayNameAttribute
+	{
+		private readonly string _key;
+
+		public GlobalizedDisplayNameAttribute(string key)
+			: base(key)
+		{
+			_key = key;
+		}
+
+		/// <summary>The resource key.</summary>
+		public string Key
+		{
+			get { return _key; }
+		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Quest.Toad.GlobalizedProperties
 	public class GlobalizedPropertyDescriptor : PropertyDescriptor
 	{
 		private readonly PropertyDescriptor _inner;
-		private readonly FilteredObject _owner;
+		private readonly GlobalizedObject _owner;
 		private string _displayName;
 		private string _category;
 		private string _description;
@@ -24,7 +24,7 @@ namespace Quest.Toad.GlobalizedProperties
 		{
 		}
 
-		public GlobalizedPropertyDescriptor(PropertyDescriptor inner, FilteredObject owner)
+		public GlobalizedPropertyDescriptor(PropertyDescriptor inner, GlobalizedObject owner)
 			: base(inner)
 		{
 			_inner = inner;
@@ -259,10 +259,26 @@ namespace Quest.Toad.GlobalizedProperties
 			if (handler != null) handler(sender, args ?? EventArgs.Empty);
 		}
 
-		/// <summary>Whether the grid lists this property.</summary>
-		internal virtual bool IsListed(PropertyDescriptor property)
+		/// <summary>Whether the property is shown; all are by default.</summary>
+		protected virtual bool PropertyFilter(PropertyDescriptor oProp)
 		{
 			return true;
+		}
+
+		/// <summary>Whether the property is shown read-only whatever its setter.</summary>
+		protected virtual bool ForceReadOnly(PropertyDescriptor oProp)
+		{
+			return false;
+		}
+
+		internal bool IsListed(PropertyDescriptor property)
+		{
+			return PropertyFilter(property);
+		}
+
+		internal bool IsForcedReadOnly(PropertyDescriptor property)
+		{
+			return ForceReadOnly(property);
 		}
 
 		public PropertyDescriptorCollection GetProperties()
@@ -277,7 +293,7 @@ namespace Quest.Toad.GlobalizedProperties
 			foreach (PropertyDescriptor property in all)
 			{
 				if (!IsListed(property)) continue;
-				list.Add(new GlobalizedPropertyDescriptor(property, this as FilteredObject));
+				list.Add(new GlobalizedPropertyDescriptor(property, this));
 			}
 			// Stable sort by PropertyOrder.
 			List<KeyValuePair<int, GlobalizedPropertyDescriptor>> indexed = new List<KeyValuePair<int, GlobalizedPropertyDescriptor>>();
@@ -341,26 +357,5 @@ namespace Quest.Toad.GlobalizedProperties
 	/// <summary>A globalized object that hides (PropertyFilter) or locks (ForceReadOnly) properties as its state requires.</summary>
 	public class FilteredObject : GlobalizedObject
 	{
-		/// <summary>Whether the property is shown; all are by default.</summary>
-		protected virtual bool PropertyFilter(PropertyDescriptor oProp)
-		{
-			return true;
-		}
-
-		/// <summary>Whether the property is shown read-only whatever its setter.</summary>
-		protected virtual bool ForceReadOnly(PropertyDescriptor oProp)
-		{
-			return false;
-		}
-
-		internal override bool IsListed(PropertyDescriptor property)
-		{
-			return PropertyFilter(property);
-		}
-
-		internal bool IsForcedReadOnly(PropertyDescriptor property)
-		{
-			return ForceReadOnly(property);
-		}
 	}
 }

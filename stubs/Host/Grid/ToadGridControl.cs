@@ -94,6 +94,11 @@ namespace Quest.Toad.Grid
 			return null;
 		}
 
+		public static ICollection GenerateImageItemsForEnum(Type enumType, bool withImages)
+		{
+			return GenerateImageItemsForEnum(enumType, withImages, false);
+		}
+
 		/// <summary>The combo box items of an enum's values: the globalized name as text, and the IconIndex image when images are asked for.</summary>
 		public static ICollection GenerateImageItemsForEnum(Type enumType, bool withImages, bool withNullItem)
 		{
@@ -164,21 +169,23 @@ namespace Quest.Toad.Grid
 		}
 	}
 
-	/// <summary>Saves and restores a grid's column layout (order, width, visibility) as a string.</summary>
-	public static class ToadGridCustomization
+	/// <summary>A grid's saved column layout (order, width), and the methods that save and restore it.</summary>
+	[Serializable]
+	public class ToadGridCustomization
 	{
-		public static void SaveCustomization(ToadGridControl grid, object layout)
+		/// <summary>The layout as "field:visibleIndex:width;..."</summary>
+		public string Layout { get; set; }
+
+		public static void SaveCustomization(ToadGridControl grid, ToadGridCustomization layout)
 		{
-			StringCollectionLayout target = layout as StringCollectionLayout;
-			if (grid == null || target == null) return;
-			target.Layout = SaveLayout(grid);
+			if (grid == null || layout == null) return;
+			layout.Layout = SaveLayout(grid);
 		}
 
-		public static void ReadCustomization(ToadGridControl grid, object layout)
+		public static void ReadCustomization(ToadGridControl grid, ToadGridCustomization layout)
 		{
-			StringCollectionLayout source = layout as StringCollectionLayout;
-			if (grid == null || source == null) return;
-			LoadLayout(grid, source.Layout);
+			if (grid == null || layout == null) return;
+			LoadLayout(grid, layout.Layout);
 		}
 
 		/// <summary>The layout as "field:visibleIndex:width;..."</summary>
@@ -208,14 +215,8 @@ namespace Quest.Toad.Grid
 		}
 	}
 
-	/// <summary>A saved grid layout.</summary>
-	public class StringCollectionLayout
-	{
-		public string Layout { get; set; }
-	}
-
 	/// <summary>The host's data grid: a grid view (and optional card view) over a table, with the host's grid options.</summary>
-	public class ToadGridControl : UserControl
+	public class ToadGridControl : DevExpress.XtraEditors.XtraUserControl
 	{
 		private readonly GridControl _grid;
 		private readonly GridView _gridView;
@@ -229,6 +230,47 @@ namespace Quest.Toad.Grid
 		private SettingOverride _allowFilter, _allowFooter, _allowGroup, _allowSort, _autoBestFit, _showBatchPanel, _showNavigatorPanel, _commitButtonBatchPanel;
 		private IConnection _connection;
 		private TrlCollection _columnDescriptors;
+
+		/// <summary>What a double-click on the grid passes.</summary>
+		public class GridDoubleClickArgs : EventArgs
+		{
+			public GridDoubleClickArgs(int rowHandle)
+			{
+				RowHandle = rowHandle;
+			}
+
+			public int RowHandle { get; private set; }
+		}
+
+		public delegate void GridDoubleClickHandler(object sender, GridDoubleClickArgs args);
+
+		/// <summary>What is passed when edited cells are posted.</summary>
+		public class CustomPostChangesEventArgs : EventArgs
+		{
+			public CustomPostChangesEventArgs(object dataSource)
+			{
+				DataSource = dataSource;
+			}
+
+			public object DataSource { get; private set; }
+
+			/// <summary>Set by a handler that wrote the changes itself.</summary>
+			public bool Handled { get; set; }
+		}
+
+		public delegate void CustomPostChangesHandler(object sender, CustomPostChangesEventArgs args);
+
+		/// <summary>Raised when the user double-clicks a row.</summary>
+		public event GridDoubleClickHandler GridDoubleClick;
+
+		/// <summary>Raised after an edited cell was posted, so the owner can write the change.</summary>
+		public event CustomPostChangesHandler CustomPostChanges;
+
+		/// <summary>Tells the owner the edits were posted.</summary>
+		public void PostChanges()
+		{
+			if (CustomPostChanges != null) CustomPostChanges(this, new CustomPostChangesEventArgs(_dataSource));
+		}
 
 		/// <summary>Raised after the columns were built from the data source.</summary>
 		public event EventHandler ColumnsPopulated;
@@ -245,6 +287,11 @@ namespace Quest.Toad.Grid
 			_grid.MainView = _gridView;
 			_grid.ViewCollection.AddRange(new BaseView[] { _gridView, _cardView });
 			_repositoryGenerator = new RepositoryGenerator(this);
+			_gridView.DoubleClick += delegate
+			{
+				if (GridDoubleClick != null) GridDoubleClick(this, new GridDoubleClickArgs(_gridView.FocusedRowHandle));
+			};
+			_gridView.CellValueChanged += delegate { PostChanges(); };
 			Controls.Add(_grid);
 		}
 
@@ -499,6 +546,15 @@ namespace Quest.Toad.Grid
 
 		/// <summary>Whether the user may delete rows (and is asked first when ConfirmationRowDeletion is set).</summary>
 		public bool AllowDeleteRow { get; set; }
+
+		/// <summary>Whether rows can be compared with each other from the grid's menu.</summary>
+		public bool AllowCompare { get; set; }
+
+		/// <summary>Whether not-null columns are marked in their headers.</summary>
+		public bool ShowNotNullIndicator { get; set; }
+
+		/// <summary>Whether each row shows its state (new, changed) in the indicator.</summary>
+		public bool ShowRowState { get; set; }
 		public bool AllowInsertRow { get; set; }
 		public bool ConfirmationRowDeletion { get; set; }
 		public bool ForceReadAll { get; set; }

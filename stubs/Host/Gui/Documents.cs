@@ -102,6 +102,13 @@ namespace Quest.Toad.Gui
 			}
 		}
 
+		/// <summary>The document's caption.</summary>
+		public string Caption
+		{
+			get { return Text; }
+			set { Text = value; }
+		}
+
 		/// <summary>The document's name shown in its caption.</summary>
 		public string DocumentAlias
 		{
@@ -194,6 +201,11 @@ namespace Quest.Toad.Gui
 		public virtual PrintDocument GetPrintDocument()
 		{
 			return null;
+		}
+
+		/// <summary>Opens a file in the document (documents that hold files override it).</summary>
+		public virtual void DoFileOpen(string file)
+		{
 		}
 	}
 }

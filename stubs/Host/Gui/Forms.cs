@@ -20,6 +20,26 @@ namespace Quest.Toad.Gui
 		protected HelpTopicProvider helpTopicProvider;
 		protected GlobalImageListManager globalImageListManager;
 		protected ToadToolTipController toolTip;
+		private readonly DevExpress.Utils.AppearanceObject _appearance = new DevExpress.Utils.AppearanceObject();
+		private bool _useDefaultIcon = true;
+
+		/// <summary>The form's colours and font.</summary>
+		public DevExpress.Utils.AppearanceObject Appearance
+		{
+			get { return _appearance; }
+		}
+
+		/// <summary>Whether the form shows the application's icon (false once an icon is set).</summary>
+		[DefaultValue(true)]
+		public bool UseDefaultIcon
+		{
+			get { return _useDefaultIcon; }
+			set
+			{
+				_useDefaultIcon = value;
+				ShowIcon = true;
+			}
+		}
 
 		public BaseForm()
 		{

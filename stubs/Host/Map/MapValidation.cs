@@ -25,3 +25,33 @@ namespace Quest.Toad.Map
 		}
 	}
 }
+
+namespace Quest.Toad.Map
+{
+	/// <summary>The feature entries of the application's edition map.</summary>
+	public static class MapResolver
+	{
+		private static readonly System.Collections.Generic.HashSet<string> s_entries = new System.Collections.Generic.HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
+		private static bool s_loaded;
+
+		/// <summary>Loads the edition's entries (replacing any loaded before).</summary>
+		public static void Load(System.Collections.Generic.IEnumerable<string> entries)
+		{
+			lock (s_entries)
+			{
+				s_entries.Clear();
+				foreach (string entry in entries) s_entries.Add(entry);
+				s_loaded = true;
+			}
+		}
+
+		/// <summary>Whether the edition has the entry. Until an edition map is loaded there are no restrictions.</summary>
+		public static bool CheckEntry(string entry)
+		{
+			lock (s_entries)
+			{
+				return !s_loaded || s_entries.Contains(entry);
+			}
+		}
+	}
+}

@@ -66,17 +66,17 @@ namespace Quest.Toad.Norlera
 		}
 
 		/// <summary>False once the control is disposing or disposed.</summary>
-		protected bool IsNotDisposingOrDisposed
+		protected bool IsNotDisposingOrDisposed()
 		{
-			get { return !Disposing && !IsDisposed; }
+			return !Disposing && !IsDisposed;
 		}
 
 		private void OnShownTrlUpdated(object sender, EventArgs e)
 		{
-			if (!IsNotDisposingOrDisposed) return;
+			if (!IsNotDisposingOrDisposed()) return;
 			if (InvokeRequired)
 			{
-				BeginInvoke((MethodInvoker)delegate { if (IsNotDisposingOrDisposed) TrlUpdated(sender, e); });
+				BeginInvoke((MethodInvoker)delegate { if (IsNotDisposingOrDisposed()) TrlUpdated(sender, e); });
 			}
 			else
 			{
@@ -214,6 +214,11 @@ namespace Quest.Toad.Norlera
 		{
 			get { return _createChild; }
 			set { _createChild = value; }
+		}
+
+		public static BaseGridViewControl CheckControl(ITrl trl, Control oldControl)
+		{
+			return CheckControl(trl, oldControl, null);
 		}
 
 		/// <summary>The old control if it is a plain grid view (it is reused), else a new grid view.</summary>

@@ -94,6 +94,8 @@ namespace Quest.Toad.Notification
 		public int Id { get; private set; }
 		public OutputCategory Category { get; private set; }
 		public string Text { get; private set; }
+		public int Line { get; set; }
+		public int Column { get; set; }
 	}
 
 	public class ConnectionLockedEventArgs : EventArgs
@@ -196,6 +198,13 @@ namespace Quest.Toad.Notification
 
 		public static void Exception(Exception exception) { Exception(null, exception); }
 
+		/// <summary>Reports an error; when display is false it is only written to the trace.</summary>
+		public static void Exception(object sender, Exception exception, bool display)
+		{
+			if (display) Exception(sender, exception);
+			else Trace.WriteLine(exception);
+		}
+
 		/// <summary>Unwraps an error to the one worth showing.</summary>
 		public static Exception PreProcessException(Exception exception)
 		{
@@ -210,6 +219,12 @@ namespace Quest.Toad.Notification
 		}
 
 		public static void SendOutput(object sender, OutputEventArgs.OutputCategory category, string text) { SendOutput(sender, 0, category, text); }
+
+		/// <summary>Writes a line to the output with the script position (line, column) it refers to.</summary>
+		public static void SendOutput(object sender, int id, OutputEventArgs.OutputCategory category, string text, int line, int column)
+		{
+			Output?.Invoke(sender, new OutputEventArgs(id, category, text) { Line = line, Column = column });
+		}
 
 		public static void ConnectionLocked(object sender, ConnectionLockedEventArgs args) { ConnectionLockChanged?.Invoke(sender, args); }
 

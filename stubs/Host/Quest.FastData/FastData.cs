@@ -83,6 +83,7 @@ namespace Quest.FastData
 		public FastColumn Add(FastColumn column) { Insert(list.Count, column); return column; }
 		public FastColumn Add(string name) { return Add(new FastColumn(name)); }
 		public FastColumn Add(string name, Type type) { return Add(new FastColumn(name, type)); }
+		public FastColumn Add(string name, Type type, string caption) { return Add(new FastColumn(name, type, caption)); }
 		public void AddRange(IEnumerable<FastColumn> columns) { foreach (FastColumn c in columns) Add(c); }
 
 		public void Insert(int index, FastColumn column)
@@ -431,6 +432,23 @@ namespace Quest.FastData
 		}
 		public void Clear() { Rows.Clear(); }
 
+		/// <summary>
+		/// A two-column table (Property, Value) showing some of a row's values: one row per entry,
+		/// the entry's key naming the row's column and its value giving the caption.
+		/// </summary>
+		public static FastTable CreateTable(FastRow row, IDictionary<string, string> properties)
+		{
+			FastTable t = new FastTable();
+			t.Columns.Add("Property", typeof(string));
+			t.Columns.Add("Value", typeof(object));
+			foreach (KeyValuePair<string, string> p in properties)
+			{
+				object v = row.Table.Columns.Contains(p.Key) ? row[p.Key] : DBNull.Value;
+				t.AddRowAccepted(new object[] { p.Value, v });
+			}
+			return t;
+		}
+
 		/// <summary>Reads the reader's schema and all its rows into a new table.</summary>
 		public static FastTable CreateTable(IDataReader reader)
 		{
@@ -516,6 +534,25 @@ namespace Quest.FastData
 		public IEnumerator<FastRow> GetEnumerator() { return Rows.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return Rows.GetEnumerator(); }
 		public void Dispose() { }
+	}
+
+	public static class FastTableExtensions
+	{
+		/// <summary>A new table with the source's columns and the rows the predicate keeps.</summary>
+		public static FastTable CopyToFastTable(IEnumerable<FastRow> rows, Func<FastRow, bool> predicate)
+		{
+			FastTable result = null;
+			foreach (FastRow r in rows)
+			{
+				if (result == null) result = r.Table.Clone();
+				if (predicate != null && !predicate(r)) continue;
+				FastRow n = result.NewRow();
+				n.ItemArray = r.ItemArray;
+				result.Rows.Add(n);
+				n.AcceptChanges();
+			}
+			return result ?? new FastTable();
+		}
 	}
 
 	/// <summary>Helpers over FastTable columns.</summary>

@@ -152,7 +152,7 @@ namespace Quest.Toad.Trl
 
 	public interface ITrlShow
 	{
-		Control Show(Control previous);
+		Control Show(Control previous = null);
 	}
 
 	public interface ITrlShowExtended : ITrlShow { }

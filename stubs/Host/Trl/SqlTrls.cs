@@ -27,6 +27,13 @@ namespace Quest.Toad.Trl
 		/// <summary>Wraps raw data into what Data returns.</summary>
 		protected virtual object EncapsulateData(object data) { return data; }
 
+		/// <summary>The live cache this Trl's data sits in, if EncapsulateData made one.</summary>
+		public Quest.Toad.Cache.ILiveCache GetLiveCache()
+		{
+			object d = Data;
+			lock (dataLock) return data as Quest.Toad.Cache.ILiveCache;
+		}
+
 		/// <summary>Keeps data made elsewhere as this Trl's data, as if GenerateData had made it.</summary>
 		protected void CacheData(object data)
 		{
@@ -107,7 +114,7 @@ namespace Quest.Toad.Trl
 		private static readonly Regex CountMacro = new Regex(@"\{\{Count\((\w*)\)\}\}", RegexOptions.Compiled);
 		private FastTable fastTable;
 		private volatile bool processing;
-		private readonly IDbConnection fixedConnection;
+		private IDbConnection fixedConnection;
 
 		public BaseSqlTrl(string trl, IConnection conn) : base(trl, conn)
 		{
@@ -122,6 +129,8 @@ namespace Quest.Toad.Trl
 
 		public Sql Sql { get; set; }
 		public object Parameters { get; set; }
+		/// <summary>The connection the query runs on, when the Trl is given one of its own.</summary>
+		public IDbConnection DbConnection { get { return fixedConnection; } set { fixedConnection = value; } }
 		/// <summary>The kind of connection the query runs on.</summary>
 		public ConnectionType ConnectionType { get; set; } = ConnectionType.Metadata;
 		/// <summary>The statement text for this connection, as the query runs it (without filter).</summary>
@@ -130,6 +139,8 @@ namespace Quest.Toad.Trl
 		/// <summary>Rows to read; negative reads all.</summary>
 		public int ReadRows { get; set; }
 		public bool BackgroundProcessing { get; set; }
+		/// <summary>Whether the list can be read a range of rows at a time.</summary>
+		public bool SupportRangeAvailable { get; set; } = true;
 		public bool Processing { get { return processing; } }
 		public Exception FetchException { get; protected set; }
 
@@ -222,7 +233,7 @@ namespace Quest.Toad.Trl
 			return table;
 		}
 
-		/// <summary>Runs the query and keeps its table, then raises QueryDone.</summary>
+		/// <summary>Runs the query and keeps its table, then calls Done.</summary>
 		protected virtual void ExecuteQuery()
 		{
 			processing = true;
@@ -235,11 +246,8 @@ namespace Quest.Toad.Trl
 			{
 				FetchException = ex;
 				fastTable = null;
-				throw;
-			}
-			finally
-			{
 				processing = false;
+				throw;
 			}
 			Done(this, EventArgs.Empty);
 		}
@@ -256,15 +264,29 @@ namespace Quest.Toad.Trl
 			Thread t = new Thread(() =>
 			{
 				try { ExecuteQuery(); }
-				catch (Exception ex) { FetchException = ex; processing = false; }
+				catch (Exception ex) { FetchException = ex; CompletelyDone(); }
 			});
 			t.IsBackground = true;
 			t.Start();
 		}
 
+		/// <summary>The table's columns are known: the table is given out while its rows are still read.</summary>
+		protected void SchemaReady(object sender, FastTableArgs args)
+		{
+			if (args != null && args.Table != null) fastTable = args.Table;
+		}
+
+		/// <summary>The query has finished; a Trl that reworks the table overrides this and calls CompletelyDone when done.</summary>
 		protected virtual void Done(object sender, EventArgs args)
 		{
-			QueryDone?.Invoke(sender, args);
+			CompletelyDone();
+		}
+
+		/// <summary>Ends the processing: raises QueryDone and Updated.</summary>
+		protected void CompletelyDone()
+		{
+			processing = false;
+			QueryDone?.Invoke(this, EventArgs.Empty);
 			OnUpdated();
 		}
 
@@ -354,7 +376,7 @@ namespace Quest.Toad.Trl
 		}
 
 		/// <summary>The view for this Trl; the previous view may be reused.</summary>
-		public virtual Control Show(Control previous)
+		public virtual Control Show(Control previous = null)
 		{
 			return showCallback == null ? previous : showCallback(this, previous);
 		}
@@ -387,6 +409,15 @@ namespace Quest.Toad.Trl
 			HelpFile = helpFile;
 			HelpTopic = helpTopic;
 		}
+
+		/// <summary>The statement that counts the rows of a select (countOnly), or the select itself.</summary>
+		protected string PrepareCountAndExtraColumns(string sql, bool countOnly)
+		{
+			if (!countOnly || string.IsNullOrEmpty(sql)) return sql;
+			string select = sql.TrimEnd().TrimEnd(';');
+			string template = CommonSql.QueryRowCount.Supported(Connection) ? CommonSql.QueryRowCount.String(Connection) : "SELECT COUNT(*) FROM ({0}) COUNTED";
+			return string.Format(template, select);
+		}
 	}
 
 	/// <summary>A Trl that writes changed rows back through the given connection.</summary>
@@ -404,8 +435,42 @@ namespace Quest.Toad.Trl
 		public ObjectTrl(string trl, IConnection conn) : base(trl, conn) { }
 		public ObjectTrl(ITrlParser parser, IConnection conn) : base(parser.Trl, conn) { }
 
+		private string cachedComment;
+		private TrlRelation[] cachedReferedTo;
+		private TrlRelation[] cachedReferedBy;
+
 		public virtual string ParentDescription { get { return null; } }
-		public virtual string SubFolder { get { return null; } }
+
+		/// <summary>The folder system objects of this kind are shown under.</summary>
+		public string SystemFolder { get; set; } = SystemFolderString;
+
+		private string subFolder;
+		private bool subFolderSet;
+
+		/// <summary>The folder the object is shown under: its system folder when it is a system object, unless set.</summary>
+		public virtual string SubFolder
+		{
+			get { return subFolderSet ? subFolder : (SystemObject ? SystemFolder : null); }
+			set { subFolder = value; subFolderSet = true; }
+		}
+
+		/// <summary>A comment worked out once and kept until the cache is invalidated.</summary>
+		protected string CachedComment { get { return cachedComment; } set { cachedComment = value; HasCachedComment = true; } }
+		protected bool HasCachedComment { get; private set; }
+
+		/// <summary>The relations to other objects, kept once worked out.</summary>
+		protected TrlRelation[] CachedReferedTo { get { return cachedReferedTo; } set { cachedReferedTo = value; HasCachedReferedTo = true; } }
+		protected bool HasCachedReferedTo { get; private set; }
+		protected TrlRelation[] CachedReferedBy { get { return cachedReferedBy; } set { cachedReferedBy = value; HasCachedReferedBy = true; } }
+		protected bool HasCachedReferedBy { get; private set; }
+
+		public override void InvalidateCache()
+		{
+			HasCachedComment = HasCachedReferedTo = HasCachedReferedBy = false;
+			cachedComment = null;
+			cachedReferedTo = cachedReferedBy = null;
+			base.InvalidateCache();
+		}
 		public virtual IEnumerable<string> DescriptionMemoLines { get { return new string[0]; } }
 		public virtual int StateImageIndex { get { return -1; } }
 	}
@@ -418,7 +483,8 @@ namespace Quest.Toad.Trl
 		public LhsObjectInSchemaTrl(string trl, IConnection conn) : base(trl, conn) { }
 		public LhsObjectInSchemaTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { }
 
-		public virtual bool IsCLRType { get { return false; } }
+		/// <summary>Whether the object is implemented in a CLR assembly.</summary>
+		public virtual bool IsCLRType { get; set; }
 
 		protected virtual string GetSchema() { return Parser.Schema; }
 
@@ -445,7 +511,7 @@ namespace Quest.Toad.Trl
 		public TrlCollection GetDependUses() { return GenerateDependUses(); }
 		public TrlCollection GetDependUsedBy() { return GenerateDependUsedBy(); }
 
-		public virtual Control Show(Control previous) { return previous; }
+		public virtual Control Show(Control previous = null) { return previous; }
 	}
 
 	/// <summary>A declared variable or parameter of a code object.</summary>
@@ -499,6 +565,8 @@ namespace Quest.Toad.Trl
 	public class SimpleExtraColumn : TrlExtraColumn
 	{
 		private readonly string sqlColumn;
+
+		public SimpleExtraColumn(string caption, string sqlColumn) : this(caption, sqlColumn, false) { }
 
 		public SimpleExtraColumn(string caption, string sqlColumn, bool showByDefault) : base(caption, showByDefault)
 		{

@@ -26,6 +26,9 @@ namespace Quest.Toad.Trl
 	}
 
 	public delegate ITrl CreateTrlCallback(ITrl parent, FastRow row);
+
+	/// <summary>Positions of the parts in a location's Extra.</summary>
+	public enum TrlPos { Type = 0, Owner = 1, ParentOwner = 2, ParentName = 3 }
 	public delegate Control ShowTrlCallback(ShowTrl trl, Control oldControl);
 
 	/// <summary>A list of Trls.</summary>
@@ -106,7 +109,15 @@ namespace Quest.Toad.Trl
 		public virtual string HelpTopic { get; set; }
 		public object Tag { get; set; }
 
-		public virtual int ImageIndex { get { return GetImageIndex(); } }
+		private int? imageIndex;
+
+		/// <summary>The object's image; GetImageIndex's answer unless set.</summary>
+		public virtual int ImageIndex { get { return imageIndex ?? GetImageIndex(); } set { imageIndex = value; } }
+
+		private System.ComponentModel.EventHandlerList events;
+
+		/// <summary>The handlers of the events subclasses keep by key.</summary>
+		protected System.ComponentModel.EventHandlerList Events { get { return events ?? (events = new System.ComponentModel.EventHandlerList()); } }
 		public virtual int SelectedImageIndex { get { return ImageIndex; } }
 		protected virtual int GetImageIndex() { return -1; }
 

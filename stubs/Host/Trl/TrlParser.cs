@@ -11,7 +11,7 @@ namespace Quest.Toad.Trl
 	{
 		string BaseTrl { get; }
 		string Type { get; }
-		string Schema { get; }
+		string Schema { get; set; }
 		string DatabaseObject { get; }
 		string[] Extra { get; }
 		string Trl { get; }
@@ -152,6 +152,12 @@ namespace Quest.Toad.Trl
 		public string BaseTrl { get { return parser.BaseTrl; } }
 		public string Type { get { return parser.Type; } }
 		public string Schema { get { return parser.Schema; } }
+
+		string ITrlParser.Schema
+		{
+			get { return parser.Schema; }
+			set { throw new NotSupportedException("The location parser is read-only."); }
+		}
 		public string DatabaseObject { get { return parser.DatabaseObject; } }
 		public string[] Extra { get { return (string[])parser.Extra.Clone(); } }
 		public string Trl { get { return parser.Trl; } }

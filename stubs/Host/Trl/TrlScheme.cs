@@ -83,6 +83,12 @@ namespace Quest.Toad.Trl
 			return connection.Scheme.ImplementTrl(trl, connection);
 		}
 
+		/// <summary>The Trl of an object given by its parts, as the connection's scheme builds it.</summary>
+		public static ITrl CreateTrl(string type, string dbName, string objName, string dbOwner, string objOwner, IConnection connection)
+		{
+			return connection.Scheme.ImplementTrl(type, dbName, objName, dbOwner, objOwner, connection);
+		}
+
 		public static ITrl CreateTrl(string trl)
 		{
 			return CreateTrl(trl, null);
@@ -136,6 +142,17 @@ namespace Quest.Toad.Trl
 		public virtual ITrl VersionControlConvertTrl(ITrl trl) { return trl; }
 		public virtual Quest.Toad.CodeInsight.LanguageDialect CodeInsight(IConnection conn) { return null; }
 		public virtual Quest.Toad.ProjectLucy.ProjectLucyAdapter ProjectLucyAdapter { get { return null; } }
+
+		private Quest.Toad.DatabaseBrowser.ColumnListController columnListController;
+
+		/// <summary>Makes the controller that fills the object palette's column list.</summary>
+		protected virtual Quest.Toad.DatabaseBrowser.ColumnListController CreateColumnListController() { return null; }
+
+		/// <summary>The scheme's column-list controller, made on first use.</summary>
+		public Quest.Toad.DatabaseBrowser.ColumnListController ColumnListController
+		{
+			get { return columnListController ?? (columnListController = CreateColumnListController()); }
+		}
 
 		public virtual string[] GetSpotlightInstallations() { return new string[0]; }
 		public virtual string ShowSpotlightSelectorIfNeed(IConnection iconnection, string sDefaultRunnerFullSpec, string sDefaultSpotlightDisplayName, string[] asFullFileSpecSpotlightConsoles, ref string sRunnerCommnandLineCommands) { return sDefaultRunnerFullSpec; }

@@ -68,6 +68,27 @@ namespace Quest.Toad.Util
 		public static uint GetCRC32(string text) { return GetCRC32(Encoding.Unicode.GetBytes(text ?? string.Empty)); }
 	}
 
+	/// <summary>Helpers for texts used as file names.</summary>
+	public static class TextUtils
+	{
+		/// <summary>The text with each character a file name can't hold replaced by '_'.</summary>
+		public static string ReplaceInvalidFileNameChars(string text)
+		{
+			if (text == null) return null;
+			char[] invalid = System.IO.Path.GetInvalidFileNameChars();
+			StringBuilder sb = new StringBuilder(text.Length);
+			foreach (char c in text) sb.Append(invalid.Contains(c) ? '_' : c);
+			return sb.ToString();
+		}
+
+		/// <summary>A valid file name made from the text: invalid characters replaced, surrounding spaces and dots trimmed.</summary>
+		public static string CorrectFileNameToValid(string text)
+		{
+			string s = ReplaceInvalidFileNameChars(text);
+			return s == null ? null : s.Trim().TrimEnd('.');
+		}
+	}
+
 	/// <summary>The settings of an earlier installation being carried over.</summary>
 	public class MigrationCandidate
 	{

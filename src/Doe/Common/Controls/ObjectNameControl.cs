@@ -1,28 +1,31 @@
 namespace Quest.Toad.SqlServer.Doe.Common.Controls
 {
     using System;
-    using System.Collections.Generic;
     using System.ComponentModel;
     using System.Windows.Forms;
     using DevExpress.XtraEditors;
     using DevExpress.XtraEditors.Controls;
     using Quest.Toad.Db;
+    using Quest.Toad.Doe.Components;
+    using Quest.Toad.Filter;
     using Quest.Toad.Trl;
     using Quest.Toad.Util;
     using Quest.Toad.SqlServer.Doe.Base;
     using Quest.Toad.SqlServer.Doe.Common.Enums;
+    using Quest.Toad.SqlServer.Doe.Utils;
     using Quest.Toad.SqlServer.Trl.Databases;
-    using Quest.Toad.SqlServer.Trl.Schemas;
 
     /// <summary>
-    /// The header of an object editor that names the object: its database, its schema, the object
-    /// it belongs to (the table of a column or index) and its name, each on its own line of a
-    /// HeaderControl. Which lines are shown depends on the ActivateControl overload the editor
-    /// calls. The database and schema lists come from the connection; only the name can be
-    /// edited when an object is altered.
+    /// The header of an object editor that names the object: its database, its schema (owner on
+    /// SQL Server 2000), the object it belongs to (the table of a column or index) and its name,
+    /// each on its own line of a HeaderControl. Which lines are shown depends on the
+    /// ActivateControl overload the editor calls. The databases, schemas and owning objects are
+    /// picked from lists read through the connection; an object that is altered keeps its
+    /// database, schema and name.
     /// <p>Editors add their own lines under the name (AddControlToHeader) and may ask for an extra
     /// drop-down line (ActivateAdditionalDropDown). MissingNameExceptionPlace is the control an
-    /// editor points its error at when the name is missing.</p>
+    /// editor points its error at when the name is missing. A derived control can build its own
+    /// lines from the protected editors and load methods.</p>
     /// </summary>
     public class ObjectNameControl : XtraUserControl
     {
@@ -30,30 +33,55 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
 
         private const string HeaderControlName = "DOEHeaderControl";
 
-        private readonly HeaderControl _header;
-        private readonly ComboBoxEdit _comboDatabase;
-        private readonly ComboBoxEdit _comboSchema;
-        private readonly ComboBoxEdit _comboContainer;
-        private readonly TextEdit _textName;
+        /// <summary>
+        /// The header that holds the lines.
+        /// </summary>
+        protected readonly HeaderControl DOEHeaderControl;
 
-        private Control _databaseErrorPlace;
-        private Control _schemaErrorPlace;
-        private Control _containerErrorPlace;
-        private Control _nameErrorPlace;
+        protected SqlServerTrlComboBoxEdit comboBoxDatabase;
+        protected SqlServerTrlComboBoxEdit cmbSchema;
+        protected SqlServerTrlComboBoxEdit cmbEditContainerName;
+        protected TextEdit textEditName;
+
+        /// <summary>
+        /// The line of the owning object: its list and, on the right, the buttons that choose
+        /// between tables and views (hidden unless a derived control shows them).
+        /// </summary>
+        protected Panel pnlContainerObjectLine;
+        protected Panel pnlButtonsForContainerCombo;
+        protected Button btnTable;
+        protected Button btnView;
+
+        protected Control _MissingNameExceptionPlace;
+        protected Control _MissingContainerNameExceptionPlace;
+        private Control _containerLabel;
+
+        /// <summary>
+        /// The location the control was activated for.
+        /// </summary>
+        protected ITrl _trl;
+
+        /// <summary>
+        /// True while the control is being activated; changes then raise no reloads.
+        /// </summary>
+        protected bool _loading;
+
+        /// <summary>
+        /// The database the schema list was read for.
+        /// </summary>
+        protected string _currentDataBase;
+
+        /// <summary>
+        /// What the schema line lists: schemas, or owners (users and roles) on SQL Server 2000.
+        /// </summary>
+        protected EnumNecessaryObjects _WhatToShowField = EnumNecessaryObjects.Schemas;
+
         private SqlServerTrlComboBoxEdit _additionalDropDown;
-
-        private IConnection _connection;
-        private ITrl _trl;
         private EnumActionType _actionType = EnumActionType.Create;
-        private bool _showDatabase;
-        private bool _showSchema;
-        private bool _showContainer;
+        private bool _headerBuilt;
         private bool _databaseListForcedDisabled;
         private bool _containerListForcedDisabled;
         private bool _canGiveFocus = true;
-        private bool _filling;
-        private bool _headerBuilt;
-        private string _lastDatabaseName;
 
         #endregion
 
@@ -86,29 +114,56 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
 
         public ObjectNameControl()
         {
-            _header = new HeaderControl();
-            _header.Name = HeaderControlName;
-            _header.Dock = DockStyle.Fill;
-            _header.TextChanged += delegate(object sender, EventArgs e) { OnTextAnyDataChanged(); };
-            _header.MinimalSizeChanged += delegate(object sender, EventArgs e) { Height = _header.MinimumSize.Height; };
+            DOEHeaderControl = new HeaderControl();
+            DOEHeaderControl.Name = HeaderControlName;
+            DOEHeaderControl.Dock = DockStyle.Fill;
+            DOEHeaderControl.TextChanged += delegate(object sender, EventArgs e) { OnTextAnyDataChanged(); };
+            DOEHeaderControl.MinimalSizeChanged += delegate(object sender, EventArgs e) { Height = DOEHeaderControl.MinimumSize.Height; };
 
-            _comboDatabase = new ComboBoxEdit();
-            _comboDatabase.Name = "comboDatabase";
-            _comboDatabase.EditValueChanged += comboDatabase_EditValueChanged;
+            comboBoxDatabase = new SqlServerTrlComboBoxEdit();
+            comboBoxDatabase.Name = "comboBoxDatabase";
+            comboBoxDatabase.EditValueChanged += delegate(object sender, EventArgs e) { comboBoxDatabase_TextChanged(sender, e); };
 
-            _comboSchema = new ComboBoxEdit();
-            _comboSchema.Name = "comboSchema";
-            _comboSchema.EditValueChanged += comboSchema_EditValueChanged;
+            cmbSchema = new SqlServerTrlComboBoxEdit();
+            cmbSchema.Name = "cmbSchema";
+            cmbSchema.EditValueChanged += cmbSchema_EditValueChanged;
 
-            _comboContainer = new ComboBoxEdit();
-            _comboContainer.Name = "comboContainer";
+            cmbEditContainerName = new SqlServerTrlComboBoxEdit();
+            cmbEditContainerName.Name = "cmbEditContainerName";
+            cmbEditContainerName.Dock = DockStyle.Fill;
 
-            _textName = new TextEdit();
-            _textName.Name = "textName";
-            _textName.EditValueChanged += textName_EditValueChanged;
+            btnTable = new Button();
+            btnTable.Name = "btnTable";
+            btnTable.Text = Global.GetString(typeof(ObjectNameControl), "Table");
+            btnTable.Dock = DockStyle.Left;
+            btnTable.Width = 50;
+            btnView = new Button();
+            btnView.Name = "btnView";
+            btnView.Text = Global.GetString(typeof(ObjectNameControl), "View");
+            btnView.Dock = DockStyle.Left;
+            btnView.Width = 50;
+
+            pnlButtonsForContainerCombo = new Panel();
+            pnlButtonsForContainerCombo.Name = "pnlButtonsForContainerCombo";
+            pnlButtonsForContainerCombo.Dock = DockStyle.Right;
+            pnlButtonsForContainerCombo.Width = 104;
+            pnlButtonsForContainerCombo.Visible = false;
+            pnlButtonsForContainerCombo.Controls.Add(btnView);
+            pnlButtonsForContainerCombo.Controls.Add(btnTable);
+
+            pnlContainerObjectLine = new Panel();
+            pnlContainerObjectLine.Name = "pnlContainerObjectLine";
+            pnlContainerObjectLine.Height = 24;
+            pnlContainerObjectLine.Width = 200;
+            pnlContainerObjectLine.Controls.Add(cmbEditContainerName);
+            pnlContainerObjectLine.Controls.Add(pnlButtonsForContainerCombo);
+
+            textEditName = new TextEdit();
+            textEditName.Name = "textEditName";
+            textEditName.EditValueChanged += textEditName_EditValueChanged;
 
             Name = "ObjectNameControl";
-            Controls.Add(_header);
+            Controls.Add(DOEHeaderControl);
         }
 
         #endregion
@@ -121,8 +176,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string ObjectName
         {
-            get { return _textName.Text; }
-            set { _textName.Text = value ?? string.Empty; }
+            get { return textEditName.Text; }
+            set { textEditName.Text = value ?? string.Empty; }
         }
 
         /// <summary>
@@ -131,8 +186,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string DatabaseName
         {
-            get { return _comboDatabase.Text; }
-            set { _comboDatabase.EditValue = value; }
+            get { return GetComboText(comboBoxDatabase); }
+            set { SelectByName(comboBoxDatabase, value); }
         }
 
         /// <summary>
@@ -141,8 +196,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string SchemaName
         {
-            get { return _comboSchema.Text; }
-            set { _comboSchema.EditValue = value; }
+            get { return GetComboText(cmbSchema); }
+            set { SelectByName(cmbSchema, value); }
         }
 
         /// <summary>
@@ -151,7 +206,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         [Browsable(false)]
         public Control MissingNameExceptionPlace
         {
-            get { return _nameErrorPlace ?? _textName; }
+            get { return _MissingNameExceptionPlace ?? textEditName; }
         }
 
         /// <summary>
@@ -185,7 +240,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         {
             string databaseName = trl == null || trl.Parser == null ? null : trl.Parser.Schema;
             string schemaName = trl == null || trl.Connection == null ? null : GetDefaultSchemaName(trl);
-            Activate(trl, EnumActionType.Create, true, true, false, databaseName, schemaName, null, string.Empty);
+            Activate(trl, EnumActionType.Create, true, true, false, databaseName, schemaName, null, ToadObjectType.Table, string.Empty);
         }
 
         /// <summary>
@@ -193,7 +248,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// </summary>
         public void ActivateControl(ITrl trl, string databaseName)
         {
-            Activate(trl, EnumActionType.Create, true, false, false, databaseName, null, null, string.Empty);
+            Activate(trl, EnumActionType.Create, true, false, false, databaseName, null, null, ToadObjectType.Table, string.Empty);
         }
 
         /// <summary>
@@ -201,7 +256,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// </summary>
         public void ActivateControl(string objectName, ITrl trl, EnumActionType actionType)
         {
-            Activate(trl, actionType, false, false, false, null, null, null, objectName);
+            Activate(trl, actionType, false, false, false, null, null, null, ToadObjectType.Table, objectName);
         }
 
         /// <summary>
@@ -209,7 +264,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// </summary>
         public void ActivateControl(string databaseName, string objectName, ITrl trl, EnumActionType actionType)
         {
-            Activate(trl, actionType, true, false, false, databaseName, null, null, objectName);
+            Activate(trl, actionType, true, false, false, databaseName, null, null, ToadObjectType.Table, objectName);
         }
 
         /// <summary>
@@ -218,74 +273,102 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// </summary>
         public void ActivateControl(string databaseName, string schemaName, string objectName, ITrl trl, EnumActionType actionType, bool showSchema)
         {
-            Activate(trl, actionType, true, showSchema, false, databaseName, schemaName, null, objectName);
+            Activate(trl, actionType, true, showSchema, false, databaseName, schemaName, null, ToadObjectType.Table, objectName);
         }
 
         /// <summary>
         /// For an object that belongs to another (a column or index of a table or view): database,
-        /// schema, the owning object and the name.
+        /// schema, the owning object of the given kind and the name.
         /// </summary>
-        public void ActivateControl(string databaseName, string schemaName, string containerName, string objectName, ITrl trl, EnumActionType actionType, ToadObjectType objectType)
+        public void ActivateControl(string databaseName, string schemaName, string containerName, string objectName, ITrl trl, EnumActionType actionType, ToadObjectType containerType)
         {
-            Activate(trl, actionType, true, true, !string.IsNullOrEmpty(containerName), databaseName, schemaName, containerName, objectName);
+            Activate(trl, actionType, true, true, !string.IsNullOrEmpty(containerName), databaseName, schemaName, containerName, containerType, objectName);
         }
 
         private void Activate(ITrl trl, EnumActionType actionType, bool showDatabase, bool showSchema, bool showContainer,
-            string databaseName, string schemaName, string containerName, string objectName)
+            string databaseName, string schemaName, string containerName, ToadObjectType containerType, string objectName)
         {
             _trl = trl;
-            _connection = trl == null ? null : trl.Connection;
             _actionType = actionType;
-            _showDatabase = showDatabase;
-            _showSchema = showSchema;
-            _showContainer = showContainer;
-
-            BuildHeader();
-
-            _filling = true;
+            _loading = true;
             try
             {
-                FillDatabases();
-                _comboDatabase.EditValue = databaseName;
-                _lastDatabaseName = databaseName;
-                FillSchemas();
-                _comboSchema.EditValue = schemaName;
-                _comboContainer.Properties.Items.Clear();
-                if (!string.IsNullOrEmpty(containerName))
+                WhatToShow();
+                BuildHeader(showDatabase, showSchema, showContainer);
+
+                if (showDatabase)
                 {
-                    _comboContainer.Properties.Items.Add(containerName);
+                    LoadDatabases(databaseName);
                 }
-                _comboContainer.EditValue = containerName;
-                _textName.Text = objectName ?? string.Empty;
+                if (showSchema)
+                {
+                    LoadSchemas(trl, databaseName, false);
+                    SchemaName = schemaName;
+                }
+                if (showContainer)
+                {
+                    ContainerNameInitialize(containerType, containerName);
+                }
+                ObjectName = objectName;
             }
             finally
             {
-                _filling = false;
+                _loading = false;
             }
             UpdateEditable();
+            OnAcivated(actionType);
         }
 
-        private void BuildHeader()
+        private void BuildHeader(bool showDatabase, bool showSchema, bool showContainer)
         {
             if (_headerBuilt)
             {
                 return;
             }
             _headerBuilt = true;
-            if (_showDatabase)
+            Control errorPlace;
+            if (showDatabase)
             {
-                _header.Add(Global.GetString(typeof(ObjectNameControl), "&Database:"), _comboDatabase, out _databaseErrorPlace);
+                DOEHeaderControl.Add(Global.GetString(typeof(ObjectNameControl), "&Database:"), comboBoxDatabase, out errorPlace);
             }
-            if (_showSchema)
+            if (showSchema)
             {
-                _header.Add(Global.GetString(typeof(ObjectNameControl), "&Schema:"), _comboSchema, out _schemaErrorPlace);
+                string label = _WhatToShowField == EnumNecessaryObjects.Schemas
+                    ? Global.GetString(typeof(ObjectNameControl), "&Schema:")
+                    : Global.GetString(typeof(ObjectNameControl), "&Owner:");
+                DOEHeaderControl.Add(label, cmbSchema, out errorPlace);
             }
-            if (_showContainer)
+            if (showContainer)
             {
-                _header.Add(Global.GetString(typeof(ObjectNameControl), "&Object:"), _comboContainer, out _containerErrorPlace);
+                DOEHeaderControl.Add(Global.GetString(typeof(ObjectNameControl), "&Parent:"), pnlContainerObjectLine, out _MissingContainerNameExceptionPlace);
+                _containerLabel = _MissingContainerNameExceptionPlace;
             }
-            _header.Add(Global.GetString(typeof(ObjectNameControl), "&Name:"), _textName, out _nameErrorPlace);
-            Height = _header.MinimumSize.Height;
+            DOEHeaderControl.Add(Global.GetString(typeof(ObjectNameControl), "&Name:"), textEditName, out _MissingNameExceptionPlace);
+            Height = DOEHeaderControl.MinimumSize.Height;
+        }
+
+        /// <summary>
+        /// Called at the end of an activation; a new object's name gets the focus.
+        /// </summary>
+        protected virtual void OnAcivated(EnumActionType action)
+        {
+            if (action == EnumActionType.Create || action == EnumActionType.CreateLike)
+            {
+                DoFocus(textEditName);
+            }
+            _loading = false;
+        }
+
+        /// <summary>
+        /// Decides what the schema line lists for the connection: owners (users and roles) on SQL
+        /// Server 2000, schemas on later servers.
+        /// </summary>
+        protected void WhatToShow()
+        {
+            IConnection connection = _trl == null ? null : _trl.Connection;
+            _WhatToShowField = connection != null && connection.Version.Major <= 8
+                ? EnumNecessaryObjects.UsersAndRoles
+                : EnumNecessaryObjects.Schemas;
         }
 
         private static string GetDefaultSchemaName(ITrl trl)
@@ -307,60 +390,145 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// <summary>
         /// Reads the database and schema lists again (after objects were created elsewhere).
         /// </summary>
-        public void RefreshData()
+        public virtual void RefreshData()
         {
             string databaseName = DatabaseName;
             string schemaName = SchemaName;
-            _filling = true;
+            bool loading = _loading;
+            _loading = true;
             try
             {
-                FillDatabases();
-                _comboDatabase.EditValue = databaseName;
-                FillSchemas();
-                _comboSchema.EditValue = schemaName;
+                if (_trl != null && _trl.Connection != null)
+                {
+                    DatabaseListTrl listTrl = DatabaseListTrl.GetDatabaseListTrl(_trl.Connection);
+                    if (listTrl != null)
+                    {
+                        listTrl.InvalidateCache();
+                    }
+                    DoeUtils.RefreshSchemaListTrl(_trl.Connection, databaseName);
+                }
+                LoadDatabases(databaseName);
+                LoadSchemas(_trl, databaseName, false);
+                SchemaName = schemaName;
             }
             finally
             {
-                _filling = false;
-            }
-            UpdateEditable();
-        }
-
-        private void FillDatabases()
-        {
-            _comboDatabase.Properties.Items.Clear();
-            if (!_showDatabase || _connection == null)
-            {
-                return;
-            }
-            DatabaseListTrl listTrl = DatabaseListTrl.GetDatabaseListTrl(_connection);
-            if (listTrl == null)
-            {
-                return;
-            }
-            foreach (string name in listTrl.DatabasesList)
-            {
-                _comboDatabase.Properties.Items.Add(name);
+                _loading = loading;
             }
         }
 
-        private void FillSchemas()
+        /// <summary>
+        /// Fills the database list and selects the database.
+        /// </summary>
+        protected void LoadDatabases(string databaseName)
         {
-            _comboSchema.Properties.Items.Clear();
-            if (!_showSchema || _connection == null || string.IsNullOrEmpty(DatabaseName))
+            if (_trl != null && _trl.Connection != null)
+            {
+                comboBoxDatabase.Trl = DatabaseListTrl.GetDatabaseListTrl(_trl.Connection);
+            }
+            DatabaseName = databaseName;
+        }
+
+        /// <summary>
+        /// Fills the schema (owner) list of the database; with selectFirst the first one is
+        /// chosen when none is.
+        /// </summary>
+        protected void LoadSchemas(ITrl trl, string databaseName, bool selectFirst)
+        {
+            _currentDataBase = databaseName;
+            if (trl == null || trl.Connection == null || string.IsNullOrEmpty(databaseName))
+            {
+                cmbSchema.Trls = new TrlCollection();
+                return;
+            }
+            string schemaName = SchemaName;
+            cmbSchema.Trls = OnLoadSchemas();
+            SchemaName = schemaName;
+            if (selectFirst && cmbSchema.SelectedTrl == null && cmbSchema.Properties.Items.Count > 0)
+            {
+                cmbSchema.SelectedIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// The lists whose children fill the schema line.
+        /// </summary>
+        protected virtual TrlCollection OnLoadSchemas()
+        {
+            return DatabaseObjectsLoader.GetObjectOwnerNamesList(_trl.Connection, _currentDataBase, _WhatToShowField);
+        }
+
+        /// <summary>
+        /// Selects the owning object by its kind and name in the current database and schema.
+        /// </summary>
+        protected void ContainerNameInitialize(ToadObjectType containerType, string containerName)
+        {
+            if (string.IsNullOrEmpty(containerName))
             {
                 return;
             }
-            List<string> schemas = SchemaListTrl.GetSchemaNameList(_connection, DatabaseName);
-            if (schemas == null)
+            ITrl container = _trl == null || _trl.Connection == null ? null :
+                DatabaseObjectsLoader.GetDatabaseObject(_trl.Connection, DatabaseName, SchemaName, containerName,
+                    containerType == ToadObjectType.Views ? ToadObjectType.View : containerType);
+            if (container != null)
             {
-                // Servers before 2005 have owners, not schemas; the owner is typed in.
+                cmbEditContainerName.SelectedTrl = container;
+            }
+            else
+            {
+                cmbEditContainerName.EditValue = containerName;
+            }
+        }
+
+        /// <summary>
+        /// Selects the owning object.
+        /// </summary>
+        protected void ContainerNameAssign(ITrl container)
+        {
+            cmbEditContainerName.SelectedTrl = container;
+        }
+
+        /// <summary>
+        /// Filters the list of owning objects.
+        /// </summary>
+        protected void ContainerFilter(FilterInfo filterInfo)
+        {
+            cmbEditContainerName.LocalFilterinfo = filterInfo;
+        }
+
+        private static string GetComboText(TrlComboBoxEdit combo)
+        {
+            ITrl selected = combo.SelectedTrl;
+            if (selected != null)
+            {
+                return selected.Name;
+            }
+            object value = combo.EditValue;
+            return value == null ? string.Empty : value.ToString();
+        }
+
+        /// <summary>
+        /// Selects the entry of the list whose name is the name; a name not in the list is kept
+        /// as the combo's text.
+        /// </summary>
+        private static void SelectByName(TrlComboBoxEdit combo, string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                combo.EditValue = null;
                 return;
             }
-            foreach (string name in schemas)
+            foreach (object entry in combo.Properties.Items)
             {
-                _comboSchema.Properties.Items.Add(name);
+                ImageComboBoxItem comboItem = entry as ImageComboBoxItem;
+                TrlComboBoxRepositoryItem item = comboItem == null ? entry as TrlComboBoxRepositoryItem : comboItem.Value as TrlComboBoxRepositoryItem;
+                if (item != null && item.Trl != null && string.Equals(item.Trl.Name, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    combo.EditValue = item;
+                    return;
+                }
             }
+            combo.EditValue = name;
         }
 
         #endregion
@@ -388,10 +556,10 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         private void UpdateEditable()
         {
             bool creating = _actionType != EnumActionType.Alter;
-            _comboDatabase.Properties.ReadOnly = !creating || _databaseListForcedDisabled;
-            _comboSchema.Properties.ReadOnly = !creating;
-            _comboContainer.Properties.ReadOnly = !creating || _containerListForcedDisabled;
-            _textName.Properties.ReadOnly = !creating;
+            comboBoxDatabase.Properties.ReadOnly = !creating || _databaseListForcedDisabled;
+            cmbSchema.Properties.ReadOnly = !creating;
+            cmbEditContainerName.Properties.ReadOnly = !creating || _containerListForcedDisabled;
+            textEditName.Properties.ReadOnly = !creating;
         }
 
         /// <summary>
@@ -399,10 +567,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// </summary>
         public void SetObjectContainerLineText(string text)
         {
-            Control label = _containerErrorPlace;
-            if (label != null)
+            if (_containerLabel != null)
             {
-                label.Text = text;
+                _containerLabel.Text = text;
             }
         }
 
@@ -411,12 +578,25 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// </summary>
         public void SelectAndFocusObjectName()
         {
-            if (!_canGiveFocus)
+            DoFocus(textEditName);
+        }
+
+        /// <summary>
+        /// Gives the control the focus (a text editor with its text selected), unless the control
+        /// may not take it.
+        /// </summary>
+        protected void DoFocus(Control control)
+        {
+            if (!_canGiveFocus || control == null)
             {
                 return;
             }
-            _textName.Focus();
-            _textName.SelectAll();
+            control.Focus();
+            TextEdit textEdit = control as TextEdit;
+            if (textEdit != null)
+            {
+                textEdit.SelectAll();
+            }
         }
 
         #endregion
@@ -428,8 +608,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// </summary>
         public void AddControlToHeader(string label, Control control)
         {
-            _header.Add(label, control);
-            Height = _header.MinimumSize.Height;
+            DOEHeaderControl.Add(label, control);
+            Height = DOEHeaderControl.MinimumSize.Height;
         }
 
         /// <summary>
@@ -437,8 +617,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// </summary>
         public void AddControlToHeader(string label, Control control, out Control errorPlace)
         {
-            _header.Add(label, control, out errorPlace);
-            Height = _header.MinimumSize.Height;
+            DOEHeaderControl.Add(label, control, out errorPlace);
+            Height = DOEHeaderControl.MinimumSize.Height;
         }
 
         /// <summary>
@@ -459,28 +639,28 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
 
         #region Handlers
 
-        private void comboDatabase_EditValueChanged(object sender, EventArgs e)
+        /// <summary>
+        /// Another database was chosen: its schemas are read and the change is told.
+        /// </summary>
+        protected virtual void comboBoxDatabase_TextChanged(object sender, EventArgs e)
         {
-            if (_filling)
+            if (_loading)
             {
                 return;
             }
-            if (string.Equals(_lastDatabaseName, DatabaseName, StringComparison.Ordinal))
+            string databaseName = DatabaseName;
+            if (string.Equals(_currentDataBase, databaseName, StringComparison.Ordinal))
             {
                 return;
             }
-            _lastDatabaseName = DatabaseName;
-
-            string schemaName = SchemaName;
-            _filling = true;
+            _loading = true;
             try
             {
-                FillSchemas();
-                _comboSchema.EditValue = schemaName;
+                LoadSchemas(_trl, databaseName, false);
             }
             finally
             {
-                _filling = false;
+                _loading = false;
             }
 
             EventHandler handler = DataBaseNameChanged;
@@ -491,9 +671,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
             OnTextAnyDataChanged();
         }
 
-        private void comboSchema_EditValueChanged(object sender, EventArgs e)
+        private void cmbSchema_EditValueChanged(object sender, EventArgs e)
         {
-            if (_filling)
+            if (_loading)
             {
                 return;
             }
@@ -505,9 +685,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
             OnTextAnyDataChanged();
         }
 
-        private void textName_EditValueChanged(object sender, EventArgs e)
+        private void textEditName_EditValueChanged(object sender, EventArgs e)
         {
-            if (_filling)
+            if (_loading)
             {
                 return;
             }

@@ -5,8 +5,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
 {
     /// <summary>
     /// The value of a property edited through a drop-down or dialog editor: the chosen value
-    /// (ObjectValue), the text shown for it (ToStringValue) and the values offered
-    /// (ValuesList). The grid shows ToString, which is ToStringValue when set and the value's
+    /// (ObjectValue), the text shown for it (ToStringValue), the values offered (ValuesList)
+    /// and the titles of a dialog that picks several of them (CommonTitle, Title1, Title2). The grid shows ToString, which is ToStringValue when set and the value's
     /// own text otherwise.
     /// </summary>
     [Serializable]
@@ -15,6 +15,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
         private object _objectValue;
         private string _toStringValue;
         private ArrayList _valuesList;
+        private string _commonTitle;
+        private string _title1;
+        private string _title2;
 
         public EditorData()
         {
@@ -54,6 +57,33 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
         {
             get { return _valuesList; }
             set { _valuesList = value; }
+        }
+
+        /// <summary>
+        /// The title of the dialog an editor opens over the value.
+        /// </summary>
+        public string CommonTitle
+        {
+            get { return _commonTitle; }
+            set { _commonTitle = value; }
+        }
+
+        /// <summary>
+        /// The caption of the list the values are chosen from.
+        /// </summary>
+        public string Title1
+        {
+            get { return _title1; }
+            set { _title1 = value; }
+        }
+
+        /// <summary>
+        /// The caption of the list of the chosen values.
+        /// </summary>
+        public string Title2
+        {
+            get { return _title2; }
+            set { _title2 = value; }
         }
 
         public override string ToString()

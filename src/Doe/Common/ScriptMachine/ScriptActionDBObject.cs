@@ -51,7 +51,15 @@ namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
             /// <summary>
             /// DBObjectLinkedPair.
             /// </summary>
-            DBObjectPair
+            DBObjectPair,
+            /// <summary>
+            /// The script builder the actions of one tree write into.
+            /// </summary>
+            SBScript = TextBuffer,
+            /// <summary>
+            /// The linked pair of objects an action scripts.
+            /// </summary>
+            DBObjectLinkedPair = DBObjectPair
         }
 
         #endregion

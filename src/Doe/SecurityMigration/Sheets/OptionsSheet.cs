@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Quest.Toad.SqlServer.Doe.Base;
+using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Attribute = System.Attribute;
 using DevExpress.XtraEditors;

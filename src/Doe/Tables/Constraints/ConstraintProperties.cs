@@ -23,7 +23,6 @@ using Quest.Toad.SqlServer.Doe.Databases;
 using Quest.Toad.SqlServer.Doe.Indexes;
 using Quest.Toad.SqlServer.Doe.Storage;
 using Quest.Toad.SqlServer.Doe.Tables.Columns;
-using Quest.Toad.SqlServer.Doe.Tables.Partitions;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
 using Quest.Toad.SqlServer.Trl.Databases;

@@ -50,9 +50,9 @@ namespace Quest.Toad.Controls.Wizard
 		private string _description;
 
 		/// <summary>Raised when the page is entered by Next.</summary>
-		public event PageEventHandler ShowFromNext;
+		public event EventHandler ShowFromNext;
 		/// <summary>Raised when the page is entered by Back.</summary>
-		public event PageEventHandler ShowFromBack;
+		public event EventHandler ShowFromBack;
 		/// <summary>Raised when the page is left by Next; handlers may redirect or cancel.</summary>
 		public event PageEventHandler CloseFromNext;
 		/// <summary>Raised when the page is left by Back; handlers may redirect or cancel.</summary>

@@ -273,6 +273,18 @@ namespace Quest.Toad.Gui.Confirmations
 			return Show(buttons, icon, caption, message, details);
 		}
 
+		public static DialogResult Show(Icon icon, string message)
+		{
+			return ShowCore(null, null, ConfirmationButtons.OK, icon, Application.ProductName, message, null, null);
+		}
+
+		/// <summary>Shows the confirmation over the owner and passes the answer to the callback.</summary>
+		public static void Show<TOwner>(ConfirmationButtons buttons, Icon icon, string caption, string message, TOwner owner, Action<DialogResult> callback) where TOwner : Control
+		{
+			DialogResult result = ShowCore(owner == null ? null : owner.FindForm(), null, buttons, icon, caption, message, null, null);
+			if (callback != null) callback(result);
+		}
+
 		public static DialogResult Show(Enum confirmation, Icon icon, string caption, string message)
 		{
 			return ShowCore(null, confirmation, ConfirmationButtons.OK, icon, caption, message, null, null);
