@@ -9,7 +9,6 @@ using System.Windows.Forms;
 
 using Quest.Toad.Controls;
 using Quest.Toad.Gui.Confirmations;
-using Quest.Toad.Interfaces;
 using Quest.Toad.Settings;
 using Quest.Toad.SqlServer;
 using Quest.Toad.Util;

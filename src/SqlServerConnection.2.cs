@@ -17,7 +17,6 @@ using Quest.Toad.Map;
 using Quest.Toad.Notification;
 using Quest.Toad.Parser;
 using Quest.Toad.Processing;
-using Quest.Toad.ProfilerControl;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Databases;
@@ -26,7 +25,6 @@ using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer
 {
-	[System.Runtime.InteropServices.ComVisible(false)]
 	public sealed partial class SqlServerConnection : Connection
 	{
 		/// <summary>

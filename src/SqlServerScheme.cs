@@ -24,7 +24,6 @@ using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Logins;
 using Quest.Toad.SqlServer.Trl.ServiceBroker;
 using Quest.Toad.ProjectLucy;
-using Quest.Toad.CustomUserControls;
 using Quest.Toad.Exceptions;
 using Quest.Toad.ConnectionManager;
 using Quest.Toad.SqlServer.Common;

@@ -165,7 +165,7 @@ namespace Quest.Toad.SqlServer.Common
 		/// <param name="scriptOptions">ScriptOptions specific to the given context</param>
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		[DoNotUse]
-		public static void AppendGoCommand([NotNull] StringBuilder statement, [NotNull] ScriptOptions scriptOptions)
+		public static void AppendGoCommand([NotNull] this StringBuilder statement, [NotNull] ScriptOptions scriptOptions)
 		{
 			// This method ensures a statement ends with the batch separator without adding a
 			// second one. It finds the last significant character, then checks whether the
@@ -255,7 +255,7 @@ namespace Quest.Toad.SqlServer.Common
 		/// <param name="scriptOptions">ScriptOptions specific to the given context</param>
 		/// <returns>The same buffer added with the command delimiter if appropriate option is on</returns>
 		[NotNull]
-		public static StringBuilder AppendGo([NotNull] StringBuilder sbStatement, [NotNull] ScriptOptions scriptOptions)
+		public static StringBuilder AppendGo([NotNull] this StringBuilder sbStatement, [NotNull] ScriptOptions scriptOptions)
 		{
 			if (scriptOptions.BatchSeparatorEnabled)
 			{

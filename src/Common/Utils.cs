@@ -1388,7 +1388,7 @@ set @group_number = 1
 			return System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
 		}
 
-		public static bool IsAzure(IConnection iconnection) {
+		public static bool IsAzure(this IConnection iconnection) {
 			var sqlIConnection = iconnection as SqlServerConnection;
 			if (sqlIConnection != null) {
 				return sqlIConnection.Type == "SqlAzure";

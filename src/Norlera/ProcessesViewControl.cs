@@ -13,13 +13,14 @@ using System.Windows.Forms;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
-using DevExpress.XtraCharts.Native;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using System.Data;
+using Quest.Toad.Norlera;
+using Quest.Toad.Gui;
 using Quest.Toad.ActionManagement;
 using Quest.Toad.Controls;
 using Quest.Toad.Controls.Charts;
@@ -32,7 +33,6 @@ using Quest.Toad.SqlServer.Common.Shedule;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Common.Wrappers;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe;
 using Quest.Toad.SqlServer.Trl.Activity;
@@ -40,7 +40,6 @@ using Quest.Toad.SqlServer.Trl.Traces;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.FastData;
-using Quest.Toad.Util.Extensions;
 
 namespace Quest.Toad.SqlServer.Norlera
 {

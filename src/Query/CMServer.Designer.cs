@@ -47,6 +47,12 @@ namespace Quest.Toad.SqlServer.Query {
             }
         }
         
+        internal static string CMSConnectionList2008 {
+            get {
+                return ResourceManager.GetString("CMSConnectionList2008", resourceCulture);
+            }
+        }
+        
         internal static string CMSGroupList2008 {
             get {
                 return ResourceManager.GetString("CMSGroupList2008", resourceCulture);

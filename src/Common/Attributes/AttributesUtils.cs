@@ -14,19 +14,19 @@ namespace Quest.Toad.SqlServer.Common.Attributes
         /// </summary>
         /// <param name="eValue">The enumerated value.</param>
         /// <returns></returns>
-        public static Boolean IsAdvancedElement(Enum eValue)
+        public static Boolean IsAdvancedElement(this Enum eValue)
         {
             Boolean enIsAdvanced = AttributeUtils.GetBoolValuedAttributeValue<AdvancedElementAttribute>(eValue);
             
             return enIsAdvanced;
         } // IsAdvancedElement
 
-		public static String GetDbVersionAttr(Enum eValue)
+		public static String GetDbVersionAttr(this Enum eValue)
 		{
 			return AttributeUtils.GetStringValuedAttributeValue<DatabaseVersionsAttribute>(eValue);
 		}
 
-		public static Int32 GetIdAttr(Enum eValue)
+		public static Int32 GetIdAttr(this Enum eValue)
 		{
 			return AttributeUtils.GetIntValuedAttributeValue<IdAttribute>(eValue);
 		}
@@ -102,7 +102,7 @@ namespace Quest.Toad.SqlServer.Common.Attributes
 			return idRegistrySubkeys;
 		}
 
-        public static IList<String> GetIgnoredPropertyNames(Type type)
+        public static IList<String> GetIgnoredPropertyNames(this Type type)
         {
             IList<String> sCompareIgnorePropertiesList = GetIgnoredProperties(type).Select(propertyInfo =>propertyInfo.Name).ToList();
             

@@ -446,7 +446,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
                 if (this.Trls.Count > 0)
                 {
                     TrlParser trlParser = TrlHelper.GetParser(Trls[0].Connection, Trls[0].Parser.Schema);
-                    LiveCache.InvalidateCache(trlParser.Trl + "/PROPERTIES", true);
+                    Cache.LiveCache.InvalidateCache(trlParser.Trl + "/PROPERTIES", true);
                     return;
                 }
             }

@@ -538,7 +538,7 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties {
                                                         , accountSpecifiedManually, login, pwd
                                                         , serviceStartAuto, serviceStartManual, serviceDisabled);
             // The agent properties cache is invalidated whether or not the change succeeded.
-            LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(_agentPropertiesMain.IConnection), true);
+            Cache.LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(_agentPropertiesMain.IConnection), true);
             return resultReturnVal;
         }
 
@@ -572,7 +572,7 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties {
                     if(dr == DialogResult.Yes || dr == DialogResult.OK) {
                         AgentServicePropertyTrl _agentServicePropertyTrl = AgentServicePropertyTrl.GetAgentServicePropertyTrl(_agentPropertiesMain.IConnection);
                         startOrStopService(_agentServicePropertyTrl.MachineName, AgentPropertiesMain.GetAgentServiceName(_agentPropertiesMain.IConnection), EnumStartStopRestart.Start);
-                        LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(_agentPropertiesMain.IConnection), true);
+                        Cache.LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(_agentPropertiesMain.IConnection), true);
                         ActivateForm();
                         if(this._startupProperties.ServiceState == EnumServiceState.Running) {
                             needClose = true; // close change agent properties dialog. 
@@ -601,14 +601,14 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties {
         private void simpleButtonStart_Click(object sender, EventArgs e) {
             AgentServicePropertyTrl _agentServicePropertyTrl = AgentServicePropertyTrl.GetAgentServicePropertyTrl(_agentPropertiesMain.IConnection);
             startOrStopService(_agentServicePropertyTrl.MachineName, AgentPropertiesMain.GetAgentServiceName(_agentPropertiesMain.IConnection), EnumStartStopRestart.Start);
-            LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(_agentPropertiesMain.IConnection), true);
+            Cache.LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(_agentPropertiesMain.IConnection), true);
             ActivateForm();
         }
 
         private void simpleButtonStop_Click(object sender, EventArgs e) {
             AgentServicePropertyTrl _agentServicePropertyTrl = AgentServicePropertyTrl.GetAgentServicePropertyTrl(_agentPropertiesMain.IConnection);
             startOrStopService(_agentServicePropertyTrl.MachineName, AgentPropertiesMain.GetAgentServiceName(_agentPropertiesMain.IConnection), EnumStartStopRestart.Stop);
-            LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(_agentPropertiesMain.IConnection), true);
+            Cache.LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(_agentPropertiesMain.IConnection), true);
             ActivateForm();
         }
 
@@ -692,7 +692,7 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties {
             if(ap.ServiceStartupAccountProperties.ElevationCancelled) return;
             AgentServicePropertyTrl agentServicePropertyTrl = AgentServicePropertyTrl.GetAgentServicePropertyTrl(connection);
             startOrStopService(agentServicePropertyTrl.MachineName, AgentPropertiesMain.GetAgentServiceName(connection), EnumStartStopRestart.Start);
-            LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(connection), true);
+            Cache.LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(connection), true);
         }
 
         public static void AgentStop(object sender, ItemClickEventArgs e) {
@@ -704,7 +704,7 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties {
 
             AgentServicePropertyTrl agentServicePropertyTrl = AgentServicePropertyTrl.GetAgentServicePropertyTrl(iConnection);
             startOrStopService(agentServicePropertyTrl.MachineName, AgentPropertiesMain.GetAgentServiceName(iConnection), EnumStartStopRestart.Stop);
-            LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(iConnection), true);
+            Cache.LiveCache.InvalidateCache(SqlAgentPropertiesTrl.GetSqlAgentPropertiesTrlLocation(iConnection), true);
         }
 
         protected override void Dispose(bool disposing) {

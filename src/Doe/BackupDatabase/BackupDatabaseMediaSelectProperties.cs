@@ -5,6 +5,7 @@ using System;
 using Quest.Toad.Db;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Common;
+using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Common.Editors;

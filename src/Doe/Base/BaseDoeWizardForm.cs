@@ -56,7 +56,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
             InitializeComponent();
         }
 
-        private Trl.ITrl trl;
+        private Toad.Trl.ITrl trl;
         private IConnection connection;
         private TrlCollection trls = new TrlCollection();
 

@@ -277,6 +277,30 @@ namespace Quest.Toad.SqlServer.Doe.Base
 		#endregion
 
 		#region Overriden Methods
+		/// <summary>
+		/// Adds a new row to the grid's main view (and focuses it); nothing without a grid.
+		/// </summary>
+		public void AddNewRow()
+		{
+			ColumnView view = this.GridControl == null ? null : this.GridControl.MainView as ColumnView;
+			if (view != null)
+			{
+				view.AddNewRow();
+			}
+		}
+
+		/// <summary>
+		/// Deletes the rows selected in the grid's main view; nothing without a grid.
+		/// </summary>
+		public void DeleteSelectedRows()
+		{
+			ColumnView view = this.GridControl == null ? null : this.GridControl.MainView as ColumnView;
+			if (view != null)
+			{
+				view.DeleteSelectedRows();
+			}
+		}
+
 		public void RefreshDataSource()
 		{
 			if (this.GridControl != null)

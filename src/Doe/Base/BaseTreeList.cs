@@ -11,7 +11,6 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 
-using Quest.Toad.Core.AppUtils;
 using Quest.Toad.Controls;
 using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
 
@@ -59,7 +58,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
 
         #region Helper methods
 
-        public static void SetStandardTreeListVisualSettings(TreeList treeList)
+        public static void SetStandardTreeListVisualSettings(DevExpress.XtraTreeList.TreeList treeList)
         {
         }
 
@@ -78,7 +77,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
         /// The row indicator is hidden in both states. The disabled state greys the rows, the
         /// headers and the unfocused selection.
         /// </summary>
-        public static void SetTreeStyleEnabled(TreeList treeList, bool enabled)
+        public static void SetTreeStyleEnabled(DevExpress.XtraTreeList.TreeList treeList, bool enabled)
         {
             treeList.OptionsView.ShowIndicator = false;
 
@@ -115,7 +114,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
         /// <summary>
         /// A null node is ignored and the current focus stays.
         /// </summary>
-        public static void SetRowFocus(TreeList treeList, TreeListNode treeListNode)
+        public static void SetRowFocus(DevExpress.XtraTreeList.TreeList treeList, TreeListNode treeListNode)
         {
             if (treeListNode == null)
                 return;

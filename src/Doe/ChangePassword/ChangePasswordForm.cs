@@ -192,7 +192,7 @@ namespace Quest.Toad.SqlServer.Doe.ChangePassword
                 ContextDatabaseForAzure = "master";
                 loginNameControl.ActivateControl(Trl.Parser.Schema, Trl, EnumActionType.Alter);
                 _text = Global.GetString(typeof(ChangePasswordForm), "Change Password for Login '{0}'", Trl.Parser.Schema);
-                if (Common.Utils.IsAzure(Trl.Connection))
+                if (SqlServer.Common.Utils.IsAzure(Trl.Connection))
                 {
                     // Azure logins may not be given a blank password, so GetScript rejects it
                     // there.
@@ -373,7 +373,7 @@ namespace Quest.Toad.SqlServer.Doe.ChangePassword
                         ScriptOptions =
                         {
                             ShowPasswordOpenly = this._showPasswordOpenly,
-                            UseStatementEnabled = !Common.Utils.IsAzure(Trl.Connection)
+                            UseStatementEnabled = !SqlServer.Common.Utils.IsAzure(Trl.Connection)
                         },
                         AuthenticationType = EnumAuthenticationType.SqlServerAuthType
                     }.GetScript();
@@ -386,7 +386,7 @@ namespace Quest.Toad.SqlServer.Doe.ChangePassword
                         ScriptOptions =
                         {
                             ShowPasswordOpenly = this._showPasswordOpenly,
-                            UseStatementEnabled = !Common.Utils.IsAzure(Trl.Connection)
+                            UseStatementEnabled = !SqlServer.Common.Utils.IsAzure(Trl.Connection)
                         }
                     }.GetScript(this._showPasswordOpenly);
                 }
@@ -413,7 +413,7 @@ namespace Quest.Toad.SqlServer.Doe.ChangePassword
 
                 // A blank password on an Azure connection is not confirmed here; for logins,
                 // GetScript already rejects it as an error there.
-                if (string.IsNullOrEmpty(textEditPassword.Text) && !Common.Utils.IsAzure(Trl.Connection))
+                if (string.IsNullOrEmpty(textEditPassword.Text) && !SqlServer.Common.Utils.IsAzure(Trl.Connection))
                 {
                     result = ConfirmationForm.Show(
                         ConfirmationButtons.YesNo,
@@ -496,7 +496,7 @@ namespace Quest.Toad.SqlServer.Doe.ChangePassword
             RoleTrl roleTrl = dataTrl as RoleTrl;
             // Outside Azure the item is shown for every role but enabled only for application
             // roles. On Azure, or for a non-role, it is hidden.
-            if (roleTrl == null || Common.Utils.IsAzure(roleTrl.Connection))
+            if (roleTrl == null || SqlServer.Common.Utils.IsAzure(roleTrl.Connection))
             {
                 item.Enabled = false;
                 item.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;

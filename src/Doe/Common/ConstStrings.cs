@@ -91,6 +91,16 @@ namespace Quest.Toad.SqlServer.Doe.Common
         /// The comment text that starts a commented line.
         /// </summary>
         public static readonly string SqlComment_TwoMinuses = @"--";
+
+        /// <summary>
+        /// Two minuses, the start of a line comment.
+        /// </summary>
+        public static readonly string MINUSx2 = SqlComment_TwoMinuses;
+
+        /// <summary>
+        /// The suffix that turns an object's Trl location into the location of its script Trl.
+        /// </summary>
+        public static readonly string SCRIPT = @"/SCRIPT";
         #endregion
 
         #region Delimiters

@@ -864,7 +864,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard
             if (Connection.ConnectOptions.HostName.ToLower() == this.WizardParam.TargetServer.ServerName.ToLower())
             {
                 string targetLocation = DatabaseListTrl.GetDatabaseListTrl(Connection).Location;
-                LiveCache.InvalidateCache(targetLocation, true);
+                Cache.LiveCache.InvalidateCache(targetLocation, true);
             }
         }
         private void wizardWelcomePage_CloseFromNext(object sender, PageEventArgs e)

@@ -8,7 +8,6 @@ using System.Data.SqlTypes;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;
-using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
@@ -21,7 +20,6 @@ using Quest.Toad.Grid;
 using Quest.Toad.SqlServer.Doe.Base;
 using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.Utils;
 
 #endregion
 

@@ -8,10 +8,8 @@ using System.Windows.Forms;
 
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
 
-using Quest.Toad.Api;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
 using Quest.Toad.Doe.Components;
@@ -25,10 +23,10 @@ using Quest.Toad.SqlServer.Doe.Common.Controls;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.Syntax;
 using Quest.Toad.SqlServer.Trl.Tables;
 using Quest.Toad.SqlServer.Trl.Triggers;
 using Quest.Toad.SqlServer.Trl.Indexes;
+using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Doe.Defaults
 {

@@ -377,8 +377,8 @@ namespace Quest.Toad.SqlServer.Doe.Defaults
 		{
 			ITrl trlColumns = DefaultBoundColumnsTrl.GetDefaultBoundColumnsTrl(_trl.Connection, this.DatabaseName);
 			ITrl trlUDTs = DefaultBoundUddtsTrl.GetDefaultBoundUddtsTrl(_trl.Connection, this.DatabaseName);
-			LiveCache.InvalidateCache(trlColumns.Location, true);
-			LiveCache.InvalidateCache(trlUDTs.Location, true);
+			Cache.LiveCache.InvalidateCache(trlColumns.Location, true);
+			Cache.LiveCache.InvalidateCache(trlUDTs.Location, true);
 		}
 
 		public string GetScript()

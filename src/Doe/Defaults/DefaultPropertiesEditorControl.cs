@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
 using Quest.Toad.Controls;
 using Quest.Toad.SqlServer.Doe.Base;
 using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;
@@ -9,7 +8,6 @@ using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.Defaults;
-using Quest.Toad.UI;
 using System.Windows.Forms;
 
 namespace Quest.Toad.SqlServer.Doe.Defaults

@@ -1886,18 +1886,18 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
       // index
       {
         trl = IndexTrl.GetTrl(Connection, Database, ObjectSchema, ObjectName, IndexName);
-        LiveCache.InvalidateCache(trl.Location, true);
+        Cache.LiveCache.InvalidateCache(trl.Location, true);
       }
       // index columns
       {
         trl = TableIndexColumnsTrl.GetTrl(Connection, Database, ObjectSchema, ObjectName, IndexName);
-        LiveCache.InvalidateCache(trl.Location, true);
+        Cache.LiveCache.InvalidateCache(trl.Location, true);
       }
       if (IsXML)
       {
         //secondary xml indexes 
         trl = IndexXMLListAndInfoTrl.GetTrl(Connection, Database, ObjectSchema, ObjectName);
-        LiveCache.InvalidateCache(trl.Location, true);
+        Cache.LiveCache.InvalidateCache(trl.Location, true);
       }
 
       ExtendedPropsObjectInfo propsObjectInfo = null;
@@ -1919,7 +1919,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 
       string extendedPropertiesTrlLocation = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(Connection,
                                                                        propsObjectInfo);
-      LiveCache.InvalidateCache(extendedPropertiesTrlLocation, true);
+      Cache.LiveCache.InvalidateCache(extendedPropertiesTrlLocation, true);
     }
 
     public bool ChangeIndexTypeToNonClusteredIfNeed()

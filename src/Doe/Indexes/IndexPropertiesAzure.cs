@@ -6,7 +6,6 @@ using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;
-using Quest.Toad.DatabaseObject;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Tables;

@@ -1,5 +1,6 @@
 using System;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
+using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Doe.Job {
   /// <summary>

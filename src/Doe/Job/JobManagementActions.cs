@@ -1,10 +1,8 @@
 using System;
 using Quest.Toad.Trl;
-using Quest.Toad.Api;
 using Quest.Toad.Doe;
 using DevExpress.XtraBars;
 using Quest.Toad.Plugin;
-using Quest.Toad.UI;
 using System.Windows.Forms;
 using Quest.Toad.JobManagement;
 using Quest.Toad.SqlServer.Trl.Jobs;

@@ -30,8 +30,8 @@ namespace Quest.Toad.SqlServer.Doe.Job
             // from them.
             pl = new ScheduleProperties(con);
 
-            SetIcon(Enums.EnumActionType.Create, 460);
-            ActionType = Enums.EnumActionType.Create;
+            SetIcon(Common.Enums.EnumActionType.Create, 460);
+            ActionType = Common.Enums.EnumActionType.Create;
             init();
         }
 
@@ -111,7 +111,7 @@ namespace Quest.Toad.SqlServer.Doe.Job
             errorProvider.Clear();
 
             // A copied schedule must get a new name. The error stops script generation below.
-            if (ActionType == Enums.EnumActionType.CreateLike && !pl.IsNameChanged())
+            if (ActionType == Common.Enums.EnumActionType.CreateLike && !pl.IsNameChanged())
             {
                 Toad.Doe.ScriptError ex =
                     new Toad.Doe.ScriptError(
@@ -258,7 +258,7 @@ namespace Quest.Toad.SqlServer.Doe.Job
 
         private void ScheduleEditForm_Shown(object sender, EventArgs e)
         {
-            if (ActionType == Enums.EnumActionType.CreateLike || ActionType == Enums.EnumActionType.Create)
+            if (ActionType == Common.Enums.EnumActionType.CreateLike || ActionType == Common.Enums.EnumActionType.Create)
             {
                 this.textName.Focus();
                 this.textName.SelectionStart = 0;
@@ -273,7 +273,7 @@ namespace Quest.Toad.SqlServer.Doe.Job
             // pl is null only when no constructor supplied properties.
             if (pl == null)
             {
-                if (ActionType == Enums.EnumActionType.Create)
+                if (ActionType == Common.Enums.EnumActionType.Create)
                 {
                     pl = new ScheduleProperties(Connection);
                 }

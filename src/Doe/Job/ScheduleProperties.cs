@@ -89,6 +89,16 @@ namespace Quest.Toad.SqlServer.Doe.Job
         #region Identity
 
         [Browsable(false)]
+        /// <summary>
+        /// True for a schedule already on the server that is being attached to the job (picked
+        /// from the shared schedules); the job's script then attaches it by its id.
+        /// </summary>
+        public bool IsAttached
+        {
+            get { return _isAttached; }
+            set { _isAttached = value; }
+        }
+
         public IConnection Connection
         {
             get { return _connection; }
@@ -699,9 +709,19 @@ namespace Quest.Toad.SqlServer.Doe.Job
             int[] values = GetScheduleValues();
             bool altered = IsAltered;
 
+            if (forJob && _isAttached && _actionType == EnumActionType.Alter)
+            {
+                // A shared schedule picked from the server is attached to the job by its id
+                // before any change to it is scripted.
+                sb.AppendFormat("EXECUTE msdb.dbo.sp_attach_schedule @job_id = {0}, @schedule_id = {1}",
+                    JobProperties.JobIDVariableName, DoeUtils.IntToScriptString(_id));
+                ScriptUtils.AppendSemicolumn(sb, ScriptOptions);
+                sb.AppendLine();
+            }
+
             if (altered && !IsNameChanged() && _initialEnabled == _enabled && SameValues(values, _initialValues))
             {
-                return string.Empty;
+                return sb.ToString(start, sb.Length - start);
             }
 
             if (!altered)
@@ -806,6 +826,7 @@ namespace Quest.Toad.SqlServer.Doe.Job
 
         private readonly IConnection _connection;
         private EnumActionType _actionType;
+        private bool _isAttached;
         private int _id;
         private string _name;
         private string _description;

@@ -356,7 +356,7 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
         protected override void RefreshButtonExecute()
         {
             base.RefreshButtonExecute();
-            LiveCache.InvalidateCache(Trl.Location, true);
+            Cache.LiveCache.InvalidateCache(Trl.Location, true);
         }
     }
 }

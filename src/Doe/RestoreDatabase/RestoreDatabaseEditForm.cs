@@ -27,18 +27,14 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 	using Quest.Toad;
 	using Quest.Toad.Doe;
 	using Quest.Toad.Doe.Base;
-	using Quest.Toad.Doe.Base.Messages;
-	using Quest.Toad.Doe.Enums;
 	using Quest.Toad.ActionManagement;
 	using Quest.Toad.Gui.Confirmations;
 	using Quest.Toad.Notification;
 	using Quest.Toad.SqlServer.Doe.Base;
-	using Quest.Toad.Trl.Databases;
 	using Quest.Toad.Trl;
 	using Quest.Toad.SqlServer.Doe.Common.Enums;
 	using Quest.Toad.SqlServer.Trl.Databases;
 	using Quest.Toad.Db;
-	using Quest.Toad.Db.Sql;
 	using Quest.Toad.Util;
 	using Quest.FastData;
 

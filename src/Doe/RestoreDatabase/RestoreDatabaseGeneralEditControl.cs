@@ -810,7 +810,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
                     // The cache entry for the show list's location is invalidated after the list
                     // itself is disposed. The local copy keeps Location reachable after the field
                     // has been cleared.
-                    LiveCache.InvalidateCache(databaseShowListTrl.Location, false);
+                    Cache.LiveCache.InvalidateCache(databaseShowListTrl.Location, false);
 
                     // The template view is disposed only inside this branch, that is, only when a
                     // show list was created by Activate.

@@ -33,6 +33,7 @@ namespace Quest.Toad.SqlServer.Doe.Roles
         private DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit _checkEdit;
 
         private RoleProperties _roleProperties;
+        private bool _canGiveFocus = true;
 
         public RoleEditControl()
         {
@@ -82,8 +83,19 @@ namespace Quest.Toad.SqlServer.Doe.Roles
             get { return _lpg; }
         }
 
+        /// <summary>
+        /// Whether SelectAndFocus may move the focus to the name field.
+        /// </summary>
+        public bool CanGiveFocus
+        {
+            get { return _canGiveFocus; }
+            set { _canGiveFocus = value; }
+        }
+
         public void SelectAndFocus()
         {
+            if (!_canGiveFocus)
+                return;
             _textEditName.Focus();
             _textEditName.SelectAll();
         }

@@ -211,7 +211,7 @@ namespace Quest.Toad.SqlServer.Doe.SQLMail
 			base.NotifySuccess(_successText);
 			// The cached profile list for this location is invalidated so other views reload it
 			// after the script has run.
-			LiveCache.InvalidateCache(Trl.Location + "/SQLMAILPROFILES", /*liveOnly*/true);
+			Cache.LiveCache.InvalidateCache(Trl.Location + "/SQLMAILPROFILES", /*liveOnly*/true);
 		}
 
 		#endregion

@@ -26,16 +26,13 @@ using Quest.Toad.SqlServer.Trl.Rules;
 using Quest.Toad.SqlServer.Trl.Synonyms;
 using Quest.Toad.SqlServer.Trl.Udfs;
 using Quest.Toad.SqlServer.Trl.Schemas;
-using Quest.Toad.Models.Common.Connections;
 using Quest.Toad.SqlServer.Trl.Logins;
 using System.Collections;
 using Quest.Toad.SqlServer.Trl.ServerProperties;
 using System.Data.SqlClient;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.Db.Sql;
 using Quest.Toad.SqlServer.Common;
 using PermObjProps = Quest.Toad.SqlServer.Doe.Permissions.PermissionObjectProperties;
-using Quest.Toad.Models.Common.Base;
 
 namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
 {
@@ -98,7 +95,7 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
             // GetScriptUseForSecurableObject adds no extra USE for that same database.
             _lastScriptedDB = _initialDB;
 
-            _objectType = Common.Utils.TrlTypeNameToToadObjectType(trl);
+            _objectType = SqlServer.Common.Utils.TrlTypeNameToToadObjectType(trl);
             _securablesList = new List<SecurableObjectProperties>();
             // This empty snapshot stays the baseline for Create, so every securable counts as
             // added when scripting.
@@ -442,7 +439,7 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
                 {
                     PermObjProps tempPerm = new PermObjProps();
                     tempPerm.PermissionType = perm;
-                    tempPerm.PermissionName = Common.Utils.GetPermissionName(perm, objectType);
+                    tempPerm.PermissionName = SqlServer.Common.Utils.GetPermissionName(perm, objectType);
                     bool displayPermission = true;
                     switch (objectType)
                     {

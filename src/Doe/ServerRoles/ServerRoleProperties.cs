@@ -210,8 +210,8 @@ namespace Quest.Toad.SqlServer.Doe.ServerRoles
             CopyList(this.MembershipsList, originalMembershipsList);
 
             // Invalidate cache
-            LiveCache.InvalidateCache(LoginListTrl.GetLoginListTrlLocation(this.Trl.Connection), false);
-            LiveCache.InvalidateCache(ServerRoleListTrl.GetTrlLocation(this.Trl.Connection), false);
+            Cache.LiveCache.InvalidateCache(LoginListTrl.GetLoginListTrlLocation(this.Trl.Connection), false);
+            Cache.LiveCache.InvalidateCache(ServerRoleListTrl.GetTrlLocation(this.Trl.Connection), false);
             ServerRoleMembersTrl membersTrl = ServerRoleMembersTrl.GetTrl(this.Trl.Connection, this.RoleName);
             membersTrl.InvalidateCache();
             ServerRoleMembershipsTrl memberhipsTrl = ServerRoleMembershipsTrl.GetTrl(this.Trl.Connection, this.RoleName);

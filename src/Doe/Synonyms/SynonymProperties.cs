@@ -19,7 +19,6 @@ using Quest.Toad.SqlServer.Trl.Synonyms;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.LinkedServers;
 using Quest.Toad.SqlServer.Trl.Schemas;
-using Quest.Toad.Db.SqlServer;
 using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.Common.CustomTrlParser;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

@@ -32,7 +32,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables
 			{
 				foreach (string trl in TrlListForInvalidate)
 				{
-					LiveCache.InvalidateCache(trl, true);
+					Cache.LiveCache.InvalidateCache(trl, true);
 					// Spaces out successive cache invalidations by 100 ms each, and this blocks
 					// the thread that raised the completion event.
 					Thread.Sleep(100);

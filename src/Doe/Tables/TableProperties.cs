@@ -3889,17 +3889,17 @@ namespace Quest.Toad.SqlServer.Doe.Tables
 
 		public void InvalidateCache()
 		{
-			LiveCache.InvalidateCache(SchemaListTrl.GetSchemaListTrlLocation(Connection, TableDatabase), false);
-			LiveCache.InvalidateCache(UserListTrl.GetUserListTrl(Connection, TableDatabase).Location, false);
-			LiveCache.InvalidateCache(UddtListTrl.GetUddtListTrl(Connection, TableDatabase).Location, false);
-			LiveCache.InvalidateCache(DefaultListTrl.GetDefaultListTrl(Connection, TableDatabase).Location, false);
-			LiveCache.InvalidateCache(RuleListTrl.GetRuleListTrl(Connection, TableDatabase).Location, false);
-			LiveCache.InvalidateCache(DatabaseFilegroupsTrl.GetDatabaseFilegroupsTrlLocation(Connection, TableDatabase), false);
-			LiveCache.InvalidateCache(TableListTrl.GetTableListTrl(Connection, TableDatabase).Location, false);
+			Cache.LiveCache.InvalidateCache(SchemaListTrl.GetSchemaListTrlLocation(Connection, TableDatabase), false);
+			Cache.LiveCache.InvalidateCache(UserListTrl.GetUserListTrl(Connection, TableDatabase).Location, false);
+			Cache.LiveCache.InvalidateCache(UddtListTrl.GetUddtListTrl(Connection, TableDatabase).Location, false);
+			Cache.LiveCache.InvalidateCache(DefaultListTrl.GetDefaultListTrl(Connection, TableDatabase).Location, false);
+			Cache.LiveCache.InvalidateCache(RuleListTrl.GetRuleListTrl(Connection, TableDatabase).Location, false);
+			Cache.LiveCache.InvalidateCache(DatabaseFilegroupsTrl.GetDatabaseFilegroupsTrlLocation(Connection, TableDatabase), false);
+			Cache.LiveCache.InvalidateCache(TableListTrl.GetTableListTrl(Connection, TableDatabase).Location, false);
 			if (!string.IsNullOrEmpty(TableOwner) && !string.IsNullOrEmpty(TableName))
 			{
 				var columnsLocation = TableTrl.GetTableTrlLocation(Connection, TableDatabase, TableOwner, TableName) + "/COLUMNS";
-				LiveCache.InvalidateCache(columnsLocation, false);
+				Cache.LiveCache.InvalidateCache(columnsLocation, false);
 			}
 		}
 

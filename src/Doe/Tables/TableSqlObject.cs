@@ -15,6 +15,7 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Tables.Activities;
 using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
 using Quest.Toad.SqlServer.Trl.Tables;
+using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.Trl;
 using Quest.Toad.TrlLoading.Interfaces;
 using Quest.Toad.TrlLoading.Services;

@@ -986,7 +986,7 @@ namespace Quest.Toad.SqlServer.Doe.Triggers
 	// Invalidate the trigger itself
             if (ActionType == EnumActionType.Alter)
             {
-                LiveCache.InvalidateCache(this._itrl.Location, true);
+                Cache.LiveCache.InvalidateCache(this._itrl.Location, true);
             }
 
 	// Invalidate probable ExtectedProperties
@@ -1000,7 +1000,7 @@ namespace Quest.Toad.SqlServer.Doe.Triggers
                 objInfoParent = ExtendedPropsObjectInfo.GetTableTriggerInfo(connection, DatabaseName, SchemaName, ParentName, ObjectName);
             }
             string strParentExtendedPropertiesLocation = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(connection, objInfoParent);
-            LiveCache.InvalidateCache(strParentExtendedPropertiesLocation, true);
+            Cache.LiveCache.InvalidateCache(strParentExtendedPropertiesLocation, true);
         }
         
 		public string GetScript(StringBuilder sbScript, ScriptOptions scriptOptions)

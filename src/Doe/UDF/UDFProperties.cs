@@ -25,7 +25,6 @@ using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.SqlServer.Common;
 using System.Collections.Specialized;
 using System.Linq;
-using Quest.Toad.ADO.TypeDefs;
 using Torritix.Common.Attributes;
 using BoolConverter = Quest.Toad.SqlServer.Doe.Common.Converters.BoolConverter;
 

@@ -20,8 +20,6 @@ namespace Quest.Toad.SqlServer.Doe.Users
     using Quest.Toad.Filter;
     using Quest.Toad.GlobalizedProperties;
     using Quest.Toad.Grid;
-    using Quest.Toad.Help;
-    using Quest.Toad.Help.Context.RemoteConnection;
     using Quest.Toad.SqlServer.Common.Attributes;
     using Quest.Toad.SqlServer.Doe.Base;
     using BaseControl = Quest.Toad.SqlServer.Doe.Base.BaseControl;

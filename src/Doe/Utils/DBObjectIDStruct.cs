@@ -73,6 +73,14 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         {
         }
 
+        /// <summary>
+        /// An identity down to the server: the names from the innermost (child) to the server.
+        /// </summary>
+        public DBObjectIDStruct(string childObjectName, string objectName, string schemaName, string databaseName, string serverName)
+            : this(serverName, databaseName, schemaName, objectName, childObjectName, ToadObjectType.Undefined)
+        {
+        }
+
         private DBObjectIDStruct(string serverName, string databaseName, string schemaName, string objectName, string childObjectName, ToadObjectType objectType)
         {
             ServerName = serverName;
@@ -86,6 +94,16 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         }
 
         #endregion
+
+        /// <summary>
+        /// The object's numeric id on the server (object_id, language id, ...); the same value
+        /// as ID.
+        /// </summary>
+        public int ObjectID
+        {
+            get { return ID; }
+            set { ID = value; }
+        }
 
         /// <summary>
         /// True when no name at all is set.

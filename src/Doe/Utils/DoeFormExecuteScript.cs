@@ -74,6 +74,15 @@ namespace Quest.Toad.SqlServer.Doe.Utils
 
         #endregion
 
+        /// <summary>
+        /// Executes the script with no success message.
+        /// </summary>
+        public static bool ExecuteScript(ScriptInfo script,
+                                         IConnection connection)
+        {
+            return ExecuteScript(script, connection, null);
+        }
+
         public static bool ExecuteScript(ScriptInfo script,
                                          IConnection connection,
                                          string successMessage)

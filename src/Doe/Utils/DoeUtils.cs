@@ -72,7 +72,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         /// <summary>
         /// Doubles the single quotes of a text so it can go between quotes in a script.
         /// </summary>
-        public static string DuplicateQuotas(string text)
+        public static string DuplicateQuotas(this string text)
         {
             return text == null ? null : text.Replace("'", "''");
         }
@@ -80,7 +80,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         /// <summary>
         /// A Unicode string literal: O'k gives N'O''k'. A null text gives NULL.
         /// </summary>
-        public static string EncloseInScriptString(string text)
+        public static string EncloseInScriptString(this string text)
         {
             return text == null ? "NULL" : "N'" + DuplicateQuotas(text) + "'";
         }
@@ -88,7 +88,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         /// <summary>
         /// A string literal without the N prefix: O'k gives 'O''k'. A null text gives NULL.
         /// </summary>
-        public static string EncloseInScriptStringWithoutN(string text)
+        public static string EncloseInScriptStringWithoutN(this string text)
         {
             return text == null ? "NULL" : "'" + DuplicateQuotas(text) + "'";
         }
@@ -238,7 +238,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         /// <summary>
         /// A parameter name as the catalog stores it, with its leading @.
         /// </summary>
-        public static string ConvertToParameterNameString(string name)
+        public static string ConvertToParameterNameString(this string name)
         {
             if (string.IsNullOrEmpty(name))
                 return name;
@@ -343,10 +343,19 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         #region Script building
 
         /// <summary>
+        /// Appends the text followed by one blank, so keywords and names can be chained:
+        /// sb.AppendBlank("ALTER TABLE").AppendBlank("[t]") gives "ALTER TABLE [t] ".
+        /// </summary>
+        public static StringBuilder AppendBlank(this StringBuilder sb, string text)
+        {
+            return sb.Append(text).Append(' ');
+        }
+
+        /// <summary>
         /// Appends one parameter of a procedure call, with a comma before it when the builder
         /// already holds one.
         /// </summary>
-        public static void AppendToSBuilder(StringBuilder sb, string text)
+        public static void AppendToSBuilder(this StringBuilder sb, string text)
         {
             if (sb == null || string.IsNullOrEmpty(text))
                 return;
@@ -781,7 +790,98 @@ namespace Quest.Toad.SqlServer.Doe.Utils
 
         #endregion
 
+        #region Field readers of a FastRow, as extension methods
+
+        public static object ReadField(this FastRow row, string column)
+        {
+            return ReadField((object)row, column);
+        }
+
+        public static object ReadField(this FastRow row, string column, object defaultValue)
+        {
+            return ReadField((object)row, column, defaultValue);
+        }
+
+        public static object ReadField(this FastRow row, int index, object defaultValue)
+        {
+            return ReadField((object)row, index, defaultValue);
+        }
+
+        public static int ReadBoolOrIntField(this FastRow row, string column, int defaultValue)
+        {
+            return ReadBoolOrIntField((object)row, column, defaultValue);
+        }
+
+        public static int ReadBoolOrIntField(this FastRow row, int index, int defaultValue)
+        {
+            return ReadBoolOrIntField((object)row, index, defaultValue);
+        }
+
+        public static string ReadSqlStringField(this FastRow row, string column)
+        {
+            return ReadSqlStringField((object)row, column);
+        }
+
+        public static string ReadSqlStringField(this FastRow row, int index)
+        {
+            return ReadSqlStringField((object)row, index);
+        }
+
+        public static int ReadSqlInt32Field(this FastRow row, string column)
+        {
+            return ReadSqlInt32Field((object)row, column);
+        }
+
+        public static int ReadSqlInt32Field(this FastRow row, int index)
+        {
+            return ReadSqlInt32Field((object)row, index);
+        }
+
+        public static bool ReadSqlBooleanField(this FastRow row, string column)
+        {
+            return ReadSqlBooleanField((object)row, column);
+        }
+
+        public static bool ReadSqlBooleanField(this FastRow row, int index)
+        {
+            return ReadSqlBooleanField((object)row, index);
+        }
+
+        #endregion
+
         #region Conversions
+
+        /// <summary>
+        /// A check box state for a flag: true is Checked, false Unchecked.
+        /// </summary>
+        public static EnumCheckEditValue ConvertToEnumCheckEditValue(this bool value)
+        {
+            return value ? EnumCheckEditValue.Checked : EnumCheckEditValue.Unchecked;
+        }
+
+        /// <summary>
+        /// A set three-state flag for a bool: True or False, never the unset 0.
+        /// </summary>
+        public static EnumBoolTriplicate ConvertToEnumBoolTriplicate(this bool value)
+        {
+            return value ? EnumBoolTriplicate.True : EnumBoolTriplicate.False;
+        }
+
+        /// <summary>
+        /// The sort direction a catalog gives as text: "ASC"/"Ascending" and "DESC"/"Descending"
+        /// in any case, surrounding blanks ignored; anything else, null included, is Default.
+        /// </summary>
+        public static EnumColumnsSortingDirection ConvertToEnumColumnsSortingDirection(this string value)
+        {
+            if (value == null)
+                return EnumColumnsSortingDirection.Default;
+            string text = value.Trim();
+            if (text.Equals("ASC", StringComparison.OrdinalIgnoreCase) || text.Equals("ASCENDING", StringComparison.OrdinalIgnoreCase))
+                return EnumColumnsSortingDirection.Ascending;
+            if (text.Equals("DESC", StringComparison.OrdinalIgnoreCase) || text.Equals("DESCENDING", StringComparison.OrdinalIgnoreCase))
+                return EnumColumnsSortingDirection.Descending;
+            return EnumColumnsSortingDirection.Default;
+        }
 
         public static bool ValueIsNull(object value)
         {
@@ -818,7 +918,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
             return text == null || text.Trim().Length == 0;
         }
 
-        public static int ConvertToInt(object value)
+        public static int ConvertToInt(this object value)
         {
             return ConvertToInt(value, 0);
         }
@@ -826,7 +926,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         /// <summary>
         /// A value as int; the default when it is null or isn't a number.
         /// </summary>
-        public static int ConvertToInt(object value, int defaultValue)
+        public static int ConvertToInt(this object value, int defaultValue)
         {
             if (IsNull(value))
                 return defaultValue;
@@ -1023,7 +1123,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         /// <summary>
         /// The major number of a version text such as "9.0".
         /// </summary>
-        public static int GetMajorVersion(string version)
+        public static int GetMajorVersion(this string version)
         {
             if (string.IsNullOrEmpty(version))
                 return 0;
@@ -1226,9 +1326,28 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         #region Name comparisons
 
         /// <summary>
+        /// Compares two SQL Server identifiers the way a case-insensitive server does: ordinal,
+        /// ignoring case; surrounding square brackets are not part of the name. Null sorts as an
+        /// empty name.
+        /// </summary>
+        public static int SqlServerNamesCompare(this string name1, string name2)
+        {
+            return string.Compare(UnbracketName(name1), UnbracketName(name2), StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static string UnbracketName(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return string.Empty;
+            if (name.Length >= 2 && name[0] == '[' && name[name.Length - 1] == ']')
+                return name.Substring(1, name.Length - 2).Replace("]]", "]");
+            return name;
+        }
+
+        /// <summary>
         /// Ordinal comparison of two texts; a null text counts as empty.
         /// </summary>
-        public static int CompareOrdinalStrings(string text1, string text2, bool ignoreCase)
+        public static int CompareOrdinalStrings(this string text1, string text2, bool ignoreCase)
         {
             return string.Compare(text1 ?? string.Empty, text2 ?? string.Empty, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
         }
@@ -1409,6 +1528,14 @@ namespace Quest.Toad.SqlServer.Doe.Utils
                     return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// EqualsByProperties for two objects of one type.
+        /// </summary>
+        public static bool EqualsByProperties<T>(T obj1, T obj2, IList<string> ignoreNames) where T : class
+        {
+            return EqualsByProperties((object)obj1, (object)obj2, ignoreNames);
         }
 
         /// <summary>
@@ -1777,10 +1904,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
             }
             catch (DbException)
             {
-                return false;
-            }
-            catch (SqlException)
-            {
+                // SqlException included: the server refused the text.
                 return false;
             }
         }
@@ -1962,7 +2086,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         /// The first data location of an action item, or its context location when it has no data
         /// locations.
         /// </summary>
-        public static ITrl GetDataOrContextTrl(BarItem item)
+        public static ITrl GetDataOrContextTrl(this BarItem item)
         {
             ITrl trl = SqlServer.Common.Utils.GetDataTrl(item);
             return trl ?? SqlServer.Common.Utils.GetContextTrl(item);
@@ -1979,13 +2103,13 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         /// <summary>
         /// Whether an action item has data locations and all of them are of the type.
         /// </summary>
-        public static bool IsValidTrlType(BarItem item, string trlType)
+        public static bool IsValidTrlType(this BarItem item, string trlType)
         {
             ITrl[] trls;
             return IsValidTrlType(item, trlType, out trls);
         }
 
-        public static bool IsValidTrlType(BarItem item, string trlType, out ITrl[] trls)
+        public static bool IsValidTrlType(this BarItem item, string trlType, out ITrl[] trls)
         {
             trls = GetDataTrls(item);
             if (trls.Length == 0)

@@ -321,7 +321,7 @@ namespace Quest.Toad.SqlServer.Doe.XMLSchemaCollections
             // cached state so the browser reloads it.
             if (ActionType != EnumActionType.Create)
             {
-                LiveCache.InvalidateCache(Trl.Location, true);
+                Cache.LiveCache.InvalidateCache(Trl.Location, true);
             }
         }
 

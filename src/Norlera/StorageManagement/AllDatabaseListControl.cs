@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using Quest.Toad.Util;
-using Quest.Toad.SystemPrivs;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
 using Quest.Toad.TreeList;

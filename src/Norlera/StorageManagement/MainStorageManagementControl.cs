@@ -9,7 +9,6 @@ using Quest.Toad.Db;
 using Quest.Toad.Norlera;
 using Quest.Toad.Gui;
 using Quest.Toad.Gui.Confirmations;
-using Quest.Toad.Icons;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Trl.Databases;

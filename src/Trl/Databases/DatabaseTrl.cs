@@ -38,7 +38,6 @@ using Quest.Toad.SqlServer.Doe.Common.ExtendedProperties;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.Processing;
-using Quest.Toad.Util.Extensions;
 
 
 namespace Quest.Toad.SqlServer.Trl.Databases

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quest.Toad.ActionManagement.UI;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards;

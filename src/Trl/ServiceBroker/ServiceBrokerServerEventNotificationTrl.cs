@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
-using Quest.Toad.ActionManagement.UI;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Doe.Utils;

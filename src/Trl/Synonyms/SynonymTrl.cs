@@ -5,7 +5,6 @@ namespace Quest.Toad.SqlServer.Trl.Synonyms
 	using System.Text;
 
 	using Quest.Toad.Db;
-	using Quest.Toad.LiveCache;
 	using Quest.Toad.Processing;
 	using Quest.Toad.SqlServer.Common;
 	using Quest.Toad.SqlServer.Doe.Base;
@@ -18,8 +17,6 @@ namespace Quest.Toad.SqlServer.Trl.Synonyms
 	using Quest.Toad.SqlServer.LiveCache;
 	using Quest.Toad.Trl;
 	using Quest.Toad.Util;
-	using DbGlobal = Quest.Toad.Db.Global;
-	using Quest.Toad.SqlServer.Query;
 	using Quest.Toad.SqlServer;
 	using Quest.Toad.SqlServer.Trl.Indexes;
 

@@ -54,7 +54,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 
         public static Control CreateControl(ShowTrl trl, Control oldControl)
         {
-            Norlera.BaseGridViewControl c = Norlera.BaseGridViewControl.CheckControl(trl, oldControl, CreateChildTrl);
+            Toad.Norlera.BaseGridViewControl c = Toad.Norlera.BaseGridViewControl.CheckControl(trl, oldControl, CreateChildTrl);
             c.Trl = trl;
             return c;
         }

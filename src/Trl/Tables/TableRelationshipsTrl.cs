@@ -137,7 +137,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 		/// <returns>a control which represents a trl</returns>
 		public static System.Windows.Forms.Control CreateControl(Quest.Toad.Trl.ShowTrl trl, System.Windows.Forms.Control oldControl)
 		{
-			Norlera.BaseGridViewControl control = Norlera.BaseGridViewControl.CheckControl(trl, oldControl, CreateChildTrl);
+			Toad.Norlera.BaseGridViewControl control = Toad.Norlera.BaseGridViewControl.CheckControl(trl, oldControl, CreateChildTrl);
 			control.Trl = trl;
 			return control;
 		}

@@ -5,9 +5,6 @@ using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.Util;
 using Quest.Toad.Processing;
-using Quest.Toad.Services;
-using Quest.Toad.Ui;
-using Quest.Toad.Ui.Forms;
 using Quest.Toad.Controls;
 
 namespace Quest.Toad.SqlServer.Trl.Uddts

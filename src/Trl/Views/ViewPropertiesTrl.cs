@@ -10,7 +10,6 @@ namespace Quest.Toad.SqlServer.Trl.Views
     using Quest.FastData;
     using Quest.Toad.Cache;
     using Quest.Toad.Db;
-    using Quest.Toad.Db.Sql;
     using Quest.Toad.Grid.Vertical;
     using Quest.Toad.Norlera;
     using ViewPropertiesQueries = Quest.Toad.SqlServer.Query.Views;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Quest.FastData;
 using Quest.Toad.Cache;
 using Quest.Toad.Db;
-using Quest.Toad.Db.Sql;
 using Quest.Toad.Filter;
 using Quest.Toad.SqlServer;
 using Quest.Toad.SqlServer.Doe.Base;

@@ -1,15 +1,8 @@
 using Quest.Toad.SqlServer.Trl.ExtendedProperties;
-using Quest.Toad.CommonPlugin.Nodes;
-using Quest.Toad.CommonPlugin.Properties;
-using Quest.Toad.Forms.ListView;
-using Quest.Toad.Forms.PropertyEditor;
 using Quest.Toad.Trl;
 using System;
 
 using SSString = Quest.Toad.SqlServer.Common.Strings;
-using FormManager = Quest.Toad.CommonPlugin.FormManager;
-using Quest.Toad.DataAccess;
-using Quest.Toad.SqlServer.Doe.Utils;
 
 
 namespace Quest.Toad.SqlServer.Trl.Views

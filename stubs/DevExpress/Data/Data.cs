@@ -39,8 +39,21 @@ namespace DevExpress.Data
 			if (dataSource is DataTable t) return t.DefaultView;
 			if (dataSource is IListSource ls) dataSource = ls.GetList();
 			if (dataSource is IList l) return l;
-			if (dataSource is IEnumerable e) return new ArrayList(e.Cast<object>().ToList());
+			if (dataSource is IEnumerable e) return new ListSnapshot(e, dataSource as ITypedList);
 			return null;
+		}
+
+		/// <summary>The rows of a source that is only enumerable, taken as a list (with the source's field descriptors, if it has them).</summary>
+		internal sealed class ListSnapshot : ArrayList, ITypedList
+		{
+			readonly ITypedList typed;
+			public ListSnapshot(IEnumerable rows, ITypedList typed) : base(rows.Cast<object>().ToList()) { this.typed = typed; }
+			public PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors)
+			{
+				if (typed != null) return typed.GetItemProperties(listAccessors);
+				return Count > 0 && this[0] != null ? TypeDescriptor.GetProperties(this[0]) : PropertyDescriptorCollection.Empty;
+			}
+			public string GetListName(PropertyDescriptor[] listAccessors) { return typed != null ? typed.GetListName(listAccessors) : ""; }
 		}
 		public static PropertyDescriptorCollection GetItemProperties(IList list)
 		{

@@ -218,7 +218,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			{
 				var gc = GridControl;
 				if (gc == null || gc.DataSource == null) return null;
-				return DataSourceHelper.GetList(gc.DataSource, gc.DataMember);
+				return gc.BoundList;
 			}
 		}
 		PropertyDescriptorCollection ItemProperties

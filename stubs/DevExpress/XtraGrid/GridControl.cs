@@ -127,11 +127,15 @@ namespace DevExpress.XtraGrid
 			}
 		}
 		public string DataMember { get { return dataMember; } set { dataMember = value ?? ""; Bind(); } }
+		/// <summary>The rows shown: the source's list (a table's view, the list itself, or the rows of an enumerable source).</summary>
+		internal IList BoundList { get; private set; }
 		void Bind()
 		{
 			if (initLock > 0) return;
 			mainView?.HideEditor();
-			try { grid.DataSource = null; grid.DataMember = dataMember; grid.DataSource = dataSource; }
+			BoundList = Data.DataSourceHelper.GetList(dataSource, dataMember);
+			bool direct = dataSource is IList || dataSource is IListSource;
+			try { grid.DataSource = null; grid.DataMember = direct ? dataMember : ""; grid.DataSource = direct ? dataSource : BoundList; }
 			catch (ArgumentException) { grid.DataSource = null; }
 			mainView?.OnDataSourceChanged();
 			DataSourceChanged?.Invoke(this, EventArgs.Empty);
@@ -139,6 +143,7 @@ namespace DevExpress.XtraGrid
 		/// <summary>Re-reads the rows of DataSource.</summary>
 		public void RefreshDataSource()
 		{
+			if (dataSource != null && !(dataSource is IList || dataSource is IListSource)) { Bind(); return; }
 			if (dataSource != null && BindingContext != null)
 			{
 				try { (BindingContext[dataSource, dataMember] as CurrencyManager)?.Refresh(); } catch (ArgumentException) { }

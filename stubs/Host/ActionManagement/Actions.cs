@@ -87,8 +87,14 @@ namespace Quest.Toad.ActionManagement
 		}
 	}
 
+	/// <summary>An action, as an invocation point knows it.</summary>
+	public interface IAction
+	{
+		string ActionID { get; }
+	}
+
 	/// <summary>A named action of the host: its name, what runs it, and its image.</summary>
-	public class ActionEntry
+	public class ActionEntry : IAction
 	{
 		private readonly string _actionID;
 		private readonly ActionInvoker _invoker;
@@ -248,6 +254,8 @@ namespace Quest.Toad.ActionManagement
 		public static UIActionEntry GetUIActionEntry(BarItem item)
 		{
 			if (item == null) return null;
+			ClickStubActionControlItem stub = item as ClickStubActionControlItem;
+			if (stub != null) return stub.Entry;
 			UIActionEntry entry;
 			lock (s_items)
 			{
@@ -263,10 +271,29 @@ namespace Quest.Toad.ActionManagement
 			return trls.Length > 0 ? trls[0] : null;
 		}
 
-		/// <summary>Runs the action on the Trls of its context.</summary>
-		public bool Invoke(object sender, ItemClickEventArgs e)
+		/// <summary>Runs the action bound to the clicked item on the Trls of its context.</summary>
+		public static bool Invoke(object sender, ItemClickEventArgs e)
 		{
-			return Invoker != null && Invoker.Invoke(this, UIInvocationPoint.GetDataTrls());
+			UIActionEntry entry = e == null ? null : GetUIActionEntry(e.Item);
+			return entry != null && entry.Invoker != null && entry.Invoker.Invoke(entry, entry.UIInvocationPoint.GetDataTrls());
+		}
+	}
+
+	/// <summary>A bar item that is not on a menu: it stands for a click of an action on given Trls (the action runs in the given context).</summary>
+	public class ClickStubActionControlItem : BarItem
+	{
+		private readonly UIActionEntry _entry;
+
+		public ClickStubActionControlItem(object context, ActionEntry action, ITrl[] trls)
+		{
+			ITrl[] data = trls ?? new ITrl[0];
+			_entry = new UIActionEntry(action, context, delegate { return data; }, null);
+			Caption = action.Caption;
+		}
+
+		public UIActionEntry Entry
+		{
+			get { return _entry; }
 		}
 	}
 

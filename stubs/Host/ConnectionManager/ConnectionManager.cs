@@ -129,7 +129,7 @@ namespace Quest.Toad.ConnectionManager
 		}
 	}
 
-	/// <summary>The connect options of a SQL Server connection.</summary>
+	/// <summary>The connect options of a connection of the plug-in's database type (server, instance, credentials, encryption).</summary>
 	[Serializable]
 	public class SqlServerConnectMediator : ConnectMediator
 	{
@@ -201,6 +201,12 @@ namespace Quest.Toad.ConnectionManager
 			get { return _connections; }
 		}
 
+		/// <summary>Adds an open connection (once), with its own connect options.</summary>
+		public void AddConnection(Connection connection)
+		{
+			if (connection != null) AddConnection(connection, connection.ConnectOptions);
+		}
+
 		/// <summary>Adds an open connection (once), with the options it was opened with.</summary>
 		public void AddConnection(Connection connection, ConnectMediator options)
 		{
@@ -245,6 +251,10 @@ namespace Quest.Toad.ConnectionManager
 			foreach (KeyValuePair<Connection, ConnectMediator> pair in s_instance._options)
 			{
 				if (ReferenceEquals(pair.Value, node.ConnectOptions)) return pair.Key;
+			}
+			foreach (Connection connection in s_instance._connections)
+			{
+				if (ReferenceEquals(connection.ConnectOptions, node.ConnectOptions)) return connection;
 			}
 			return null;
 		}

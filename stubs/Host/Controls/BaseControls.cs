@@ -24,6 +24,12 @@ namespace Quest.Toad.Controls
 			toolTip = new ToadToolTipController(components);
 		}
 
+		/// <summary>False once the control is disposing or disposed.</summary>
+		protected bool IsNotDisposingOrDisposed()
+		{
+			return !Disposing && !IsDisposed;
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && components != null)

@@ -288,3 +288,11 @@ namespace Quest.Toad.Db
 		public static Entry[] Entries { get { lock (entries) return entries.ToArray(); } }
 	}
 }
+
+namespace Quest.Toad.Db
+{
+	/// <summary>Parameters given to a report or script before it runs, by name.</summary>
+	public class PredefinedParameterCollection : System.Collections.Generic.Dictionary<string, System.Data.IDataParameter>
+	{
+	}
+}

@@ -180,6 +180,7 @@ namespace Quest.Toad.Db
 			SetupForegroundConnection(main);
 			DoAfterConnect();
 			TrlScheme.RegisterConnection(this);
+			Quest.Toad.ConnectionManager.ConnectionHierarchy.Instance.AddConnection(this, ConnectOptions);
 			lock (Quest.Toad.Util.Global.Connections)
 				if (!Quest.Toad.Util.Global.Connections.Contains(this)) Quest.Toad.Util.Global.Connections.Add(this);
 			AfterConnect?.Invoke(this, EventArgs.Empty);
@@ -194,6 +195,7 @@ namespace Quest.Toad.Db
 			lock (sync) { c = main; main = null; }
 			if (c != null) CloseConnection(c);
 			TrlScheme.UnregisterConnection(this);
+			Quest.Toad.ConnectionManager.ConnectionHierarchy.Instance.RemoveConnection(this);
 			lock (Quest.Toad.Util.Global.Connections) Quest.Toad.Util.Global.Connections.Remove(this);
 			Closed?.Invoke(this, EventArgs.Empty);
 		}
@@ -436,6 +438,8 @@ namespace Quest.Toad.Db
 			}
 
 			Dictionary<string, object> byName = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+			foreach (IDataParameter p in cmd.Parameters)
+				byName[p.ParameterName.TrimStart('@', ':', '?')] = p.Value;
 			int next = 0;
 			Func<string, object> valueFor = name =>
 			{
@@ -648,7 +652,9 @@ namespace Quest.Toad.Db
 
 		public ToadDataAdapter Adapter(ConnectionType type, string sql, params object[] args)
 		{
-			return Adapter(Db(type), sql, args);
+			ToadDataAdapter a = Adapter(Db(type), sql, args);
+			a.OwnsConnection = true;
+			return a;
 		}
 
 		public ToadDataAdapter Adapter(IDbConnection connection, Sql sql, params object[] args)
@@ -823,6 +829,29 @@ namespace Quest.Toad.Db
 			foreach (IDbCommand c in cmds)
 			{
 				try { c.Cancel(); } catch (Exception) { }
+			}
+		}
+
+		/// <summary>
+		/// When the error left the IDbConnection broken or closed (the server dropped it), opens it
+		/// again and gives true, so the caller may retry; otherwise false. Connections whose restart
+		/// is suppressed are not reopened.
+		/// </summary>
+		protected bool CheckRestartConnectionException(bool silent, Exception exception, IDbConnection connection)
+		{
+			if (connection == null) return false;
+			lock (sync) if (suppressedRestart.Contains(connection)) return false;
+			if (connection.State != ConnectionState.Broken && connection.State != ConnectionState.Closed) return false;
+			try
+			{
+				if (connection.State == ConnectionState.Broken) connection.Close();
+				EnsureOpenConnection(connection, false);
+				return true;
+			}
+			catch (Exception ex)
+			{
+				if (!silent) Quest.Toad.Notification.NotificationManager.Exception(this, ex);
+				return false;
 			}
 		}
 

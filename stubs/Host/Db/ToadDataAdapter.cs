@@ -202,6 +202,9 @@ namespace Quest.Toad.Db
 			return n;
 		}
 
+		/// <summary>Whether the adapter took its IDbConnection from the connection and gives it back when disposed.</summary>
+		internal bool OwnsConnection { get; set; }
+
 		public void Dispose()
 		{
 			IDbCommand c = DbDataAdapter.SelectCommand;
@@ -209,7 +212,7 @@ namespace Quest.Toad.Db
 			{
 				IDbConnection conn = c.Connection;
 				c.Dispose();
-				if (conn != null) Connection.Release(conn);
+				if (conn != null && OwnsConnection) Connection.Release(conn);
 			}
 			IDisposable d = DbDataAdapter as IDisposable;
 			if (d != null) d.Dispose();

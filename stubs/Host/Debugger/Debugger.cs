@@ -403,3 +403,30 @@ namespace Quest.Toad.Debugger
 		}
 	}
 }
+
+namespace Quest.Toad.Debugger
+{
+	/// <summary>The results pane: shows what statements returned.</summary>
+	public static class ScriptResultsControl
+	{
+		/// <summary>Raised for each result to show (with whether it replaces the results shown).</summary>
+		public static event EventHandler<CommandResultShownEventArgs> ResultShown;
+
+		public static void ShowCommandResult(Quest.Toad.Db.CommandResult result, bool clearPrevious)
+		{
+			EventHandler<CommandResultShownEventArgs> handler = ResultShown;
+			if (handler != null) handler(clearPrevious, new CommandResultShownEventArgs(new CommandResultEventArgs(result)));
+		}
+	}
+
+	/// <summary>A statement result passed with an event.</summary>
+	public class CommandResultEventArgs : EventArgs
+	{
+		public CommandResultEventArgs(Quest.Toad.Db.CommandResult result)
+		{
+			Result = result;
+		}
+
+		public Quest.Toad.Db.CommandResult Result { get; private set; }
+	}
+}

@@ -1035,13 +1035,27 @@ namespace Quest.Toad.Doe
 			}
 			if (!_showSqlPage && _sqlPage != null) _sqlPage.Visible = false;
 
-			if (active != null && active.ShowPage && (active != _sqlPage || _showSqlPage))
+			List<DoePageControl> listed = new List<DoePageControl>(ListedPages());
+			DoePageControl target = null;
+			if (active != null && listed.Contains(active))
 			{
-				SelectInList(active);
+				target = active;
 			}
-			else if (_pageList.Items.Count > 0)
+			else if (listed.Count > 0)
 			{
-				_pageList.SelectedIndex = Math.Min(Math.Max(_pageIndex, 0), _pageList.Items.Count - 1);
+				target = listed[Math.Min(Math.Max(_pageIndex, 0), listed.Count - 1)];
+			}
+			if (target != null)
+			{
+				if (target == _activePage)
+				{
+					target.Visible = true;
+					SelectInList(target);
+				}
+				else
+				{
+					ActivatePage(target);
+				}
 			}
 		}
 

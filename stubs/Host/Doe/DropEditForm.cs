@@ -11,8 +11,8 @@ using Quest.Toad.Trl;
 
 namespace Quest.Toad.Doe
 {
-	/// <summary>An object in the drop dialog: the Trl and its drop options.</summary>
-	public class DropListItem
+	/// <summary>An object in the drop dialog (an entry of its image list box): the Trl and its drop options.</summary>
+	public class DropListItem : DevExpress.XtraEditors.Controls.ImageListBoxItem
 	{
 		protected ITrl trl;
 		protected object options;
@@ -22,10 +22,9 @@ namespace Quest.Toad.Doe
 			this.trl = trl;
 			ITrlDropOption dropOption = trl as ITrlDropOption;
 			options = dropOption == null ? null : dropOption.DropOptions;
+			ITrlImages images = trl as ITrlImages;
+			ImageIndex = images == null ? -1 : images.ImageIndex;
 		}
-
-		/// <summary>The value shown for the item (its text by default).</summary>
-		public object Value { get; set; }
 
 		public ITrl Trl
 		{
@@ -42,15 +41,6 @@ namespace Quest.Toad.Doe
 		public virtual string Description
 		{
 			get { return trl == null ? string.Empty : trl.Description; }
-		}
-
-		public int ImageIndex
-		{
-			get
-			{
-				ITrlImages images = trl as ITrlImages;
-				return images == null ? -1 : images.ImageIndex;
-			}
 		}
 
 		public override string ToString()
@@ -184,6 +174,12 @@ namespace Quest.Toad.Doe
 			Controls.Add(doePageControl);
 			Pages.Add(doePageControl);
 			Operation = "Drop";
+		}
+
+		/// <summary>One drop dialog lists all the objects it is opened on.</summary>
+		protected override bool HandleMultipleTrls
+		{
+			get { return true; }
 		}
 
 		/// <summary>Whether a page that shows the objects the drop affects is added.</summary>

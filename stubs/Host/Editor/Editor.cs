@@ -288,3 +288,28 @@ namespace Quest.Toad.Editor
 		public string ParameterEscape { get; set; }
 	}
 }
+
+namespace Quest.Toad.Editor
+{
+	/// <summary>The editor's code templates (the text new objects start with), by name.</summary>
+	public static class EditorTemplates
+	{
+		private static readonly System.Collections.Generic.Dictionary<string, string> s_templates = new System.Collections.Generic.Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>Adds or replaces a template.</summary>
+		public static void SetCodeTemplate(string name, string code)
+		{
+			lock (s_templates) s_templates[name] = code;
+		}
+
+		/// <summary>The template's code, or null when there is none.</summary>
+		public static string GetCodeTemplate(string name)
+		{
+			lock (s_templates)
+			{
+				string code;
+				return name != null && s_templates.TryGetValue(name, out code) ? code : null;
+			}
+		}
+	}
+}

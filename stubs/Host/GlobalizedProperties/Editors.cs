@@ -8,42 +8,41 @@ using System.Drawing.Design;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using Quest.Toad.GlobalizedProperties.BaseListEditor;
 using Quest.Toad.Trl;
 
-namespace Quest.Toad.GlobalizedProperties.BaseListEditor
+namespace Quest.Toad.GlobalizedProperties
 {
-	/// <summary>An entry of a drop-down list editor: the text shown and the value it stands for.</summary>
-	public class ListItem
-	{
-		private readonly string _name;
-		private readonly object _value;
-
-		public ListItem(string name, object value)
-		{
-			_name = name;
-			_value = value;
-		}
-
-		public string Name
-		{
-			get { return _name; }
-		}
-
-		public object Value
-		{
-			get { return _value; }
-		}
-
-		public override string ToString()
-		{
-			return _name;
-		}
-	}
-
 	/// <summary>A property-grid editor that drops down a list of items and returns the chosen item's value.</summary>
-	public abstract class ListEditor : UITypeEditor
+	public abstract class BaseListEditor : UITypeEditor
 	{
+		/// <summary>An entry of a drop-down list editor: the text shown and the value it stands for.</summary>
+		public class ListItem
+		{
+			private readonly string _name;
+			private readonly object _value;
+
+			public ListItem(string name, object value)
+			{
+				_name = name;
+				_value = value;
+			}
+
+			public string Name
+			{
+				get { return _name; }
+			}
+
+			public object Value
+			{
+				get { return _value; }
+			}
+
+			public override string ToString()
+			{
+				return _name;
+			}
+		}
+
 		/// <summary>The items offered for the property.</summary>
 		protected abstract ArrayList GetItems(ITypeDescriptorContext context, object value);
 
@@ -86,12 +85,9 @@ namespace Quest.Toad.GlobalizedProperties.BaseListEditor
 			}
 		}
 	}
-}
 
-namespace Quest.Toad.GlobalizedProperties
-{
 	/// <summary>Drops down the Trls a TrlEditorAttribute names (the values of another property of the edited object).</summary>
-	public class TrlEditor : ListEditor
+	public class TrlEditor : BaseListEditor
 	{
 		/// <summary>The text of a Trl for a display type.</summary>
 		public static string GetDisplayText(ITrl trl, TrlDisplayType displayType)

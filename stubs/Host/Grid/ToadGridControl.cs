@@ -216,7 +216,7 @@ namespace Quest.Toad.Grid
 	}
 
 	/// <summary>The host's data grid: a grid view (and optional card view) over a table, with the host's grid options.</summary>
-	public class ToadGridControl : DevExpress.XtraEditors.XtraUserControl
+	public class ToadGridControl : DevExpress.XtraEditors.XtraUserControl, ISupportInitialize
 	{
 		private readonly GridControl _grid;
 		private readonly GridView _gridView;
@@ -274,6 +274,29 @@ namespace Quest.Toad.Grid
 
 		/// <summary>Raised after the columns were built from the data source.</summary>
 		public event EventHandler ColumnsPopulated;
+
+		/// <summary>Raised when the grid's feature settings (the SettingOverride properties) change.</summary>
+		public event EventHandler SettingsChanging;
+
+		private int _initCount;
+
+		/// <summary>Defers layout work until EndInit.</summary>
+		public void BeginInit()
+		{
+			_initCount++;
+			_grid.BeginInit();
+		}
+
+		public void EndInit()
+		{
+			if (_initCount > 0) _initCount--;
+			_grid.EndInit();
+		}
+
+		private void OnSettingsChanging()
+		{
+			if (SettingsChanging != null) SettingsChanging(this, EventArgs.Empty);
+		}
 
 		/// <summary>Raised when the user asks for all rows (not only those read so far); Cancel stops it.</summary>
 		public event CancelEventHandler ReadAllRows;
@@ -479,49 +502,49 @@ namespace Quest.Toad.Grid
 		public SettingOverride AllowFilter
 		{
 			get { return _allowFilter; }
-			set { _allowFilter = value; _gridView.OptionsCustomization.AllowFilter = value != SettingOverride.Disable; }
+			set { _allowFilter = value; OnSettingsChanging(); _gridView.OptionsCustomization.AllowFilter = value != SettingOverride.Disable; }
 		}
 
 		public SettingOverride AllowFooter
 		{
 			get { return _allowFooter; }
-			set { _allowFooter = value; _gridView.OptionsView.ShowFooter = value == SettingOverride.Enable; }
+			set { _allowFooter = value; OnSettingsChanging(); _gridView.OptionsView.ShowFooter = value == SettingOverride.Enable; }
 		}
 
 		public SettingOverride AllowGroup
 		{
 			get { return _allowGroup; }
-			set { _allowGroup = value; _gridView.OptionsCustomization.AllowGroup = value != SettingOverride.Disable; _gridView.OptionsView.ShowGroupPanel = value == SettingOverride.Enable; }
+			set { _allowGroup = value; OnSettingsChanging(); _gridView.OptionsCustomization.AllowGroup = value != SettingOverride.Disable; _gridView.OptionsView.ShowGroupPanel = value == SettingOverride.Enable; }
 		}
 
 		public SettingOverride AllowSort
 		{
 			get { return _allowSort; }
-			set { _allowSort = value; _gridView.OptionsCustomization.AllowSort = value != SettingOverride.Disable; }
+			set { _allowSort = value; OnSettingsChanging(); _gridView.OptionsCustomization.AllowSort = value != SettingOverride.Disable; }
 		}
 
 		public SettingOverride AutoBestFit
 		{
 			get { return _autoBestFit; }
-			set { _autoBestFit = value; if (value == SettingOverride.Enable) _gridView.BestFitColumns(); }
+			set { _autoBestFit = value; OnSettingsChanging(); if (value == SettingOverride.Enable) _gridView.BestFitColumns(); }
 		}
 
 		public SettingOverride ShowBatchPanel
 		{
 			get { return _showBatchPanel; }
-			set { _showBatchPanel = value; }
+			set { _showBatchPanel = value; OnSettingsChanging(); }
 		}
 
 		public SettingOverride CommitButtonBatchPanel
 		{
 			get { return _commitButtonBatchPanel; }
-			set { _commitButtonBatchPanel = value; }
+			set { _commitButtonBatchPanel = value; OnSettingsChanging(); }
 		}
 
 		public SettingOverride ShowNavigatorPanel
 		{
 			get { return _showNavigatorPanel; }
-			set { _showNavigatorPanel = value; _grid.UseEmbeddedNavigator = value == SettingOverride.Enable; }
+			set { _showNavigatorPanel = value; OnSettingsChanging(); _grid.UseEmbeddedNavigator = value == SettingOverride.Enable; }
 		}
 
 		public bool UseEmbeddedNavigator
@@ -614,6 +637,80 @@ namespace Quest.Toad.Grid
 			column.Visible = true;
 			column.OptionsColumn.AllowEdit = editable;
 			return column;
+		}
+	}
+}
+
+namespace Quest.Toad.Grid
+{
+	/// <summary>A drop-down editor of a date and time: a month calendar, a time box and OK/Cancel.</summary>
+	public class DateTimeEditControl : UserControl
+	{
+		protected MonthCalendar monthCalendar = new MonthCalendar();
+		protected DateTimePicker timeEdit = new DateTimePicker();
+		protected Button btnOk = new Button();
+		protected Button btnCancel = new Button();
+		private object _editValue;
+
+		/// <summary>Raised when OK or Cancel is clicked.</summary>
+		public event EventHandler Closed;
+
+		public DateTimeEditControl()
+		{
+			monthCalendar.MaxSelectionCount = 1;
+			monthCalendar.Location = new Point(0, 0);
+			timeEdit.Format = DateTimePickerFormat.Time;
+			timeEdit.ShowUpDown = true;
+			btnOk.Text = "OK";
+			btnCancel.Text = "Cancel";
+			Panel bottom = new Panel();
+			bottom.Dock = DockStyle.Bottom;
+			bottom.Height = 30;
+			timeEdit.SetBounds(2, 4, 90, 22);
+			btnOk.SetBounds(96, 3, 60, 24);
+			btnCancel.SetBounds(160, 3, 60, 24);
+			bottom.Controls.AddRange(new Control[] { timeEdit, btnOk, btnCancel });
+			Controls.Add(monthCalendar);
+			Controls.Add(bottom);
+			Size = new Size(Math.Max(monthCalendar.SingleMonthSize.Width, 224), monthCalendar.SingleMonthSize.Height + 32);
+			monthCalendar.KeyDown += monthCalendar_or_timeEdit_KeyDown;
+			timeEdit.KeyDown += monthCalendar_or_timeEdit_KeyDown;
+			btnOk.Click += btnOk_Click;
+			btnCancel.Click += btnCancel_Click;
+		}
+
+		/// <summary>The date and time edited (a DateTime, or null).</summary>
+		public object EditValue
+		{
+			get { return _editValue; }
+			set
+			{
+				_editValue = value;
+				if (value is DateTime)
+				{
+					DateTime date = (DateTime)value;
+					if (date >= monthCalendar.MinDate && date <= monthCalendar.MaxDate) monthCalendar.SetDate(date);
+					if (date >= timeEdit.MinDate && date <= timeEdit.MaxDate) timeEdit.Value = date;
+				}
+			}
+		}
+
+		protected virtual void monthCalendar_or_timeEdit_KeyDown(object sender, KeyEventArgs e)
+		{
+			if (e.KeyCode == Keys.Return) btnOk_Click(sender, EventArgs.Empty);
+			else if (e.KeyCode == Keys.Escape) btnCancel_Click(sender, EventArgs.Empty);
+		}
+
+		protected virtual void btnOk_Click(object sender, EventArgs e)
+		{
+			DateTime date = monthCalendar.SelectionStart.Date;
+			_editValue = date + timeEdit.Value.TimeOfDay;
+			if (Closed != null) Closed(this, EventArgs.Empty);
+		}
+
+		protected virtual void btnCancel_Click(object sender, EventArgs e)
+		{
+			if (Closed != null) Closed(this, EventArgs.Empty);
 		}
 	}
 }

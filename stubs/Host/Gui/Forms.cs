@@ -47,7 +47,6 @@ namespace Quest.Toad.Gui
 			helpTopicProvider = new HelpTopicProvider(components);
 			globalImageListManager = new GlobalImageListManager(components);
 			toolTip = new ToadToolTipController(components);
-			Font = SystemFonts.MessageBoxFont ?? Font;
 		}
 
 		protected override void Dispose(bool disposing)

@@ -4,20 +4,34 @@ using Quest.Toad.Trl;
 
 namespace Quest.Toad.JobManagement
 {
-	/// <summary>The job actions of the connected database type; the plug-in sets Instance to its implementation.</summary>
+	/// <summary>The job actions of the connected database type; the plug-in sets Instance to its implementation (the base does no work of its own).</summary>
 	public abstract class JobManagementActionHandler
 	{
 		/// <summary>The handler the host's job manager calls.</summary>
 		public static JobManagementActionHandler Instance { get; set; }
 
-		public abstract void CreateJob(object sender, ITrl contextTrl);
-		public abstract void AlterJob(object sender, ITrl[] trls);
-		public abstract void DropJob(object sender, ITrl[] trls);
-		public abstract void StartJob(object sender, ITrl[] trls);
-		public abstract void StopJob(object sender, ITrl[] trls);
-		public abstract void JobEnable(object sender, ITrl[] trls, Action callBackAction);
-		public abstract void JobDisable(object sender, ITrl[] trls, Action callBackAction);
-		public abstract void AlterJobSchedule(object sender, ITrl[] jobTrls, ITrl scheduleTrl);
-		public abstract void DropJobSchedule(object sender, ITrl[] jobTrls, ITrl scheduleTrl);
+		public virtual void CreateJob(object sender, ITrl contextTrl) { }
+		public virtual void AlterJob(object sender, ITrl[] trls) { }
+		public virtual void DropJob(object sender, ITrl[] trls) { }
+		public virtual void StartJob(object sender, ITrl[] trls) { }
+		public virtual void StopJob(object sender, ITrl[] trls) { }
+		public virtual void JobEnable(object sender, ITrl[] trls) { }
+		public virtual void JobDisable(object sender, ITrl[] trls) { }
+		public virtual void AlterJobSchedule(object sender, ITrl[] jobTrls, ITrl scheduleTrl) { }
+		public virtual void DropJobSchedule(object sender, ITrl[] jobTrls, ITrl scheduleTrl) { }
+
+		/// <summary>Enables the jobs, then calls back (to refresh the caller's view).</summary>
+		public virtual void JobEnable(object sender, ITrl[] trls, Action callBackAction)
+		{
+			JobEnable(sender, trls);
+			if (callBackAction != null) callBackAction();
+		}
+
+		/// <summary>Disables the jobs, then calls back (to refresh the caller's view).</summary>
+		public virtual void JobDisable(object sender, ITrl[] trls, Action callBackAction)
+		{
+			JobDisable(sender, trls);
+			if (callBackAction != null) callBackAction();
+		}
 	}
 }

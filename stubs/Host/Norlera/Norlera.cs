@@ -65,12 +65,6 @@ namespace Quest.Toad.Norlera
 			get { return this; }
 		}
 
-		/// <summary>False once the control is disposing or disposed.</summary>
-		protected bool IsNotDisposingOrDisposed()
-		{
-			return !Disposing && !IsDisposed;
-		}
-
 		private void OnShownTrlUpdated(object sender, EventArgs e)
 		{
 			if (!IsNotDisposingOrDisposed()) return;
@@ -235,6 +229,12 @@ namespace Quest.Toad.Norlera
 			base.TrlUpdated(sender, eventArgs);
 			grid.Connection = Trl == null ? null : Trl.Connection;
 			grid.DataSource = GetDataObject(Trl);
+		}
+
+		/// <summary>Opens the Trl (as a child of the view).</summary>
+		protected void FollowLink(ITrl trl)
+		{
+			if (trl != null && ChildTrlOpened != null) ChildTrlOpened(this, new ChildTrlEventArgs(trl));
 		}
 
 		private void OpenFocusedChild()

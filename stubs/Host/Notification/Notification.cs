@@ -16,6 +16,13 @@ namespace Quest.Toad.Notification
 		Delete, DBList, CreateTable, CreateScript, CreateObject, CreateHead
 	}
 
+	/// <summary>Ids of the output lines a query sends when it ends.</summary>
+	public enum NotificationId
+	{
+		SelectCompleted = 1,
+		SelectComplete_EmptySet = 2
+	}
+
 	public class DBObjectEventArgs : EventArgs
 	{
 		public DBObjectEventArgs(ITrl trl, ObjectActivity activity) { Trl = trl; Activity = activity; }
@@ -129,7 +136,8 @@ namespace Quest.Toad.Notification
 		public static event EventHandler<OutputEventArgs> Output;
 		public static event EventHandler<ConnectionLockedEventArgs> ConnectionLockChanged;
 		public static event ConnectionChangedEventHandler ConnectionChangedEvent;
-		public static event EventHandler DebugStopHandler;
+		/// <summary>Handler run when a debug session stops.</summary>
+		public delegate void DebugStopHandler(object sender, Quest.Toad.Debugger.DebugExecutionArgs args);
 		/// <summary>Raised with each error no subscriber handled, for the host to show.</summary>
 		public static event EventHandler<ExceptionEventArgs> ExceptionRaised;
 
@@ -230,6 +238,5 @@ namespace Quest.Toad.Notification
 
 		public static void ConnectionChanged(object sender, IConnection connection) { ConnectionChangedEvent?.Invoke(sender, new ConnectionEventArgs(connection)); }
 
-		public static void DebugStop(object sender) { DebugStopHandler?.Invoke(sender, EventArgs.Empty); }
 	}
 }

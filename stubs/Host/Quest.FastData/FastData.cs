@@ -239,6 +239,53 @@ namespace Quest.FastData
 		}
 	}
 
+	/// <summary>A conversion that turns the server's Sql* values (SqlInt32, SqlString...) into plain .NET values.</summary>
+	public class SystemDatatypeConversion : DefaultFastConversion
+	{
+		private static Type SystemType(Type t)
+		{
+			if (t == typeof(System.Data.SqlTypes.SqlInt32)) return typeof(int);
+			if (t == typeof(System.Data.SqlTypes.SqlInt16)) return typeof(short);
+			if (t == typeof(System.Data.SqlTypes.SqlInt64)) return typeof(long);
+			if (t == typeof(System.Data.SqlTypes.SqlByte)) return typeof(byte);
+			if (t == typeof(System.Data.SqlTypes.SqlBoolean)) return typeof(bool);
+			if (t == typeof(System.Data.SqlTypes.SqlDecimal) || t == typeof(System.Data.SqlTypes.SqlMoney)) return typeof(decimal);
+			if (t == typeof(System.Data.SqlTypes.SqlDouble)) return typeof(double);
+			if (t == typeof(System.Data.SqlTypes.SqlSingle)) return typeof(float);
+			if (t == typeof(System.Data.SqlTypes.SqlDateTime)) return typeof(DateTime);
+			if (t == typeof(System.Data.SqlTypes.SqlGuid)) return typeof(Guid);
+			if (t == typeof(System.Data.SqlTypes.SqlBinary)) return typeof(byte[]);
+			if (t == typeof(System.Data.SqlTypes.SqlString) || t == typeof(System.Data.SqlTypes.SqlXml)) return typeof(string);
+			return t;
+		}
+
+		private static object SystemValue(object v)
+		{
+			System.Data.SqlTypes.INullable n = v as System.Data.SqlTypes.INullable;
+			if (n == null) return v ?? DBNull.Value;
+			if (n.IsNull) return DBNull.Value;
+			System.Reflection.PropertyInfo p = v.GetType().GetProperty("Value");
+			return p == null ? v.ToString() : p.GetValue(v, null);
+		}
+
+		public override DataTable CreateDataTable(FastTable table)
+		{
+			DataTable dt = new DataTable(table.TableName);
+			foreach (FastColumn c in table.Columns)
+			{
+				DataColumn dc = c.GetDataColumn();
+				dc.DataType = SystemType(dc.DataType);
+				dt.Columns.Add(dc);
+			}
+			return dt;
+		}
+
+		public override DataRow LoadDataRow(DataTable table, FastTable fastTable, object[] originalArray, object[] newArray)
+		{
+			return base.LoadDataRow(table, fastTable, originalArray == null ? null : originalArray.Select(SystemValue).ToArray(), newArray == null ? null : newArray.Select(SystemValue).ToArray());
+		}
+	}
+
 	/// <summary>A set of named FastTables.</summary>
 	public class FastSet
 	{

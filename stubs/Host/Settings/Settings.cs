@@ -32,4 +32,21 @@ namespace Quest.Toad.Settings
 			}
 		}
 	}
+
+	/// <summary>Settings of the host application that plug-ins read.</summary>
+	public class ToadSettings
+	{
+		public enum LookAndFeelEnum { Default, Skin }
+
+		public int CommandTimeout { get; set; } = 30;
+		public bool DisplayDatabaseExceptions { get; set; } = true;
+		public bool DisplayIgnoredConfirmations { get; set; }
+		/// <summary>The filter each list shows.</summary>
+		public Quest.Toad.Filter.FilterContextCollection FilterContext { get; } = new Quest.Toad.Filter.FilterContextCollection();
+		public int InitialQueryFetch { get; set; } = 500;
+		public string LastScriptOutput { get; set; }
+		public LookAndFeelEnum LookAndFeel { get; set; }
+		public bool OutputShowConnection { get; set; } = true;
+		public int SearchInstancesTimeout { get; set; } = 15;
+	}
 }

@@ -139,10 +139,20 @@ namespace Quest.Toad.Trl
 		/// <summary>Rows to read; negative reads all.</summary>
 		public int ReadRows { get; set; }
 		public bool BackgroundProcessing { get; set; }
+		/// <summary>Whether the results are kept in memory only (never spooled to disk).</summary>
+		public bool OnlyMemory { get; set; }
 		/// <summary>Whether the list can be read a range of rows at a time.</summary>
 		public bool SupportRangeAvailable { get; set; } = true;
 		public bool Processing { get { return processing; } }
-		public Exception FetchException { get; protected set; }
+
+		private volatile ToadDataAdapter runningAdapter;
+		/// <summary>The adapter of the load now running, or null when no load runs.</summary>
+		public ToadDataAdapter Adapter { get { return runningAdapter; } }
+		/// <summary>The error of the last query, if it failed.</summary>
+		public Exception LastFetchException { get; protected set; }
+
+		/// <summary>Raised when the query fails; with a handler attached the error is handed to it instead of thrown.</summary>
+		public event FetchExceptionHandler FetchException;
 
 		public event EventHandler QueryDone;
 
@@ -213,6 +223,7 @@ namespace Quest.Toad.Trl
 			object[] args = Parameters as object[] ?? (Parameters == null ? new object[0] : new object[] { Parameters });
 			ToadDataAdapter adapter = ((Connection)Connection).Adapter(dBConn, PrepareSql(filterInfo, countOnly), args);
 			adapter.ReadRows = ReadRows;
+			if (OnlyMemory) adapter.SpoolResults = false;
 			adapter.UpdatableColumnsSql = this as IUpdatableColumnsSql;
 			return adapter;
 		}
@@ -225,12 +236,21 @@ namespace Quest.Toad.Trl
 		private FastTable RunQuery()
 		{
 			IDbConnection c = fixedConnection ?? Connection.Db(ConnectionType);
-			FastTable table = new FastTable(Name);
-			using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+			try
 			{
-				adapter.Fill(table);
+				FastTable table = new FastTable(Name);
+				using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+				{
+					runningAdapter = adapter;
+					adapter.Fill(table);
+				}
+				return table;
 			}
-			return table;
+			finally
+			{
+				runningAdapter = null;
+				if (fixedConnection == null) Connection.Release(c);
+			}
 		}
 
 		/// <summary>Runs the query and keeps its table, then calls Done.</summary>
@@ -239,15 +259,18 @@ namespace Quest.Toad.Trl
 			processing = true;
 			try
 			{
-				FetchException = null;
+				LastFetchException = null;
 				fastTable = RunQuery();
 			}
 			catch (Exception ex)
 			{
-				FetchException = ex;
+				LastFetchException = ex;
 				fastTable = null;
 				processing = false;
-				throw;
+				FetchExceptionHandler handler = FetchException;
+				if (handler == null) throw;
+				handler(this, new FetchExceptionArgs(ex));
+				return;
 			}
 			Done(this, EventArgs.Empty);
 		}
@@ -264,7 +287,7 @@ namespace Quest.Toad.Trl
 			Thread t = new Thread(() =>
 			{
 				try { ExecuteQuery(); }
-				catch (Exception ex) { FetchException = ex; CompletelyDone(); }
+				catch (Exception ex) { LastFetchException = ex; CompletelyDone(); }
 			});
 			t.IsBackground = true;
 			t.Start();
@@ -300,6 +323,15 @@ namespace Quest.Toad.Trl
 			base.InvalidateCache();
 		}
 
+	}
+
+	public delegate void FetchExceptionHandler(object sender, FetchExceptionArgs args);
+
+	/// <summary>The error a Trl's query raised.</summary>
+	public class FetchExceptionArgs : EventArgs
+	{
+		public FetchExceptionArgs(Exception exception) { Exception = exception; }
+		public Exception Exception { get; private set; }
 	}
 
 	/// <summary>A query-backed list: each row of its table becomes a child Trl through CreateTrl.</summary>
@@ -358,6 +390,9 @@ namespace Quest.Toad.Trl
 	/// <summary>A list whose query takes a user filter.</summary>
 	public class FilteredSqlTrl : SqlTrl, ITrlFilter, ITrlExtraColumnsAvailable
 	{
+		/// <summary>The extra columns the user chose to show, read when the query is made.</summary>
+		protected List<TrlExtraColumn> extraColumns;
+
 		public FilteredSqlTrl(string trl, IConnection conn) : base(trl, conn) { }
 
 		public virtual List<TrlExtraColumn> ExtraColumnsAvailable { get { return new List<TrlExtraColumn>(); } }
@@ -480,8 +515,16 @@ namespace Quest.Toad.Trl
 	{
 		private ITrlSourceAsynchronous source;
 
-		public LhsObjectInSchemaTrl(string trl, IConnection conn) : base(trl, conn) { }
-		public LhsObjectInSchemaTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { }
+		/// <summary>The object's owner (schema) from its location.</summary>
+		protected string owner;
+
+		public LhsObjectInSchemaTrl(string trl, IConnection conn) : base(trl, conn) { owner = OwnerOf(Parser); }
+		public LhsObjectInSchemaTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { owner = OwnerOf(Parser); }
+
+		private static string OwnerOf(ITrlParser parser)
+		{
+			return parser.Extra != null && parser.Extra.Length > (int)TrlPos.Owner ? parser.Extra[(int)TrlPos.Owner] : null;
+		}
 
 		/// <summary>Whether the object is implemented in a CLR assembly.</summary>
 		public virtual bool IsCLRType { get; set; }

@@ -15,22 +15,90 @@ using Quest.Toad.Db;
 
 namespace Quest.Toad.Util
 {
-	/// <summary>Settings of the host application that plug-ins read.</summary>
-	public class GlobalSettings
+	/// <summary>
+	/// The application's main window: an MDI container for documents (editors, browsers) and a
+	/// set of tool windows found by type or by id.
+	/// </summary>
+	public class MainWindow : Form
 	{
-		public int CommandTimeout { get; set; } = 30;
-		public bool DisplayDatabaseExceptions { get; set; } = true;
-		public bool DisplayIgnoredConfirmations { get; set; }
-		/// <summary>The filter each list shows.</summary>
-		public Quest.Toad.Filter.FilterContextCollection FilterContext { get; } = new Quest.Toad.Filter.FilterContextCollection();
-		public int InitialQueryFetch { get; set; } = 500;
-		public string LastScriptOutput { get; set; }
-		public string LookAndFeel { get; set; }
-		public bool OutputShowConnection { get; set; } = true;
-		public int SearchInstancesTimeout { get; set; } = 15;
+		private readonly Dictionary<Type, Control> toolWindows = new Dictionary<Type, Control>();
+		private readonly Dictionary<Guid, Control> toolWindowsById = new Dictionary<Guid, Control>();
+
+		public MainWindow() { IsMdiContainer = true; }
+
+		/// <summary>Raised when a file is to be opened; the host decides how to show it.</summary>
+		public event EventHandler<OpenFileEventArgs> FileOpening;
+
+		/// <summary>The document with the focus; setting it activates the document.</summary>
+		public Form ActiveDocument
+		{
+			get { return ActiveMdiChild; }
+			set { if (value != null) { if (value.MdiParent == null) AddDocument(value); value.Activate(); } }
+		}
+
+		public void AddDocument(Form document)
+		{
+			document.MdiParent = this;
+			document.Show();
+		}
+
+		/// <summary>Registers a tool window under its type and an id.</summary>
+		public void AddToolWin(Guid id, Control toolWindow)
+		{
+			toolWindows[toolWindow.GetType()] = toolWindow;
+			toolWindowsById[id] = toolWindow;
+		}
+
+		/// <summary>The open tool window of the type, or null.</summary>
+		public Control FindOpenedToolWin(Type type)
+		{
+			Control c;
+			return toolWindows.TryGetValue(type, out c) && !c.IsDisposed ? c : null;
+		}
+
+		/// <summary>The tool window of the type, made (with its parameterless constructor) when create is set.</summary>
+		public Control GetToolWin(Type type, bool create)
+		{
+			return GetToolWin(type, create, false);
+		}
+
+		public Control GetToolWin(Type type, bool create, bool show)
+		{
+			Control c = FindOpenedToolWin(type);
+			if (c == null && create)
+			{
+				c = (Control)Activator.CreateInstance(type);
+				toolWindows[type] = c;
+			}
+			if (c != null && show) c.Show();
+			return c;
+		}
+
+		public void ShowToolWin(Guid id, bool show, bool activate)
+		{
+			Control c;
+			if (!toolWindowsById.TryGetValue(id, out c)) return;
+			c.Visible = show;
+			if (activate) c.Focus();
+		}
+
+		public void OpenFile(string fileName, object parameters)
+		{
+			FileOpening?.Invoke(this, new OpenFileEventArgs(fileName, parameters));
+		}
+	}
+
+	public class OpenFileEventArgs : EventArgs
+	{
+		public OpenFileEventArgs(string fileName, object parameters) { FileName = fileName; Parameters = parameters; }
+		public string FileName { get; private set; }
+		public object Parameters { get; private set; }
 	}
 
 	public enum EventlogEntryType { Output, Information, Warning, Error }
+
+	/// <summary>The output window's panes an event log entry can go to.</summary>
+	public enum OutputPane { Messages }
 
 	/// <summary>The application's log of events shown to the user.</summary>
 	public class EventLog
@@ -78,19 +146,32 @@ namespace Quest.Toad.Util
 		private static string applicationDirectory;
 		private static string applicationDataDirectory;
 
-		public static string ApplicationName { get; set; } = "Toad";
-		public static string ApplicationTitle { get; set; } = "Toad";
+		private static string applicationName;
+		private static string applicationTitle;
+
+		/// <summary>The application's name; the entry program's product name unless the host sets it.</summary>
+		public static string ApplicationName
+		{
+			get { return applicationName ?? (applicationName = Application.ProductName); }
+			set { applicationName = value; }
+		}
+
+		public static string ApplicationTitle
+		{
+			get { return applicationTitle ?? ApplicationName; }
+			set { applicationTitle = value; }
+		}
 		public static bool IsBeta { get; set; }
 		public static bool BatchMode { get; set; }
 		public static bool InDesignMode { get; set; }
 		public static int ApplicationEventsCycleWaitInterval { get; set; } = 50;
-		public static GlobalSettings Settings { get; } = new GlobalSettings();
+		public static Quest.Toad.Settings.ToadSettings Settings { get; } = new Quest.Toad.Settings.ToadSettings();
 		public static EventLog EventLog { get; } = new EventLog();
 		public static AssemblyLoader AssemblyLoader { get; } = new AssemblyLoader();
 		public static StringDictionary CommandLineArguments { get; } = new StringDictionary();
 		public static ImageList ImageList { get; set; } = new ImageList();
 		/// <summary>The main window; set by the host at start.</summary>
-		public static Form MainForm { get; set; }
+		public static MainWindow MainForm { get; set; }
 		/// <summary>The connection of the active window.</summary>
 		public static IConnection CurrentConnection { get; set; }
 		public static ConnectionCollection Connections { get; } = new ConnectionCollection();

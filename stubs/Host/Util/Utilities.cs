@@ -30,6 +30,15 @@ namespace Quest.Toad.Util
 	}
 
 	/// <summary>Encodes stored passwords so they are not kept as plain text, and decodes them.</summary>
+	public static class StringExtensions
+	{
+		/// <summary>string.Format with the string as the format.</summary>
+		public static string FormatStr(this string format, params object[] args)
+		{
+			return string.Format(format, args);
+		}
+	}
+
 	public static class Encryption
 	{
 		private const string Prefix = "enc:";

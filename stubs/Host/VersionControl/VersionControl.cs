@@ -39,7 +39,35 @@ namespace Quest.Toad.VersionControl
 		public abstract IDictionary<ITrl, DateTime?> GetLastModificationStamps(ITrl scopeTrl);
 		public abstract VersionControlSyncScript GenerateSyncScript(IDictionary<ITrl, string> modifiedObjects);
 		public abstract XmlDocument GetVCFileFormatXml();
-		public abstract bool GetVCSupported(ITrl trl);
-		public abstract ArrayList GetVCTypes();
+
+		/// <summary>Whether the object can be put under version control; by default any object with a name.</summary>
+		public virtual bool GetVCSupported(ITrl trl) { return trl != null && !string.IsNullOrEmpty(trl.Parser.DatabaseObject); }
+
+		/// <summary>The object types (and their change / create entries) version control offers.</summary>
+		public virtual ArrayList GetVCTypes() { return new ArrayList(); }
+
+		/// <summary>Adds the type's change and create entries ("TYPE.CHANGE", "TYPE.CREATE").</summary>
+		protected void AppendChangeAndCreateItems(string type, ArrayList types)
+		{
+			types.Add(type + ".CHANGE");
+			types.Add(type + ".CREATE");
+		}
+
+		/// <summary>Adds the file-name parts every platform offers (the object type) to the items of a file format document.</summary>
+		protected void AppendVCFileFormatGlobalItems(XmlDocument doc)
+		{
+			XmlNode items = doc.DocumentElement;
+			if (items == null) return;
+			XmlNode item = items.AppendChild(doc.CreateElement("item"));
+			item.Attributes.Append(doc.CreateAttribute("id")).Value = items.ChildNodes.Count.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			item.Attributes.Append(doc.CreateAttribute("display")).Value = Quest.Toad.Util.Global.GetString(typeof(BaseVersionControlExtension), "Object Type");
+			item.Attributes.Append(doc.CreateAttribute("property")).Value = "Type";
+		}
+
+		/// <summary>Adds the type as one entry.</summary>
+		protected void AppendSingleItem(string type, ArrayList types)
+		{
+			types.Add(type);
+		}
 	}
 }

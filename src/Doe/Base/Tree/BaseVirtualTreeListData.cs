@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Columns;
-using DevExpress.XtraTreeList.TreeList;
 using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
 
 namespace Quest.Toad.SqlServer.Doe.Base.Tree

@@ -10,7 +10,6 @@ using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.SqlServer.Doe.Base;
-using Quest.Toad.SqlServer.Doe.Common.CLR;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
@@ -266,6 +265,30 @@ namespace Quest.Toad.SqlServer.Doe.Common.Columns
         #region Properties
 
         #region General
+
+        /// <summary>
+        /// The column's sort direction in an index or constraint key.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public EnumColumnsSortingDirection SortDirection
+        {
+            get { return _sortDirection; }
+            set { _sortDirection = value; }
+        }
+
+        /// <summary>
+        /// The sort direction as a script writes it: "ASC", "DESC", or empty for the default.
+        /// Setting it reads "ASC"/"DESC" (or the full words) in any case; anything else is the
+        /// default.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public string SortDirectionStr
+        {
+            get { return _sortDirection.GetScriptString() ?? string.Empty; }
+            set { _sortDirection = value.ConvertToEnumColumnsSortingDirection(); }
+        }
+
+        private EnumColumnsSortingDirection _sortDirection = EnumColumnsSortingDirection.Default;
 
         /// <summary>
         /// The name of the column
@@ -1450,7 +1473,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Columns
             if (invalidateCache)
             {
                 var key = TableTrl.GetTableTrlLocation(connection, sDatabaseName, sSchemaName, sTableName) + @"/COLUMNINFO";
-                LiveCache.InvalidateCache(key, true);
+                Cache.LiveCache.InvalidateCache(key, true);
             }
 
             lstcolumnProperties = new List<ColumnProperties2>(trlCollection.Count);

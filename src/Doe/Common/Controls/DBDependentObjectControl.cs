@@ -11,7 +11,6 @@ using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Filter;
 using Quest.Toad.Doe.Components;
-using Quest.Toad.SqlServer.Doe.Nodes;
 using Quest.Toad.SqlServer.Trl.Users;
 using Quest.Toad.SqlServer.Trl.Tables;
 using Quest.Toad.SqlServer.Trl.Views;

@@ -108,6 +108,11 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// </summary>
         public event EventHandler TextAnyDataChanged;
 
+        /// <summary>
+        /// Another owning object was chosen (or its name typed).
+        /// </summary>
+        public event EventHandler ContainerNameChanged;
+
         #endregion
 
         #region Constructor
@@ -131,6 +136,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
             cmbEditContainerName = new SqlServerTrlComboBoxEdit();
             cmbEditContainerName.Name = "cmbEditContainerName";
             cmbEditContainerName.Dock = DockStyle.Fill;
+            cmbEditContainerName.EditValueChanged += cmbEditContainerName_EditValueChanged;
 
             btnTable = new Button();
             btnTable.Name = "btnTable";
@@ -207,6 +213,35 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         public Control MissingNameExceptionPlace
         {
             get { return _MissingNameExceptionPlace ?? textEditName; }
+        }
+
+        /// <summary>
+        /// The control an error about the owning object (the parent line) points at.
+        /// </summary>
+        [Browsable(false)]
+        public Control MissingContainerNameExceptionPlace
+        {
+            get { return _MissingContainerNameExceptionPlace ?? pnlContainerObjectLine; }
+        }
+
+        /// <summary>
+        /// The name of the owning object (the table or view of an index or trigger); the text
+        /// typed when no listed object is selected.
+        /// </summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public string ContainerName
+        {
+            get { return GetComboText(cmbEditContainerName); }
+            set { SelectByName(cmbEditContainerName, value); }
+        }
+
+        /// <summary>
+        /// The owning object selected from the list; null when none is.
+        /// </summary>
+        [Browsable(false)]
+        public ITrl ContainerTrl
+        {
+            get { return cmbEditContainerName.SelectedTrl; }
         }
 
         /// <summary>
@@ -678,6 +713,20 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
                 return;
             }
             EventHandler handler = SchemaNameChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+            OnTextAnyDataChanged();
+        }
+
+        private void cmbEditContainerName_EditValueChanged(object sender, EventArgs e)
+        {
+            if (_loading)
+            {
+                return;
+            }
+            EventHandler handler = ContainerNameChanged;
             if (handler != null)
             {
                 handler(this, EventArgs.Empty);

@@ -389,6 +389,15 @@ namespace Quest.Toad.SqlServer.Doe.Common.DataTypes
         }
 
         /// <summary>
+        /// Whether the user-defined type is a table type (SQL Server 2008 and later).
+        /// </summary>
+        public bool IsTableUdt
+        {
+            get { return !_dataTypeStandardIndicator && _isTableUdt; }
+            set { _isTableUdt = value; }
+        }
+
+        /// <summary>
         /// The standard type a user-defined data type is based on.
         /// </summary>
         public DataTypeClass2 ParentUdtType
@@ -604,6 +613,11 @@ namespace Quest.Toad.SqlServer.Doe.Common.DataTypes
                 return IsOneOf(EnumDataTypeStandard.datetime_, EnumDataTypeStandard.smalldatetime_, EnumDataTypeStandard.date_,
                     EnumDataTypeStandard.time_, EnumDataTypeStandard.datetime2_, EnumDataTypeStandard.datetimeoffset_);
             }
+        }
+
+        public bool IsDatetimeoffsetIndicator
+        {
+            get { return IsOneOf(EnumDataTypeStandard.datetimeoffset_); }
         }
 
         public bool IsUniqueidentifierIndicator
@@ -834,6 +848,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.DataTypes
             _udtOwner = null;
             _udtName = null;
             _isClrUdt = false;
+            _isTableUdt = false;
             _parentUdtType = null;
         }
 
@@ -857,12 +872,14 @@ namespace Quest.Toad.SqlServer.Doe.Common.DataTypes
             _udtName = typeName;
             _udtOwner = typeSchema;
             _isClrUdt = false;
+            _isTableUdt = false;
             _parentUdtType = null;
             if (row != null)
             {
                 _udtName = DoeUtils.ReadSqlStringField(row, "Name");
                 _udtOwner = ReadOwner(row);
                 _isClrUdt = DoeUtils.ReadSqlBooleanField(row, "CLRType");
+                _isTableUdt = DoeUtils.ReadSqlBooleanField(row, "TableType");
                 string baseType = DoeUtils.ReadSqlStringField(row, "BaseType");
                 if (!_isClrUdt && !string.IsNullOrEmpty(baseType))
                 {
@@ -949,6 +966,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.DataTypes
                 userType._udtName = DoeUtils.ReadSqlStringField(row, "Name");
                 userType._udtOwner = ReadOwner(row);
                 userType._isClrUdt = DoeUtils.ReadSqlBooleanField(row, "CLRType");
+                userType._isTableUdt = DoeUtils.ReadSqlBooleanField(row, "TableType");
                 result.Add(userType);
             }
             return result;
@@ -1025,6 +1043,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.DataTypes
         private string _udtOwner;
         private string _udtName;
         private bool _isClrUdt;
+        private bool _isTableUdt;
         private DataTypeClass2 _parentUdtType;
         private bool _recognitionSuccess;
 

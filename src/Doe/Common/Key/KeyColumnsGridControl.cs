@@ -13,7 +13,6 @@ using Quest.Toad.Grid;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Columns;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Common.Interfaces;
 using Quest.Toad.SqlServer.Doe.Common.Key;
 using Quest.Toad.Util;
 

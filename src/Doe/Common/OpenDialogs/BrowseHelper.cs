@@ -109,7 +109,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.OpenDialogs
             current = null;
             foreach (string path in listOfTrlsToUpdate)
             {
-                LiveCache.InvalidateCache(path, true);
+                Cache.LiveCache.InvalidateCache(path, true);
             }
             listOfTrlsToUpdate.Clear();
         }

@@ -609,7 +609,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
                             ? ExtendedPropsObjectInfo.GetFunctionParameterInfo(iconnection.Version, dbObjectIDStruct.DatabaseName, dbObjectIDStruct.SchemaName, dbObjectIDStruct.ObjectName, null)
                             : ExtendedPropsObjectInfo.GetProcedureParameterInfo(iconnection.Version, dbObjectIDStruct.DatabaseName, dbObjectIDStruct.SchemaName, dbObjectIDStruct.ObjectName, null);
                         ITrl exPropParametersListTrl = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrl(iconnection, extendedPropsObjectInfo);
-                        LiveCache.InvalidateCache(exPropParametersListTrl.Location, true);
+                        Cache.LiveCache.InvalidateCache(exPropParametersListTrl.Location, true);
                         break;
                     }
                 }

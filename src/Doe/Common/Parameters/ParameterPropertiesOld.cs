@@ -378,7 +378,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
                                 break;
                         }
                         pTrl = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrl(iconnection, extendedPropsObjectInfo);
-                        LiveCache.InvalidateCache(pTrl.Location, true);
+                        Cache.LiveCache.InvalidateCache(pTrl.Location, true);
                         break;
                     }
                 }

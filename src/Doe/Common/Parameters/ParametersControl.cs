@@ -336,7 +336,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
 				ColumnView columnView = (ColumnView) sender;
 				// Closing is posted with BeginInvoke so the editor is not closed inside its own
 				// value-changing event; the boolean change then commits at once.
-				columnView.GridControl.BeginInvoke(new Action(delegate {columnView.CloseEditor();}));
+				columnView.GridControl.BeginInvoke(new System.Action(delegate {columnView.CloseEditor();}));
 			}
 		}
 		
@@ -353,7 +353,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
 		    object objNewValue = e.Value;
 		    // The validator may rewrite objNewValue and can reject either by returning a message
 		    // or by setting Cancel.
-		    string sMessage = parameterProperties.ValueValidatingInvoke(parameterProperties, e.Column.FieldName, ref objNewValue, view.GetRowCellValue(e.RowHandle, e.Column), ce);
+		    string sMessage = ((Utils.Interfaces.IValueValidatingInvoker)parameterProperties).ValueValidatingInvoke(parameterProperties, e.Column.FieldName, ref objNewValue, view.GetRowCellValue(e.RowHandle, e.Column), ce);
 		    if ((sMessage != null) || ce.Cancel)
 		    {
 		    	// Throwing rejects the edit; a generic message is used when the validator
@@ -362,7 +362,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
 		    }
 		    
 		    // Event
-		    view.GridControl.BeginInvoke(new Action(delegate {RaiseParameterChangedEvent(parameterProperties, e.Column.FieldName);}));
+		    view.GridControl.BeginInvoke(new System.Action(delegate {RaiseParameterChangedEvent(parameterProperties, e.Column.FieldName);}));
 		}
 		
 		#region Row add/remove

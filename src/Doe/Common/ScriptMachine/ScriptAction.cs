@@ -32,6 +32,16 @@ namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
                 return null;
             }
         }
+
+        /// <summary>
+        /// The script the tree has written so far (after Make, the whole script); empty when the
+        /// tree has no script builder.
+        /// </summary>
+        public string GetScriptResult()
+        {
+            StringBuilder sb = ScriptBuilder;
+            return sb == null ? string.Empty : sb.ToString();
+        }
     }
 
     /// <summary>

@@ -2,16 +2,11 @@
 
 using System;
 using System.Collections.Generic;
-using ToadCommon.ToadExceptions;
-using Quest.Toad.Conn;
-using Quest.Toad.Conn.QToad;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Base.Tree;
-using Quest.Toad.SqlServer.Doe.Data.DoeTreeGrid;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Engine;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;

@@ -13,7 +13,6 @@ using Quest.Toad.SqlServer.Doe.Utils;
 namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
 {
 	using Quest.Toad.SqlServer.Doe.Common.Enums;
-	using Quest.Toad.SqlServer.Doe.Tree;
 	using Quest.Toad.SqlServer.Doe.Utils;
 
 	public static class ScriptMachine
@@ -1053,11 +1052,32 @@ namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
 
 		public struct ScriptingBehaviour
 		{
+			/// <summary>
+			/// The comment styles as masks of a BitVector32 over CommentType.
+			/// </summary>
+			public enum CommentTypes
+			{
+				UseMinimums = (int)ScriptMachine.CommentTypes.TwoMinuses,
+				UseAsterisk = (int)ScriptMachine.CommentTypes.SlashAsterisk,
+			}
+
+			/// <summary>
+			/// The mask of a BitVector32 over DelimitersUsingVal that switches the batch separator
+			/// (GO) on.
+			/// </summary>
+			public const int DelimitersUsingVackValueSeparator = (int)DelimitersUsing.BatchSeparator;
+
+			/// <summary>
+			/// The mask of a BitVector32 over DelimitersUsingVal that switches the statement
+			/// terminator (;) on.
+			/// </summary>
+			public const int DelimitersUsingStatementTerminator = (int)DelimitersUsing.CommandEnd;
+
 			public ScriptingDepends Depends;
 			public ScriptingObjectsLevel ObjectsLevel;
 			public ScriptingObjectsLevelBehaviour ObjectsLevelBehaviour; 
 			public CommentMessagesLevel CommentsLevel;
-			public CommentTypes CommentType;
+			public ScriptMachine.CommentTypes CommentType;
 			public DelimitersUsing DelimitersUsingVal;
 
 			public static ScriptingBehaviour Default

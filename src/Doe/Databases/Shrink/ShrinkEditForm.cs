@@ -124,7 +124,7 @@ namespace Quest.Toad.SqlServer.Doe.Databases.Shrink
 				// Only a file shrink invalidates the database list cache, and it does so
 				// recursively, so file data is reloaded.
 				string location = Quest.Toad.SqlServer.Trl.Databases.DatabaseListTrl.GetDatabaseListTrlLocation(Connection);
-				LiveCache.InvalidateCache(location, true);
+				Cache.LiveCache.InvalidateCache(location, true);
 			}
 			ConfirmationForm.Show(this.bIsDatabaseShrink
 				? Confirmations.DatabaseShrinked

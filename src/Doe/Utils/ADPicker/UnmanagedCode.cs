@@ -14,7 +14,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils.ADPicker
 
 		public const int TYMED_HGLOBAL = 1;
 		public const int DVASPECT_CONTENT = 1;
-		public const int ADS_AUTHENTICATION_SECURE = 1;
+		public const int ADS_SECURE_AUTHENTICATION = 1;
 
 		/// <summary>
 		/// PreserveSig is false, so a failing HRESULT is thrown as an exception instead of being

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
+using Quest.Toad.ActionManagement;
 using Quest.Toad.Doe;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.EventNotification;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

@@ -15,6 +15,8 @@ namespace Quest.Toad.Doe.Base
 		public ScriptPageControl()
 		{
 			_editor.Dock = DockStyle.Fill;
+			_editor.Document.Language = Quest.Toad.Editor.EditorLanguages.GetDefaultLanguage();
+			_editor.Document.ReadOnly = true;
 			Controls.Add(_editor);
 			_editor.BringToFront();
 		}

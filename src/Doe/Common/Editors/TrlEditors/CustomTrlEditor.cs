@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 using Quest.Toad.Trl;
-using Quest.Toad.GlobalizedProperties.BaseListEditor;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Common.Attributes;
 
