@@ -95,7 +95,7 @@ namespace Quest.Toad.SqlServer.Common.Attributes
 			return asRegistrySubkeys;
 		}
 
-		public static IDictionary<Enum, String> GetRegistrySubkeysSorted(Enum eValue)
+		public static IDictionary<Enum, String> GetRegistrySubkeysSorted(this Enum eValue)
 		{
 			IDictionary<Enum, String> idRegistrySubkeys = AttributeUtils.GetStringValuedAttributeValuesSorted<RegistrySubkeyAttribute>(eValue);
 			

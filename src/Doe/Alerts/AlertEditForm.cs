@@ -264,11 +264,6 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
             get { return typeof(AlertTrl); }
         }
 
-        protected override BaseObjPropertiesTrl GetPropertiesTrlToCheckObjectExistence(string propertiesTrlLocation, IConnection connection)
-        {
-            return new AlertPropertiesTrl(propertiesTrlLocation, connection);
-        }
-
         /// <summary>
         /// The alert properties call an alter Edit.
         /// </summary>

@@ -22,7 +22,7 @@ namespace Quest.Toad.SqlServer.Doe.BindToDefault
         private BindToType _bindToTypeVal;
         private EnumActionType _actionType;
 
-        public enum BindToType { None, Column, UDDT }
+        public enum BindToType { None, Column, UDDT, UDT }
 
         ITrl _trl;
         IConnection _connection;

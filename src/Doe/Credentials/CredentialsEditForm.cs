@@ -7,6 +7,7 @@ using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Base;
+using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Doe.Utils.ADPicker;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Trl;

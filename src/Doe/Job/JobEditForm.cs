@@ -1367,12 +1367,15 @@ namespace Quest.Toad.SqlServer.Doe.Job
                 if (ActionType == Quest.Toad.SqlServer.Doe.Common.Enums.EnumActionType.Create || 
                     ActionType == Quest.Toad.SqlServer.Doe.Common.Enums.EnumActionType.CreateLike)
                 {
-                    pl = new JobProperties(Trl as JobTrl, ActionType);
+                    // A copy is loaded from the job it copies; a new job starts from the defaults.
+                    pl = ActionType == Quest.Toad.SqlServer.Doe.Common.Enums.EnumActionType.CreateLike && Trl is JobTrl
+                        ? new JobProperties((JobTrl)Trl, ActionType)
+                        : new JobProperties(Trl, ActionType, null);
                     comboOwner.Text = pl.Owner;
                 }
                 else
                 {
-                    pl = new JobProperties(Trl, ActionType);
+                    pl = new JobProperties(Trl as JobTrl, ActionType);
                     comboOwner.Text = pl.Owner;
                 }
                 if (ActionType == Quest.Toad.SqlServer.Doe.Common.Enums.EnumActionType.Create)

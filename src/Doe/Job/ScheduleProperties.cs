@@ -702,7 +702,7 @@ namespace Quest.Toad.SqlServer.Doe.Job
         /// shared schedule (SQL Server 2005 and later). The script is appended to sbScript when
         /// one is given, and returned.
         /// </summary>
-        public string GenerateScript(bool forJob, StringBuilder sbScript)
+        public string GenerateScript(bool forJob, StringBuilder sbScript = null)
         {
             StringBuilder sb = sbScript ?? new StringBuilder(ScriptUtils.DefaultObjectScriptLength);
             int start = sb.Length;

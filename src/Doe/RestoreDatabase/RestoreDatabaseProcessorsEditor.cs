@@ -10,6 +10,7 @@ using DevExpress.XtraEditors;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.BackupDatabase;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
+using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Doe.RestoreDatabase {
 

@@ -4718,7 +4718,16 @@ namespace Quest.Toad.SqlServer.Doe.Tables
 			None = 0,
 			SaveOriginalData = 1,
 			ReplaceUniqueNames = 2,
-			DoNotLoadData = 4
+			DoNotLoadData = 4,
+			/// <summary>
+			/// For an editor tab: the data is loaded and kept as the original, so changes can be
+			/// scripted as an alteration.
+			/// </summary>
+			EnhancedTab = SaveOriginalData,
+			/// <summary>
+			/// For the script page: the data is loaded only to be scripted, with no original kept.
+			/// </summary>
+			EnhancedTabForScriptPage = None
 		}
 	}
 }

@@ -176,6 +176,14 @@ namespace Quest.Toad.SqlServer.Doe.Utils
             return ToString(null, null);
         }
 
+        /// <summary>
+        /// The identity's display text, as ToString gives it.
+        /// </summary>
+        public static explicit operator string(DBObjectIDStruct id)
+        {
+            return id.ToString();
+        }
+
         public string ToString(IFormatProvider formatProvider)
         {
             return ToString(null, formatProvider);

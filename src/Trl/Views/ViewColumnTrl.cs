@@ -5,14 +5,12 @@ using System.Data.SqlClient;
 using System.Text;
 using System.Windows.Forms;
 using Quest.FastData;
-using Quest.Toad.Activity;
 using Quest.Toad.Db;
 using Quest.Toad.Norlera;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
-using GlobalResource = global::Quest.Toad.Resources.GlobalResource;
 
 namespace Quest.Toad.SqlServer.Trl.Views
 {

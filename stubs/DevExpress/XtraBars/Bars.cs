@@ -193,6 +193,7 @@ namespace DevExpress.XtraBars
 		protected internal override ToolStripItem CreateToolStripItem(BarItemLink link, bool inMenu)
 		{
 			var edit = Edit != null ? Edit.CreateEditor() : new XtraEditors.TextEdit();
+			if (Edit != null) edit.Properties.Assign(Edit);
 			edit.Width = Width;
 			edit.EditValue = editValue;
 			edit.EditValueChanged += (s, e) => EditValue = edit.EditValue;

@@ -54,13 +54,11 @@ namespace DevExpress.XtraEditors.Repository
 		protected internal void RaiseModified(object sender, EventArgs e) { Modified?.Invoke(sender, e); }
 		public void BeginUpdate() { BeginInit(); }
 		public void EndUpdate() { EndInit(); }
-		/// <summary>Makes an editor of this item's kind, with a copy of these settings.</summary>
+		/// <summary>Makes an editor of this item's kind; the caller copies the settings in with Properties.Assign.</summary>
 		public virtual BaseEdit CreateEditor()
 		{
 			var info = EditorRegistrationInfo.Default.Editors[EditorTypeName];
-			var edit = info != null ? (BaseEdit)Activator.CreateInstance(info.EditorType) : new TextEdit();
-			edit.Properties.Assign(this);
-			return edit;
+			return info != null ? (BaseEdit)Activator.CreateInstance(info.EditorType) : new TextEdit();
 		}
 		/// <summary>Makes the object that turns a value into display text for this item.</summary>
 		public virtual BaseEditViewInfo CreateViewInfo()

@@ -574,6 +574,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				item = e.RepositoryItem;
 			}
 			var edit = item != null ? item.CreateEditor() : new TextEdit();
+			if (item != null && edit.Properties != item) edit.Properties.Assign(item);
 			var dgvCol = FindGridColumn(column);
 			if (dgvCol == null) return false;
 			var r = grid.GetCellDisplayRectangle(dgvCol.Index, rowHandle, false);

@@ -277,7 +277,17 @@ namespace Quest.Toad.Filter
 	public abstract class SqlFilterInfo : SimpleFilterInfo
 	{
 		protected SqlFilterInfo() { }
-		protected SqlFilterInfo(SqlFilterInfo copy) : base(copy) { }
+		protected SqlFilterInfo(SqlFilterInfo copy) : base(copy)
+		{
+			if (copy == null) return;
+			UseCustomSql = copy.UseCustomSql;
+			CustomSql = copy.CustomSql;
+		}
+
+		/// <summary>When set, the filter's condition is CustomSql, added to the conditions built from the criteria.</summary>
+		public bool UseCustomSql { get; set; }
+		/// <summary>A SQL condition written by hand.</summary>
+		public string CustomSql { get; set; }
 
 		/// <summary>The column the filter's own condition is on.</summary>
 		protected virtual string GetColumnName() { return null; }
@@ -304,9 +314,14 @@ namespace Quest.Toad.Filter
 			return string.Join(" AND ", parts);
 		}
 
-		public override string GetSql() { return CreateSql(); }
+		public override string GetSql()
+		{
+			string sql = CreateSql();
+			if (!UseCustomSql || string.IsNullOrEmpty(CustomSql)) return sql;
+			return string.IsNullOrEmpty(sql) ? "(" + CustomSql + ")" : sql + " AND (" + CustomSql + ")";
+		}
 
-		public override bool Unfiltered { get { return string.IsNullOrEmpty(CreateSql()); } }
+		public override bool Unfiltered { get { return string.IsNullOrEmpty(GetSql()); } }
 
 		public override bool IncludeTrl(Quest.Toad.Trl.ITrl trl) { return base.IncludeTrl(trl); }
 	}

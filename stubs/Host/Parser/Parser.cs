@@ -7,6 +7,14 @@ using Quest.QP5;
 namespace Quest.Toad.Parser
 {
 	/// <summary>A platform's SQL parser, as a connection gives it.</summary>
+	/// <summary>SQL chunk kinds beyond the lexer's own chunk types; numbered past them.</summary>
+	public enum SQLChunkType
+	{
+		ParagraphPreServerScript = 1000,
+		SqlPackage,
+		PackageBody
+	}
+
 	public interface IParser
 	{
 		/// <summary>The script's chunks (statements and batches), in order.</summary>

@@ -73,6 +73,8 @@ namespace Quest.Toad.Processing
 	{
 		/// <summary>Set when the user cancels the task.</summary>
 		public bool Cancelled { get; set; }
+		/// <summary>Asks the task to stop: sets Cancelled, which the task's work checks.</summary>
+		public virtual void Cancel() { Cancelled = true; }
 		public virtual void Dispose() { Processing = false; }
 
 		public SimpleBackgroundTask(string description) { Description = description; }

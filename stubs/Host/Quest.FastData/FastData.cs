@@ -170,15 +170,23 @@ namespace Quest.FastData
 		public void Delete() { RowState = DataRowState.Deleted; }
 	}
 
-	public class FastRowCollection : IEnumerable<FastRow>
+	/// <summary>The rows of a table, in order.</summary>
+	public abstract class BaseRowCollection : IEnumerable<FastRow>
 	{
-		private readonly List<FastRow> list = new List<FastRow>();
+		protected readonly List<FastRow> list = new List<FastRow>();
+
+		public int Count { get { return list.Count; } }
+		public FastRow this[int index] { get { return list[index]; } }
+		public IEnumerator<FastRow> GetEnumerator() { return list.GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
+	}
+
+	public class FastRowCollection : BaseRowCollection
+	{
 		private readonly FastTable table;
 
 		internal FastRowCollection(FastTable table) { this.table = table; }
 
-		public int Count { get { return list.Count; } }
-		public FastRow this[int index] { get { return list[index]; } }
 		public FastRow Add(FastRow row) { row.Table = table; list.Add(row); table.OnRowAdded(row); return row; }
 		public FastRow Add(params object[] values) { FastRow r = table.NewRow(); r.ItemArray = values; return Add(r); }
 		public void Insert(int index, FastRow row) { row.Table = table; list.Insert(index, row); table.OnRowAdded(row); }
@@ -188,8 +196,6 @@ namespace Quest.FastData
 		public bool Contains(FastRow row) { return list.Contains(row); }
 		public void Clear() { list.Clear(); }
 		internal List<FastRow> List { get { return list; } }
-		public IEnumerator<FastRow> GetEnumerator() { return list.GetEnumerator(); }
-		IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
 	}
 
 	public class FastRowChangedArgs : EventArgs

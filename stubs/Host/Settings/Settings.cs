@@ -34,6 +34,17 @@ namespace Quest.Toad.Settings
 	}
 
 	/// <summary>Settings of the host application that plug-ins read.</summary>
+	/// <summary>A setting: its default and the value now in force.</summary>
+	public class Setting<T>
+	{
+		public Setting(T defaultValue) { DefaultValue = defaultValue; CurrentValue = defaultValue; }
+
+		public T DefaultValue { get; private set; }
+		public T CurrentValue { get; set; }
+
+		public override string ToString() { return Convert.ToString(CurrentValue); }
+	}
+
 	public class ToadSettings
 	{
 		public enum LookAndFeelEnum { Default, Skin }
@@ -47,6 +58,7 @@ namespace Quest.Toad.Settings
 		public string LastScriptOutput { get; set; }
 		public LookAndFeelEnum LookAndFeel { get; set; }
 		public bool OutputShowConnection { get; set; } = true;
-		public int SearchInstancesTimeout { get; set; } = 15;
+		/// <summary>Seconds a search for server instances on the network may take.</summary>
+		public Setting<int> SearchInstancesTimeout { get; } = new Setting<int>(15);
 	}
 }

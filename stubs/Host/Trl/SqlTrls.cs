@@ -181,6 +181,14 @@ namespace Quest.Toad.Trl
 			return table != null && !processing;
 		}
 
+		/// <summary>The rows of the result table that pass the filter; the filter runs here, not in the query.</summary>
+		public IEnumerable<FastRow> GetFastTableFilteredOnClient(Func<FastRow, bool> filter)
+		{
+			FastTable table = FastTable;
+			if (table == null) return new FastRow[0];
+			return filter == null ? table.Rows.ToList() : table.Rows.Where(filter).ToList();
+		}
+
 		public FastTable GetFastTable(bool filtered, FilterInfo filter)
 		{
 			FilterInfo old = FilterInfo;

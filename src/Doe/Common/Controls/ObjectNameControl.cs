@@ -518,7 +518,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         /// <summary>
         /// Selects the owning object.
         /// </summary>
-        protected void ContainerNameAssign(ITrl container)
+        public void ContainerNameAssign(ITrl container)
         {
             cmbEditContainerName.SelectedTrl = container;
         }

@@ -4,6 +4,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.CustomTrlParser
     using Trl = Quest.Toad.Trl;
     using Quest.Toad.Trl;
     using Quest.Toad.Db;
+    using Quest.Toad.SqlServer.Doe.Common.Enums;
 
     /// <summary>
     /// A dependent-object path with caller values appended after the four fixed extra segments.

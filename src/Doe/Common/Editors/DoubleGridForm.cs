@@ -14,6 +14,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
     /// </summary>
     public class DoubleGridForm : BaseFormModal
     {
+        private readonly Label _labelLeft;
+        private readonly Label _labelRight;
         private readonly ListBox _listLeft;
         private readonly ListBox _listRight;
         private readonly Button _buttonOk;
@@ -30,11 +32,11 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
             ClientSize = new Size(560, 340);
             StartPosition = FormStartPosition.CenterParent;
 
-            Label labelLeft = new Label();
+            Label labelLeft = _labelLeft = new Label();
             labelLeft.AutoSize = true;
             labelLeft.Location = new Point(8, 8);
             labelLeft.Text = title1 ?? string.Empty;
-            Label labelRight = new Label();
+            Label labelRight = _labelRight = new Label();
             labelRight.AutoSize = true;
             labelRight.Location = new Point(300, 8);
             labelRight.Text = title2 ?? Global.GetString(typeof(DoubleGridForm), "Selected:");
@@ -116,6 +118,22 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
         public ArrayList Result
         {
             get { return _result; }
+        }
+
+        /// <summary>
+        /// The caption of the list of the values not chosen.
+        /// </summary>
+        protected Label LabelLeft
+        {
+            get { return _labelLeft; }
+        }
+
+        /// <summary>
+        /// The caption of the list of the chosen values.
+        /// </summary>
+        protected Label LabelRight
+        {
+            get { return _labelRight; }
         }
 
         private static Button CreateButton(string text, Point location)

@@ -11,7 +11,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
     /// Drop-down list editor for the property grid. It takes and returns TEditorData, and after
     /// each edit DialogResult tells whether a value was picked.
     /// </summary>
-    public class DropDownEditor<TEditorData> : UITypeEditor where TEditorData : EditorData, new()
+    public class DropDownEditor<TEditorData> : UITypeEditor, IDisposable where TEditorData : EditorData, new()
     {
         #region Members
 
@@ -262,5 +262,18 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
         }
 
         #endregion UITypeEditor methods
+
+        /// <summary>
+        /// Releases the list of the last edit.
+        /// </summary>
+        public void Dispose()
+        {
+            if (listBox != null)
+            {
+                listBox.Dispose();
+                listBox = null;
+            }
+            wfes = null;
+        }
     }
 }

@@ -51,6 +51,12 @@ namespace Quest.Toad.Common.Activities
 			ActivityCondition condition = IgnoreCondition;
 			if (condition != null && !condition.Evaluate(this, context)) return ActivityExecutionStatus.Closed;
 
+			return WaitForItem(context);
+		}
+
+		/// <summary>Processes the item enqueued under the activity's name, or waits for it.</summary>
+		protected ActivityExecutionStatus WaitForItem(ActivityExecutionContext context)
+		{
 			WorkflowQueue queue = context.GetService<WorkflowQueuingService>().GetWorkflowQueue(Name);
 			if (queue.Count > 0)
 			{
@@ -114,8 +120,54 @@ namespace Quest.Toad.Common.Activities
 		{
 			ActivityCondition condition = IgnoreCondition;
 			if (condition != null && !condition.Evaluate(this, context)) return ActivityExecutionStatus.Closed;
+			// The provider enqueues the object to load under the activity's name.
 			NotifyProvider(context, Name);
-			return ActivityExecutionStatus.Closed;
+			return WaitForItem(context);
 		}
+
+		/// <summary>Waits until the enqueued object's sources are ready, then puts it in the ScriptWorkflow sequence of the same name.</summary>
+		protected override void Process(ActivityExecutionContext context, object item)
+		{
+			if (!(item is KeyValuePair<string, ITrlSourceAsynchronous>)) return;
+			ITrlSourceAsynchronous source = ((KeyValuePair<string, ITrlSourceAsynchronous>)item).Value;
+			if (source == null) return;
+			if (!source.IsReady)
+			{
+				using (System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false))
+				{
+					EventHandler handler = delegate { ready.Set(); };
+					source.SourcesReady += handler;
+					try
+					{
+						if (!source.IsReady) source.StartSourcesPreparation(EventArgs.Empty);
+						if (!source.IsReady) ready.WaitOne();
+					}
+					finally
+					{
+						source.SourcesReady -= handler;
+					}
+				}
+			}
+			CompositeActivity target = ScriptWorkflow == null ? null : ScriptWorkflow.GetActivityByName(Name) as CompositeActivity;
+			if (target == null) target = ScriptWorkflow;
+			if (target != null)
+			{
+				lock (target) target.Activities.Add(new SqlObjectScriptActivity(Name, source));
+			}
+		}
+	}
+
+	/// <summary>Holds a loaded SQL object in a script workflow.</summary>
+	public class SqlObjectScriptActivity : Activity
+	{
+		public SqlObjectScriptActivity() { }
+
+		public SqlObjectScriptActivity(string name, object sqlObject) : base(name + "_" + Guid.NewGuid().ToString("N"))
+		{
+			SqlObject = sqlObject;
+		}
+
+		/// <summary>The loaded object.</summary>
+		public object SqlObject { get; set; }
 	}
 }
