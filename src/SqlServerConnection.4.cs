@@ -777,7 +777,7 @@ namespace Quest.Toad.SqlServer
                 }
 
                 // remember the number that failed
-                alreadyImported = blockRows - errors;
+                int alreadyImported = blockRows - errors;
                 imported += alreadyImported;
                 throw ex;
             }

@@ -19,7 +19,7 @@ namespace Quest.Toad.SqlServer
 			// when the plug-in loads.
 			foreach (Type type in typeof(SqlServerProvider).Assembly.GetTypes())
 			{
-				MethodInfo init = type.GetMethod("Init", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+				MethodInfo init = type.GetMethod("Init", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
 				if (init != null && !type.ContainsGenericParameters)
 					init.Invoke(null, null);
 			}

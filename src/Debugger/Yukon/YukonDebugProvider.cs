@@ -1137,9 +1137,9 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 			YukonTrace.Write( message, args );
 
 			if (args == null || args.Length == 0)
-				NotificationManager.SendOutput( this, new OutputCategory( DEBUGGER_DESCRIPTION ), message );
+				NotificationManager.SendOutput( this, new OutputEventArgs.OutputCategory( DEBUGGER_DESCRIPTION ), message );
 			else
-				NotificationManager.SendOutput( this, new OutputCategory( DEBUGGER_DESCRIPTION ), string.Format(message, args));
+				NotificationManager.SendOutput( this, new OutputEventArgs.OutputCategory( DEBUGGER_DESCRIPTION ), string.Format(message, args));
 		}
 
 		/// <summary>

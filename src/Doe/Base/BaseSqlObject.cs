@@ -741,6 +741,19 @@ namespace Quest.Toad.SqlServer.Doe.Base
 			FormateeNotified = 0x0020,
 			SupportsNewDEProperties = 0x0040,
 			OptionCreateNoOwner = 0x0080,
+			/// <summary>
+			/// The object's properties may be changed by the user (cleared for objects that can
+			/// only be created, such as traces).
+			/// </summary>
+			AllowedToChangeProperties = 0x0100,
+		}
+
+		/// <summary>
+		/// The single flags of States, as masks of a BitVector32 over it.
+		/// </summary>
+		protected enum EnumStateFlags
+		{
+			AllowedToChangeProperties = (int)EnumStates.AllowedToChangeProperties,
 		}
 
 		private static void Dispose(BaseSqlObject<TSqlObjectProperties> baseSqlObjectThis, bool bNotFromFinalizer)

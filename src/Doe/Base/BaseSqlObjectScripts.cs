@@ -6,22 +6,15 @@ using Quest.Toad.Trl;
 using Quest.Toad.Db;
 using Quest.Toad.Doe;
 using Quest.Toad.Common;
-using Quest.Toad.Trl.Processes;
 using Quest.Toad.TrlLoading.Enums;
 using Quest.Toad.Exceptions;
 using Quest.Toad.Notification;
 using Quest.Toad.GlobalizedProperties;
-using Quest.Toad.Utils;
 
-using Quest.Toad.Common.Activities.LoadSqlObjectActivity;
-
-using Quest.Toad.SqlServer.Processes;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Common.DataTypeAttributes;
 using Quest.Toad.SqlServer.Doe.Common.DataTypes;
 using Quest.Toad.SqlServer.Doe.Utils;
-using Quest.Toad.SqlServer.Doe.Generic;
 
 namespace Quest.Toad.SqlServer.Doe.Base
 {

@@ -2190,7 +2190,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
       sbScript.AppendLine().AppendFormat("USING {0}", this.SpatialProperties.TessellationScheme.ToString());
       sbScript.AppendLine("");
       sbScript.AppendLine("WITH(");
-      if (this.SpatialProperties.TessellationScheme == TesselationType.Geometry)
+      if (this.SpatialProperties.TessellationScheme == TessellationScheme.GEOMETRY_GRID || this.SpatialProperties.TessellationScheme == TessellationScheme.GEOMETRY_AUTO_GRID)
       {
         // ToString uses the current culture, so a decimal comma is replaced with a point. For
         // example, 1,5 becomes 1.5, the form the server expects.

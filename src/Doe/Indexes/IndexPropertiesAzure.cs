@@ -592,7 +592,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 
             sbScript.AppendLine("WITH(");
 
-            if (this.SpatialProperties.TessellationScheme == EnumSpatialTessellationScheme.GEOMETRY_AUTO_GRID)
+            if (this.SpatialProperties.TessellationScheme == TessellationScheme.GEOMETRY_AUTO_GRID)
             {
                 // The bounding box is scripted only for GEOMETRY_AUTO_GRID. A decimal comma from
                 // the current culture is replaced by a point, so that for example 1,5 is written

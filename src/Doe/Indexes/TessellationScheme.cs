@@ -12,6 +12,13 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         [ScriptStringAttribute(" GEOMETRY_GRID")][GlobalizedNameAttribute("Geometry grid")]
         GEOMETRY_GRID = 0,
         [GlobalizedNameAttribute("Geography grid")][ScriptString(" GEOGRAPHY_GRID")]
-        GEOGRAPHY_GRID = 1
+        GEOGRAPHY_GRID = 1,
+        /// <summary>
+        /// The automatic grids of SQL Server 2012 and later (and Azure).
+        /// </summary>
+        [ScriptStringAttribute(" GEOMETRY_AUTO_GRID")][GlobalizedNameAttribute("Geometry auto grid")]
+        GEOMETRY_AUTO_GRID = 2,
+        [ScriptStringAttribute(" GEOGRAPHY_AUTO_GRID")][GlobalizedNameAttribute("Geography auto grid")]
+        GEOGRAPHY_AUTO_GRID = 3
     }
 }

@@ -124,7 +124,7 @@ namespace Quest.Toad.SqlServer.Doe.LinkedServers {
         /// <summary>
         /// Exposes the name control itself so callers in this assembly can focus or validate it.
         /// </summary>
-        internal System.Windows.Forms.Control LinkedServerNameControl {
+        internal ObjectNameControl LinkedServerNameControl {
             get {
                 return _objectNameEditControlName;
             }

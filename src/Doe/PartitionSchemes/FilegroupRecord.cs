@@ -146,7 +146,7 @@ namespace Quest.Toad.SqlServer.Doe.PartitionSchemes
       // The boundary value belongs to the left partition for LEFT functions and the right one
       // otherwise; for LEFT with 10 and 20 this gives "10 < value <= 20", for RIGHT "10 <= value <
       // 20".
-      if (_PSProperties.FunctionProperties.LeftOrRight == ELeftOrRight.LEFT)
+      if (_PSProperties.FunctionProperties.LeftOrRight == EnumLeftRight.Left)
       {
         rangeLeft = " < ";
         rangeRight = " <= ";

@@ -4229,7 +4229,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables
 						!string.IsNullOrEmpty(column.XmlDocOwner) && !string.IsNullOrEmpty(column.XmlDocName))
 				{
 					var sdoc = "DOCUMENT";
-					if (column.XmlDocumentOrContent == EnumDocumentOrContent.Content)
+					if (column.XmlDocumentOrContent == EnumXmlDocumentOrContent.Content)
 					{
 						sdoc = "CONTENT";
 					}

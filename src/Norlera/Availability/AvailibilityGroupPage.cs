@@ -16,6 +16,7 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Trl.Availability;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
+using Quest.Toad.Properties;
 
 namespace Quest.Toad.SqlServer.Norlera.Availability
 {

@@ -24,6 +24,7 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
   using Quest.Toad.TreeList;
   using Quest.Toad.Trl;
   using Quest.Toad.Util;
+  using Quest.Toad.Properties;
 
   public class DiskControl : BaseUserControl
   {

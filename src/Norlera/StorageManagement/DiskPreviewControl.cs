@@ -11,6 +11,7 @@ using Quest.Toad.SqlServer.Doe.Common.OpenDialogs;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Norlera.StorageManagement.Data;
 using Quest.Toad.Util;
+using Quest.Toad.Properties;
 
 namespace Quest.Toad.SqlServer.Norlera.StorageManagement
 {

@@ -233,10 +233,20 @@ namespace Quest.Toad.SqlServer.Trl.Indexes
 			{
 				if (properties == null)
 					getProperties ();
-				// Any value other than GEOGRAPHY_GRID, including null, is treated as
-				// GEOMETRY_GRID.
+				// Any value other than the geography grids and the geometry auto grid, including
+				// null, is treated as GEOMETRY_GRID.
 				string tessellation = (string) properties ["TessellationScheme"];
-				return (tessellation == "GEOGRAPHY_GRID") ? TessellationScheme.GEOGRAPHY_GRID : TessellationScheme.GEOMETRY_GRID;
+				switch (tessellation)
+				{
+					case "GEOGRAPHY_GRID":
+						return TessellationScheme.GEOGRAPHY_GRID;
+					case "GEOGRAPHY_AUTO_GRID":
+						return TessellationScheme.GEOGRAPHY_AUTO_GRID;
+					case "GEOMETRY_AUTO_GRID":
+						return TessellationScheme.GEOMETRY_AUTO_GRID;
+					default:
+						return TessellationScheme.GEOMETRY_GRID;
+				}
 			}
 		}
 

@@ -1,4 +1,5 @@
 using Soe = Quest.Toad.SqlServer.Doe;
+using Quest.Toad.SqlServer.Doe.Common.Enums;
 
 namespace Quest.Toad.SqlServer.Trl.StoredProcs
 {

@@ -485,6 +485,8 @@ namespace DevExpress.XtraBars
 		public BarDockControls DockControls { get; }
 		public int MaxItemId { get; set; }
 		public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
+		/// <summary>The in-place editors the bar items use.</summary>
+		public XtraEditors.Repository.RepositoryItemCollection RepositoryItems { get; } = new XtraEditors.Repository.RepositoryItemCollection();
 		public object Images { get; set; }
 		public bool AllowCustomization { get; set; } = true;
 		public bool AllowMoveBarOnToolbar { get; set; } = true;

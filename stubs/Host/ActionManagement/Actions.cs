@@ -42,6 +42,12 @@ namespace Quest.Toad.ActionManagement
 		/// <summary>Runs the action on the given Trls.</summary>
 		public bool Invoke(ActionEntry entry, ITrl[] trls)
 		{
+			return Invoke(entry, trls, null);
+		}
+
+		/// <summary>Runs the action on the given Trls, as if clicked in the given context (the view or window it was invoked from).</summary>
+		public bool Invoke(ActionEntry entry, ITrl[] trls, object context)
+		{
 			if (_actionType == null)
 			{
 				return false;
@@ -65,7 +71,19 @@ namespace Quest.Toad.ActionManagement
 			{
 				return false;
 			}
-			foreach (MethodInfo method in _actionType.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy))
+			MethodInfo[] methods = _actionType.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+			foreach (MethodInfo method in methods)
+			{
+				ParameterInfo[] parameters = method.GetParameters();
+				if (method.Name == _methodName && parameters.Length == 2 && parameters[1].ParameterType == typeof(ItemClickEventArgs))
+				{
+					// A handler of a bar item: the click comes from an item bound to the action on these Trls.
+					ClickStubActionControlItem item = new ClickStubActionControlItem(context, entry, trls);
+					object result = method.Invoke(null, new object[] { item, new ItemClickEventArgs(item, null) });
+					return !(result is bool) || (bool)result;
+				}
+			}
+			foreach (MethodInfo method in methods)
 			{
 				if (method.Name != _methodName)
 				{
@@ -146,6 +164,31 @@ namespace Quest.Toad.ActionManagement
 		public System.Drawing.Image Glyph { get; set; }
 
 		public string Caption { get; set; }
+
+		/// <summary>The Trl types the action applies to: Parser.Type strings ("TABLE") or Trl class or interface full names. Empty for actions that need no Trl.</summary>
+		public string[] TrlTypes { get; set; }
+
+		/// <summary>The action's idle rule: sets the bar item's Enabled or Visibility from its context; null when the action is always available.</summary>
+		public Action<BarItem> Idle { get; set; }
+
+		/// <summary>Whether the action applies to the Trl: its Parser.Type, its class (or a base class) or an interface it implements is one of TrlTypes.</summary>
+		public bool AppliesTo(ITrl trl)
+		{
+			if (trl == null || TrlTypes == null) return false;
+			foreach (string type in TrlTypes)
+			{
+				if (trl.Parser != null && string.Equals(trl.Parser.Type, type, StringComparison.OrdinalIgnoreCase)) return true;
+				for (Type t = trl.GetType(); t != null; t = t.BaseType)
+				{
+					if (t.FullName == type) return true;
+				}
+				foreach (Type i in trl.GetType().GetInterfaces())
+				{
+					if (i.FullName == type) return true;
+				}
+			}
+			return false;
+		}
 
 		/// <summary>Where the action was last invoked from.</summary>
 		public virtual UIInvocationPoint UIInvocationPoint
@@ -230,6 +273,8 @@ namespace Quest.Toad.ActionManagement
 			ImageIndex = action.ImageIndex;
 			Glyph = action.Glyph;
 			Caption = action.Caption;
+			TrlTypes = action.TrlTypes;
+			Idle = action.Idle;
 			UIInvocationPoint = new UIInvocationPoint(this, dataTrls, connection);
 		}
 
@@ -309,6 +354,87 @@ namespace Quest.Toad.ActionManagement
 			lock (s_actions)
 			{
 				s_actions[entry.ActionID] = entry;
+			}
+		}
+
+		private static readonly List<KeyValuePair<Type, ActionEntry>> s_trlActions = new List<KeyValuePair<Type, ActionEntry>>();
+
+		/// <summary>Adds an action definition that applies to the Trls of the given types (and their subclasses).</summary>
+		public static void Register(ActionEntry entry, params Type[] trlTypes)
+		{
+			Register(entry);
+			if (trlTypes == null) return;
+			lock (s_actions)
+			{
+				s_trlActions.RemoveAll(p => string.Equals(p.Value.ActionID, entry.ActionID, StringComparison.OrdinalIgnoreCase));
+				foreach (Type type in trlTypes)
+				{
+					if (type != null) s_trlActions.Add(new KeyValuePair<Type, ActionEntry>(type, entry));
+				}
+			}
+		}
+
+		/// <summary>The registered actions that apply to a Trl, in registration order.</summary>
+		public static ActionEntry[] GetActionsForTrl(ITrl trl)
+		{
+			List<ActionEntry> result = new List<ActionEntry>();
+			if (trl == null) return result.ToArray();
+			Type trlType = trl.GetType();
+			lock (s_actions)
+			{
+				foreach (KeyValuePair<Type, ActionEntry> pair in s_trlActions)
+				{
+					if (pair.Key.IsAssignableFrom(trlType) && !result.Contains(pair.Value)) result.Add(pair.Value);
+				}
+			}
+			return result.ToArray();
+		}
+
+		/// <summary>All the defined actions.</summary>
+		public static ActionEntry[] Actions
+		{
+			get
+			{
+				lock (s_actions)
+				{
+					return new List<ActionEntry>(s_actions.Values).ToArray();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Reads a plug-in's action definitions, its embedded resources named *Actions.xml: each Action element binds
+		/// Name to Class (and its static Method; none for an action handler class), with its Idle rule ("Class.Method"
+		/// taking the bar item), Caption and Trls (comma-separated Trl types).
+		/// </summary>
+		public static void LoadActions(Assembly assembly)
+		{
+			foreach (string resource in assembly.GetManifestResourceNames())
+			{
+				if (!resource.EndsWith("Actions.xml", StringComparison.OrdinalIgnoreCase)) continue;
+				System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+				using (System.IO.Stream stream = assembly.GetManifestResourceStream(resource))
+				{
+					document.Load(stream);
+				}
+				foreach (System.Xml.XmlElement element in document.DocumentElement.SelectNodes("Action"))
+				{
+					Type type = assembly.GetType(element.GetAttribute("Class"), true);
+					string method = element.GetAttribute("Method");
+					ActionEntry entry = new ActionEntry(element.GetAttribute("Name"), new ActionInvoker(type, method.Length == 0 ? null : method));
+					entry.Caption = element.GetAttribute("Caption");
+					string trls = element.GetAttribute("Trls");
+					entry.TrlTypes = trls.Length == 0 ? new string[0] : trls.Split(',');
+					string idle = element.GetAttribute("Idle");
+					if (idle.Length > 0)
+					{
+						int dot = idle.LastIndexOf('.');
+						MethodInfo rule = assembly.GetType(idle.Substring(0, dot), true).GetMethod(idle.Substring(dot + 1), BindingFlags.Public | BindingFlags.Static, null, new Type[] { typeof(BarItem) }, null);
+						if (rule == null) throw new MissingMethodException(idle);
+						entry.Idle = (Action<BarItem>)Delegate.CreateDelegate(typeof(Action<BarItem>), rule);
+					}
+					Register(entry);
+				}
 			}
 		}
 

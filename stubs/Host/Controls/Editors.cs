@@ -90,6 +90,15 @@ namespace Quest.Toad.Controls
 	}
 
 	/// <summary>Images of the global image list drawn over each other (a base image and overlays), added to the list once.</summary>
+	/// <summary>How an image index is coloured when composed.</summary>
+	public enum EnumBWConversionMode
+	{
+		ToColor,
+		BWNormal,
+		BWM_Dimmed,
+		DesaturateBackground,
+	}
+
 	public static class CompositeImageManager
 	{
 		private static readonly Dictionary<string, int> s_composites = new Dictionary<string, int>();
@@ -104,7 +113,22 @@ namespace Quest.Toad.Controls
 		{
 			if (imageIndexes == null || imageIndexes.Length == 0) return -1;
 			if (imageIndexes.Length == 1) return imageIndexes[0];
-			string key = string.Join(",", Array.ConvertAll(imageIndexes, i => i.ToString()));
+			return CompositeImageIndex(EnumBWConversionMode.ToColor, imageIndexes);
+		}
+
+		/// <summary>The index of the image shown in the given colour mode.</summary>
+		public static int CompositeImageIndex(EnumBWConversionMode mode, int imageIndex)
+		{
+			return CompositeImageIndex(mode, new int[] { imageIndex });
+		}
+
+		/// <summary>The index of the images drawn in order (first at the bottom) in the given colour mode:
+		/// grey for BWNormal, light grey for BWM_Dimmed, only the bottom image grey for DesaturateBackground.</summary>
+		public static int CompositeImageIndex(EnumBWConversionMode mode, int[] imageIndexes)
+		{
+			if (imageIndexes == null || imageIndexes.Length == 0) return -1;
+			if (imageIndexes.Length == 1 && mode == EnumBWConversionMode.ToColor) return imageIndexes[0];
+			string key = mode + ":" + string.Join(",", Array.ConvertAll(imageIndexes, i => i.ToString()));
 			lock (s_composites)
 			{
 				int index;
@@ -113,9 +137,33 @@ namespace Quest.Toad.Controls
 				Bitmap bitmap = new Bitmap(list.ImageSize.Width, list.ImageSize.Height);
 				using (Graphics g = Graphics.FromImage(bitmap))
 				{
-					foreach (int i in imageIndexes)
+					for (int n = 0; n < imageIndexes.Length; n++)
 					{
-						if (i >= 0 && i < list.Images.Count) g.DrawImage(list.Images[i], 0, 0, bitmap.Width, bitmap.Height);
+						int i = imageIndexes[n];
+						if (i < 0 || i >= list.Images.Count) continue;
+						bool grey = mode == EnumBWConversionMode.BWNormal || mode == EnumBWConversionMode.BWM_Dimmed
+							|| (mode == EnumBWConversionMode.DesaturateBackground && n == 0);
+						Rectangle r = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
+						if (!grey)
+						{
+							g.DrawImage(list.Images[i], r);
+							continue;
+						}
+						float k = mode == EnumBWConversionMode.BWM_Dimmed ? 0.5f : 0f;
+						var m = new System.Drawing.Imaging.ColorMatrix(new float[][]
+						{
+							new float[] { 0.3f * (1 - k), 0.3f * (1 - k), 0.3f * (1 - k), 0, 0 },
+							new float[] { 0.59f * (1 - k), 0.59f * (1 - k), 0.59f * (1 - k), 0, 0 },
+							new float[] { 0.11f * (1 - k), 0.11f * (1 - k), 0.11f * (1 - k), 0, 0 },
+							new float[] { 0, 0, 0, 1, 0 },
+							new float[] { k, k, k, 0, 1 },
+						});
+						using (var attributes = new System.Drawing.Imaging.ImageAttributes())
+						{
+							attributes.SetColorMatrix(m);
+							Image img = list.Images[i];
+							g.DrawImage(img, r, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attributes);
+						}
 					}
 				}
 				list.Images.Add(key, bitmap);

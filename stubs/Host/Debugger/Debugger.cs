@@ -186,6 +186,45 @@ namespace Quest.Toad.Debugger
 		object Value { get; }
 	}
 
+	/// <summary>Flags of a debug symbol, as the debug engine reports them in a symbol's Properties.</summary>
+	[Flags]
+	public enum DbgSymbolProperties : uint
+	{
+		CONTEXT_PROPERTIES_NONE = 0x0,
+		CONTEXT_PROPERTIES_READONLY = 0x1,
+		CONTEXT_PROPERTIES_TRACEPOINT = 0x2,
+		CONTEXT_PROPERTIES_PROCEDURE = 0x4,
+	}
+
+	/// <summary>A watch value made of several values (the values of a result), kept in order.</summary>
+	public class SimpleArrayValue : IEvaluatorValue, IWatchValue
+	{
+		private readonly ArrayList _array = new ArrayList();
+
+		/// <summary>The values, in the order they were added.</summary>
+		public ArrayList Array
+		{
+			get { return _array; }
+		}
+
+		public object Value
+		{
+			get { return _array; }
+		}
+
+		public void Add(object value)
+		{
+			_array.Add(value);
+		}
+
+		public override string ToString()
+		{
+			string[] parts = new string[_array.Count];
+			for (int i = 0; i < parts.Length; i++) parts[i] = _array[i] == null || _array[i] is DBNull ? "NULL" : _array[i].ToString();
+			return "(" + string.Join(", ", parts) + ")";
+		}
+	}
+
 	/// <summary>The value of an identifier in a watch expression.</summary>
 	public interface IEvaluatorValue
 	{

@@ -79,6 +79,13 @@ namespace Quest.Toad.Grid
 		/// <summary>The editor for a column of the type: the registered one, or an image combo box of an enum's values; null when the default editor does.</summary>
 		public RepositoryItem RepositoryItem(Type type)
 		{
+			return RepositoryItem(type, true, null);
+		}
+
+		/// <summary>The editor for a column of the type: the registered one, or an image combo box of an enum's values
+		/// (items as GenerateImageItemsForEnum gives them for withImages) showing nullText for null cells; null when the default editor does.</summary>
+		public RepositoryItem RepositoryItem(Type type, bool? withImages, string nullText)
+		{
 			if (type == null) return null;
 			RepositoryItem editor;
 			if (_editors.TryGetValue(type, out editor)) return editor;
@@ -86,8 +93,9 @@ namespace Quest.Toad.Grid
 			if (underlying.IsEnum)
 			{
 				RepositoryItemImageComboBox combo = new RepositoryItemImageComboBox();
-				combo.Items.AddRange(GenerateImageItemsForEnum(underlying, true, false));
+				combo.Items.AddRange(GenerateImageItemsForEnum(underlying, withImages, false));
 				combo.SmallImages = GlobalImageListManager.ImageList;
+				combo.NullText = nullText ?? _cellNullText;
 				_editors[type] = combo;
 				return combo;
 			}
@@ -99,8 +107,9 @@ namespace Quest.Toad.Grid
 			return GenerateImageItemsForEnum(enumType, withImages, false);
 		}
 
-		/// <summary>The combo box items of an enum's values: the globalized name as text, and the IconIndex image when images are asked for.</summary>
-		public static ICollection GenerateImageItemsForEnum(Type enumType, bool withImages, bool withNullItem)
+		/// <summary>The combo box items of an enum's values: the globalized name as text, and the IconIndex image when images are asked for;
+		/// withImages null gives the image alone (no text).</summary>
+		public static ICollection GenerateImageItemsForEnum(Type enumType, bool? withImages, bool withNullItem)
 		{
 			List<ImageComboBoxItem> items = new List<ImageComboBoxItem>();
 			if (withNullItem)
@@ -113,7 +122,8 @@ namespace Quest.Toad.Grid
 				GlobalizedNameAttribute name = (GlobalizedNameAttribute)Attribute.GetCustomAttribute(field, typeof(GlobalizedNameAttribute));
 				IconIndexAttribute icon = (IconIndexAttribute)Attribute.GetCustomAttribute(field, typeof(IconIndexAttribute));
 				string text = name == null || name.Value == null ? field.Name : Quest.Toad.Util.Global.GetString(enumType, name.Value);
-				items.Add(new ImageComboBoxItem(text, value, withImages && icon != null ? icon.Index : -1));
+				bool images = withImages != false;
+				items.Add(new ImageComboBoxItem(withImages == null ? string.Empty : text, value, images && icon != null ? icon.Index : -1));
 			}
 			return items;
 		}

@@ -143,7 +143,9 @@ namespace Quest.Toad.Gui
 		public virtual bool CanUndo { get { return false; } }
 		public virtual bool CanRedo { get { return false; } }
 		public virtual bool CanFind { get { return false; } }
-		public virtual bool CanRefresh { get { return false; } }
+		private bool _canRefresh;
+		/// <summary>Whether the document can be refreshed; false until set.</summary>
+		public virtual bool CanRefresh { get { return _canRefresh; } set { _canRefresh = value; } }
 		public virtual bool CanSelectAll { get { return false; } }
 		public virtual bool CanPrint { get { return GetPrintDocument() != null; } }
 		public virtual bool CanRename { get { return false; } }

@@ -14,7 +14,7 @@ namespace Quest.Toad.Gui
 	}
 
 	/// <summary>The host's base form: a WinForms form with the host's help, image and tool-tip providers.</summary>
-	public class BaseForm : Form
+	public class BaseForm : Form, ISupportInitialize
 	{
 		protected IContainer components;
 		protected HelpTopicProvider helpTopicProvider;
@@ -47,6 +47,18 @@ namespace Quest.Toad.Gui
 			helpTopicProvider = new HelpTopicProvider(components);
 			globalImageListManager = new GlobalImageListManager(components);
 			toolTip = new ToadToolTipController(components);
+		}
+
+		/// <summary>Starts designer initialization: layout waits until EndInit.</summary>
+		public virtual void BeginInit()
+		{
+			SuspendLayout();
+		}
+
+		/// <summary>Ends designer initialization and lays the form out.</summary>
+		public virtual void EndInit()
+		{
+			ResumeLayout(true);
 		}
 
 		protected override void Dispose(bool disposing)

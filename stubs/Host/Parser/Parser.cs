@@ -57,6 +57,7 @@ namespace Quest.Toad.Parser
 			public string Text { get { return chunk.Text; } }
 			public int PieceCount { get { return chunk.PieceCount; } }
 			public IParsable[] Pieces { get { return chunk.Pieces; } }
+			public System.Xml.XmlDocument ParseInfo() { return chunk.ParseInfo(); }
 			public void Dispose() { chunk.Dispose(); }
 		}
 	}

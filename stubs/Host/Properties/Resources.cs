@@ -20,5 +20,20 @@ namespace Quest.Toad.Properties
 		{
 			get { return s_availabilityGroupAttention101 ?? (s_availabilityGroupAttention101 = new Bitmap(32, 32)); }
 		}
+
+		private static Bitmap s_hdd32;
+		private static Bitmap s_hdd32warn;
+
+		/// <summary>The disk image (blank placeholder).</summary>
+		public static Bitmap hdd32
+		{
+			get { return s_hdd32 ?? (s_hdd32 = new Bitmap(32, 32)); }
+		}
+
+		/// <summary>The disk image with a warning mark (blank placeholder).</summary>
+		public static Bitmap hdd32warn
+		{
+			get { return s_hdd32warn ?? (s_hdd32warn = new Bitmap(32, 32)); }
+		}
 	}
 }

@@ -67,6 +67,12 @@ namespace Quest.QP5
 		}
 
 		/// <summary>The parse info of the statement part, as XML.</summary>
+		public XmlDocument ParseInfo()
+		{
+			return ParseInfo(ParseInfoFlag.NONE);
+		}
+
+		/// <summary>The parse info of the statement part, as XML.</summary>
 		public virtual XmlDocument ParseInfo(ParseInfoFlag flags)
 		{
 			return ParseInfoBuilder.Build(Script, Tokens, From, To);
@@ -106,8 +112,10 @@ namespace Quest.QP5
 			}
 			if (i < to)
 			{
-				ChunkType = TypeOf(Shell.StatementKind(tokens, i, to));
-				_pieces.Add(new Piece(script, tokens, i, to, ChunkType));
+				string kind = Shell.StatementKind(tokens, i, to);
+				ChunkType = TypeOf(kind);
+				// The statement piece tells declarations and table creations apart; the chunk stays a statement.
+				_pieces.Add(new Piece(script, tokens, i, to, kind == "DECL_SET" ? ChunkTypes.DECLARE : kind == "CREATE_TABLE" ? ChunkTypes.CREATE_TABLE : ChunkType));
 			}
 			else
 			{

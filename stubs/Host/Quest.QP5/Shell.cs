@@ -53,7 +53,11 @@ namespace Quest.QP5
 		blockstatement,
 		function,
 		procedure,
-		trigger
+		trigger,
+		/// <summary>A piece that declares variables.</summary>
+		DECLARE,
+		/// <summary>A piece that creates a table.</summary>
+		CREATE_TABLE
 	}
 
 	public enum PiItemValueType
@@ -88,6 +92,8 @@ namespace Quest.QP5
 		string Text { get; }
 		int PieceCount { get; }
 		IParsable[] Pieces { get; }
+		/// <summary>The parse info of the statement part, as XML.</summary>
+		XmlDocument ParseInfo();
 	}
 
 	/// <summary>Cuts scripts into chunks.</summary>
@@ -266,6 +272,7 @@ namespace Quest.QP5
 				case "USE": return "USE_DB";
 				case "SET": return "SET";
 				case "DECLARE": return "DECL_SET";
+				case "CREATE" when words.Count > 1 && words[1] == "TABLE": return "CREATE_TABLE";
 				case "CREATE":
 				case "ALTER":
 					int k = 1;

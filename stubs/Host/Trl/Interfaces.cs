@@ -414,7 +414,7 @@ namespace Quest.Toad.Trl
 	/// <summary>A batch of SQL from the editor, run or debugged as one object.</summary>
 	public class BatchSQLTrl : BaseTrl, ITrlCode
 	{
-		public BatchSQLTrl(string database, Quest.Toad.Db.IConnection connection, int batchId, string text, object tag)
+		public BatchSQLTrl(string database, Quest.Toad.Db.IConnection connection, uint batchId, string text, object tag)
 			: base(BatchLocation(connection, database, batchId), connection)
 		{
 			BatchId = batchId;
@@ -422,7 +422,7 @@ namespace Quest.Toad.Trl
 			Tag = tag;
 		}
 
-		private static string BatchLocation(Quest.Toad.Db.IConnection connection, string database, int batchId)
+		private static string BatchLocation(Quest.Toad.Db.IConnection connection, string database, uint batchId)
 		{
 			TrlParser p = new TrlParser(connection == null ? string.Empty : connection.TypeTrlPath);
 			p.Type = "BLOCKCODE";
@@ -431,7 +431,7 @@ namespace Quest.Toad.Trl
 			return p.Trl;
 		}
 
-		public int BatchId { get; private set; }
+		public uint BatchId { get; private set; }
 		/// <summary>The SQL text of the batch.</summary>
 		public string Block { get; private set; }
 		/// <summary>What the debugger keeps about the batch.</summary>
