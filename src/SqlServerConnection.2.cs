@@ -313,7 +313,7 @@ namespace Quest.Toad.SqlServer
 				
 				// retrieve the udt type
 				if (trl != null)
-					SetObjectTypeParameters(trl, parameter);
+					SetObjectTypeParameters(trl, new[] { parameter });
 			}
 			else
 			{

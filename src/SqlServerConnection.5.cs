@@ -17,6 +17,7 @@ using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Cache;
 using Quest.Toad.Gui;
+using Quest.Toad.Gui.Dialogs;
 using Quest.Toad.SqlServer;
 using Quest.Toad.VersionControl;
 

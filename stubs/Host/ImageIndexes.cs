@@ -47,4 +47,29 @@ namespace Quest.Toad
 		AsymmetricKey,
 		SymmetricKey,
 	}
+
+	/// <summary>Command images by their index in the global image list.</summary>
+	public enum EnumImageIndex
+	{
+		Undo = 29,
+	}
+
+	/// <summary>Administration images by their index in the global image list.</summary>
+	public enum AdminIconEnum
+	{
+		kiSession = 362,
+	}
+
+	/// <summary>Object images by their index in the global image list.</summary>
+	public enum ToadImageIndex
+	{
+		DBMailProfiles = 207,
+	}
+
+	/// <summary>Parameter images (8x16 arrow beside a 16x16 image) by their index in the global image list.</summary>
+	public enum OneNoteImages
+	{
+		ImageIndex_MethodArgReadOnly_816x16 = 816,
+		ImageIndex_MethodArgWriteRead_816x16 = 817,
+	}
 }

@@ -291,7 +291,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
             {
                 script.Append(", NOINDEX");
             }
-            if (options.RepairType != Trl.Databases.CheckDatabaseRepairTypes.NO_REPAIR)
+            if (options.RepairType != CheckDatabaseRepairTypes.NO_REPAIR)
             {
                 // The repair enum's name is written into the statement as is, so its members must
                 // be spelled as the T-SQL repair keywords.
@@ -305,7 +305,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
                 script.Append("WITH");
                 // Each option is written with a trailing comma. The last comma is removed below,
                 // so any subset of options produces a valid WITH list.
-                if (options.MessagingType != Trl.Databases.CheckDatabaseMessagingType.Default)
+                if (options.MessagingType != CheckDatabaseMessagingType.Default)
                 {
                     script.AppendFormat(" {0},", options.MessagingType);
                 }
@@ -590,7 +590,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
             triggerProperties.Enabled = enable ? EnumBoolTriplicate.True: EnumBoolTriplicate.False;
             // TriggerProperties returns an empty string when the trigger cannot be altered. No
             // line break is added in that case.
-            string componentScript = triggerProperties.GetScript();
+            string componentScript = triggerProperties.GetScript(null, null);
             //if a trigger cant be altered then no script will be generated
             script.Append(componentScript);
             if (componentScript.Length > 0)

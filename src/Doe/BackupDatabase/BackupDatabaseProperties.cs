@@ -300,7 +300,7 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
 
                 // The option text comes from the ScriptString attribute of the selected enum
                 // value. Default compression writes nothing, so the server setting applies.
-                if (_generalProperties.CompressAllow && (_generalProperties.Compression != EnumCompression.Default))
+                if (_generalProperties.CompressAllow && (_generalProperties.Compression != EnumCompressOption.Default))
                 {
                     // Parse the Compression property and use the ScriptString attribute
                     string _compressionScriptValue = AttributeUtils.GetScriptString(_generalProperties.Compression);

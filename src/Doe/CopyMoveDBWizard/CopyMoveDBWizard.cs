@@ -12,7 +12,6 @@ using Quest.Toad.Cache;
 using Quest.Toad.Controls.Wizard;
 using Quest.Toad.Db;
 using Quest.Toad.Gui.Confirmations;
-using Quest.Toad.Gui.Shared;
 using Quest.Toad.Notification;
 using Quest.Toad.Processing;
 using Quest.Toad.SqlServer.Common;
@@ -26,7 +25,6 @@ using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.Trl;
 using Quest.Toad.TreeList;
 using Quest.Toad.Util;
-using Quest.Toad.Util.WMI;
 
 namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard
 {

@@ -318,11 +318,11 @@ namespace Quest.Toad.SqlServer.Doe.Databases
         {
             if (ActionType == EnumActionType.Create)
             {
-                DatabaseProperties tempProperties = new DatabaseProperties(this.Trl, EnumActionType.Create, pauseInitialization: false);
+                DatabaseProperties tempProperties = new DatabaseProperties(this.Trl, EnumActionType.Create, false);
                 string currentOwner = tempProperties.Owner;
 
                 SqlObject.PropertiesTarget = new DatabaseProperties(
-                    DatabaseTrl.GetModelDBTrl(Trl.Connection), EnumActionType.CreateLike, pauseInitialization: false);
+                    DatabaseTrl.GetModelDBTrl(Trl.Connection), EnumActionType.CreateLike, false);
 
                 SqlObject.PropertiesTarget.DatabaseName = String.Empty;
                 SqlObject.PropertiesTarget.Owner = currentOwner;

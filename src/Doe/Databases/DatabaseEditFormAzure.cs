@@ -85,7 +85,7 @@ namespace Quest.Toad.SqlServer.Doe.Databases
       coll.Add(CollationListTrl.GetTrl(Connection,"master"));
       trlCmbCollation.Trls = coll;
 
-      Script.ScriptOptions scriptOption = ScriptOptions.GetScriptOptionsForDOE(Connection);
+      ScriptOptions scriptOption = ScriptOptions.GetScriptOptionsForDOE(Connection);
       _databaseProp = new DatabasePropertiesAzure(Trl, ActionType, scriptOption);
 
       if (ActionType == EnumActionType.Edit)

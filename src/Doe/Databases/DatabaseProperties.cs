@@ -904,7 +904,7 @@ namespace Quest.Toad.SqlServer.Doe.Databases
                 {
                     loginsList = new System.Collections.Generic.List<string>();
 
-                    Quest.Toad.SqlServer.Trl.Logins.LoginListTrl.LoginRecord[] lloginRecord = Quest.Toad.SqlServer.Common.Utils.GetLoginList(con);
+                    var lloginRecord = Quest.Toad.SqlServer.Common.Utils.GetLoginList(con);
                     foreach (Quest.Toad.SqlServer.Trl.Logins.LoginListTrl.LoginRecord loginRecord in lloginRecord)
                     {
                         loginsList.Add(loginRecord.LoginName);

@@ -265,7 +265,7 @@ namespace Quest.Toad.SqlServer.Doe.FirewallRules
             // child Trl means a rule with this name exists.
             if (EnumActionType.Alter != ActionType)
             {
-               AzureFirewallRuleTrl azureFirewallRuleTrl = 
+               var azureFirewallRuleTrl = 
                   AzureFirewallListTrl.GetChildTrl(Connection, firewallRuleProperties.RuleName);
                if(null != azureFirewallRuleTrl)
                {

@@ -10,6 +10,7 @@ using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.Converters;
 using Quest.Toad.SqlServer.Doe.Utils;
+using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Trl;
@@ -783,7 +784,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
 
           if (String.Compare(s[0].ToString(), "U", true) == 0)
           {
-            rec = new ObjectRecord(this, ToadObjectType.Table, trl.Parser.Schema, row.ReadField("Owner").ToString(), row.ReadField("Name").ToString());
+            rec = new ObjectRecord(this, ToadObjectType.Table, trl.Parser.Schema, row.ReadField("Owner").ToString(), row.ReadField("Name").ToString(), false);
             addRecord(rec);
           }
         }
@@ -805,7 +806,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
           // Views flagged as system objects are skipped; a missing flag counts as 0.
           if (row.ReadBoolOrIntField("IsSystemObject", 0) == 0)
           {
-            rec = new ObjectRecord(this, ToadObjectType.View, trl.Parser.Schema, row.ReadField("Owner").ToString(), row.ReadField("Name").ToString());
+            rec = new ObjectRecord(this, ToadObjectType.View, trl.Parser.Schema, row.ReadField("Owner").ToString(), row.ReadField("Name").ToString(), false);
             addRecord(rec);
           }
         }
@@ -824,7 +825,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         ObjectRecord rec;
         foreach (ITrl default_trl in trl.GetTrls())
         {
-          rec = new ObjectRecord(this, ToadObjectType.Default, trl.Parser.Schema, default_trl.Parser.Extra[1], default_trl.Parser.DatabaseObject);
+          rec = new ObjectRecord(this, ToadObjectType.Default, trl.Parser.Schema, default_trl.Parser.Extra[1], default_trl.Parser.DatabaseObject, false);
           addRecord(rec);
         }
 
@@ -842,7 +843,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         ObjectRecord rec;
         foreach (ITrl rule_trl in trl.GetTrls())
         {
-          rec = new ObjectRecord(this, ToadObjectType.Rule, trl.Parser.Schema, rule_trl.Parser.Extra[1], rule_trl.Parser.DatabaseObject);
+          rec = new ObjectRecord(this, ToadObjectType.Rule, trl.Parser.Schema, rule_trl.Parser.Extra[1], rule_trl.Parser.DatabaseObject, false);
           addRecord(rec);
         }
 
@@ -862,7 +863,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         {
           // Column 1 is taken as the owner and column 0 as the name; missing fields become empty
           // strings.
-          rec = new ObjectRecord(this, ToadObjectType.Udt, trl.Parser.Schema, row.ReadField(1, String.Empty).ToString(), row.ReadField(0, String.Empty).ToString());
+          rec = new ObjectRecord(this, ToadObjectType.Udt, trl.Parser.Schema, row.ReadField(1, String.Empty).ToString(), row.ReadField(0, String.Empty).ToString(), false);
           addRecord(rec);
         }
 
@@ -882,7 +883,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         {
           if (!udf_trl.SystemObject)
           {
-            rec = new ObjectRecord(this, ToadObjectType.Udf, udf_trl.Parser.Schema, udf_trl.Parser.Extra[1], udf_trl.Name);
+            rec = new ObjectRecord(this, ToadObjectType.Udf, udf_trl.Parser.Schema, udf_trl.Parser.Extra[1], udf_trl.Name, false);
             rec.IsCLR = udf_trl.IsCLRType;
 
             addRecord(rec);
@@ -906,7 +907,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         {
           if (!sp_trl.SystemObject)
           {
-            rec = new ObjectRecord(this, ToadObjectType.StoredProcedure, sp_trl.Parser.Schema, sp_trl.Parser.Extra[1], sp_trl.Name);
+            rec = new ObjectRecord(this, ToadObjectType.StoredProcedure, sp_trl.Parser.Schema, sp_trl.Parser.Extra[1], sp_trl.Name, false);
             rec.IsCLR = sp_trl.IsCLRType;
 
             addRecord(rec);
@@ -927,7 +928,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
 
         foreach (FastData.FastRow row in trl.FastTable.Rows)
         {
-          rec = new ObjectRecord(this, ToadObjectType.Synonym, trl.Parser.Schema, row.ReadField(1, String.Empty).ToString(), row.ReadField(0, String.Empty).ToString());
+          rec = new ObjectRecord(this, ToadObjectType.Synonym, trl.Parser.Schema, row.ReadField(1, String.Empty).ToString(), row.ReadField(0, String.Empty).ToString(), false);
           addRecord(rec);
         }
         RebuildObjectHash();
@@ -944,7 +945,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         ObjectRecord rec;
         foreach (ITrl schema_trl in trl.GetTrls())
         {
-          rec = new ObjectRecord(this, ToadObjectType.Schema, schema_trl.Parser.Schema, String.Empty, schema_trl.Parser.DatabaseObject);
+          rec = new ObjectRecord(this, ToadObjectType.Schema, schema_trl.Parser.Schema, String.Empty, schema_trl.Parser.DatabaseObject, false);
           addRecord(rec);
         }
         RebuildObjectHash();
@@ -961,7 +962,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         ObjectRecord rec;
         foreach (ITrl user_trl in trl.GetTrls())
         {
-          rec = new ObjectRecord(this, ToadObjectType.User, trl.Parser.Schema, String.Empty, user_trl.Parser.DatabaseObject);
+          rec = new ObjectRecord(this, ToadObjectType.User, trl.Parser.Schema, String.Empty, user_trl.Parser.DatabaseObject, false);
           addRecord(rec);
         }
         RebuildObjectHash();
@@ -978,7 +979,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         ObjectRecord rec;
         foreach (ITrl role_trl in trl.GetTrls())
         {
-          rec = new ObjectRecord(this, ToadObjectType.Role, trl.Parser.Schema, String.Empty, role_trl.Parser.DatabaseObject);
+          rec = new ObjectRecord(this, ToadObjectType.Role, trl.Parser.Schema, String.Empty, role_trl.Parser.DatabaseObject, false);
           addRecord(rec);
         }
 
@@ -998,7 +999,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         {
           // Server-level objects have no database or owner; the parser's Schema holds the object
           // name here.
-          rec = new ObjectRecord(this, ToadObjectType.Login, String.Empty, String.Empty, login_trl.Parser.Schema);
+          rec = new ObjectRecord(this, ToadObjectType.Login, String.Empty, String.Empty, login_trl.Parser.Schema, false);
           addRecord(rec);
         }
 
@@ -1016,7 +1017,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         ObjectRecord rec;
         foreach (ITrl fulltextcat_trl in trl.GetTrls())
         {
-          rec = new ObjectRecord(this, ToadObjectType.FullTextCatalog, trl.Parser.Schema, String.Empty, fulltextcat_trl.Parser.DatabaseObject);
+          rec = new ObjectRecord(this, ToadObjectType.FullTextCatalog, trl.Parser.Schema, String.Empty, fulltextcat_trl.Parser.DatabaseObject, false);
           addRecord(rec);
         }
 
@@ -1034,7 +1035,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         ObjectRecord rec;
         foreach (ITrl alert_trl in trl.GetTrls())
         {
-          rec = new ObjectRecord(this, ToadObjectType.Alert, String.Empty, String.Empty, alert_trl.Parser.Schema);
+          rec = new ObjectRecord(this, ToadObjectType.Alert, String.Empty, String.Empty, alert_trl.Parser.Schema, false);
           addRecord(rec);
         }
 
@@ -1052,7 +1053,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         ObjectRecord rec;
         foreach (ITrl operator_trl in trl.GetTrls())
         {
-          rec = new ObjectRecord(this, ToadObjectType.Operator, String.Empty, String.Empty, operator_trl.Parser.Schema);
+          rec = new ObjectRecord(this, ToadObjectType.Operator, String.Empty, String.Empty, operator_trl.Parser.Schema, false);
           addRecord(rec);
         }
 
@@ -1072,7 +1073,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
         {
           // Jobs store the parser's Schema as an extra value, which GetScript reads from Extra[0]
           // to build the job location.
-          rec = new ObjectRecord(this, ToadObjectType.Job, String.Empty, String.Empty, job_trl.Parser.DatabaseObject, false, job_trl.Parser.Schema);
+          rec = new ObjectRecord(this, ToadObjectType.Job, String.Empty, String.Empty, job_trl.Parser.DatabaseObject, false, new object[] { job_trl.Parser.Schema });
           addRecord(rec);
         }
 
@@ -1308,7 +1309,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
             // In viewer mode the script is collected and returned; otherwise each object's script
             // is appended to the file as it is produced and the returned string stays empty. The
             // file is appended to, not truncated, so earlier content is kept.
-            if (DDLScriptOptions.ScriptAction == ElementScriptAction.ElementScriptActionViewer)
+            if (DDLScriptOptions.ScriptAction == EnumScriptAction.OpenInEditor)
               sb.AppendLine(objScript);
             else
               File.AppendAllText(DDLScriptOptions.FileName, objScript + Environment.NewLine);

@@ -48,7 +48,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
             {
                 objectRecord = new ObjectRecord();
                 objectRecord.ObjectName = databaseTrl.Parser.Schema;
-                objectRecord.ObjectOwner = databaseTrl.Data.Owner;
+                objectRecord.ObjectOwner = ((DatabaseTrlData)databaseTrl.Data).Owner;
                 objectRecord.ImageIndex = databaseTrl.ImageIndex;
                 // Databases already enrolled open pre-ticked. The match is by schema name, so a
                 // stored name with different text than the parser's schema stays unticked.

@@ -48,7 +48,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDataScript {
                 TableRecord record = new TableRecord();
                 record.ObjectName = trl.Parser.Schema;
                 record.ImageIndex = trl.ImageIndex;
-                record.ObjectOwner = trl.Data.Owner;
+                record.ObjectOwner = ((DatabaseTrlData)trl.Data).Owner;
                 // Pre-check the rows already in the selection so the dialog opens showing the
                 // current choice.
                 record.Checked = dataScriptProperties.DatabasesList.Contains(record.ObjectName);

@@ -297,7 +297,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
             NotificationInfo ni = new NotificationInfo(ObjectActivity.Updated, trl);
             StringBuilder sb = new StringBuilder(ScriptUtils.DefaultObjectScriptLength);
             ScriptUtils.GetScriptChangeDB(_indexProperties.Database, sb, _indexProperties.ScriptOptions);
-            string script1 = _indexProperties.GetScript();
+            string script1 = _indexProperties.GetScript(null, null);
             // For GetScriptToSendToEditor: the same StringBuilder holds the change-database text.
             // Appending to it a second time would repeat the index script, which is why the second
             // branch appends only when script1 is empty.
@@ -966,7 +966,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
             NotificationInfo ni = new NotificationInfo(ObjectActivity.Updated, trl);
             StringBuilder sb = new StringBuilder(ScriptUtils.DefaultObjectScriptLength);
             ScriptUtils.GetScriptChangeDB(_indexProperties.Database, sb, _indexProperties.ScriptOptions);
-            var scriptText = _indexProperties.GetScript();
+            var scriptText = _indexProperties.GetScript(null, null);
             ni.Append(string.IsNullOrEmpty(scriptText) ? scriptText : sb.Append(scriptText).ToString());
             string extendedPropertiesScript = pageExtended.GenerateScript(_indexProperties.IsRecreateScriptGenerated);
             ni.Append((!string.IsNullOrEmpty(scriptText) || string.IsNullOrEmpty(extendedPropertiesScript)) ? extendedPropertiesScript : sb.Append(extendedPropertiesScript).ToString());

@@ -950,7 +950,7 @@ namespace Quest.Toad.SqlServer.Doe.LinkedServers
 
                 // Skips parameters that are null or empty. bAddNewLine picks between ",\n" and ",
                 // " before the next parameter.
-                Action actionFlush = delegate()
+                System.Action actionFlush = delegate()
                 {
                     if (!string.IsNullOrEmpty(sPropertyValue))
                     {
@@ -1015,7 +1015,7 @@ namespace Quest.Toad.SqlServer.Doe.LinkedServers
             object oValueOld = null;
             // Emits one sp_serveroption call when the new value differs from the old one. Values
             // are boxed into objects, so Equals compares the values rather than the references.
-            Action actionBoolModify = delegate()
+            System.Action actionBoolModify = delegate()
             {
                 // oValueNew is dereferenced, so a null new value throws here. This can happen with
                 // collation name.

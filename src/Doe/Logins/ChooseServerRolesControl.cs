@@ -178,7 +178,7 @@ namespace Quest.Toad.SqlServer.Doe.Logins
          if (typeof(Boolean) == e.Column.ColumnType)
          {
             ColumnView view = (ColumnView)sender;
-            view.GridControl.BeginInvoke(new Action(() => { view.CloseEditor(); }));
+            view.GridControl.BeginInvoke(new System.Action(() => { view.CloseEditor(); }));
          }
       }
       #endregion

@@ -807,6 +807,11 @@ namespace Quest.Toad.SqlServer.Doe.Utils
             return ReadField((object)row, index, defaultValue);
         }
 
+        public static int ReadIntField(this FastRow row, string column, int defaultValue)
+        {
+            return ReadIntField((object)row, column, defaultValue);
+        }
+
         public static int ReadBoolOrIntField(this FastRow row, string column, int defaultValue)
         {
             return ReadBoolOrIntField((object)row, column, defaultValue);
@@ -1423,6 +1428,14 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         public static int CompareDatabaseNames(string name1, string name2)
         {
             return CompareOrdinalStrings(name1, name2, true);
+        }
+
+        /// <summary>
+        /// Database names compared as a collation with the given comparison style does.
+        /// </summary>
+        public static int CompareDatabaseNames(string name1, string name2, EnumCollationComparisonStyle style)
+        {
+            return CompareDBObjectsNames(name1, name2, style);
         }
 
         /// <summary>

@@ -20,7 +20,6 @@ using Quest.Toad.Settings;
 using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Trl.AgentLogs;
-using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Util;

@@ -31,7 +31,6 @@ using DevExpress.XtraBars;
 using Quest.Toad.Gui.Confirmations;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.SqlServer.Trl.SqlServerLogs;
-using Quest.Toad.SqlServer.Doe.Common.Editors;
 using Quest.Toad.Map;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.Enums;

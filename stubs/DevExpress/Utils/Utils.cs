@@ -72,6 +72,8 @@ namespace DevExpress.Utils
 		public Color GetBackColor() { return backColor.IsEmpty ? SystemColors.Window : backColor; }
 		public void DrawString(Drawing.GraphicsCache cache, string text, Rectangle bounds)
 		{ cache.Graphics.DrawString(text, Font, GetForeBrush(cache), bounds, GetStringFormat()); }
+		public void DrawString(Drawing.GraphicsCache cache, string text, Rectangle bounds, Brush foreBrush)
+		{ cache.Graphics.DrawString(text, Font, foreBrush, bounds, GetStringFormat()); }
 		public void DrawString(Drawing.GraphicsCache cache, string text, Rectangle bounds, Font font, Brush foreBrush, StringFormat format)
 		{ cache.Graphics.DrawString(text, font, foreBrush, bounds, format); }
 	}

@@ -65,6 +65,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool AutoMoveRowFocus { get; set; } = true;
 	}
 
+	public enum DetailExpandButtonMode { Default, AlwaysEnabled, CheckDefaultDetail, CheckAllDetails }
+
 	public class GridOptionsDetail
 	{
 		public bool EnableMasterViewMode { get; set; } = true;
@@ -72,7 +74,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool EnableDetailToolTip { get; set; }
 		public bool ShowDetailTabs { get; set; } = true;
 		public bool AllowZoomDetail { get; set; } = true;
-		public DefaultBoolean SmartDetailExpandButtonMode { get; set; }
+		/// <summary>How a master row's expand button is enabled: by its details' contents.</summary>
+		public DetailExpandButtonMode SmartDetailExpandButtonMode { get; set; }
 	}
 
 	public class GridOptionsFilter : ColumnViewOptionsFilter

@@ -249,7 +249,13 @@ namespace Quest.Toad.ActionManagement
 			return GetDataTrls();
 		}
 
-		public IConnection GetConnection()
+		/// <summary>The connection of the invocation's context (given, or that of its first Trl), as a holder whose Connection may be null.</summary>
+		public IHasConnection GetConnection()
+		{
+			return new ContextConnection(ResolveConnection());
+		}
+
+		private IConnection ResolveConnection()
 		{
 			if (_connection != null)
 			{
@@ -257,6 +263,21 @@ namespace Quest.Toad.ActionManagement
 			}
 			ITrl[] trls = GetDataTrls();
 			return trls.Length > 0 && trls[0] != null ? trls[0].Connection : null;
+		}
+
+		private sealed class ContextConnection : IHasConnection
+		{
+			private readonly IConnection _connection;
+
+			public ContextConnection(IConnection connection)
+			{
+				_connection = connection;
+			}
+
+			public IConnection Connection
+			{
+				get { return _connection; }
+			}
 		}
 	}
 
@@ -419,7 +440,13 @@ namespace Quest.Toad.ActionManagement
 				}
 				foreach (System.Xml.XmlElement element in document.DocumentElement.SelectNodes("Action"))
 				{
-					Type type = assembly.GetType(element.GetAttribute("Class"), true);
+					Type type = assembly.GetType(element.GetAttribute("Class"));
+					if (type == null)
+					{
+						// A definition whose class is not in the plug-in's build is left out, and said so.
+						Console.Error.WriteLine("Action {0}: no class {1}", element.GetAttribute("Name"), element.GetAttribute("Class"));
+						continue;
+					}
 					string method = element.GetAttribute("Method");
 					ActionEntry entry = new ActionEntry(element.GetAttribute("Name"), new ActionInvoker(type, method.Length == 0 ? null : method));
 					entry.Caption = element.GetAttribute("Caption");
@@ -429,9 +456,16 @@ namespace Quest.Toad.ActionManagement
 					if (idle.Length > 0)
 					{
 						int dot = idle.LastIndexOf('.');
-						MethodInfo rule = assembly.GetType(idle.Substring(0, dot), true).GetMethod(idle.Substring(dot + 1), BindingFlags.Public | BindingFlags.Static, null, new Type[] { typeof(BarItem) }, null);
-						if (rule == null) throw new MissingMethodException(idle);
-						entry.Idle = (Action<BarItem>)Delegate.CreateDelegate(typeof(Action<BarItem>), rule);
+						Type ruleType = assembly.GetType(idle.Substring(0, dot));
+						MethodInfo rule = ruleType == null ? null : ruleType.GetMethod(idle.Substring(dot + 1), BindingFlags.Public | BindingFlags.Static, null, new Type[] { typeof(BarItem) }, null);
+						if (rule != null)
+						{
+							entry.Idle = (Action<BarItem>)Delegate.CreateDelegate(typeof(Action<BarItem>), rule);
+						}
+						else
+						{
+							Console.Error.WriteLine("Action {0}: no idle rule {1}", entry.ActionID, idle);
+						}
 					}
 					Register(entry);
 				}

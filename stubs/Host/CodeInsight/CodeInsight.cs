@@ -183,6 +183,17 @@ namespace Quest.Toad.CodeInsight
 		public SortEnum Sorting { get; set; } = SortEnum.Alphabetical;
 	}
 
+	/// <summary>Questions any platform's dialect answers, asked through the connection's scheme.</summary>
+	public static class BaseDialect
+	{
+		/// <summary>The default owners (schemas) of the database on the connection; empty when its scheme has no dialect.</summary>
+		public static List<string> DefaultOwners(IConnection connection, string database)
+		{
+			LanguageDialect dialect = connection == null || connection.Scheme == null ? null : connection.Scheme.CodeInsight(connection);
+			return dialect == null ? new List<string>() : dialect.DefaultOwnersOf(connection, database);
+		}
+	}
+
 	/// <summary>
 	/// A platform's code-insight dialect. The dialect document lists, per chunk type, what a chunk
 	/// includes and which object kinds it starts with:
@@ -380,6 +391,9 @@ namespace Quest.Toad.CodeInsight
 		public virtual ITrl OwnerTrl(IConnection connection, string database) { return null; }
 
 		protected virtual List<string> GetDefaultOwner(IConnection connection, string database) { return new List<string>(); }
+
+		/// <summary>The default owners (schemas) of a database on the connection, as the platform's dialect gives them.</summary>
+		internal List<string> DefaultOwnersOf(IConnection connection, string database) { return GetDefaultOwner(connection, database) ?? new List<string>(); }
 
 		protected virtual Comparer<ITrl> GetTrlComparerByOwner(List<string> defaultOwners) { return null; }
 

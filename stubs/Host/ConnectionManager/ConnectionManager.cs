@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Quest.Toad.Db;
+using Quest.FastData;
 using Quest.Toad.Grouping;
 
 namespace Quest.Toad.ConnectionManager
@@ -326,13 +327,13 @@ namespace Quest.Toad.ConnectionManager
 		}
 	}
 
-	/// <summary>The connection manager's control: the tree of saved connections, with the selected connection.</summary>
+	/// <summary>The connection manager's control: the tree of saved connections, with the selected connection.
+	/// Each tree node's Tag is its hierarchy node.</summary>
 	public class ConnectionControl : UserControl
 	{
-		private readonly TreeView _tree = new TreeView();
 		private readonly DevExpress.XtraTreeList.TreeList _connectionTree = new DevExpress.XtraTreeList.TreeList();
 
-		/// <summary>The tree of child connections plug-ins add nodes to.</summary>
+		/// <summary>The tree of the saved connections; plug-ins add nodes to it.</summary>
 		public DevExpress.XtraTreeList.TreeList ConnectionTree
 		{
 			get { return _connectionTree; }
@@ -343,8 +344,9 @@ namespace Quest.Toad.ConnectionManager
 
 		public ConnectionControl()
 		{
-			_tree.Dock = DockStyle.Fill;
-			Controls.Add(_tree);
+			_connectionTree.Dock = DockStyle.Fill;
+			_connectionTree.Columns.AddVisible("Name");
+			Controls.Add(_connectionTree);
 			Rebuild();
 			ConnectionHierarchy.Instance.HierarchyChanged += delegate { if (!IsDisposed) Rebuild(); };
 		}
@@ -364,61 +366,111 @@ namespace Quest.Toad.ConnectionManager
 		/// <summary>Selects the node of the connect options.</summary>
 		public void SelectTreeNode(ConnectMediator mediator)
 		{
-			foreach (TreeNode treeNode in AllTreeNodes(_tree.Nodes))
-			{
-				Node node = treeNode.Tag as Node;
-				if (node != null && ReferenceEquals(node.ConnectOptions, mediator))
-				{
-					_tree.SelectedNode = treeNode;
-					return;
-				}
-			}
-		}
-
-		private static IEnumerable<TreeNode> AllTreeNodes(TreeNodeCollection nodes)
-		{
-			foreach (TreeNode node in nodes)
-			{
-				yield return node;
-				foreach (TreeNode below in AllTreeNodes(node.Nodes)) yield return below;
-			}
+			Node node = ConnectionHierarchy.Instance.Find(mediator);
+			DevExpress.XtraTreeList.Nodes.TreeListNode treeNode = node == null ? null : ConnectionFormUtils.FindTreeNode(_connectionTree.Nodes, node);
+			if (treeNode != null) _connectionTree.FocusedNode = treeNode;
 		}
 
 		private void Rebuild()
 		{
-			_tree.BeginUpdate();
+			_connectionTree.BeginUpdate();
 			try
 			{
-				_tree.Nodes.Clear();
-				Fill(_tree.Nodes, ConnectionHierarchy.Instance.Root);
+				_connectionTree.ClearNodes();
+				Fill(null, ConnectionHierarchy.Instance.Root);
 			}
 			finally
 			{
-				_tree.EndUpdate();
+				_connectionTree.EndUpdate();
 			}
 		}
 
-		private static void Fill(TreeNodeCollection target, Node parent)
+		private void Fill(DevExpress.XtraTreeList.Nodes.TreeListNode target, Node parent)
 		{
 			foreach (Node node in parent)
 			{
-				TreeNode treeNode = new TreeNode(node.Name);
-				treeNode.Tag = node;
-				target.Add(treeNode);
-				Fill(treeNode.Nodes, node);
+				DevExpress.XtraTreeList.Nodes.TreeListNode treeNode = _connectionTree.AppendNode(new object[] { node.Name }, target, node);
+				Fill(treeNode, node);
 			}
 		}
 	}
 
+	/// <summary>Helpers that keep the connection tree and the connection hierarchy in step.</summary>
+	public static class ConnectionFormUtils
+	{
+		/// <summary>The tree node (searched depth first) whose Tag is the hierarchy node, or null.</summary>
+		public static DevExpress.XtraTreeList.Nodes.TreeListNode FindTreeNode(DevExpress.XtraTreeList.Nodes.TreeListNodes nodes, Node node)
+		{
+			if (nodes == null || node == null) return null;
+			foreach (DevExpress.XtraTreeList.Nodes.TreeListNode treeNode in nodes)
+			{
+				if (ReferenceEquals(treeNode.Tag, node)) return treeNode;
+				DevExpress.XtraTreeList.Nodes.TreeListNode below = FindTreeNode(treeNode.Nodes, node);
+				if (below != null) return below;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Appends the rows of a parent/child table as a branch under a tree node: the rows whose parent id is rootParentId
+		/// go under parentTreeNodeId, and each row's children under the row's node. Each node's Tag is its row, and the
+		/// node's id is written to the row's treeNodeIdIndex column.
+		/// </summary>
+		public static void BuildTreeBranch(DevExpress.XtraTreeList.TreeList tree, FastTable table, int idIndex, int parentIdIndex, int parentTreeNodeId, int rootParentId, int treeNodeIdIndex)
+		{
+			if (tree == null || table == null) return;
+			List<IFastRow> rows = new List<IFastRow>();
+			foreach (IFastRow row in table) rows.Add(row);
+			AppendChildren(tree, rows, idIndex, parentIdIndex, parentTreeNodeId, rootParentId, treeNodeIdIndex, new HashSet<int>());
+		}
+
+		private static void AppendChildren(DevExpress.XtraTreeList.TreeList tree, List<IFastRow> rows, int idIndex, int parentIdIndex, int parentTreeNodeId, int parentId, int treeNodeIdIndex, HashSet<int> placed)
+		{
+			foreach (IFastRow row in rows)
+			{
+				int? rowParent = ToInt(row[parentIdIndex]);
+				int? id = ToInt(row[idIndex]);
+				if (rowParent != parentId || id == null || !placed.Add(id.Value)) continue;
+				DevExpress.XtraTreeList.Nodes.TreeListNode treeNode = tree.AppendNode(null, parentTreeNodeId);
+				treeNode.Tag = row;
+				row[treeNodeIdIndex] = treeNode.Id;
+				AppendChildren(tree, rows, idIndex, parentIdIndex, treeNode.Id, id.Value, treeNodeIdIndex, placed);
+			}
+		}
+
+		private static int? ToInt(object value)
+		{
+			if (value == null || value is DBNull) return null;
+			if (value is System.Data.SqlTypes.INullable && ((System.Data.SqlTypes.INullable)value).IsNull) return null;
+			if (value is System.Data.SqlTypes.SqlInt32) return ((System.Data.SqlTypes.SqlInt32)value).Value;
+			if (value is System.Data.SqlTypes.SqlInt16) return ((System.Data.SqlTypes.SqlInt16)value).Value;
+			if (value is System.Data.SqlTypes.SqlInt64) return (int)((System.Data.SqlTypes.SqlInt64)value).Value;
+			return Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// Adds to the hierarchy, under the parent, the node of a tree node: a group node for a group, a connection node
+		/// (with the connect options) otherwise. The tree node's Tag becomes the new hierarchy node.
+		/// </summary>
+		public static Node AddChildTreeNode(ConnListNode parent, DevExpress.XtraTreeList.Nodes.TreeListNode treeListNode, ConnectMediator connectOptions, bool isGroup)
+		{
+			string name = connectOptions == null ? string.Empty : connectOptions.ToString();
+			Node child = new ConnListNode(name, connectOptions);
+			if (parent != null) parent.Add(child);
+			if (treeListNode != null) treeListNode.Tag = child;
+			return child;
+		}
+	}
+
 	/// <summary>A combo box of the ODBC drivers installed on the machine.</summary>
-	public class OdbcDriversCombo : ComboBox
+	public class OdbcDriversCombo : DevExpress.XtraEditors.ComboBoxEdit
 	{
 		public OdbcDriversCombo()
 		{
-			DropDownStyle = ComboBoxStyle.DropDownList;
+			Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
 			foreach (string driver in InstalledDrivers())
 			{
-				Items.Add(driver);
+				Properties.Items.Add(driver);
 			}
 		}
 
@@ -427,20 +479,14 @@ namespace Quest.Toad.ConnectionManager
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ConnectMediator ConnectOptions { get; set; }
 
-		/// <summary>The combo itself (its item settings).</summary>
-		[Browsable(false)]
-		public ComboBox Properties
-		{
-			get { return this; }
-		}
-
+		/// <summary>The chosen driver's name (a name not installed here is added to the list).</summary>
 		public string SelectedODBCDriver
 		{
-			get { return SelectedItem as string; }
+			get { return EditValue as string; }
 			set
 			{
-				if (value != null && !Items.Contains(value)) Items.Add(value);
-				SelectedItem = value;
+				if (!string.IsNullOrEmpty(value) && !Properties.Items.Contains(value)) Properties.Items.Add(value);
+				EditValue = string.IsNullOrEmpty(value) ? null : value;
 			}
 		}
 

@@ -109,7 +109,7 @@ namespace Quest.Toad.Controls
 		}
 
 		/// <summary>The index of the images drawn in order (first at the bottom); a single image is its own index.</summary>
-		public static int CompositeImageIndex(int[] imageIndexes)
+		public static int CompositeImageIndex(params int[] imageIndexes)
 		{
 			if (imageIndexes == null || imageIndexes.Length == 0) return -1;
 			if (imageIndexes.Length == 1) return imageIndexes[0];

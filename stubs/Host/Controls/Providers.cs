@@ -96,19 +96,40 @@ namespace Quest.Toad.Controls
 				if (!string.IsNullOrEmpty(file))
 				{
 					if (string.IsNullOrEmpty(topic))
-						Help.ShowHelp(control, file);
+						System.Windows.Forms.Help.ShowHelp(control, file);
 					else
-						Help.ShowHelp(control, file, HelpNavigator.Topic, topic);
+						System.Windows.Forms.Help.ShowHelp(control, file, HelpNavigator.Topic, topic);
 					hlpevent.Handled = true;
 					return;
 				}
 				if (!string.IsNullOrEmpty(text))
 				{
-					Help.ShowPopup(control, text, hlpevent.MousePos);
+					System.Windows.Forms.Help.ShowPopup(control, text, hlpevent.MousePos);
 					hlpevent.Handled = true;
 					return;
 				}
 			}
+		}
+	}
+
+	/// <summary>The host's shared components, reachable from anywhere.</summary>
+	public sealed class GlobalComponent
+	{
+		private static readonly GlobalComponent s_instance = new GlobalComponent();
+
+		private GlobalComponent()
+		{
+		}
+
+		public static GlobalComponent Instance
+		{
+			get { return s_instance; }
+		}
+
+		/// <summary>The shared small image list.</summary>
+		public ImageList ImageList
+		{
+			get { return GlobalImageListManager.ImageList; }
 		}
 	}
 
@@ -180,6 +201,12 @@ namespace Quest.Toad.Controls
 		}
 
 		public void ResumeLayout()
+		{
+			ResumeLayout(true);
+		}
+
+		/// <summary>Ends a suspension; the images are assigned when the last one ends (whether or not the caller lays out now).</summary>
+		public void ResumeLayout(bool performLayout)
 		{
 			if (_layoutSuspended > 0 && --_layoutSuspended == 0)
 			{

@@ -191,6 +191,12 @@ namespace Quest.Toad.DatabaseBrowser
 			AddNode(values, imageIndex, description, null);
 		}
 
+		/// <summary>Adds a line for the field's Trl; its description is the Trl's name.</summary>
+		protected void AddNode(object[] values, int imageIndex, ITrl trl)
+		{
+			AddNode(values, imageIndex, trl == null ? null : trl.Name, trl);
+		}
+
 		protected void AddNode(object[] values, int imageIndex, string description, ITrl trl)
 		{
 			_nodes.Add(new PaletteNode(values, imageIndex, description, trl));

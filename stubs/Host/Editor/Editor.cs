@@ -113,7 +113,7 @@ namespace Quest.Toad.Editor
 	}
 
 	/// <summary>The host's SQL editor window.</summary>
-	public class EditorForm : DocumentForm
+	public class EditorForm : DocumentForm, Quest.Toad.DatabaseBrowser.ISqlDocument
 	{
 		private readonly EditorControl _editorControl = new EditorControl();
 
@@ -172,11 +172,8 @@ namespace Quest.Toad.Editor
 			set { _editorControl.SelectedDatabase = value; }
 		}
 
-		/// <summary>The script that selects the editor's database, or empty.</summary>
-		public string DatabaseScript
-		{
-			get { return string.IsNullOrEmpty(SelectedDatabase) ? string.Empty : "USE [" + SelectedDatabase.Replace("]", "]]") + "]"; }
-		}
+		/// <summary>Whether the editor holds an object's database script (rather than the user's own SQL).</summary>
+		public bool DatabaseScript { get; set; }
 
 		/// <summary>Puts the text in the editor with the caret at its start.</summary>
 		public void ReceiveSqlResetCursor(string text)

@@ -68,12 +68,14 @@ namespace Quest.Toad.Grid
 			_editors.Clear();
 		}
 
-		/// <summary>Uses this editor for every column of the type.</summary>
-		public void RegisterCustomEditor(Type type, RepositoryItem editor, bool replaceExisting)
+		/// <summary>Uses this editor for every column of the type; the editor in use for the type afterwards (the earlier one when it is kept).</summary>
+		public RepositoryItem RegisterCustomEditor(Type type, RepositoryItem editor, bool replaceExisting)
 		{
-			if (type == null || editor == null) return;
-			if (!replaceExisting && _editors.ContainsKey(type)) return;
+			if (type == null || editor == null) return GetCustomEditor(type);
+			RepositoryItem existing;
+			if (!replaceExisting && _editors.TryGetValue(type, out existing)) return existing;
 			_editors[type] = editor;
+			return editor;
 		}
 
 		/// <summary>The editor for a column of the type: the registered one, or an image combo box of an enum's values; null when the default editor does.</summary>
@@ -498,8 +500,8 @@ namespace Quest.Toad.Grid
 		{
 			if (!string.IsNullOrEmpty(HelpFile))
 			{
-				if (string.IsNullOrEmpty(HelpTopic)) Help.ShowHelp(this, HelpFile);
-				else Help.ShowHelp(this, HelpFile, HelpNavigator.Topic, HelpTopic);
+				if (string.IsNullOrEmpty(HelpTopic)) System.Windows.Forms.Help.ShowHelp(this, HelpFile);
+				else System.Windows.Forms.Help.ShowHelp(this, HelpFile, HelpNavigator.Topic, HelpTopic);
 				hevent.Handled = true;
 				return;
 			}

@@ -137,8 +137,8 @@ namespace Quest.Toad.Norlera
 		{
 			if (!string.IsNullOrEmpty(HelpFile))
 			{
-				if (string.IsNullOrEmpty(HelpTopic)) Help.ShowHelp(this, HelpFile);
-				else Help.ShowHelp(this, HelpFile, HelpNavigator.Topic, HelpTopic);
+				if (string.IsNullOrEmpty(HelpTopic)) System.Windows.Forms.Help.ShowHelp(this, HelpFile);
+				else System.Windows.Forms.Help.ShowHelp(this, HelpFile, HelpNavigator.Topic, HelpTopic);
 				hevent.Handled = true;
 				return;
 			}

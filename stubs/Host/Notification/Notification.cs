@@ -77,8 +77,19 @@ namespace Quest.Toad.Notification
 		public bool Handled { get; set; }
 	}
 
+	/// <summary>How important an output line is.</summary>
+	public enum NotificationMessageLevel
+	{
+		Information,
+		Warning,
+		Error,
+	}
+
 	public class OutputEventArgs : EventArgs
 	{
+		/// <summary>The line's level (Information unless the sender says otherwise).</summary>
+		public NotificationMessageLevel Level { get; set; }
+
 		/// <summary>The heading output is grouped under.</summary>
 		public class OutputCategory
 		{
@@ -227,6 +238,12 @@ namespace Quest.Toad.Notification
 		}
 
 		public static void SendOutput(object sender, OutputEventArgs.OutputCategory category, string text) { SendOutput(sender, 0, category, text); }
+
+		/// <summary>Writes a line to the output at a message level.</summary>
+		public static void SendOutput(object sender, NotificationMessageLevel level, OutputEventArgs.OutputCategory category, string text)
+		{
+			Output?.Invoke(sender, new OutputEventArgs(0, category, text) { Level = level });
+		}
 
 		/// <summary>Writes a line to the output with the script position (line, column) it refers to.</summary>
 		public static void SendOutput(object sender, int id, OutputEventArgs.OutputCategory category, string text, int line, int column)

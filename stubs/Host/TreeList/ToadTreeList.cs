@@ -10,6 +10,13 @@ namespace Quest.Toad.TreeList
 		private readonly TreeListPrintOptions _optionsPrint = new TreeListPrintOptions();
 		private DevExpress.XtraBars.PopupMenu _customPopupMenu;
 
+		/// <summary>The image list of the nodes' images.</summary>
+		public new System.Windows.Forms.ImageList SelectImageList
+		{
+			get { return base.SelectImageList as System.Windows.Forms.ImageList; }
+			set { base.SelectImageList = value; }
+		}
+
 		/// <summary>The menu shown on right click.</summary>
 		[DefaultValue(null)]
 		public DevExpress.XtraBars.PopupMenu CustomPopupMenu

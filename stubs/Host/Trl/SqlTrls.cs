@@ -331,6 +331,18 @@ namespace Quest.Toad.Trl
 			base.InvalidateCache();
 		}
 
+		/// <summary>Runs the query now when its result is not at hand (not read yet, or dropped).</summary>
+		protected void ReadData()
+		{
+			if (fastTable == null && !processing) ExecuteQuery();
+		}
+
+		/// <summary>Forgets the result of the statement used before, so the next read runs the current Sql.</summary>
+		protected void DropSqlCache()
+		{
+			if (!processing) fastTable = null;
+		}
+
 	}
 
 	public delegate void FetchExceptionHandler(object sender, FetchExceptionArgs args);
@@ -361,8 +373,12 @@ namespace Quest.Toad.Trl
 				ITrl t = CreateTrl(row);
 				if (t != null) trls.Add(t);
 			}
+			if (SortedTrls) trls.Sort((a, b) => string.Compare(a.Name, b.Name, StringComparison.CurrentCultureIgnoreCase));
 			return trls;
 		}
+
+		/// <summary>Whether the children are listed sorted by name (else in the query's order).</summary>
+		public bool SortedTrls { get; set; }
 
 		public override TrlCollection GetTrls() { return GetListOfTrls(); }
 
@@ -409,13 +425,20 @@ namespace Quest.Toad.Trl
 	/// <summary>A query-backed Trl the browser shows in a view made by its ShowTrlCallback.</summary>
 	public class ShowTrl : SqlTrl, ITrlShow, ITrlHelpTopic
 	{
-		private readonly ShowTrlCallback showCallback;
+		private ShowTrlCallback showCallback;
 
 		public ShowTrl(string trl, IConnection conn) : base(trl, conn) { }
 
 		public ShowTrl(string trl, IConnection conn, ShowTrlCallback showCallback) : base(trl, conn)
 		{
 			this.showCallback = showCallback;
+		}
+
+		/// <summary>Makes the view of this Trl.</summary>
+		protected ShowTrlCallback ShowCallback
+		{
+			get { return showCallback; }
+			set { showCallback = value; }
 		}
 
 		/// <summary>The view for this Trl; the previous view may be reused.</summary>
@@ -562,7 +585,13 @@ namespace Quest.Toad.Trl
 		public TrlCollection GetDependUses() { return GenerateDependUses(); }
 		public TrlCollection GetDependUsedBy() { return GenerateDependUsedBy(); }
 
-		public virtual Control Show(Control previous = null) { return previous; }
+		/// <summary>Shows the dependencies in a dependency view (the previous one when it is one).</summary>
+		public virtual Control Show(Control previous = null)
+		{
+			Quest.Toad.Norlera.DependencyControl control = previous as Quest.Toad.Norlera.DependencyControl ?? new Quest.Toad.Norlera.DependencyControl();
+			control.Trl = this;
+			return control;
+		}
 	}
 
 	/// <summary>A declared variable or parameter of a code object.</summary>

@@ -176,7 +176,12 @@ namespace Quest.Toad.Common.Workflows
 		/// <summary>The scheduling the next runtime is asked for.</summary>
 		public EnumSheduleServices SheduleServices { get; private set; }
 
-		public void DefineScheduleServiceMode(bool synchronously) { SheduleServices = synchronously ? EnumSheduleServices.Manual : EnumSheduleServices.Default; }
+		/// <summary>Sets (and gives) the scheduling the next runtime is asked for: manual when synchronous.</summary>
+		public EnumSheduleServices DefineScheduleServiceMode(bool synchronously)
+		{
+			SheduleServices = synchronously ? EnumSheduleServices.Manual : EnumSheduleServices.Default;
+			return SheduleServices;
+		}
 
 		public EnumTrlLoadingModes DefineTrlLoadingMode(bool synchronously) { return synchronously ? EnumTrlLoadingModes.Synchronously : EnumTrlLoadingModes.Asynchronously; }
 

@@ -14,7 +14,7 @@ namespace Quest.Toad.Util
 		public static IConnection GetConnection(this BarItem item)
 		{
 			UIActionEntry entry = UIActionEntry.GetUIActionEntry(item);
-			return entry == null || entry.UIInvocationPoint == null ? null : entry.UIInvocationPoint.GetConnection();
+			return entry == null || entry.UIInvocationPoint == null ? null : entry.UIInvocationPoint.GetConnection().Connection;
 		}
 
 		/// <summary>The first Trl the item's action works on, or null.</summary>

@@ -169,7 +169,13 @@ namespace Quest.Toad.Util
 		public static EventLog EventLog { get; } = new EventLog();
 		public static AssemblyLoader AssemblyLoader { get; } = new AssemblyLoader();
 		public static StringDictionary CommandLineArguments { get; } = new StringDictionary();
-		public static ImageList ImageList { get; set; } = new ImageList();
+		private static ImageList imageList;
+		/// <summary>The application's small image list: the shared one every Trl image index refers to, unless the host sets another.</summary>
+		public static ImageList ImageList
+		{
+			get { return imageList ?? Quest.Toad.Controls.GlobalImageListManager.ImageList; }
+			set { imageList = value; }
+		}
 		/// <summary>The main window; set by the host at start.</summary>
 		public static MainWindow MainForm { get; set; }
 		/// <summary>The connection of the active window.</summary>

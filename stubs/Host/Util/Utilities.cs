@@ -1,4 +1,4 @@
-// Stand-in for the host's small utilities: enum display names, password encoding, CRC32, prerequisites and event args.
+// Stand-in for the host's small utilities: enum display names and images, password encoding, CRC32, prerequisites and event args.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -21,6 +21,16 @@ namespace Quest.Toad.Util
 				if (a != null) return Global.GetString(value.GetType(), a.Value);
 			}
 			return value.ToString();
+		}
+
+		/// <summary>The image index of an enum value, from its [IconIndex] attribute; -1 when it has none.</summary>
+		public static int IconIndex(this Enum value)
+		{
+			if (value == null) return -1;
+			FieldInfo f = value.GetType().GetField(value.ToString());
+			Quest.Toad.Controls.IconIndexAttribute a = f == null ? null
+				: (Quest.Toad.Controls.IconIndexAttribute)Attribute.GetCustomAttribute(f, typeof(Quest.Toad.Controls.IconIndexAttribute));
+			return a == null ? -1 : a.Index;
 		}
 
 		public static string[] GlobalizedNames(Type enumType)

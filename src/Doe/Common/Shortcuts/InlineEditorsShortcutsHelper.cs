@@ -31,7 +31,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Shortcuts
 		/// <param name="repositoryItemButtonEdit">Repository item button edit.</param>
 		/// <param name="shortcut">Shortcut.</param>
 		/// <param name="scope">Shortcut scope.</param>
-		public static void SetShortcut(RepositoryItemButtonEdit repositoryItemButtonEdit, Shortcut shortcut, Scope scope)
+		public static void SetShortcut(RepositoryItemButtonEdit repositoryItemButtonEdit, Toad.Shortcuts.Shortcut shortcut, Scope scope)
 		{
 			// Only the first key for the scope is applied, and only to the first button. A null or
 			// empty key list, or an editor without buttons, leaves the editor unchanged.
@@ -45,6 +45,6 @@ namespace Quest.Toad.SqlServer.Doe.Common.Shortcuts
 		/// <summary>
 		/// Shortcut.
 		/// </summary>
-		public static Shortcut InvokeEditor = new Shortcut("CommonControls.InlineEditors.InvokeEditor", Global.GetString(typeof(InlineEditorsShortcutsHelper), "Run linked editor of the current inline editor"), new BarShortcut(Keys.Space | Keys.Alt | Keys.Back));
+		public static Toad.Shortcuts.Shortcut InvokeEditor = new Toad.Shortcuts.Shortcut("CommonControls.InlineEditors.InvokeEditor", Global.GetString(typeof(InlineEditorsShortcutsHelper), "Run linked editor of the current inline editor"), new BarShortcut(Keys.Space | Keys.Alt | Keys.Back));
 	}
 }

@@ -447,7 +447,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL
         {
             // Job layout: step 1 runs the source package, then one copy step per database file,
             // then the target package, then the rollback package as the last step.
-            bool status = m_options.TargetServer.CreateJobStepEx(job.Name, m_packageSource.Name, m_options.JobProxyAccount, StepFinishAction.GoToNextStep, StepFinishAction.Failure, -1);
+            bool status = m_options.TargetServer.CreateJobStepEx(job.Name, m_packageSource.Name, m_options.JobProxyAccount, Objects.StepFinishAction.GoToNextStep, Objects.StepFinishAction.Failure, -1);
 
             // Rollback step id: 3 fixed steps plus one per file, e.g. two databases with 2 and 3
             // files give 3+5 = 8, the final step.
@@ -485,14 +485,14 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL
                         // A failed copy jumps to the rollback step; after the first failed
                         // creation no further copy steps are created.
                         status = m_options.TargetServer.CreateJobStep(job.Name, GenerationNameForStep(vv.TargetFileName), arg,
-                            m_options.JobProxyAccount, StepFinishAction.GoToNextStep, StepFinishAction.GoToStepID, count);
+                            m_options.JobProxyAccount, Objects.StepFinishAction.GoToNextStep, Objects.StepFinishAction.GoToStepID, count);
                     }
 
             // Success of the target package ends the job with success so the rollback step is
             // skipped; failure jumps to rollback.
-            m_options.TargetServer.CreateJobStepEx(job.Name, m_packageTarget.Name, m_options.JobProxyAccount, StepFinishAction.Success, StepFinishAction.GoToStepID, count);
+            m_options.TargetServer.CreateJobStepEx(job.Name, m_packageTarget.Name, m_options.JobProxyAccount, Objects.StepFinishAction.Success, Objects.StepFinishAction.GoToStepID, count);
             // The result reflects only the rollback step creation, overwriting earlier status.
-            status = m_options.TargetServer.CreateJobStepEx(job.Name, m_packageRollback.Name, m_options.JobProxyAccount, StepFinishAction.Failure, StepFinishAction.Failure, -1);
+            status = m_options.TargetServer.CreateJobStepEx(job.Name, m_packageRollback.Name, m_options.JobProxyAccount, Objects.StepFinishAction.Failure, Objects.StepFinishAction.Failure, -1);
             return status;
         }
 
