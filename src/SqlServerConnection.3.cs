@@ -1135,6 +1135,27 @@ namespace Quest.Toad.SqlServer
             return datetimeToDateTime(inputValue).ToString(datetime2ToStringFormat);
         }
 
+        private string dateToString(object inputValue)
+        {
+            return datetimeToDateTime(inputValue).ToString(dateToStringFormat, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        private string smalldatetimeToString(object inputValue)
+        {
+            return datetimeToDateTime(inputValue).ToString(smalldatetimeToStringFormat, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A TimeSpan is written as that time of day; any other value as the time part of its date.
+        /// </summary>
+        private string timeToString(object inputValue)
+        {
+            DateTime val = (inputValue is TimeSpan)
+                ? DateTime.MinValue.Add((TimeSpan)inputValue)
+                : datetimeToDateTime(inputValue);
+            return val.ToString(timeToStringFormat, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         private string datetimeToString(object inputValue)
         {
             return datetimeToDateTime(inputValue).ToString(datetimeToStringFormat);

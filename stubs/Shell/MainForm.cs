@@ -86,7 +86,8 @@ namespace Shell
 				_connection = value;
 				Global.CurrentConnection = value;
 				_tree.Nodes.Clear();
-				ShowView(null);
+				if (_viewForm != null) _viewForm.Close();
+				_viewForm = null;
 				if (value != null)
 				{
 					TrlScheme.RegisterConnection(value);
@@ -170,7 +171,7 @@ namespace Shell
 		private void ShowView(ITrl trl)
 		{
 			ITrlShow show = trl as ITrlShow;
-			Control previous = _viewForm != null && _viewForm.Controls.Count > 0 ? _viewForm.Controls[0] : null;
+			Control previous = _viewForm != null && !_viewForm.IsDisposed && _viewForm.Controls.Count > 0 ? _viewForm.Controls[0] : null;
 			if (show == null) return;
 			Control view;
 			try

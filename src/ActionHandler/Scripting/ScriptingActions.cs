@@ -361,19 +361,19 @@ namespace Quest.Toad.SqlServer.ActionHandler.Scripting
 						{
 							case ToadObjectType.ConstOBJECT_TYPE_VIEW:
 								AlterInEditor<ViewSqlObject, ViewProperties>(
-									new ViewSqlObject(itrl.Location, EnumActionType.Alter, itrl.Connection, bRequestStateIsReady: true),
+									new ViewSqlObject(itrl.Location, EnumActionType.Alter, itrl.Connection, bBackground: true),
 									itrl, sb, scriptOptions, nTrlsNumberToProcess, ilstSqlObjectsProcessed
 								);
 								break;
 							case ToadObjectType.ConstOBJECT_TYPE_PROCEDURE:
 								AlterInEditor<SPSqlObject, SPProperties>(
-									new SPSqlObject(itrl.Location, EnumActionType.Alter, itrl.Connection, bRequestStateIsReady: true),
+									new SPSqlObject(itrl.Location, EnumActionType.Alter, itrl.Connection, bBackground: true),
 									itrl, sb, scriptOptions, nTrlsNumberToProcess, ilstSqlObjectsProcessed
 								);
 								break;
 							case ToadObjectType.ConstOBJECT_TYPE_FUNCTION:
 								AlterInEditor<Doe.UDF.UDFSqlObject, Doe.UDF.UDFCLRPropertiesData>(
-									new Doe.UDF.UDFSqlObject(itrl.Location, EnumActionType.Alter, itrl.Connection, bRequestStateIsReady: true),
+									new Doe.UDF.UDFSqlObject(itrl.Location, EnumActionType.Alter, itrl.Connection, bBackground: true),
 									itrl, sb, scriptOptions, nTrlsNumberToProcess, ilstSqlObjectsProcessed
 								);
 								break;

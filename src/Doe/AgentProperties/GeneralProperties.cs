@@ -400,7 +400,7 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties
         /// </summary>
         public void ExecuteTestNetSendRecipient()
         {
-            bool netSend = NetSendHelper.SendTestNetSend(NetSendRecipient);
+            bool netSend = NetSend.SendTestNetSend(NetSendRecipient);
             if (netSend)
             {
                 TestNetSendRecipient = EnumResultTest.Success;

@@ -207,7 +207,7 @@ namespace Quest.Toad.SqlServer.Doe.Logins
         private void lookupLoginButton_Click(object sender, EventArgs e)
         {
             string login = string.Empty;
-            login = ADPicker.ADPicker.RunDialog(_loginProperties.Trl.Connection, Handle, LoginName);
+            login = Utils.ADPicker.ADPicker.RunDialog(_loginProperties.Trl.Connection, Handle, LoginName);
             if (!string.IsNullOrEmpty(login))
                 LoginName = login;
         }

@@ -1105,7 +1105,7 @@ namespace Quest.Toad.SqlServer.Doe.Logins
 
                 DBObjectIDStruct dbObject = DatabaseObjectsLoader.GetDatabaseObject(foundRec);
                 dbObject.ObjectName = curDBU.UserName;
-                ScriptUtils.GetScriptObjectGrants(sb, foundRec, dbObject, ScriptOptions);
+                ScriptUtils.GetScriptObjectGrants(sb, (ITrlObject)foundRec, dbObject, ScriptOptions);
             }
 
             AddUserToTreat(dbUserClass.DatabaseName, dbUserClass.name);

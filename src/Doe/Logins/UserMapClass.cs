@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Quest.Toad.Db;
+using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Trl.Logins;
 using Quest.Toad.SqlServer.Trl.Roles;

@@ -4,6 +4,7 @@ using System.Text;
 
 using System.ComponentModel;
 using Quest.Toad.Db;
+using Quest.Toad.Trl;
 using Quest.Toad.GlobalizedProperties;
 using Quest.Toad.SqlServer.Trl.Udfs;
 using Quest.Toad.SqlServer.Doe.Common.Editors;

@@ -226,7 +226,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
             }
             else
             {
-                ConfirmationForm.Show(Gui.Confirmations.ConfirmationButtons.OK, this.Text, msg);
+                Gui.Confirmations.ConfirmationForm.Show(Gui.Confirmations.ConfirmationButtons.OK, this.Text, msg);
                 this.Close();
                 return false;
             }

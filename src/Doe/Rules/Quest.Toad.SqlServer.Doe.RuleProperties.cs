@@ -77,9 +77,9 @@ namespace Quest.Toad.SqlServer.Doe.Rules
             // Earlier versions get the bare name only.
             if (this._trl.Connection.Version.Major >= 9)
             {
-                return ScriptUtils.EncloseInSquareBrackets(new string[] { owner, name });
+                return DoeUtils.EncloseInSquareBrackets(new string[] { owner, name });
             }
-            return ScriptUtils.EncloseInSquareBrackets(new string[] { name });
+            return DoeUtils.EncloseInSquareBrackets(new string[] { name });
         }
 
         private static string N(string str) =>
@@ -249,7 +249,7 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                 // All unbinds are written before any binds.
                 foreach (BoundColumnClass col in boundColRemoved)
                 {
-                    script.AppendFormat("EXEC {0}.sp_unbindrule N'{1}'", ScriptUtils.SysOrDbo(this._trl), ScriptUtils.EncloseInSquareBrackets(new string[] { col.TableOwner, col.TableName, col.ColumnName }).Replace("'", "''"));
+                    script.AppendFormat("EXEC {0}.sp_unbindrule N'{1}'", ScriptUtils.SysOrDbo(this._trl), DoeUtils.EncloseInSquareBrackets(new string[] { col.TableOwner, col.TableName, col.ColumnName }).Replace("'", "''"));
                     script.Append(";");
                     ScriptUtils.AppendGo(script, base.ScriptOptions).AppendLine();
                 }

@@ -181,7 +181,7 @@ namespace Quest.Toad.SqlServer.Doe.SQLMail
 			_mailProperties = new SQLMailProperties(Trl);
 
 			//Fill combo's items
-			string[] profiles = _mailProperties.ListProfilesName;
+			var profiles = _mailProperties.ListProfilesName;
 			foreach (string p in profiles)
 				this.cmbProfile.Properties.Items.Add(p);
 

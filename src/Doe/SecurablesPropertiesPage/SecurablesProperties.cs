@@ -288,7 +288,7 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
             {
                 string obj_name = ((string)row["ObjectName"]);
                 string schema_obj_name = ((string)row["SchemaName"]);
-                string perm_name = ((string)row[ConstStrings.SqlTrlColumnName_Privilege]);
+                string perm_name = ((string)row[Common.ConstStrings.SqlTrlColumnName_Privilege]);
                 ToadObjectType type_obj = DoeUtils.ConvertStringToToadObjectType((string)row["ObjectType"]);
                 // Column-level rows come back as virtual types. They are folded into their table
                 // or view, so they share one securable key.

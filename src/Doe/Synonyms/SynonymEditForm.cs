@@ -98,7 +98,7 @@ namespace Quest.Toad.SqlServer.Doe.Synonyms{
          if (pageExtended != null) {
             // Lets the extended properties page take part in the form's closing checks, and
             // possibly cancel the close.
-            this.FormClosingBefore += new CancelEventHandler(pageExtended.OnFormClosingBeforeHandler);
+            this.FormClosingBefore += pageExtended.OnFormClosingBeforeHandler;
          }
       }
 

@@ -1,6 +1,7 @@
 using Quest.Toad.Doe.Testing;
 using Quest.Toad.Processing.Callbacks;
 using Quest.Toad.SqlServer.Doe.Common;
+using Quest.Toad.SqlServer.Common.SchemaModel;
 using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Doe.Testing {

@@ -368,7 +368,7 @@ namespace Quest.Toad.SqlServer.Doe.Traces
 							ConstStrings.SysNameParam_eventid,
 							ConstStrings.SysNameParam_columnid,
 							ConstStrings.SysNameParam_on
-						}
+						}, null
 						);
 
 					ScriptUtils.AppendSemicolumn(sbScript, scriptOptions);
@@ -410,7 +410,7 @@ namespace Quest.Toad.SqlServer.Doe.Traces
 							ConstStrings.SysNameParam_logical_operator,
 							ConstStrings.SysNameParam_comparison_operator,
 							ConstStrings.SysNameParam_value
-							}
+							}, null
 							);
 
 						ScriptUtils.AppendSemicolumn(sbScript, scriptOptions);

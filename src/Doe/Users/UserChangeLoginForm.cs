@@ -8,7 +8,6 @@ using Quest.Toad.Doe;
 using Quest.Toad.Gui.Confirmations;
 using Quest.Toad.Notification;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Doe.Rename;
 using Quest.Toad.SqlServer.Trl.Users;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;

@@ -576,7 +576,7 @@ namespace Quest.Toad.SqlServer.Doe.Users
                         // securables scripts are appended after without it.
                         if (!string.IsNullOrEmpty(userScript) || !string.IsNullOrEmpty(scriptExtended))
                         {
-                            sb.AppendLine(string.Format("USE {0};", new string[] { _userProperties.Database }.EncloseInSquareBrackets()));
+                            sb.AppendLine(string.Format("USE {0};", DoeUtils.EncloseInSquareBrackets(_userProperties.Database)));
                             sb.AppendLine(SqlServerSettings.Instance.BatchSeparator);
                         }
                     }

@@ -31,7 +31,7 @@ namespace Quest.Toad.SqlServer.Trl.AsymmetricKeys
         /// </summary>
         protected override ScriptClass GetScriptFromDoeObject(ScriptOptions scriptOptions)
         {
-            DBBaseProperties props = new AsymmetricKeyProperties(BaseTrl, EnumActionType.CreateLike);
+            AsymmetricKeyProperties props = new AsymmetricKeyProperties(BaseTrl, EnumActionType.CreateLike);
             props.ScriptOptions = scriptOptions;
 
             string astring = props.GetScript(false);

@@ -5,6 +5,7 @@ using Quest.FastData;
 using Quest.Toad.Norlera;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
+using Quest.Toad.Util;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.LiveCache;

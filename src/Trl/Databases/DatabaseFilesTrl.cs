@@ -190,7 +190,7 @@ namespace Quest.Toad.SqlServer.Trl.Databases {
         }
 
         private static string GetServerKey(ITrl trl) {
-            return trl.Connection.TypeTrl;
+            return trl.Connection.TypeTrlPath;
         }
     }
 }

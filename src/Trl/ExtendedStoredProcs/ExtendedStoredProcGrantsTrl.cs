@@ -11,6 +11,7 @@ using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Norlera;
+using Quest.Toad.SqlServer.Providers;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;

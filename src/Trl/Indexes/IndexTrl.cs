@@ -19,6 +19,9 @@ namespace Quest.Toad.SqlServer.Trl.Indexes {
 
     using Quest.Toad.SqlServer.Query;
     using Quest.Toad.SqlServer.Common;
+    using Quest.Toad.SqlServer.Doe.Common;
+    using Quest.Toad.SqlServer.LiveCache;
+    using Quest.Toad.SqlServer.Trl.ExtendedProperties;
 
     using Quest.Toad.SqlServer.Doe.Base;
     using Quest.Toad.SqlServer.Doe.Utils;

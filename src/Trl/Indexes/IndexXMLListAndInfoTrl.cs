@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using Quest.FastData;
 using Quest.Toad.Db;
+using Quest.Toad.Trl;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Doe.Indexes;
 using Quest.Toad.SqlServer.Doe.Utils;

@@ -179,17 +179,17 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
 			JobTrlData d = this.InternalData;
 			if (d.LastRunStatus == CompletionResult.Failed)
 			{
-				imageIndex = (int)ImageIndex.AlertJobFail;
+				imageIndex = (int)Toad.ImageIndex.AlertJobFail;
 			}
 			else if (!d.Enabled)
 			{
-				imageIndex = (int)ImageIndex.DisabledJob;
+				imageIndex = (int)Toad.ImageIndex.DisabledJob;
 			}
 			else if (d.IsRunning)
 			{
 				// Lays the running-agent image over the default job image (index 90) rather than
 				// replacing it.
-				imageIndex = CompositeImageManager.CompositeImageIndex((int)ImageIndex.AgentRunning, imageIndex);
+				imageIndex = CompositeImageManager.CompositeImageIndex((int)Toad.ImageIndex.AgentRunning, imageIndex);
 			}
 			return imageIndex;
 		}

@@ -7,6 +7,7 @@ using Quest.Toad.Norlera;
 using Quest.Toad.Filter;
 using Quest.Toad.SqlServer.Norlera.LinkedServers;
 using Quest.Toad.Trl;
+using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Trl.LinkedServers
 {

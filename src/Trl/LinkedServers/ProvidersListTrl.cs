@@ -3,6 +3,7 @@ using System;
 using Quest.FastData;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
+using Quest.Toad.Util;
 
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.SqlServer.Doe.Common;
@@ -126,9 +127,9 @@ namespace Quest.Toad.SqlServer.Trl.LinkedServers
         /// </summary>
         public static void Init()
         {
-            providerListSql = new Sql(typeof(ProvidersListTrl), "ListProviders", "List Providers", LinkedServers.Providers2K, "SqlServer", "8.0");
+            providerListSql = new Sql(typeof(ProvidersListTrl), "ListProviders", "List Providers", Query.LinkedServers.Providers2K, "SqlServer", "8.0");
             // From version 9.0 the 2005 query is used in place of the 8.0 one.
-            providerListSql.Add(LinkedServers.Providers2005, "SqlServer", "9.0");
+            providerListSql.Add(Query.LinkedServers.Providers2005, "SqlServer", "9.0");
         }
 
         /// <summary>

@@ -332,8 +332,8 @@ namespace Quest.Toad.SqlServer.Trl.MaintenancePlans
         public static void Init()
 		{
 			//legacy maintenance plan properties
-			maintPlanPropertiesSql = new Sql(typeof(MaintPlanPropertiesLegTrl), "LegacyMaintPlanProperties", "List Legacy Maintenance Plan Properties", MaintenancePlans.MaintPlanProperties2K, "SqlServer", "8.0");
-			maintPlanPropertiesSql.Add(MaintenancePlans.MaintPlanProperties2005Leg, "SqlServer", "9.0");
+			maintPlanPropertiesSql = new Sql(typeof(MaintPlanPropertiesLegTrl), "LegacyMaintPlanProperties", "List Legacy Maintenance Plan Properties", Query.MaintenancePlans.MaintPlanProperties2K, "SqlServer", "8.0");
+			maintPlanPropertiesSql.Add(Query.MaintenancePlans.MaintPlanProperties2005Leg, "SqlServer", "9.0");
 		}
 
 

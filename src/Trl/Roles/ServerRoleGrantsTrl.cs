@@ -8,6 +8,7 @@ using Quest.Toad.SqlServer.Trl.ServerProperties;
 using Quest.Toad.SqlServer.Common;
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
+using Quest.Toad.Util;
 using Quest.FastData;
 using System.Data;
 using Quest.Toad.Norlera;

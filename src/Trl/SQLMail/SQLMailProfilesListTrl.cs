@@ -58,7 +58,7 @@ namespace Quest.Toad.SqlServer.Trl.SQLMail
         static public SQLMailProfilesListTrl GetSQLMailProfilesListTrl(IConnection connection)
         {
             TrlParser parser = TrlHelper.GetParser(connection);
-            parser.Type = TrlType.SQLMAILPROFILES;
+            parser.Type = Common.Strings.trlSQLMailProfiles;
             return new SQLMailProfilesListTrl(parser.Trl, connection);
         }
     }

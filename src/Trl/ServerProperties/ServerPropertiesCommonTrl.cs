@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using Quest.FastData;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Quest.Toad.Db;

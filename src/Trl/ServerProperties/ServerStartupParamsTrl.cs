@@ -1,5 +1,6 @@
 using Quest.Toad.Db;
 using Quest.Toad.Trl;
+using Quest.Toad.Cache;
 using Quest.Toad.Util;
 
 using Quest.Toad.SqlServer.Common;

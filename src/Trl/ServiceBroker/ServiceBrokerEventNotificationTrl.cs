@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards;
+using EventNotificationWizard = Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard;
 using Quest.Toad.SqlServer.Query;
 using Quest.Toad.Trl;
 

@@ -236,7 +236,7 @@ namespace Quest.Toad.SqlServer.Trl.StoredProcs
 				System.Collections.Specialized.BitVector32 data = new System.Collections.Specialized.BitVector32((int)scriptOptions.ScriptFormatType);
 				data[1] = scriptOptions.ScriptForScriptPage;
 				scriptOptions.ScriptFormatType = (EnumScriptFormatTypes)data.Data;
-				sbScript.AppendLine(SqlObject.GetScript(null, scriptOptions));
+				sbScript.AppendLine(SqlObject.GetScript(null, scriptOptions, null));
 				
 				ScriptClass scriptClass = new ScriptClass(sbScript);
 				// The builder is emptied after ScriptClass is created and then reused for the

@@ -8,6 +8,7 @@ using Quest.Toad.Db;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Doe.Utils;
 using Quest.Toad.Trl;
+using Quest.Toad.Norlera;
 using Quest.Toad.Util;
 using Query = global::Quest.Toad.SqlServer.Query;
 using Quest.Toad.SqlServer.Doe.Base;

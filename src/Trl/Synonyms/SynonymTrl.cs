@@ -32,8 +32,8 @@ namespace Quest.Toad.SqlServer.Trl.Synonyms
 		/// </summary>
 		public static void Init()
 		{
-			synonymSql = new Quest.Toad.Db.Sql(typeof(SynonymTrl), "SynonymSql", "Get brief information about synonym", Synonyms.Synonym2005, "SqlServer", "9.0");
-			synonymSql.Add(Synonyms.AzureSynonym1_0, "SqlAzure", "10.25");
+			synonymSql = new Quest.Toad.Db.Sql(typeof(SynonymTrl), "SynonymSql", "Get brief information about synonym", Query.Synonyms.Synonym2005, "SqlServer", "9.0");
+			synonymSql.Add(Query.Synonyms.AzureSynonym1_0, "SqlAzure", "10.25");
 		}
 
 		/// <summary>

@@ -90,7 +90,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 
         public static Control CreateControl(ShowTrl trl, Control oldControl)
         {
-            Control newControl = Norlera.BaseStatisticsViewControl.CheckControl(trl, oldControl, new CreateTrlCallback(TableStatisticsTrl.CreateChildTrl));
+            Control newControl = Quest.Toad.Norlera.BaseStatisticsViewControl.CheckControl(trl, oldControl, new CreateTrlCallback(TableStatisticsTrl.CreateChildTrl));
             ((NorleraUserControl)newControl).Trl = trl;
             return newControl;
         }

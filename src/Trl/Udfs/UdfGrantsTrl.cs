@@ -93,7 +93,7 @@ namespace Quest.Toad.SqlServer.Trl.Udfs
 
 		public static Control CreateControl(ShowTrl trl, Control oldControl)
 		{
-			Norlera.BaseGridViewControl control = Norlera.BaseGridViewControl.CheckControl(trl, oldControl, null);
+			Quest.Toad.Norlera.BaseGridViewControl control = Quest.Toad.Norlera.BaseGridViewControl.CheckControl(trl, oldControl, null);
 			control.Trl = trl;
 			return control;
 		}

@@ -53,7 +53,7 @@ namespace Quest.Toad.SqlServer.Trl.Views
         {
             ViewSqlObject viewSqlObject = null;
 			SqlObjectScriptActivity sqlObjectActivity =
-                 (SqlObjectScriptActivity)ScriptData.GetActivityByName(EnumTasks.ViewSqlObject.ToString()).Activities[0];
+                 (SqlObjectScriptActivity)((CompositeActivity)ScriptData.GetActivityByName(EnumTasks.ViewSqlObject.ToString())).Activities[0];
 			viewSqlObject = (ViewSqlObject)sqlObjectActivity.SqlObject;
             return viewSqlObject;
         }

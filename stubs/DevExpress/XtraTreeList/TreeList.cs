@@ -389,6 +389,25 @@ namespace DevExpress.XtraTreeList
 		public void BeginSort() { BeginUpdate(); }
 		public void EndSort() { EndUpdate(); }
 		public void RefreshDataSource() { LoadFromDataSource(); }
+		/// <summary>Adds a visible column for each field of the data source that has no column yet.</summary>
+		public void PopulateColumns()
+		{
+			if (dataSource == null || dataSource is IVirtualTreeListData) return;
+			var props = Data.DataSourceHelper.GetItemProperties(Data.DataSourceHelper.GetList(dataSource, null));
+			BeginUpdate();
+			try
+			{
+				foreach (PropertyDescriptor pd in props)
+				{
+					if (Columns.ColumnByFieldName(pd.Name) != null) continue;
+					var c = Columns.AddField(pd.Name);
+					c.Caption = pd.DisplayName;
+					c.Visible = true;
+				}
+			}
+			finally { EndUpdate(); }
+			LayoutChanged();
+		}
 		public void LayoutChanged() { RebuildHeader(); RebuildView(); }
 		public void ForceInitialize() { RebuildView(); }
 		List<TreeListColumn> VisibleColumns { get { return Columns.Cast<TreeListColumn>().Where(c => c.Visible).OrderBy(c => c.VisibleIndex).ToList(); } }

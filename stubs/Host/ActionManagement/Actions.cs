@@ -78,7 +78,8 @@ namespace Quest.Toad.ActionManagement
 				if (method.Name == _methodName && parameters.Length == 2 && parameters[1].ParameterType == typeof(ItemClickEventArgs))
 				{
 					// A handler of a bar item: the click comes from an item bound to the action on these Trls.
-					ClickStubActionControlItem item = new ClickStubActionControlItem(context, entry, trls);
+					UIActionEntry uiEntry = entry as UIActionEntry;
+					ClickStubActionControlItem item = new ClickStubActionControlItem(context ?? (uiEntry == null ? null : uiEntry.Instance), entry, trls);
 					object result = method.Invoke(null, new object[] { item, new ItemClickEventArgs(item, null) });
 					return !(result is bool) || (bool)result;
 				}

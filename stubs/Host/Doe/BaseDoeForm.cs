@@ -316,6 +316,18 @@ namespace Quest.Toad.Doe
 			}
 		}
 
+		/// <summary>The context the opening action was invoked in (the view or object behind its menu item), or null.</summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		protected object ActionSenderContext
+		{
+			get
+			{
+				UIActionEntry entry = Action as UIActionEntry;
+				return entry == null ? null : entry.Instance;
+			}
+		}
+
 		/// <summary>The caller's tag that selects a special mode of the editor.</summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows;
 using System.Xml.Linq;
 using Quest.Toad.Db;
+using Quest.Toad.Trl;
 
 namespace Quest.Toad.ExplainPlan
 {
@@ -43,6 +44,30 @@ namespace Quest.Toad.ExplainPlan
 		public string SchemaName { get { return (string)GetValue(SchemaNameProperty); } set { SetValue(SchemaNameProperty, value); } }
 		public string ParentName { get { return (string)GetValue(ParentNameProperty); } set { SetValue(ParentNameProperty, value); } }
 		public IEnumerable<string> ColumnNames { get { return (IEnumerable<string>)GetValue(ColumnNamesProperty); } set { SetValue(ColumnNamesProperty, value); } }
+	}
+
+	/// <summary>The context of an action started from a plan's missing-index suggestions: the table (or view) and the suggested indexes.</summary>
+	public class ObjectColumnsContext
+	{
+		private readonly ITrl _contextTrl;
+		private readonly IEnumerable<ExplainIndexInfo> _explainIndexes;
+
+		public ObjectColumnsContext(ITrl contextTrl, IEnumerable<ExplainIndexInfo> explainIndexes)
+		{
+			_contextTrl = contextTrl;
+			_explainIndexes = explainIndexes;
+		}
+
+		/// <summary>The table or view the indexes are on.</summary>
+		public ITrl GetContextTrl()
+		{
+			return _contextTrl;
+		}
+
+		public IEnumerable<ExplainIndexInfo> ExplainIndexes
+		{
+			get { return _explainIndexes; }
+		}
 	}
 
 	/// <summary>A platform's reading of execution plans: the missing indexes a plan reports.</summary>

@@ -247,6 +247,19 @@ namespace Quest.Toad.Norlera
 		}
 	}
 
+	/// <summary>A grid view of an object's statistics; opening a row shows the statistic the callback creates.</summary>
+	public class BaseStatisticsViewControl : BaseGridViewControl
+	{
+		/// <summary>The old control if it is a statistics view (it is reused), else a new one.</summary>
+		public static new BaseStatisticsViewControl CheckControl(ITrl trl, Control oldControl, CreateTrlCallback createChild)
+		{
+			BaseStatisticsViewControl control = oldControl as BaseStatisticsViewControl ?? new BaseStatisticsViewControl();
+			control.CreateTrlCallback = createChild;
+			if (trl != null) control.Connection = trl.Connection;
+			return control;
+		}
+	}
+
 	public class ChildTrlEventArgs : EventArgs
 	{
 		public ChildTrlEventArgs(ITrl trl)

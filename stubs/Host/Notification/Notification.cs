@@ -23,6 +23,9 @@ namespace Quest.Toad.Notification
 		SelectComplete_EmptySet = 2
 	}
 
+	/// <summary>Handles the notification that an object was dropped.</summary>
+	public delegate void DBObjectDropHandler(object sender, DBObjectEventArgs args);
+
 	public class DBObjectEventArgs : EventArgs
 	{
 		public DBObjectEventArgs(ITrl trl, ObjectActivity activity) { Trl = trl; Activity = activity; }

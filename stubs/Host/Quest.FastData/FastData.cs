@@ -349,8 +349,54 @@ namespace Quest.FastData
 		public object Tag { get; set; }
 	}
 
-	public class FastTable : IFastTable, IEnumerable<FastRow>, IDisposable
+	public class FastTable : IFastTable, IEnumerable<FastRow>, IDisposable, IList, ITypedList
 	{
+		#region list binding (rows as items, columns as their properties)
+
+		object IList.this[int index] { get { return Rows[index]; } set { throw new NotSupportedException(); } }
+		bool IList.IsReadOnly { get { return false; } }
+		bool IList.IsFixedSize { get { return false; } }
+		int IList.Add(object value) { Rows.Add((FastRow)value); return Rows.Count - 1; }
+		void IList.Clear() { Rows.Clear(); }
+		bool IList.Contains(object value) { FastRow r = value as FastRow; return r != null && Rows.Contains(r); }
+		int IList.IndexOf(object value) { FastRow r = value as FastRow; return r == null ? -1 : Rows.IndexOf(r); }
+		void IList.Insert(int index, object value) { Rows.Insert(index, (FastRow)value); }
+		void IList.Remove(object value) { FastRow r = value as FastRow; if (r != null) Rows.Remove(r); }
+		void IList.RemoveAt(int index) { Rows.RemoveAt(index); }
+		int ICollection.Count { get { return Rows.Count; } }
+		object ICollection.SyncRoot { get { return this; } }
+		bool ICollection.IsSynchronized { get { return false; } }
+		void ICollection.CopyTo(Array array, int index) { foreach (FastRow r in Rows) array.SetValue(r, index++); }
+
+		PropertyDescriptorCollection ITypedList.GetItemProperties(PropertyDescriptor[] listAccessors)
+		{
+			List<PropertyDescriptor> list = new List<PropertyDescriptor>();
+			for (int i = 0; i < Columns.Count; i++) list.Add(new FastColumnPropertyDescriptor(Columns[i]));
+			return new PropertyDescriptorCollection(list.ToArray());
+		}
+
+		string ITypedList.GetListName(PropertyDescriptor[] listAccessors) { return TableName ?? string.Empty; }
+
+		/// <summary>A column of the table as a property of its rows.</summary>
+		private sealed class FastColumnPropertyDescriptor : PropertyDescriptor
+		{
+			private readonly FastColumn column;
+
+			public FastColumnPropertyDescriptor(FastColumn column) : base(column.ColumnName ?? string.Empty, null) { this.column = column; }
+
+			public override Type ComponentType { get { return typeof(FastRow); } }
+			public override bool IsReadOnly { get { return column.ReadOnly; } }
+			public override Type PropertyType { get { return column.DataType ?? typeof(object); } }
+			public override string DisplayName { get { return column.Caption; } }
+			public override bool CanResetValue(object component) { return false; }
+			public override void ResetValue(object component) { }
+			public override bool ShouldSerializeValue(object component) { return false; }
+			public override object GetValue(object component) { FastRow row = component as FastRow; return row == null ? null : row[column.ColumnName]; }
+			public override void SetValue(object component, object value) { FastRow row = component as FastRow; if (row != null) { row[column.ColumnName] = value; OnValueChanged(component, EventArgs.Empty); } }
+		}
+
+		#endregion
+
 		public FastTable() { Columns = new FastColumnCollection(this); Rows = new FastRowCollection(this); }
 		public FastTable(string name) : this() { TableName = name; }
 

@@ -10,6 +10,20 @@ namespace Quest.Toad.TreeList
 		private readonly TreeListPrintOptions _optionsPrint = new TreeListPrintOptions();
 		private DevExpress.XtraBars.PopupMenu _customPopupMenu;
 
+		/// <summary>Expands the root-level nodes, so their children show.</summary>
+		public void ExpandToRoot()
+		{
+			BeginUpdate();
+			try
+			{
+				foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in Nodes) node.Expanded = true;
+			}
+			finally
+			{
+				EndUpdate();
+			}
+		}
+
 		/// <summary>The image list of the nodes' images.</summary>
 		public new System.Windows.Forms.ImageList SelectImageList
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the interop client of the Windows Script Control: a late-bound wrapper over the registered COM object.
+// Stand-in for the interop client of the system script control: a late-bound wrapper over the registered COM object.
 using System;
 using System.Reflection;
 

@@ -52,7 +52,7 @@ namespace Quest.Toad.SqlServer.Trl.Databases.HealthCheckTrls
                 {
                     // A missing or unparsable flag counts as 0 and shows the folder icon; any
                     // non-zero value shows the warning icon.
-                    row[ "SpecialImageIndexColumn" ] = DoeUtils.ConvertToInt( row[ "Has implicit conversions" ], 0 ) == 0 ? ( int )ImageIndex.TreeFolderOpen : ( int )ImageIndex.TunerWarning;
+                    row[ "SpecialImageIndexColumn" ] = DoeUtils.ConvertToInt( row[ "Has implicit conversions" ], 0 ) == 0 ? ( int )Toad.ImageIndex.TreeFolderOpen : ( int )Toad.ImageIndex.TunerWarning;
                 }
 
                 // Accepting the changes keeps the added icon values from being treated as pending
