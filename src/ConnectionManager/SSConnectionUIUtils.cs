@@ -87,7 +87,7 @@ namespace Quest.Toad.SqlServer.ConnectionManager
                             // TreeNodeIds
                             foreach (IFastRow ifastRowGroup in ftGroup)
                                 ifastRowGroup[nGroupTreeNodeIdIndex] = -1;
-                            TreeList treeListConnections = connectionControl.ConnectionTree;
+                            DevExpress.XtraTreeList.TreeList treeListConnections = connectionControl.ConnectionTree;
                             // The branch is grafted under the tree node that shows the parent
                             // connection.
                             TreeListNode treeListNodeNearestConnParent = ConnectionFormUtils.FindTreeNode(treeListConnections.Nodes, nodeLocationParent);

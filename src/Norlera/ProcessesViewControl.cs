@@ -1459,8 +1459,8 @@ namespace Quest.Toad.SqlServer.Norlera
             // operator, and is the first term in the logical chain. Other operators, such as LIKE,
             // are ignored.
             return ((SqlInt32)fastRowCur[nColumnId]).Value == nColumnIdPar &&
-                   ((SqlInt32)fastRowCur[nCompareOpId]).Value == (int)EnumPlSqlCompareOperator.Equal &&
-                   ((SqlInt32)fastRowCur[nLogicOpId]).Value == (int)EnumPlSqlLogicOperator.First;
+                   ((SqlInt32)fastRowCur[nCompareOpId]).Value == (int)EnumTraceEventFilterOperationId.Equal &&
+                   ((SqlInt32)fastRowCur[nLogicOpId]).Value == (int)EnumTraceEventFilterLogicOperation.AND;
           }).FirstOrDefault();
         if (fastRow != null)
         {
@@ -1482,8 +1482,8 @@ namespace Quest.Toad.SqlServer.Norlera
         {
           Filter = new TracesProcessesIntersect()
                    {
-                     HostName = (string)GetFilteredValueHadler(groupByTraceID, (int)EnumTraceFilterColumns.HostName),
-                     ApplicationName = (string)GetFilteredValueHadler(groupByTraceID, (int)EnumTraceFilterColumns.ApplicationName)
+                     HostName = (string)GetFilteredValueHadler(groupByTraceID, (int)EnumTraceEventColumnId.HostName),
+                     ApplicationName = (string)GetFilteredValueHadler(groupByTraceID, (int)EnumTraceEventColumnId.ApplicationName)
                    },
           TraceId = (n != null) ? ((SqlInt32)n[nTraceId]).Value : Int32.MinValue,
         };

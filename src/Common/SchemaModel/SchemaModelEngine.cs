@@ -23,6 +23,7 @@ namespace Quest.Toad.SqlServer.Common.SchemaModel
         private static readonly MethodInfo getScriptsMethod;
         private static readonly MethodInfo getDDLScriptWithDependsMethod;
         private static readonly MethodInfo viewChangesMethod;
+        private static readonly MethodInfo checkConnectionMethod;
         private readonly object _engine;
 
         #endregion
@@ -49,6 +50,7 @@ namespace Quest.Toad.SqlServer.Common.SchemaModel
             getScriptsMethod = wEngineType.GetMethod("GetScripts", new Type[] { typeof(IList<ITrl>) });
             getDDLScriptWithDependsMethod = wEngineType.GetMethod("GetDDLScriptWithDepends", new Type[] { typeof(ICallBack), typeof(IConnection), typeof(string), typeof(bool), typeof(ITrl[]) });
             viewChangesMethod = wEngineType.GetMethod("ViewChanges", new Type[] { typeof(ICallBack), typeof(IConnection), typeof(string), typeof(string) });
+            checkConnectionMethod = wEngineType.GetMethod("CheckConnection", new Type[] { typeof(IConnection), typeof(string) });
             Instance = new SchemaModelEngine();
         }
 
@@ -82,6 +84,15 @@ namespace Quest.Toad.SqlServer.Common.SchemaModel
                 throw new ArgumentNullException("callback");
             }
             viewChangesMethod.Invoke(_engine, new object[] { callback, connection, baseScript, changeScript });
+        }
+
+        /// <summary>
+        /// Asks the compare module whether the connection meets the condition (a database option
+        /// check); the condition is passed through unchanged.
+        /// </summary>
+        public bool CheckConnection(IConnection connection, string condition)
+        {
+            return (bool)checkConnectionMethod.Invoke(_engine, new object[] { connection, condition });
         }
     }
 }

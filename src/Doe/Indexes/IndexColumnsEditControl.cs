@@ -99,6 +99,49 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
             this.gridRight.GridControl.Enabled = this.gridLeft.GridControl.Enabled = enable;
         }
 
+        /// <summary>
+        /// Where an error about missing index columns is shown: the index columns grid.
+        /// </summary>
+        public Control MissingSelectedColumnsPlace
+        {
+            get { return this.gridRight; }
+        }
+
+        /// <summary>
+        /// Selects the rows of the table columns grid whose field holds one of the values, so that
+        /// AddIndexColumn moves them. The field is a grid column's field name or its caption.
+        /// </summary>
+        /// <param name="values">Values to look for</param>
+        /// <param name="field">Field name or caption of the grid column to look in</param>
+        public void SelectRows(List<string> values, string field)
+        {
+            GridView view = (GridView)this.gridLeft.GridControl.MainView;
+            GridColumn column = view.Columns[field];
+
+            if (column == null)
+            {
+                foreach (GridColumn gc in view.Columns)
+                {
+                    if (gc.Caption == field)
+                    {
+                        column = gc;
+                        break;
+                    }
+                }
+            }
+            if (column == null) return;
+
+            view.ClearSelection();
+            for (int rowHandle = 0; rowHandle < view.RowCount; rowHandle++)
+            {
+                object value = view.GetRowCellValue(rowHandle, column);
+                if (value != null && values.Contains(value.ToString()))
+                {
+                    view.SelectRow(rowHandle);
+                }
+            }
+        }
+
         public void Clear()
         {
             this._objectColumnsList.Clear();

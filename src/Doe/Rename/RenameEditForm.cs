@@ -37,6 +37,7 @@ namespace Quest.Toad.SqlServer.Doe.Rename
         private Quest.Toad.Controls.ToadLabel toadLabelDescription;
         private DevExpress.XtraEditors.PanelControl panelEmpty;
         private BasePropertyGrid propGridOptions;
+        private readonly BindingSource schemaObjectControl = new BindingSource();
 
         #region Fields
 

@@ -76,7 +76,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
             // enqueues constraints and indexes only when its condition allows it, so data loaded
             // without indexes cannot serve an index-enabled script. Switching indexes off never
             // forces a reload.
-            bNeedToReloadData = !((ITrlSourceAsynchronous)this).ScriptOptions.ScriptIndexesEnabled && scriptOptions.ScriptIndexesEnabled;
+            bNeedToReloadData = !this.ScriptOptions_ITrlSourceAsynchronous.ScriptIndexesEnabled && scriptOptions.ScriptIndexesEnabled;
 
             return bNeedToReloadData;
         }

@@ -1,4 +1,4 @@
-// Stand-in for the host IDE's component providers: help topics, the global image list and tool tips.
+// Stand-in for the host IDE's component providers: help topics, the global image list (with its progress animation images) and tool tips.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -235,6 +235,71 @@ namespace Quest.Toad.Controls
 				label.ImageList = ImageList;
 				label.ImageIndex = index;
 			}
+		}
+	}
+
+	/// <summary>Images of the global image list the host shows its state with.</summary>
+	public static class Icons
+	{
+		private const int ProgressStepCount = 8;
+		private static readonly object s_lock = new object();
+		private static int[] s_progressSteps;
+
+		/// <summary>The image after the given one in the progress animation (a turning ring of dots); the first image when the index is not one of the animation's.</summary>
+		public static int GetNextProgressStep(int imageIndex)
+		{
+			int[] steps = ProgressSteps();
+			int position = Array.IndexOf(steps, imageIndex);
+			return steps[(position + 1) % steps.Length];
+		}
+
+		private static int[] ProgressSteps()
+		{
+			lock (s_lock)
+			{
+				if (s_progressSteps != null) return s_progressSteps;
+				ImageList list = GlobalImageListManager.ImageList;
+				int[] steps = new int[ProgressStepCount];
+				for (int step = 0; step < ProgressStepCount; step++)
+				{
+					string key = "ProgressStep" + step;
+					int index = list.Images.IndexOfKey(key);
+					if (index < 0)
+					{
+						list.Images.Add(key, DrawProgressStep(list.ImageSize, step));
+						index = list.Images.Count - 1;
+					}
+					steps[step] = index;
+				}
+				s_progressSteps = steps;
+				return steps;
+			}
+		}
+
+		private static Bitmap DrawProgressStep(Size size, int step)
+		{
+			Bitmap bitmap = new Bitmap(size.Width, size.Height);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+				float radius = Math.Min(size.Width, size.Height) / 2f - 2.5f;
+				float dot = Math.Max(2f, radius / 2.5f);
+				PointF centre = new PointF(size.Width / 2f, size.Height / 2f);
+				for (int n = 0; n < ProgressStepCount; n++)
+				{
+					double angle = 2 * Math.PI * n / ProgressStepCount - Math.PI / 2;
+					float x = centre.X + (float)(radius * Math.Cos(angle)) - dot / 2;
+					float y = centre.Y + (float)(radius * Math.Sin(angle)) - dot / 2;
+					// The dot of this step is dark, the one before it mid-grey, the rest light.
+					int age = (step - n + ProgressStepCount) % ProgressStepCount;
+					Color colour = age == 0 ? Color.FromArgb(64, 64, 64) : age == 1 ? Color.FromArgb(140, 140, 140) : Color.FromArgb(210, 210, 210);
+					using (SolidBrush brush = new SolidBrush(colour))
+					{
+						g.FillEllipse(brush, x, y, dot, dot);
+					}
+				}
+			}
+			return bitmap;
 		}
 	}
 

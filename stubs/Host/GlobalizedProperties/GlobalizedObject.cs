@@ -89,6 +89,11 @@ namespace Quest.Toad.GlobalizedProperties
 		{
 			get
 			{
+				Exception invalid = _owner == null ? null : _owner.GetInvalidValue(Name);
+				if (invalid != null)
+				{
+					return invalid.Message;
+				}
 				if (_description == null)
 				{
 					GlobalizedDescriptionAttribute description = (GlobalizedDescriptionAttribute)_inner.Attributes[typeof(GlobalizedDescriptionAttribute)];
@@ -220,6 +225,7 @@ namespace Quest.Toad.GlobalizedProperties
 		private static readonly object s_propertiesUpdated = new object();
 		private EventHandlerList _events;
 		private readonly List<ITrl> _usedTrls = new List<ITrl>();
+		private readonly Dictionary<string, Exception> _invalidValues = new Dictionary<string, Exception>();
 		private bool _disposed;
 
 		/// <summary>Raised when a property value changes.</summary>
@@ -269,6 +275,32 @@ namespace Quest.Toad.GlobalizedProperties
 		protected virtual bool ForceReadOnly(PropertyDescriptor oProp)
 		{
 			return false;
+		}
+
+		/// <summary>Marks a property's value as invalid, with the error that says why (shown as the property's description), or clears the mark when ex is null.</summary>
+		protected void InvalidValue(string propertyName, Exception ex)
+		{
+			if (propertyName == null) return;
+			Exception old;
+			bool had = _invalidValues.TryGetValue(propertyName, out old);
+			if (ex == null)
+			{
+				if (!had) return;
+				_invalidValues.Remove(propertyName);
+			}
+			else
+			{
+				_invalidValues[propertyName] = ex;
+				if (had && old.Message == ex.Message) return;
+			}
+			OnPropertiesUpdated(this, EventArgs.Empty);
+		}
+
+		/// <summary>The error a property's value is marked with, or null.</summary>
+		internal Exception GetInvalidValue(string propertyName)
+		{
+			Exception ex;
+			return propertyName != null && _invalidValues.TryGetValue(propertyName, out ex) ? ex : null;
 		}
 
 		internal bool IsListed(PropertyDescriptor property)

@@ -1,4 +1,4 @@
-// Stand-in for the host's small utilities: enum display names and images, password encoding, CRC32, prerequisites and event args.
+// Stand-in for the host's small utilities: enum display names and images, password encoding, CRC32, database file types, prerequisites and event args.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -85,6 +85,17 @@ namespace Quest.Toad.Util
 		}
 
 		public static uint GetCRC32(string text) { return GetCRC32(Encoding.Unicode.GetBytes(text ?? string.Empty)); }
+	}
+
+	/// <summary>Helpers for the files of a database.</summary>
+	public static class FileUtil
+	{
+		/// <summary>The kinds of database file, by the server's file type code.</summary>
+		public enum Type
+		{
+			Data = 0,
+			Log = 1,
+		}
 	}
 
 	/// <summary>Helpers for texts used as file names.</summary>

@@ -13,7 +13,7 @@ namespace Quest.Toad.SqlServer.Common.Base.XtraEditors
             base.OnLoaded();
             if (!DesignMode)
             {
-                Quest.Toad.SqlServer.Doe.Common.Shortcuts.InlineEditorsShortcutsHelper.SetShortcut(this, Quest.Toad.SqlServer.Doe.Common.Shortcuts.InlineEditorsShortcutsHelper.InvokeEditor);
+                Quest.Toad.SqlServer.Doe.Common.Shortcuts.InlineEditorsShortcutsHelper.SetShortcut(this, Quest.Toad.SqlServer.Doe.Common.Shortcuts.InlineEditorsShortcutsHelper.InvokeEditor, Toad.Shortcuts.Scope.Global);
             }
         }
     }
