@@ -17,11 +17,28 @@ namespace Quest.Toad.SqlServer
 		{
 			// Each part of the plug-in registers its SQL texts and handlers in a static Init, once,
 			// when the plug-in loads.
-			foreach (Type type in typeof(SqlServerProvider).Assembly.GetTypes())
+			Type[] types;
+			try
 			{
-				MethodInfo init = type.GetMethod("Init", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
-				if (init != null && !type.ContainsGenericParameters)
-					init.Invoke(null, null);
+				types = typeof(SqlServerProvider).Assembly.GetTypes();
+			}
+			catch (ReflectionTypeLoadException ex)
+			{
+				// A runtime without WPF or workflow assemblies can't load every type; the rest still start.
+				types = ex.Types;
+			}
+			foreach (Type type in types)
+			{
+				try
+				{
+					MethodInfo init = type == null || type.ContainsGenericParameters ? null : type.GetMethod("Init", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+					if (init != null)
+						init.Invoke(null, null);
+				}
+				catch (TypeLoadException)
+				{
+					// So is a type whose base or fields need them.
+				}
 			}
 		}
 

@@ -458,7 +458,15 @@ namespace Quest.Toad.ActionManagement
 					{
 						int dot = idle.LastIndexOf('.');
 						Type ruleType = assembly.GetType(idle.Substring(0, dot));
-						MethodInfo rule = ruleType == null ? null : ruleType.GetMethod(idle.Substring(dot + 1), BindingFlags.Public | BindingFlags.Static, null, new Type[] { typeof(BarItem) }, null);
+						MethodInfo rule = null;
+						try
+						{
+							rule = ruleType == null ? null : ruleType.GetMethod(idle.Substring(dot + 1), BindingFlags.Public | BindingFlags.Static, null, new Type[] { typeof(BarItem) }, null);
+						}
+						catch (TypeLoadException)
+						{
+							// A class whose members need a library this runtime lacks (WPF under Mono) keeps no idle rule.
+						}
 						if (rule != null)
 						{
 							entry.Idle = (Action<BarItem>)Delegate.CreateDelegate(typeof(Action<BarItem>), rule);
