@@ -17,7 +17,7 @@ namespace Quest.Toad.Cache
 		event EventHandler Updated;
 		void Release();
 		void StartListen(object[] paths, string location);
-		void CopySubscribers(ILiveCache from);
+		void CopySubscribers(ILiveCache to);
 		void InvalidateCache(bool update);
 	}
 
@@ -56,10 +56,10 @@ namespace Quest.Toad.Cache
 			remove { updated -= value; }
 		}
 
-		public void CopySubscribers(ILiveCache from)
+		/// <summary>Subscribes this cache's Updated handlers to the other cache as well.</summary>
+		public void CopySubscribers(ILiveCache to)
 		{
-			LiveCache other = from as LiveCache;
-			if (other != null && other.updated != null) updated += other.updated;
+			if (to != null && updated != null) to.Updated += updated;
 		}
 
 		/// <summary>Also invalidate this cache when any of these locations is invalidated.</summary>

@@ -247,6 +247,8 @@ namespace Quest.Toad.Trl
 			try
 			{
 				FastTable table = new FastTable(Name);
+				// A Trl in a database runs its query in that database.
+				if (fixedConnection == null && InSchema) Connection.ChangeSchema(c, Parser.Schema);
 				using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
 				{
 					runningAdapter = adapter;
