@@ -203,11 +203,10 @@ namespace Quest.Toad.ExplainPlan
 			return a == null ? null : a.Value;
 		}
 
-		/// <summary>Copies an attribute's value into a step property, when the attribute is there.</summary>
+		/// <summary>Copies an attribute's value into a step property; a missing attribute gives the property a null value.</summary>
 		protected static void LoadPropertyValueFromAttribute(System.Xml.XmlNode node, string attribute, string property, BasePlanStepInfo step)
 		{
-			string v = ReadAttributeValue(node, attribute);
-			if (v != null) step.AddProperty(property, v);
+			step.AddProperty(property, ReadAttributeValue(node, attribute));
 		}
 
 		/// <summary>Puts the steps' XML under the plan's root element.</summary>

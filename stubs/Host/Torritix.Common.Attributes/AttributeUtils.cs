@@ -52,6 +52,10 @@ namespace Torritix.Common.Attributes
 		public static TValue GetIValuedAttributeValue<TAttribute, TValue>(Enum value)
 			where TAttribute : Attribute, IValued<TValue>
 		{
+			// Aliases share a value and Enum.GetName may name one without the attribute: take the member that has it.
+			foreach (FieldInfo field in value == null ? new FieldInfo[0] : value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
+				if (field.IsDefined(typeof(TAttribute), true) && field.GetValue(null).Equals(value))
+					return GetIValuedAttributeValue<TAttribute, TValue>(field);
 			return GetIValuedAttributeValue<TAttribute, TValue>(GetEnumMember(value));
 		}
 

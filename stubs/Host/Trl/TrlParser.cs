@@ -72,9 +72,10 @@ namespace Quest.Toad.Trl
 			}
 		}
 
+		/// <summary>The parts after the object; null when the location has none.</summary>
 		public string[] Extra
 		{
-			get { return extra; }
+			get { return extra.Length == 0 ? null : extra; }
 			set { extra = value ?? new string[0]; }
 		}
 
@@ -159,7 +160,7 @@ namespace Quest.Toad.Trl
 			set { throw new NotSupportedException("The location parser is read-only."); }
 		}
 		public string DatabaseObject { get { return parser.DatabaseObject; } }
-		public string[] Extra { get { return (string[])parser.Extra.Clone(); } }
+		public string[] Extra { get { return parser.Extra == null ? null : (string[])parser.Extra.Clone(); } }
 		public string Trl { get { return parser.Trl; } }
 		public string Scheme { get { return parser.Scheme; } }
 		public TrlReadOnlyParser AsReadOnly() { return this; }
