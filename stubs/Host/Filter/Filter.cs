@@ -237,7 +237,7 @@ namespace Quest.Toad.Filter
 			get
 			{
 				string value = PatternConversion.Convert(CaseSensitive ? Criteria : Criteria.ToLowerInvariant());
-				return CriteriaType == FilterCriteriaType.Contains && !value.Contains("%") ? "%" + value + "%" : value;
+				return CriteriaType == FilterCriteriaType.Contains && !value.Replace("[%]", string.Empty).Contains("%") ? "%" + value + "%" : value;
 			}
 		}
 

@@ -1,0 +1,136 @@
+using System;
+using System.Data.SqlClient;
+using Quest.Toad.ActionManagement;
+using Quest.Toad.ConnectionManager;
+using Quest.Toad.Db;
+using Quest.Toad.JobManagement;
+using Quest.Toad.SqlServer.Doe.Job;
+using Quest.Toad.SqlServer.Trl;
+using Quest.Toad.Trl;
+using Quest.Toad.Util;
+using Xunit;
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// Loading the plug-in: its Init methods register the host's SQL texts for each server version.
+	public class StartTests
+	{
+		internal static readonly SqlServerProvider Provider = new SqlServerProvider();
+
+		internal static SqlServerConnection NewConnection()
+		{
+			return Provider.CreateConnection(new SqlServerConnectMediator { FullInstanceName = "srv", WindowsAuthentication = true });
+		}
+
+		[Theory]
+		[InlineData("ChangeCurrentDatabase", "10.0", "USE [{0}]")]
+		[InlineData("SearchObjectWithSource", "8.0", "USER_NAME(o.uid)")]
+		[InlineData("SearchObjectWithSource", "9.0", "SCHEMA_NAME(o.schema_id)")]
+		[InlineData("SearchObjectWithSource", "16.0", "SCHEMA_NAME(o.schema_id)")]
+		public void ServerGetsTheTextOfItsVersion(string statement, string version, string expected)
+		{
+			var sql = (Sql)typeof(CommonSql).GetField(statement).GetValue(null);
+			Assert.Contains(expected, sql.String(NewConnection().Type, new DatabaseVersion(version)));
+		}
+	}
+
+	// The provider's connect string, from the connect options of either authentication.
+	public class ConnectStringTests
+	{
+		[Theory]
+		[InlineData(true, "Sales", true, "", "")]
+		[InlineData(false, null, false, "tester", "secret")]
+		public void OptionsBecomeTheConnectString(bool windows, string database, bool encrypt, string user, string password)
+		{
+			var mediator = new SqlServerConnectMediator { FullInstanceName = @"srv\inst", Database = database, WindowsAuthentication = windows, EncryptConnection = encrypt, UserName = "tester", Password = Encryption.Encrypt("secret") };
+			var built = new SqlConnectionStringBuilder(StartTests.Provider.CreateConnection(mediator).ConnectString);
+			Assert.Equal(@"srv\inst", built.DataSource);
+			Assert.Equal(database ?? "", built.InitialCatalog);
+			Assert.Equal(windows, built.IntegratedSecurity);
+			Assert.Equal(user, built.UserID);
+			Assert.Equal(password, built.Password);
+			Assert.Equal(encrypt, built.Encrypt);
+		}
+	}
+
+	// A new connection, before it connects: the settings' new-connection script becomes a startup script.
+	public class NewConnectionTests
+	{
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void NewConnectionScriptIsAddedWhenEnabled(bool enabled)
+		{
+			var settings = SqlServerSettings.Instance;
+			bool oldEnabled = settings.NewConnectionScriptEnabled;
+			string oldScript = settings.NewConnectionScript;
+			try
+			{
+				settings.NewConnectionScript = "startup.sql";
+				settings.NewConnectionScriptEnabled = enabled;
+				var connection = StartTests.NewConnection();
+				Assert.Equal(enabled ? new[] { "startup.sql" } : new string[0], connection.StartupScripts);
+				Assert.IsType<JobManagementActions>(JobManagementActionHandler.Instance);
+			}
+			finally
+			{
+				settings.NewConnectionScript = oldScript;
+				settings.NewConnectionScriptEnabled = oldEnabled;
+			}
+		}
+	}
+
+	// The scheme maps a location's type to the Trl class the browser shows.
+	public class SchemeTrlTests
+	{
+		[Theory]
+		[InlineData("", typeof(TypeListTrl))]
+		[InlineData("DATABASE", typeof(Trl.Databases.DatabaseListTrl))]
+		[InlineData("TABLE/Sales", typeof(Trl.Tables.TableListTrl))]
+		[InlineData("VIEW/Sales/Orders//dbo", typeof(Trl.Views.ViewTrl))]
+		[InlineData("LOGIN/tester", typeof(Trl.Logins.LoginTrl))]
+		public void TypeGivesItsTrl(string path, Type expected)
+		{
+			var connection = StartTests.NewConnection();
+			ITrl trl = StartTests.Provider.Scheme.ImplementTrl("SqlServer://srv/" + path, connection);
+			Assert.IsType(expected, trl);
+			Assert.Same(connection, trl.Connection);
+		}
+
+		[Theory]
+		[InlineData("NOSUCHTYPE/Sales", true)]
+		[InlineData("TRIGGER/Sales/Orders//dbo/TR1", true)]
+		[InlineData("SERVER/srv", true)]
+		[InlineData("TABLE-RELATIONSHIP/Sales/Orders//dbo", false)]
+		public void OtherLocationsGetAPlainTrl(string path, bool bound)
+		{
+			var connection = StartTests.NewConnection();
+			ITrl trl = StartTests.Provider.Scheme.ImplementTrl("SqlServer://srv/" + path, connection);
+			Assert.IsType<BaseTrl>(trl);
+			Assert.Equal("SqlServer://srv/" + path, trl.Location);
+			Assert.Same(bound ? connection : null, trl.Connection);
+		}
+	}
+
+	// The plug-in's action definitions, loaded as the host loads them: a name the code asks for runs what the code expects.
+	public class ActionDefinitionTests
+	{
+		[Theory]
+		// ScriptingActions passes it to BaseDoeForm.Create, which builds the form the action names.
+		[InlineData("SqlServer.CreateStoredProc", typeof(Doe.StoredProcs.StoredProcEditForm), "Create")]
+		// TableEditForm's test controller casts the form built for it to TableEditForm.
+		[InlineData("SqlServer.AlterTable", typeof(Doe.Tables.TableEditForm), "Alter")]
+		// DatabaseEditForm invokes it on the server's Trl.
+		[InlineData("SqlServer.OpenServerProperies_Advanced", typeof(Doe.ServerProperties.ServerPropertiesEditForm), "OpenServerProperies_Advanced")]
+		// IndexEditBaseForm.CreateIndexOnColumns invokes it on column Trls: the index editor opened as Alter (Modify),
+		// which its Initialize turns into Create on the columns' table.
+		[InlineData("SqlServer.CreateIndexOnTableOrViewColumns", typeof(Doe.Indexes.IndexEditBaseForm), "Alter")]
+		public void NamedActionRunsTheExpectedMethod(string name, Type form, string method)
+		{
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+			ActionEntry entry = ActionManager.GetActionByName(name);
+			Assert.Equal(form, entry.Invoker.ActionType);
+			Assert.Equal(method, entry.Invoker.MethodName);
+		}
+	}
+}
