@@ -303,8 +303,8 @@ namespace Quest.Toad.SqlServer
       dataset.Tables.Add(table);
       // This strips the SET STATISTICS XML wrappers added by IncludeActualExecutionPlan, so the
       // stored statement text matches what the user wrote.
-      string sStatementText = result.Command.Replace(ConstStrings.SET_STATISTICS_XML_ON, string.Empty);
-      sStatementText = sStatementText.Replace(ConstStrings.SET_STATISTICS_XML_OFF, 
+      string sStatementText = result.Command.Replace(ConstStrings.SET_STATISTICS_XML_ON_STM, string.Empty);
+      sStatementText = sStatementText.Replace(ConstStrings.SET_STATISTICS_XML_OFF_STM, 
           string.Empty ).Trim();
       ( result.Connection as Quest.Toad.Db.Connection ).PlanDataList.Add(
           new ActualPlanData(ConvertToQExplainXml(),

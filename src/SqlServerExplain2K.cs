@@ -198,8 +198,8 @@ namespace Quest.Toad.SqlServer
 
             // Strips the wrapper lines that IncludeActualExecutionPlan adds, so the recorded SQL
             // is the user's statement alone.
-            string sql = result.Command.Replace("SET STATISTICS PROFILE ON", string.Empty);
-            sql = sql.Replace("SET STATISTICS PROFILE OFF", string.Empty).Trim();
+            string sql = result.Command.Replace("SET STATISTICS PROFILE ON;", string.Empty);
+            sql = sql.Replace("SET STATISTICS PROFILE OFF;", string.Empty).Trim();
             
             
             ((result.Connection as Connection).PlanDataList).Add(new ActualPlanData(ConvertToXml(), dt, sql, this.TotalCost));

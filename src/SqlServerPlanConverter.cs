@@ -599,7 +599,7 @@ namespace Quest.Toad.SqlServer
             internal const string C_XMLPlan_Object_Schema = "Schema";
             internal const string C_XMLPlan_Object_Table = "Table";
             internal const string C_XMLPlan_Object_Index = "Index";
-            internal const string C_XMLPlan_Object_Alia = "Alia";
+            internal const string C_XMLPlan_Object_Alia = "Alias";
             internal static string[] C_XMLPlan_Predicate = { "Predicate", "Residual" };
             // Data
             internal const string C_XMLPlan_Data_FirstNode_StatementSubTreeCost = "StatementSubTreeCost";

@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlTypes;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using System.Xml;
+using System.Xml.Linq;
+using Microsoft.SqlServer.Types;
+using Quest.FastData;
+using Quest.Toad.ConnectionManager;
+using Quest.Toad.Db;
+using Quest.Toad.ExplainPlan;
+using Quest.Toad.SqlServer.Doe.Common.Enums;
+using Quest.Toad.SqlServer.Norlera.SqlServerLogs;
+using Quest.Toad.SqlServer.Norlera.StorageManagement.Data;
+using Quest.Toad.SqlServer.Trl.Databases;
+using Quest.Toad.Trl;
+using Xunit;
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// What the host hands the plug-in's tools: a connection made by the provider (never opened)
+	// and result tables.
+	static class ToolsHost
+	{
+		public static SqlServerConnection Connection()
+		{
+			return new SqlServerProvider().CreateConnection(new SqlServerConnectMediator { FullInstanceName = "host\\inst", UserName = "u", Database = "db" });
+		}
+
+		public static FastTable Table(string[] columns, Type[] types, params object[][] rows)
+		{
+			FastTable table = new FastTable();
+			for (int i = 0; i < columns.Length; i++)
+				table.Columns.Add(columns[i], types[i]);
+			foreach (object[] row in rows)
+				table.AddRow(row);
+			return table;
+		}
+	}
+
+	// An actual plan returned in showplan XML is converted into the plan tree the host shows,
+	// with each step's own cost and share, and the missing indexes it reports.
+	public class ShowplanXmlTests
+	{
+		const string Plan =
+			"<ShowPlanXML xmlns=\"http://schemas.microsoft.com/sqlserver/2004/07/showplan\" Version=\"1.1\" Build=\"10.50.1600.1\"><BatchSequence><Batch><Statements>" +
+			"<StmtSimple StatementText=\"SELECT c FROM T WHERE a = @a\" StatementId=\"1\" StatementCompId=\"1\" StatementType=\"SELECT\" StatementSubTreeCost=\"0.5\" StatementEstRows=\"10\">" +
+			"<QueryPlan CachedPlanSize=\"16\">" +
+			"<MissingIndexes><MissingIndexGroup Impact=\"85.3\"><MissingIndex Database=\"[db]\" Schema=\"[dbo]\" Table=\"[T]\">" +
+			"<ColumnGroup Usage=\"INEQUALITY\"><Column Name=\"[b]\" ColumnId=\"2\" /></ColumnGroup>" +
+			"<ColumnGroup Usage=\"INCLUDE\"><Column Name=\"[c]\" ColumnId=\"3\" /></ColumnGroup>" +
+			"<ColumnGroup Usage=\"EQUALITY\"><Column Name=\"[a]\" ColumnId=\"1\" /></ColumnGroup>" +
+			"</MissingIndex></MissingIndexGroup></MissingIndexes>" +
+			"<RelOp NodeId=\"0\" PhysicalOp=\"Nested Loops\" LogicalOp=\"Inner Join\" EstimateRows=\"10\" EstimateIO=\"0\" EstimateCPU=\"0.0001\" AvgRowSize=\"11\" EstimatedTotalSubtreeCost=\"0.5\" Parallel=\"0\" EstimateRebinds=\"0\" EstimateRewinds=\"0\">" +
+			"<OutputList><ColumnReference Database=\"[db]\" Schema=\"[dbo]\" Table=\"[T]\" Alias=\"[t]\" Column=\"c\" /></OutputList>" +
+			"<NestedLoops Optimized=\"0\">" +
+			"<RelOp NodeId=\"1\" PhysicalOp=\"Index Seek\" LogicalOp=\"Index Seek\" EstimateRows=\"10\" EstimateIO=\"0.003\" EstimateCPU=\"0.0001\" AvgRowSize=\"11\" EstimatedTotalSubtreeCost=\"0.3\" Parallel=\"0\" EstimateRebinds=\"2\" EstimateRewinds=\"3\">" +
+			"<OutputList /><IndexScan Ordered=\"1\"><DefinedValues /><Object Database=\"[db]\" Schema=\"[dbo]\" Table=\"[T]\" Index=\"[IX_T]\" Alias=\"[t]\" />" +
+			"<Predicate><ScalarOperator ScalarString=\"[db].[dbo].[T].[a] as [t].[a]=[@a]\" /></Predicate></IndexScan></RelOp>" +
+			"<RelOp NodeId=\"2\" PhysicalOp=\"Table Scan\" LogicalOp=\"Table Scan\" EstimateRows=\"1\" EstimateIO=\"0.003\" EstimateCPU=\"0.0001\" AvgRowSize=\"9\" EstimatedTotalSubtreeCost=\"0.1\" Parallel=\"0\" EstimateRebinds=\"0\" EstimateRewinds=\"0\">" +
+			"<OutputList /><TableScan Ordered=\"0\"><DefinedValues /><Object Database=\"[db]\" Schema=\"[dbo]\" Table=\"[U]\" /></TableScan></RelOp>" +
+			"</NestedLoops></RelOp></QueryPlan></StmtSimple></Statements></Batch></BatchSequence></ShowPlanXML>";
+
+		static ActualPlanData Convert(SqlServerExplain explain, string command)
+		{
+			SqlServerConnection connection = ToolsHost.Connection();
+			FastTable table = ToolsHost.Table(new[] { "Microsoft SQL Server 2005 XML Showplan" }, new[] { typeof(string) }, new object[] { Plan });
+			CommandResult result = new CommandResult(connection) { Result = table, Command = command };
+			Assert.True(explain.AddActualExecutionPlan(result, false));
+			return Assert.Single(connection.PlanDataList);
+		}
+
+		[Fact]
+		public void ActualPlanBecomesTheHostPlanTree()
+		{
+			ActualPlanData data = Convert(new SqlServerExplain(), "SELECT c FROM T WHERE a = @a");
+			Assert.Equal(0.5, data.TotalCost);
+			XElement root = XElement.Parse(data.Xml);
+			XElement statement = Assert.Single(root.Elements("PlanElement"));
+			Assert.Equal("SELECT c FROM T WHERE a = @a", (string)statement.Element("Text"));
+			Assert.Equal("SELECT", (string)statement.Element("Type"));
+			XElement join = Assert.Single(statement.Elements("PlanElement"));
+			Assert.Equal(new[] { "2", "1", "Nested Loops", "Inner Join", "[db].[dbo].[T] [t].c" },
+				new[] { (string)join.Attribute("id"), (string)join.Attribute("pid"), (string)join.Attribute("operation"), (string)join.Element("LogicalOperator_h"), (string)join.Element("OutputList") });
+			// 0.5 less the children's 0.3 and 0.1 is this step's own cost, a fifth of the plan.
+			Assert.Equal(new[] { "0.100000000", "020.00" }, new[] { (string)join.Attribute("Cost"), (string)join.Attribute("CostPercent") });
+			XElement[] steps = join.Elements("PlanElement").ToArray();
+			Assert.Equal(new[] { "Index Seek", "Table Scan" }, steps.Select(s => (string)s.Attribute("operation")));
+			Assert.Equal(new[] { "3", "2", "6.00", "060.00" },
+				new[] { (string)steps[0].Attribute("id"), (string)steps[0].Attribute("pid"), (string)steps[0].Attribute("EstimateExecutions"), (string)steps[0].Attribute("CostPercent") });
+			Assert.Equal("[db].[dbo].[T].[a] as [t].[a]=[@a]", (string)steps[0].Element("ArgumentWhere_h"));
+			Assert.Equal("[db].[dbo].[U]", (string)steps[1].Element("ArgumentObject_h"));
+			Assert.NotNull(root.Element("MissingIndexes"));
+		}
+
+		// The object an operator reads is shown with its alias, as column references are.
+		[Fact]
+		public void OperatorObjectShowsItsAlias()
+		{
+			XElement seek = XElement.Parse(Convert(new SqlServerExplain(), "SELECT 1").Xml).Descendants("PlanElement").First(e => (string)e.Attribute("operation") == "Index Seek");
+			Assert.Equal("[db].[dbo].[T] [t].[IX_T]", (string)seek.Element("ArgumentObject_h"));
+		}
+
+		// The recorded statement is the user's own text, without the wrapper the plug-in added.
+		[Fact]
+		public void RecordedStatementDropsTheStatisticsWrapper()
+		{
+			SqlServerExplain explain = new SqlServerExplain();
+			string command = explain.IncludeActualExecutionPlan(null, "SELECT c FROM T");
+			Assert.Equal("SELECT c FROM T", Convert(explain, command).Sql);
+		}
+
+		[Fact]
+		public void MissingIndexIsSuggestedEqualityColumnsFirst()
+		{
+			SqlServerExplain explain = new SqlServerExplain();
+			XNamespace ns = "http://schemas.microsoft.com/sqlserver/2004/07/showplan";
+			XElement missing = XElement.Parse(Plan).Descendants(ns + "MissingIndexes").Single();
+			ExplainIndexInfo index = Assert.Single(explain.GetMissingIndexesFromXml(missing, null));
+			Assert.Equal(new[] { "db", "dbo", "T" }, new[] { index.DatabaseName, index.SchemaName, index.ParentName });
+			Assert.Equal("dbo.T (a, b) INCLUDE (c)", index.Description);
+			Assert.Equal("Missing index implact is 85.3%", explain.GetMissingIndexesImpactMessageFromXml(missing, null));
+		}
+
+		[Fact]
+		public void TextThatIsNoShowplanGivesNoPlan()
+		{
+			SqlServerPlanConverter converter = new SqlServerPlanConverter();
+			Assert.Throws<Exception>(() => converter.LoadXMLPlan("<ExplainPlan />"));
+			Assert.Throws<NotSupportedException>(() => converter.LoadPlan("SELECT 1"));
+		}
+	}
+
+	// A SQL 2000 server returns its plan as rows; the rows are linked into a tree by NodeId and
+	// Parent and written as the same plan XML.
+	public class PlanRowsTests
+	{
+		static readonly string[] Columns = { "Rows", "Executes", "StmtText", "StmtId", "NodeId", "Parent", "PhysicalOp", "LogicalOp", "Argument", "TotalSubtreeCost", "Type", "EstimateExecutions" };
+		static readonly Type[] Types = { typeof(SqlInt32), typeof(SqlInt32), typeof(SqlString), typeof(SqlInt32), typeof(SqlInt32), typeof(SqlInt32), typeof(SqlString), typeof(SqlString), typeof(SqlString), typeof(SqlDouble), typeof(SqlString), typeof(SqlDouble) };
+
+		static object[] Row(string text, int node, int parent, string physical, string argument, double cost, string type)
+		{
+			return new object[] { new SqlInt32(1), new SqlInt32(1), new SqlString(text), new SqlInt32(1), new SqlInt32(node), new SqlInt32(parent),
+				physical == null ? SqlString.Null : new SqlString(physical), physical == null ? SqlString.Null : new SqlString(physical),
+				argument == null ? SqlString.Null : new SqlString(argument), new SqlDouble(cost), new SqlString(type), new SqlDouble(1) };
+		}
+
+		static XElement Convert(params object[][] rows)
+		{
+			SqlServerConnection connection = ToolsHost.Connection();
+			CommandResult result = new CommandResult(connection) { Result = ToolsHost.Table(Columns, Types, rows), Command = "SET STATISTICS PROFILE ON; \r\nSELECT a FROM T\r\n SET STATISTICS PROFILE OFF; " };
+			Assert.True(new SqlServerExplain2K().AddActualExecutionPlan(result, false));
+			return XElement.Parse(Assert.Single(connection.PlanDataList).Xml);
+		}
+
+		[Fact]
+		public void RowsBecomeThePlanTree()
+		{
+			XElement root = Convert(
+				Row("SELECT a FROM T WHERE a = 1", 1, 0, null, null, 0.04, "SELECT"),
+				Row("|--Filter(WHERE:([T].[a]=1))", 2, 1, "Filter", "WHERE:([T].[a]=(1))", 0.04, "PLAN_ROW"),
+				Row("|--Table Scan(OBJECT:([db].[dbo].[T]))", 3, 2, "Table Scan", "OBJECT:([db].[dbo].[T])", 0.03, "PLAN_ROW"));
+			XElement statement = Assert.Single(root.Elements("PlanElement"));
+			// A statement row has no operator of its own and shows its type instead.
+			Assert.Equal(new[] { "SELECT", "000.00" }, new[] { (string)statement.Attribute("operation"), (string)statement.Attribute("CostPercent") });
+			XElement filter = Assert.Single(statement.Elements("PlanElement"));
+			Assert.Equal(new[] { "Filter", "025.00", "[T].[a]=(1)" }, new[] { (string)filter.Attribute("operation"), (string)filter.Attribute("CostPercent"), (string)filter.Element("ArgumentWhere_h") });
+			XElement scan = Assert.Single(filter.Elements("PlanElement"));
+			Assert.Equal(new[] { "Table Scan", "075.00", "[db].[dbo].[T]" }, new[] { (string)scan.Attribute("operation"), (string)scan.Attribute("CostPercent"), (string)scan.Element("ArgumentObject_h") });
+		}
+
+		[Fact]
+		public void RowWithUnknownParentGivesAnErrorPlan()
+		{
+			XElement root = Convert(
+				Row("SELECT a FROM T", 1, 0, null, null, 0.03, "SELECT"),
+				Row("|--Table Scan(OBJECT:([T]))", 3, 2, "Table Scan", "OBJECT:([T])", 0.03, "PLAN_ROW"));
+			Assert.Equal("Parent ID invalid", (string)Assert.Single(root.Elements("PlanElement")).Attribute("error_h"));
+		}
+	}
+
+	// Each Query class looks up the plug-in's SQL texts in its .resx by key; a missing resource
+	// set or key leaves every list that runs the text without SQL.
+	public class SqlTextsTests
+	{
+		[Fact]
+		public void EveryQueryClassFindsATextForEveryKey()
+		{
+			Type[] types;
+			try { types = typeof(SqlServerProvider).Assembly.GetTypes(); }
+			catch (ReflectionTypeLoadException ex) { types = ex.Types; }
+			List<string> missing = new List<string>(), visited = new List<string>();
+			foreach (Type type in types.Where(t => t != null && t.Namespace != null && t.Namespace.StartsWith("Quest.Toad.SqlServer.Query")))
+			{
+				PropertyInfo manager = type.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+				if (manager == null || manager.PropertyType != typeof(ResourceManager))
+					continue;
+				visited.Add(type.FullName);
+				foreach (PropertyInfo key in type.GetProperties(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Where(p => p.PropertyType == typeof(string) || p.PropertyType == typeof(byte[])))
+				{
+					object text;
+					try { text = key.GetValue(null); }
+					catch (TargetInvocationException ex) { missing.Add(type.Name + "." + key.Name + ": " + ex.InnerException.Message); continue; }
+					if (text == null || (text as string) == string.Empty || (text as byte[])?.Length == 0)
+						missing.Add(type.Name + "." + key.Name);
+				}
+			}
+			Assert.Empty(missing);
+			// Every resource set of SQL texts has its class.
+			Assert.Equal(typeof(SqlServerProvider).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("Quest.Toad.SqlServer.Query.")).Select(n => n.Substring(0, n.Length - ".resources".Length)).OrderBy(n => n), visited.OrderBy(n => n));
+		}
+
+		// The collation lists a server can't be asked for are read from data, one per line.
+		[Fact]
+		public void CollationListsAreReadFromTheirData()
+		{
+			SqlServerConnection connection = ToolsHost.Connection();
+			TrlCollection azure = CollationListTrl.GetFixedListCollationTrls(connection, CollationListTrl.GetTrlLocator(connection, "db"));
+			Assert.Equal(new[] { "Albanian_100_BIN", "Albanian-100, binary sort", CollationListTrl.GetTrlLocator(connection, "db") + "/Albanian_100_BIN" },
+				new[] { azure[0].Name, azure[0].Description, azure[0].Location });
+			Assert.All(azure, t => Assert.False(string.IsNullOrEmpty(t.Description)));
+			Assert.Equal("Albanian_100_BIN", CollationListTrl.VistaAddedCollations[0].ObjectName);
+			Assert.All(CollationListTrl.VistaAddedCollations, c => Assert.Matches("^[A-Za-z0-9_]+$", c.ObjectName));
+		}
+	}
+
+	// Values of the server's own types are cached in binary through the serializers the plug-in
+	// registers when it loads; each must read back what was written, nulls included.
+	public class SerializerTests
+	{
+		public static IEnumerable<object[]> Values()
+		{
+			yield return new object[] { new SqlDecimal(-12345.678m) };
+			yield return new object[] { new SqlDateTime(2024, 2, 29, 23, 59, 59, 997) };
+			yield return new object[] { new SqlBoolean(false) };
+			yield return new object[] { new SqlString("O'Neil \u00e9") };
+			yield return new object[] { new SqlBinary(new byte[] { 0, 255, 7 }) };
+			yield return new object[] { new SqlMoney(-922337203685477.5808m) };
+			yield return new object[] { new SqlGuid(new Guid("6F9619FF-8B86-D011-B42D-00C04FC964FF")) };
+			yield return new object[] { SqlHierarchyId.Parse("/1/3/") };
+			yield return new object[] { SqlInt32.Null };
+			yield return new object[] { DBNull.Value };
+		}
+
+		[Theory]
+		[MemberData(nameof(Values))]
+		public void ValueReadsBackAsWritten(object value)
+		{
+			new SqlServerProvider();
+			Type type = value is DBNull ? typeof(SqlString) : value.GetType();
+			FastSerialize serializer = FastSerialize.GetTypeSerializer(type);
+			MemoryStream stream = new MemoryStream();
+			Assert.True(serializer.Serialize(new BinaryWriter(stream), value));
+			stream.Position = 0;
+			Assert.Equal(value, serializer.Deserialize(new BinaryReader(stream)));
+			Assert.Equal(stream.Length, stream.Position);
+		}
+	}
+
+	// The debugger setup checker connects to the server's master database with the login the
+	// user gives, and reads the server's version from @@VERSION.
+	public class DebuggerCheckerTests
+	{
+		static readonly Type Checker = typeof(SqlServerProvider).Assembly.GetType("Quest.Toad.SqlServer.Debugger.Checker.PL.CheckPL");
+
+		static object Call(string name, params object[] args)
+		{
+			return Checker.GetMethod(name, BindingFlags.Static | BindingFlags.Public).Invoke(null, args);
+		}
+
+		[Theory]
+		[InlineData(true, "host\\inst", "u", "p", "Data Source=host\\inst;Initial Catalog=master;Integrated Security=True")]
+		[InlineData(false, "host", "sa", "p;w", "Data Source=host;Initial Catalog=master;Integrated Security=False;User ID=sa;Password=\"p;w\"")]
+		[InlineData(false, null, null, null, "Data Source=;Initial Catalog=master;Integrated Security=False;User ID=;Password=")]
+		public void ConnectionStringUsesMasterAndTheGivenLogin(bool trusted, string server, string login, string password, string expected)
+		{
+			Assert.Equal(expected, Call("GetConnectionString", trusted, server, login, password));
+		}
+
+		[Theory]
+		[InlineData("Microsoft SQL Server 2005 - 9.00.1399.06 (Intel X86)", "SQLServer2005")]
+		[InlineData("Microsoft SQL Server 2008 (SP1) - 10.0.2531.0 (X64)", "SQLServer2008")]
+		[InlineData("Microsoft SQL Server  2000 - 8.00.2039 (Intel X86)", "SQLServer2K")]
+		[InlineData("no version here", "None")]
+		public void ServerVersionIsReadFromVersionText(string text, string expected)
+		{
+			Assert.Equal(expected, Call("GetServerVersion", text).ToString());
+		}
+
+		[Fact]
+		public void ServerNameDropsTheInstance()
+		{
+			Assert.Equal(new[] { "host", "host", Environment.MachineName },
+				new[] { "host\\inst", "host", ".\\inst" }.Select(i => Call("GetServerName", i)));
+		}
+	}
+
+	// Moving database files in the storage view is scripted as: databases offline (once each),
+	// the commented move commands, the new file paths, databases online.
+	public class FileMoveScriptTests
+	{
+		static FileChange Move(string database, string logical, string from, string to)
+		{
+			DiskListRecord original = new DiskListRecord { DatabaseName = database, LogicalFileName = logical, FilePath = from };
+			DiskListRecord changed = (DiskListRecord)original.Clone();
+			changed.FilePath = to;
+			return new FileChange { OriginalRecord = original, ChangedRecord = changed };
+		}
+
+		[Fact]
+		public void MovedFilesAreScriptedInFourSteps()
+		{
+			FileChangesCollection changes = new FileChangesCollection(ToolsHost.Connection());
+			changes.Add(Move("Sales", "Sales_Data", "C:\\Old\\O'Brien.mdf", "D:\\New\\O'Brien.mdf"));
+			changes.Add(Move("Sales", "Sales_Log", "C:\\Old\\Sales.ldf", "E:\\Log\\Sales.ldf"));
+			string script = changes.GetScript();
+			int offline = script.IndexOf("ALTER DATABASE [Sales] SET OFFLINE");
+			int move = script.IndexOf("EXEC xp_cmdshell 'MOVE \"C:\\Old\\O''Brien.mdf\" \"D:\\New\\O''Brien.mdf\"'");
+			int modify = script.IndexOf("ALTER DATABASE [Sales] MODIFY FILE ( NAME = [Sales_Data], FILENAME = 'D:\\New\\O''Brien.mdf')");
+			int online = script.IndexOf("ALTER DATABASE [Sales] SET ONLINE");
+			Assert.True(offline >= 0 && offline < move && move < script.IndexOf("*/") && script.IndexOf("*/") < modify && modify < online, script);
+			Assert.Contains("ALTER DATABASE [Sales] MODIFY FILE ( NAME = [Sales_Log], FILENAME = 'E:\\Log\\Sales.ldf')", script);
+			Assert.Equal(offline, script.LastIndexOf("ALTER DATABASE [Sales] SET OFFLINE"));
+			Assert.Contains("ALTER DATABASE [Sales] SET SINGLE_USER WITH ROLLBACK IMMEDIATE", script.Substring(0, offline));
+			Assert.Contains("ALTER DATABASE [Sales] SET MULTI_USER WITH ROLLBACK IMMEDIATE", script.Substring(online));
+		}
+
+		[Fact]
+		public void NoChangesGiveNoScript()
+		{
+			Assert.Equal(string.Empty, new FileChangesCollection(ToolsHost.Connection()).GetScript());
+		}
+	}
+
+	// Code insight: the dialect adds the plug-in's own includes and synonyms to the host's
+	// definitions, and writes owners into the inserted text.
+	public class CodeInsightDialectTests
+	{
+		class Dialect : SqlServerLanguageDialect
+		{
+			public Dialect(XmlDocument doc, XmlDocument sqlServerDoc) : base(false, doc, sqlServerDoc) { }
+
+			public string[] Owner(string owner, bool isSystem, string caption, string text)
+			{
+				SetOwnerForInsightItem(ToolsHost.Connection(), owner, new List<string> { "dbo", "sys" }, isSystem, ref caption, ref text);
+				return new[] { caption, text };
+			}
+
+			public bool Hidden(string owner) { return IsHiddenOwner(owner); }
+		}
+
+		static XmlDocument Doc(string xml)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml(xml);
+			return doc;
+		}
+
+		static Dialect Create()
+		{
+			return new Dialect(
+				Doc("<Dialect><Chunk type=\"CREATE_TABLE\"><Include name=\"TABLE\" type=\"Object\" combine=\"And\"/><Include name=\"KEYWORD\" type=\"Insight\" combine=\"And\"/><Start types=\"TABLE,VIEW\"/></Chunk></Dialect>"),
+				Doc("<Dialect><Chunk type=\"statement\"><Start types=\"VIEW,TABLE\"/><Start types=\"PROCEDURE\"/></Chunk></Dialect>"));
+		}
+
+		[Fact]
+		public void SynonymsGoWhereTablesDoAndUdfsIntoCreateTable()
+		{
+			Dialect dialect = Create();
+			Assert.Equal(new[] { "TABLE", "UDF", "KEYWORD" }, dialect.Chunks[Quest.QP5.ChunkTypes.CREATE_TABLE].DefaultInclude.Select(i => i.Name));
+			Assert.Equal(new[] { "TABLE", "VIEW", "SYNONYM" }, dialect.Chunks[Quest.QP5.ChunkTypes.CREATE_TABLE].StartObjectDefinition[0].Types);
+			Assert.Equal(new[] { "VIEW,TABLE,SYNONYM", "PROCEDURE" }, dialect.Chunks[Quest.QP5.ChunkTypes.statement].StartObjectDefinition.Select(o => string.Join(",", o.Types)));
+		}
+
+		[Theory]
+		[InlineData("sales", false, "db", "db", "db.sales.", "db.[sales].")]
+		[InlineData("od]d", false, "", "", "od]d.", "[od]]d].")]
+		[InlineData("dbo", false, "db", "db", "db.", "db..")]
+		[InlineData("dbo", false, "", "", "", "")]
+		[InlineData("sys", true, "", "", "", "sys.")]
+		public void OwnerIsWrittenUnlessDefault(string owner, bool isSystem, string caption, string text, string expectedCaption, string expectedText)
+		{
+			Assert.Equal(new[] { expectedCaption, expectedText }, Create().Owner(owner, isSystem, caption, text));
+		}
+
+		[Theory]
+		[InlineData("dbo", true)]
+		[InlineData("DBO", true)]
+		[InlineData("sys", false)]
+		public void OnlyDboIsAHiddenOwner(string owner, bool hidden)
+		{
+			Assert.Equal(hidden, Create().Hidden(owner));
+		}
+	}
+
+	// Find in a server log view moves the focus to the next row, after the focused one and then
+	// from the top, whose message or date holds the text.
+	public class LogSearchTests
+	{
+		[Theory]
+		[InlineData(EnumColumnSearch.Message, EnumCaseIgnoreOrMatch.Ignore, "LOGIN", 0, 1)]
+		[InlineData(EnumColumnSearch.Message, EnumCaseIgnoreOrMatch.Match, "login", 0, 2)]
+		[InlineData(EnumColumnSearch.Date, EnumCaseIgnoreOrMatch.Ignore, "01-03", 0, 2)]
+		[InlineData(EnumColumnSearch.All, EnumCaseIgnoreOrMatch.Ignore, "server", 2, 0)]
+		public void FocusMovesToTheNextMatch(EnumColumnSearch column, EnumCaseIgnoreOrMatch match, string text, int focused, int expected)
+		{
+			using (SqlServerLogData view = new SqlServerLogData())
+			{
+				FieldInfo gridField = typeof(SqlServerLogData).GetField("grid", BindingFlags.Instance | BindingFlags.NonPublic);
+				Quest.Toad.Grid.ToadGridControl grid = (Quest.Toad.Grid.ToadGridControl)gridField.GetValue(view);
+				grid.DataSource = ToolsHost.Table(new[] { "LogDate", "ProcessInfo", "Text" }, new[] { typeof(string), typeof(string), typeof(string) },
+					new object[] { "2024-01-01 10:00", "Server", "Server started" },
+					new object[] { "2024-01-02 11:00", "Logon", "Login failed for user 'sa'" },
+					new object[] { "2024-01-03 12:00", "Logon", "login succeeded" });
+				DevExpress.XtraGrid.Views.Grid.GridView rows = (DevExpress.XtraGrid.Views.Grid.GridView)grid.GridControl.MainView;
+				rows.FocusedRowHandle = focused;
+				SearchProperties search = (SearchProperties)typeof(SqlServerLogData).GetField("_searchProperties", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+				search.SearchStr = text;
+				search.EnumCase = match;
+				search.EnumColumn = column;
+				// A search that finds nothing says so in a dialog; the timer closes it so the test fails instead of waiting.
+				using (System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 3000 })
+				{
+					close.Tick += (s, e) => { foreach (var f in System.Windows.Forms.Application.OpenForms.OfType<Quest.Toad.Gui.Confirmations.ConfirmationForm>().ToArray()) f.Close(); };
+					close.Start();
+					view.ExecuteSearch();
+				}
+				Assert.Equal(expected, rows.FocusedRowHandle);
+			}
+		}
+	}
+}
