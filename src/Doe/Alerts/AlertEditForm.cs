@@ -206,8 +206,6 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
         {
             InitializeComponent();
 
-            this.helpTopicProvider.SetHelpFile(this.SqlPageControl, "Toad.chm");
-            this.helpTopicProvider.SetHelpTopic(this.SqlPageControl, "Database_Browser/SQL_Script.htm");
         }
         #endregion
 

@@ -68,8 +68,6 @@ namespace Quest.Toad.SqlServer.Doe.Rules
 
 			helpTopicProvider.SetHelpFile(pageExtended, "TS20.chm");
 			helpTopicProvider.SetHelpTopic(pageExtended, @"Define_Extended_Properties.htm");
-			helpTopicProvider.SetHelpFile(SqlPageControl, "Toad.chm");
-			helpTopicProvider.SetHelpTopic(SqlPageControl, @"Database_Browser/SQL_Script.htm");
 		}
 
 		protected override Type TrlType

@@ -12,7 +12,7 @@ namespace Quest.Toad.SqlServer.Doe.SecurityMigration
     /// <summary>
     /// The security migration wizard: the security objects it is started on are migrated to the
     /// databases chosen on the Target Databases page, with the settings of the Options page.
-    /// The targets are the servers open in Toad; the databases of a server are read when its
+    /// The targets are the servers open in the host; the databases of a server are read when its
     /// branch is first expanded.
     /// </summary>
     public sealed class SecurityMigrationWizardForm : BaseDoeWizardForm

@@ -196,8 +196,6 @@ namespace Quest.Toad.SqlServer.Doe.SymmetricKeys
 			// 
 			base.Controls.Add(this.doePageGeneral);
 			base.HelpButton = true;
-			base.helpTopicProvider.SetHelpFile(this, "toad.chm");
-			base.helpTopicProvider.SetHelpTopic(this, "Database_Browser\\Navigate_Object_Editors.htm");
 			base.Name = "SymmetricKeyEditForm";
 			base.Pages.AddRange(new Quest.Toad.Doe.Base.DoePageControl[1]
 			{
