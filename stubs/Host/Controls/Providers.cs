@@ -137,6 +137,7 @@ namespace Quest.Toad.Controls
 	public class GlobalImageListManager : Component
 	{
 		private static ImageList s_imageList;
+		private const int BlankImageCount = 1024;
 		private readonly Dictionary<object, string[]> _images = new Dictionary<object, string[]>();
 		private int _layoutSuspended;
 
@@ -162,6 +163,11 @@ namespace Quest.Toad.Controls
 					s_imageList = new ImageList();
 					s_imageList.ColorDepth = ColorDepth.Depth32Bit;
 					s_imageList.ImageSize = new Size(16, 16);
+					// The host's art can't be had: every index the plug-in names shows a blank placeholder.
+					using (Bitmap blank = new Bitmap(16, 16))
+					{
+						for (int i = 0; i < BlankImageCount; i++) s_imageList.Images.Add(blank);
+					}
 				}
 				return s_imageList;
 			}
