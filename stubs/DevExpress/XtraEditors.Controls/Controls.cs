@@ -16,6 +16,24 @@ namespace DevExpress.XtraEditors.Controls
 	public enum PopupCloseMode { Normal, Cancel, Immediate, ButtonClick, CloseUpKey }
 
 	/// <summary>A button shown in a button editor.</summary>
+	/// <summary>Reads an editor button from the name of its kind (e.g. "Combo"), as form resources store it.</summary>
+	public class EditorButtonConverter : TypeConverter
+	{
+		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+		{
+			return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+		}
+		public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+		{
+			string text = value as string;
+			if (text == null) return base.ConvertFrom(context, culture, value);
+			text = text.Trim();
+			if (text.Length == 0) return new EditorButton();
+			return new EditorButton((ButtonPredefines)Enum.Parse(typeof(ButtonPredefines), text, true));
+		}
+	}
+
+	[TypeConverter(typeof(EditorButtonConverter))]
 	public class EditorButton
 	{
 		ButtonPredefines kind = ButtonPredefines.Ellipsis;

@@ -9,7 +9,7 @@ using DevExpress.XtraEditors;
 namespace Quest.Toad.Controls
 {
 	/// <summary>The host's base user control, with the host's help, image and tool-tip providers.</summary>
-	public class BaseUserControl : XtraUserControl
+	public class BaseUserControl : XtraUserControl, ISupportInitialize
 	{
 		protected IContainer components;
 		public HelpTopicProvider helpTopicProvider;
@@ -23,6 +23,10 @@ namespace Quest.Toad.Controls
 			globalImageListManager = new GlobalImageListManager(components);
 			toolTip = new ToadToolTipController(components);
 		}
+
+		/// <summary>Designer initialisation: layout is held until EndInit.</summary>
+		public void BeginInit() { SuspendLayout(); }
+		public void EndInit() { ResumeLayout(); }
 
 		/// <summary>False once the control is disposing or disposed.</summary>
 		protected bool IsNotDisposingOrDisposed()

@@ -207,6 +207,7 @@ namespace Quest.Toad.GlobalizedProperties
 
 		public LivePropertyGrid()
 		{
+			SetStyle(ControlStyles.SupportsTransparentBackColor, true);
 			PropertySort = PropertySort.Categorized;
 		}
 
