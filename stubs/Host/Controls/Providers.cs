@@ -164,10 +164,7 @@ namespace Quest.Toad.Controls
 					s_imageList.ColorDepth = ColorDepth.Depth32Bit;
 					s_imageList.ImageSize = new Size(16, 16);
 					// The host's art can't be had: every index the plug-in names shows a blank placeholder.
-					using (Bitmap blank = new Bitmap(16, 16))
-					{
-						for (int i = 0; i < BlankImageCount; i++) s_imageList.Images.Add(blank);
-					}
+					for (int i = 0; i < BlankImageCount; i++) s_imageList.Images.Add(new Bitmap(16, 16));
 				}
 				return s_imageList;
 			}
