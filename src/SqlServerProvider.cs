@@ -37,7 +37,7 @@ namespace Quest.Toad.SqlServer
 				}
 				catch (TypeLoadException)
 				{
-					// So is a type whose base or fields need them.
+					// A type whose base or fields need those assemblies is skipped likewise.
 				}
 			}
 		}
