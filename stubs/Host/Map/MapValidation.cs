@@ -1,13 +1,14 @@
-// Stand-in for the host IDE's edition checks: which edition of the application is running.
+// Stand-in for the host IDE's edition checks: which edition of the application is running. It answers as an unpaid copy;
+// only a test's own call may set the flags or load the edition's map.
 namespace Quest.Toad.Map
 {
-	/// <summary>The running edition of the application, as the host was set up.</summary>
+	/// <summary>The running edition of the application.</summary>
 	public static class MapValidation
 	{
-		/// <summary>Set by the host at start: the edition flags.</summary>
+		/// <summary>The edition flags; an unpaid copy unless a test sets them.</summary>
 		public static bool AnalystsApp { get; set; }
 		public static bool AppReadOnly { get; set; }
-		public static bool AppFreeware { get; set; }
+		public static bool AppFreeware { get; set; } = true;
 
 		public static bool IsAnalystsApp()
 		{
@@ -32,7 +33,6 @@ namespace Quest.Toad.Map
 	public static class MapResolver
 	{
 		private static readonly System.Collections.Generic.HashSet<string> s_entries = new System.Collections.Generic.HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
-		private static bool s_loaded;
 
 		/// <summary>Loads the edition's entries (replacing any loaded before).</summary>
 		public static void Load(System.Collections.Generic.IEnumerable<string> entries)
@@ -41,16 +41,15 @@ namespace Quest.Toad.Map
 			{
 				s_entries.Clear();
 				foreach (string entry in entries) s_entries.Add(entry);
-				s_loaded = true;
 			}
 		}
 
-		/// <summary>Whether the edition has the entry. Until an edition map is loaded there are no restrictions.</summary>
+		/// <summary>Whether the loaded edition map has the entry; with no map loaded there are no entries.</summary>
 		public static bool CheckEntry(string entry)
 		{
 			lock (s_entries)
 			{
-				return !s_loaded || s_entries.Contains(entry);
+				return s_entries.Contains(entry);
 			}
 		}
 	}
