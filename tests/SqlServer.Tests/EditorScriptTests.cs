@@ -28,16 +28,9 @@ namespace Quest.Toad.SqlServer.Tests
 		public static object Make(string typeName, params object[] args)
 		{
 			Type type = typeof(SqlServerProvider).Assembly.GetType(typeName, true);
-			return Free((BaseGlobalizedObject)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null));
+			return (BaseGlobalizedObject)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
 		}
 
-		// Mono's DependencyObject has no dispatcher and fails every thread check: the editor
-		// objects' own switch turns the check off.
-		public static T Free<T>(T properties) where T : BaseGlobalizedObject
-		{
-			properties.MultiThreadAccessProtectionIsOn = false;
-			return properties;
-		}
 
 		public static void Set(object target, string property, object value)
 		{
@@ -131,7 +124,7 @@ namespace Quest.Toad.SqlServer.Tests
 
 		static OperatorProperties NewOperator(string name)
 		{
-			var properties = Editors.Free(new OperatorProperties(Editors.Trl("OPERATOR", null, null, null), EnumActionType.Create));
+			var properties = new OperatorProperties(Editors.Trl("OPERATOR", null, null, null), EnumActionType.Create);
 			properties.OperatorName = name;
 			return properties;
 		}
@@ -162,7 +155,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void ExistenceCheckGuardsTheNewOperator()
 		{
-			var properties = Editors.Free(new OperatorProperties(Editors.Trl("OPERATOR", "Night Ops", null, null), EnumActionType.Create));
+			var properties = new OperatorProperties(Editors.Trl("OPERATOR", "Night Ops", null, null), EnumActionType.Create);
 			properties.OperatorName = "Night Ops";
 			properties.ActiveAlways = false;
 			properties.ScriptOptions.CheckForExistenceEnabled = true;
@@ -196,7 +189,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData(true, true, false, false, "")]
 		public void NotificationFollowsTheChangeOfItsMethods(bool emailBefore, bool email, bool pager, bool netSend, string expected)
 		{
-			var properties = Editors.Free(new AlertUseOperatorProperties(EnumActionType.Alter, Use(emailBefore, false, false)));
+			var properties = new AlertUseOperatorProperties(EnumActionType.Alter, Use(emailBefore, false, false));
 			properties.AlertUseOperatorPropertiesStructVal = Use(email, pager, netSend);
 			Assert.Equal(expected.Replace("\n", NL), AlertUseOperatorProperties.GetScript("O'Ps", properties, null));
 		}

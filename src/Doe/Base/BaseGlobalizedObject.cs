@@ -339,8 +339,9 @@ namespace Quest.Toad.SqlServer.Doe.Base
 
 		public void VerifyAccess()
 		{
-			// When protection is off, any thread may use the object without a check.
-			if (MultiThreadAccessProtectionIsOn)
+			// When protection is off, any thread may use the object without a check; a checker
+			// without a dispatcher has no thread to check against.
+			if (MultiThreadAccessProtectionIsOn && _doThreadAffinityChecker.Dispatcher != null)
 			{
 				_doThreadAffinityChecker.VerifyAccess();
 			}
