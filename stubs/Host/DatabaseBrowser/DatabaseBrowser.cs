@@ -215,7 +215,7 @@ namespace Quest.Toad.DatabaseBrowser
 		}
 	}
 
-	/// <summary>A window that shows one object view (a Trl's view) outside the browser.</summary>
+	/// <summary>A window that shows an object view (a Trl's view, or the views of its categories) outside the browser.</summary>
 	public class ObjectViewerForm : Form
 	{
 		private bool _canHandleConnection = true;
@@ -292,12 +292,13 @@ namespace Quest.Toad.DatabaseBrowser
 			}
 		}
 
-		/// <summary>Opens the view of the first Trl in its own window.</summary>
+		/// <summary>Opens the view of the first Trl in its own window; a Trl of categories gets a tab per category, each showing its view.</summary>
 		public static ObjectViewerForm OpenExternalNorlera(object sender, ITrl[] trls, string caption, int imageIndex)
 		{
 			ObjectViewerForm form = new ObjectViewerForm();
-			ShowTrl show = trls != null && trls.Length > 0 ? trls[0] as ShowTrl : null;
-			form.Text = string.IsNullOrEmpty(caption) && show != null ? show.Description : caption;
+			ITrl trl = trls != null && trls.Length > 0 ? trls[0] : null;
+			ShowTrl show = trl as ShowTrl;
+			form.Text = string.IsNullOrEmpty(caption) && trl != null ? trl.Description : caption;
 			if (imageIndex >= 0 && imageIndex < Quest.Toad.Controls.GlobalImageListManager.ImageList.Images.Count)
 			{
 				System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(Quest.Toad.Controls.GlobalImageListManager.ImageList.Images[imageIndex]);
@@ -311,6 +312,21 @@ namespace Quest.Toad.DatabaseBrowser
 					view.Dock = DockStyle.Fill;
 					form.Controls.Add(view);
 				}
+			}
+			else if (trl is ITrlList)
+			{
+				TabControl tabs = new TabControl { Dock = DockStyle.Fill };
+				foreach (ITrl category in trl.GetTrls())
+				{
+					ITrlShow categoryShow = category as ITrlShow;
+					Control view = categoryShow == null ? null : categoryShow.Show(null);
+					if (view == null) continue;
+					view.Dock = DockStyle.Fill;
+					TabPage page = new TabPage(category.Description);
+					page.Controls.Add(view);
+					tabs.TabPages.Add(page);
+				}
+				form.Controls.Add(tabs);
 			}
 			form.Show();
 			return form;
