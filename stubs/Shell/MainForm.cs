@@ -1,5 +1,6 @@
 // The example host program: the main window. It connects through the provider, shows the scheme's Trls as a tree and the
-// selected Trl's view, offers the actions defined for a node's Trl type on its menu and the others on the main menu.
+// selected Trl's view, offers the actions defined for a node's Trl type on its menu and the others on the main menu, and
+// shows the output pane.
 using System;
 using System.Drawing;
 using System.Linq;
@@ -66,6 +67,7 @@ namespace Shell
 			Controls.Add(_tree);
 			Controls.Add(menu);
 			MainMenuStrip = menu;
+			GetToolWin(typeof(Quest.Toad.ScriptResults.OutputControl), true); // the output pane, at the window's foot
 		}
 
 		/// <summary>The open connection; setting it closes the previous one and shows the new one's Trls.</summary>

@@ -56,7 +56,7 @@ namespace Quest.Toad.Util
 			return toolWindows.TryGetValue(type, out c) && !c.IsDisposed ? c : null;
 		}
 
-		/// <summary>The tool window of the type, made (with its parameterless constructor) when create is set.</summary>
+		/// <summary>The tool window of the type; when create is set one is made (with its parameterless constructor) and docked at the window's foot.</summary>
 		public Control GetToolWin(Type type, bool create)
 		{
 			return GetToolWin(type, create, false);
@@ -69,6 +69,8 @@ namespace Quest.Toad.Util
 			{
 				c = (Control)Activator.CreateInstance(type);
 				toolWindows[type] = c;
+				c.Dock = DockStyle.Bottom;
+				Controls.Add(c);
 			}
 			if (c != null && show) c.Show();
 			return c;
