@@ -209,6 +209,10 @@ namespace Quest.Toad.Editor
 	{
 		private static readonly System.Collections.Generic.Dictionary<string, SyntaxLanguage> s_languages = new System.Collections.Generic.Dictionary<string, SyntaxLanguage>(StringComparer.OrdinalIgnoreCase);
 		private static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> s_patterns = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>(StringComparer.OrdinalIgnoreCase);
+		private static bool s_sqlServerLoaded;
+
+		/// <summary>The T-SQL reserved keywords: the "ReservedWordKey" group of the SQL Server language.</summary>
+		private const string SqlServerReservedWords = "ADD,ALL,ALTER,AND,ANY,AS,ASC,AUTHORIZATION,BACKUP,BEGIN,BETWEEN,BREAK,BROWSE,BULK,BY,CASCADE,CASE,CHECK,CHECKPOINT,CLOSE,CLUSTERED,COALESCE,COLLATE,COLUMN,COMMIT,COMPUTE,CONSTRAINT,CONTAINS,CONTAINSTABLE,CONTINUE,CONVERT,CREATE,CROSS,CURRENT,CURRENT_DATE,CURRENT_TIME,CURRENT_TIMESTAMP,CURRENT_USER,CURSOR,DATABASE,DBCC,DEALLOCATE,DECLARE,DEFAULT,DELETE,DENY,DESC,DISK,DISTINCT,DISTRIBUTED,DOUBLE,DROP,DUMP,ELSE,END,ERRLVL,ESCAPE,EXCEPT,EXEC,EXECUTE,EXISTS,EXIT,EXTERNAL,FETCH,FILE,FILLFACTOR,FOR,FOREIGN,FREETEXT,FREETEXTTABLE,FROM,FULL,FUNCTION,GOTO,GRANT,GROUP,HAVING,HOLDLOCK,IDENTITY,IDENTITY_INSERT,IDENTITYCOL,IF,IN,INDEX,INNER,INSERT,INTERSECT,INTO,IS,JOIN,KEY,KILL,LEFT,LIKE,LINENO,LOAD,MERGE,NATIONAL,NOCHECK,NONCLUSTERED,NOT,NULL,NULLIF,OF,OFF,OFFSETS,ON,OPEN,OPENDATASOURCE,OPENQUERY,OPENROWSET,OPENXML,OPTION,OR,ORDER,OUTER,OVER,PERCENT,PIVOT,PLAN,PRECISION,PRIMARY,PRINT,PROC,PROCEDURE,PUBLIC,RAISERROR,READ,READTEXT,RECONFIGURE,REFERENCES,REPLICATION,RESTORE,RESTRICT,RETURN,REVERT,REVOKE,RIGHT,ROLLBACK,ROWCOUNT,ROWGUIDCOL,RULE,SAVE,SCHEMA,SECURITYAUDIT,SELECT,SEMANTICKEYPHRASETABLE,SEMANTICSIMILARITYDETAILSTABLE,SEMANTICSIMILARITYTABLE,SESSION_USER,SET,SETUSER,SHUTDOWN,SOME,STATISTICS,SYSTEM_USER,TABLE,TABLESAMPLE,TEXTSIZE,THEN,TO,TOP,TRAN,TRANSACTION,TRIGGER,TRUNCATE,TRY_CONVERT,TSEQUAL,UNION,UNIQUE,UNPIVOT,UPDATE,UPDATETEXT,USE,USER,VALUES,VARYING,VIEW,WAITFOR,WHEN,WHERE,WHILE,WITH,WITHIN GROUP,WRITETEXT";
 
 		/// <summary>The language of a key ("XML", "VBScript"...), made once.</summary>
 		public static SyntaxLanguage LanguageForKey(string key)
@@ -252,6 +256,13 @@ namespace Quest.Toad.Editor
 		{
 			lock (s_patterns)
 			{
+				if (!s_sqlServerLoaded)
+				{
+					// The SQL Server language (on SQL Server and on Azure) is loaded when it is first asked for.
+					s_sqlServerLoaded = true;
+					RegisterLexicalPatterns(WellKnown.SqlServer, "ReservedWordKey", SqlServerReservedWords.Split(','));
+					RegisterLexicalPatterns(WellKnown.SqlAzure, "ReservedWordKey", SqlServerReservedWords.Split(','));
+				}
 				System.Collections.Generic.List<string> list;
 				string type = connection == null ? string.Empty : connection.Type;
 				return s_patterns.TryGetValue(type + "/" + patternGroup, out list) ? list.ToArray() : new string[0];

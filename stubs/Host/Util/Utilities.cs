@@ -10,10 +10,19 @@ namespace Quest.Toad.Util
 	/// <summary>Display names of enum values, from their [GlobalizedName] attribute or their name.</summary>
 	public static class EnumExtensions
 	{
+		/// <summary>The member that declares a value and carries the attribute (aliases share a value and the name may be the alias's), else the named member.</summary>
+		private static FieldInfo Field(Enum value, Type attribute)
+		{
+			foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
+				if (field.IsDefined(attribute, true) && field.GetValue(null).Equals(value))
+					return field;
+			return value.GetType().GetField(value.ToString());
+		}
+
 		public static string GlobalizedName(this Enum value)
 		{
 			if (value == null) return null;
-			FieldInfo f = value.GetType().GetField(value.ToString());
+			FieldInfo f = Field(value, typeof(Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute));
 			if (f != null)
 			{
 				Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute a =
@@ -27,7 +36,7 @@ namespace Quest.Toad.Util
 		public static int IconIndex(this Enum value)
 		{
 			if (value == null) return -1;
-			FieldInfo f = value.GetType().GetField(value.ToString());
+			FieldInfo f = Field(value, typeof(Quest.Toad.Controls.IconIndexAttribute));
 			Quest.Toad.Controls.IconIndexAttribute a = f == null ? null
 				: (Quest.Toad.Controls.IconIndexAttribute)Attribute.GetCustomAttribute(f, typeof(Quest.Toad.Controls.IconIndexAttribute));
 			return a == null ? -1 : a.Index;
