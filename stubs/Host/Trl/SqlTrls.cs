@@ -362,8 +362,20 @@ namespace Quest.Toad.Trl
 		public SqlTrl(string trl, IConnection conn) : base(trl, conn) { }
 		public SqlTrl(string trl, IConnection conn, IDbConnection idbConnection) : base(trl, conn, idbConnection) { }
 
-		/// <summary>The child Trl for a row, or null to leave the row out.</summary>
-		protected virtual ITrl CreateTrl(FastRow row) { return null; }
+		/// <summary>
+		/// The child Trl for a row, or null to leave the row out: the scheme's Trl of this list's
+		/// location with the row's Name in the slot the list leaves open (the schema, else the
+		/// object). A shown Trl's rows are its view's data, not children.
+		/// </summary>
+		protected virtual ITrl CreateTrl(FastRow row)
+		{
+			if (this is ITrlShow) return null;
+			TrlParser parser = new TrlParser(this);
+			if (string.IsNullOrEmpty(parser.Schema)) parser.Schema = row["Name"].ToString();
+			else if (string.IsNullOrEmpty(parser.DatabaseObject)) parser.DatabaseObject = row["Name"].ToString();
+			else return null;
+			return TrlScheme.CreateTrl(parser.Trl, Connection);
+		}
 
 		protected virtual TrlCollection GetListOfTrls()
 		{
