@@ -16,6 +16,7 @@ using Quest.Toad.DatabaseBrowser;
 using System.Reflection;
 using Quest.Toad.SqlServer.Trl.Views;
 using DevExpress.XtraBars;
+using Quest.Toad.DependencyOnObject;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Trl.Triggers;
 
@@ -37,7 +38,7 @@ namespace Quest.Toad.SqlServer.Doe.Rename
         private Quest.Toad.Controls.ToadLabel toadLabelDescription;
         private DevExpress.XtraEditors.PanelControl panelEmpty;
         private BasePropertyGrid propGridOptions;
-        private readonly BindingSource schemaObjectControl = new BindingSource();
+        private readonly SchemaObjectControl schemaObjectControl = new SchemaObjectControl();
 
         #region Fields
 
@@ -460,6 +461,7 @@ namespace Quest.Toad.SqlServer.Doe.Rename
         protected override void Initialize()
         {
             base.Initialize();
+            schemaObjectControl.Trl = Trl;
 
             // LoadDone must be subscribed before Initialize starts, or a load that finishes early
             // would never enable the UI.
