@@ -80,7 +80,7 @@ namespace Quest.Toad.SqlServer.Common.Reflection
 				{
 				if (s_synchronizedKeyedDic.Contains(typeof(TCollection)))
 				{
-					lstPropertyNames = s_synchronizedKeyedDic[typeof(TCollection)];
+					lstPropertyNames = s_synchronizedKeyedDic[typeof(TCollection)].Key;
 
 				}
 				else

@@ -65,6 +65,12 @@ namespace Quest.Compare.General.Sys
 			set { lock (_syncRoot) _items[key] = value; }
 		}
 
+		/// <summary>The entry of a type key, as the callers that key by type read it: the value under Key, the type under Value.</summary>
+		public KeyValuePair<TValue, Type> this[Type key]
+		{
+			get { lock (_syncRoot) return new KeyValuePair<TValue, Type>(_items[(TKey)(object)key], key); }
+		}
+
 		public bool Contains(TKey key)
 		{
 			lock (_syncRoot) return _items.ContainsKey(key);
