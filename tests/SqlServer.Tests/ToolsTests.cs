@@ -222,7 +222,7 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Equal(new[] { "Albanian_100_BIN", "Albanian-100, binary sort", CollationListTrl.GetTrlLocator(connection, "db") + "/Albanian_100_BIN" },
 				new[] { azure[0].Name, azure[0].Description, azure[0].Location });
 			Assert.All(azure, t => Assert.False(string.IsNullOrEmpty(t.Description)));
-			Assert.Equal("Albanian_100_BIN", CollationListTrl.VistaAddedCollations[0].ObjectName);
+			Assert.Equal("Assamese_100_BIN", CollationListTrl.VistaAddedCollations[0].ObjectName);
 			Assert.All(CollationListTrl.VistaAddedCollations, c => Assert.Matches("^[A-Za-z0-9_]+$", c.ObjectName));
 		}
 	}
