@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Quest.Toad.ConnectionManager;
+using Quest.Toad.Map;
+using Quest.Toad.Util;
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	/// <summary>
+	/// The SQL Server stand-in (stubs/TdsServer) inside the test's process, on a free port of this machine. It answers from
+	/// the answer texts given (each an answer file's text, in the format described in stubs/TdsServer/Program.cs, searched in
+	/// the order given), then from the connect's answers (stubs/TdsServer/Answers). Each test starts its own; Dispose stops it.
+	/// </summary>
+	internal sealed class TestServer : IDisposable
+	{
+		private readonly TdsServer.Server _server = new TdsServer.Server(0);
+		private readonly List<string> _statements = new List<string>();
+
+		public TestServer(params string[] answers)
+		{
+			for (int i = 0; i < answers.Length; i++) _server.Answers.Add(new TdsServer.Answer("answer " + (i + 1), answers[i]));
+			string folder = Path.GetDirectoryName(new Uri(typeof(TdsServer.Server).Assembly.CodeBase).LocalPath);
+			_server.Folders.Add(Path.Combine(folder, "Answers"));
+			_server.Received += text => { lock (_statements) _statements.Add(text); };
+			_server.Start();
+		}
+
+		/// <summary>The texts of the requests the server got so far, in order (as the answers' expressions see them).</summary>
+		public string[] Statements
+		{
+			get { lock (_statements) return _statements.ToArray(); }
+		}
+
+		/// <summary>Connect options for the server, as the host's connect dialog gives them (SQL Server authentication).</summary>
+		public SqlServerConnectMediator Options(string database = null)
+		{
+			return new SqlServerConnectMediator { FullInstanceName = "localhost," + _server.Port, UserName = "tester", Password = Encryption.Encrypt("secret"), Database = database };
+		}
+
+		/// <summary>
+		/// A connection made and connected through the provider, as the host does, in the full edition: the test loads the
+		/// edition's entry itself. (Tests that unload it run in the Edition collection, apart from the others.)
+		/// </summary>
+		public SqlServerConnection Connect(string database = null)
+		{
+			MapResolver.Load(new[] { "Feature:FullSqlServer" });
+			SqlServerConnection connection = StartTests.Provider.CreateConnection(Options(database));
+			connection.Connect();
+			return connection;
+		}
+
+		public void Dispose()
+		{
+			_server.Dispose();
+		}
+	}
+}
