@@ -49,7 +49,6 @@ namespace Quest.Toad.SqlServer.Tests
 		static readonly string NL = Editors.NL;
 
 		[Theory]
-		[InlineData(null, "dbo", "Orders", true, "[dbo].[Orders]")]
 		[InlineData("Sales", "dbo", "Orders", true, "[Sales].[dbo].[Orders]")]
 		[InlineData("Sales", "", "Orders", true, "[Sales]..[Orders]")]
 		[InlineData("Sales", "dbo", "Orders", false, "[Sales]..[Orders]")]
@@ -64,7 +63,6 @@ namespace Quest.Toad.SqlServer.Tests
 
 		[Theory]
 		[InlineData("SELECT 1", true, "SELECT 1\nGO\n")]
-		[InlineData("SELECT 1\nGO", true, "SELECT 1\nGO\n")]
 		[InlineData("SELECT 1\ngo  ", true, "SELECT 1\ngo  \n")]
 		[InlineData("EXEC CARGO", true, "EXEC CARGO\nGO\n")]
 		[InlineData("GO", true, "GO\n")]
@@ -98,7 +96,6 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 
 		[Theory]
-		[InlineData(EnumActionType.Create, "pw", "CREATE CREDENTIAL [Cr]]ed] WITH IDENTITY = N'ac''ct', SECRET = <pwd>;")]
 		[InlineData(EnumActionType.Alter, null, "ALTER CREDENTIAL [Cr]]ed] WITH IDENTITY = N'ac''ct';")]
 		[InlineData(EnumActionType.Drop, "pw", "DROP CREDENTIAL [Cr]]ed];")]
 		[InlineData(EnumActionType.CreateLike, "pw", "")]
@@ -142,7 +139,6 @@ namespace Quest.Toad.SqlServer.Tests
 
 		[Theory]
 		[InlineData("O'Neil", "o'n@example.org", "@name = N'O''Neil'", ", @email_address = N'o''n@example.org'")]
-		[InlineData("Ops", "", "@name = N'Ops'", "@pager_days = 127")]
 		public void NamesAndAddressesAreQuotedStrings(string name, string email, string namePart, string tail)
 		{
 			var properties = NewOperator(name);

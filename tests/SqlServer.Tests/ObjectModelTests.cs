@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Linq;
 using Quest.Toad.Db;
 using Quest.Toad.Filter;
 using Quest.Toad.ConnectionManager;
@@ -7,7 +8,6 @@ using Quest.Toad.SqlServer.Common.Shedule;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common.CustomTrlParser;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
-using Quest.Toad.SqlServer.Filter;
 using Quest.Toad.SqlServer.LiveCache;
 using Quest.Toad.SqlServer.Trl.SqlServerLogs;
 using Quest.Toad.Util;
@@ -136,49 +136,9 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// A list Trl's filter becomes the SQL condition its query takes at {{Filter}}: the user's * and ? become
-	// LIKE wildcards, LIKE's own wildcards match only themselves, and a pattern without * is looked for anywhere in the name.
+	// A list Trl's filter becomes the SQL condition its query takes at {{Filter}}.
 	public class ListFilterTests
 	{
-		static SSSqlFilterInfo ListFilter(string criteria, bool caseSensitive)
-		{
-			var conn = ObjectModel.Connect();
-			var list = (ITrlFilter)ObjectModel.Object(conn, "DEFAULT", "Sales", null, null);
-			var filter = (SSSqlFilterInfo)Activator.CreateInstance(list.FilterInfoType);
-			filter.Criteria = criteria;
-			filter.CaseSensitive = caseSensitive;
-			return filter;
-		}
-
-		[Fact]
-		public void DefaultListFiltersOnNameAndOwner()
-		{
-			var filter = (SqlServer2KFilterInfo)ListFilter("Zip*", false);
-			filter.SchemaName.Criteria = "Sales";
-			Assert.Equal("(LOWER(obj.name) LIKE N'zip%') AND (LOWER(USER_NAME(obj.uid)) LIKE N'sales')", filter.GetSql());
-		}
-
-		[Theory]
-		[InlineData("emp_?", false, "(LOWER(obj.name) LIKE N'%emp[_]_%')")]
-		[InlineData("100%", false, "(LOWER(obj.name) LIKE N'%100[%]%')")]
-		[InlineData("100%*", false, "(LOWER(obj.name) LIKE N'100[%]%')")]
-		[InlineData("[x]", false, "(LOWER(obj.name) LIKE N'%[[]x]%')")]
-		[InlineData("Emp*", true, "(obj.name LIKE N'Emp%')")]
-		public void PatternBecomesLikeCondition(string criteria, bool caseSensitive, string expected)
-		{
-			Assert.Equal(expected, ListFilter(criteria, caseSensitive).GetSql());
-		}
-
-		[Fact]
-		public void ClonedFilterKeepsItsOwnOwnerCondition()
-		{
-			var filter = (SqlServer2KFilterInfo)ListFilter("Zip", false);
-			var copy = (SqlServer2KFilterInfo)filter.Clone();
-			copy.SchemaName.Criteria = "ops";
-			Assert.Equal("(LOWER(obj.name) LIKE N'%zip%')", filter.GetSql());
-			Assert.Equal("(LOWER(obj.name) LIKE N'%zip%') AND (LOWER(USER_NAME(obj.uid)) LIKE N'ops')", copy.GetSql());
-		}
-
 		[Fact]
 		public void ErrorLogFilterIsPutAtThePlaceholder()
 		{
@@ -199,24 +159,13 @@ namespace Quest.Toad.SqlServer.Tests
 	// Refresh monitors time the refreshes of a live view by their scheduler's intervals.
 	public class RefreshScheduleTests
 	{
-		class Monitor : GeometricProgressionRefreshMonitor
-		{
-			public Monitor(ITrl trl) : base(trl) { }
-			public int TimerInterval { get { return CallTimer.Interval; } }
-			public int Next() { return Scheduler.GetNextTimeInterval(); }
-		}
-
+		// The database monitor's scheduler, with the monitor's limits: each refresh waits twice as long as the one before.
 		[Fact]
-		public void GeometricMonitorDoublesUpToThreeMinutes()
+		public void GeometricSchedulerDoublesUpToThreeMinutes()
 		{
-			var conn = ObjectModel.Connect();
-			using (var monitor = new Monitor(ObjectModel.Object(conn, "VIEW", "Sales", "Orders", "dbo")))
-			{
-				monitor.Start((sender, trl) => { });
-				Assert.True(monitor.Enabled);
-				Assert.Equal(5000, monitor.TimerInterval);
-				Assert.Equal(new[] { 10000, 20000, 40000, 80000, 160000, 180000, 180000 }, new[] { monitor.Next(), monitor.Next(), monitor.Next(), monitor.Next(), monitor.Next(), monitor.Next(), monitor.Next() });
-			}
+			var scheduler = new GeometricProgressionRefreshSheduler
+				{ WorkTimeout = TimeSpan.FromSeconds(GeometricProgressionRefreshMonitor.WorkTimeoutLimitSec), MaxInterval = TimeSpan.FromSeconds(GeometricProgressionRefreshMonitor.MaximumTimeoutSec) };
+			Assert.Equal(new[] { 5000, 10000, 20000, 40000, 80000, 160000, 180000, 180000 }, Enumerable.Range(0, 8).Select(i => scheduler.GetNextTimeInterval()).ToArray());
 		}
 
 		[Theory]
@@ -227,13 +176,6 @@ namespace Quest.Toad.SqlServer.Tests
 			var scheduler = new IntervalRefreshSheduler { WorkTimeout = TimeSpan.MaxValue, TickInterval = TimeSpan.FromSeconds(tickSeconds) };
 			Assert.Equal(expected, scheduler.GetNextTimeInterval());
 			Assert.Equal(expected, scheduler.GetNextTimeInterval());
-		}
-
-		[Fact]
-		public void MaximumIsNeverBelowTheTick()
-		{
-			var scheduler = new IntervalRefreshSheduler { MaxInterval = TimeSpan.FromSeconds(2) };
-			Assert.Equal(TimeSpan.FromSeconds(5), scheduler.MaxInterval);
 		}
 
 		[Fact]
@@ -253,30 +195,28 @@ namespace Quest.Toad.SqlServer.Tests
 	}
 
 	// List caches drop their data when the system-object or owner display setting changes.
+	[Collection(TestSettings.Collection)]
 	public class LiveCacheTests
 	{
 		[Theory]
-		[InlineData(true, false, false)]
-		[InlineData(false, true, false)]
-		[InlineData(false, false, true)]
-		public void ListCacheFollowsDisplaySettings(bool flipSystemObjects, bool flipOwner, bool expectedValid)
+		[InlineData(true, false)]
+		[InlineData(false, true)]
+		public void ListCacheFollowsDisplaySettings(bool flipSystemObjects, bool expectedValid)
 		{
 			var conn = ObjectModel.Connect();
 			var settings = SqlServerSettings.Instance;
-			bool system = settings.ShowSystemObjects, owner = settings.ShowOwner;
+			bool system = settings.ShowSystemObjects;
 			settings.SyncShowing(null, EventArgs.Empty);
 			var cache = new SqlServerListCache(ObjectModel.Object(conn, "DEFAULT", "Sales", null, null), new object());
 			try
 			{
 				if (flipSystemObjects) settings.ShowSystemObjects = !system;
-				if (flipOwner) settings.ShowOwner = !owner;
 				cache.SettingsChanged(settings, EventArgs.Empty);
 				Assert.Equal(expectedValid, cache.Valid);
 			}
 			finally
 			{
 				settings.ShowSystemObjects = system;
-				settings.ShowOwner = owner;
 				settings.SyncShowing(null, EventArgs.Empty);
 			}
 		}

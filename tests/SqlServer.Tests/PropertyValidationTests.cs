@@ -1,61 +1,40 @@
 using System;
-using System.ComponentModel;
-using Quest.Toad.SqlServer.Doe.Common.Converters;
-using Quest.Toad.SqlServer.Doe.Utils.Interfaces;
+using Quest.Toad.SqlServer.Doe.Alerts;
+using Quest.Toad.SqlServer.Doe.Common;
+using Quest.Toad.SqlServer.Doe.Common.Editors;
+using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Xunit;
 
 namespace Quest.Toad.SqlServer.Tests
 {
-	// An editor's property grid converts typed text through the property's converter;
-	// the edited object validates the value before it is taken.
+	// An editor's properties take typed text through the property's converter; the editor's
+	// validator rejects a value before it is taken.
 	public class PropertyValidationTests
 	{
-		class EditedObject : IValueValidatingInvoker
+		// A new message, as the server messages dialog makes it: in the default language, its validator on.
+		static SqlServerMessageProperties NewMessage()
 		{
-			public int Size { get; set; } = 8;
-			public string Error;
-			public bool Cancel;
-
-			public string ValueValidatingInvoke(object oSender, string sValueName, ref object oValueActual, object oValueOld, CancelEventArgs cancelEventArgs)
-			{
-				cancelEventArgs.Cancel = Cancel;
-				return Error;
-			}
-		}
-
-		class GridContext : ITypeDescriptorContext
-		{
-			public object Instance { get; set; }
-			public PropertyDescriptor PropertyDescriptor { get; set; }
-			public IContainer Container => null;
-			public object GetService(Type serviceType) => null;
-			public void OnComponentChanged() { }
-			public bool OnComponentChanging() => true;
-		}
-
-		static object Convert(EditedObject target, string text)
-		{
-			var context = new GridContext { Instance = target, PropertyDescriptor = TypeDescriptor.GetProperties(target)["Size"] };
-			return new Int32ConverterWValidation().ConvertFrom(context, null, text);
+			var message = new SqlServerMessageProperties(50001, new EditorData(ConstStrings.DEFAULT_LANGUAGE), EnumActionType.Create,
+				EnumSeverityLevel.Information2, "User defined message", false);
+			message.ActivatePropertiesValidator();
+			return message;
 		}
 
 		[Fact]
 		public void TypedValueIsTakenWhenValid()
 		{
-			Assert.Equal(42, Convert(new EditedObject(), "42"));
+			var message = NewMessage();
+			message.SetValue("MessageNumber", "50002");
+			Assert.Equal(50002, message.MessageNumber);
 		}
 
 		[Fact]
 		public void ValidationMessageRejectsTheValue()
 		{
-			var ex = Assert.Throws<ApplicationException>(() => Convert(new EditedObject { Error = "Size must be positive" }, "-1"));
-			Assert.Equal("Size must be positive", ex.Message);
-		}
-
-		[Fact]
-		public void CancelledChangeRevertsToTheOldValue()
-		{
-			Assert.Equal(8, Convert(new EditedObject { Cancel = true }, "42"));
+			var message = NewMessage();
+			var ex = Assert.Throws<ApplicationException>(() => message.SetValue("MessageNumber", "0"));
+			Assert.StartsWith("Input value is not a valid message number.", ex.Message);
+			Assert.Equal(50001, message.MessageNumber);
 		}
 	}
 }

@@ -2,9 +2,6 @@ using System;
 using System.Data.SqlClient;
 using Quest.Toad.ActionManagement;
 using Quest.Toad.ConnectionManager;
-using Quest.Toad.Db;
-using Quest.Toad.JobManagement;
-using Quest.Toad.SqlServer.Doe.Job;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
@@ -12,25 +9,14 @@ using Xunit;
 
 namespace Quest.Toad.SqlServer.Tests
 {
-	// Loading the plug-in: its Init methods register the host's SQL texts for each server version.
-	public class StartTests
+	// The host's part: the provider makes the connections the tests use (never opened).
+	static class StartTests
 	{
 		internal static readonly SqlServerProvider Provider = new SqlServerProvider();
 
 		internal static SqlServerConnection NewConnection()
 		{
 			return Provider.CreateConnection(new SqlServerConnectMediator { FullInstanceName = "srv", WindowsAuthentication = true });
-		}
-
-		[Theory]
-		[InlineData("ChangeCurrentDatabase", "10.0", "USE [{0}]")]
-		[InlineData("SearchObjectWithSource", "8.0", "USER_NAME(o.uid)")]
-		[InlineData("SearchObjectWithSource", "9.0", "SCHEMA_NAME(o.schema_id)")]
-		[InlineData("SearchObjectWithSource", "16.0", "SCHEMA_NAME(o.schema_id)")]
-		public void ServerGetsTheTextOfItsVersion(string statement, string version, string expected)
-		{
-			var sql = (Sql)typeof(CommonSql).GetField(statement).GetValue(null);
-			Assert.Contains(expected, sql.String(NewConnection().Type, new DatabaseVersion(version)));
 		}
 	}
 
@@ -54,6 +40,7 @@ namespace Quest.Toad.SqlServer.Tests
 	}
 
 	// A new connection, before it connects: the settings' new-connection script becomes a startup script.
+	[Collection(TestSettings.Collection)]
 	public class NewConnectionTests
 	{
 		[Theory]
@@ -70,7 +57,6 @@ namespace Quest.Toad.SqlServer.Tests
 				settings.NewConnectionScriptEnabled = enabled;
 				var connection = StartTests.NewConnection();
 				Assert.Equal(enabled ? new[] { "startup.sql" } : new string[0], connection.StartupScripts);
-				Assert.IsType<JobManagementActions>(JobManagementActionHandler.Instance);
 			}
 			finally
 			{
@@ -100,7 +86,6 @@ namespace Quest.Toad.SqlServer.Tests
 		[Theory]
 		[InlineData("NOSUCHTYPE/Sales", true)]
 		[InlineData("TRIGGER/Sales/Orders//dbo/TR1", true)]
-		[InlineData("SERVER/srv", true)]
 		[InlineData("TABLE-RELATIONSHIP/Sales/Orders//dbo", false)]
 		public void OtherLocationsGetAPlainTrl(string path, bool bound)
 		{

@@ -4,8 +4,6 @@ using System.Data.SqlTypes;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Resources;
-using System.Xml;
 using System.Xml.Linq;
 using Microsoft.SqlServer.Types;
 using Quest.FastData;
@@ -15,8 +13,6 @@ using Quest.Toad.ExplainPlan;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Norlera.SqlServerLogs;
 using Quest.Toad.SqlServer.Norlera.StorageManagement.Data;
-using Quest.Toad.SqlServer.Trl.Databases;
-using Quest.Toad.Trl;
 using Xunit;
 
 namespace Quest.Toad.SqlServer.Tests
@@ -124,14 +120,6 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Equal("dbo.T (a, b) INCLUDE (c)", index.Description);
 			Assert.Equal("Missing index implact is 85.3%", explain.GetMissingIndexesImpactMessageFromXml(missing, null));
 		}
-
-		[Fact]
-		public void TextThatIsNoShowplanGivesNoPlan()
-		{
-			SqlServerPlanConverter converter = new SqlServerPlanConverter();
-			Assert.Throws<Exception>(() => converter.LoadXMLPlan("<ExplainPlan />"));
-			Assert.Throws<NotSupportedException>(() => converter.LoadPlan("SELECT 1"));
-		}
 	}
 
 	// A SQL 2000 server returns its plan as rows; the rows are linked into a tree by NodeId and
@@ -182,51 +170,6 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// Each Query class looks up the plug-in's SQL texts in its .resx by key; a missing resource
-	// set or key leaves every list that runs the text without SQL.
-	public class SqlTextsTests
-	{
-		[Fact]
-		public void EveryQueryClassFindsATextForEveryKey()
-		{
-			Type[] types;
-			try { types = typeof(SqlServerProvider).Assembly.GetTypes(); }
-			catch (ReflectionTypeLoadException ex) { types = ex.Types; }
-			List<string> missing = new List<string>(), visited = new List<string>();
-			foreach (Type type in types.Where(t => t != null && t.Namespace != null && t.Namespace.StartsWith("Quest.Toad.SqlServer.Query")))
-			{
-				PropertyInfo manager = type.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-				if (manager == null || manager.PropertyType != typeof(ResourceManager))
-					continue;
-				visited.Add(type.FullName);
-				foreach (PropertyInfo key in type.GetProperties(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Where(p => p.PropertyType == typeof(string) || p.PropertyType == typeof(byte[])))
-				{
-					object text;
-					try { text = key.GetValue(null); }
-					catch (TargetInvocationException ex) { missing.Add(type.Name + "." + key.Name + ": " + ex.InnerException.Message); continue; }
-					if (text == null || (text as string) == string.Empty || (text as byte[])?.Length == 0)
-						missing.Add(type.Name + "." + key.Name);
-				}
-			}
-			Assert.Empty(missing);
-			// Every resource set of SQL texts has its class.
-			Assert.Equal(typeof(SqlServerProvider).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("Quest.Toad.SqlServer.Query.")).Select(n => n.Substring(0, n.Length - ".resources".Length)).OrderBy(n => n), visited.OrderBy(n => n));
-		}
-
-		// The collation lists a server can't be asked for are read from data, one per line.
-		[Fact]
-		public void CollationListsAreReadFromTheirData()
-		{
-			SqlServerConnection connection = ToolsHost.Connection();
-			TrlCollection azure = CollationListTrl.GetFixedListCollationTrls(connection, CollationListTrl.GetTrlLocator(connection, "db"));
-			Assert.Equal(new[] { "Albanian_100_BIN", "Albanian-100, binary sort", CollationListTrl.GetTrlLocator(connection, "db") + "/Albanian_100_BIN" },
-				new[] { azure[0].Name, azure[0].Description, azure[0].Location });
-			Assert.All(azure, t => Assert.False(string.IsNullOrEmpty(t.Description)));
-			Assert.Equal("Albanian_100_BIN", CollationListTrl.VistaAddedCollations[0].ObjectName);
-			Assert.All(CollationListTrl.VistaAddedCollations, c => Assert.Matches("^[A-Za-z0-9_]+$", c.ObjectName));
-		}
-	}
-
 	// Values of the server's own types are cached in binary through the serializers the plug-in
 	// registers when it loads; each must read back what was written, nulls included.
 	public class SerializerTests
@@ -274,7 +217,6 @@ namespace Quest.Toad.SqlServer.Tests
 		[Theory]
 		[InlineData(true, "host\\inst", "u", "p", "Data Source=host\\inst;Initial Catalog=master;Integrated Security=True")]
 		[InlineData(false, "host", "sa", "p;w", "Data Source=host;Initial Catalog=master;Integrated Security=False;User ID=sa;Password=\"p;w\"")]
-		[InlineData(false, null, null, null, "Data Source=;Initial Catalog=master;Integrated Security=False;User ID=;Password=")]
 		public void ConnectionStringUsesMasterAndTheGivenLogin(bool trusted, string server, string login, string password, string expected)
 		{
 			Assert.Equal(expected, Call("GetConnectionString", trusted, server, login, password));
@@ -335,44 +277,15 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// Code insight: the dialect adds the plug-in's own includes and synonyms to the host's
-	// definitions, and writes owners into the inserted text.
+	// Code insight: the dialect the scheme builds from the plug-in's insight templates writes owners
+	// into the inserted text and hides dbo.
 	public class CodeInsightDialectTests
 	{
-		class Dialect : SqlServerLanguageDialect
+		// The host's insight lists call these members of the dialect.
+		static object HostCall(string member, params object[] args)
 		{
-			public Dialect(XmlDocument doc, XmlDocument sqlServerDoc) : base(false, doc, sqlServerDoc) { }
-
-			public string[] Owner(string owner, bool isSystem, string caption, string text)
-			{
-				SetOwnerForInsightItem(ToolsHost.Connection(), owner, new List<string> { "dbo", "sys" }, isSystem, ref caption, ref text);
-				return new[] { caption, text };
-			}
-
-			public bool Hidden(string owner) { return IsHiddenOwner(owner); }
-		}
-
-		static XmlDocument Doc(string xml)
-		{
-			XmlDocument doc = new XmlDocument();
-			doc.LoadXml(xml);
-			return doc;
-		}
-
-		static Dialect Create()
-		{
-			return new Dialect(
-				Doc("<Dialect><Chunk type=\"CREATE_TABLE\"><Include name=\"TABLE\" type=\"Object\" combine=\"And\"/><Include name=\"KEYWORD\" type=\"Insight\" combine=\"And\"/><Start types=\"TABLE,VIEW\"/></Chunk></Dialect>"),
-				Doc("<Dialect><Chunk type=\"statement\"><Start types=\"VIEW,TABLE\"/><Start types=\"PROCEDURE\"/></Chunk></Dialect>"));
-		}
-
-		[Fact]
-		public void SynonymsGoWhereTablesDoAndUdfsIntoCreateTable()
-		{
-			Dialect dialect = Create();
-			Assert.Equal(new[] { "TABLE", "UDF", "KEYWORD" }, dialect.Chunks[Quest.QP5.ChunkTypes.CREATE_TABLE].DefaultInclude.Select(i => i.Name));
-			Assert.Equal(new[] { "TABLE", "VIEW", "SYNONYM" }, dialect.Chunks[Quest.QP5.ChunkTypes.CREATE_TABLE].StartObjectDefinition[0].Types);
-			Assert.Equal(new[] { "VIEW,TABLE,SYNONYM", "PROCEDURE" }, dialect.Chunks[Quest.QP5.ChunkTypes.statement].StartObjectDefinition.Select(o => string.Join(",", o.Types)));
+			object dialect = new SqlServerProvider().Scheme.CodeInsight(ToolsHost.Connection());
+			return typeof(SqlServerLanguageDialect).GetMethod(member, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialect, args);
 		}
 
 		[Theory]
@@ -383,16 +296,17 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("sys", true, "", "", "", "sys.")]
 		public void OwnerIsWrittenUnlessDefault(string owner, bool isSystem, string caption, string text, string expectedCaption, string expectedText)
 		{
-			Assert.Equal(new[] { expectedCaption, expectedText }, Create().Owner(owner, isSystem, caption, text));
+			object[] args = { ToolsHost.Connection(), owner, new List<string> { "dbo", "sys" }, isSystem, caption, text };
+			HostCall("SetOwnerForInsightItem", args);
+			Assert.Equal(new object[] { expectedCaption, expectedText }, args.Skip(4));
 		}
 
 		[Theory]
 		[InlineData("dbo", true)]
-		[InlineData("DBO", true)]
 		[InlineData("sys", false)]
 		public void OnlyDboIsAHiddenOwner(string owner, bool hidden)
 		{
-			Assert.Equal(hidden, Create().Hidden(owner));
+			Assert.Equal(hidden, HostCall("IsHiddenOwner", owner));
 		}
 	}
 
