@@ -226,7 +226,15 @@ namespace Quest.Toad.Util
 			return text;
 		}
 
-		public static string GetStringForce(Type type, string key, params object[] args) { return GetString(type, key, args); }
+		/// <summary>Like GetString, for a key that is an underscore and a name: with no translation, the name itself.</summary>
+		public static string GetStringForce(Type type, string key, params object[] args)
+		{
+			lock (translations)
+			{
+				if (key != null && key.StartsWith("_") && !translations.ContainsKey((type == null ? string.Empty : type.FullName) + "|" + key)) key = key.Substring(1);
+			}
+			return GetString(type, key, args);
+		}
 
 		public static bool InvokeRequired { get { Form f = MainForm; return f != null && f.IsHandleCreated && f.InvokeRequired; } }
 
