@@ -65,11 +65,7 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
             switch (objectType)
             {
                 case ToadObjectType.Table:
-                case ToadObjectType.TABLE:
-                case ToadObjectType.UserTable:
                 case ToadObjectType.View:
-                case ToadObjectType.VIEW:
-                case ToadObjectType.SQLView:
                     result.AddRange(new string[] { "SL", "IN", "UP", "DL", "RF", "AL", "CL", "TO", "VW" });
                     if (major >= 10)
                     {
@@ -77,29 +73,18 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                     }
                     break;
                 case ToadObjectType.StoredProcedure:
-                case ToadObjectType.StoredProc:
-                case ToadObjectType.Procedure:
-                case ToadObjectType.SqlStoredProcedure:
                     result.AddRange(new string[] { "EX", "AL", "CL", "TO", "VW" });
                     break;
                 case ToadObjectType.ExtendedStoredProcedure:
-                case ToadObjectType.ExtendedStoredProc:
-                case ToadObjectType.ExtendedSP:
-                case ToadObjectType.SqlServerExtendedStoredProcedure:
                     result.AddRange(new string[] { "EX", "CL", "TO", "VW" });
                     break;
                 case ToadObjectType.Function:
-                case ToadObjectType.UDF:
-                case ToadObjectType.Udf:
-                case ToadObjectType.SqlServerUDF:
                     result.AddRange(new string[] { "SL", "IN", "UP", "DL", "EX", "RF", "AL", "CL", "TO", "VW" });
                     break;
                 case ToadObjectType.Synonym:
-                case ToadObjectType.SqlServerSynonym:
                     result.AddRange(new string[] { "SL", "IN", "UP", "DL", "EX", "CL", "TO", "VW" });
                     break;
                 case ToadObjectType.Sequence:
-                case ToadObjectType.SEQUENCE:
                 case ToadObjectType.SqlServer2012Sequence:
                     result.AddRange(new string[] { "AL", "CL", "RF", "TO", "UP", "VW" });
                     break;
@@ -108,7 +93,6 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                     result.AddRange(new string[] { "AL", "CL", "RC", "SL", "TO", "VW" });
                     break;
                 case ToadObjectType.Schema:
-                case ToadObjectType.SqlServerSchema:
                     result.AddRange(new string[] { "SL", "IN", "UP", "DL", "EX", "RF", "AL", "CL", "TO", "VW" });
                     if (major >= 10)
                     {
@@ -116,7 +100,6 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                     }
                     break;
                 case ToadObjectType.Database:
-                case ToadObjectType.DATABASE:
                     result.AddRange(s_databasePermissions);
                     if (major >= 10)
                     {
@@ -139,18 +122,12 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                     }
                     break;
                 case ToadObjectType.Login:
-                case ToadObjectType.SqlServerLogin:
                 case ToadObjectType.User:
-                case ToadObjectType.SqlServerUser:
                     result.AddRange(new string[] { "AL", "CL", "IM", "VW" });
                     break;
-                case ToadObjectType.Role:
                 case ToadObjectType.DatabaseRole:
-                case ToadObjectType.AppRole:
                 case ToadObjectType.ApplicationRole:
                 case ToadObjectType.ServerRole:
-                case ToadObjectType.SqlServerRole:
-                case ToadObjectType.SqlServerDatabaseRole:
                 case ToadObjectType.Route:
                 case ToadObjectType.SqlServerSB2005Route:
                 case ToadObjectType.RemoteServiceBinding:
@@ -158,7 +135,6 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                     result.AddRange(new string[] { "AL", "CL", "TO", "VW" });
                     break;
                 case ToadObjectType.Endpoint:
-                case ToadObjectType.SqlServerEndpoint:
                 case ToadObjectType.SqlServerServiceBrokerEndpoint:
                     result.AddRange(new string[] { "AL", "CL", "CO", "TO", "VW" });
                     break;
@@ -166,17 +142,11 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                 case ToadObjectType.SqlServerSB2005Service:
                     result.AddRange(new string[] { "AL", "CL", "SN", "TO", "VW" });
                     break;
-                case ToadObjectType.Type:
-                case ToadObjectType.UDDT:
-                case ToadObjectType.Uddt:
                 case ToadObjectType.UserDefinedType:
                 case ToadObjectType.TableUDT:
-                case ToadObjectType.SqlServerUDDT:
                     result.AddRange(new string[] { "CL", "EX", "RF", "TO", "VW" });
                     break;
-                case ToadObjectType.XMLSchemaCollection:
                 case ToadObjectType.XmlSchemaCollection:
-                case ToadObjectType.SqlServerXMLSchemaCollection:
                     result.AddRange(new string[] { "AL", "CL", "EX", "RF", "TO", "VW" });
                     break;
                 case ToadObjectType.Assembly:
@@ -187,11 +157,6 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                 case ToadObjectType.MessageType:
                 case ToadObjectType.SqlServerSB2005Contract:
                 case ToadObjectType.SqlServerSB2005MessageType:
-                case ToadObjectType.SqlServerAssembly:
-                case ToadObjectType.SqlServerCertificate:
-                case ToadObjectType.SqlServerAsymmetricKey:
-                case ToadObjectType.SqlServerSymmetricKey:
-                case ToadObjectType.SqlServerFullTextCatalog:
                     result.AddRange(new string[] { "AL", "CL", "RF", "TO", "VW" });
                     break;
                 default:
@@ -205,25 +170,14 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
             switch (objectType)
             {
                 case ToadObjectType.Table:
-                case ToadObjectType.TABLE:
-                case ToadObjectType.UserTable:
                 case ToadObjectType.View:
-                case ToadObjectType.VIEW:
-                case ToadObjectType.SQLView:
                     return s_tablePermissions2000;
                 case ToadObjectType.StoredProcedure:
-                case ToadObjectType.StoredProc:
-                case ToadObjectType.Procedure:
                 case ToadObjectType.ExtendedStoredProcedure:
-                case ToadObjectType.ExtendedStoredProc:
-                case ToadObjectType.ExtendedSP:
                     return s_procedurePermissions2000;
                 case ToadObjectType.Function:
-                case ToadObjectType.UDF:
-                case ToadObjectType.Udf:
                     return s_functionPermissions2000;
                 case ToadObjectType.Database:
-                case ToadObjectType.DATABASE:
                     return s_databasePermissions2000;
                 default:
                     return null;
@@ -250,11 +204,8 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
             {
                 case ToadObjectType.Server:
                 case ToadObjectType.Login:
-                case ToadObjectType.SqlServerLogin:
                 case ToadObjectType.ServerRole:
-                case ToadObjectType.SqlServerRole:
                 case ToadObjectType.Endpoint:
-                case ToadObjectType.SqlServerEndpoint:
                 case ToadObjectType.SqlServerServiceBrokerEndpoint:
                 case ToadObjectType.SqlServerAvailabilityGroup:
                     return true;

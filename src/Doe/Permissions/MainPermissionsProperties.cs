@@ -313,7 +313,7 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
         {
             get
             {
-                return _objectId.ObjectType == ToadObjectType.Database || _objectId.ObjectType == ToadObjectType.DATABASE || IsServer;
+                return _objectId.ObjectType == ToadObjectType.Database || IsServer;
             }
         }
 
@@ -328,57 +328,37 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
             switch (_objectId.ObjectType)
             {
                 case ToadObjectType.Database:
-                case ToadObjectType.DATABASE:
                 case ToadObjectType.Server:
                     return null;
                 case ToadObjectType.Schema:
-                case ToadObjectType.SqlServerSchema:
                     return "SCHEMA::" + name;
                 case ToadObjectType.Login:
-                case ToadObjectType.SqlServerLogin:
                     return "LOGIN::" + name;
                 case ToadObjectType.User:
-                case ToadObjectType.SqlServerUser:
                     return "USER::" + name;
-                case ToadObjectType.Role:
                 case ToadObjectType.DatabaseRole:
-                case ToadObjectType.SqlServerDatabaseRole:
                     return "ROLE::" + name;
-                case ToadObjectType.AppRole:
                 case ToadObjectType.ApplicationRole:
                     return "APPLICATION ROLE::" + name;
                 case ToadObjectType.ServerRole:
-                case ToadObjectType.SqlServerRole:
                     return "SERVER ROLE::" + name;
                 case ToadObjectType.Endpoint:
-                case ToadObjectType.SqlServerEndpoint:
                 case ToadObjectType.SqlServerServiceBrokerEndpoint:
                     return "ENDPOINT::" + name;
                 case ToadObjectType.Assembly:
-                case ToadObjectType.SqlServerAssembly:
                     return "ASSEMBLY::" + name;
-                case ToadObjectType.Type:
-                case ToadObjectType.UDDT:
-                case ToadObjectType.Uddt:
                 case ToadObjectType.UserDefinedType:
                 case ToadObjectType.TableUDT:
-                case ToadObjectType.SqlServerUDDT:
                     return "TYPE::" + qualified;
-                case ToadObjectType.XMLSchemaCollection:
                 case ToadObjectType.XmlSchemaCollection:
-                case ToadObjectType.SqlServerXMLSchemaCollection:
                     return "XML SCHEMA COLLECTION::" + qualified;
                 case ToadObjectType.Certificate:
-                case ToadObjectType.SqlServerCertificate:
                     return "CERTIFICATE::" + name;
                 case ToadObjectType.AsymmetricKey:
-                case ToadObjectType.SqlServerAsymmetricKey:
                     return "ASYMMETRIC KEY::" + name;
                 case ToadObjectType.SymmetricKey:
-                case ToadObjectType.SqlServerSymmetricKey:
                     return "SYMMETRIC KEY::" + name;
                 case ToadObjectType.FullTextCatalog:
-                case ToadObjectType.SqlServerFullTextCatalog:
                     return "FULLTEXT CATALOG::" + name;
                 case ToadObjectType.MessageType:
                 case ToadObjectType.SqlServerSB2005MessageType:

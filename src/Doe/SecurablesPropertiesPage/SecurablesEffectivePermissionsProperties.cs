@@ -87,42 +87,42 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
         /// </summary>
         private static string GetSecurableClass(ToadObjectType objectType)
         {
-            switch (objectType.ToString())
+            switch (objectType)
             {
-                case "Server":
+                case ToadObjectType.Server:
                     return "SERVER";
-                case "Database":
+                case ToadObjectType.Database:
                     return "DATABASE";
-                case "Schema":
+                case ToadObjectType.Schema:
                     return "SCHEMA";
-                case "Login":
+                case ToadObjectType.Login:
                     return "LOGIN";
-                case "User":
+                case ToadObjectType.User:
                     return "USER";
-                case "Role":
+                case ToadObjectType.DatabaseRole:
                     return "ROLE";
-                case "ApplicationRole":
+                case ToadObjectType.ApplicationRole:
                     return "APPLICATION ROLE";
-                case "ServerRole":
+                case ToadObjectType.ServerRole:
                     return "SERVER ROLE";
-                case "Endpoint":
+                case ToadObjectType.Endpoint:
                     return "ENDPOINT";
-                case "Assembly":
+                case ToadObjectType.Assembly:
                     return "ASSEMBLY";
-                case "Certificate":
+                case ToadObjectType.Certificate:
                     return "CERTIFICATE";
-                case "SymmetricKey":
+                case ToadObjectType.SymmetricKey:
                     return "SYMMETRIC KEY";
-                case "AsymmetricKey":
-                case "AsymmetricKeys":
+                case ToadObjectType.AsymmetricKey:
+                case ToadObjectType.AsymmetricKeys:
                     return "ASYMMETRIC KEY";
-                case "FullTextCatalog":
+                case ToadObjectType.FullTextCatalog:
                     return "FULLTEXT CATALOG";
-                case "XmlSchemaCollection":
-                case "XMLSchemaCollection":
+                case ToadObjectType.XmlSchemaCollection:
                     return "XML SCHEMA COLLECTION";
-                case "Udt":
-                case "TypeUDT":
+                case ToadObjectType.UserDefinedType:
+                case ToadObjectType.Udt:
+                case ToadObjectType.TypeUDT:
                     return "TYPE";
                 default:
                     return "OBJECT";

@@ -1204,7 +1204,6 @@ namespace Quest.Toad.SqlServer.Doe.Utils
             switch (objectType)
             {
                 case ToadObjectType.Table:
-                case ToadObjectType.UserTable:
                     result.Add("U");
                     break;
                 case ToadObjectType.SystemTable:
@@ -1217,22 +1216,15 @@ namespace Quest.Toad.SqlServer.Doe.Utils
                         result.Add("AF");
                     break;
                 case ToadObjectType.StoredProcedure:
-                case ToadObjectType.Procedure:
-                case ToadObjectType.StoredProc:
                     result.Add("P");
                     result.Add("RF");
                     if (clr)
                         result.Add("PC");
                     break;
                 case ToadObjectType.ExtendedStoredProcedure:
-                case ToadObjectType.ExtendedStoredProc:
-                case ToadObjectType.ExtendedSP:
                     result.Add("X");
                     break;
                 case ToadObjectType.Function:
-                case ToadObjectType.Udf:
-                case ToadObjectType.UDF:
-                case ToadObjectType.SqlServerUDF:
                     result.Add("FN");
                     result.Add("IF");
                     result.Add("TF");

@@ -3,6 +3,48 @@ namespace Quest.Toad.Db
 {
 	public enum ToadObjectType
 	{
-		None, Unknown, Advanced, Alert, AppRole, ApplicationRole, Assembly, AssemblyDatabaseTrigger, AssemblyFile, AssemblyProcedure, AssemblyServerTrigger, AsymmetricKey, AsymmetricKeys, Backup, BackupDevice, CLRServerTrigger, Category, Certificate, Cluster, Column, ConfiguartionObject, ConstOBJECT_TYPE_FUNCTION, ConstOBJECT_TYPE_PROCEDURE, ConstOBJECT_TYPE_VIEW, Constraint, Credential, DATABASE, DataType, Database, DatabaseCLRTrigger, DatabaseRole, DatabaseTrigger, DbJobSqlOperatingSystem, DbObjectToCollection, Default, DmlTrigger, Endpoint, Extend, ExtendedSP, ExtendedStoredProc, ExtendedStoredProcedure, FirewallRule, FirewallRules, FullTextCatalog, Function, Functions, INDEX, IdTrace, Index, IndexClustered, IndexUnique, IndexXML, IndexedView, Invalid, Job, Language, LinkedServer, Login, MaintenancePlan, Materialized_view, MessageType, MsSql2005Assembly, MsSql2005Queue, MsSql2005QueuesFolder, MsSql2005Service, MsSql2005XmlSchemaCollection, NONE, NoType, ONLY_SQL_AGENT_OPERATOR, OPERATOR, Operator, PLANG, PLSQLTrigger, Pakage, PartitionFunction, PartitionFunctions, PartitionScheme, Procedure, Prop, Queue, RESOURCE_POOL, RemoteServiceBinding, ResourcePool, Role, Route, Rule, SEQUENCE, SQL, SQLAssembly, SQLLanguage, SQLServerDatabaseRole, SQLServiceState, SQLServicesAutostart, SQLView, Schedule, Schema, Script, Sequence, Server, ServerDatabase, ServerRole, ServerServiceAccount, ServerStartupParams, ServerTrigger, ServerVersion, Service, SqlATypeFunction, SqlAgentSchedule, SqlAssembly, SqlDatabase, SqlInlineTableValuedFunction, SqlProcedure, SqlQueue, SqlScalarFunction, SqlServer2012Sequence, SqlServerAXASchedule, SqlServerAgent, SqlServerAgentErrorLog, SqlServerApplicationRole, SqlServerAssembly, SqlServerAsymmetricKey, SqlServerAvailabilityGroup, SqlServerAvailabilityReplica, SqlServerCertificate, SqlServerCredential, SqlServerDatabaseRole, SqlServerDatabaseSnapshot, SqlServerDatabaseTrigger, SqlServerDefault, SqlServerEndpoint, SqlServerErrorLog, SqlServerExtendedStoredProcedure, SqlServerFederation, SqlServerFilegroup, SqlServerFullTextCatalog, SqlServerIPFirewall, SqlServerIPFirewallRule, SqlServerJobCategory, SqlServerLinkedServer, SqlServerLogin, SqlServerMaintenancePlan, SqlServerOLEDBProvider, SqlServerPartitionFunction, SqlServerPartitionScheme, SqlServerResourcePool, SqlServerRole, SqlServerRule, SqlServerSB2005Contract, SqlServerSB2005EventNotification, SqlServerSB2005MessageType, SqlServerSB2005Queue, SqlServerSB2005RemoteServiceBinding, SqlServerSB2005Route, SqlServerSB2005Service, SqlServerSQLAgentAlert, SqlServerSQLAgentJob, SqlServerSQLAgentOperator, SqlServerSchema, SqlServerServerTrigger, SqlServerServiceBrokerConversations, SqlServerServiceBrokerEndpoint, SqlServerServiceBrokerPriorities, SqlServerSymmetricKey, SqlServerSynonym, SqlServerSystemDataType, SqlServerTableColumn, SqlServerTableConstraint, SqlServerTableForeignKey, SqlServerTableIndex, SqlServerTableStatistics, SqlServerTableTrigger, SqlServerTrace, SqlServerUDDT, SqlServerUDF, SqlServerUser, SqlServerViewColumn, SqlServerWorkloadGroup, SqlServerXMLSchemaCollection, SqlStoredProcedure, SqlTableValuedFunction, Statistics, StoredProc, StoredProcedure, StoredProcedures, SymmetricKey, Synonym, SynonymPrivate, SystemTable, TABLE, Table, TableTrigger, TableUDT, Tipe, Trace, TraceImport, Trigger, Type, TypeUDT, UDDT, UDF, Uddt, Udf, UdfCLR, Udt, Undefined, User, UserDefineType, UserDefined, UserDefinedType, UserTable, VIEW, Variable, View, Views, VirtualTable, VirtualView, WorkloadGroup, XMLSchemaCollection, XmlSchaemaCollection, XmlSchemaCollection
+		NONE, Advanced, SqlServerSQLAgentAlert, AppRole, SqlServerAssembly, AssemblyFile, AssemblyProcedure, SqlServerAsymmetricKey, AsymmetricKeys, Backup, BackupDevice, CLRServerTrigger, Category, Certificate, Cluster, Column, ConfiguartionObject, Constraint, Credential, DATABASE, DatabaseCLRTrigger, Role, SqlServerDatabaseTrigger, DbJobSqlOperatingSystem, DbObjectToCollection, Default, DmlTrigger, SqlServerEndpoint, Extend, ExtendedSP, ExtendedStoredProc, FirewallRule, FirewallRules, FullTextCatalog, Functions, IdTrace, Index, IndexClustered, IndexUnique, IndexXML, Invalid, SqlServerSQLAgentJob, Language, LinkedServer, Login, MaintenancePlan, MessageType, MsSql2005QueuesFolder, NoType, ONLY_SQL_AGENT_OPERATOR, OPERATOR, PLANG, Pakage, PartitionFunction, PartitionFunctions, PartitionScheme, Prop, Queue, RESOURCE_POOL, RemoteServiceBinding, ResourcePool, Route, Rule, SEQUENCE, SQL, SQLLanguage, SQLServiceState, SQLServicesAutostart, Schedule, SqlServerSchema, Script, Sequence, Server, ServerDatabase, ServerRole, ServerServiceAccount, ServerStartupParams, ServerTrigger, ServerVersion, Service, SqlATypeFunction, SqlAgentSchedule, SqlInlineTableValuedFunction, SqlScalarFunction, SqlServer2012Sequence, SqlServerAgent, SqlServerAgentErrorLog, SqlServerAvailabilityGroup, SqlServerAvailabilityReplica, SqlServerDatabaseSnapshot, SqlServerErrorLog, SqlServerFederation, SqlServerFilegroup, SqlServerIPFirewall, SqlServerIPFirewallRule, SqlServerJobCategory, SqlServerMaintenancePlan, SqlServerOLEDBProvider, SqlServerPartitionFunction, SqlServerPartitionScheme, SqlServerResourcePool, SqlServerSB2005Contract, SqlServerSB2005EventNotification, SqlServerSB2005MessageType, SqlServerSB2005Queue, SqlServerSB2005RemoteServiceBinding, SqlServerSB2005Route, MsSql2005Service, SqlServerServiceBrokerConversations, SqlServerServiceBrokerEndpoint, SqlServerServiceBrokerPriorities, SqlServerSystemDataType, SqlServerTableForeignKey, SqlServerTrace, SqlServerViewColumn, SqlServerWorkloadGroup, SqlTableValuedFunction, SqlServerTableStatistics, StoredProc, StoredProcedures, SqlServerSymmetricKey, Synonym, SynonymPrivate, SystemTable, Table, TableTrigger, TableUDT, Trace, TraceImport, Trigger, TypeUDT, UdfCLR, Udt, Undefined, User, UserDefined, UDDT, Variable, View, VirtualTable, VirtualView, WorkloadGroup, XMLSchemaCollection,
+
+		// The spellings of one kind share its value. ToString finds a shared value by a binary search,
+		// so each line is ordered to make it give the name in the line's comment.
+		Unknown = NONE, None = NONE, // None
+		TABLE = Table, UserTable = Table, // Table
+		VIEW = View, SQLView = View, Views = View, Materialized_view = View, IndexedView = View, ConstOBJECT_TYPE_VIEW = View, // View
+		Procedure = StoredProc, SqlProcedure = StoredProc, SqlStoredProcedure = StoredProc, ConstOBJECT_TYPE_PROCEDURE = StoredProc, StoredProcedure = StoredProc, // StoredProcedure
+		UDF = Functions, Udf = Functions, SqlServerUDF = Functions, ConstOBJECT_TYPE_FUNCTION = Functions, Function = Functions, // Function
+		Database = DATABASE, SqlDatabase = DATABASE, // Database
+		INDEX = Index, SqlServerTableIndex = Index, // Index
+		PLSQLTrigger = Trigger, SqlServerTableTrigger = Trigger, // Trigger
+		SqlServerLogin = Login, // Login
+		SqlServerUser = User, // User
+		SqlServerDatabaseRole = Role, DatabaseRole = Role, SQLServerDatabaseRole = Role, // DatabaseRole
+		ApplicationRole = AppRole, SqlServerApplicationRole = AppRole, // ApplicationRole
+		SqlServerRole = ServerRole, // ServerRole
+		Schema = SqlServerSchema, // Schema
+		SqlServerSynonym = Synonym, // Synonym
+		SqlServerDefault = Default, // Default
+		SqlServerRule = Rule, // Rule
+		Uddt = UDDT, UserDefinedType = UDDT, SqlServerUDDT = UDDT, UserDefineType = UDDT, DataType = UDDT, Type = UDDT, Tipe = UDDT, // UserDefinedType
+		XmlSchemaCollection = XMLSchemaCollection, XmlSchaemaCollection = XMLSchemaCollection, SqlServerXMLSchemaCollection = XMLSchemaCollection, MsSql2005XmlSchemaCollection = XMLSchemaCollection, // XmlSchemaCollection
+		SQLAssembly = SqlServerAssembly, Assembly = SqlServerAssembly, SqlAssembly = SqlServerAssembly, MsSql2005Assembly = SqlServerAssembly, // Assembly
+		SqlServerCertificate = Certificate, // Certificate
+		AsymmetricKey = SqlServerAsymmetricKey, // AsymmetricKey
+		SymmetricKey = SqlServerSymmetricKey, // SymmetricKey
+		SqlServerFullTextCatalog = FullTextCatalog, // FullTextCatalog
+		ExtendedStoredProcedure = ExtendedStoredProc, SqlServerExtendedStoredProcedure = ExtendedStoredProc, // ExtendedStoredProcedure
+		Operator = OPERATOR, SqlServerSQLAgentOperator = OPERATOR, // Operator
+		Job = SqlServerSQLAgentJob, // Job
+		Alert = SqlServerSQLAgentAlert, // Alert
+		SqlServerAXASchedule = SqlAgentSchedule, // SqlAgentSchedule
+		SqlServerCredential = Credential, // Credential
+		Endpoint = SqlServerEndpoint, // Endpoint
+		SqlServerLinkedServer = LinkedServer, // LinkedServer
+		SqlServerServerTrigger = ServerTrigger, AssemblyServerTrigger = ServerTrigger, // ServerTrigger
+		DatabaseTrigger = SqlServerDatabaseTrigger, AssemblyDatabaseTrigger = SqlServerDatabaseTrigger, // DatabaseTrigger
+		SqlServerTableColumn = Column, // Column
+		SqlServerTableConstraint = Constraint, // Constraint
+		Statistics = SqlServerTableStatistics, // Statistics
+		SqlQueue = SqlServerSB2005Queue, MsSql2005Queue = SqlServerSB2005Queue, // SqlServerSB2005Queue
+		SqlServerSB2005Service = MsSql2005Service, // SqlServerSB2005Service
 	}
 }

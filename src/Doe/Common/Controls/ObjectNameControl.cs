@@ -503,8 +503,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
                 return;
             }
             ITrl container = _trl == null || _trl.Connection == null ? null :
-                DatabaseObjectsLoader.GetDatabaseObject(_trl.Connection, DatabaseName, SchemaName, containerName,
-                    containerType == ToadObjectType.Views ? ToadObjectType.View : containerType);
+                DatabaseObjectsLoader.GetDatabaseObject(_trl.Connection, DatabaseName, SchemaName, containerName, containerType);
             if (container != null)
             {
                 cmbEditContainerName.SelectedTrl = container;
