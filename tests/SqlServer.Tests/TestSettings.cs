@@ -3,6 +3,9 @@ using System.Runtime.CompilerServices;
 using Quest.Toad.Util;
 using Xunit;
 
+// Mono's drawing library is not safe for windows and controls made on several threads at once: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Quest.Toad.SqlServer.Tests
 {
 	// The settings the tests read and write (the plug-in's settings file, the host's layouts) live in a folder of

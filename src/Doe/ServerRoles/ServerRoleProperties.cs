@@ -53,7 +53,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerRoles
                 ServerRolePropertiesTrl roleProperties = new ServerRolePropertiesTrl(
                         currentLocation + "/PROPERTIES" , this._trl.Connection);
                
-                if (roleProperties.OwnerType == ToadObjectType.User)
+                if (roleProperties.OwnerType == ToadObjectType.Login)
                 {
                     LoginTrl roleOwner = LoginTrl.GetTrl(this._trl.Connection, roleProperties.Owner);
                     RoleOwnerTrl = roleOwner;
