@@ -1,5 +1,6 @@
 // The example host program: the main window. It connects through the provider, shows the scheme's Trls as a tree and the
-// selected Trl's view, offers the actions defined for a node's Trl type on its menu and the others on the main menu.
+// selected Trl's view, offers the actions defined for a node's Trl type on its menu and the others on the main menu and
+// on the menu of the connection manager's control (the saved connections), which is their invoker there.
 using System;
 using System.Drawing;
 using System.Linq;
@@ -7,6 +8,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using Quest.Toad.ActionManagement;
+using Quest.Toad.CannedReports;
+using Quest.Toad.ConnectionManager;
 using Quest.Toad.Db;
 using Quest.Toad.Gui;
 using Quest.Toad.Notification;
@@ -23,6 +26,8 @@ namespace Shell
 		private readonly TreeView _tree = new TreeView();
 		private readonly ContextMenuStrip _nodeMenu = new ContextMenuStrip();
 		private readonly ToolStripMenuItem _actionsMenu = new ToolStripMenuItem("&Actions");
+		private readonly ConnectionControl _connections = new ConnectionControl { Dock = DockStyle.Bottom, Height = 160 };
+		private readonly ContextMenuStrip _connectionMenu = new ContextMenuStrip();
 		private Form _viewForm;
 		private IConnection _connection;
 
@@ -36,8 +41,7 @@ namespace Shell
 			Text = "SQL Server plug-in (example host)";
 			Size = new Size(1100, 750);
 
-			_tree.Dock = DockStyle.Left;
-			_tree.Width = 320;
+			_tree.Dock = DockStyle.Fill;
 			_tree.HideSelection = false;
 			_tree.BeforeExpand += delegate(object sender, TreeViewCancelEventArgs e) { FillChildren(e.Node); };
 			_tree.AfterSelect += delegate(object sender, TreeViewEventArgs e) { ShowView(e.Node.Tag as ITrl); };
@@ -45,7 +49,7 @@ namespace Shell
 			{
 				if (e.Button != MouseButtons.Right) return;
 				_tree.SelectedNode = e.Node;
-				FillActions(_nodeMenu.Items, e.Node.Tag as ITrl);
+				FillActions(_nodeMenu.Items, e.Node.Tag as ITrl, this);
 				_nodeMenu.Show(_tree, e.Location);
 			};
 
@@ -55,17 +59,24 @@ namespace Shell
 			file.DropDownItems.Add("&Disconnect", null, delegate { Connection = null; });
 			file.DropDownItems.Add("E&xit", null, delegate { Close(); });
 			_actionsMenu.DropDownItems.Add("(none)");
-			_actionsMenu.DropDownOpening += delegate { FillActions(_actionsMenu.DropDownItems, null); };
+			_actionsMenu.DropDownOpening += delegate { FillActions(_actionsMenu.DropDownItems, null, this); };
+			_connections.ContextMenuStrip = _connectionMenu;
+			_connectionMenu.Opening += delegate { FillActions(_connectionMenu.Items, null, _connections); };
 			ToolStripMenuItem tools = new ToolStripMenuItem("&Tools");
 			tools.DropDownItems.Add("&SQL Window", null, delegate { if (_connection != null) AddDocument(new SqlWindow(_connection)); });
 			tools.DropDownItems.Add("&Debugger Setup Wizard...", null, delegate { SqlServerDebugProvider.InvokeSetupWizard(); });
 			tools.DropDownItems.Add("&Options...", null, delegate { ShowOptions(); });
 			menu.Items.AddRange(new ToolStripItem[] { file, _actionsMenu, tools });
 
+			Panel left = new Panel { Dock = DockStyle.Left, Width = 320 };
+			left.Controls.Add(_tree);
+			left.Controls.Add(new Splitter { Dock = DockStyle.Bottom });
+			left.Controls.Add(_connections);
 			Controls.Add(new Splitter { Dock = DockStyle.Left });
-			Controls.Add(_tree);
+			Controls.Add(left);
 			Controls.Add(menu);
 			MainMenuStrip = menu;
+			ReportsManagerControl.Install(this);
 		}
 
 		/// <summary>The open connection; setting it closes the previous one and shows the new one's Trls.</summary>
@@ -85,12 +96,14 @@ namespace Shell
 				}
 				_connection = value;
 				Global.CurrentConnection = value;
+				_connections.Connection = value;
 				_tree.Nodes.Clear();
 				if (_viewForm != null) _viewForm.Close();
 				_viewForm = null;
 				if (value != null)
 				{
 					TrlScheme.RegisterConnection(value);
+					ShowInConnectionManager(value.ConnectOptions);
 					TreeNode root = CreateNode(value.TypeTrl);
 					root.Text = value.Description;
 					_tree.Nodes.Add(root);
@@ -130,6 +143,15 @@ namespace Shell
 				}
 				Connection = connection;
 			}
+		}
+
+		/// <summary>Adds the connect options to the saved connections (once), so the connection manager lists them.</summary>
+		private static void ShowInConnectionManager(ConnectMediator options)
+		{
+			if (options == null || ConnectionHierarchy.Instance.Find(options) != null) return;
+			ConnListNode node = new ConnListNode(options.Name, options);
+			ConnectionHierarchy.Instance.Root.Add(node);
+			ConnectionHierarchy.Instance.SignalAdded(node);
 		}
 
 		private static TreeNode CreateNode(ITrl trl)
@@ -203,16 +225,16 @@ namespace Shell
 
 		/// <summary>
 		/// Lists the actions for a node's Trl (those defined for its type), or with no Trl the actions that need none; each
-		/// action's idle rule decides whether it is shown and enabled.
+		/// action's idle rule decides, in the context of the invoking control, whether it is shown and enabled.
 		/// </summary>
-		private void FillActions(ToolStripItemCollection items, ITrl trl)
+		private void FillActions(ToolStripItemCollection items, ITrl trl, Control context)
 		{
 			items.Clear();
 			ITrl[] trls = trl != null ? new ITrl[] { trl } : _connection != null ? new ITrl[] { _connection.TypeTrl } : new ITrl[0];
 			foreach (ActionEntry action in ActionManager.Actions.OrderBy(a => a.Caption))
 			{
 				if (trl != null ? !action.AppliesTo(trl) : action.TrlTypes != null && action.TrlTypes.Length > 0) continue;
-				ClickStubActionControlItem item = new ClickStubActionControlItem(this, action, trls);
+				ClickStubActionControlItem item = new ClickStubActionControlItem(context, action, trls);
 				if (action.Idle != null)
 				{
 					try
@@ -226,7 +248,7 @@ namespace Shell
 				}
 				if (item.Visibility == BarItemVisibility.Never) continue;
 				ActionEntry entry = action;
-				ToolStripMenuItem menuItem = new ToolStripMenuItem(action.Caption, null, delegate { Run(entry, trls); });
+				ToolStripMenuItem menuItem = new ToolStripMenuItem(action.Caption, null, delegate { Run(entry, trls, context); });
 				menuItem.Enabled = item.Enabled;
 				menuItem.ToolTipText = action.ActionID;
 				items.Add(menuItem);
@@ -234,11 +256,11 @@ namespace Shell
 			if (items.Count == 0) items.Add(new ToolStripMenuItem("(none)") { Enabled = false });
 		}
 
-		private void Run(ActionEntry action, ITrl[] trls)
+		private void Run(ActionEntry action, ITrl[] trls, Control context)
 		{
 			try
 			{
-				action.Invoker.Invoke(action, trls, this);
+				action.Invoker.Invoke(action, trls, context);
 			}
 			catch (Exception ex)
 			{

@@ -1,9 +1,11 @@
 // The example host program: starts, loads the plug-in (its action definitions and its provider) and opens the main window.
 using System;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Quest.Toad.ActionManagement;
 using Quest.Toad.SqlServer;
+using Quest.Toad.Util;
 
 namespace Shell
 {
@@ -19,9 +21,23 @@ namespace Shell
 			// (whose static constructor runs the plug-in's Init methods).
 			Assembly plugin = typeof(SqlServerProvider).Assembly;
 			ActionManager.LoadActions(plugin);
+			InstallTemplates(Path.Combine(Global.ApplicationDirectory, "Templates", "Reports"), Path.Combine(Global.ApplicationDataDirectory, "Templates", "Reports"));
 			SqlServerProvider provider = new SqlServerProvider();
 
 			Application.Run(new MainForm(provider));
+		}
+
+		/// <summary>The host keeps the report templates the plug-in ships in the user's data folder: copies there those it lacks.</summary>
+		private static void InstallTemplates(string shipped, string installed)
+		{
+			if (!Directory.Exists(shipped)) return;
+			foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+			{
+				string target = Path.Combine(installed, file.Substring(shipped.Length + 1));
+				if (File.Exists(target)) continue;
+				Directory.CreateDirectory(Path.GetDirectoryName(target));
+				File.Copy(file, target);
+			}
 		}
 	}
 }
