@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using Quest.Toad.ActionManagement;
 using Quest.Toad.ConnectionManager;
 using Quest.Toad.Db;
 using Quest.Toad.JobManagement;
@@ -109,28 +108,6 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.IsType<BaseTrl>(trl);
 			Assert.Equal("SqlServer://srv/" + path, trl.Location);
 			Assert.Same(bound ? connection : null, trl.Connection);
-		}
-	}
-
-	// The plug-in's action definitions, loaded as the host loads them: a name the code asks for runs what the code expects.
-	public class ActionDefinitionTests
-	{
-		[Theory]
-		// ScriptingActions passes it to BaseDoeForm.Create, which builds the form the action names.
-		[InlineData("SqlServer.CreateStoredProc", typeof(Doe.StoredProcs.StoredProcEditForm), "Create")]
-		// TableEditForm's test controller casts the form built for it to TableEditForm.
-		[InlineData("SqlServer.AlterTable", typeof(Doe.Tables.TableEditForm), "Alter")]
-		// DatabaseEditForm invokes it on the server's Trl.
-		[InlineData("SqlServer.OpenServerProperies_Advanced", typeof(Doe.ServerProperties.ServerPropertiesEditForm), "OpenServerProperies_Advanced")]
-		// IndexEditBaseForm.CreateIndexOnColumns invokes it on column Trls: the index editor opened as Alter (Modify),
-		// which its Initialize turns into Create on the columns' table.
-		[InlineData("SqlServer.CreateIndexOnTableOrViewColumns", typeof(Doe.Indexes.IndexEditBaseForm), "Alter")]
-		public void NamedActionRunsTheExpectedMethod(string name, Type form, string method)
-		{
-			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-			ActionEntry entry = ActionManager.GetActionByName(name);
-			Assert.Equal(form, entry.Invoker.ActionType);
-			Assert.Equal(method, entry.Invoker.MethodName);
 		}
 	}
 }

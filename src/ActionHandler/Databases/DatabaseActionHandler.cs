@@ -290,6 +290,19 @@ namespace Quest.Toad.SqlServer.ActionHandler.Databases
 			item.Enabled = bAllowed;
 		}
 
+		/// <summary>
+		/// Create Like of the on-premise database editor: the Create Like rules, and hidden on Azure,
+		/// whose databases have an editor of their own.
+		/// </summary>
+		public static void IdleDelegate_CreateLikeNotAzure(BarItem item)
+		{
+			DoeUtils.NotAzureIdle(item);
+			if (item.Visibility == BarItemVisibility.Always)
+			{
+				IdleDelegate_CreateLike(item);
+			}
+		}
+
 		public static void IdleDelegate_RestoreDbFromSnapshot(BarItem item)
 		{
 			bool bAllowed = false;

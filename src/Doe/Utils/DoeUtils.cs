@@ -2166,6 +2166,24 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         }
 
         /// <summary>
+        /// Idle rule of the editors made for Azure (their properties script what Azure allows):
+        /// the action is shown only when the item's connection is Azure.
+        /// </summary>
+        public static void AzureIdle(BarItem item)
+        {
+            item.Visibility = SqlServer.Common.Utils.IsAzure(SqlServer.Common.Utils.GetConnection(item)) ? BarItemVisibility.Always : BarItemVisibility.Never;
+        }
+
+        /// <summary>
+        /// Idle rule of the editors Azure has editors of its own for: the action is hidden when the
+        /// item's connection is Azure.
+        /// </summary>
+        public static void NotAzureIdle(BarItem item)
+        {
+            item.Visibility = SqlServer.Common.Utils.IsAzure(SqlServer.Common.Utils.GetConnection(item)) ? BarItemVisibility.Never : BarItemVisibility.Always;
+        }
+
+        /// <summary>
         /// Whether the script an editor builds for an object of the location type can be run by
         /// an agent job (the editor's Job page). It can for the objects of databases and servers;
         /// the agent's own objects (jobs, schedules, alerts, operators, maintenance plans) and

@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+using DevExpress.XtraBars;
+using Quest.Toad.ActionManagement;
+using Quest.Toad.CannedReports;
+using Quest.Toad.ConnectionManager;
+using Quest.Toad.SqlServer.Trl;
+using Quest.Toad.SqlServer.Trl.Indexes;
+using Quest.Toad.Trl;
+using Quest.Toad.Util;
+using Xunit;
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The plug-in's actions as the host uses them: loaded from the plug-in, offered on a node when they apply to its
+	// Trl, their idle rule run for the node's menu item, their invoker run on the node.
+	static class Actions
+	{
+		static Actions()
+		{
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+		}
+
+		// A connection with the details a server of the version and edition gives it (FillConnectionDetails keeps them).
+		public static SqlServerConnection Server(string version, EnumEngineEdition edition)
+		{
+			SqlServerConnection connection = StartTests.NewConnection();
+			typeof(SqlServerConnection).GetField("databaseVersion", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(connection, new Db.DatabaseVersion(version));
+			typeof(SqlServerConnection).GetField("engineEdition", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(connection, edition);
+			return connection;
+		}
+
+		public static ITrl Node(SqlServerConnection connection, string path)
+		{
+			return path.StartsWith("INDEX/") ? IndexTrl.GetTrl(connection, "Sales", "dbo", "Orders", path.Substring(6))
+				: StartTests.Provider.Scheme.ImplementTrl("SqlServer://srv/" + path, connection);
+		}
+
+		public static ActionEntry Named(string name)
+		{
+			return ActionManager.GetActionByName(name.StartsWith("SqlServer.") ? name : "Quest.Toad.SqlServer." + name);
+		}
+
+		// The menu item of the action on the node, after its idle rule ran; a rule that can't judge leaves it off.
+		public static BarItem Item(ActionEntry action, ITrl node, object invoker = null)
+		{
+			ClickStubActionControlItem item = new ClickStubActionControlItem(invoker, action, new[] { node });
+			try
+			{
+				if (action.Idle != null) action.Idle(item);
+			}
+			catch (Exception)
+			{
+				item.Enabled = false;
+			}
+			return item;
+		}
+
+		// Those of the actions the node's menu shows.
+		public static ActionEntry[] Shown(ITrl node, Func<ActionEntry, bool> which)
+		{
+			return ActionManager.Actions.Where(a => which(a) && a.AppliesTo(node) && Item(a, node).Visibility != BarItemVisibility.Never).ToArray();
+		}
+	}
+
+	public class ActionDefinitionTests
+	{
+		// A node is offered the actions whose handler takes it: a view's columns make a table, database triggers are
+		// edited by the server (DDL) trigger editor, a trace is created for sessions, not for traces.
+		[Theory]
+		[InlineData("VIEW/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", true)]
+		[InlineData("TABLE/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", false)]
+		[InlineData("DATABASE-TRIGGER/Sales/trg", "Doe.Triggers.TriggerEditForm.Alter", false)]
+		[InlineData("TRACE/1", "Doe.Action.ActionEditForm.TraceCreateAndStart", false)]
+		[InlineData("FULLTEXTCATALOG/Sales/c", "Doe.Action.ActionEditForm.FullTextIndexingEnable", true)]
+		[InlineData("ALERT/a", "Doe.Job.JobEditForm.Alter", false)]
+		public void ActionIsOfferedOnTheNodesItsHandlerTakes(string path, string action, bool offered)
+		{
+			ITrl node = Actions.Node(Actions.Server("12.0", EnumEngineEdition.Enterprise), path);
+			Assert.Equal(offered, Actions.Named(action).AppliesTo(node));
+		}
+
+		// One definition a purpose: of the actions offered on a node under these captions, one is left.
+		[Theory]
+		[InlineData("DATABASE-TRIGGER/Sales/trg", "Create Trigger|Create Server Trigger", "Doe.ServerTriggers.ServerTriggerEditForm.Create")]
+		[InlineData("DATABASE-TRIGGER/Sales/trg", "Alter In Editor", "Doe.ServerTriggers.ServerTriggerEditForm.AlterInEditor")]
+		[InlineData("TRACE/1", "Drop|Trace Drop", "ActionHandler.SqlServerDropEditForm2.TraceDrop")]
+		[InlineData("USER/Sales/bob", "Drop", "SqlServer.DropUser")]
+		[InlineData("TABLE/Sales/Orders//dbo", "Table Truncate", "ActionHandler.Tables.TableTruncate")]
+		[InlineData("", "Server Properties|Open Server Properies|Open Server Properies General", "Doe.ServerProperties.ServerPropertiesEditForm.Alter")]
+		public void NodeGetsOneActionOfAPurpose(string path, string captions, string action)
+		{
+			ITrl node = Actions.Node(Actions.Server("12.0", EnumEngineEdition.Enterprise), path);
+			Assert.Equal(new[] { Actions.Named(action) }, ActionManager.Actions.Where(a => captions.Split('|').Contains(a.Caption) && a.AppliesTo(node)));
+		}
+
+		// The Azure and on-premise database and index editors (and their send-script actions) each show on their own
+		// platform only.
+		[Theory]
+		[InlineData(EnumEngineEdition.SQLAzure, "DatabaseEditFormAzure", "IndexEditFormAzure")]
+		[InlineData(EnumEngineEdition.Standard, "DatabaseEditForm", "IndexEditBaseForm")]
+		public void EachPlatformIsOfferedItsOwnEditors(EnumEngineEdition edition, string databaseEditor, string indexEditor)
+		{
+			SqlServerConnection server = Actions.Server("12.0", edition);
+			string[] editors = { "DatabaseEditForm", "DatabaseEditFormAzure", "IndexEditBaseForm", "IndexEditFormAzure" };
+			foreach (string path in new[] { "DATABASE/Sales", "INDEX/IX_Orders" })
+			{
+				string[] shown = Actions.Shown(Actions.Node(server, path), a => editors.Contains(a.Invoker.ActionType.Name)).Select(a => a.Invoker.ActionType.Name).Distinct().ToArray();
+				Assert.Equal(new[] { path.StartsWith("INDEX") ? indexEditor : databaseEditor }, shown);
+			}
+		}
+
+		// The idle rules the definitions now name decide their action's state on a node of a server of that version.
+		[Theory]
+		[InlineData("12.0", "USER/Sales/dbo", "SqlServer.DropUser", false, true)]
+		[InlineData("12.0", "SERVERROLE/public", "Doe.ServerRoles.ServerRolesEditForm.Alter", false, true)]
+		[InlineData("10.50", "SERVERROLE/sysadmin", "Doe.ServerRoles.ServerRolesEditForm.Create", false, false)]
+		[InlineData("10.0", "MAINTPLAN/p", "SqlServer.DropMaintenancePlan", false, true)]
+		[InlineData("8.0", "AGENTERRORLOG/0", "Norlera.SqlServerLogs.CycleLogForm.Alter", false, false)]
+		[InlineData("9.0", "TABLE/Sales/Orders//dbo", "ActionHandler.Tables.TableMergeSql.GenerateMergeStatementToEditor", true, false)]
+		[InlineData("8.0", "TABLE/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CleanupPartitionWizard", false, false)]
+		[InlineData("8.0", "LOGIN/bob", "Doe.Permissions.PermissionsEditForm.Alter", false, false)]
+		public void NamedIdleRuleDecidesTheActionsState(string version, string path, string action, bool enabled, bool visible)
+		{
+			BarItem item = Actions.Item(Actions.Named(action), Actions.Node(Actions.Server(version, EnumEngineEdition.Enterprise), path));
+			Assert.Equal(enabled, item.Enabled);
+			Assert.Equal(visible, item.Visibility != BarItemVisibility.Never);
+		}
+
+		// Child connections of a central management server are shown from the connection manager, whose control is the
+		// action's invoker; from any other window the action stays off.
+		[Fact]
+		public void ChildConnectionsAreOfferedFromTheConnectionManager()
+		{
+			SqlServerConnection server = Actions.Server("12.0", EnumEngineEdition.Enterprise);
+			ActionEntry action = Actions.Named("ConnectionManager.SSConnectionUIUtils.ShowChildConnections");
+			using (ConnectionControl manager = new ConnectionControl { Connection = server })
+			using (MainWindow main = new MainWindow())
+			{
+				Assert.True(Actions.Item(action, server.TypeTrl, manager).Enabled);
+				Assert.False(Actions.Item(action, server.TypeTrl, main).Enabled);
+			}
+		}
+
+		// The report action opens the template the plug-in ships, in the host's reports window, filled with the database.
+		[Theory]
+		[InlineData("DATABASE/Sales", "Database Settings.tdr", "Sales")]
+		[InlineData("", "Server Configuration.tdr", null)]
+		public void ReportActionOpensItsTemplateFilledWithTheDatabase(string path, string template, string database)
+		{
+			SqlServerConnection server = Actions.Server("12.0", EnumEngineEdition.Enterprise);
+			Global.ApplicationDataDirectory = Global.ApplicationDirectory + Path.DirectorySeparatorChar;
+			using (MainWindow main = new MainWindow())
+			{
+				Global.MainForm = main;
+				ReportsManagerControl reports = ReportsManagerControl.Install(main);
+				OpenFileEventArgs opened = null;
+				main.FileOpening += delegate(object sender, OpenFileEventArgs e) { opened = e; };
+				ActionEntry action = Actions.Named("ActionHandler.Databases.DatabaseActionHandler.GenerateDatabaseReport");
+				action.Invoker.Invoke(action, Actions.Node(server, path));
+
+				Assert.Equal(template, Path.GetFileName(opened.FileName.Replace('\\', '/')));
+				XmlDocument report = new XmlDocument();
+				report.Load(opened.FileName);
+				var parameters = (IDictionary<string, IDataParameter>)opened.Parameters;
+				Assert.Equal(database, parameters == null ? null : (string)parameters["DatabaseName"].Value);
+				Assert.Equal(database != null, report.DocumentElement["Query"].InnerText.Contains("@DatabaseName"));
+				Assert.Same(reports, main.GetToolWin(typeof(ReportsManagerControl), false));
+			}
+		}
+	}
+}
