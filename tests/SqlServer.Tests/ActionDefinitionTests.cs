@@ -43,7 +43,7 @@ namespace Quest.Toad.SqlServer.Tests
 
 		public static ActionEntry Named(string name)
 		{
-			return ActionManager.GetActionByName(name.StartsWith("SqlServer.") ? name : "Quest.Toad.SqlServer." + name);
+			return ActionManager.GetActionByName(name.StartsWith("SqlServer.") || !name.Contains(".") ? name : "Quest.Toad.SqlServer." + name);
 		}
 
 		// The menu item of the action on the node, after its idle rule ran; a rule that can't judge leaves it off.
@@ -71,7 +71,8 @@ namespace Quest.Toad.SqlServer.Tests
 	public class ActionDefinitionTests
 	{
 		// A node is offered the actions whose handler takes it: a view's columns make a table, database triggers are
-		// edited by the server (DDL) trigger editor, a trace is created for sessions, not for traces.
+		// edited by the server (DDL) trigger editor, a trace is created for sessions, not for traces; the actions whose
+		// name the code tests (a snapshot's rules, the session browser's settings button) are there.
 		[Theory]
 		[InlineData("VIEW/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", true)]
 		[InlineData("TABLE/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", false)]
@@ -79,6 +80,8 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("TRACE/1", "Doe.Action.ActionEditForm.TraceCreateAndStart", false)]
 		[InlineData("FULLTEXTCATALOG/Sales/c", "Doe.Action.ActionEditForm.FullTextIndexingEnable", true)]
 		[InlineData("ALERT/a", "Doe.Job.JobEditForm.Alter", false)]
+		[InlineData("DATABASE/Sales", "CreateSnapshot", true)]
+		[InlineData("SESSION/PROCESSES/55", "SetProcessesSetings", true)]
 		public void ActionIsOfferedOnTheNodesItsHandlerTakes(string path, string action, bool offered)
 		{
 			ITrl node = Actions.Node(Actions.Server("12.0", EnumEngineEdition.Enterprise), path);
