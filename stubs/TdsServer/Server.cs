@@ -394,7 +394,7 @@ namespace TdsServer
 				EnvChange(w, 1, database, _database);
 				_database = database;
 			}
-			bool error = answer != null && answer.ErrorMessage != null;
+			bool error = answer != null && answer.ErrorMessage != null && answer.ErrorClass > 10; // a message (class 10 or less) is no error
 			if (rpc && !error)
 			{
 				w.Write((byte)0x79); // RETURNSTATUS: the procedure returned 0

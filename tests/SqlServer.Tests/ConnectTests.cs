@@ -1,26 +1,78 @@
 using System.Linq;
 using Quest.Toad.Exceptions;
 using Quest.Toad.Map;
+using Quest.Toad.Trl;
 using Xunit;
 
 namespace Quest.Toad.SqlServer.Tests
 {
-	// A connect through the provider: the connection's version, edition and default database come from the server.
+	// A connect through the provider, as File > Connect does: the connection reads its details from the server and shows
+	// its object types under the root; Disconnect closes it.
 	public class ConnectTests
 	{
+		private const string Express2016 = "SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n13.0.5026.0\t4\n";
+
 		[Fact]
-		public void ConnectReadsTheServersVersionAndDefaultDatabase()
+		public void ConnectReadsTheServersDetails()
 		{
-			using (var server = new TestServer(
-				"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n13.0.5026.0\t4\n",
-				"^SELECT DB_NAME\\(\\)$\n\n nvarchar\nSales\n"))
+			using (var server = new TestServer(Express2016, "^SELECT DB_NAME\\(\\)$\n\n nvarchar\nSales\n", "has_dbaccess\\('msdb'\\)\n\n int\n0\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				Assert.True(connection.Connected);
 				Assert.Equal(new Db.DatabaseVersion("13.0.5026"), connection.Version);
 				Assert.Equal(Trl.EnumEngineEdition.Express, connection.EngineEdition);
+				Assert.False(connection.HasMsdbAccess);
 				Assert.Equal("Sales", connection.DefaultSchema);
-				Assert.Contains("SELECT DB_NAME()", server.Statements);
+				Assert.Equal(server.Options().DescriptionShort + ", Sales", connection.Description);
+				Assert.Equal("51", connection.ConnectionIdentifier(connection.Db()));
+			}
+		}
+
+		// The root lists the object types the server's version and edition have: Express has no Agent.
+		[Theory]
+		[InlineData("15.0.2000.5\t3", true)]
+		[InlineData("13.0.5026.0\t4", false)]
+		public void RootListsTheServersObjectTypes(string version, bool agent)
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\n"))
+			using (SqlServerConnection connection = server.Connect())
+			{
+				string[] types = ((ITrlList)connection.TypeTrl).GetTrls().Cast<ITrl>().Select(t => t.Parser.Type).ToArray();
+				Assert.Equal(new[] { "TABLE", "VIEW", "INDEX", "DATABASE" }, types.Take(4));
+				Assert.Contains("SEQUENCE", types);
+				Assert.DoesNotContain("FIREWALL", types);
+				Assert.Equal(agent, types.Contains("JOB"));
+			}
+		}
+
+		// Servers before SQL Server 2000 are refused, and the connection is closed.
+		[Fact]
+		public void ConnectToSqlServer7IsRefused()
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n7.0.623\t3\n"))
+			{
+				SqlServerConnection connection = StartTests.Provider.CreateConnection(server.Options());
+				MapResolver.Load(new[] { "Feature:FullSqlServer" });
+				var refused = Assert.Throws<InformationException>(() => connection.Connect());
+				Assert.Contains("SQL Server 7.0", refused.Message);
+				Assert.False(connection.Connected);
+			}
+		}
+
+		// Disconnect: the connection and its sessions close; the session id is no longer known.
+		[Fact]
+		public void DisconnectClosesTheConnection()
+		{
+			using (var server = new TestServer())
+			{
+				SqlServerConnection connection = server.Connect();
+				var session = connection.Db();
+				TrlScheme.UnregisterConnection(connection);
+				connection.Dispose();
+				Assert.False(connection.Connected);
+				Assert.Equal(System.Data.ConnectionState.Closed, session.State);
+				Assert.Null(connection.ConnectionIdentifier(session));
+				Assert.DoesNotContain(connection, Util.Global.Connections);
 			}
 		}
 	}

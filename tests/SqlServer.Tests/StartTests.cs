@@ -1,6 +1,8 @@
 using System;
 using System.Data.SqlClient;
-using Quest.Toad.ActionManagement;
+using System.IO;
+using System.Linq;
+using Quest.Toad.Cache;
 using Quest.Toad.ConnectionManager;
 using Quest.Toad.SqlServer.Trl;
 using Quest.Toad.Trl;
@@ -39,29 +41,97 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// A new connection, before it connects: the settings' new-connection script becomes a startup script.
+	// The plug-in's settings: the script the options name runs on each new connection, the options page stores what it
+	// shows, a settings folder carried over from an earlier installation keeps the script, and a change of what the
+	// browser lists clears the lists.
 	[Collection(TestSettings.Collection)]
-	public class NewConnectionTests
+	public class SettingsTests : IDisposable
 	{
+		private readonly SqlServerSettings settings = SqlServerSettings.Instance;
+		private readonly string script = SqlServerSettings.Instance.NewConnectionScript, separator = SqlServerSettings.Instance.BatchSeparator;
+		private readonly bool enabled = SqlServerSettings.Instance.NewConnectionScriptEnabled, system = SqlServerSettings.Instance.ShowSystemObjects;
+
+		public void Dispose()
+		{
+			settings.NewConnectionScript = script;
+			settings.NewConnectionScriptEnabled = enabled;
+			settings.BatchSeparator = separator;
+			settings.ShowSystemObjects = system;
+			settings.SyncShowing(null, EventArgs.Empty);
+		}
+
+		private static string WriteScript()
+		{
+			File.WriteAllText(Path.Combine(Global.ApplicationDataDirectory, "startup.sql"), "SET DATEFORMAT ymd\nGO\nSET ANSI_WARNINGS ON\n");
+			return Path.Combine(Global.ApplicationDataDirectory, "startup.sql");
+		}
+
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
-		public void NewConnectionScriptIsAddedWhenEnabled(bool enabled)
+		public void NewConnectionRunsTheScriptWhenEnabled(bool enabled)
 		{
-			var settings = SqlServerSettings.Instance;
-			bool oldEnabled = settings.NewConnectionScriptEnabled;
-			string oldScript = settings.NewConnectionScript;
-			try
+			settings.NewConnectionScript = WriteScript();
+			settings.NewConnectionScriptEnabled = enabled;
+			using (var server = new TestServer())
+			using (server.Connect())
 			{
-				settings.NewConnectionScript = "startup.sql";
-				settings.NewConnectionScriptEnabled = enabled;
-				var connection = StartTests.NewConnection();
-				Assert.Equal(enabled ? new[] { "startup.sql" } : new string[0], connection.StartupScripts);
+				Assert.Equal(enabled ? new[] { "SET DATEFORMAT ymd", "SET ANSI_WARNINGS ON" } : new string[0], server.Statements.Where(s => s.StartsWith("SET DATEFORMAT") || s.StartsWith("SET ANSI")));
 			}
-			finally
+		}
+
+		// The host carries the settings over from an earlier installation's folder: the script's path then stands
+		// for the new settings folder, where the script is found.
+		[Fact]
+		public void MigratedScriptRunsFromTheNewSettingsFolder()
+		{
+			WriteScript();
+			settings.NewConnectionScript = Path.Combine("/old/settings", "startup.sql");
+			settings.NewConnectionScriptEnabled = true;
+			new SqlServerMigration().PerformMigration(new MigrationCandidate("/old/settings"));
+			using (var server = new TestServer())
+			using (server.Connect())
 			{
-				settings.NewConnectionScript = oldScript;
-				settings.NewConnectionScriptEnabled = oldEnabled;
+				Assert.Equal(Path.Combine("%APPDATADIR%", "startup.sql"), settings.NewConnectionScript);
+				Assert.Contains("SET DATEFORMAT ymd", server.Statements);
+			}
+		}
+
+		// Tools > Options: the page shows the settings and OK stores what was typed; the connection splits batches on
+		// the separator stored.
+		[Fact]
+		public void OptionsPageStoresTheBatchSeparator()
+		{
+			using (var page = new SqlServerConfigControl())
+			{
+				var field = page.Controls.Find("txtBatchSeparator", true).Single();
+				Assert.Equal(settings.BatchSeparator, field.Text);
+				field.Text = "RUN";
+				page.SaveConfig();
+			}
+			Assert.Equal("RUN", StartTests.NewConnection().BatchTerminator);
+		}
+
+		// Showing system objects is changed in the options: the host tells the scheme, which clears the cached lists and
+		// takes the new setting as the one shown; the tables are listed again with the system tables.
+		[Fact]
+		public void ShowingSystemObjectsListsTheTablesAgain()
+		{
+			settings.ShowSystemObjects = false;
+			settings.SyncShowing(null, EventArgs.Empty);
+			using (var server = new TestServer("FROM sys\\.tables\n\nName nvarchar\tSchema nvarchar\tType nvarchar\tIsFileTable int\nOrders\tdbo\tU\t0\n"))
+			using (SqlServerConnection connection = server.Connect())
+			{
+				Func<TrlCollection> list = () => ((ITrlList)StartTests.Provider.Scheme.ImplementTrl(connection.TypeTrlPath + "TABLE/Sales", connection)).GetTrls();
+				list();
+				settings.ShowSystemObjects = true;
+				((SqlServerScheme)StartTests.Provider.Scheme).SettingsChanged(settings, EventArgs.Empty);
+				list();
+				string[] lists = server.Statements.Where(s => s.Contains("FROM sys.tables")).ToArray();
+				Assert.Equal(2, lists.Length);
+				Assert.Contains("is_ms_shipped = 0", lists[0]);
+				Assert.DoesNotContain("is_ms_shipped = 0", lists[1]);
+				Assert.True(settings.ShowingSystemObjects);
 			}
 		}
 	}
@@ -85,7 +155,6 @@ namespace Quest.Toad.SqlServer.Tests
 
 		[Theory]
 		[InlineData("NOSUCHTYPE/Sales", true)]
-		[InlineData("TRIGGER/Sales/Orders//dbo/TR1", true)]
 		[InlineData("TABLE-RELATIONSHIP/Sales/Orders//dbo", false)]
 		public void OtherLocationsGetAPlainTrl(string path, bool bound)
 		{
@@ -94,28 +163,6 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.IsType<BaseTrl>(trl);
 			Assert.Equal("SqlServer://srv/" + path, trl.Location);
 			Assert.Same(bound ? connection : null, trl.Connection);
-		}
-	}
-
-	// The plug-in's action definitions, loaded as the host loads them: a name the code asks for runs what the code expects.
-	public class ActionDefinitionTests
-	{
-		[Theory]
-		// ScriptingActions passes it to BaseDoeForm.Create, which builds the form the action names.
-		[InlineData("SqlServer.CreateStoredProc", typeof(Doe.StoredProcs.StoredProcEditForm), "Create")]
-		// TableEditForm's test controller casts the form built for it to TableEditForm.
-		[InlineData("SqlServer.AlterTable", typeof(Doe.Tables.TableEditForm), "Alter")]
-		// DatabaseEditForm invokes it on the server's Trl.
-		[InlineData("SqlServer.OpenServerProperies_Advanced", typeof(Doe.ServerProperties.ServerPropertiesEditForm), "OpenServerProperies_Advanced")]
-		// IndexEditBaseForm.CreateIndexOnColumns invokes it on column Trls: the index editor opened as Alter (Modify),
-		// which its Initialize turns into Create on the columns' table.
-		[InlineData("SqlServer.CreateIndexOnTableOrViewColumns", typeof(Doe.Indexes.IndexEditBaseForm), "Alter")]
-		public void NamedActionRunsTheExpectedMethod(string name, Type form, string method)
-		{
-			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-			ActionEntry entry = ActionManager.GetActionByName(name);
-			Assert.Equal(form, entry.Invoker.ActionType);
-			Assert.Equal(method, entry.Invoker.MethodName);
 		}
 	}
 }

@@ -319,11 +319,11 @@ namespace Quest.Toad.CodeInsight
 			{
 				string owner = t.Parser.Extra != null && t.Parser.Extra.Length > 1 ? t.Parser.Extra[1] : null;
 				if (owners != null && owners.Count > 0 && owner != null && !MatchOwner(owner, owners)) continue;
-				if (owner != null && IsHiddenOwner(owner)) continue;
-				string caption = t.Name;
-				string text = Quote(connection, t.Name);
-				if (owner != null) SetOwnerForInsightItem(connection, owner, defaultOwners, false, ref caption, ref text);
-				items.Add(new InsightItem(GetImageIndex(t), InsightItemTypeEnum.Object, connection.GetToadObjectType(t.Parser.Type), caption, text, t.Description, include));
+				// the owner part (none for a hidden owner), then the name
+				string caption = string.Empty;
+				string text = string.Empty;
+				if (owner != null && !IsHiddenOwner(owner)) SetOwnerForInsightItem(connection, owner, defaultOwners, false, ref caption, ref text);
+				items.Add(new InsightItem(GetImageIndex(t), InsightItemTypeEnum.Object, connection.GetToadObjectType(t.Parser.Type), caption + t.Name, text + Quote(connection, t.Name), t.Description, include));
 			}
 			return items;
 		}

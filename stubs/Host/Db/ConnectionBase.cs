@@ -157,14 +157,21 @@ namespace Quest.Toad.Db
 			}
 		}
 
+		/// <summary>Runs each startup script, a file of SQL (%APPDATADIR% standing for the settings folder), batch by batch.</summary>
 		private void RunStartupScripts(IDbConnection connection)
 		{
 			foreach (string script in startupScripts)
 			{
-				using (IDbCommand cmd = connection.CreateCommand())
+				string path = script.Replace("%APPDATADIR%", Quest.Toad.Util.Global.ApplicationDataDirectory.TrimEnd('/', '\\'));
+				string terminator = @"^\s*" + Regex.Escape(string.IsNullOrEmpty(BatchTerminator) ? "GO" : BatchTerminator) + @"\s*$";
+				foreach (string batch in Regex.Split(System.IO.File.ReadAllText(path), terminator, RegexOptions.Multiline | RegexOptions.IgnoreCase))
 				{
-					cmd.CommandText = script;
-					cmd.ExecuteNonQuery();
+					if (batch.Trim().Length == 0) continue;
+					using (IDbCommand cmd = connection.CreateCommand())
+					{
+						cmd.CommandText = batch.Trim();
+						cmd.ExecuteNonQuery();
+					}
 				}
 			}
 		}
