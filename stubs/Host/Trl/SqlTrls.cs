@@ -365,13 +365,14 @@ namespace Quest.Toad.Trl
 		/// <summary>
 		/// The child Trl for a row, or null to leave the row out: the scheme's Trl of this list's
 		/// location with the row's Name in the slot the list leaves open (the schema, else the
-		/// object). A shown Trl's rows are its view's data, not children.
+		/// object; a list of a database's objects leaves the object open, in the current database
+		/// too). A shown Trl's rows are its view's data, not children.
 		/// </summary>
 		protected virtual ITrl CreateTrl(FastRow row)
 		{
 			if (this is ITrlShow) return null;
 			TrlParser parser = new TrlParser(this);
-			if (string.IsNullOrEmpty(parser.Schema)) parser.Schema = row["Name"].ToString();
+			if (string.IsNullOrEmpty(parser.Schema) && !this.InSchema()) parser.Schema = row["Name"].ToString();
 			else if (string.IsNullOrEmpty(parser.DatabaseObject)) parser.DatabaseObject = row["Name"].ToString();
 			else return null;
 			return TrlScheme.CreateTrl(parser.Trl, Connection);

@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Quest.Toad.Filter;
+using Quest.Toad.Map;
+using Quest.Toad.SqlServer.Filter;
+using Quest.Toad.Trl;
+using Xunit;
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The browser: the server's node and the lists below it, as the host walks them.
+	static class Browser
+	{
+		/// <summary>The databases list's answer, Sales2 (a user database the login can open), and the login's server permissions.</summary>
+		public const string Databases = "FROM sys\\.server_permissions p\n\nPrivilege nvarchar\tPermissionName nvarchar\tPermissionState nvarchar\nVWSS\tVIEW SERVER STATE\tG\n";
+		public const string Sales2 = "FROM sys\\.databases sd\n\nName nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\t" +
+			"IsSystemDatabase bit\tLastBackupDate datetime\tSourceDbId int\tContainment tinyint\tIsBrokerEnabled bit\tDatabaseId int\n" +
+			"Sales2\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t0\t5\n";
+
+		/// <summary>
+		/// A list as the host reaches it: "TYPE" the server node's list of that type (Types/...); "TYPE/db" the list of the
+		/// type in a database (Databases/db/...) by its location through the scheme, since under Mono a database node can't
+		/// list its children (they include its script Trl, whose class holds a WPF object).
+		/// </summary>
+		public static ITrl List(SqlServerConnection connection, string path)
+		{
+			string[] parts = path.Split('/');
+			if (parts.Length == 1) return connection.TypeTrl.GetTrls().Single(t => t.Parser.Type == path);
+			return StartTests.Provider.Scheme.ImplementTrl(new TrlParser(connection.TypeTrlPath) { Type = parts[0], Schema = parts[1] }.Trl, connection);
+		}
+
+		/// <summary>The nodes a list shows; a list read in the background shows them when it tells it is updated.</summary>
+		public static TrlCollection Rows(ITrl list)
+		{
+			using (var updated = new ManualResetEventSlim())
+			{
+				BaseTrl trl = (BaseTrl)list;
+				trl.Updated += (s, e) => updated.Set();
+				TrlCollection rows = list.GetTrls();
+				if (!(list is BaseSqlTrl) || !((BaseSqlTrl)list).BackgroundProcessing) return rows;
+				Assert.True(updated.Wait(5000));
+				return list.GetTrls();
+			}
+		}
+
+		/// <summary>An answer: the expression, then one result set of the header and rows ('|' between rows).</summary>
+		public static string Answer(string expression, string header, string rows)
+		{
+			return expression + "\n\n" + header + "\n" + rows.Replace("|", "\n") + "\n";
+		}
+	}
+
+	// Each list reached from the server's node shows its rows as nodes: the server-level list (Types/...) and the one in a
+	// database (Databases/<db>/...) are one class and one path; the rows below take one or the other.
+	public class BrowserListTests
+	{
+		[Theory]
+		[InlineData("TABLE", "FROM sys\\.tables", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsFileTable int\tPartitioned bit", "Orders\tdbo\tU\t0\t0|Parts\tops\tU\t0\t1", "Orders,Parts")]
+		[InlineData("VIEW/Sales2", "FROM sys\\.all_views", "Name nvarchar\tSchema nvarchar\tIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar", "Big Orders\tdbo\t0\t0\t0|Stock\tops\t0\t1\t1", "Big Orders,Stock")]
+		[InlineData("INDEX", "FROM .*sys\\.indexes", "SchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tIndexType int\tObjectType nvarchar\tDataspaceType nvarchar\tSpatialType int\tEnabled bit", "dbo\tOrders\tPK_Orders\t1\tU\tFG\t0\t1|ops\tStock\tIX_Stock\t2\tV\tFG\t0\t0", "IX_Stock,PK_Orders")]
+		[InlineData("DATABASE", "FROM sys\\.databases sd", "Name nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\tIsSystemDatabase bit\tLastBackupDate datetime\tSourceDbId int\tContainment tinyint\tIsBrokerEnabled bit\tDatabaseId int",
+			"Archive\tsa\t1\tOFFLINE\t0\tMULTI_USER\t1\t0\t2024-05-01 10:30:00.000\tNULL\t0\t0\t6|Sales\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t1\t5", "Archive,Sales")]
+		[InlineData("STOREDPROC/Sales2", "obj\\.type IN \\('P'", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsSystemObject bit\tIsEncrypted bit", "AddOrder\tdbo\tP\t0\t0|Ship\tops\tPC\t0\t0", "AddOrder,Ship")]
+		[InlineData("EXSTOREDPROC", "obj\\.type = 'X'", "Name nvarchar\tOwner nvarchar\tIsSystemObject bit", "xp_one\tdbo\t0|xp_two\tsys\t1", "xp_one,xp_two")]
+		[InlineData("UDF", "obj\\.type IN \\('FN'", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar", "Split\tops\tTF\t0\t0\t0|Tax\tdbo\tFN\t0\t0\t1", "Split,Tax")]
+		[InlineData("ASSEMBLY/Sales2", "FROM sys\\.assemblies", "Name nvarchar\tOwner nvarchar", "Geo\tdbo|Text\tdbo", "Geo,Text")]
+		[InlineData("XMLSCHEMACOLLECTION", "FROM sys\\.xml_schema_collections", "Name nvarchar\tSchema nvarchar", "Invoice\tdbo|Order\tops", "Invoice,Order")]
+		[InlineData("DATABASE-TRIGGER/Sales2", "FROM sys\\.triggers obj", "Name nvarchar\tTriggerType nvarchar", "AuditDdl\tTR|ClrDdl\tTA", "AuditDdl,ClrDdl")]
+		[InlineData("UDDT", "is_user_defined = 1", "Name nvarchar\tSchema nvarchar\tCLRType bit\tTableType bit\tBaseType nvarchar", "Lines\tops\t0\t1\t|Phone\tdbo\t0\t0\tnvarchar", "Lines,Phone")]
+		[InlineData("RULE/Sales2", "obj\\.type = 'R'", "Name nvarchar\tOwner nvarchar", "Positive\tdbo|Zip\tops", "Positive,Zip")]
+		[InlineData("DEFAULT", "so\\.type = 'D'", "Name nvarchar\tOwner nvarchar", "Today\tdbo|Zero\tops", "Today,Zero")]
+		[InlineData("SEQUENCE/Sales2", "FROM .*sys\\.sequences obj", "Name nvarchar\tSchema nvarchar", "InvoiceNo\tdbo|OrderNo\tops", "InvoiceNo,OrderNo")]
+		[InlineData("SYSDATATYPE", "is_user_defined = 0", "Name nvarchar\tOwner nvarchar", "int\tsys|nvarchar\tsys", "int,nvarchar")]
+		[InlineData("SYNONYM/Sales2", "FROM sys\\.synonyms", "Name nvarchar\tSchema nvarchar\tBaseObjectDatabase nvarchar\tBaseObjectSchema nvarchar\tBaseObjectObject nvarchar", "Clients\tdbo\tCrm\tdbo\tCustomers|Goods\tops\t\tdbo\tParts", "Clients,Goods")]
+		[InlineData("USER", "FROM sys\\.database_principals obj\\s+LEFT JOIN sys\\.server_principals", "Name nvarchar", "clerk|guest", "clerk,guest")]
+		[InlineData("ROLE/Sales2", "obj\\.type IN \\('R', 'A'\\)", "Name nvarchar\tIsFixedRole bit\tIsAppRole bit", "Auditors\t0\t1|db_owner\t1\t0", "Auditors,db_owner")]
+		[InlineData("SCHEMA", "FROM .*sys\\.schemas obj", "Name nvarchar", "dbo|ops", "dbo,ops")]
+		[InlineData("ASYMMETRICKEY/Sales2", "FROM sys\\.asymmetric_keys", "Name nvarchar", "PayKey|ShipKey", "PayKey,ShipKey")]
+		[InlineData("CERTIFICATE", "FROM sys\\.certificates", "Name nvarchar", "Backup Cert|Signer", "Backup Cert,Signer")]
+		[InlineData("SYMMETRICKEY/Sales2", "FROM sys\\.symmetric_keys", "Name nvarchar", "CardKey|SsnKey", "CardKey,SsnKey")]
+		[InlineData("FULLTEXTCATALOG", "FROM .*sys\\.fulltext_catalogs", "Name nvarchar", "Docs|Notes", "Docs,Notes")]
+		[InlineData("PARTITIONSCHEME/Sales2", "FROM .*sys\\.partition_schemes obj", "Name nvarchar", "ByMonth|ByYear", "ByMonth,ByYear")]
+		[InlineData("PARTITIONFUNCTION", "FROM .*sys\\.partition_functions obj", "Name nvarchar", "MonthFn|YearFn", "MonthFn,YearFn")]
+		[InlineData("LOGIN", "sys\\.server_principals WHERE type IN", "Name nvarchar\tType nvarchar\tIsSA bit\tHasAccess bit\tEnabled bit", "clerk\tS\t0\t1\t1|DOMAIN\\\\ops\tU\t0\t1\t0", "clerk,DOMAIN\\ops")]
+		[InlineData("SERVERROLE", "WHERE type = 'R'\\) obj", "Name nvarchar\tIsFixedRole int", "Auditors\t0|sysadmin\t1", "Auditors,sysadmin")]
+		[InlineData("CREDENTIAL", "FROM sys\\.credentials", "Name nvarchar", "Backup|Proxy", "Backup,Proxy")]
+		[InlineData("SERVER-TRIGGER", "FROM sys\\.server_triggers", "Name nvarchar\tTriggerType nvarchar", "LogonAudit\tTR|LogonClr\tTA", "LogonAudit,LogonClr")]
+		[InlineData("LINKEDSERVER", "obj\\.is_linked = 1", "Name nvarchar", "Archive|Remote", "Archive,Remote")]
+		[InlineData("MAINTPLAN", "sysmaintplan_plans", "PlanID nvarchar\tName nvarchar\tLegacy bit", "2a1c0e55-5b6e-4a8c-9d8e-0f1a2b3c4d5e\tNightly\t0|3b2d1f66-6c7f-4b9d-8e9f-1a2b3c4d5e6f\tWeekly\t1", "Nightly,Weekly")]
+		[InlineData("SQLSERVERERRORLOG", "master\\.sys\\.xp_enumerrorlogs", "Name nvarchar\tArchiveNo int\tCreateDate datetime\tLogSize int", "Current\t0\t2024-05-02 08:00:00.000\t2048|Archive #1\t1\t2024-05-01 08:00:00.000\t4096", "Current - 05/02/2024 08:00:00,Archive #1 - 05/01/2024 08:00:00")]
+		[InlineData("TRACE", "FROM sys\\.traces", "TraceID int\tIsRunning bit\tTraceFile nvarchar\tIsShutdown bit\tIsDefault bit", "1\t1\tC:\\\\log\\\\log.trc\t0\t1|2\t0\t\t0\t0", "1,2")]
+		[InlineData("RESOURCEPOOL", "resource_governor_resource_pools", "name nvarchar\tIsSystem bit\tIsEnabled bit", "default\t1\t1|Reports\t0\t1", "default,Reports")]
+		[InlineData("ALERT", "msdb\\.dbo\\.sysalerts", "Name nvarchar\tEnabled bit", "Disk Full\t1|Log Full\t0", "Disk Full,Log Full")]
+		[InlineData("OPERATOR", "msdb\\.dbo\\.sysoperators", "Name nvarchar\tEnabled bit", "Night Shift\t1|On Call\t0", "Night Shift,On Call")]
+		[InlineData("JOB", "FROM msdb\\.dbo\\.sysjobs obj", "JobID uniqueidentifier\tName nvarchar\tIsEnabled bit\tJobType nvarchar\tStatus int\tMessage nvarchar\tcurrent_execution_status int", "1e0d4b3c-2a19-4f8e-8d7c-6b5a49382716\tBackup\t1\tL\t1\tdone\t4|2f1e5c4d-3b2a-4a9f-9e8d-7c6b5a493827\tPurge\t0\tM\t0\tfailed\t4", "Backup,Purge")]
+		[InlineData("AGENTERRORLOG", "xp_enumerrorlogs 2", "ArchiveNo int\tCreateDate datetime\tSize int", "0\t2024-05-02 08:00:00.000\t100|1\t2024-05-01 08:00:00.000\t200", "Current - 05/02/2024 08:00:00,Archive #1 - 05/01/2024 08:00:00")]
+		public void ListShowsItsRowsAsNodes(string path, string expression, string header, string rows, string expected)
+		{
+			using (var server = new TestServer(Browser.Answer(expression, header, rows), Browser.Sales2, Browser.Databases))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(expected.Split(','), Browser.Rows(Browser.List(connection, path)).Select(t => t.Name));
+			}
+		}
+
+		// The server's node lists the categories of its version and edition: full-text search only on 9, resource pools from
+		// 10, sequences from 11, no Agent on Express. Full-text search, SQL Mail and Database Mail are nodes without rows.
+		[Theory]
+		[InlineData("9.0.5000.0\t3", "FULLTEXTSEARCH,SQLMAIL,DBMAIL,JOB", "RESOURCEPOOL,SEQUENCE")]
+		[InlineData("15.0.2000.5\t4", "SQLMAIL,DBMAIL,RESOURCEPOOL,SEQUENCE", "FULLTEXTSEARCH,JOB")]
+		public void ServerNodeListsTheCategoriesOfItsVersion(string version, string shown, string hidden)
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				TrlCollection categories = connection.TypeTrl.GetTrls();
+				Assert.Subset(new HashSet<string>(categories.Select(t => t.Parser.Type)), new HashSet<string>(shown.Split(',')));
+				Assert.Empty(categories.Where(t => hidden.Split(',').Contains(t.Parser.Type)));
+				Assert.Empty(categories.Where(t => t.Parser.Type.EndsWith("MAIL") || t.Parser.Type == "FULLTEXTSEARCH").SelectMany(t => t.GetTrls()));
+			}
+		}
+	}
+
+
+	// A list's filter, as the host applies it (GetFilteredTrls with the list's filter type): its condition reaches the server
+	// in the list's query, and the list shows the rows the server gives for it.
+	public class BrowserFilterTests
+	{
+		const string Header = "Name nvarchar\tOwner nvarchar";
+
+		// A name pattern and an owner: only the rows of both; a copied filter keeps an owner of its own.
+		[Fact]
+		public void NameAndOwnerGiveOnlyTheirRows()
+		{
+			using (var server = new TestServer(
+				Browser.Answer(Regex.Escape("(LOWER(obj.name) LIKE N'zip%') AND (LOWER(SCHEMA_NAME(obj.schema_id)) LIKE N'sales')"), Header, "Zip\tsales|ZipCode\tsales"),
+				Browser.Answer(Regex.Escape("(LOWER(SCHEMA_NAME(obj.schema_id)) LIKE N'ops')"), Header, "Zip\tops"),
+				Browser.Answer("so\\.type = 'D'", Header, "Today\tdbo|Zip\tops|Zip\tsales|ZipCode\tsales")))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var list = (SqlTrl)Browser.List(connection, "DEFAULT/Sales2");
+				var filter = (SqlServer2005FilterInfo)Activator.CreateInstance(list.FilterInfoType);
+				filter.Criteria = "Zip*";
+				filter.SchemaName.Criteria = "Sales";
+				var copy = (SqlServer2005FilterInfo)filter.Clone();
+				copy.SchemaName.Criteria = "ops";
+				Assert.Equal(new[] { "sales.Zip", "sales.ZipCode" }, list.GetFilteredTrls(filter).Select(t => ((BaseTrl)t).ObjectOwner + "." + t.Name));
+				Assert.Equal(new[] { "ops.Zip" }, list.GetFilteredTrls(copy).Select(t => ((BaseTrl)t).ObjectOwner + "." + t.Name));
+				Assert.Equal(4, list.GetTrls().Count);
+			}
+		}
+
+		// The pattern's * and ? are the user's wildcards; LIKE's own (_, %, [) match only themselves.
+		[Theory]
+		[InlineData("emp_?", "(LOWER(obj.name) LIKE N'%emp[_]_%')", "emp_1")]
+		[InlineData("100%", "(LOWER(obj.name) LIKE N'%100[%]%')", "100%")]
+		[InlineData("[x]", "(LOWER(obj.name) LIKE N'%[[]x]%')", "[x]")]
+		public void LikeWildcardsInAPatternMatchThemselves(string criteria, string condition, string row)
+		{
+			using (var server = new TestServer(Browser.Answer(Regex.Escape(condition), Header, row + "\tdbo"),
+				Browser.Answer("so\\.type = 'D'", Header, "100%\tdbo|1000\tdbo|[x]\tdbo|emp_1\tdbo|empx1\tdbo|x\tdbo")))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var list = (SqlTrl)Browser.List(connection, "DEFAULT");
+				var filter = (SqlServer2005FilterInfo)Activator.CreateInstance(list.FilterInfoType);
+				filter.Criteria = criteria;
+				Assert.Equal(new[] { row }, list.GetFilteredTrls(filter).Select(t => t.Name));
+			}
+		}
+
+		// The filters of lists that can hide system objects add the condition that hides them (tables: not shipped with
+		// the server; databases: not the four system databases).
+		[Theory]
+		[InlineData("TABLE", "(LOWER(obj.name) LIKE N'ord%') AND (obj.is_ms_shipped = 0)", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsFileTable int\tPartitioned bit", "Orders\tdbo\tU\t0\t0")]
+		[InlineData("DATABASE", "(LOWER(obj.name) LIKE N'ord%') AND (obj.database_id > 4)", "Name nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tLastBackupDate datetime\tSourceDbId int", "Orders\tsa\t1\tONLINE\t0\tMULTI_USER\tNULL\tNULL")]
+		public void SystemObjectsAreHiddenByTheFilter(string path, string condition, string header, string row)
+		{
+			using (var server = new TestServer(Browser.Answer(Regex.Escape(condition), header, row), Browser.Databases))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var list = (SqlTrl)Browser.List(connection, path);
+				var filter = (SimpleFilterInfo)Activator.CreateInstance(list.FilterInfoType);
+				filter.Criteria = "Ord*";
+				filter.ShowSystemObjects = false;
+				Assert.Equal(new[] { "Orders" }, list.GetFilteredTrls(filter).Select(t => t.Name));
+			}
+		}
+	}
+
+	// Azure lists: the test takes the edition that may connect to Azure, apart from the other tests.
+	[Collection(EditionCollection.Name)]
+	public class AzureListTests
+	{
+		// On Azure the server's node has the firewall, whose tab lists its rules, and a database has its federations (a tab).
+		[Theory]
+		[InlineData("FIREWALL", "FROM sys\\.firewall_rules", "id int\tName nvarchar\tstart_ip_address nvarchar\tend_ip_address nvarchar", "1\tOffice\t10.0.0.1\t10.0.0.9|2\tVpn\t10.8.0.1\t10.8.0.1", "Office,Vpn")]
+		[InlineData("FEDERATION/Sales2", "FROM sys\\.federations", "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\ttype_name nvarchar\ttype_length int", "1\tByCustomer\tcid\tbigint\t8|2\tByRegion\trid\tint\t4", "ByCustomer,ByRegion")]
+		public void AzureListShowsItsRows(string path, string expression, string header, string rows, string expected)
+		{
+			MapValidation.AppFreeware = false; // an unpaid copy may not connect to Azure
+			try
+			{
+				using (var server = new TestServer(Browser.Answer(expression, header, rows), "SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
+				using (SqlServerConnection connection = server.Connect("Sales2"))
+				{
+					ITrl list = Browser.List(connection, path);
+					if (path == "FIREWALL") list = list.GetTrls().Single();
+					Assert.Equal(expected.Split(','), Browser.Rows(list).Select(t => t.Name));
+				}
+			}
+			finally
+			{
+				MapValidation.AppFreeware = true;
+			}
+		}
+	}
+}
