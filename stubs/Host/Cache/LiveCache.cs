@@ -150,7 +150,7 @@ namespace Quest.Toad.Cache
 			foreach (LiveCache c in all) c.InvalidateCache(update);
 		}
 
-		private static void InvalidateBelow(string location, bool update)
+		internal static void InvalidateBelow(string location, bool update)
 		{
 			List<LiveCache> hit;
 			lock (caches)

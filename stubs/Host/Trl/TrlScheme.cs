@@ -60,8 +60,11 @@ namespace Quest.Toad.Trl
 			lock (connections) if (!connections.Contains(connection)) connections.Add(connection);
 		}
 
+		/// <summary>Forgets a connection that closes, and the caches of its locations.</summary>
 		public static void UnregisterConnection(IConnection connection)
 		{
+			lock (connections) if (!connections.Contains(connection)) return;
+			Quest.Toad.Cache.LiveCache.InvalidateBelow(connection.TypeTrlPath.TrimEnd('/'), false);
 			lock (connections) connections.Remove(connection);
 		}
 
