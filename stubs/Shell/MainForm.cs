@@ -42,6 +42,7 @@ namespace Shell
 			_tree.HideSelection = false;
 			_tree.BeforeExpand += delegate(object sender, TreeViewCancelEventArgs e) { FillChildren(e.Node); };
 			_tree.AfterSelect += delegate(object sender, TreeViewEventArgs e) { ShowView(e.Node.Tag as ITrl); };
+			_nodeMenu.Opening += delegate { AddFilter(_nodeMenu.Items, _tree.SelectedNode); };
 			_tree.NodeMouseClick += delegate(object sender, TreeNodeMouseClickEventArgs e)
 			{
 				if (e.Button != MouseButtons.Right) return;
@@ -167,6 +168,42 @@ namespace Shell
 			{
 				Cursor = Cursors.Default;
 			}
+			Watch(node);
+		}
+
+		private readonly System.Collections.Generic.HashSet<TreeNode> _watched = new System.Collections.Generic.HashSet<TreeNode>();
+
+		/// <summary>
+		/// Lists a node's children again when its Trl tells it changed: rows read in the background have come, or its
+		/// cache was dropped (an object in it dropped or created, its filter changed).
+		/// </summary>
+		private void Watch(TreeNode node)
+		{
+			BaseTrl trl = node.Tag as BaseTrl;
+			if (trl == null || !_watched.Add(node)) return;
+			trl.Updated += delegate
+			{
+				BeginInvoke((MethodInvoker)delegate
+				{
+					if (node.TreeView == null || (node.Nodes.Count == 1 && node.Nodes[0].Tag == null && !node.IsExpanded)) return;
+					bool expanded = node.IsExpanded;
+					node.Nodes.Clear();
+					node.Nodes.Add(new TreeNode("..."));
+					FillChildren(node);
+					if (expanded) node.Expand();
+				});
+			};
+		}
+
+		/// <summary>A list that takes a filter has the host's filter on its menu; its rows are read again with the filter.</summary>
+		private static void AddFilter(ToolStripItemCollection items, TreeNode node)
+		{
+			ITrlFilter list = node == null ? null : node.Tag as ITrlFilter;
+			if (list == null || list.FilterInfoType == null) return;
+			items.Add(new ToolStripMenuItem("&Filter...", null, delegate
+			{
+				if (Quest.Toad.Filter.FilterEditor.ShowDialog((ITrl)list) == DialogResult.OK) ((BaseTrl)list).InvalidateCache();
+			}));
 		}
 
 		/// <summary>Shows the view of the selected Trl (a shown Trl's control) in the view window.</summary>

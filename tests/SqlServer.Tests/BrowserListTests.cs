@@ -28,8 +28,8 @@ namespace Quest.Toad.SqlServer.Tests
 		public static ITrl List(SqlServerConnection connection, string path)
 		{
 			string[] parts = path.Split('/');
-			if (parts.Length == 1) return connection.TypeTrl.GetTrls().Single(t => t.Parser.Type == path);
-			return StartTests.Provider.Scheme.ImplementTrl(new TrlParser(connection.TypeTrlPath) { Type = parts[0], Schema = parts[1] }.Trl, connection);
+			if (parts.Length == 1 && connection.TypeTrl.GetTrls().Any(t => t.Parser.Type == path)) return connection.TypeTrl.GetTrls().Single(t => t.Parser.Type == path);
+			return StartTests.Provider.Scheme.ImplementTrl(new TrlParser(connection.TypeTrlPath) { Type = parts[0], Schema = parts.Length > 1 ? parts[1] : null }.Trl, connection);
 		}
 
 		/// <summary>The nodes a list shows; a list read in the background shows them when it tells it is updated.</summary>
@@ -46,6 +46,49 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		/// <summary>The answer to each list's query, by the list's type: two rows of objects of the type.</summary>
+		public static readonly Dictionary<string, string> Lists = new Dictionary<string, string>
+		{
+			{ "TABLE", Answer("FROM sys\\.tables", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsFileTable int\tPartitioned bit", "Orders\tdbo\tU\t0\t0|Parts\tops\tU\t0\t1") },
+			{ "VIEW", Answer("FROM sys\\.all_views", "Name nvarchar\tSchema nvarchar\tIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar", "Big Orders\tdbo\t0\t0\t0|Stock\tops\t0\t1\t1") },
+			{ "INDEX", Answer("FROM .*sys\\.indexes", "SchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tIndexType int\tObjectType nvarchar\tDataspaceType nvarchar\tSpatialType int\tEnabled bit", "dbo\tOrders\tPK_Orders\t1\tU\tFG\t0\t1|ops\tStock\tIX_Stock\t2\tV\tFG\t0\t0") },
+			{ "DATABASE", Answer("FROM sys\\.databases sd", "Name nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\tIsSystemDatabase bit\tLastBackupDate datetime\tSourceDbId int\tContainment tinyint\tIsBrokerEnabled bit\tDatabaseId int", "Archive\tsa\t1\tOFFLINE\t0\tMULTI_USER\t1\t0\t2024-05-01 10:30:00.000\tNULL\t0\t0\t6|Sales\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t1\t5") },
+			{ "STOREDPROC", Answer("obj\\.type IN \\('P'", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsSystemObject bit\tIsEncrypted bit", "AddOrder\tdbo\tP\t0\t0|Ship\tops\tPC\t0\t0") },
+			{ "EXSTOREDPROC", Answer("obj\\.type = 'X'", "Name nvarchar\tOwner nvarchar\tIsSystemObject bit", "xp_one\tdbo\t0|xp_two\tsys\t1") },
+			{ "UDF", Answer("obj\\.type IN \\('FN'", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar", "Split\tops\tTF\t0\t0\t0|Tax\tdbo\tFN\t0\t0\t1") },
+			{ "ASSEMBLY", Answer("FROM sys\\.assemblies", "Name nvarchar\tOwner nvarchar", "Geo\tdbo|Text\tdbo") },
+			{ "XMLSCHEMACOLLECTION", Answer("FROM sys\\.xml_schema_collections", "Name nvarchar\tSchema nvarchar", "Invoice\tdbo|Order\tops") },
+			{ "DATABASE-TRIGGER", Answer("FROM sys\\.triggers obj", "Name nvarchar\tTriggerType nvarchar", "AuditDdl\tTR|ClrDdl\tTA") },
+			{ "UDDT", Answer("is_user_defined = 1", "Name nvarchar\tSchema nvarchar\tCLRType bit\tTableType bit\tBaseType nvarchar", "Lines\tops\t0\t1\t|Phone\tdbo\t0\t0\tnvarchar") },
+			{ "RULE", Answer("obj\\.type = 'R'", "Name nvarchar\tOwner nvarchar", "Positive\tdbo|Zip]Code\to]ps") },
+			{ "DEFAULT", Answer("so\\.type = 'D'", "Name nvarchar\tOwner nvarchar", "Today\tdbo|Ze]ro\to]ps") },
+			{ "SEQUENCE", Answer("FROM .*sys\\.sequences obj", "Name nvarchar\tSchema nvarchar", "InvoiceNo\tdbo|Order]No\to]ps") },
+			{ "SYSDATATYPE", Answer("is_user_defined = 0", "Name nvarchar\tOwner nvarchar", "int\tsys|nvarchar\tsys") },
+			{ "SYNONYM", Answer("FROM sys\\.synonyms", "Name nvarchar\tSchema nvarchar\tBaseObjectDatabase nvarchar\tBaseObjectSchema nvarchar\tBaseObjectObject nvarchar", "Clients\tdbo\tCrm\tdbo\tCustomers|Go]ods\to]ps\t\tdbo\tParts") },
+			{ "USER", Answer("FROM sys\\.database_principals obj\\s+LEFT JOIN sys\\.server_principals", "Name nvarchar", "clerk|guest") },
+			{ "ROLE", Answer("obj\\.type IN \\('R', 'A'\\)", "Name nvarchar\tIsFixedRole bit\tIsAppRole bit", "Auditors\t0\t1|db_owner\t1\t0") },
+			{ "SCHEMA", Answer("FROM .*sys\\.schemas obj", "Name nvarchar", "dbo|o]ps") },
+			{ "ASYMMETRICKEY", Answer("FROM sys\\.asymmetric_keys", "Name nvarchar", "PayKey|ShipKey") },
+			{ "CERTIFICATE", Answer("FROM sys\\.certificates", "Name nvarchar", "Backup Cert|Signer") },
+			{ "SYMMETRICKEY", Answer("FROM sys\\.symmetric_keys", "Name nvarchar", "CardKey|SsnKey") },
+			{ "FULLTEXTCATALOG", Answer("FROM .*sys\\.fulltext_catalogs", "Name nvarchar", "Docs|Notes") },
+			{ "PARTITIONSCHEME", Answer("FROM .*sys\\.partition_schemes obj", "Name nvarchar", "ByMonth|ByYear") },
+			{ "PARTITIONFUNCTION", Answer("FROM .*sys\\.partition_functions obj", "Name nvarchar", "MonthFn|YearFn") },
+			{ "LOGIN", Answer("sys\\.server_principals WHERE type IN", "Name nvarchar\tType nvarchar\tIsSA bit\tHasAccess bit\tEnabled bit", "clerk\tS\t0\t1\t1|DOMAIN\\\\ops\tU\t0\t1\t0") },
+			{ "SERVERROLE", Answer("WHERE type = 'R'\\) obj", "Name nvarchar\tIsFixedRole int", "Auditors\t0|sysadmin\t1") },
+			{ "CREDENTIAL", Answer("FROM sys\\.credentials", "Name nvarchar", "Backup|Proxy") },
+			{ "SERVER-TRIGGER", Answer("FROM sys\\.server_triggers", "Name nvarchar\tTriggerType nvarchar", "LogonAudit\tTR|LogonClr\tTA") },
+			{ "LINKEDSERVER", Answer("obj\\.is_linked = 1", "Name nvarchar", "Archive|Remote") },
+			{ "MAINTPLAN", Answer("sysdbmaintplans", "PlanID nvarchar\tName nvarchar\tLegacy bit", "2a1c0e55-5b6e-4a8c-9d8e-0f1a2b3c4d5e\tNightly\t0|3b2d1f66-6c7f-4b9d-8e9f-1a2b3c4d5e6f\tWeekly\t1") },
+			{ "SQLSERVERERRORLOG", Answer("master\\.sys\\.xp_enumerrorlogs", "Name nvarchar\tArchiveNo int\tCreateDate datetime\tLogSize int", "Current\t0\t2024-05-02 08:00:00.000\t2048|Archive #1\t1\t2024-05-01 08:00:00.000\t4096") },
+			{ "TRACE", Answer("FROM sys\\.traces", "TraceID int\tIsRunning bit\tTraceFile nvarchar\tIsShutdown bit\tIsDefault bit", "1\t1\tC:\\\\log\\\\log.trc\t0\t1|2\t0\t\t0\t0") },
+			{ "RESOURCEPOOL", Answer("AS \\[IsSystem\\]", "name nvarchar\tIsSystem bit\tIsEnabled bit", "default\t1\t1|Reports\t0\t1") },
+			{ "ALERT", Answer("msdb\\.dbo\\.sysalerts", "Name nvarchar\tEnabled bit", "Disk Full\t1|Log Full\t0") },
+			{ "OPERATOR", Answer("msdb\\.dbo\\.sysoperators", "Name nvarchar\tEnabled bit", "Night Shift\t1|On Call\t0") },
+			{ "JOB", Answer("FROM msdb\\.dbo\\.sysjobs obj", "JobID uniqueidentifier\tName nvarchar\tIsEnabled bit\tJobType nvarchar\tStatus int\tMessage nvarchar\tcurrent_execution_status int", "1e0d4b3c-2a19-4f8e-8d7c-6b5a49382716\tBackup\t1\tL\t1\tdone\t4|2f1e5c4d-3b2a-4a9f-9e8d-7c6b5a493827\tPurge\t0\tM\t0\tfailed\t4") },
+			{ "AGENTERRORLOG", Answer("xp_enumerrorlogs 2", "ArchiveNo int\tCreateDate datetime\tSize int", "0\t2024-05-02 08:00:00.000\t100|1\t2024-05-01 08:00:00.000\t200") },
+		};
+
 		/// <summary>An answer: the expression, then one result set of the header and rows ('|' between rows).</summary>
 		public static string Answer(string expression, string header, string rows)
 		{
@@ -58,48 +101,47 @@ namespace Quest.Toad.SqlServer.Tests
 	public class BrowserListTests
 	{
 		[Theory]
-		[InlineData("TABLE", "FROM sys\\.tables", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsFileTable int\tPartitioned bit", "Orders\tdbo\tU\t0\t0|Parts\tops\tU\t0\t1", "Orders,Parts")]
-		[InlineData("VIEW/Sales2", "FROM sys\\.all_views", "Name nvarchar\tSchema nvarchar\tIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar", "Big Orders\tdbo\t0\t0\t0|Stock\tops\t0\t1\t1", "Big Orders,Stock")]
-		[InlineData("INDEX", "FROM .*sys\\.indexes", "SchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tIndexType int\tObjectType nvarchar\tDataspaceType nvarchar\tSpatialType int\tEnabled bit", "dbo\tOrders\tPK_Orders\t1\tU\tFG\t0\t1|ops\tStock\tIX_Stock\t2\tV\tFG\t0\t0", "IX_Stock,PK_Orders")]
-		[InlineData("DATABASE", "FROM sys\\.databases sd", "Name nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\tIsSystemDatabase bit\tLastBackupDate datetime\tSourceDbId int\tContainment tinyint\tIsBrokerEnabled bit\tDatabaseId int",
-			"Archive\tsa\t1\tOFFLINE\t0\tMULTI_USER\t1\t0\t2024-05-01 10:30:00.000\tNULL\t0\t0\t6|Sales\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t1\t5", "Archive,Sales")]
-		[InlineData("STOREDPROC/Sales2", "obj\\.type IN \\('P'", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsSystemObject bit\tIsEncrypted bit", "AddOrder\tdbo\tP\t0\t0|Ship\tops\tPC\t0\t0", "AddOrder,Ship")]
-		[InlineData("EXSTOREDPROC", "obj\\.type = 'X'", "Name nvarchar\tOwner nvarchar\tIsSystemObject bit", "xp_one\tdbo\t0|xp_two\tsys\t1", "xp_one,xp_two")]
-		[InlineData("UDF", "obj\\.type IN \\('FN'", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar", "Split\tops\tTF\t0\t0\t0|Tax\tdbo\tFN\t0\t0\t1", "Split,Tax")]
-		[InlineData("ASSEMBLY/Sales2", "FROM sys\\.assemblies", "Name nvarchar\tOwner nvarchar", "Geo\tdbo|Text\tdbo", "Geo,Text")]
-		[InlineData("XMLSCHEMACOLLECTION", "FROM sys\\.xml_schema_collections", "Name nvarchar\tSchema nvarchar", "Invoice\tdbo|Order\tops", "Invoice,Order")]
-		[InlineData("DATABASE-TRIGGER/Sales2", "FROM sys\\.triggers obj", "Name nvarchar\tTriggerType nvarchar", "AuditDdl\tTR|ClrDdl\tTA", "AuditDdl,ClrDdl")]
-		[InlineData("UDDT", "is_user_defined = 1", "Name nvarchar\tSchema nvarchar\tCLRType bit\tTableType bit\tBaseType nvarchar", "Lines\tops\t0\t1\t|Phone\tdbo\t0\t0\tnvarchar", "Lines,Phone")]
-		[InlineData("RULE/Sales2", "obj\\.type = 'R'", "Name nvarchar\tOwner nvarchar", "Positive\tdbo|Zip\tops", "Positive,Zip")]
-		[InlineData("DEFAULT", "so\\.type = 'D'", "Name nvarchar\tOwner nvarchar", "Today\tdbo|Zero\tops", "Today,Zero")]
-		[InlineData("SEQUENCE/Sales2", "FROM .*sys\\.sequences obj", "Name nvarchar\tSchema nvarchar", "InvoiceNo\tdbo|OrderNo\tops", "InvoiceNo,OrderNo")]
-		[InlineData("SYSDATATYPE", "is_user_defined = 0", "Name nvarchar\tOwner nvarchar", "int\tsys|nvarchar\tsys", "int,nvarchar")]
-		[InlineData("SYNONYM/Sales2", "FROM sys\\.synonyms", "Name nvarchar\tSchema nvarchar\tBaseObjectDatabase nvarchar\tBaseObjectSchema nvarchar\tBaseObjectObject nvarchar", "Clients\tdbo\tCrm\tdbo\tCustomers|Goods\tops\t\tdbo\tParts", "Clients,Goods")]
-		[InlineData("USER", "FROM sys\\.database_principals obj\\s+LEFT JOIN sys\\.server_principals", "Name nvarchar", "clerk|guest", "clerk,guest")]
-		[InlineData("ROLE/Sales2", "obj\\.type IN \\('R', 'A'\\)", "Name nvarchar\tIsFixedRole bit\tIsAppRole bit", "Auditors\t0\t1|db_owner\t1\t0", "Auditors,db_owner")]
-		[InlineData("SCHEMA", "FROM .*sys\\.schemas obj", "Name nvarchar", "dbo|ops", "dbo,ops")]
-		[InlineData("ASYMMETRICKEY/Sales2", "FROM sys\\.asymmetric_keys", "Name nvarchar", "PayKey|ShipKey", "PayKey,ShipKey")]
-		[InlineData("CERTIFICATE", "FROM sys\\.certificates", "Name nvarchar", "Backup Cert|Signer", "Backup Cert,Signer")]
-		[InlineData("SYMMETRICKEY/Sales2", "FROM sys\\.symmetric_keys", "Name nvarchar", "CardKey|SsnKey", "CardKey,SsnKey")]
-		[InlineData("FULLTEXTCATALOG", "FROM .*sys\\.fulltext_catalogs", "Name nvarchar", "Docs|Notes", "Docs,Notes")]
-		[InlineData("PARTITIONSCHEME/Sales2", "FROM .*sys\\.partition_schemes obj", "Name nvarchar", "ByMonth|ByYear", "ByMonth,ByYear")]
-		[InlineData("PARTITIONFUNCTION", "FROM .*sys\\.partition_functions obj", "Name nvarchar", "MonthFn|YearFn", "MonthFn,YearFn")]
-		[InlineData("LOGIN", "sys\\.server_principals WHERE type IN", "Name nvarchar\tType nvarchar\tIsSA bit\tHasAccess bit\tEnabled bit", "clerk\tS\t0\t1\t1|DOMAIN\\\\ops\tU\t0\t1\t0", "clerk,DOMAIN\\ops")]
-		[InlineData("SERVERROLE", "WHERE type = 'R'\\) obj", "Name nvarchar\tIsFixedRole int", "Auditors\t0|sysadmin\t1", "Auditors,sysadmin")]
-		[InlineData("CREDENTIAL", "FROM sys\\.credentials", "Name nvarchar", "Backup|Proxy", "Backup,Proxy")]
-		[InlineData("SERVER-TRIGGER", "FROM sys\\.server_triggers", "Name nvarchar\tTriggerType nvarchar", "LogonAudit\tTR|LogonClr\tTA", "LogonAudit,LogonClr")]
-		[InlineData("LINKEDSERVER", "obj\\.is_linked = 1", "Name nvarchar", "Archive|Remote", "Archive,Remote")]
-		[InlineData("MAINTPLAN", "sysmaintplan_plans", "PlanID nvarchar\tName nvarchar\tLegacy bit", "2a1c0e55-5b6e-4a8c-9d8e-0f1a2b3c4d5e\tNightly\t0|3b2d1f66-6c7f-4b9d-8e9f-1a2b3c4d5e6f\tWeekly\t1", "Nightly,Weekly")]
-		[InlineData("SQLSERVERERRORLOG", "master\\.sys\\.xp_enumerrorlogs", "Name nvarchar\tArchiveNo int\tCreateDate datetime\tLogSize int", "Current\t0\t2024-05-02 08:00:00.000\t2048|Archive #1\t1\t2024-05-01 08:00:00.000\t4096", "Current - 05/02/2024 08:00:00,Archive #1 - 05/01/2024 08:00:00")]
-		[InlineData("TRACE", "FROM sys\\.traces", "TraceID int\tIsRunning bit\tTraceFile nvarchar\tIsShutdown bit\tIsDefault bit", "1\t1\tC:\\\\log\\\\log.trc\t0\t1|2\t0\t\t0\t0", "1,2")]
-		[InlineData("RESOURCEPOOL", "resource_governor_resource_pools", "name nvarchar\tIsSystem bit\tIsEnabled bit", "default\t1\t1|Reports\t0\t1", "default,Reports")]
-		[InlineData("ALERT", "msdb\\.dbo\\.sysalerts", "Name nvarchar\tEnabled bit", "Disk Full\t1|Log Full\t0", "Disk Full,Log Full")]
-		[InlineData("OPERATOR", "msdb\\.dbo\\.sysoperators", "Name nvarchar\tEnabled bit", "Night Shift\t1|On Call\t0", "Night Shift,On Call")]
-		[InlineData("JOB", "FROM msdb\\.dbo\\.sysjobs obj", "JobID uniqueidentifier\tName nvarchar\tIsEnabled bit\tJobType nvarchar\tStatus int\tMessage nvarchar\tcurrent_execution_status int", "1e0d4b3c-2a19-4f8e-8d7c-6b5a49382716\tBackup\t1\tL\t1\tdone\t4|2f1e5c4d-3b2a-4a9f-9e8d-7c6b5a493827\tPurge\t0\tM\t0\tfailed\t4", "Backup,Purge")]
-		[InlineData("AGENTERRORLOG", "xp_enumerrorlogs 2", "ArchiveNo int\tCreateDate datetime\tSize int", "0\t2024-05-02 08:00:00.000\t100|1\t2024-05-01 08:00:00.000\t200", "Current - 05/02/2024 08:00:00,Archive #1 - 05/01/2024 08:00:00")]
-		public void ListShowsItsRowsAsNodes(string path, string expression, string header, string rows, string expected)
+		[InlineData("TABLE", "Orders,Parts")]
+		[InlineData("VIEW/Sales2", "Big Orders,Stock")]
+		[InlineData("INDEX", "IX_Stock,PK_Orders")]
+		[InlineData("DATABASE", "Archive,Sales")]
+		[InlineData("STOREDPROC/Sales2", "AddOrder,Ship")]
+		[InlineData("EXSTOREDPROC", "xp_one,xp_two")]
+		[InlineData("UDF", "Split,Tax")]
+		[InlineData("ASSEMBLY/Sales2", "Geo,Text")]
+		[InlineData("XMLSCHEMACOLLECTION", "Invoice,Order")]
+		[InlineData("DATABASE-TRIGGER/Sales2", "AuditDdl,ClrDdl")]
+		[InlineData("UDDT", "Lines,Phone")]
+		[InlineData("RULE/Sales2", "Positive,Zip]Code")]
+		[InlineData("DEFAULT", "Today,Ze]ro")]
+		[InlineData("SEQUENCE/Sales2", "InvoiceNo,Order]No")]
+		[InlineData("SYSDATATYPE", "int,nvarchar")]
+		[InlineData("SYNONYM/Sales2", "Clients,Go]ods")]
+		[InlineData("USER", "clerk,guest")]
+		[InlineData("ROLE/Sales2", "Auditors,db_owner")]
+		[InlineData("SCHEMA", "dbo,o]ps")]
+		[InlineData("ASYMMETRICKEY/Sales2", "PayKey,ShipKey")]
+		[InlineData("CERTIFICATE", "Backup Cert,Signer")]
+		[InlineData("SYMMETRICKEY/Sales2", "CardKey,SsnKey")]
+		[InlineData("FULLTEXTCATALOG", "Docs,Notes")]
+		[InlineData("PARTITIONSCHEME/Sales2", "ByMonth,ByYear")]
+		[InlineData("PARTITIONFUNCTION", "MonthFn,YearFn")]
+		[InlineData("LOGIN", "clerk,DOMAIN\\ops")]
+		[InlineData("SERVERROLE", "Auditors,sysadmin")]
+		[InlineData("CREDENTIAL", "Backup,Proxy")]
+		[InlineData("SERVER-TRIGGER", "LogonAudit,LogonClr")]
+		[InlineData("LINKEDSERVER", "Archive,Remote")]
+		[InlineData("MAINTPLAN", "Nightly,Weekly")]
+		[InlineData("SQLSERVERERRORLOG", "Current - 05/02/2024 08:00:00,Archive #1 - 05/01/2024 08:00:00")]
+		[InlineData("TRACE", "1,2")]
+		[InlineData("RESOURCEPOOL", "default,Reports")]
+		[InlineData("ALERT", "Disk Full,Log Full")]
+		[InlineData("OPERATOR", "Night Shift,On Call")]
+		[InlineData("JOB", "Backup,Purge")]
+		[InlineData("AGENTERRORLOG", "Current - 05/02/2024 08:00:00,Archive #1 - 05/01/2024 08:00:00")]
+		public void ListShowsItsRowsAsNodes(string path, string expected)
 		{
-			using (var server = new TestServer(Browser.Answer(expression, header, rows), Browser.Sales2, Browser.Databases))
+			using (var server = new TestServer(Browser.Lists[path.Split('/')[0]], Browser.Sales2, Browser.Databases))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				Assert.Equal(expected.Split(','), Browser.Rows(Browser.List(connection, path)).Select(t => t.Name));
@@ -194,7 +236,8 @@ namespace Quest.Toad.SqlServer.Tests
 	[Collection(EditionCollection.Name)]
 	public class AzureListTests
 	{
-		// On Azure the server's node has the firewall, whose tab lists its rules, and a database has its federations (a tab).
+		// On Azure the server's node has the firewall, whose tab lists its rules (each dropped from there), and a database
+		// has its federations (a tab).
 		[Theory]
 		[InlineData("FIREWALL", "FROM sys\\.firewall_rules", "id int\tName nvarchar\tstart_ip_address nvarchar\tend_ip_address nvarchar", "1\tOffice\t10.0.0.1\t10.0.0.9|2\tVpn\t10.8.0.1\t10.8.0.1", "Office,Vpn")]
 		[InlineData("FEDERATION/Sales2", "FROM sys\\.federations", "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\ttype_name nvarchar\ttype_length int", "1\tByCustomer\tcid\tbigint\t8|2\tByRegion\trid\tint\t4", "ByCustomer,ByRegion")]
@@ -208,7 +251,9 @@ namespace Quest.Toad.SqlServer.Tests
 				{
 					ITrl list = Browser.List(connection, path);
 					if (path == "FIREWALL") list = list.GetTrls().Single();
-					Assert.Equal(expected.Split(','), Browser.Rows(list).Select(t => t.Name));
+					TrlCollection nodes = Browser.Rows(list);
+					Assert.Equal(expected.Split(','), nodes.Select(t => t.Name));
+					if (path == "FIREWALL") Assert.Contains(BrowserDropTests.Drop(server, nodes[1]), s => s.Contains("exec sp_delete_firewall_rule @name = [Vpn];"));
 				}
 			}
 			finally

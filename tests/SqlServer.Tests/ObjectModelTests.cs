@@ -40,28 +40,9 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// Drop Trls give the DROP statement of their object.
+	// Drop Trls give the DROP statement of their object, with the options scripts take (the drop dialog: BrowserDropTests).
 	public class DropStatementTests
 	{
-		[Fact]
-		public void ViewDropNamesOwnerAndView()
-		{
-			var conn = ObjectModel.Connect();
-			Assert.Equal("DROP VIEW [Ops].[Orders];", ObjectModel.Drop(ObjectModel.Object(conn, "VIEW", "Sales", "Orders", "Ops")));
-		}
-
-		[Theory]
-		[InlineData("RULE", "DROP RULE [a]]b].[x]]y];")]
-		[InlineData("DEFAULT", "DROP DEFAULT [a]]b].[x]]y];")]
-		[InlineData("SYNONYM", "DROP SYNONYM [a]]b].[x]]y];")]
-		[InlineData("SEQUENCE", "DROP SEQUENCE [a]]b].[x]]y];")]
-		[InlineData("SCHEMA", "DROP SCHEMA [x]]y];")]
-		public void ClosingBracketsInNamesAreDoubled(string type, string expected)
-		{
-			var conn = ObjectModel.Connect();
-			Assert.Equal(expected, ObjectModel.Drop(ObjectModel.Object(conn, type, "Sales", "x]y", "a]b")));
-		}
-
 		[Fact]
 		public void UseStatementOptionSelectsTheDatabaseFirst()
 		{
@@ -79,14 +60,6 @@ namespace Quest.Toad.SqlServer.Tests
 			var conn = ObjectModel.Connect();
 			var trl = ObjectModel.Object(conn, type, "Sales", "Zip", "dbo");
 			Assert.Equal(expected, ObjectModel.Drop(trl, new ScriptOptions { SchemaQualifyEnabled = false }));
-		}
-
-		[Fact]
-		public void CredentialIsDroppedInMaster()
-		{
-			var conn = ObjectModel.Connect();
-			var trl = ObjectModel.Provider.Scheme.ImplementTrl(new TrlParser(conn.TypeTrlPath) { Type = "CREDENTIAL", Schema = "Back]up" }.Trl, conn);
-			Assert.Equal("USE [master];" + Environment.NewLine + "DROP CREDENTIAL [Back]]up];" + Environment.NewLine, ObjectModel.Drop(trl));
 		}
 
 		// Before a version is known (no server answered), users are dropped the pre-2005 way.

@@ -19,6 +19,12 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
 			Name = Parser.Extra[1]; // schedule name
 		}
 
+		/// <summary>A schedule belongs to the server's Agent, as a job does: the schema part of its location is its id.</summary>
+		public override bool InSchema
+		{
+			get { return false; }
+		}
+
 		protected override TrlCollection GetListOfTrls()
 		{
 			ITrl propTrl = new SchedulePropertiesTrl(Location + "/PROPERTIES",

@@ -122,6 +122,12 @@ namespace Quest.Toad.SqlServer.Trl.ResourceGovernor
 			// Nothing to do here
 		}
 
+		/// <summary>A workload group belongs to the server, as its pool does: the schema part of its location is the pool.</summary>
+		public override bool InSchema
+		{
+			get { return false; }
+		}
+
 		/// <summary>
 		/// Generate the SQL for dropping this RG workload
 		/// </summary>

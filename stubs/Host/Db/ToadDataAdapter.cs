@@ -211,7 +211,7 @@ namespace Quest.Toad.Db
 			if (c != null)
 			{
 				IDbConnection conn = c.Connection;
-				c.Parameters.Clear(); // the caller's parameters go back to it, for its next query
+				c.Parameters.Clear(); // gives back the parameters the caller handed in, for its next query
 				c.Dispose();
 				if (conn != null && OwnsConnection) Connection.Release(conn);
 			}

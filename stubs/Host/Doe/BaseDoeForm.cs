@@ -1234,6 +1234,7 @@ namespace Quest.Toad.Doe
 			{
 				page.Dock = DockStyle.Fill;
 				if (page.Parent == null) Controls.Add(page);
+				page.BringToFront(); // a page fills what the page list and the buttons leave, also one added by the designer
 				page.ShowPageChanged -= Page_ShowPageChanged;
 				page.ShowPageChanged += Page_ShowPageChanged;
 			}

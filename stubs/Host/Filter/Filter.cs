@@ -75,7 +75,7 @@ namespace Quest.Toad.Filter
 	/// A condition on one text value: like or equal to a pattern, or one of a list of values.
 	/// GetSql gives the condition without the column ("LIKE '%a%'").
 	/// </summary>
-	[Serializable]
+	[Serializable, TypeConverter(typeof(ExpandableObjectConverter))]
 	public class StringFilterInfo : FilterInfo
 	{
 		public StringFilterInfo() { CriteriaType = StringCriteriaType.Like; }

@@ -27,6 +27,9 @@ namespace Quest.Toad.Trl
 		/// <summary>Wraps raw data into what Data returns.</summary>
 		protected virtual object EncapsulateData(object data) { return data; }
 
+		/// <summary>Called when the live cache of this Trl's data is dropped (what it holds changed), before Updated.</summary>
+		protected virtual void CacheDropped() { }
+
 		/// <summary>The live cache this Trl's data sits in, if EncapsulateData made one.</summary>
 		public Quest.Toad.Cache.ILiveCache GetLiveCache()
 		{
@@ -45,7 +48,7 @@ namespace Quest.Toad.Trl
 				if (cache != null)
 				{
 					Quest.Toad.Cache.LiveCache.Register(cache);
-					cache.Updated += (s, e) => OnUpdated();
+					cache.Updated += (s, e) => { CacheDropped(); OnUpdated(); };
 				}
 			}
 		}
@@ -65,7 +68,7 @@ namespace Quest.Toad.Trl
 						if (cache != null)
 						{
 							Quest.Toad.Cache.LiveCache.Register(cache);
-							cache.Updated += (s, e) => OnUpdated();
+							cache.Updated += (s, e) => { CacheDropped(); OnUpdated(); };
 						}
 					}
 					return cache != null ? cache.Data : data;
@@ -333,6 +336,9 @@ namespace Quest.Toad.Trl
 			base.InvalidateCache();
 		}
 
+		/// <summary>The result the dropped cache held is dropped too: the next read runs the query again.</summary>
+		protected override void CacheDropped() { DropSqlCache(); }
+
 		/// <summary>Runs the query now when its result is not at hand (not read yet, or dropped).</summary>
 		protected void ReadData()
 		{
@@ -382,6 +388,7 @@ namespace Quest.Toad.Trl
 		{
 			TrlCollection trls = new TrlCollection();
 			FastTable table = FastTable;
+			GetLiveCache(); // the list's rows in its live cache, which a change to an object of the list drops
 			if (table == null) return trls;
 			foreach (FastRow row in table.Rows.ToList())
 			{
@@ -433,6 +440,9 @@ namespace Quest.Toad.Trl
 		protected List<TrlExtraColumn> extraColumns;
 
 		public FilteredSqlTrl(string trl, IConnection conn) : base(trl, conn) { }
+
+		/// <summary>A filtered list's rows sit in a filtered list's cache, which changes to objects below the list drop.</summary>
+		protected override object EncapsulateData(object data) { return new Quest.Toad.Cache.FilterLiveCache(this, data); }
 
 		public virtual List<TrlExtraColumn> ExtraColumnsAvailable { get { return new List<TrlExtraColumn>(); } }
 	}
