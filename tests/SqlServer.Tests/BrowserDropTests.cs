@@ -77,7 +77,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("JOB", "Purge", "EXEC msdb..sp_delete_job @job_id = N'2f1e5c4d-3b2a-4a9f-9e8d-7c6b5a493827', @delete_history = 1")]
 		public void DropSendsTheStatementAndTheListReadsItsRowsAgain(string path, string name, string statement)
 		{
-			using (var server = new TestServer(DropAnswers.Concat(new[] { Browser.Lists[path.Split('/')[0]], Browser.Sales2, Browser.Databases }).ToArray()))
+			using (var server = new TestServer(DropAnswers.Concat(new[] { Browser.Lists[path.Split('/')[0]], Browser.Sales2, Browser.Permissions }).ToArray()))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				ITrl list = Browser.List(connection, path);
@@ -151,7 +151,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void EachObjectIsDroppedWithItsOwnOptions()
 		{
-			using (var server = new TestServer(DropAnswers.Concat(new[] { Browser.Lists["DATABASE"], Browser.Databases }).ToArray()))
+			using (var server = new TestServer(DropAnswers.Concat(new[] { Browser.Lists["DATABASE"], Browser.Permissions }).ToArray()))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				TrlCollection databases = Browser.Rows(Browser.List(connection, "DATABASE"));

@@ -14,16 +14,18 @@ namespace Quest.Toad.SqlServer.Tests
 	// The browser: the server's node and the lists below it, as the host walks them.
 	static class Browser
 	{
-		/// <summary>The databases list's answer, Sales2 (a user database the login can open), and the login's server permissions.</summary>
-		public const string Databases = "FROM sys\\.server_permissions p\n\nPrivilege nvarchar\tPermissionName nvarchar\tPermissionState nvarchar\nVWSS\tVIEW SERVER STATE\tG\n";
+		/// <summary>The login's server permissions (the databases list reads them).</summary>
+		public const string Permissions = "FROM sys\\.server_permissions p\n\nPrivilege nvarchar\tPermissionName nvarchar\tPermissionState nvarchar\nVWSS\tVIEW SERVER STATE\tG\n";
+		/// <summary>The databases list's answer: Sales2, a user database the login can open.</summary>
 		public const string Sales2 = "FROM sys\\.databases sd\n\nName nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\t" +
 			"IsSystemDatabase bit\tLastBackupDate datetime\tSourceDbId int\tContainment tinyint\tIsBrokerEnabled bit\tDatabaseId int\n" +
 			"Sales2\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t0\t5\n";
 
 		/// <summary>
-		/// A list as the host reaches it: "TYPE" the server node's list of that type (Types/...); "TYPE/db" the list of the
-		/// type in a database (Databases/db/...) by its location through the scheme, since under Mono a database node can't
-		/// list its children (they include its script Trl, whose class holds a WPF object).
+		/// A list as the host reaches it: "TYPE" the server node's list of that type (Types/...), or by its location through
+		/// the scheme when the server node has none; "TYPE/db" the list of the type in a database (Databases/db/...) by its
+		/// location, since under Mono a database node can't list its children (they include its script Trl, whose class
+		/// holds a WPF object).
 		/// </summary>
 		public static ITrl List(SqlServerConnection connection, string path)
 		{
@@ -141,10 +143,11 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("AGENTERRORLOG", "Current - 05/02/2024 08:00:00,Archive #1 - 05/01/2024 08:00:00")]
 		public void ListShowsItsRowsAsNodes(string path, string expected)
 		{
-			using (var server = new TestServer(Browser.Lists[path.Split('/')[0]], Browser.Sales2, Browser.Databases))
+			using (var server = new TestServer(Browser.Lists[path.Split('/')[0]], Browser.Sales2, Browser.Permissions))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				Assert.Equal(expected.Split(','), Browser.Rows(Browser.List(connection, path)).Select(t => t.Name));
+				if (path.Contains("/")) Assert.Contains(server.Statements, s => s.Contains("Sales2")); // a database's list runs there
 			}
 		}
 
@@ -165,7 +168,6 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 	}
-
 
 	// A list's filter, as the host applies it (GetFilteredTrls with the list's filter type): its condition reaches the server
 	// in the list's query, and the list shows the rows the server gives for it.
@@ -220,7 +222,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("DATABASE", "(LOWER(obj.name) LIKE N'ord%') AND (obj.database_id > 4)", "Name nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tLastBackupDate datetime\tSourceDbId int", "Orders\tsa\t1\tONLINE\t0\tMULTI_USER\tNULL\tNULL")]
 		public void SystemObjectsAreHiddenByTheFilter(string path, string condition, string header, string row)
 		{
-			using (var server = new TestServer(Browser.Answer(Regex.Escape(condition), header, row), Browser.Databases))
+			using (var server = new TestServer(Browser.Answer(Regex.Escape(condition), header, row), Browser.Permissions))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				var list = (SqlTrl)Browser.List(connection, path);
