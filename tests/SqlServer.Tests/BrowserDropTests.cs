@@ -14,12 +14,13 @@ namespace Quest.Toad.SqlServer.Tests
 	public class BrowserDropTests
 	{
 		// What the drops read: objects that use the dropped one (none), a database's snapshots (none), a pool's workload
-		// groups, the maintenance plans of the server.
+		// groups, the classifier function, the maintenance plans of the server.
 		static readonly string[] DropAnswers =
 		{
 			"@DependencyType\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n",
 			"d\\.database_id = s\\.source_database_id\n\nName nvarchar\n",
 			Browser.Answer("FROM sys\\.resource_governor_workload_groups", "name nvarchar\timportance nvarchar\tPoolName nvarchar", "Nightly\tLOW\tReports"),
+			Browser.Answer("AS \\[ClassifierFunction\\]", "IsEnabled bit\tFunctionName nvarchar\tOwner nvarchar", "1\tClassify\tdbo"),
 			Browser.Answer("FROM msdb\\.dbo\\.sysmaintplan_plans ORDER BY name", "id uniqueidentifier\tname nvarchar\tdescription nvarchar\towner nvarchar\tcreate_date datetime", "2a1c0e55-5b6e-4a8c-9d8e-0f1a2b3c4d5e\tNightly\t\tsa\t2024-05-01 10:30:00.000"),
 		};
 		const string DropAction = "Quest.Toad.SqlServer.ActionHandler.SqlServerDropEditForm2.Alter";
@@ -72,6 +73,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("MAINTPLAN", "Nightly", "EXEC msdb.dbo.sp_maintplan_delete_plan @plan_id = @plan_id\n@plan_id = '2a1c0e55-5b6e-4a8c-9d8e-0f1a2b3c4d5e'")]
 		[InlineData("TRACE", "2", "EXEC master.sys.sp_trace_setstatus 2, 0;\nEXEC master.sys.sp_trace_setstatus 2, 2")]
 		[InlineData("RESOURCEPOOL", "Reports", "DROP WORKLOAD GROUP [Nightly]\nEND\nDROP RESOURCE POOL [Reports]")]
+		[InlineData("RESOURCEPOOL", null, "ALTER RESOURCE GOVERNOR WITH (CLASSIFIER_FUNCTION = null)")]
 		[InlineData("ALERT", "Log Full", "EXEC msdb.dbo.sp_delete_alert @name = N'Log Full'")]
 		[InlineData("OPERATOR", "On Call", "EXEC msdb.dbo.sp_delete_operator @name = N'On Call'")]
 		[InlineData("JOB", "Purge", "EXEC msdb..sp_delete_job @job_id = N'2f1e5c4d-3b2a-4a9f-9e8d-7c6b5a493827', @delete_history = 1")]
@@ -81,7 +83,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				ITrl list = Browser.List(connection, path);
-				ITrl node = Browser.Rows(list).Single(t => t.Name == name);
+				TrlCollection rows = Browser.Rows(list);
+				ITrl node = name == null ? list : rows.Single(t => t.Name == name); // the resource pools' node detaches the classifier
 				bool updated = false;
 				((BaseTrl)list).Updated += delegate { updated = true; };
 				string[] sent = Drop(server, node);
@@ -189,12 +192,15 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("SERVICEBROKERSERVEREVENTNOTIFICATIONS", "FROM master\\.sys\\.server_event_notifications", "ObjectID int\tEvent Notification Name nvarchar\tOwner nvarchar\tService Name nvarchar\tBroker Instance nvarchar\tEventName nvarchar", "1\tOnLogin\tsa\tAuditService\tcurrent database\tAUDIT_LOGIN|2\tOnLogout\tsa\tAuditService\tcurrent database\tAUDIT_LOGOUT", "OnLogout", "DROP EVENT NOTIFICATION [OnLogout] ON SERVER")]
 		[InlineData("SERVICEBROKERREMOTESERVUCEBINDINGS/Sales2", "FROM sys\\.remote_service_bindings", "Remote Service Binding Name nvarchar\tOwner nvarchar\tService Name nvarchar\tContract nvarchar\tUser nvarchar\tis_anonymous_on bit", "ToBranch\tdbo\tBranchService\t\tclerk\t0|ToHq\tdbo\tHqService\t\tclerk\t1", "ToHq", "DROP REMOTE SERVICE BINDING [ToHq]")]
 		[InlineData("SERVICEBROKERCONVERSATIONS/Sales2", "FROM sys\\.conversation_endpoints ce", "conversation_id uniqueidentifier\tconversation_handle uniqueidentifier\tconversation_group_id uniqueidentifier\tContract nvarchar\tService nvarchar\tlifetime datetime", "11111111-1111-1111-1111-111111111111\t21111111-1111-1111-1111-111111111111\t31111111-1111-1111-1111-111111111111\t//Sales/Deal\tOrderService\t2030-01-01 00:00:00.000|12222222-2222-2222-2222-222222222222\t22222222-2222-2222-2222-222222222222\t32222222-2222-2222-2222-222222222222\t//Sales/Ask\tReplyService\t2030-01-01 00:00:00.000", "22222222-2222-2222-2222-222222222222", "END CONVERSATION '22222222-2222-2222-2222-222222222222'")]
+		[InlineData("SERVICEBROKERENDPOINT", "FROM master\\.sys\\.service_broker_endpoints", "PointName nvarchar\tPointOwner nvarchar\tTcpPort int\tPointState int\tPointEncrypt int\tPointAutent int", "BrokerPoint\tsa\t4022\t0\t0\t0", null, "DROP ENDPOINT [BrokerPoint];")]
 		public void DropOfAnObjectOffTheTreeSendsItsStatement(string path, string expression, string header, string rows, string name, string statement)
 		{
 			using (var server = new TestServer(DropAnswers.Concat(new[] { Browser.Answer(expression, header, rows) }).ToArray()))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl node = Browser.Rows(Browser.List(connection, path)).Single(t => t.Name == name);
+				ITrl list = Browser.List(connection, path);
+				if (name == null) Assert.NotNull(((BaseTrl)list).Data); // the endpoint, one object, reads its properties as its view does
+				ITrl node = name == null ? list : Browser.Rows(list).Single(t => t.Name == name);
 				string[] sent = Drop(server, node);
 				Assert.Contains(sent, s => s.Contains(statement));
 				Assert.DoesNotContain(sent, s => s.StartsWith("USE [9]")); // a schedule's id is no database
