@@ -23,14 +23,18 @@ namespace Quest.Toad.SqlServer.Tests
 			Browser.Answer("AS \\[ClassifierFunction\\]", "IsEnabled bit\tFunctionName nvarchar\tOwner nvarchar", "1\tClassify\tdbo"),
 			Browser.Answer("FROM msdb\\.dbo\\.sysmaintplan_plans ORDER BY name", "id uniqueidentifier\tname nvarchar\tdescription nvarchar\towner nvarchar\tcreate_date datetime", "2a1c0e55-5b6e-4a8c-9d8e-0f1a2b3c4d5e\tNightly\t\tsa\t2024-05-01 10:30:00.000"),
 		};
-		const string DropAction = "Quest.Toad.SqlServer.ActionHandler.SqlServerDropEditForm2.Alter";
 
 		/// <summary>Opens the drop dialog on the nodes as the node menu does, and presses OK; the statements the server got then.</summary>
-		internal static string[] Drop(TestServer server, params ITrl[] nodes)
+		// The nodes' Drop: the dialog's action whose definition takes them (some types have one of their own).
+		static ActionEntry DropOf(params ITrl[] nodes)
 		{
 			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-			ActionEntry entry = ActionManager.GetActionByName(DropAction);
-			Assert.All(nodes, node => Assert.True(entry.AppliesTo(node)));
+			return ActionManager.Actions.Single(a => a.Invoker.ActionType == typeof(SqlServerDropEditForm2) && (a.Invoker.MethodName == "Alter" || a.Invoker.MethodName == "TraceDrop") && nodes.All(a.AppliesTo));
+		}
+
+		internal static string[] Drop(TestServer server, params ITrl[] nodes)
+		{
+			ActionEntry entry = DropOf(nodes);
 			int before = server.Statements.Length;
 			Assert.True(entry.Invoker.Invoke(entry, nodes));
 			using (SqlServerDropEditForm2 dialog = Application.OpenForms.OfType<SqlServerDropEditForm2>().Last())
@@ -138,8 +142,7 @@ namespace Quest.Toad.SqlServer.Tests
 				ITrl table = Browser.Rows(Browser.List(connection, "TABLE")).Single(t => t.Name == "trace_xe_event_map");
 				close.Tick += delegate { foreach (Form form in Application.OpenForms.OfType<Quest.Toad.Gui.Confirmations.ConfirmationForm>().ToArray()) form.Close(); };
 				close.Start();
-				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-				ActionEntry entry = ActionManager.GetActionByName(DropAction);
+				ActionEntry entry = DropOf(table);
 				Assert.True(entry.Invoker.Invoke(entry, new[] { table }));
 				int before = server.Statements.Length;
 				using (SqlServerDropEditForm2 dialog = Application.OpenForms.OfType<SqlServerDropEditForm2>().Last())
@@ -158,8 +161,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				TrlCollection databases = Browser.Rows(Browser.List(connection, "DATABASE"));
-				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-				ActionEntry entry = ActionManager.GetActionByName(DropAction);
+				ActionEntry entry = DropOf(databases.ToArray());
 				Assert.True(entry.Invoker.Invoke(entry, databases.ToArray()));
 				int before = server.Statements.Length;
 				using (SqlServerDropEditForm2 dialog = Application.OpenForms.OfType<SqlServerDropEditForm2>().Last())
