@@ -150,8 +150,8 @@ FROM
 						break;
 
 					case "SCHEMA":
-						command.CommandText += "\r\nWHERE t.schema_name = ?";
-						command.Parameters.Add(scopeTrl.Name);
+						command.CommandText += "\r\nWHERE t.schema_name = @schema";
+						command.Parameters.Add(new SqlParameter("@schema", scopeTrl.Name));
 						break;
 				}
 			}

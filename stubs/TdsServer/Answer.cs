@@ -14,6 +14,7 @@ namespace TdsServer
 	public sealed class Answer
 	{
 		private static readonly Regex ErrorLine = new Regex(@"^error\s+(\d+)\s+(\d+)\s+(.*)$", RegexOptions.IgnoreCase);
+		private static readonly Regex RowsLine = new Regex(@"^rows\s+(\d+)$", RegexOptions.IgnoreCase);
 		private static readonly Regex TypeName = new Regex(@"^(\w+)(?:\((\d+)\s*,\s*(\d+)\))?$");
 		private static readonly string[] Types = { "int", "bigint", "smallint", "tinyint", "bit", "decimal", "float", "nvarchar", "datetime", "uniqueidentifier", "varbinary" };
 
@@ -23,6 +24,8 @@ namespace TdsServer
 		public int ErrorNumber { get; private set; }
 		public byte ErrorClass { get; private set; }
 		public string ErrorMessage { get; private set; }
+		/// <summary>The rows a statement that changes rows (not a SELECT) changed; -1 when not given.</summary>
+		public long RowsAffected { get; private set; } = -1;
 
 		/// <summary>Reads an answer file's text; a mistake in it throws a FormatException naming the line.</summary>
 		public Answer(string name, string text)
@@ -36,10 +39,14 @@ namespace TdsServer
 				string line = lines[i];
 				try
 				{
-					Match error = ErrorLine.Match(line);
+					Match error = ErrorLine.Match(line), rows = RowsLine.Match(line);
 					if (line.Trim().Length == 0)
 					{
 						set = null;
+					}
+					else if (set == null && ErrorMessage == null && rows.Success)
+					{
+						RowsAffected = long.Parse(rows.Groups[1].Value, CultureInfo.InvariantCulture);
 					}
 					else if (set == null && ErrorMessage == null && error.Success)
 					{

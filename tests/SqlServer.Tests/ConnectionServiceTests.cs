@@ -216,6 +216,34 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
+	// On Azure the database can't be changed in place: the session is opened again on the other database.
+	[Collection(EditionCollection.Name)]
+	public class AzureCurrentDatabaseTests
+	{
+		[Fact]
+		public void AzureSessionIsOpenedAgainOnTheDatabase()
+		{
+			Map.MapValidation.AppFreeware = false;
+			try
+			{
+				using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
+				using (SqlServerConnection connection = server.Connect("Sales"))
+				{
+					Assert.Equal("SqlAzure", connection.Type);
+					IDbConnection session = connection.Db();
+					Assert.True(connection.TryChangeConnectionSchema(session, "Orders"));
+					Assert.Equal("Orders", connection.CurrentSchema(session));
+					Assert.Equal(ConnectionState.Open, session.State);
+					Assert.DoesNotContain(server.Statements, s => s.StartsWith("use [", StringComparison.OrdinalIgnoreCase));
+				}
+			}
+			finally
+			{
+				Map.MapValidation.AppFreeware = true;
+			}
+		}
+	}
+
 	// Errors and messages of the server: the host's advanced error handling queues a statement's errors, messages go to
 	// the output pane in the format of the options, and errors reach the host as database errors.
 	public class ErrorHandlingTests
@@ -271,6 +299,350 @@ namespace Quest.Toad.SqlServer.Tests
 			IParserChunk[] chunks = connection.Parser.Chunks("SELECT 1\nGO\nEXEC dbo.GetOrders 5").ToArray();
 			Assert.Equal(new[] { "SELECT 1", "EXEC dbo.GetOrders 5" }, chunks.Select(c => c.Text.Trim()));
 			Assert.Equal(new[] { 1, 3 }, chunks.Select(c => c.Line));
+		}
+	}
+
+	// Run (or debug) a procedure: the host asks the connection for the procedure's parameters, the user gives their
+	// values, and the connection writes the block that runs it.
+	public class RunParametersTests
+	{
+		[Fact]
+		public void ProcedureRunsWithTheValuesGiven()
+		{
+			using (var server = new TestServer(
+				"^exec \\[Sales\\]\\.\\[sys\\]\\.\\[sp_procedure_params_100_managed\\]\n\nPARAMETER_NAME nvarchar\tPARAMETER_TYPE smallint\tMANAGED_DATA_TYPE smallint\tCHARACTER_MAXIMUM_LENGTH int\tNUMERIC_PRECISION smallint\tNUMERIC_SCALE smallint\n" +
+					"@RETURN_VALUE\t4\t8\tNULL\t10\t0\n@CustomerId\t1\t8\tNULL\t10\t0\n@Since\t1\t4\tNULL\t23\t3\n@Note\t2\t12\t50\tNULL\tNULL\n",
+				"FROM sys\\.all_parameters\n\nPos int\tName nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tIsTableType bit\tIsOutput bit\tIsCursor bit\tCLRHasDefaultValue bit\tCLRDefaultValue nvarchar\tIsReadOnly bit\tDescription nvarchar\n" +
+					"1\t@CustomerId\tsys\tint\t0\t0\t4\t10\t0\tint\t0\t0\t0\t0\t\t0\t\n2\t@Since\tsys\tdatetime\t0\t0\t8\t23\t3\tdatetime\t0\t0\t0\t0\t\t0\t\n3\t@Note\tsys\tnvarchar\t0\t0\t100\t0\t0\tnvarchar\t0\t1\t0\t0\t\t0\t\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Quest.Toad.Trl.ITrl procedure = ObjectModel.Object(connection, "STOREDPROC", "Sales", "GetOrders", "dbo");
+				var parameters = connection.GetRunParameters(procedure).Select(p => p.Parameter).ToArray();
+				Assert.Equal(new[] { "@CustomerId", "@Since", "@Note" }, parameters.Select(p => p.ParameterName));
+				Assert.Equal(new[] { "Input", "Input", "InputOutput" }, parameters.Select(p => p.Direction.ToString()));
+				parameters[0].Value = 7;
+				parameters[1].Value = new DateTime(2024, 5, 1);
+				parameters[2].Value = "O'Neil";
+				string block = connection.GetRunBlock(procedure, parameters).Replace("\r\n", "\n");
+				Assert.Equal("DECLARE @Since DateTime;\nDECLARE @Note nvarchar(50);\n\n\nSET @Since = CONVERT(DATETIME, '2024-05-01 00:00:00.000', 121);\nSET @Note = N'O''Neil';\n\n" +
+					"EXEC Sales.dbo.GetOrders \n    @CustomerId = 7,\n    @Since = @Since,\n    @Note = @Note out;", block);
+			}
+		}
+	}
+
+	// Object search for columns: the tables' columns whose names match, found with the server's catalog of its version
+	// (owners from SCHEMA_NAME, or USER_NAME before SQL Server 2005).
+	public class ObjectSearchTests
+	{
+		// The table's columns as the column list reads them (SQL Server 2000 has fewer): a name, then the other columns'
+		// plain values.
+		internal static string TableColumns(string table, bool sql2000, params string[] names)
+		{
+			// name:type:value
+			string[][] columns = new[] { "ColumnID:int:1", "Column Name:nvarchar:", "TypeSchema:nvarchar:sys", "Type:nvarchar:int", "CLRType:bit:0", "UserDefined:bit:0", "Length:int:4", "NumericPrecision:int:10",
+				"NumericScale:int:0", "BaseType:nvarchar:", "PrimaryKey:bit:0", "PosInPKey:int:0", "OrderInPKey:nvarchar:", "UniqueKey:bit:0", "ForeignKey:bit:0", "Not Null:bit:1",
+				"Identity:bit:0", "Seed:bigint:NULL", "Increment:bigint:NULL", "IdentityIsNotForReplication:bit:0", "RowGuidCol:bit:0", "Computed:bit:0", "ComputedText:nvarchar:",
+				"Deterministic:bit:0", "Collation:nvarchar:", "DefaultOwner:nvarchar:", "DefaultName:nvarchar:", "DefaultCnstr:nvarchar:", "DefaultCnstrName:nvarchar:",
+				"RuleOwner:nvarchar:", "RuleName:nvarchar:", "Description:nvarchar:", "UsesDatabaseCollation:bit:1", "Persisted:bit:0", "XmlSchemaNamespaceSchema:nvarchar:",
+				"XmlSchemaNamespace:nvarchar:", "XmlDocumentConstraint:int:0", "Filestream:bit:0", "Sparse:bit:0", "ColumnSet:bit:0" }.Select(c => c.Split(':'))
+				.Where(c => !sql2000 || !"CLRType UsesDatabaseCollation Persisted XmlSchemaNamespaceSchema XmlSchemaNamespace XmlDocumentConstraint Filestream Sparse ColumnSet".Split(' ').Contains(c[0])).ToArray();
+			return "FROM (sys\\.all_columns|syscolumns).*@ObjectName = N'" + table + "'\n\n" + string.Join("\t", columns.Select(c => c[0] + " " + c[1])) + "\n" +
+				string.Join("\n", names.Select(n => string.Join("\t", columns.Select(c => c[0] == "Column Name" ? n : c[2])))) + "\n";
+		}
+
+		[Theory]
+		[InlineData("15.0.2000.5", "SCHEMA_NAME(o.schema_id)")]
+		[InlineData("8.0.2039", "USER_NAME(o.uid)")]
+		public void ColumnsOfTablesAreFound(string version, string owner)
+		{
+			using (var server = new TestServer(
+				"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\t3\n",
+				"^EXEC \\[Sales\\]\\.\\.sp_executesql.*@Pattern = N'%Id%'\n\nName nvarchar\tschema nvarchar\ttype nvarchar\tparentName nvarchar\tparentSchema nvarchar\nOrderId\tdbo\tU \tOrders\tdbo\nCustomerId\tOps\tU \tOrderLines\tOps\n",
+				TableColumns("Orders", version.StartsWith("8"), "OrderId", "Placed"), TableColumns("OrderLines", version.StartsWith("8"), "LineId", "CustomerId")))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var criteria = new ObjectSearch.SearchCriteria { Text = "Id", SearchType = ObjectSearch.ComparisonType.Contains };
+				criteria.SearchColumns.Add(StartTests.Provider.Scheme.ImplementTrl(connection.TypeTrlPath + "TABLE", connection));
+				criteria.SearchSchemas.Add("Sales");
+				var found = new List<ObjectSearch.ObjectSearchResultItem>();
+				Assert.Empty(connection.SearchColumnQuery(criteria, ref found));
+				Assert.Equal(new[] { "Sales.dbo.Orders.OrderId", "Sales.Ops.OrderLines.CustomerId" }, found.Select(f => f.Trl.Parser.Schema + "." + f.Trl.Parser.Extra[1] + "." + f.Trl.Name + "." + f.Column.Name));
+				Assert.Contains(owner + " AS [schema]", server.Statements.Single(s => s.Contains("@Pattern = N'%Id%'")));
+			}
+		}
+	}
+
+	// What the host asks the connection about objects: an object's type, the owners of a database (its schemas, or its
+	// users before SQL Server 2005) and the owner new objects get.
+	public class ObjectLookupTests
+	{
+		private const string Login = "WHERE p\\.name = @LoginName\n\nSID varbinary\tName nvarchar\tLanguage nvarchar\tLanguageName nvarchar\tDefaultDatabase nvarchar\tDenyWindowsLogin nvarchar\t" +
+			"WindowsLoginAccessType int\tHasAccess nvarchar\tDateCreated datetime\tDateModified datetime\tLoginType nvarchar\tEnabled nvarchar\tIsSystemObject nvarchar\t" +
+			"PasswordHash varbinary\tPasswordPolicyEnforced nvarchar\tPasswordExpirationEnabled nvarchar\tIsLocked nvarchar\tIsExpired nvarchar\tMustChangePassword nvarchar\t" +
+			"Credential nvarchar\tCertificate nvarchar\tCertificateOwner nvarchar\tAsymmetricKey nvarchar\tAsymmetricKeyOwner nvarchar\n" +
+			"0x0A0B\ttester\tus_english\tEnglish\tSales\t0\t0\t1\t2024-01-01 00:00:00.000\t2024-01-01 00:00:00.000\tS\t1\t0\t0x00\t1\t0\t0\t0\t0\t\t\t\t\t\n";
+		private const string Users = "FROM sys\\.database_principals obj\n\nName nvarchar\tUserID int\tLogin nvarchar\tLoginSID varbinary\tDefaultSchema nvarchar\tHasDBAccess bit\tType nvarchar\n" +
+			"dbo\t1\tsa\t0x01\tdbo\t1\tSQL_USER\ntester\t5\ttester\t0x0A0B\tOps\t1\tSQL_USER\n";
+
+		[Theory]
+		[InlineData("15.0.2000.5", "SCHEMA", "Ops")]
+		[InlineData("8.0.2039", "USER", "dbo")]
+		public void ObjectsAndOwnersAreLookedUp(string version, string owners, string defaultOwner)
+		{
+			using (var server = new TestServer(
+				"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\t3\n",
+				"(RTRIM\\(o\\.type\\)|o\\.xtype) AS \\[Type\\].*@ObjectName = N'Orders'\n\nType nvarchar\tIsSystemObject bit\nU\t0\n",
+				Login, Users))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal("Table", connection.GetDbObjectType("Sales", "dbo", "Orders"));
+				Assert.Equal(owners, connection.GetOwnerList("Sales").Parser.Type);
+				Quest.Toad.Trl.ITrl table = ObjectModel.Object(connection, "TABLE", "Sales", "Orders", "dbo");
+				Assert.Equal(defaultOwner, connection.GetDefaultOwner(table));
+			}
+		}
+	}
+
+	// The data types the host offers for parameters and casts follow the server's version.
+	public class DataTypeTests
+	{
+		[Theory]
+		[InlineData("10.50.1600.1", "DATE", true)]
+		[InlineData("9.0.1399", "DATETIME", false)]
+		public void TypesFollowTheServersVersion(string version, string date, bool spatial)
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\t3\n"))
+			using (SqlServerConnection connection = server.Connect())
+			{
+				Assert.Equal(date, connection.GetDateDatatype());
+				Assert.Equal(spatial, connection.GetDataTypeNames().Contains(SqlServerConnection.SqlGeographyTypeName));
+				var parameter = connection.CreateParameter("Decimal", "0,12,3");
+				Assert.Equal("Decimal", connection.GetDataTypeName(parameter));
+				Assert.Equal("0,12,3", connection.GetOtherInformation(parameter));
+				Assert.Equal("NVARCHAR(20)", connection.GetSimpleStringDatatype(20));
+			}
+		}
+	}
+
+	// The debugger asks the scheme for an object's id; procedures' ids are kept until the cache is reset.
+	public class ObjectIdTests
+	{
+		[Fact]
+		public void ProcedureIdIsAskedOnce()
+		{
+			using (var server = new TestServer("^select object_id\\(N'Sales\\.dbo\\.GetOrders'\\)$\n\n int\n1237579447\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				SqlServerScheme.ResetObjectIDResolveCache();
+				Quest.Toad.Trl.ITrl procedure = ObjectModel.Object(connection, "STOREDPROC", "Sales", "GetOrders", "dbo");
+				Assert.Equal(1237579447, SqlServerScheme.ResolveObjectID(procedure));
+				Assert.Equal(1237579447, SqlServerScheme.ResolveObjectID(procedure));
+				Assert.Single(server.Statements, s => s.StartsWith("select object_id"));
+				Assert.Contains("USE [Sales]", server.Statements);
+				SqlServerScheme.ResetObjectIDResolveCache();
+				Assert.Equal(1237579447, SqlServerScheme.ResolveObjectID(procedure));
+				Assert.Equal(2, server.Statements.Count(s => s.StartsWith("select object_id")));
+			}
+		}
+	}
+
+	// The object palette shows the columns of the object selected, through the scheme's column list controller.
+	public class PaletteTests
+	{
+		[Fact]
+		public void PaletteListsTheTablesColumns()
+		{
+			using (var server = new TestServer(ObjectSearchTests.TableColumns("Orders", false, "OrderId", "Placed")))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var table = (Trl.Tables.TableTrl)ObjectModel.Object(connection, "TABLE", "Sales", "Orders", "dbo");
+				var palette = StartTests.Provider.Scheme.ColumnListController;
+				palette.Fill(table, table.GetColumnTrls().Cast<Quest.Toad.Trl.ITrl>());
+				Assert.Equal(new[] { "ssNameColumn", "ssDatatypeColumn", "ssCommentColumn", "ssTableAllowNullColumn", "ssTableDefaultColumn" }, palette.Columns.Select(c => c.Name));
+				Assert.Equal(new[] { "OrderId", "Placed" }, palette.Nodes.Select(n => n.Values[0]));
+				Assert.Equal(new object[] { "OrderId", "int", "", true }, palette.Nodes[0].Values);
+			}
+		}
+	}
+
+	// Code insight: the host's editor lists the tables of the database whose names start with what was typed, through
+	// the dialect the scheme builds from the insight templates. Owners the session uses by default (its schema, or its
+	// user before SQL Server 2005) are not written; the others are.
+	public class CodeInsightTests
+	{
+		[Theory]
+		[InlineData("15.0.2000.5", "select schema_name()", "Ops", "OrderLines|[OrderLines]")]
+		[InlineData("8.0.2039", "select user_name()", "tester", "Ops.OrderLines|[Ops].[OrderLines]")]
+		public void TablesAreListedWithTheirOwners(string version, string sessionOwner, string owner, string orderLines)
+		{
+			using (var server = new TestServer(
+				"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\t3\n",
+				"^" + sessionOwner.Replace("(", "\\(").Replace(")", "\\)") + "$\n\n nvarchar\n" + owner + "\n",
+				"FROM (sys\\.tables|sysobjects) obj\n\nName nvarchar\tSchema nvarchar\tType nvarchar\tIsFileTable int\tPartitioned bit\n" +
+					"Orders\tdbo\tU\t0\t0\nOrderLines\tOps\tU\t0\t0\nOrder Notes\tHr\tU\t0\t0\nAudit\tdbo\tU\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var dialect = StartTests.Provider.Scheme.CodeInsight(connection);
+				Func<string, object[], object> call = (name, args) => typeof(SqlServerLanguageDialect).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialect, args);
+				var defaultOwners = (List<string>)call("GetDefaultOwner", new object[] { connection, "Sales" });
+				var include = new CodeInsight.IncludeInsight("TABLE", CodeInsight.IncludeTypeEnum.Object, false, false, false, CodeInsight.IncludeCombine.And, false);
+				var items = (List<CodeInsight.IInsightItem>)call("ReadObjectList", new object[] { connection, include, "Sales", null, "Or", false, "Sales", defaultOwners, false });
+				Assert.Equal(new[] { "Hr.Order Notes|[Hr].[Order Notes]", orderLines, "Orders|[Orders]" }, items.Select(i => i.Name + "|" + i.Text).OrderBy(n => n, StringComparer.Ordinal));
+			}
+		}
+	}
+
+	// Version control asks for the objects of a schema and when each was last changed.
+	public class VersionControlTests
+	{
+		[Fact]
+		public void SchemasObjectsComeWithTheirChangeDates()
+		{
+			using (var server = new TestServer("SELECT type, schema_name, name, modify_date.*@schema = N'Ops'\n\ntype nvarchar\tschema_name nvarchar\tname nvarchar\tmodify_date datetime\n" +
+				"U \tOps\tOrders\t2024-05-01 10:30:00.000\nP \tOps\tGetOrders\t2024-05-02 08:00:00.000\nTR\tOps\tOrdersAudit\t2024-05-02 09:00:00.000\nUDDT\tOps\tPhone\tNULL\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var vc = connection.VersionControlExtension;
+				var schema = StartTests.Provider.Scheme.ImplementTrl(connection.TypeTrlPath + "SCHEMA/Sales/Ops", connection);
+				var stamps = vc.GetLastModificationStamps(schema);
+				Assert.Equal(new[] { "TABLE Sales.Ops.Orders 2024-05-01", "STOREDPROC Sales.Ops.GetOrders 2024-05-02", "UDDT Sales.Ops.Phone " },
+					stamps.Select(p => p.Key.Parser.Type + " " + TrlSchemeName(p.Key) + " " + (p.Value.HasValue ? p.Value.Value.ToString("yyyy-MM-dd") : "")));
+				Assert.True(vc.GetVCSupported(stamps.Keys.First()));
+				Assert.Contains("TABLE.CHANGE", vc.GetVCTypes().Cast<string>());
+			}
+		}
+
+		private static string TrlSchemeName(Quest.Toad.Trl.ITrl trl)
+		{
+			return trl.Parser.Schema + "." + trl.Parser.Extra[1] + "." + trl.Parser.DatabaseObject;
+		}
+	}
+
+	// The host's feature security lists what administrators may restrict for the platform: the browser's types and
+	// their tabs, fewer in the analysts' edition. The host makes the provider and asks it.
+	[Collection(EditionCollection.Name)]
+	public class SecurityClassTests
+	{
+		[Theory]
+		[InlineData(false, true)]
+		[InlineData(true, false)]
+		public void BrowserTypesAndTabsAreListed(bool analysts, bool statistics)
+		{
+			Map.MapValidation.AnalystsApp = analysts;
+			try
+			{
+				var classes = new SqlServerSecurityProvider().GetSecurityClasses("SqlServer", StartTests.NewConnection());
+				Assert.Equal(new[] { "Browser.TABLE", "Browser.TABLE.CONSTRAINTS" }, classes.Take(2).Select(c => c.ToString()));
+				Assert.Equal(statistics, classes.Any(c => c.Name == "TABLE.STATISTICS"));
+				Assert.Equal("Programmability", classes.Single(c => c.Name == "STOREDPROC").Group);
+				Assert.Equal(classes.Count, classes.Select(c => c.Name).Distinct().Count());
+			}
+			finally
+			{
+				Map.MapValidation.AnalystsApp = false;
+			}
+		}
+	}
+
+	// The query builder's SQL for SQL Server, from the engine the host makes: its functions, the names of the tables
+	// put in, and the statement that saves a query's rows into a new table, which runs on the server.
+	public class QueryBuilderTests
+	{
+		[Fact]
+		public void QueryIsSavedIntoANewTable()
+		{
+			using (var server = new TestServer())
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var engine = new SqlEngineSqlServer();
+				Assert.Contains("Stdev", engine.AggregateFunctions(connection, false).Cast<string>());
+				Assert.Equal("STDEV({0})", engine.AggregateFunctionDisplayToSql(connection, "Stdev"));
+				Assert.Contains("SUBSTRING($Fieldname$, $StartPos$, $Length$)", engine.ScalarFunctions(connection).Cast<string>());
+				var orders = new ModelerDrawing.DrawingControls.TableObject { Name = "Orders", Tag = ObjectModel.Object(connection, "TABLE", "Sales", "Orders", "dbo") };
+				string table = engine.BuildTableName(orders, StartTests.Provider.Scheme);
+				Assert.Equal("Sales.dbo.Orders", table);
+				Assert.True(engine.IsCreateTableAsSupported(connection));
+				var clauses = new QueryBuilder.SelectClauses { ColumnsClause = "Id, Total", TablesClause = table, WhereClause = "WHERE Total > 10" };
+				connection.Execute(engine.GetCreateTableAsStatement(clauses, connection), "BigOrders");
+				Assert.Equal("SELECT  Id, Total INTO BigOrders \nFROM Sales.dbo.Orders WHERE Total > 10   ", server.Statements.Last());
+			}
+		}
+	}
+
+	// Import of rows into a table: the host hands the connection the rows read; the connection inserts them in blocks.
+	public class ImportTests
+	{
+		[Fact]
+		public void RowsAreInsertedIntoTheTable()
+		{
+			using (var server = new TestServer("^insert into \\[dbo\\]\\.\\[Orders\\]\nrows 2\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var rows = new FastTable();
+				rows.Columns.Add("Id", typeof(int));
+				rows.Columns.Add("Customer", typeof(string)).ExtendedProperties["UNICODE"] = true;
+				rows.Columns.Add("Placed", typeof(DateTime));
+				rows.AddRow(new object[] { 1, "O'Neil", new DateTime(2024, 5, 1) });
+				rows.AddRow(new object[] { 2, null, new DateTime(2024, 5, 2) });
+				Assert.True(connection.ImportDataAllowed);
+				Assert.Equal(2, connection.Import("[dbo].[Orders]", rows, null));
+				Assert.Equal("insert into [dbo].[Orders] ([Id], [Customer], [Placed]) values (1,N'O''Neil','2024-05-01 00:00:00.000'); insert into [dbo].[Orders] ([Id], [Customer], [Placed]) values (2,null,'2024-05-02 00:00:00.000');",
+					server.Statements.Last());
+			}
+		}
+	}
+
+	// Spotlight: the host finds the installed consoles and starts the one the scheme picks, on the connection's server.
+	public class SpotlightTests
+	{
+		[Fact]
+		public void ConsoleIsStartedOnTheConnectionsServer()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "Console");
+			Directory.CreateDirectory(folder);
+			try
+			{
+				File.WriteAllText(Path.Combine(folder, "Spotlight.exe"), "");
+				var connection = StartTests.Provider.CreateConnection(new Quest.Toad.ConnectionManager.SqlServerConnectMediator { FullInstanceName = "db host\\inst", UserName = "tester", Password = Util.Encryption.Encrypt("secret") });
+				var scheme = StartTests.Provider.Scheme;
+				string commands = null;
+				string console = scheme.ShowSpotlightSelectorIfNeed(connection, null, null, new[] { Path.Combine(folder, "Spotlight.exe") }, ref commands);
+				Assert.Equal(Path.Combine(folder, "Spotlight.exe"), console);
+				Assert.Equal("/openSQL:dbhost\\inst", commands);
+				Assert.Equal("address=db host\\inst,user=tester,password=secret,database=QuestSoftware", scheme.GetSpotlightConnectString(connection));
+				Assert.Equal("SQLServer", scheme.SpotlightProductId);
+			}
+			finally
+			{
+				Directory.Delete(Path.GetDirectoryName(folder), true);
+			}
+		}
+	}
+
+	// Change password: the user types the new password, the server takes it, and the connection keeps it.
+	public class ChangePasswordTests
+	{
+		[Fact]
+		public void NewPasswordIsKept()
+		{
+			using (var server = new TestServer())
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			using (var type = new System.Windows.Forms.Timer { Interval = 200 })
+			{
+				Assert.True(connection.CanChangePassword);
+				type.Tick += (sender, e) =>
+				{
+					foreach (var form in System.Windows.Forms.Application.OpenForms.OfType<Gui.Dialogs.PasswordInputForm>().ToArray())
+					{
+						foreach (var box in form.Controls.OfType<System.Windows.Forms.TextBox>()) box.Text = "n3w!";
+						form.AcceptButton.PerformClick();
+					}
+				};
+				type.Start();
+				connection.ChangePassword();
+				Assert.Equal("n3w!", new System.Data.SqlClient.SqlConnectionStringBuilder(connection.ConnectString).Password);
+				connection.Release(connection.Db(ConnectionType.ThreadSafe));
+			}
 		}
 	}
 }

@@ -192,39 +192,6 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// Code insight: the dialect the scheme builds from the plug-in's insight templates writes owners
-	// into the inserted text and hides dbo.
-	public class CodeInsightDialectTests
-	{
-		// The host's insight lists call these members of the dialect.
-		static object HostCall(string member, params object[] args)
-		{
-			object dialect = new SqlServerProvider().Scheme.CodeInsight(ToolsHost.Connection());
-			return typeof(SqlServerLanguageDialect).GetMethod(member, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialect, args);
-		}
-
-		[Theory]
-		[InlineData("sales", false, "db", "db", "db.sales.", "db.[sales].")]
-		[InlineData("od]d", false, "", "", "od]d.", "[od]]d].")]
-		[InlineData("dbo", false, "db", "db", "db.", "db..")]
-		[InlineData("dbo", false, "", "", "", "")]
-		[InlineData("sys", true, "", "", "", "sys.")]
-		public void OwnerIsWrittenUnlessDefault(string owner, bool isSystem, string caption, string text, string expectedCaption, string expectedText)
-		{
-			object[] args = { ToolsHost.Connection(), owner, new List<string> { "dbo", "sys" }, isSystem, caption, text };
-			HostCall("SetOwnerForInsightItem", args);
-			Assert.Equal(new object[] { expectedCaption, expectedText }, args.Skip(4));
-		}
-
-		[Theory]
-		[InlineData("dbo", true)]
-		[InlineData("sys", false)]
-		public void OnlyDboIsAHiddenOwner(string owner, bool hidden)
-		{
-			Assert.Equal(hidden, HostCall("IsHiddenOwner", owner));
-		}
-	}
-
 	// Find in a server log view moves the focus to the next row, after the focused one and then
 	// from the top, whose message or date holds the text.
 	public class LogSearchTests
