@@ -15,6 +15,7 @@ namespace TdsServer
 	{
 		private static readonly Regex ErrorLine = new Regex(@"^error\s+(\d+)\s+(\d+)\s+(.*)$", RegexOptions.IgnoreCase);
 		private static readonly Regex RowsLine = new Regex(@"^rows\s+(\d+)$", RegexOptions.IgnoreCase);
+		private static readonly Regex TableLine = new Regex(@"^table\s+(\S+)((?:\s+\S+)*)$", RegexOptions.IgnoreCase);
 		private static readonly Regex TypeName = new Regex(@"^(\w+)(?:\((\d+)\s*,\s*(\d+)\))?$");
 		private static readonly string[] Types = { "int", "bigint", "smallint", "tinyint", "bit", "decimal", "float", "nvarchar", "datetime", "uniqueidentifier", "varbinary" };
 
@@ -34,15 +35,21 @@ namespace TdsServer
 			string[] lines = text.Replace("\r", "").Split('\n');
 			Pattern = new Regex(lines[0], RegexOptions.IgnoreCase | RegexOptions.Singleline);
 			ResultSet set = null;
+			Match baseTable = null;
 			for (int i = 1; i < lines.Length; i++)
 			{
 				string line = lines[i];
 				try
 				{
-					Match error = ErrorLine.Match(line), rows = RowsLine.Match(line);
+					Match error = ErrorLine.Match(line), rows = RowsLine.Match(line), table = TableLine.Match(line);
 					if (line.Trim().Length == 0)
 					{
 						set = null;
+						baseTable = null;
+					}
+					else if (set == null && ErrorMessage == null && table.Success)
+					{
+						baseTable = table;
 					}
 					else if (set == null && ErrorMessage == null && rows.Success)
 					{
@@ -61,6 +68,11 @@ namespace TdsServer
 					else if (set == null)
 					{
 						ResultSets.Add(set = new ResultSet(line.Split('\t').Select(ParseColumn).ToArray()));
+						if (baseTable != null)
+						{
+							set.BaseTable = baseTable.Groups[1].Value.Split('.');
+							set.Keys = baseTable.Groups[2].Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+						}
 					}
 					else
 					{
@@ -109,6 +121,9 @@ namespace TdsServer
 
 		public Column[] Columns { get; }
 		public List<byte[][]> Rows { get; } = new List<byte[][]>();
+		/// <summary>The table the columns are read from (its name's parts) and its key columns, as browse mode tells them; or null.</summary>
+		public string[] BaseTable { get; set; }
+		public string[] Keys { get; set; }
 
 		/// <summary>Writes COLMETADATA and a ROW token a row.</summary>
 		public void Write(BinaryWriter w)
@@ -120,9 +135,27 @@ namespace TdsServer
 			for (int c = 0; c < Columns.Length; c++)
 			{
 				w.Write(0u); // user type
-				w.Write((ushort)0x0001); // nullable
+				w.Write((ushort)(BaseTable != null ? 0x0009 : 0x0001)); // nullable; in browse mode not read-only (updatability unknown)
 				Columns[c].WriteTypeInfo(w, plp[c]);
 				Tds.WriteBVarChar(w, Columns[c].Name);
+			}
+			if (BaseTable != null)
+			{
+				// TABNAME: the one table; COLINFO: each column of it, its keys marked
+				MemoryStream names = new MemoryStream(), info = new MemoryStream();
+				BinaryWriter n = new BinaryWriter(names, Encoding.Unicode), i = new BinaryWriter(info);
+				n.Write((byte)BaseTable.Length);
+				foreach (string part in BaseTable) Tds.WriteUsVarChar(n, part);
+				for (int c = 0; c < Columns.Length; c++)
+				{
+					i.Write(new[] { (byte)(c + 1), (byte)1, (byte)(Keys.Contains(Columns[c].Name) ? 0x08 : 0) });
+				}
+				w.Write((byte)0xA4);
+				w.Write((ushort)names.Length);
+				w.Write(names.ToArray());
+				w.Write((byte)0xA5);
+				w.Write((ushort)info.Length);
+				w.Write(info.ToArray());
 			}
 			foreach (byte[][] row in Rows)
 			{

@@ -23,6 +23,8 @@
 //     then the rows, one a line, the values tab-separated: NULL for null; bit 1/0 or true/false; datetime as
 //     2024-05-01 10:30:00.000; varbinary as 0x0A1B; in nvarchar, \n and \t stand for a line end and a tab, \\ for a
 //     backslash (any other backslash stays as it is). A set without rows is its header alone.
+//   before a header, a line "table <schema>.<table> <key column> ...": the table the set's columns are read from and its
+//     key, as browse mode (SET NO_BROWSETABLE ON, which a command builder asks for) tells them;
 //   a line "rows <count>": the rows a statement that changes rows changed (as an INSERT, UPDATE or DELETE reports them);
 //   or, instead of (or after) the result sets, an error: a line "error <number> <class> <message>", raised as the
 //   server raises its errors (a class of 10 or less gives a message only).

@@ -569,6 +569,38 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
+	// Data grid edit: the table's Data tab reads the rows; a row the user changes is written back with the statement the
+	// connection's command builder makes from the table's key.
+	public class DataEditTests
+	{
+		[Fact]
+		public void ChangedRowIsWrittenBack()
+		{
+			using (var server = new TestServer(
+				"NO_BROWSETABLE ON.*FROM \\[Sales\\]\\.\\[dbo\\]\\.\\[Orders\\]\ntable Sales.dbo.Orders Id\nId int\tCustomer nvarchar\n",
+				"^SELECT \\* FROM \\[Sales\\]\\.\\[dbo\\]\\.\\[Orders\\]$\n\nId int\tCustomer nvarchar\n1\tO'Neil\n2\tSmith\n",
+				"^UPDATE \\[Sales\\]\\.\\[dbo\\]\\.\\[Orders\\]\nrows 1\n",
+				ObjectSearchTests.TableColumns("Orders", false, "Id", "Customer")))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var data = new Trl.Tables.TableDataTrl(ObjectModel.Object(connection, "TABLE", "Sales", "Orders", "dbo").Location + "/DATA", connection);
+				IDbConnection session = connection.Db();
+				using (ToadDataAdapter adapter = data.CreateAdapter(session))
+				{
+					var rows = new FastTable();
+					adapter.Fill(rows);
+					Assert.Equal(new object[] { 2, "Smith" }, rows.Rows[1].ItemArray);
+					rows.AcceptChanges();
+					rows.Rows[1]["Customer"] = "Smyth";
+					Assert.Equal(1, adapter.Update(rows));
+				}
+				string update = server.Statements.Single(s => s.StartsWith("UPDATE"));
+				Assert.Equal("UPDATE [Sales].[dbo].[Orders] SET [Id] = @p1, [Customer] = @p2 WHERE (((@p3 = 1 AND [Id] IS NULL) OR ([Id] = @p4)) AND ((@p5 = 1 AND [Customer] IS NULL) OR ([Customer] = @p6)))\n" +
+					"@p1 = 2\n@p2 = N'Smyth'\n@p3 = NULL\n@p4 = 2\n@p5 = NULL\n@p6 = N'Smith'", update);
+			}
+		}
+	}
+
 	// Import of rows into a table: the host hands the connection the rows read; the connection inserts them in blocks.
 	public class ImportTests
 	{

@@ -194,7 +194,7 @@ namespace Quest.Toad.Db
 				foreach (IDataParameter p in cmd.Parameters)
 				{
 					if (!string.IsNullOrEmpty(p.SourceColumn) && changes.Columns.Contains(p.SourceColumn))
-						p.Value = row[p.SourceColumn, p.SourceVersion == DataRowVersion.Original ? DataRowVersion.Original : version] ?? DBNull.Value;
+						Connection.AssignParameterValue(p, row[p.SourceColumn, p.SourceVersion == DataRowVersion.Original ? DataRowVersion.Original : version]);
 				}
 				if (cmd.Connection == null) cmd.Connection = DbDataAdapter.SelectCommand.Connection;
 				n += cmd.ExecuteNonQuery();

@@ -437,12 +437,35 @@ namespace Quest.Toad.Norlera
 		public TableDataViewControl()
 		{
 			grid.Editable = true;
+			grid.CustomPostChanges += WriteChanges;
 		}
 
 		public TableDataViewControl(CreateTrlCallback createTrlCallback)
 			: base(createTrlCallback)
 		{
 			grid.Editable = true;
+			grid.CustomPostChanges += WriteChanges;
+		}
+
+		/// <summary>Writes the rows edited in the grid back to the table, through the data Trl's adapter.</summary>
+		private void WriteChanges(object sender, ToadGridControl.CustomPostChangesEventArgs e)
+		{
+			FastTable table = e.DataSource as FastTable;
+			BaseSqlTrl data = Trl as BaseSqlTrl;
+			if (e.Handled || table == null || data == null) return;
+			try
+			{
+				using (ToadDataAdapter adapter = data.CreateAdapter(((Connection)Trl.Connection).Db()))
+				{
+					adapter.Update(table);
+				}
+				table.AcceptChanges();
+			}
+			catch (Exception ex)
+			{
+				Quest.Toad.Notification.NotificationManager.Exception(this, ex);
+			}
+			e.Handled = true;
 		}
 	}
 
