@@ -184,9 +184,10 @@ namespace Quest.Toad.SqlServer
 					{
 						if (reader.Read() && reader.FieldCount == 1)
 						{
-							// DB_ID is read as an Int16 and widened, and a duplicate id throws
-							// inside the try and is routed to the notification handler.
-							databaseIds.Add((int)reader.GetInt16(0), database);
+							// DB_ID is a smallint before SQL Server 2005 and an int later, so it is
+							// widened from either; a duplicate id throws inside the try and is routed to
+							// the notification handler.
+							databaseIds.Add(Convert.ToInt32(reader.GetValue(0)), database);
 						}
 					}
 				}

@@ -330,6 +330,23 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
+	// Debugging a procedure: the debugger opens the procedure's text as the server gives it, in the procedure's database.
+	public class DebugTextTests
+	{
+		[Fact]
+		public void ProcedureTextIsReadFromTheServer()
+		{
+			using (var server = new TestServer("^exec sp_helptext N'Sales\\.dbo\\.GetOrders'$\n\nText nvarchar\nCREATE PROCEDURE dbo.GetOrders AS\\n\nSELECT 1\n"))
+			using (SqlServerConnection connection = server.Connect())
+			{
+				Assert.True(connection.BatchDebugSupported);
+				Quest.Toad.Trl.ITrl procedure = ObjectModel.Object(connection, "STOREDPROC", "Sales", "GetOrders", "dbo");
+				Assert.Equal("CREATE PROCEDURE dbo.GetOrders AS\nSELECT 1", Connection.GetEditorDebugText(connection, procedure));
+				Assert.Contains("use [Sales]", server.Statements);
+			}
+		}
+	}
+
 	// Object search for columns: the tables' columns whose names match, found with the server's catalog of its version
 	// (owners from SCHEMA_NAME, or USER_NAME before SQL Server 2005).
 	public class ObjectSearchTests
@@ -399,6 +416,29 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(owners, connection.GetOwnerList("Sales").Parser.Type);
 				Quest.Toad.Trl.ITrl table = ObjectModel.Object(connection, "TABLE", "Sales", "Orders", "dbo");
 				Assert.Equal(defaultOwner, connection.GetDefaultOwner(table));
+			}
+		}
+	}
+
+	// The debugger asks for the ids of the databases: SQL Server 2000 gives DB_ID as smallint, later versions as int.
+	public class DatabaseIdTests
+	{
+		[Theory]
+		[InlineData("8.0.2039", "smallint")]
+		[InlineData("15.0.2000.5", "int")]
+		public void DatabasesAreFoundByTheirIds(string version, string type)
+		{
+			using (var server = new TestServer(
+				"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\t3\n",
+				"FROM sys\\.server_permissions\n\nPrivilege nvarchar\tPermissionName nvarchar\tPermissionState nvarchar\n",
+				"FROM (sys\\.databases|.*sysdatabases)\n\nName nvarchar\tHasAccess bit\tLastBackupDate datetime\tOwner nvarchar\tSourceDbId int\tIsBrokerEnabled bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\tIsSystemDatabase bit\tContainment int\n" +
+					"master\t1\tNULL\tsa\tNULL\t0\tONLINE\t0\tMULTI_USER\t0\t1\t0\nSales\t1\t2024-05-01 00:00:00.000\tsa\tNULL\t1\tONLINE\t0\tMULTI_USER\t0\t0\t0\n",
+				"^select DB_ID\\(N'master'\\)$\n\n " + type + "\n1\n",
+				"^select DB_ID\\(N'Sales'\\)$\n\n " + type + "\n5\n"))
+			using (SqlServerConnection connection = server.Connect())
+			{
+				var ids = connection.GetDatabaseIDs();
+				Assert.Equal(new[] { "1 master", "5 Sales" }, ids.OrderBy(i => i.Key).Select(i => i.Key + " " + i.Value.Name));
 			}
 		}
 	}

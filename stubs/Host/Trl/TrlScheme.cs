@@ -63,6 +63,8 @@ namespace Quest.Toad.Trl
 		public static void UnregisterConnection(IConnection connection)
 		{
 			lock (connections) connections.Remove(connection);
+			Connection c = connection as Connection;
+			if (c != null) Quest.Toad.Cache.LiveCache.Forget(c.TypeTrlPath);
 		}
 
 		/// <summary>The registered connection whose locations start the way this one does.</summary>
