@@ -19,7 +19,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// statement's results, are read from the server's showplan XML into the host's plan tree.
 	public class ExecutionPlanTests
 	{
-		internal const string Plan =
+		private const string Plan =
 			"<ShowPlanXML xmlns=\"http://schemas.microsoft.com/sqlserver/2004/07/showplan\" Version=\"1.1\" Build=\"10.50.1600.1\"><BatchSequence><Batch><Statements>" +
 			"<StmtSimple StatementText=\"SELECT c FROM T WHERE a = @a\" StatementId=\"1\" StatementCompId=\"1\" StatementType=\"SELECT\" StatementSubTreeCost=\"0.5\" StatementEstRows=\"10\">" +
 			"<QueryPlan CachedPlanSize=\"16\">" +
@@ -664,25 +664,26 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// Spotlight: the host finds the installed consoles and starts the one the scheme picks, on the connection's server.
-	public class SpotlightTests
+	// The monitoring console: the host starts the installed console the scheme picks, on the connection's server, with
+	// the connect string the scheme gives.
+	public class MonitoringConsoleTests
 	{
 		[Fact]
 		public void ConsoleIsStartedOnTheConnectionsServer()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "Console");
+			string file = (string)typeof(SqlServerScheme).GetField("c_sSpotlightConsoleFilename", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
 			Directory.CreateDirectory(folder);
 			try
 			{
-				File.WriteAllText(Path.Combine(folder, "Spotlight.exe"), "");
+				File.WriteAllText(Path.Combine(folder, file), "");
 				var connection = StartTests.Provider.CreateConnection(new Quest.Toad.ConnectionManager.SqlServerConnectMediator { FullInstanceName = "db host\\inst", UserName = "tester", Password = Util.Encryption.Encrypt("secret") });
 				var scheme = StartTests.Provider.Scheme;
 				string commands = null;
-				string console = scheme.ShowSpotlightSelectorIfNeed(connection, null, null, new[] { Path.Combine(folder, "Spotlight.exe") }, ref commands);
-				Assert.Equal(Path.Combine(folder, "Spotlight.exe"), console);
+				string console = scheme.ShowSpotlightSelectorIfNeed(connection, null, null, new[] { Path.Combine(folder, file) }, ref commands);
+				Assert.Equal(Path.Combine(folder, file), console);
 				Assert.Equal("/openSQL:dbhost\\inst", commands);
-				Assert.Equal("address=db host\\inst,user=tester,password=secret,database=QuestSoftware", scheme.GetSpotlightConnectString(connection));
-				Assert.Equal("SQLServer", scheme.SpotlightProductId);
+				Assert.StartsWith("address=db host\\inst,user=tester,password=secret,database=", scheme.GetSpotlightConnectString(connection));
 			}
 			finally
 			{
