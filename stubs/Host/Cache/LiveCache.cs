@@ -105,15 +105,6 @@ namespace Quest.Toad.Cache
 			if (cache is IDBObjectEventSink) NotificationManager.AddSubscriber(cache);
 		}
 
-		/// <summary>Forgets the caches of the locations under a base location (a connection's, when it closes).</summary>
-		internal static void Forget(string baseLocation)
-		{
-			lock (caches)
-			{
-				foreach (string location in caches.Keys.Where(l => l.StartsWith(baseLocation, StringComparison.Ordinal)).ToList()) caches.Remove(location);
-			}
-		}
-
 		public static ILiveCache Find(string location)
 		{
 			lock (caches)

@@ -66,8 +66,6 @@ namespace Quest.Toad.Trl
 			lock (connections) if (!connections.Contains(connection)) return;
 			Quest.Toad.Cache.LiveCache.InvalidateBelow(connection.TypeTrlPath.TrimEnd('/'), false);
 			lock (connections) connections.Remove(connection);
-			Connection c = connection as Connection;
-			if (c != null) Quest.Toad.Cache.LiveCache.Forget(c.TypeTrlPath);
 		}
 
 		/// <summary>The registered connection whose locations start the way this one does.</summary>
