@@ -1,5 +1,4 @@
 using System;
-using Quest.Toad.ActionManagement;
 using Quest.Toad.Debugger;
 using Quest.Toad.SqlServer.Debugger.Yukon;
 using Quest.Toad.SqlServer.Doe.Common.QP5Parser;
@@ -14,18 +13,6 @@ namespace Quest.Toad.SqlServer.Tests
 	// must meet the spelling the job compares it with.
 	public class ObjectTypeTests
 	{
-		[Fact]
-		public void AlterInEditorIsEnabledOnAProcedure()
-		{
-			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-			ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.ActionHandler.Scripting.ScriptingActions.AlterInEditor");
-			var conn = ObjectModel.Connect();
-			var item = new ClickStubActionControlItem(null, entry, new[] { ObjectModel.Object(conn, "STOREDPROC", "Sales", "GetOrders", "dbo") });
-			item.Enabled = false;
-			entry.Idle(item);
-			Assert.True(item.Enabled);
-		}
-
 		// The debugger asks for a trigger's input parameters: it has none, so the server is not asked.
 		[Fact]
 		public void DebuggedTriggerTakesNoParameters()

@@ -19,6 +19,8 @@ namespace Quest.Toad.SqlServer.Tests
 
 		public TestServer(params string[] answers)
 		{
+			// Messages that an earlier test's windows left in the queue are handled first: under Mono one of them can end this test's dialog.
+			System.Windows.Forms.Application.DoEvents();
 			for (int i = 0; i < answers.Length; i++) _server.Answers.Add(new TdsServer.Answer("answer " + (i + 1), answers[i]));
 			string folder = Path.GetDirectoryName(new Uri(typeof(TdsServer.Server).Assembly.CodeBase).LocalPath);
 			_server.Folders.Add(Path.Combine(folder, "Answers"));

@@ -71,7 +71,7 @@ namespace Quest.Toad.ActionManagement
 			{
 				return false;
 			}
-			MethodInfo[] methods = _actionType.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+			MethodInfo[] methods = StaticMethods(_actionType);
 			foreach (MethodInfo method in methods)
 			{
 				ParameterInfo[] parameters = method.GetParameters();
@@ -103,6 +103,39 @@ namespace Quest.Toad.ActionManagement
 				}
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// The static methods of a type and its bases. Mono can't list the methods of a class when one of them names a type
+		/// of a library it lacks (WPF, Workflow): the module's methods are then read one by one, leaving those out.
+		/// </summary>
+		internal static MethodInfo[] StaticMethods(Type type)
+		{
+			try
+			{
+				return type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+			}
+			catch (TypeLoadException)
+			{
+			}
+			List<MethodInfo> methods = new List<MethodInfo>();
+			for (int row = 1; ; row++)
+			{
+				try
+				{
+					MethodInfo method = type.Module.ResolveMethod(0x06000000 | row) as MethodInfo;
+					if (method != null && method.IsStatic && method.DeclaringType.IsAssignableFrom(type))
+						methods.Add(method);
+				}
+				catch (ArgumentOutOfRangeException)
+				{
+					return methods.ToArray();
+				}
+				catch (Exception)
+				{
+					// A method that names a type of a missing library.
+				}
+			}
 		}
 	}
 
@@ -458,15 +491,8 @@ namespace Quest.Toad.ActionManagement
 					{
 						int dot = idle.LastIndexOf('.');
 						Type ruleType = assembly.GetType(idle.Substring(0, dot));
-						MethodInfo rule = null;
-						try
-						{
-							rule = ruleType == null ? null : ruleType.GetMethod(idle.Substring(dot + 1), BindingFlags.Public | BindingFlags.Static, null, new Type[] { typeof(BarItem) }, null);
-						}
-						catch (TypeLoadException)
-						{
-							// A class whose members need a library this runtime lacks (WPF under Mono) keeps no idle rule.
-						}
+						MethodInfo rule = ruleType == null ? null : Array.Find(ActionInvoker.StaticMethods(ruleType), m => m.IsPublic && m.Name == idle.Substring(dot + 1)
+							&& m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(BarItem));
 						if (rule != null)
 						{
 							entry.Idle = (Action<BarItem>)Delegate.CreateDelegate(typeof(Action<BarItem>), rule);
