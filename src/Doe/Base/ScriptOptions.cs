@@ -89,6 +89,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
             options.CheckForExistenceEnabled = false;
             options.DropsEnabled = false;
             options.HeadersEnabled = false;
+            options.BindingsEnabled = true; // what the user binds in an editor is scripted
             return options;
         }
 

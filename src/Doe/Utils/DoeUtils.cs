@@ -124,8 +124,8 @@ namespace Quest.Toad.SqlServer.Doe.Utils
 
         /// <summary>
         /// Each name in square brackets, with its closing brackets doubled, joined with dots:
-        /// ("dbo", "a]b") gives [dbo].[a]]b]. Leading null or empty parts are left out; an empty
-        /// part inside the name stays empty (db..object).
+        /// ("dbo", "a]b") gives [dbo].[a]]b]. Leading and trailing null or empty parts are left out;
+        /// an empty part inside the name stays empty (db..object).
         /// </summary>
         public static string EncloseInSquareBrackets(params string[] names)
         {
@@ -133,7 +133,8 @@ namespace Quest.Toad.SqlServer.Doe.Utils
                 return string.Empty;
             StringBuilder sb = new StringBuilder();
             bool started = false;
-            foreach (string name in names)
+            int last = Array.FindLastIndex(names, n => !string.IsNullOrEmpty(n));
+            foreach (string name in names.Take(last + 1))
             {
                 if (!started && string.IsNullOrEmpty(name))
                     continue;

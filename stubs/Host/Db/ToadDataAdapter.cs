@@ -83,7 +83,10 @@ namespace Quest.Toad.Db
 		public void Fill(FastTable table)
 		{
 			using (IDataReader reader = Execute())
-				ReadInto(reader, table);
+			{
+				// A batch that returned no result set (no SELECT of it ran) leaves the table empty.
+				if (reader.FieldCount > 0) ReadInto(reader, table);
+			}
 			Done?.Invoke(this, EventArgs.Empty);
 		}
 

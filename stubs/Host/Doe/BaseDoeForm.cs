@@ -561,6 +561,9 @@ namespace Quest.Toad.Doe
 			form.IsAlter = isAlter;
 			form.IsCreateLike = isCreateLike;
 			form.CustomModeTag = customModeTag;
+			// A caller's tag can name the page the editor opens at.
+			Quest.Toad.Doe.Base.DoeCustomTagArgs tagArgs = customModeTag as Quest.Toad.Doe.Base.DoeCustomTagArgs;
+			if (tagArgs != null) form.PageIndex = tagArgs.PageIndexInitial;
 			return form;
 		}
 

@@ -128,10 +128,10 @@ namespace Quest.FastData
 			{
 				if (index < 0 || index >= values.Count) throw new IndexOutOfRangeException("Column " + index + " does not belong to the table.");
 				object[] newValues = values.ToArray();
-				newValues[index] = value ?? DBNull.Value;
+				newValues[index] = value; // a null set stays null (a value the plug-in sets for no object), unlike a null read from the server
 				if (Table != null) Table.OnRowChanging(this, FastRowChangedArgs.RowOperation.Change, values.ToArray(), newValues);
 				if (original == null && RowState == DataRowState.Unchanged) { original = values.ToArray(); RowState = DataRowState.Modified; }
-				for (int i = 0; i < newValues.Length; i++) values[i] = newValues[i] ?? DBNull.Value;
+				for (int i = 0; i < newValues.Length; i++) values[i] = newValues[i];
 			}
 		}
 
@@ -507,7 +507,8 @@ namespace Quest.FastData
 
 		internal void OnColumnInserted(int index, FastColumn column)
 		{
-			foreach (FastRow r in Rows.List) r.values.Insert(index, column.DefaultValue ?? DBNull.Value);
+			// The plug-in's own columns start empty (null, not a server's null) until it sets them.
+			foreach (FastRow r in Rows.List) r.values.Insert(index, column.DefaultValue);
 		}
 		internal void OnColumnRemoved(int index)
 		{
