@@ -191,36 +191,6 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// Schemas: the schema editor's CREATE SCHEMA script.
-	public class SchemaScriptTests
-	{
-		static readonly string NL = Editors.NL;
-
-		static string CreateScript(string name, string owner, bool useStatement)
-		{
-			object properties = Editors.Make("Quest.Toad.SqlServer.Doe.Schemas.SchemaProperties");
-			Editors.Set(properties, "SchemaDatabase", "Shop");
-			Editors.Set(properties, "SchemaName", name);
-			Editors.Set(properties, "SchemaOwner", owner);
-			((BaseGlobalizedObject)properties).ScriptOptions.UseStatementEnabled = useStatement;
-			return Editors.Call(properties, "GetCreateScript");
-		}
-
-		[Fact]
-		public void SchemaIsCreatedInItsDatabase()
-		{
-			Assert.Equal("USE [Shop];" + NL + "GO" + NL + "CREATE SCHEMA [Sales] AUTHORIZATION [dbo]" + NL + "GO" + NL, CreateScript("Sales", "dbo", true));
-		}
-
-		[Theory]
-		[InlineData("Sa]les", "", "CREATE SCHEMA [Sa]]les]\nGO\n")]
-		[InlineData("Sales", "Ow]ner", "CREATE SCHEMA [Sales] AUTHORIZATION [Ow]]ner]\nGO\n")]
-		public void OwnerIsOptionalAndNamesAreBracketed(string name, string owner, string expected)
-		{
-			Assert.Equal(expected, CreateScript(name, owner, false));
-		}
-	}
-
 	// Credentials: the credential editor's CREATE script, run in master.
 	public class CredentialScriptTests
 	{

@@ -97,6 +97,9 @@ namespace Quest.Toad.SqlServer.Doe.Schemas
             }
             else if (IsCreate || IsCreateLike)
             {
+                // A copy keeps the schema it copies, whose name the new one must not take.
+                if (IsCreateLike)
+                    properties = new SchemaProperties(this.Trl);
                 NameControl.ActivateControl(this.Trl, this.Trl.Parser.Schema);
             }
 
