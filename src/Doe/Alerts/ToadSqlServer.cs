@@ -529,8 +529,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Rebuild")]
         Rebuild = 103,
         
-        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Edit or Add")]
-        EditOrAdd = 104,
+        EditOrAdd = Alter,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"New Script")]
         NewScript = 105,

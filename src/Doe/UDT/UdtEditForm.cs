@@ -317,7 +317,7 @@ namespace Quest.Toad.SqlServer.Doe.UDT
 
             setPanelsVisibility();
             
-            if (ActionType == EnumActionType.Create)
+            if (ActionType != EnumActionType.Create)
             {
                 objectNameControl.ActivateControl(Trl.Parser.Schema, Trl.Parser.Extra[1], Trl.Parser.DatabaseObject, Trl, ActionType, true);
                 objectNameControl.AddControlToHeader(Global.GetString(typeof(UdtEditForm), "&Type:"), comboBoxUdtType);

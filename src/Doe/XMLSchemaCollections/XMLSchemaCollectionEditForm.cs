@@ -235,7 +235,7 @@ namespace Quest.Toad.SqlServer.Doe.XMLSchemaCollections
             string script;
             ObjectActivity activity;
             XMLSchemaCollectionTrl trl;
-            if (IsCreate)
+            if (IsCreate || IsCreateLike)
             {
                 activity = ObjectActivity.Create;
                 script = properties.GetCreateScript();

@@ -367,7 +367,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				}
 			}
 			finally { building = false; }
-			LayoutChanged();
+			if (Columns.Count > 0) LayoutChanged(); // items with no properties to show give no columns to lay out (nor to populate again)
 		}
 		public void AddNewRow()
 		{

@@ -749,6 +749,11 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
 
         private void OnTextAnyDataChanged()
         {
+            // Lines filled while the control is activated are no edits.
+            if (_loading)
+            {
+                return;
+            }
             EventHandler handler = TextAnyDataChanged;
             if (handler != null)
             {
