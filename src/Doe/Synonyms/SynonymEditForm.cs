@@ -135,10 +135,10 @@ namespace Quest.Toad.SqlServer.Doe.Synonyms{
          bool isSqlCorrect = CheckForErrors(scriptInfo);
          var scriptOptions = ScriptOptions.GetScriptOptionsForDOE(Connection);
 
-         // For edit and create-like, the extended properties must be re-targeted at the name,
-         // schema and database just copied from the control, so renaming scripts against the new
-         // identity. pageExtended is only created off Azure, hence the same Azure check.
-         if (ActionType != EnumActionType.Create) {
+         // The extended properties are targeted at the name, schema and database just copied from
+         // the control: a new synonym's and a renamed one's. pageExtended is only created off
+         // Azure, hence the same Azure check.
+         {
             var platforms = scriptOptions.SSPlatforms;
             if (!platforms.IsAzure) {
                pageExtended.SetObjectInfo(ExtendedPropsObjectInfo.GetSynonymInfo(
