@@ -462,9 +462,8 @@ namespace Quest.Toad.SqlServer.Doe.PartitionSchemes
             }
             FilegroupRecord nextExceptedFileGr = new FilegroupRecord(this, false);
             this.FilegroupsList.Add(nextExceptedFileGr);
-            // Filegroups:
-            if (this.ActionType == EnumActionType.Create ||
-                this.ActionType == EnumActionType.CreateLike)
+            // Filegroups: the stored scheme's (a new scheme has none to copy).
+            if (this.OriginalProperties != null)
             {
                 // Stored filegroups are copied only when the function is unchanged from the
                 // snapshot, or when forced.
