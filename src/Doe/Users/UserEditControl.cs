@@ -337,10 +337,10 @@ namespace Quest.Toad.SqlServer.Doe.Users
                 panel3.Dock = DockStyle.Fill;
             }
             
-            if (_userProperties.ActionType == EnumActionType.Create)
+            if (_userProperties.ActionType != EnumActionType.Alter)
             {
-                // Only creation needs the login list. The logins already taken in this database
-                // are passed as the restrict list.
+                // Only creation (a copy too, which needs a login of its own) needs the login list.
+                // The logins already taken in this database are passed as the restrict list.
                 loadLoginDropdownList();
             }
         }

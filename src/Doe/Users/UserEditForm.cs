@@ -317,10 +317,10 @@ namespace Quest.Toad.SqlServer.Doe.Users
                 OnPageActivated(PageIndexIDFlags.ExtProperties);
             }
 
-            if (ActionType != EnumActionType.Create && !_userProperties.IsAzure)
+            if (!_userProperties.IsAzure)
             {
-                // The object info is set again because the user name or database may have been
-                // changed on the General page.
+                // The object info is set (again) because the user name or database may have been
+                // given or changed on the General page.
                 this.pageExtended.SetObjectInfo(ExtendedPropsObjectInfo.GetUserObjectInfo(_userProperties.Database, _userProperties.UserName));
             }
         }

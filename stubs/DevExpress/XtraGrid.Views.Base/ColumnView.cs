@@ -854,7 +854,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 			e.Cancel = true;
 			var row = e.RowIndex;
-			grid.BeginInvoke((Action)(() => OpenEditor(row, column)));
+			if (grid.IsHandleCreated) grid.BeginInvoke((Action)(() => OpenEditor(row, column))); // a grid not yet shown opens no editor
 		}
 		void OnDirtyStateChanged(object sender, EventArgs e)
 		{

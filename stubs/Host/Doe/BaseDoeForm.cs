@@ -95,6 +95,7 @@ namespace Quest.Toad.Doe
 		private int _pageIndex;
 		private int _redrawSuspended;
 		private bool _loaded;
+		private bool _shown;
 		private string _operation = string.Empty;
 		private string _databaseType = string.Empty;
 		private string _databaseObject = string.Empty;
@@ -1050,6 +1051,8 @@ namespace Quest.Toad.Doe
 			}
 			if (!_showSqlPage && _sqlPage != null) _sqlPage.Visible = false;
 
+			// The first page is brought forward when the editor is shown, once its own OnLoad has run.
+			if (active == null && !_shown) return;
 			List<DoePageControl> listed = new List<DoePageControl>(ListedPages());
 			DoePageControl target = null;
 			if (active != null && listed.Contains(active))
@@ -1242,6 +1245,13 @@ namespace Quest.Toad.Doe
 			}
 			UpdatePageList();
 			LayoutButtons();
+		}
+
+		protected override void OnShown(EventArgs e)
+		{
+			_shown = true;
+			if (_activePage == null) UpdatePageList();
+			base.OnShown(e);
 		}
 
 		#endregion
