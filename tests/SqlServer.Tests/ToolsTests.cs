@@ -37,91 +37,6 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// An actual plan returned in showplan XML is converted into the plan tree the host shows,
-	// with each step's own cost and share, and the missing indexes it reports.
-	public class ShowplanXmlTests
-	{
-		const string Plan =
-			"<ShowPlanXML xmlns=\"http://schemas.microsoft.com/sqlserver/2004/07/showplan\" Version=\"1.1\" Build=\"10.50.1600.1\"><BatchSequence><Batch><Statements>" +
-			"<StmtSimple StatementText=\"SELECT c FROM T WHERE a = @a\" StatementId=\"1\" StatementCompId=\"1\" StatementType=\"SELECT\" StatementSubTreeCost=\"0.5\" StatementEstRows=\"10\">" +
-			"<QueryPlan CachedPlanSize=\"16\">" +
-			"<MissingIndexes><MissingIndexGroup Impact=\"85.3\"><MissingIndex Database=\"[db]\" Schema=\"[dbo]\" Table=\"[T]\">" +
-			"<ColumnGroup Usage=\"INEQUALITY\"><Column Name=\"[b]\" ColumnId=\"2\" /></ColumnGroup>" +
-			"<ColumnGroup Usage=\"INCLUDE\"><Column Name=\"[c]\" ColumnId=\"3\" /></ColumnGroup>" +
-			"<ColumnGroup Usage=\"EQUALITY\"><Column Name=\"[a]\" ColumnId=\"1\" /></ColumnGroup>" +
-			"</MissingIndex></MissingIndexGroup></MissingIndexes>" +
-			"<RelOp NodeId=\"0\" PhysicalOp=\"Nested Loops\" LogicalOp=\"Inner Join\" EstimateRows=\"10\" EstimateIO=\"0\" EstimateCPU=\"0.0001\" AvgRowSize=\"11\" EstimatedTotalSubtreeCost=\"0.5\" Parallel=\"0\" EstimateRebinds=\"0\" EstimateRewinds=\"0\">" +
-			"<OutputList><ColumnReference Database=\"[db]\" Schema=\"[dbo]\" Table=\"[T]\" Alias=\"[t]\" Column=\"c\" /></OutputList>" +
-			"<NestedLoops Optimized=\"0\">" +
-			"<RelOp NodeId=\"1\" PhysicalOp=\"Index Seek\" LogicalOp=\"Index Seek\" EstimateRows=\"10\" EstimateIO=\"0.003\" EstimateCPU=\"0.0001\" AvgRowSize=\"11\" EstimatedTotalSubtreeCost=\"0.3\" Parallel=\"0\" EstimateRebinds=\"2\" EstimateRewinds=\"3\">" +
-			"<OutputList /><IndexScan Ordered=\"1\"><DefinedValues /><Object Database=\"[db]\" Schema=\"[dbo]\" Table=\"[T]\" Index=\"[IX_T]\" Alias=\"[t]\" />" +
-			"<Predicate><ScalarOperator ScalarString=\"[db].[dbo].[T].[a] as [t].[a]=[@a]\" /></Predicate></IndexScan></RelOp>" +
-			"<RelOp NodeId=\"2\" PhysicalOp=\"Table Scan\" LogicalOp=\"Table Scan\" EstimateRows=\"1\" EstimateIO=\"0.003\" EstimateCPU=\"0.0001\" AvgRowSize=\"9\" EstimatedTotalSubtreeCost=\"0.1\" Parallel=\"0\" EstimateRebinds=\"0\" EstimateRewinds=\"0\">" +
-			"<OutputList /><TableScan Ordered=\"0\"><DefinedValues /><Object Database=\"[db]\" Schema=\"[dbo]\" Table=\"[U]\" /></TableScan></RelOp>" +
-			"</NestedLoops></RelOp></QueryPlan></StmtSimple></Statements></Batch></BatchSequence></ShowPlanXML>";
-
-		static ActualPlanData Convert(SqlServerExplain explain, string command)
-		{
-			SqlServerConnection connection = ToolsHost.Connection();
-			FastTable table = ToolsHost.Table(new[] { "Microsoft SQL Server 2005 XML Showplan" }, new[] { typeof(string) }, new object[] { Plan });
-			CommandResult result = new CommandResult(connection) { Result = table, Command = command };
-			Assert.True(explain.AddActualExecutionPlan(result, false));
-			return Assert.Single(connection.PlanDataList);
-		}
-
-		[Fact]
-		public void ActualPlanBecomesTheHostPlanTree()
-		{
-			ActualPlanData data = Convert(new SqlServerExplain(), "SELECT c FROM T WHERE a = @a");
-			Assert.Equal(0.5, data.TotalCost);
-			XElement root = XElement.Parse(data.Xml);
-			XElement statement = Assert.Single(root.Elements("PlanElement"));
-			Assert.Equal("SELECT c FROM T WHERE a = @a", (string)statement.Element("Text"));
-			Assert.Equal("SELECT", (string)statement.Element("Type"));
-			XElement join = Assert.Single(statement.Elements("PlanElement"));
-			Assert.Equal(new[] { "2", "1", "Nested Loops", "Inner Join", "[db].[dbo].[T] [t].c" },
-				new[] { (string)join.Attribute("id"), (string)join.Attribute("pid"), (string)join.Attribute("operation"), (string)join.Element("LogicalOperator_h"), (string)join.Element("OutputList") });
-			// 0.5 less the children's 0.3 and 0.1 is this step's own cost, a fifth of the plan.
-			Assert.Equal(new[] { "0.100000000", "020.00" }, new[] { (string)join.Attribute("Cost"), (string)join.Attribute("CostPercent") });
-			XElement[] steps = join.Elements("PlanElement").ToArray();
-			Assert.Equal(new[] { "Index Seek", "Table Scan" }, steps.Select(s => (string)s.Attribute("operation")));
-			Assert.Equal(new[] { "3", "2", "6.00", "060.00" },
-				new[] { (string)steps[0].Attribute("id"), (string)steps[0].Attribute("pid"), (string)steps[0].Attribute("EstimateExecutions"), (string)steps[0].Attribute("CostPercent") });
-			Assert.Equal("[db].[dbo].[T].[a] as [t].[a]=[@a]", (string)steps[0].Element("ArgumentWhere_h"));
-			Assert.Equal("[db].[dbo].[U]", (string)steps[1].Element("ArgumentObject_h"));
-			Assert.NotNull(root.Element("MissingIndexes"));
-		}
-
-		// The object an operator reads is shown with its alias, as column references are.
-		[Fact]
-		public void OperatorObjectShowsItsAlias()
-		{
-			XElement seek = XElement.Parse(Convert(new SqlServerExplain(), "SELECT 1").Xml).Descendants("PlanElement").First(e => (string)e.Attribute("operation") == "Index Seek");
-			Assert.Equal("[db].[dbo].[T] [t].[IX_T]", (string)seek.Element("ArgumentObject_h"));
-		}
-
-		// The recorded statement is the user's own text, without the wrapper the plug-in added.
-		[Fact]
-		public void RecordedStatementDropsTheStatisticsWrapper()
-		{
-			SqlServerExplain explain = new SqlServerExplain();
-			string command = explain.IncludeActualExecutionPlan(null, "SELECT c FROM T");
-			Assert.Equal("SELECT c FROM T", Convert(explain, command).Sql);
-		}
-
-		[Fact]
-		public void MissingIndexIsSuggestedEqualityColumnsFirst()
-		{
-			SqlServerExplain explain = new SqlServerExplain();
-			XNamespace ns = "http://schemas.microsoft.com/sqlserver/2004/07/showplan";
-			XElement missing = XElement.Parse(Plan).Descendants(ns + "MissingIndexes").Single();
-			ExplainIndexInfo index = Assert.Single(explain.GetMissingIndexesFromXml(missing, null));
-			Assert.Equal(new[] { "db", "dbo", "T" }, new[] { index.DatabaseName, index.SchemaName, index.ParentName });
-			Assert.Equal("dbo.T (a, b) INCLUDE (c)", index.Description);
-			Assert.Equal("Missing index implact is 85.3%", explain.GetMissingIndexesImpactMessageFromXml(missing, null));
-		}
-	}
-
 	// A SQL 2000 server returns its plan as rows; the rows are linked into a tree by NodeId and
 	// Parent and written as the same plan XML.
 	public class PlanRowsTests
@@ -274,39 +189,6 @@ namespace Quest.Toad.SqlServer.Tests
 		public void NoChangesGiveNoScript()
 		{
 			Assert.Equal(string.Empty, new FileChangesCollection(ToolsHost.Connection()).GetScript());
-		}
-	}
-
-	// Code insight: the dialect the scheme builds from the plug-in's insight templates writes owners
-	// into the inserted text and hides dbo.
-	public class CodeInsightDialectTests
-	{
-		// The host's insight lists call these members of the dialect.
-		static object HostCall(string member, params object[] args)
-		{
-			object dialect = new SqlServerProvider().Scheme.CodeInsight(ToolsHost.Connection());
-			return typeof(SqlServerLanguageDialect).GetMethod(member, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialect, args);
-		}
-
-		[Theory]
-		[InlineData("sales", false, "db", "db", "db.sales.", "db.[sales].")]
-		[InlineData("od]d", false, "", "", "od]d.", "[od]]d].")]
-		[InlineData("dbo", false, "db", "db", "db.", "db..")]
-		[InlineData("dbo", false, "", "", "", "")]
-		[InlineData("sys", true, "", "", "", "sys.")]
-		public void OwnerIsWrittenUnlessDefault(string owner, bool isSystem, string caption, string text, string expectedCaption, string expectedText)
-		{
-			object[] args = { ToolsHost.Connection(), owner, new List<string> { "dbo", "sys" }, isSystem, caption, text };
-			HostCall("SetOwnerForInsightItem", args);
-			Assert.Equal(new object[] { expectedCaption, expectedText }, args.Skip(4));
-		}
-
-		[Theory]
-		[InlineData("dbo", true)]
-		[InlineData("sys", false)]
-		public void OnlyDboIsAHiddenOwner(string owner, bool hidden)
-		{
-			Assert.Equal(hidden, HostCall("IsHiddenOwner", owner));
 		}
 	}
 

@@ -507,7 +507,7 @@ namespace Quest.FastData
 
 		internal void OnColumnInserted(int index, FastColumn column)
 		{
-			// The plug-in's own columns start empty (null, not a server's null) until it sets them.
+			// a column added to a filled table holds its default, or nothing (null) until set
 			foreach (FastRow r in Rows.List) r.values.Insert(index, column.DefaultValue);
 		}
 		internal void OnColumnRemoved(int index)
