@@ -230,7 +230,7 @@ namespace Quest.Toad.SqlServer.Doe.SymmetricKeys
             }
 
             //Is it necessary to check types of mechanism for decription
-            if (_actionType == EnumActionType.Create)
+            if (_actionType == EnumActionType.Alter)
             {
                 bool isTypeForDecryptionOK = true;
                 // Each mechanism type needs its own selection in the Dec properties, or a
