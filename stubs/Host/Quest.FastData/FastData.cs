@@ -128,7 +128,7 @@ namespace Quest.FastData
 			{
 				if (index < 0 || index >= values.Count) throw new IndexOutOfRangeException("Column " + index + " does not belong to the table.");
 				object[] newValues = values.ToArray();
-				newValues[index] = value ?? DBNull.Value;
+				newValues[index] = value; // a null set stays null (a value the plug-in sets for no object), unlike a null read from the server
 				if (Table != null) Table.OnRowChanging(this, FastRowChangedArgs.RowOperation.Change, values.ToArray(), newValues);
 				if (original == null && RowState == DataRowState.Unchanged) { original = values.ToArray(); RowState = DataRowState.Modified; }
 				for (int i = 0; i < newValues.Length; i++) values[i] = newValues[i];
