@@ -1458,13 +1458,13 @@ namespace Quest.Toad.SqlServer.Norlera
             // A filter row counts only if it targets the requested column, uses the Equal
             // operator, and is the first term in the logical chain. Other operators, such as LIKE,
             // are ignored.
-            return ((SqlInt32)fastRowCur[nColumnId]).Value == nColumnIdPar &&
-                   ((SqlInt32)fastRowCur[nCompareOpId]).Value == (int)EnumTraceEventFilterOperationId.Equal &&
-                   ((SqlInt32)fastRowCur[nLogicOpId]).Value == (int)EnumTraceEventFilterLogicOperation.AND;
+            return DoeUtils.ReadSqlInt32Field(fastRowCur, nColumnId) == nColumnIdPar &&
+                   DoeUtils.ReadSqlInt32Field(fastRowCur, nCompareOpId) == (int)EnumTraceEventFilterOperationId.Equal &&
+                   DoeUtils.ReadSqlInt32Field(fastRowCur, nLogicOpId) == (int)EnumTraceEventFilterLogicOperation.AND;
           }).FirstOrDefault();
         if (fastRow != null)
         {
-          oFilteredValue = ((SqlString)fastRow[nFilterValueId]).Value;
+          oFilteredValue = DoeUtils.ReadSqlStringField(fastRow, nFilterValueId);
         }
         return oFilteredValue;
       };
@@ -1475,7 +1475,7 @@ namespace Quest.Toad.SqlServer.Norlera
       // or application is also null.
       var ieTracesProcessesIntersect =
         from fastRowFilters in fastTableFilters.Cast<FastRow>()
-        group fastRowFilters by((SqlInt32)fastRowFilters[ConstStrings.SqlTrlColumnName_TraceId]).Value
+        group fastRowFilters by DoeUtils.ReadSqlInt32Field(fastRowFilters, nTraceId)
         into groupByTraceID
         let n = groupByTraceID.FirstOrDefault()
         select new
@@ -1485,7 +1485,7 @@ namespace Quest.Toad.SqlServer.Norlera
                      HostName = (string)GetFilteredValueHadler(groupByTraceID, (int)EnumTraceEventColumnId.HostName),
                      ApplicationName = (string)GetFilteredValueHadler(groupByTraceID, (int)EnumTraceEventColumnId.ApplicationName)
                    },
-          TraceId = (n != null) ? ((SqlInt32)n[nTraceId]).Value : Int32.MinValue,
+          TraceId = (n != null) ? DoeUtils.ReadSqlInt32Field(n, nTraceId) : Int32.MinValue,
         };
 
       // This join compares the anonymous struct by value. A process gets a trace only when both

@@ -719,6 +719,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				if (Columns.Count == 0 && OptionsBehavior.AutoPopulateColumns && GridControl?.DataSource != null) { building = false; PopulateColumns(); return; }
 				grid.SuspendLayout();
 				grid.AutoGenerateColumns = false;
+				if (grid.CurrentCell != null) grid.CurrentCell = null; // no current cell is left at a column that goes
 				grid.Columns.Clear();
 				foreach (var c in VisibleColumns)
 				{
@@ -745,6 +746,7 @@ namespace DevExpress.XtraGrid.Views.Base
 					col.SortMode = c.OptionsColumn.AllowSort != DefaultBoolean.False && prop != null ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
 					col.Resizable = c.OptionsColumn.AllowSize && !c.OptionsColumn.FixedWidth ? DataGridViewTriState.True : DataGridViewTriState.False;
 					col.Frozen = c.Fixed == FixedStyle.Left;
+					if (col.Frozen) col.AutoSizeMode = DataGridViewAutoSizeColumnMode.None; // a fixed column keeps its width under the view's auto width
 					col.ToolTipText = c.ToolTip;
 					ApplyAppearance(c.AppearanceCell, col.DefaultCellStyle);
 					ApplyAppearance(c.AppearanceHeader, col.HeaderCell.Style);

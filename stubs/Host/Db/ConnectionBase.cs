@@ -144,10 +144,13 @@ namespace Quest.Toad.Db
 
 		protected virtual void EnsureOpenConnection(IDbConnection connection, bool transaction)
 		{
-			if (connection.State != ConnectionState.Open)
+			lock (SyncObject(connection)) // a connection shared by several threads is opened once
 			{
-				OpenConnection(connection);
-				RunStartupScripts(connection);
+				if (connection.State != ConnectionState.Open)
+				{
+					OpenConnection(connection);
+					RunStartupScripts(connection);
+				}
 			}
 			if (transaction && !AutoCommitEnabled(connection))
 			{

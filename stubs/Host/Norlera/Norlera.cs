@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Views.Base;
 using Quest.FastData;
+using Quest.Toad.ActionManagement;
 using Quest.Toad.Controls;
 using Quest.Toad.Db;
 using Quest.Toad.Grid;
@@ -120,10 +121,41 @@ namespace Quest.Toad.Norlera
 			get { return null; }
 		}
 
+		/// <summary>
+		/// The view's bar manager, made when first asked for, with the view's toolbar (its first bar): a button per action
+		/// defined for the shown Trl's type, named by its handler method, that runs on the view's selected Trls.
+		/// </summary>
 		[Browsable(false)]
 		public virtual BarManager BarManager
 		{
-			get { return null; }
+			get
+			{
+				if (_barManager != null) return _barManager;
+				_barManager = new BarManager();
+				Bar toolbar = new Bar(_barManager, "Toolbar");
+				foreach (ActionEntry action in ActionManager.Actions)
+				{
+					if (_shownTrl == null || !action.AppliesTo(_shownTrl)) continue;
+					BarButtonItem item = new BarButtonItem(_barManager, action.Caption, action.ImageIndex) { Name = action.Invoker.MethodName };
+					_barManager.Items.Add(item);
+					new UIActionEntry(action, this, GetSelectedTrls, () => Connection).Bind(item);
+					toolbar.AddItem(item);
+				}
+				BarDockControl top = new BarDockControl { Dock = DockStyle.Top };
+				_barManager.DockControls.Add(top);
+				Controls.Add(top);
+				top.SendToBack(); // docked first, above the view
+				_barManager.Form = this;
+				return _barManager;
+			}
+		}
+
+		private BarManager _barManager;
+
+		/// <summary>The Trls the view's actions run on: the Trl shown.</summary>
+		protected virtual ITrl[] GetSelectedTrls()
+		{
+			return _shownTrl == null ? null : new ITrl[] { _shownTrl };
 		}
 
 		/// <summary>The help file and topic shown on F1.</summary>
@@ -235,6 +267,19 @@ namespace Quest.Toad.Norlera
 		protected void FollowLink(ITrl trl)
 		{
 			if (trl != null && ChildTrlOpened != null) ChildTrlOpened(this, new ChildTrlEventArgs(trl));
+		}
+
+		/// <summary>The child Trls of the selected rows; the Trl shown when no row is selected.</summary>
+		protected override ITrl[] GetSelectedTrls()
+		{
+			List<ITrl> trls = new List<ITrl>();
+			foreach (int handle in grid.CurrentView.GetSelectedRows())
+			{
+				FastRow row = grid.CurrentView.GetRow(handle) as FastRow;
+				ITrl child = row == null || _createChild == null ? null : _createChild(Trl, row);
+				if (child != null) trls.Add(child);
+			}
+			return trls.Count > 0 ? trls.ToArray() : base.GetSelectedTrls();
 		}
 
 		private void OpenFocusedChild()
@@ -479,6 +524,8 @@ namespace Quest.Toad.Norlera
 		public void ReplaceControl(Control control, IConnection connection)
 		{
 			if (control == null) return;
+			NorleraUserControl view = control as NorleraUserControl;
+			if (view != null) view.Connection = connection; // the view works on the connection it is held for
 			Control old = FindControl(control.GetType());
 			if (old == control) return;
 			SuspendLayout();

@@ -128,10 +128,10 @@ namespace Quest.FastData
 			{
 				if (index < 0 || index >= values.Count) throw new IndexOutOfRangeException("Column " + index + " does not belong to the table.");
 				object[] newValues = values.ToArray();
-				newValues[index] = value ?? DBNull.Value;
+				newValues[index] = value; // a null set stays null (a value the plug-in sets for no object), unlike a null read from the server
 				if (Table != null) Table.OnRowChanging(this, FastRowChangedArgs.RowOperation.Change, values.ToArray(), newValues);
 				if (original == null && RowState == DataRowState.Unchanged) { original = values.ToArray(); RowState = DataRowState.Modified; }
-				for (int i = 0; i < newValues.Length; i++) values[i] = newValues[i] ?? DBNull.Value;
+				for (int i = 0; i < newValues.Length; i++) values[i] = newValues[i];
 			}
 		}
 
@@ -388,6 +388,7 @@ namespace Quest.FastData
 			public override bool IsReadOnly { get { return column.ReadOnly; } }
 			public override Type PropertyType { get { return column.DataType ?? typeof(object); } }
 			public override string DisplayName { get { return column.Caption; } }
+			public override bool IsBrowsable { get { return column.Visible; } }
 			public override bool CanResetValue(object component) { return false; }
 			public override void ResetValue(object component) { }
 			public override bool ShouldSerializeValue(object component) { return false; }
@@ -441,7 +442,7 @@ namespace Quest.FastData
 		{
 			int i = Columns.IndexOf(column);
 			if (i < 0) return null;
-			return Rows.FirstOrDefault(r => Equals(r[i], value) || (r[i] != null && value != null && r[i].ToString() == value.ToString() && r[i].GetType() == value.GetType()));
+			return Rows.FirstOrDefault(r => Equals(r[i], value) || (r[i] != null && value != null && r[i].ToString() == value.ToString() && (r[i].GetType() == value.GetType() || (r[i].GetType().IsPrimitive && value.GetType().IsPrimitive))));
 		}
 
 		/// <summary>Adds a row holding the values.</summary>

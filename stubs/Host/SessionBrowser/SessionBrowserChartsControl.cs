@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Linq;
+using System.Xml.Linq;
 using System.Windows.Forms;
 
 namespace Quest.Toad.SessionBrowser
@@ -41,9 +43,35 @@ namespace Quest.Toad.SessionBrowser
 			ShowChart();
 		}
 
+		/// <summary>
+		/// Draws the chosen chart over the data: its title, and a point per row for each series of its layout (argument and
+		/// value by the layout's data members), the largest values first and the top count only when the layout says so.
+		/// </summary>
 		private void ShowChart()
 		{
 			_chart.DataSource = _data;
+			_chart.Series.Clear();
+			_chart.Titles.Clear();
+			object chosen = _combo.SelectedItem;
+			string xml = chosen == null ? null : chosen.GetType().GetProperty("ChartXml").GetValue(chosen, null) as string;
+			if (string.IsNullOrEmpty(xml)) return;
+			XElement chart = XElement.Parse(xml).Element("Chart");
+			foreach (XElement title in chart.Elements("Titles").Elements()) _chart.Titles.Add(new DevExpress.XtraCharts.ChartTitle { Text = (string)title.Attribute("Text") });
+			foreach (XElement item in chart.Elements("SeriesSerializable").Elements())
+			{
+				DevExpress.XtraCharts.Series series = new DevExpress.XtraCharts.Series { Name = (string)item.Attribute("Name") };
+				string argument = (string)item.Attribute("ArgumentDataMember"), value = (string)item.Attribute("ValueDataMembersSerializable");
+				if (_data != null && _data.Columns.Contains(argument) && _data.Columns.Contains(value))
+				{
+					IEnumerable<DataRow> rows = _data.Rows.Cast<DataRow>().Where(r => !(r[value] is DBNull));
+					if ((string)item.Attribute("SeriesPointsSorting") == "Descending") rows = rows.OrderByDescending(r => Convert.ToDouble(r[value]));
+					XElement topN = item.Element("TopNOptions");
+					if (topN != null && (string)topN.Attribute("Enabled") == "true") rows = rows.Take((int?)topN.Attribute("Count") ?? 5);
+					foreach (DataRow row in rows) series.Points.Add(new DevExpress.XtraCharts.SeriesPoint(Convert.ToString(row[argument]), Convert.ToDouble(row[value])));
+				}
+				_chart.Series.Add(series);
+			}
+			_chart.Invalidate();
 		}
 	}
 

@@ -175,8 +175,10 @@ namespace Quest.Toad.Trl
 			protected set { fastTable = value; }
 		}
 
+		/// <summary>Gives the table when it is filled; otherwise starts the load (on a worker thread with BackgroundProcessing) and gives whether it is filled now.</summary>
 		public bool TryGetFastTableFilled(out FastTable table)
 		{
+			if (fastTable == null && !processing && LastFetchException == null) Execute();
 			table = fastTable;
 			return table != null && !processing;
 		}
@@ -247,12 +249,16 @@ namespace Quest.Toad.Trl
 			try
 			{
 				FastTable table = new FastTable(Name);
-				// A Trl in a database runs its query in that database.
-				if (fixedConnection == null && InSchema) Connection.ChangeSchema(c, Parser.Schema);
-				using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+				// The Trls that load in the background share connections: one query at a time runs on each.
+				lock (((Connection)Connection).SyncObject(c))
 				{
-					runningAdapter = adapter;
-					adapter.Fill(table);
+					// A Trl in a database runs its query in that database.
+					if (fixedConnection == null && InSchema) Connection.ChangeSchema(c, Parser.Schema);
+					using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+					{
+						runningAdapter = adapter;
+						adapter.Fill(table);
+					}
 				}
 				return table;
 			}
@@ -330,6 +336,7 @@ namespace Quest.Toad.Trl
 		public override void InvalidateCache()
 		{
 			fastTable = null;
+			LastFetchException = null;
 			base.InvalidateCache();
 		}
 
