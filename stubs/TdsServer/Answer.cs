@@ -15,7 +15,7 @@ namespace TdsServer
 	{
 		private static readonly Regex ErrorLine = new Regex(@"^error\s+(\d+)\s+(\d+)\s+(.*)$", RegexOptions.IgnoreCase);
 		private static readonly Regex TypeName = new Regex(@"^(\w+)(?:\((\d+)\s*,\s*(\d+)\))?$");
-		private static readonly string[] Types = { "int", "bigint", "smallint", "tinyint", "bit", "decimal", "float", "nvarchar", "datetime", "uniqueidentifier", "varbinary" };
+		private static readonly string[] Types = { "int", "bigint", "smallint", "tinyint", "bit", "decimal", "float", "real", "nvarchar", "datetime", "uniqueidentifier", "varbinary" };
 
 		public string Name { get; private set; }
 		public Regex Pattern { get; private set; }
@@ -153,6 +153,7 @@ namespace TdsServer
 				case "tinyint": return new[] { byte.Parse(text, inv) };
 				case "bit": return new[] { text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase) ? (byte)1 : (byte)0 };
 				case "float": return BitConverter.GetBytes(double.Parse(text, inv));
+				case "real": return BitConverter.GetBytes(float.Parse(text, inv));
 				case "uniqueidentifier": return Guid.Parse(text).ToByteArray();
 				case "nvarchar": return Encoding.Unicode.GetBytes(Escape.Replace(text, m => m.Value == @"\n" ? "\n" : m.Value == @"\t" ? "\t" : @"\"));
 				case "varbinary":
@@ -183,6 +184,7 @@ namespace TdsServer
 				case "tinyint": w.Write(new byte[] { 0x26, 1 }); break;
 				case "bit": w.Write(new byte[] { 0x68, 1 }); break;
 				case "float": w.Write(new byte[] { 0x6D, 8 }); break;
+				case "real": w.Write(new byte[] { 0x6D, 4 }); break;
 				case "datetime": w.Write(new byte[] { 0x6F, 8 }); break;
 				case "uniqueidentifier": w.Write(new byte[] { 0x24, 16 }); break;
 				case "decimal": w.Write(new byte[] { 0x6A, 17, Precision, Scale }); break;

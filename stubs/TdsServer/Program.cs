@@ -18,7 +18,7 @@
 //   line 1: a regular expression, searched for in the request's text (ignoring case; "." matches line ends too);
 //   then result sets, each after a blank line:
 //     a header line: the columns, tab-separated, each "name type" (a type alone for a column without a name); the types:
-//       int, bigint, smallint, tinyint, bit, decimal (or decimal(p,s); 18,0 when not given), float, nvarchar, datetime,
+//       int, bigint, smallint, tinyint, bit, decimal (or decimal(p,s); 18,0 when not given), float, real, nvarchar, datetime,
 //       uniqueidentifier, varbinary;
 //     then the rows, one a line, the values tab-separated: NULL for null; bit 1/0 or true/false; datetime as
 //     2024-05-01 10:30:00.000; varbinary as 0x0A1B; in nvarchar, \n and \t stand for a line end and a tab, \\ for a

@@ -25,7 +25,14 @@ namespace Quest.Toad.SqlServer.Tests
 		/// <summary>Runs the action on the connection's root as the host's Actions menu does, with the main window shown.</summary>
 		public static ObjectViewerForm OpenViewer(MainWindow host, SqlServerConnection connection, string action)
 		{
+			SynchronizationContext previous = SynchronizationContext.Current;
 			Global.MainForm = host;
+			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+			host.Disposed += delegate
+			{
+				Global.MainForm = null;
+				SynchronizationContext.SetSynchronizationContext(previous);
+			};
 			host.Show();
 			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
 			ActionEntry entry = ActionManager.GetActionByName(action);
@@ -114,6 +121,26 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The browser's second category lists the server's locks.
+		[Fact]
+		public void LocksCategoryListsTheLocks()
+		{
+			using (var server = new TestServer(Processes, TraceFilters, Locks))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, OpenSessionBrowser))
+			{
+				TabControl categories = Views.Find<TabControl>(viewer).First();
+				Assert.Equal(new[] { "Processes", "Locks" }, categories.TabPages.Cast<TabPage>().Select(p => p.Text));
+				categories.SelectedIndex = 1;
+				LocksViewControl locks = Views.Find<LocksViewControl>(categories.TabPages[1]).Single();
+				Views.Pump(() => locks.Grid.GridView.RowCount == 2);
+				FastTable table = (FastTable)locks.Grid.DataSource;
+				Assert.Equal(new[] { "52 X GRANT", "53 S WAIT" }, table.Rows.Select(r => r["ProcessID"] + " " + r["Mode"] + " " + r["Status"]));
+				Assert.Equal("Lock Type", table.Columns["LockType"].Caption);
+			}
+		}
+
 		[Fact]
 		public void SelectedProcessShowsItsLastStatementLocksAndCharts()
 		{
@@ -137,6 +164,78 @@ namespace Quest.Toad.SqlServer.Tests
 				// The shown charts: waits and CPU of the selected process.
 				Assert.Equal(new[] { "52=0", "52=250" }, Views.Find<ChartControl>(view).Where(c => c.Visible)
 					.SelectMany(c => c.Series.Cast<Series>()).SelectMany(s => s.Points.Cast<SeriesPoint>()).Select(p => p.Argument + "=" + p.Values[0]));
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The availability browser: a tree of the server's availability groups, their replicas and databases, beside a
+	// page per group with its replicas' states.
+	public class AvailabilityBrowserTests
+	{
+		const string Groups = "FROM sys\\.availability_groups ag\n\n" +
+			"Name nvarchar\tId uniqueidentifier\tSynchronizationHealth int\tLocalReplicaRole int\tPrimaryReplicaServerName nvarchar\n" +
+			"SalesAG\t6f9619ff-8b86-d011-b42d-00c04fc964ff\t2\t1\tNODE1\n";
+		const string Replicas = "FROM sys\\.availability_replicas ar\n\n" +
+			"Id uniqueidentifier\tName nvarchar\tIsLocal bit\tSynchronizationHealth int\tRole int\tFailoverMode int\tAvailabilityMode int\n" +
+			"11111111-2222-3333-4444-555555555555\tNODE1\t1\t2\t1\t0\t1\n21111111-2222-3333-4444-555555555555\tNODE2\t0\t1\t2\t0\t1\n";
+		const string Databases = "dm_hadr_database_replica_states r\n\n" +
+			"Id uniqueidentifier\tName nvarchar\tSynchronizationHealth int\tIsFailoverReadness int\n31111111-2222-3333-4444-555555555555\tSales\t2\t1\n";
+
+		[Fact]
+		public void GroupsListTheirReplicasAndDatabases()
+		{
+			using (var server = new TestServer(Groups, Replicas, Databases))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, "Quest.Toad.SqlServer.DatabaseBrowser.ObjectPaletteControlSSHelper.OpenExternalAvailabilityBrowser"))
+			{
+				DevExpress.XtraTreeList.TreeList tree = Views.Find<DevExpress.XtraTreeList.TreeList>(viewer).Single();
+				Views.Pump(() => tree.Nodes.Count > 0);
+				DevExpress.XtraTreeList.Nodes.TreeListNode group = Assert.Single(tree.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>());
+				Assert.Equal(new object[] { "SalesAG", EnumAvailabilityReplicaRole.Primary, EnumAvailabilityHealthState.Healthy }, new[] { group.GetValue(1), group.GetValue(2), group.GetValue(3) });
+				group.Expanded = true;
+				Views.Pump(() => group.Nodes.Count > 1);
+				Assert.Equal(new object[] { "NODE1", EnumAvailabilityReplicaRole.Primary, "NODE2", EnumAvailabilityReplicaRole.Secondary },
+					group.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().SelectMany(n => new[] { n.GetValue(1), n.GetValue(2) }));
+				group.Nodes[0].Expanded = true;
+				Views.Pump(() => group.Nodes[0].Nodes.Count > 0);
+				Assert.Equal("Sales", Assert.Single(group.Nodes[0].Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>()).GetValue(1));
+				// The group's page beside the tree, with the state of the local replica.
+				Norlera.Availability.AvailibilityGroupPage page = Views.Find<Norlera.Availability.AvailibilityGroupPage>(viewer).Single();
+				Assert.Contains(Views.Find<DevExpress.XtraEditors.LabelControl>(page), l => l.Text == "SalesAG");
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The activity monitor: the server's counters sampled on a timer and drawn on the monitor's charts.
+	public class ActivityMonitorTests
+	{
+		// The counters' script asks for the wait categories and the main counters (mask 0x11), in that order.
+		const string Sample = "SET @TABLE_MASK = 0x11;\n\nCategoryName nvarchar\tAverageWaiting real\nParallelism\t12.5\nNetwork I/O\t3.25\nBuffer I/O\t40\n\n" +
+			"collection_time datetime\tCPU real\tread_IO real\twrite_IO real\tTasks real\tBatchRequestsPerSec real\tCompilationsPerSec real\tReCompilationsPerSec real\tPageSplitsPerSec real\tBufferCacheHitRatio real\tSessionCountUser int\tSessionCountSystem int\tPageLifeExpectancy real\tProcessesBlocked bigint\tLazyWritesPerSec real\tCheckPointsPagesPerSec real\n" +
+			"2024-05-01 10:30:00.000\t37\t120.5\t64.25\t2\t150\t12\t1\t4\t99.5\t14\t40\t3600\t1\t0.5\t8\n";
+
+		[Fact]
+		public void CountersAreSampledOntoTheCharts()
+		{
+			using (var server = new TestServer(Sample))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, "Quest.Toad.SqlServer.DatabaseBrowser.ObjectPaletteControlSSHelper.OpenExternalActivityMonitor"))
+			{
+				Quest.Toad.PerformanceMonitor.PerformanceController controller = Views.Field<Quest.Toad.PerformanceMonitor.PerformanceController>(Views.Find<Quest.Toad.PerformanceMonitor.PerformanceControl>(viewer).Single(), "_controller");
+				Func<string, Quest.Toad.PerformanceMonitor.PerformanceCounter> counter = key => controller.Charts.SelectMany(c => c.Counters).Single(c => c.Key == key);
+				Views.Pump(() => counter("CPU").Values.Count > 0, 300);
+				Assert.Equal(new[] { "cpu", "batch", "io", "sessions", "waits" }, controller.Charts.Select(c => c.Id));
+				Assert.Equal(new DateTime(2024, 5, 1, 10, 30, 0), counter("CPU").Values[0].Key);
+				Assert.Equal(new[] { 37, 14, 40, 12.5, 40, 3.6 }, new[] { "CPU", "SessionsUser", "SessionsSystem", "ParallelismWaits", "BufferIOWaits", "PageLifeExpectancy" }
+					.Select(k => Math.Round(counter(k).Values[0].Value, 2)));
 			}
 		}
 	}

@@ -30,6 +30,7 @@ namespace Quest.Toad.SqlServer.Norlera.Availability
             this._toadTreeList.Name = "_toadTreeList";
 
             this._toadTreeList.OptionsPrint.UsePrintStyles = true;
+            this._toadTreeList.BeforeExpand += new DevExpress.XtraTreeList.BeforeExpandEventHandler(this.OnBeforeExpand);
 
             //
 			// AvailabilityBrowser

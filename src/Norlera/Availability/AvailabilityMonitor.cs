@@ -139,6 +139,7 @@ namespace Quest.Toad.SqlServer.Norlera.Availability
                     }
                     AvailibilityGroupPage page = new AvailibilityGroupPage();
                     page.Dock = DockStyle.Top;
+                    page.RepositoryGenerator = new RepositoryGenerator(page); // the editors of the database rows
                     page.InitExternal(CreateReplicaStateEditor());
                     page.UpdateHeaderData(data.Group, data.LocalReplica);
                     page.UpdateData(data.Replicas);

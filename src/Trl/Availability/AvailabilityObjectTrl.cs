@@ -34,6 +34,8 @@ namespace Quest.Toad.SqlServer.Trl.Availability
             _availObjectTrlData.ReplicaRole = enumAvailabilityReplicaRole;
             _availObjectTrlData.SynchState = enumAvailabilityHealthState;
             _availObjectTrlData.Failover = enumAvailabilityFailover;
+            // The locator holds the object's id; the node shows its name.
+            Name = sName;
         }
 
 

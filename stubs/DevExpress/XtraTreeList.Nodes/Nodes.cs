@@ -40,7 +40,9 @@ namespace DevExpress.XtraTreeList.Nodes
 		public bool Checked { get; set; }
 		public bool Selected { get { return TreeList != null && TreeList.Selection.Contains(this); } set { if (TreeList == null) return; if (value) TreeList.Selection.Add(this); else TreeList.Selection.Remove(this); } }
 		public bool Focused { get { return TreeList != null && TreeList.FocusedNode == this; } set { if (value && TreeList != null) TreeList.FocusedNode = this; } }
-		public bool HasChildren { get { return Nodes.Count > 0 || (!ChildrenLoaded && TreeList != null && TreeList.MayHaveChildren(this)); } set { } }
+		bool hasChildren;
+		/// <summary>Whether the node shows its expand button: it has children, or is said to have them (they are added when it expands).</summary>
+		public bool HasChildren { get { return Nodes.Count > 0 || hasChildren || (!ChildrenLoaded && TreeList != null && TreeList.MayHaveChildren(this)); } set { hasChildren = value; TreeList?.OnNodeHasChildrenChanged(this); } }
 		public bool Expanded { get { return expanded; } set { if (expanded == value) return; if (TreeList != null) TreeList.SetExpanded(this, value); else expanded = value; } }
 		internal void SetExpandedCore(bool value) { expanded = value; }
 		public bool Visible { get { return visible; } set { if (visible == value) return; visible = value; TreeList?.OnNodeVisibilityChanged(this); } }

@@ -309,6 +309,7 @@ namespace DevExpress.XtraTreeList
 			return false;
 		}
 		internal bool MayHaveChildren(TreeListNode node) { return node.Data is IVirtualTreeListData; }
+		internal void OnNodeHasChildrenChanged(TreeListNode node) { if (node.ViewNode != null && node.HasChildren && node.ViewNode.Nodes.Count == 0) node.ViewNode.Nodes.Add(new TreeNode("...")); }
 		/// <summary>Loads the children of a virtual node on first need.</summary>
 		internal void EnsureChildren(TreeListNode node)
 		{
@@ -439,7 +440,7 @@ namespace DevExpress.XtraTreeList
 			if (node.Expanded) EnsureChildren(node);
 			bool any = false;
 			foreach (TreeListNode c in node.Nodes) if (c.Visible) { t.Nodes.Add(CreateViewNode(c)); any = true; }
-			if (!any && !node.ChildrenLoaded) t.Nodes.Add(new TreeNode("..."));
+			if (!any && (!node.ChildrenLoaded || node.HasChildren)) t.Nodes.Add(new TreeNode("..."));
 			if (node.Expanded && t.Nodes.Count > 0) t.Expand();
 			return t;
 		}

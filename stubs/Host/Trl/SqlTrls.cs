@@ -252,8 +252,9 @@ namespace Quest.Toad.Trl
 				// The Trls that load in the background share connections: one query at a time runs on each.
 				lock (((Connection)Connection).SyncObject(c))
 				{
-					// A Trl in a database runs its query in that database.
-					if (fixedConnection == null && InSchema) Connection.ChangeSchema(c, Parser.Schema);
+					// A Trl in a database runs its query in that database (an availability group's Trls hold the group's id there).
+					Guid id;
+					if (fixedConnection == null && InSchema && !Guid.TryParse(Parser.Schema, out id)) Connection.ChangeSchema(c, Parser.Schema);
 					using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
 					{
 						runningAdapter = adapter;
@@ -514,8 +515,12 @@ namespace Quest.Toad.Trl
 	}
 
 	/// <summary>A database object in the browser, whose details come from a query.</summary>
-	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages
+	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages, ITrlObject
 	{
+		/// <summary>The name the object is shown and filtered by.</summary>
+		public virtual string DisplayName { get { return Name; } }
+		public virtual string FilterName { get { return Name; } }
+
 		/// <summary>The folder name system objects are grouped under.</summary>
 		public const string SystemFolderString = "System";
 
