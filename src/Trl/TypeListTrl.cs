@@ -53,6 +53,7 @@ namespace Quest.Toad.SqlServer.Trl
                         trls.Add(new Trl.Assemblies.AssemblyListTrl(Location + "ASSEMBLY", Connection));
                     }
                     trls.Add(new Trl.XMLSchemaCollections.XMLSchemaCollectionListTrl(Location + "XMLSCHEMACOLLECTION", Connection));
+                    trls.Add(new Trl.ServiceBroker.ServiceBrokerTrl(new TrlParser(Connection.TypeTrl) { Type = "SERVICEBROKER", Schema = Connection.DefaultSchema }.Trl, Connection));
                 }
 
                 // Database triggers, synonyms and schemas are also offered for Azure, whatever its

@@ -25,6 +25,18 @@ namespace Quest.Toad.SqlServer.Tests
 		/// <summary>Runs the action on the connection's root as the host's Actions menu does, with the main window shown.</summary>
 		public static ObjectViewerForm OpenViewer(MainWindow host, SqlServerConnection connection, string action)
 		{
+			Show(host);
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+			ActionEntry entry = ActionManager.GetActionByName(action);
+			Assert.True(entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host));
+			ObjectViewerForm viewer = Application.OpenForms.OfType<ObjectViewerForm>().Last();
+			Pump(() => false, 10);
+			return viewer;
+		}
+
+		/// <summary>Shows the host's main window, the window the plug-in's calls from other threads run in, until it is disposed.</summary>
+		public static void Show(MainWindow host)
+		{
 			SynchronizationContext previous = SynchronizationContext.Current;
 			Global.MainForm = host;
 			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
@@ -34,12 +46,6 @@ namespace Quest.Toad.SqlServer.Tests
 				SynchronizationContext.SetSynchronizationContext(previous);
 			};
 			host.Show();
-			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-			ActionEntry entry = ActionManager.GetActionByName(action);
-			Assert.True(entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host));
-			ObjectViewerForm viewer = Application.OpenForms.OfType<ObjectViewerForm>().Last();
-			Pump(() => false, 10);
-			return viewer;
 		}
 
 		/// <summary>Lets the window's messages and the views' loads run until the condition holds (or a few seconds pass).</summary>
@@ -237,6 +243,200 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { 37, 14, 40, 12.5, 40, 3.6 }, new[] { "CPU", "SessionsUser", "SessionsSystem", "ParallelismWaits", "BufferIOWaits", "PageLifeExpectancy" }
 					.Select(k => Math.Round(counter(k).Values[0].Value, 2)));
 			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// A database's Service Broker objects, as the server lists them (answers of the stand-in).
+	static class ServiceBrokerAnswers
+	{
+		public const string CurrentDatabase = "^\\s*SELECT\\s+DB_NAME\\(\\)\\s*$\n\n nvarchar\nSales\n";
+		public const string Queues = "FROM sys\\.service_queues obj\n\nSchema nvarchar\tQueue Name nvarchar\tQueueStatus nvarchar\tRetention nvarchar\tActivationStatus nvarchar\tProcedure Name nvarchar\tUser nvarchar\tMax Queue Readers int\tFilegroup Name nvarchar\tCreate Date datetime\tIsEnqueueEnabled bit\tIsRetentionEnabled bit\tIsActivationEnabled bit\tIsMsShipped bit\ndbo\tOrderQueue\t\t\t\t[dbo].[ProcessOrders]\tdbo\t2\tPRIMARY\t2024-05-01 09:00:00.000\t1\t0\t1\t0\ndbo\tAuditQueue\t\t\t\t\t\t0\tPRIMARY\t2024-05-01 09:05:00.000\t1\t0\t0\t0\n";
+		public const string Contracts = "FROM sys\\.service_contracts obj\n\nId int\tContract Name nvarchar\tOwner nvarchar\tMessageType nvarchar\tIsInitiator bit\tIsTarget bit\n65536\tOrderContract\tdbo\tOrderRequest\t1\t0\n65536\tOrderContract\tdbo\tOrderReply\t0\t1\n";
+		public const string MessageTypes = "FROM sys\\.service_message_types obj\n\nId int\tMessage Type Name nvarchar\tOwner nvarchar\tValidation nvarchar\tCollection Name nvarchar\tSchema nvarchar\n65536\tOrderRequest\tdbo\tX\t\t\n65537\tOrderReply\tdbo\tN\t\t\n";
+		public const string Services = "FROM sys\\.services obj\n\nId int\tService Name nvarchar\tSchema nvarchar\tQueue Name nvarchar\tContract Name nvarchar\tContract owner nvarchar\n65536\tOrderService\tdbo\tOrderQueue\tOrderContract\tdbo\n";
+		public const string Conversations = "FROM sys\\.conversation_endpoints ce\n\nconversation_handle uniqueidentifier\tconversation_id uniqueidentifier\tstate_desc nvarchar\tService nvarchar\tSchema nvarchar\tQueue nvarchar\tfar_service nvarchar\tContract nvarchar\tOwnerContract nvarchar\tis_initiator bit\tconversation_group_id uniqueidentifier\tfar_broker_instance nvarchar\tlifetime datetime\tdialog_timer datetime\n41111111-2222-3333-4444-555555555555\t51111111-2222-3333-4444-555555555555\tCONVERSING\tOrderService\tdbo\tOrderQueue\tShipService\tOrderContract\tdbo\t1\t61111111-2222-3333-4444-555555555555\t\t2030-01-01 00:00:00.000\t1900-01-01 00:00:00.000\n";
+		public const string Routes = "FROM sys\\.routes obj\n\nRoute Name nvarchar\tOwner nvarchar\tService Name nvarchar\tGuid Service Broker nvarchar\tAddress nvarchar\tLifetime datetime\tMirror address nvarchar\nShipRoute\tdbo\tShipService\t\tTCP://ship.example:4022\tNULL\tNULL\n";
+		public const string EventNotifications = "FROM sys\\.event_notifications obj\n\nEvent Notification Name nvarchar\tOwner nvarchar\tService Name nvarchar\tBroker Instance nvarchar\tSchema nvarchar\tQueue Name nvarchar\tCreate Date datetime\tModifyDate datetime\tParentClassDesc nvarchar\tObjectID int\tType int\tEventName nvarchar\nTableChanges\tdbo\tAuditService\tcurrent database\tNULL\tNULL\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\tDATABASE\t1001\t21\tCREATE_TABLE\nTableChanges\tdbo\tAuditService\tcurrent database\tNULL\tNULL\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\tDATABASE\t1001\t22\tALTER_TABLE\n";
+		public const string ServerEventNotifications = "FROM master\\.sys\\.server_event_notifications obj\n\nEvent Notification Name nvarchar\tOwner nvarchar\tService Name nvarchar\tBroker Instance nvarchar\tCreate Date datetime\tModifyDate datetime\tObjectID int\tType int\tEventName nvarchar\nLoginAudit\tsa\tAuditService\t71111111-2222-3333-4444-555555555555\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\t2001\t147\tCREATE_LOGIN\n";
+		public const string Endpoints = "FROM master\\.sys\\.service_broker_endpoints e\n\nPointName nvarchar\tPointOwner nvarchar\tPointForward bit\tPointForwardSize int\tTcpPort int\tListnerIp nvarchar\tPointCertificate nvarchar\tPointState int\tPointEncrypt int\tPointAutent int\nBrokerEndpoint\tsa\t0\t10\t4022\tNULL\tNULL\t0\t1\t1\n";
+		public const string Bindings = "FROM sys\\.remote_service_bindings obj\n\nRemote Service Binding Name nvarchar\tOwner nvarchar\tService Name nvarchar\tUser nvarchar\tis_anonymous_on bit\tContract nvarchar\n";
+		public const string Priorities = "FROM sys\\.conversation_priorities obj\n\nPriority Name nvarchar\tPriority tinyint\tService Name nvarchar\tService Owner nvarchar\tRemote Service Name nvarchar\tContract Name nvarchar\tContract Owner nvarchar\n";
+		public const string TransmissionQueue = "FROM sys\\.transmission_queue tq\n\nConversation Handle uniqueidentifier\tTo Service nvarchar\tTo Broker Instance nvarchar\tFrom Service nvarchar\tContract Name nvarchar\tMessage Type nvarchar\tPriority tinyint\tEnqueue Time datetime\tSequence Number bigint\tConversation Error bit\tEnd Of Dialog bit\tTransmission Status nvarchar\tValidation nvarchar\tBody varbinary\n";
+		public const string NetworkConnections = "FROM sys\\.dm_broker_connections c\n\nConnection Id uniqueidentifier\tState nvarchar\tConnect Time datetime\n";
+		public const string Permissions = "FROM sys\\.server_permissions p\n\nPrivilege nvarchar\tPermissionName nvarchar\tPermissionState nvarchar\nVWSS\tVIEW SERVER STATE\tG\n";
+		public const string Schemas = "FROM \\[Sales\\]\\.sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nsales\tdbo\t5\n";
+		public const string EventTypes = "FROM sys\\.event_notification_event_types et\n\nType int\tParentType int\tEventType nvarchar\n1\tNULL\tQUEUE_ACTIVATION\n21\t10018\tCREATE_TABLE\n22\t10018\tALTER_TABLE\n10018\tNULL\tDDL_TABLE_EVENTS\n";
+		public const string Databases = "FROM sys\\.databases sd\n\nName nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\tIsSystemDatabase bit\tLastBackupDate datetime\tSourceDbId int\tContainment tinyint\tIsBrokerEnabled bit\tDatabaseId int\nmaster\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t1\tNULL\tNULL\t0\t0\t1\nSales\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t1\t5\n";
+		public const string XmlSchemas = "FROM sys\\.xml_schema_collections obj\n\nName nvarchar\tSchema nvarchar\tCreated datetime\tModified datetime\nOrderSchema\tdbo\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\n";
+
+		public static string[] All
+		{
+			get { return new[] { CurrentDatabase, Queues, Contracts, MessageTypes, Services, Conversations, Routes, EventNotifications, ServerEventNotifications, Endpoints, Bindings, Priorities, TransmissionQueue, NetworkConnections, Permissions, Schemas, EventTypes, Databases, XmlSchemas }; }
+		}
+
+		/// <summary>The Service Broker node among the root's children: the current database's (Sales).</summary>
+		public static Quest.Toad.SqlServer.Trl.ServiceBroker.ServiceBrokerTrl Node(SqlServerConnection connection)
+		{
+			return connection.TypeTrl.GetTrls().OfType<Quest.Toad.SqlServer.Trl.ServiceBroker.ServiceBrokerTrl>().Single();
+		}
+
+		/// <summary>Runs an action on a Trl as the host's node menu does, and gives the editor it opens.</summary>
+		public static Quest.Toad.Doe.BaseDoeForm Open(string action, ITrl trl)
+		{
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+			ActionEntry entry = ActionManager.GetActionByName(action);
+			Assert.True(entry.AppliesTo(trl));
+			Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+			entry.Invoker.Invoke(entry, new[] { trl });
+			return (Quest.Toad.Doe.BaseDoeForm)Application.OpenForms.OfType<Quest.Toad.Doe.BaseDoeForm>().Except(before).Single();
+		}
+	}
+
+	// The Service Broker manager: a database's Service Broker objects, a tab per kind, with the server's event
+	// notifications; the node lists the kinds, whose rows the Service Broker actions apply to.
+	public class ServiceBrokerManagerTests
+	{
+		[Fact]
+		public void NodeShowsTheDatabasesServiceBrokerObjects()
+		{
+			using (var server = new TestServer(ServiceBrokerAnswers.All))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				var node = ServiceBrokerAnswers.Node(connection);
+				Control view = node.Show(null);
+				host.Controls.Add(view);
+				Views.Pump(() => Views.Find<ToadGridControl>(view).Count(g => g.GridView.RowCount > 0) == 8);
+				Assert.Equal(new[] { "Database Event Notifications:1", "Message Types:2", "Contracts:1", "Queues:2", "Services:1", "Remote service bindings:0", "Routes:1",
+					"Conversations:1", "Priorities:0", "Transmission Queue:0", "Server Event Notifications:1" },
+					Views.Find<XtraTabPage>(view).Select(p => p.Text + ":" + Views.Find<ToadGridControl>(p).Single().GridView.RowCount));
+				// The node's children: the lists, with their rows.
+				TrlCollection lists = node.GetTrls();
+				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+				Func<string, string, bool> applies = (action, type) => lists.Concat(lists.SelectMany(l => l.GetTrls()))
+					.Any(t => t.Parser.Type == type && ActionManager.GetActionByName(action).AppliesTo(t));
+				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues.QueueEditForm.Alter", "SERVICEBROKERQUEUES"));
+				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations.SendMessageEditForm.Alter", "SERVICEBROKERCONVERSATIONS"));
+				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.TransportSecurityConfigurationWizardForm.StartWizard", "SERVICEBROKERENDPOINT"));
+				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKERSERVEREVENTNOTIFICATIONS"));
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The Service Broker editors, opened by their actions on the Service Broker node's lists and rows: each is filled in
+	// and run, and its script reaches the server.
+	public class ServiceBrokerEditorTests : IDisposable
+	{
+		readonly TestServer _server = new TestServer(ServiceBrokerAnswers.All);
+		readonly SqlServerConnection _connection;
+		readonly MainWindow _host = new MainWindow();
+		readonly TrlCollection _lists;
+
+		public ServiceBrokerEditorTests()
+		{
+			_connection = _server.Connect("Sales");
+			Views.Show(_host);
+			_lists = ServiceBrokerAnswers.Node(_connection).GetTrls();
+		}
+
+		public void Dispose()
+		{
+			_host.Dispose();
+			_connection.Dispose();
+			_server.Dispose();
+		}
+
+		ITrl List(string type)
+		{
+			return _lists.Single(l => l.Parser.Type == type);
+		}
+
+		// Runs the editor's script as OK does (in the background); gives what the server got once the text came.
+		string Run(Quest.Toad.Doe.BaseDoeForm editor, string expected)
+		{
+			using (editor)
+			{
+				int before = _server.Statements.Length;
+				Assert.True(editor.Execute());
+				Func<string> sent = () => string.Join("\n", _server.Statements.Skip(before));
+				Views.Pump(() => sent().Contains(expected));
+				return sent();
+			}
+		}
+
+		[Fact]
+		public void QueueIsCreated()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues.QueueEditForm.Create", List("SERVICEBROKERQUEUES"));
+			object general = Views.Field<object>(editor, "generalEditQueueControl");
+			Views.Field<Control>(general, "teName").Text = "ShipQueue";
+			Views.Field<Control>(general, "cbSchema").Text = "dbo";
+			Assert.Contains("CREATE QUEUE [dbo].[ShipQueue]", Run(editor, "CREATE QUEUE"));
+		}
+
+		[Fact]
+		public void ContractIsCreatedWithTheMessageTypesChecked()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts.ContractsEditForm.Create", List("SERVICEBROKERCONTRACTS"));
+			Views.Find<Doe.Common.Controls.ObjectNameControl>(editor).Single().ObjectName = "ShipContract";
+			// The user checks the first message type of the list.
+			ToadGridControl messageTypes = Views.Find<ToadGridControl>(editor).Single();
+			messageTypes.GridView.FocusedRowHandle = 0;
+			DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit check = (DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit)messageTypes.GridView.Columns["IsSelected"].ColumnEdit;
+			typeof(DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit).GetMethod("RaiseCheckedChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(check, new object[] { check, EventArgs.Empty });
+			Assert.Contains("CREATE CONTRACT [ShipContract]", Run(editor, "CREATE CONTRACT"));
+		}
+
+		[Fact]
+		public void MessageTypeIsCreated()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.MessageTypes.MessageTypesEditForm.Create", List("SERVICEBROKERMESSAGETYPE"));
+			Views.Field<Control>(editor, "teName").Text = "ShipNotice";
+			Views.Field<Control>(editor, "cbOwner").Text = "dbo";
+			Assert.Contains("CREATE MESSAGE TYPE [ShipNotice]", Run(editor, "CREATE MESSAGE TYPE"));
+		}
+
+		[Fact]
+		public void ConversationIsBegun()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations.ConversationEditForm.Create", List("SERVICEBROKERCONVERSATIONS"));
+			object conversation = Views.Field<object>(editor, "_properties");
+			Editors.Set(conversation, "InitiatorServiceName", "OrderService");
+			Editors.Set(conversation, "TargetServiceName", "ShipService");
+			Editors.Set(conversation, "ContractName", "OrderContract");
+			Assert.Contains("FROM SERVICE [OrderService]" + Editors.NL + "TO SERVICE 'ShipService'" + Editors.NL + "ON CONTRACT [OrderContract]",
+				Run(editor, "BEGIN DIALOG"));
+		}
+
+		// A message is sent on a conversation of the list, as its own text.
+		[Fact]
+		public void MessageIsSentOnTheConversation()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations.SendMessageEditForm.Alter", List("SERVICEBROKERCONVERSATIONS").GetTrls()[0]);
+			object message = Views.Field<object>(editor, "sendMessageControl");
+			Views.Field<Control>(message, "cbMessageType").Text = "OrderRequest";
+			Views.Field<Control>(message, "meBody").Text = "<order id='7'/>";
+			Assert.Contains("SEND ON CONVERSATION N'41111111-2222-3333-4444-555555555555'" + Editors.NL + "MESSAGE TYPE [OrderRequest]" + Editors.NL + "(N'<order id=''7''/>');",
+				Run(editor, "SEND ON CONVERSATION"));
+		}
+
+		[Fact]
+		public void EventNotificationIsCreatedForItsEvents()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.EventNotification.EventNotificationEditForm.Create", List("SERVICEBROKEREVENTNOTIFICATIONS"));
+			object notification = Views.Field<object>(editor, "_properties");
+			Editors.Set(notification, "Name", "ViewChanges");
+			Editors.Set(notification, "TargetService", "AuditService");
+			((List<string>)notification.GetType().GetProperty("Events").GetValue(notification)).Add("CREATE_VIEW");
+			Assert.Contains("CREATE EVENT NOTIFICATION [ViewChanges]" + Editors.NL + "ON DATABASE" + Editors.NL + "FOR CREATE_VIEW" + Editors.NL + "TO SERVICE N'AuditService', 'current database';",
+				Run(editor, "CREATE EVENT NOTIFICATION"));
 		}
 	}
 }

@@ -832,9 +832,12 @@ namespace Quest.Toad.SqlServer.Doe.Utils
             return ReadSqlStringField((object)row, index);
         }
 
+        /// <summary>
+        /// A row's int field; int.MinValue when the field is null (an event type without a parent, say).
+        /// </summary>
         public static int ReadSqlInt32Field(this FastRow row, string column)
         {
-            return ReadSqlInt32Field((object)row, column);
+            return ConvertToInt(GetFieldValue(row, column), int.MinValue);
         }
 
         public static int ReadSqlInt32Field(this FastRow row, int index)

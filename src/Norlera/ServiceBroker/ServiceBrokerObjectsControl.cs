@@ -15,6 +15,8 @@ using Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts;
 using Quest.Toad.SqlServer.Trl.Databases;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.Priorities;
 using Quest.Toad.SqlServer.Norlera.ServiceBroker.TransmissionQueue;
+using Quest.Toad.SqlServer.Norlera.ServiceBroker.ServerLevel;
+using Quest.Toad.Trl;
 
 namespace Quest.Toad.SqlServer.Norlera.ServiceBroker
 {
@@ -112,6 +114,10 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker
             transmissionQueueControl.Dock = DockStyle.Fill;
             CreateTabPage(Global.GetString(GetType(), "Transmission Queue"), transmissionQueueControl);
 
+            ServiceBrokerServerEventNotification serverEventNotificationsControl = new ServiceBrokerServerEventNotification();
+            _controls.Add(serverEventNotificationsControl);
+            CreateTabPage(Global.GetString(GetType(), "Server Event Notifications"), serverEventNotificationsControl);
+
             tabControl.EndInit();
         }
 
@@ -183,6 +189,16 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker
         public void DoRefresh()
         {
             this.RefreshControls();
+        }
+
+        /// <summary>
+        /// The view of a database's Service Broker: the objects of the Trl's database.
+        /// </summary>
+        public static Control CreateControl(ShowTrl trl, Control oldControl)
+        {
+            ServiceBrokerObjectsControl control = oldControl as ServiceBrokerObjectsControl ?? new ServiceBrokerObjectsControl();
+            control.Init(DatabaseTrl.GetDatabaseTrl(trl.Connection, trl.Parser.Schema));
+            return control;
         }
         #endregion Public methods
 

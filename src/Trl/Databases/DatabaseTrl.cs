@@ -338,6 +338,8 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 					trlList.Add(new DatabaseGrantsTrl(Location + "/GRANTS", this.Connection));
 					if (Connection.Type == "SqlServer")
 						trlList.Add(new DatabaseExtendedPropertiesTrl(Location + "/EXTENDEDPROPERTIES", this.Connection));
+					if (Connection.Type == "SqlServer" && Connection.Version.Major >= 9)
+						trlList.Add(new ServiceBroker.ServiceBrokerTrl(Location + "/SERVICEBROKER", this.Connection));
 
 					// On Azure, a federation member gets neither the federation list nor the
 					// script node.

@@ -252,9 +252,13 @@ namespace Quest.Toad.Trl
 				// The Trls that load in the background share connections: one query at a time runs on each.
 				lock (((Connection)Connection).SyncObject(c))
 				{
-					// A Trl in a database runs its query in that database (an availability group's Trls hold the group's id there).
-					Guid id;
-					if (fixedConnection == null && InSchema && !Guid.TryParse(Parser.Schema, out id)) Connection.ChangeSchema(c, Parser.Schema);
+					// A Trl in a database runs its query in that database; one whose schema part names no database (an
+					// availability group's id, say) runs where the connection is.
+					if (fixedConnection == null && InSchema)
+					{
+						try { Connection.ChangeSchema(c, Parser.Schema); }
+						catch (System.Data.Common.DbException) { }
+					}
 					using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
 					{
 						runningAdapter = adapter;

@@ -88,7 +88,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations
             if (!string.IsNullOrEmpty(meBody.Text))
             {
                 sb.Append(Environment.NewLine);
-                sb.AppendFormat("(N{0})", DoeUtils.EncloseInScriptString(meBody.Text));
+                sb.AppendFormat("({0})", DoeUtils.EncloseInScriptString(meBody.Text));
             }
             ScriptUtils.AppendSemicolumnAndGo(sb, options);
 
