@@ -305,11 +305,13 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(ServiceBrokerAnswers.All))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			using (MainWindow host = new MainWindow())
+			using (Form window = new Form())
 			{
 				Views.Show(host);
 				var node = ServiceBrokerAnswers.Node(connection);
 				Control view = node.Show(null);
-				host.Controls.Add(view);
+				window.Controls.Add(view);
+				window.Show();
 				Views.Pump(() => Views.Find<ToadGridControl>(view).Count(g => g.GridView.RowCount > 0) == 8);
 				Assert.Equal(new[] { "Database Event Notifications:1", "Message Types:2", "Contracts:1", "Queues:2", "Services:1", "Remote service bindings:0", "Routes:1",
 					"Conversations:1", "Priorities:0", "Transmission Queue:0", "Server Event Notifications:1" },
@@ -437,6 +439,164 @@ namespace Quest.Toad.SqlServer.Tests
 			((List<string>)notification.GetType().GetProperty("Events").GetValue(notification)).Add("CREATE_VIEW");
 			Assert.Contains("CREATE EVENT NOTIFICATION [ViewChanges]" + Editors.NL + "ON DATABASE" + Editors.NL + "FOR CREATE_VIEW" + Editors.NL + "TO SERVICE N'AuditService', 'current database';",
 				Run(editor, "CREATE EVENT NOTIFICATION"));
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The Service Broker wizards, started by their actions on the Service Broker lists and driven step by step as the
+	// user does (the wizards are modal: a timer takes the steps).
+	public class ServiceBrokerWizardTests : IDisposable
+	{
+		readonly TestServer _server = new TestServer(ServiceBrokerAnswers.All);
+		readonly SqlServerConnection _connection;
+		readonly MainWindow _host = new MainWindow();
+		readonly TrlCollection _lists;
+
+		public ServiceBrokerWizardTests()
+		{
+			_connection = _server.Connect("Sales");
+			Views.Show(_host);
+			_lists = ServiceBrokerAnswers.Node(_connection).GetTrls();
+		}
+
+		public void Dispose()
+		{
+			_host.Dispose();
+			_connection.Dispose();
+			_server.Dispose();
+		}
+
+		// Runs the wizard's action; on each tick the step shown is filled in, then Next is taken when it is enabled.
+		string Drive(string action, string listType, Action<Form> fill)
+		{
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+			ActionEntry entry = ActionManager.GetActionByName(action);
+			ITrl list = _lists.Single(l => l.Parser.Type == listType);
+			bool pending = false;
+			using (System.Windows.Forms.Timer driver = new System.Windows.Forms.Timer { Interval = 50 })
+			{
+				driver.Tick += delegate
+				{
+					Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+					if (top == null || pending) return;
+					fill(top);
+					Quest.Toad.Controls.Wizard.Wizard wizard = Views.Find<Quest.Toad.Controls.Wizard.Wizard>(top).FirstOrDefault();
+					// Taken after the tick, as a click is: a step may open a dialog of its own.
+					if (wizard == null || !wizard.NextEnabled) return;
+					pending = true;
+					top.BeginInvoke((MethodInvoker)delegate { pending = false; wizard.Next(); });
+				};
+				driver.Start();
+				Assert.True(entry.Invoker.Invoke(entry, new[] { list }, _host));
+			}
+			return string.Join("\n", _server.Statements);
+		}
+
+		static void Check(Form wizard, string field)
+		{
+			Control step = Views.Find<Control>(wizard).FirstOrDefault(c => c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) != null && c.Visible);
+			if (step != null) ((DevExpress.XtraEditors.CheckEdit)Views.Field<object>(step, field)).Checked = true;
+		}
+
+		// The events step: the first event under the event groups is checked.
+		static void CheckAnEvent(Form wizard)
+		{
+			TreeView events = Views.Find<TreeView>(wizard).FirstOrDefault(t => t.Visible && t.Nodes.Count > 0);
+			if (events != null && !events.Nodes.Cast<TreeNode>().Any(n => n.Checked || n.Nodes.Cast<TreeNode>().Any(c => c.Checked)))
+				events.Nodes.Cast<TreeNode>().First(n => n.Nodes.Count > 0).Nodes[0].Checked = true;
+		}
+
+		[Fact]
+		public void EventNotificationWizardCreatesTheTargetServiceAndTheNotification()
+		{
+			string sent = Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKEREVENTNOTIFICATIONS", wizard =>
+			{
+				Check(wizard, "ceAutoCreate");
+				Check(wizard, "ceDatabase");
+				CheckAnEvent(wizard);
+			});
+			string nl = Editors.NL;
+			Assert.Contains("USE [Sales];" + nl + "CREATE QUEUE [EventNotificationQueue_Sales];" + nl +
+				"CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [EventNotificationQueue_Sales] ([http://schemas.microsoft.com/SQL/Notifications/PostEventNotification]);", sent);
+			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]" + nl + "ON DATABASE" + nl + "FOR ALTER_TABLE" + nl +
+				"TO SERVICE N'EventNotificationService_Sales', 'current database';", sent);
+		}
+
+		// The target server is chosen among the open connections; the endpoints are scripted on both sides.
+		[Fact]
+		public void TransportSecurityWizardConfiguresTheEndpoints()
+		{
+			using (SqlServerConnection target = _server.Connect("Sales"))
+			{
+				Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.TransportSecurityConfigurationWizardForm.StartWizard", "SERVICEBROKERENDPOINT", wizard =>
+			{
+				DevExpress.XtraEditors.ImageComboBoxEdit targets = Views.Find<DevExpress.XtraEditors.ImageComboBoxEdit>(wizard).FirstOrDefault(c => c.Visible);
+				if (targets != null && targets.SelectedItem == null)
+					targets.SelectedItem = targets.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Single(i => i.Value == target);
+				});
+				// Both sides (here two connections to one server) give the server's endpoint to the login of their connection.
+				Func<int> authorized = () => _server.Statements.Count(t => t.Contains("ALTER AUTHORIZATION ON ENDPOINT::[BrokerEndpoint] TO [tester];"));
+				Views.Pump(() => authorized() >= 2);
+				Assert.Equal(2, authorized());
+			}
+		}
+
+		// The manager's route tab alters a route's address in the TCP/IP address dialog.
+		[Fact]
+		public void RouteAddressIsAlteredInTheAddressDialog()
+		{
+			Form window = new Form();
+			Control manager = ServiceBrokerAnswers.Node(_connection).Show(null);
+			window.Controls.Add(manager);
+			window.Show();
+			Norlera.ServiceBroker.Routes.ServiceBrokerRoutesControl routes = Views.Find<Norlera.ServiceBroker.Routes.ServiceBrokerRoutesControl>(manager).Single();
+			ToadGridControl grid = Views.Find<ToadGridControl>(routes).Single();
+			// The first row is focused once the tab has listed it.
+			Views.Pump(() => grid.GridView.RowCount == 1 && grid.GridView.FocusedRowHandle == 0);
+			using (System.Windows.Forms.Timer dialog = new System.Windows.Forms.Timer { Interval = 50 })
+			{
+				dialog.Tick += delegate
+				{
+					var address = Application.OpenForms.OfType<Norlera.ServiceBroker.Routes.TCPIPAddressForm>().FirstOrDefault();
+					if (address == null) return;
+					Assert.Equal("TCP://ship.example:4022", address.Address);
+					address.Address = "TCP://dock.example:4023";
+					address.DialogResult = DialogResult.OK;
+				};
+				dialog.Start();
+				// The Alter button of the tab's toolbar.
+				typeof(Norlera.ServiceBroker.Routes.ServiceBrokerRoutesControl).GetMethod("AlterObjectClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(routes, null);
+			}
+			// The tab lists the routes again.
+			Views.Pump(() => _server.Statements.Count(t => t.Contains("FROM sys.routes")) == 2 && grid.GridView.RowCount == 1);
+			window.Dispose();
+			Assert.Contains(_server.Statements, t => t.Contains("ALTER ROUTE [ShipRoute]" + Editors.NL + "WITH" + Editors.NL + "ADDRESS = 'TCP://dock.example:4023'" + Editors.NL));
+		}
+
+		// Defined manually, the target's queue is the one the user defines in the queue dialog.
+		[Fact]
+		public void EventNotificationWizardCreatesTheQueueTheUserDefines()
+		{
+			string sent = Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKEREVENTNOTIFICATIONS", top =>
+			{
+				var queue = top as Norlera.ServiceBroker.Wizards.EventNotificationWizard.CreateQueueForm;
+				if (queue != null)
+				{
+					object general = Views.Field<object>(Views.Field<object>(queue, "createQueueControl"), "generalEditQueueControl");
+					Views.Field<Control>(general, "teName").Text = "AuditTarget";
+					Views.Field<Control>(general, "cbSchema").Text = "dbo";
+					queue.DialogResult = DialogResult.OK;
+					return;
+				}
+				Check(top, "ceManual");
+				Check(top, "ceDatabase");
+				CheckAnEvent(top);
+			});
+			Assert.Contains("CREATE QUEUE [dbo].[AuditTarget]", sent);
+			Assert.Contains("CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [AuditTarget]", sent);
+			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]", sent);
 		}
 	}
 }

@@ -170,10 +170,9 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Routes
                     sb.Append(Environment.NewLine);
                 }
 
-                // Removes the trailing comma and the newline from the last clause. This assumes
-                // Environment.NewLine is the two-character Windows "\r\n". ADDRESS is always
+                // Removes the trailing comma and the newline from the last clause. ADDRESS is always
                 // scripted, so a clause is always there to trim.
-                sb.Remove(sb.Length - 3, 3);
+                sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
             }
             else
             {
@@ -220,9 +219,9 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Routes
                     sb.Append(Environment.NewLine);
                 }
 
-                // If nothing but unrelated properties changed, no clause was added, and these
-                // three removed characters come from "WITH" and its newline instead.
-                sb.Remove(sb.Length - 3, 3);
+                // If nothing but unrelated properties changed, no clause was added, and the
+                // removed characters come from "WITH" and its newline instead.
+                sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
             }
 
             return sb.ToString();

@@ -7,6 +7,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Routes
     using Quest.Toad.Doe;
     using Quest.Toad.SqlServer.Doe.Utils;
     using Quest.Toad.SqlServer.Trl.ServiceBroker;
+    using Quest.Toad.Notification;
     using Quest.Toad.Trl;
 
     /// <summary>
@@ -33,12 +34,34 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Routes
         }
 
         /// <summary>
-        /// These objects have no editor here, so only drop and refresh are offered.
+        /// A route has no editor: its address is altered in the TCP/IP address dialog.
         /// </summary>
         protected override void AddBarLinks()
         {
+            toolbar.ItemLinks.Add(barButtonAlter);
             toolbar.ItemLinks.Add(barButtonDrop);
             toolbar.ItemLinks.Add(barButtonRefresh);
+        }
+
+        protected override void AlterObjectClicked()
+        {
+            ServiceBrokerRouteTrl trl = GetTrlByRowHandle(Grid.GridView.FocusedRowHandle);
+            if (trl == null)
+            {
+                return;
+            }
+            RouteProperties properties = new RouteProperties(trl, true);
+            using (TCPIPAddressForm form = new TCPIPAddressForm { Address = properties.Address })
+            {
+                if (form.ShowDialog(this) != System.Windows.Forms.DialogResult.OK)
+                {
+                    return;
+                }
+                properties.Address = form.Address;
+            }
+            string script = properties.GetScript();
+            ScriptEngineHelper.ExecuteWNotification(ref script, Connection, this, new NotificationInfoCollection(new NotificationInfo(ObjectActivity.Edit, trl, script)));
+            DoRefresh();
         }
 
         protected override void DropObjectClicked()

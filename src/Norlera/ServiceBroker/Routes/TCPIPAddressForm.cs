@@ -120,6 +120,10 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Routes
             {
                 return this.tcpipAddress1.Address;
             }
+            set
+            {
+                this.tcpipAddress1.Address = value;
+            }
         }
 
         /// <summary>

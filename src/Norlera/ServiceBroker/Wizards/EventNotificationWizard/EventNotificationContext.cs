@@ -97,19 +97,31 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
         private string _targetQueue;
 
         /// <summary>
-        /// The script that creates the target queue and service. Empty when the service is defined
-        /// manually, since it exists already.
+        /// The script of the queue the user defined for a service defined manually; empty when none was.
+        /// </summary>
+        public string TargetQueueScript { get; set; }
+
+        /// <summary>
+        /// The script that creates the target queue (as the user defined it, when the service is
+        /// defined manually) and the service on it. Empty when no queue was defined manually.
         /// </summary>
         public string GetTargetScriptForExecution()
         {
-            if (!AutoCreateTargetService)
+            if (!AutoCreateTargetService && string.IsNullOrEmpty(TargetQueueScript))
             {
                 return string.Empty;
             }
 
             StringBuilder script = new StringBuilder();
             script.AppendLine(UseDatabaseScript(TargetDatabase));
-            script.AppendFormat("CREATE QUEUE {0};", DoeUtils.EncloseInSquareBrackets(TargetQueue));
+            if (AutoCreateTargetService)
+            {
+                script.AppendFormat("CREATE QUEUE {0};", DoeUtils.EncloseInSquareBrackets(TargetQueue));
+            }
+            else
+            {
+                script.Append(TargetQueueScript);
+            }
             script.AppendLine();
             script.AppendFormat("CREATE SERVICE {0} ON QUEUE {1} ({2});",
                 DoeUtils.EncloseInSquareBrackets(TargetService),

@@ -16,7 +16,21 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
         protected override bool ClosingFromNext()
         {
             Context.AutoCreateTargetService = ceAutoCreate.Checked;
-             return true;
+            if (!ceAutoCreate.Checked)
+            {
+                // Defined manually: the user gives the target queue, optionally with its activation
+                // procedure; the wizard stays on this step when the dialog is cancelled.
+                using (CreateQueueForm form = new CreateQueueForm(Context.TargetConnection, Context.TargetDatabase))
+                {
+                    if (form.ShowDialog(this) != DialogResult.OK)
+                    {
+                        return false;
+                    }
+                    Context.TargetQueue = form.QueueName;
+                    Context.TargetQueueScript = form.GetCreationScript();
+                }
+            }
+            return true;
         }
     }
 }

@@ -108,7 +108,11 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityCo
                 return;
             }
             IDbCommand command = connection.CreateCommand(script);
-            ExecuteAndDisposeCommand(command);
+            // The scripts of one side run from several tasks at once: one at a time on its connection.
+            lock (((Connection)connection).SyncObject(command.Connection))
+            {
+                ExecuteAndDisposeCommand(command);
+            }
         }
 
         /// <summary>

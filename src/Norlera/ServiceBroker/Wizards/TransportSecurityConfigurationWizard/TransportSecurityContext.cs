@@ -134,7 +134,8 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityCo
 		{
 			var endpoint = new EndpointProperties(endpointTrl, true)
 			{
-				Name = endpointName,
+				// Without an endpoint named, the server's Service Broker endpoint is configured.
+				Name = string.IsNullOrEmpty(endpointName) ? endpointTrl.EndpointName : endpointName,
 				Owner = userName,
 				Autentication = AuthentificationType,
 				Certificate = certificateName,
