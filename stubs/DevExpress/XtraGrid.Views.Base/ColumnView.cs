@@ -721,6 +721,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				grid.AutoGenerateColumns = false;
 				if (grid.CurrentCell != null) grid.CurrentCell = null; // no current cell is left at a column that goes
 				grid.Columns.Clear();
+				grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None; // columns are filled once all are added (Mono's fill fails on a half-built set)
 				foreach (var c in VisibleColumns)
 				{
 					var type = GetColumnType(c);

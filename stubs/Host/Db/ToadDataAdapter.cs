@@ -194,7 +194,7 @@ namespace Quest.Toad.Db
 				foreach (IDataParameter p in cmd.Parameters)
 				{
 					if (!string.IsNullOrEmpty(p.SourceColumn) && changes.Columns.Contains(p.SourceColumn))
-						p.Value = row[p.SourceColumn, p.SourceVersion == DataRowVersion.Original ? DataRowVersion.Original : version] ?? DBNull.Value;
+						Connection.AssignParameterValue(p, row[p.SourceColumn, p.SourceVersion == DataRowVersion.Original ? DataRowVersion.Original : version]);
 				}
 				if (cmd.Connection == null) cmd.Connection = DbDataAdapter.SelectCommand.Connection;
 				n += cmd.ExecuteNonQuery();
@@ -211,6 +211,7 @@ namespace Quest.Toad.Db
 			if (c != null)
 			{
 				IDbConnection conn = c.Connection;
+				c.Parameters.Clear(); // gives back the parameters the caller handed in, for its next query
 				c.Dispose();
 				if (conn != null && OwnsConnection) Connection.Release(conn);
 			}

@@ -508,7 +508,8 @@ namespace Quest.FastData
 
 		internal void OnColumnInserted(int index, FastColumn column)
 		{
-			foreach (FastRow r in Rows.List) r.values.Insert(index, column.DefaultValue ?? DBNull.Value);
+			// a column added to a filled table holds its default, or nothing (null) until set
+			foreach (FastRow r in Rows.List) r.values.Insert(index, column.DefaultValue);
 		}
 		internal void OnColumnRemoved(int index)
 		{
