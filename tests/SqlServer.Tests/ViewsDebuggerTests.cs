@@ -600,3 +600,59 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 }
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The server's and the Agent's error logs: a log's node under the server shows its lines in the log view.
+	public class ErrorLogViewTests
+	{
+		[Theory]
+		[InlineData("SQLSERVERERRORLOG", "xp_enumerrorlogs;\n\nName nvarchar\tArchiveNo int\tCreateDate datetime\tLogSize int\nCurrent\t0\t2024-05-01 10:30:00.000\t4096\nArchive #1\t1\t2024-04-30 09:00:00.000\t2048\n",
+			"xp_readerrorlog @log_no.*@archNoParam1 = N'1'\n\nLogDate datetime\tProcessInfo nvarchar\tText nvarchar\n2024-04-30 09:00:00.000\tServer\tServer started\n2024-04-30 09:01:00.000\tLogon\tLogin failed for user 'ops'\n", "Server started", "Login failed for user 'ops'")]
+		[InlineData("AGENTERRORLOG", "xp_enumerrorlogs 2\n\nArchiveNo int\tCreateDate datetime\tSize int\n0\t2024-05-01 10:30:00.000\t4096\n1\t2024-04-30 09:00:00.000\t2048\n",
+			"xp_readerrorlog @log_no, 2.*@archNoParam = N'1'\n\nLogDate datetime\tErrorLevel int\tText nvarchar\n2024-04-30 09:00:00.000\t3\tAgent started\n2024-04-30 09:01:00.000\t1\tJob Backup failed\n", "Agent started", "Job Backup failed")]
+		public void LogShowsItsLines(string type, string logs, string lines, string first, string second)
+		{
+			using (var server = new TestServer(logs, lines))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (Form window = new Form())
+			{
+				Views.Show(host);
+				ITrl log = Browser.Rows(Browser.List(connection, type)).Cast<ITrl>().ElementAt(1);
+				ShowTrl contents = log.GetTrls().OfType<ShowTrl>().Single();
+				Control view = contents.Show(null);
+				window.Controls.Add(view);
+				window.Show();
+				ToadGridControl grid = Views.Find<ToadGridControl>(view).Single();
+				Views.Pump(() => grid.GridView.RowCount == 2);
+				Assert.Equal(new[] { first, second }, Enumerable.Range(0, grid.GridView.RowCount).Select(r => grid.GridView.GetRowCellValue(r, "Text")));
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// Cycle Log on a log list: the server's or the Agent's log is cycled.
+	public class CycleLogTests
+	{
+		[Theory]
+		[InlineData("Quest.Toad.SqlServer.Norlera.SqlServerLogs.CycleLogForm.Create", "SQLSERVERERRORLOG", "EXEC master.sys.sp_cycle_errorlog")]
+		[InlineData("Quest.Toad.SqlServer.Norlera.SqlServerLogs.CycleLogForm.Alter", "AGENTERRORLOG", "EXEC msdb.dbo.sp_cycle_agent_errorlog")]
+		public void LogIsCycled(string action, string type, string script)
+		{
+			using (var server = new TestServer())
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				using (Quest.Toad.Doe.BaseDoeForm form = ServiceBrokerAnswers.Open(action, Browser.List(connection, type)))
+				{
+					Assert.True(form.Execute());
+				}
+				Assert.Contains(server.Statements, t => t.Contains(script));
+			}
+		}
+	}
+}

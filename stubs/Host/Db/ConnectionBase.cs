@@ -671,6 +671,7 @@ namespace Quest.Toad.Db
 
 		public ToadDataAdapter Adapter(IDbConnection connection, Sql sql, params object[] args)
 		{
+			if (args != null && args.Length == 1 && args[0] is object[]) args = (object[])args[0]; // a Trl's Parameters handed on as they are
 			return Adapter(connection, sql.String(this), args);
 		}
 
