@@ -388,6 +388,7 @@ namespace Quest.FastData
 			public override bool IsReadOnly { get { return column.ReadOnly; } }
 			public override Type PropertyType { get { return column.DataType ?? typeof(object); } }
 			public override string DisplayName { get { return column.Caption; } }
+			public override bool IsBrowsable { get { return column.Visible; } }
 			public override bool CanResetValue(object component) { return false; }
 			public override void ResetValue(object component) { }
 			public override bool ShouldSerializeValue(object component) { return false; }
@@ -441,7 +442,7 @@ namespace Quest.FastData
 		{
 			int i = Columns.IndexOf(column);
 			if (i < 0) return null;
-			return Rows.FirstOrDefault(r => Equals(r[i], value) || (r[i] != null && value != null && r[i].ToString() == value.ToString() && r[i].GetType() == value.GetType()));
+			return Rows.FirstOrDefault(r => Equals(r[i], value) || (r[i] != null && value != null && r[i].ToString() == value.ToString() && (r[i].GetType() == value.GetType() || (r[i].GetType().IsPrimitive && value.GetType().IsPrimitive))));
 		}
 
 		/// <summary>Adds a row holding the values.</summary>
