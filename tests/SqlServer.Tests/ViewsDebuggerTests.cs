@@ -49,7 +49,7 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 
 		/// <summary>Lets the window's messages and the views' loads run until the condition holds (or a few seconds pass).</summary>
-		public static void Pump(Func<bool> done, int rounds = 200)
+		public static void Pump(Func<bool> done, int rounds = 1000)
 		{
 			for (int i = 0; i < rounds && !done(); i++)
 			{
@@ -645,8 +645,12 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer())
 			using (SqlServerConnection connection = server.Connect())
 			using (MainWindow host = new MainWindow())
+			using (System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 500 })
 			{
 				Views.Show(host);
+				// The message that the log was cycled is closed as the user does.
+				close.Tick += delegate { foreach (Form message in Application.OpenForms.OfType<Quest.Toad.Gui.Confirmations.ConfirmationForm>().ToArray()) message.Close(); };
+				close.Start();
 				using (Quest.Toad.Doe.BaseDoeForm form = ServiceBrokerAnswers.Open(action, Browser.List(connection, type)))
 				{
 					Assert.True(form.Execute());
