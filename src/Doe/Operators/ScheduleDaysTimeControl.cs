@@ -129,7 +129,7 @@ namespace Quest.Toad.SqlServer.Doe.Operators
         /// </summary>
         public DateTime WeekdayStartTime
         {
-            get { return _dtpWeekdayStart.Value; }
+            get { return TimeOf(_dtpWeekdayStart); }
             set
             {
                 DateTime value2 = ClampToPicker(_dtpWeekdayStart, value);
@@ -143,7 +143,7 @@ namespace Quest.Toad.SqlServer.Doe.Operators
         /// </summary>
         public DateTime WeekdayEndTime
         {
-            get { return _dtpWeekdayEnd.Value; }
+            get { return TimeOf(_dtpWeekdayEnd); }
             set
             {
                 DateTime value2 = ClampToPicker(_dtpWeekdayEnd, value);
@@ -157,7 +157,7 @@ namespace Quest.Toad.SqlServer.Doe.Operators
         /// </summary>
         public DateTime SaturdayStartTime
         {
-            get { return _dtpSaturdayStart.Value; }
+            get { return TimeOf(_dtpSaturdayStart); }
             set
             {
                 DateTime value2 = ClampToPicker(_dtpSaturdayStart, value);
@@ -171,7 +171,7 @@ namespace Quest.Toad.SqlServer.Doe.Operators
         /// </summary>
         public DateTime SaturdayEndTime
         {
-            get { return _dtpSaturdayEnd.Value; }
+            get { return TimeOf(_dtpSaturdayEnd); }
             set
             {
                 DateTime value2 = ClampToPicker(_dtpSaturdayEnd, value);
@@ -185,7 +185,7 @@ namespace Quest.Toad.SqlServer.Doe.Operators
         /// </summary>
         public DateTime SundayStartTime
         {
-            get { return _dtpSundayStart.Value; }
+            get { return TimeOf(_dtpSundayStart); }
             set
             {
                 DateTime value2 = ClampToPicker(_dtpSundayStart, value);
@@ -199,7 +199,7 @@ namespace Quest.Toad.SqlServer.Doe.Operators
         /// </summary>
         public DateTime SundayEndTime
         {
-            get { return _dtpSundayEnd.Value; }
+            get { return TimeOf(_dtpSundayEnd); }
             set
             {
                 DateTime value2 = ClampToPicker(_dtpSundayEnd, value);
@@ -210,14 +210,21 @@ namespace Quest.Toad.SqlServer.Doe.Operators
 
         /// <summary>
         /// The pickers refuse values outside their range; the default (year 1) is one of them.
+        /// The date given is kept, to be given back with the picker's time.
         /// </summary>
         private static DateTime ClampToPicker(DateTimePicker picker, DateTime value)
         {
+            picker.Tag = value.Date;
             if (value < picker.MinDate)
                 return picker.MinDate.Date + value.TimeOfDay;
             if (value > picker.MaxDate)
                 return picker.MaxDate.Date + value.TimeOfDay;
             return value;
+        }
+
+        private static DateTime TimeOf(DateTimePicker picker)
+        {
+            return picker.Tag is DateTime ? (DateTime)picker.Tag + picker.Value.TimeOfDay : picker.Value;
         }
 
         private void UpdateTimesEnabled()
