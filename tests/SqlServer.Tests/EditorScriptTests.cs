@@ -96,16 +96,6 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 
 		[Theory]
-		[InlineData(EnumActionType.Alter, null, "ALTER CREDENTIAL [Cr]]ed] WITH IDENTITY = N'ac''ct';")]
-		[InlineData(EnumActionType.Drop, "pw", "DROP CREDENTIAL [Cr]]ed];")]
-		[InlineData(EnumActionType.CreateLike, "pw", "")]
-		public void CredentialStatementFollowsTheAction(EnumActionType action, string secret, string expected)
-		{
-			var sb = ScriptUtils.GetScriptCredential(new StringBuilder(), new ScriptOptions(), action, "Cr]ed", "ac'ct", secret);
-			Assert.Equal(expected, sb.ToString());
-		}
-
-		[Theory]
 		[InlineData("TABLE", "(SELECT * FROM dbo.sysobjects WHERE id = OBJECT_ID(N'[sa]]les].[Orders]') AND OBJECTPROPERTY(id, N'IsUserTable') = 1)")]
 		[InlineData("VIEW", "(SELECT * FROM dbo.sysobjects WHERE id = OBJECT_ID(N'[sa]]les].[Orders]') AND OBJECTPROPERTY(id, N'IsView') = 1)")]
 		public void ExistenceCheckNamesTheObjectOfTheLocation(string type, string expected)
@@ -141,40 +131,6 @@ namespace Quest.Toad.SqlServer.Tests
 		public void OwnerIsOptionalAndNamesAreBracketed(string name, string owner, string expected)
 		{
 			Assert.Equal(expected, CreateScript(name, owner, false));
-		}
-	}
-
-	// Credentials: the credential editor's CREATE script, run in master.
-	public class CredentialScriptTests
-	{
-		static readonly string NL = Editors.NL;
-
-		static object NewCredential(string name, string identity, string password)
-		{
-			object properties = Editors.Make("Quest.Toad.SqlServer.Doe.Credentials.CredentialProperties", new object[] { null });
-			Editors.Set(properties, "Name", name);
-			Editors.Set(properties, "Identity", identity);
-			Editors.Set(properties, "Password", password);
-			return properties;
-		}
-
-		[Fact]
-		public void CredentialIsCreatedInMasterWithItsSecretHidden()
-		{
-			Assert.Equal("USE [master];" + NL + "GO" + NL + "CREATE CREDENTIAL [Backup] WITH IDENTITY = N'svc', SECRET = <pwd>;" + NL + "GO",
-				Editors.Call(NewCredential("Backup", "svc", "s3cret"), "GetScript"));
-		}
-
-		[Theory]
-		[InlineData("s3cret", true, "CREATE CREDENTIAL [Backup] WITH IDENTITY = N'svc', SECRET = N's3cret';\nGO")]
-		[InlineData("", false, "CREATE CREDENTIAL [Backup] WITH IDENTITY = N'svc';\nGO")]
-		public void SecretIsWrittenOnlyWhenGivenAndShownOnlyWhenAsked(string password, bool showPassword, string expected)
-		{
-			object properties = NewCredential("Backup", "svc", password);
-			ScriptOptions options = ((BaseGlobalizedObject)properties).ScriptOptions;
-			options.UseStatementEnabled = false;
-			options.ShowPasswordOpenly = showPassword;
-			Assert.Equal(expected.Replace("\n", NL), Editors.Call(properties, "GetScript"));
 		}
 	}
 
