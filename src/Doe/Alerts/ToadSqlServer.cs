@@ -517,8 +517,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         
         Unknown = NotSet,
         
-        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Default Action")]
-        DefaultAction = 100,
+        DefaultAction = Alter,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"View")]
         View = 101,

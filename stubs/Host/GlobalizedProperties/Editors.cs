@@ -103,9 +103,6 @@ namespace Quest.Toad.GlobalizedProperties
 					return string.IsNullOrEmpty(trl.Description) ? trl.Name : trl.Description;
 				case TrlDisplayType.Location:
 					return trl.Location;
-				case TrlDisplayType.Text:
-				case TrlDisplayType.Localized:
-					return trl.ToString();
 				default:
 					return trl.Name;
 			}

@@ -85,7 +85,7 @@ namespace Quest.Toad.Grid
 		}
 
 		/// <summary>The editor for a column of the type: the registered one, or an image combo box of an enum's values
-		/// (items as GenerateImageItemsForEnum gives them for withImages) showing nullText for null cells; null when the default editor does.</summary>
+		/// (items as GenerateImageItemsForEnum gives them for withImages) showing nullText for null cells, a check box for booleans; null when the default editor does.</summary>
 		public RepositoryItem RepositoryItem(Type type, bool? withImages, string nullText)
 		{
 			if (type == null) return null;
@@ -100,6 +100,12 @@ namespace Quest.Toad.Grid
 				combo.NullText = nullText ?? _cellNullText;
 				_editors[type] = combo;
 				return combo;
+			}
+			if (underlying == typeof(bool))
+			{
+				editor = new RepositoryItemCheckEdit();
+				_editors[type] = editor;
+				return editor;
 			}
 			return null;
 		}
@@ -327,6 +333,8 @@ namespace Quest.Toad.Grid
 				if (GridDoubleClick != null) GridDoubleClick(this, new GridDoubleClickArgs(_gridView.FocusedRowHandle));
 			};
 			_gridView.CellValueChanged += delegate { PostChanges(); };
+			// The columns, with their editors, are there before the owner hears of the new data source.
+			_grid.DataSourceChanged += delegate { if (_autoPopulateColumns) PopulateColumns(); };
 			Controls.Add(_grid);
 		}
 
@@ -380,10 +388,6 @@ namespace Quest.Toad.Grid
 				object old = _dataSource;
 				_dataSource = value;
 				_grid.DataSource = value;
-				if (_autoPopulateColumns)
-				{
-					PopulateColumns();
-				}
 				if (DisposeOldSource && old != null && !ReferenceEquals(old, value))
 				{
 					IDisposable disposable = old as IDisposable;
@@ -392,7 +396,7 @@ namespace Quest.Toad.Grid
 			}
 		}
 
-		/// <summary>Rebuilds the columns from the data source, giving enum columns their editors.</summary>
+		/// <summary>Rebuilds the columns from the data source, giving enum and boolean columns their editors.</summary>
 		public void PopulateColumns()
 		{
 			_gridView.PopulateColumns();

@@ -165,11 +165,8 @@ namespace Quest.Toad.Trl
 		{
 			get
 			{
-				if (fastTable == null && !processing)
-				{
-					if (BackgroundProcessing) Execute();
-					else ExecuteQuery();
-				}
+				// Execute makes the table (a Trl that makes it otherwise than by its query overrides Execute).
+				if (fastTable == null && !processing) Execute();
 				return fastTable ?? new FastTable(Name);
 			}
 			protected set { fastTable = value; }
@@ -507,7 +504,7 @@ namespace Quest.Toad.Trl
 	}
 
 	/// <summary>A database object in the browser, whose details come from a query.</summary>
-	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages
+	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages, ITrlObject
 	{
 		/// <summary>The folder name system objects are grouped under.</summary>
 		public const string SystemFolderString = "System";
@@ -520,6 +517,10 @@ namespace Quest.Toad.Trl
 		private TrlRelation[] cachedReferedBy;
 
 		public virtual string ParentDescription { get { return null; } }
+
+		/// <summary>The name the object is shown and filtered by.</summary>
+		public virtual string DisplayName { get { return Name; } }
+		public virtual string FilterName { get { return Name; } }
 
 		/// <summary>The folder system objects of this kind are shown under.</summary>
 		public string SystemFolder { get; set; } = SystemFolderString;
