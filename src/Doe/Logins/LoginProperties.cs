@@ -1925,7 +1925,7 @@ namespace Quest.Toad.SqlServer.Doe.Logins
             retVal._enforcePwdPolicy = _enforcePwdPolicy;
             retVal._enforcePwdExpiration = _enforcePwdExpiration;
             retVal._userMustChangePwd = _userMustChangePwd;
-            retVal.DefaultDatabaseName = DefaultDatabaseName;
+            retVal._defaultDatabaseTrl = _defaultDatabaseTrl;
             retVal.DefaultLanguage = DefaultLanguage;
             retVal.Enabled = Enabled;
             retVal.GrantToConnect = GrantToConnect;

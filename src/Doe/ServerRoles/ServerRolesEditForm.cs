@@ -74,8 +74,9 @@ namespace Quest.Toad.SqlServer.Doe.ServerRoles
             if (Connection.Version.Major >= 11)
             {
                 // Creating a role while the current object is a fixed role hides the Memberships
-                // page; every other case activates the memberships control with isCreate false.
-                if (ActionType == EnumActionType.Create && ((ServerRoleTrl)Trl).IsFixedRole) doePageMemberships.ShowPage = false;
+                // page; every other case (a custom role, or the roles list) activates the memberships
+                // control with isCreate false.
+                if (ActionType == EnumActionType.Create && Trl is ServerRoleTrl && ((ServerRoleTrl)Trl).IsFixedRole) doePageMemberships.ShowPage = false;
                 else serverRoleMembershipsControl.ActivateControl(_serverRoleProperties, false);
             }
             else doePageMemberships.ShowPage = false;

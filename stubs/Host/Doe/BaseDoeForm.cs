@@ -614,7 +614,8 @@ namespace Quest.Toad.Doe
 				ConfirmationForm.Show(ConfirmationButtons.OK, SystemIcons.Error, Application.ProductName, ex.Message);
 				return;
 			}
-			form.Show();
+			// An editor with nothing to edit closes itself in Initialize.
+			if (!form.IsDisposed) form.Show();
 		}
 
 		public static void Create(ActionEntry action, ITrl trl)
