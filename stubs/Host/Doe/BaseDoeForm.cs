@@ -1242,6 +1242,14 @@ namespace Quest.Toad.Doe
 			LayoutButtons();
 		}
 
+		/// <summary>An editor opened on one of its pages (its mode tag's initial page) shows that page once it is up.</summary>
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			Quest.Toad.Doe.Base.DoeCustomTagArgs tag = _customModeTag as Quest.Toad.Doe.Base.DoeCustomTagArgs;
+			if (tag != null && tag.PageIndexInitial > 0) PageIndex = tag.PageIndexInitial;
+		}
+
 		#endregion
 	}
 
