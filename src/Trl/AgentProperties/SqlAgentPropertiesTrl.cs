@@ -417,11 +417,8 @@ namespace Quest.Toad.SqlServer.Trl.AgentProperties
     {
       get
       {
-        object value = FastTable.Rows[0]["AgentStatus"];
-        if (DoeUtils.ValueIsNull(value))
-          return EnumServiceState.Unknown;
-        // Assumes the raw status column holds a SqlInt32.
-        return (EnumServiceState)((SqlInt32)value).Value;
+        // Read as QueryDone reads it: a null or unreadable value is Unknown.
+        return (EnumServiceState)DoeUtils.ReadIntField(FastTable.Rows[0], "AgentStatus", (int)EnumServiceState.Unknown);
       }
     }
 
