@@ -91,6 +91,7 @@ namespace Quest.Toad.Doe
 		private bool _showPageList = true;
 		private bool _showGroupExecutionPage;
 		private bool _allowBackgroundExecute = true;
+		private bool _runInBackground;
 		private bool _scriptCashing = true;
 		private int _pageIndex;
 		private int _redrawSuspended;
@@ -763,7 +764,8 @@ namespace Quest.Toad.Doe
 		/// <summary>Creates the engine that runs the script on the editor's connection.</summary>
 		protected virtual ScriptEngine CreateScriptEngine()
 		{
-			return new ScriptEngine((Connection)Connection, Connection.Db());
+			// A script run in the background gets a connection of its own, apart from the editor's own queries meanwhile.
+			return new ScriptEngine((Connection)Connection, _runInBackground ? Connection.Db(ConnectionType.Background) : Connection.Db());
 		}
 
 		/// <summary>Called after every statement ran without error.</summary>
@@ -819,9 +821,11 @@ namespace Quest.Toad.Doe
 				return true;
 			}
 
+			_runInBackground = _allowBackgroundExecute && IsHandleCreated && Visible;
 			ScriptEngine engine = CreateScriptEngine();
-			if (_allowBackgroundExecute && IsHandleCreated && Visible)
+			if (_runInBackground)
 			{
+				_runInBackground = false;
 				DisableUI();
 				StartProgressBar("Executing...");
 				Thread thread = new Thread(delegate()
@@ -836,6 +840,7 @@ namespace Quest.Toad.Doe
 					{
 						error = ex;
 					}
+					engine.Connection.Release(engine.DbConnection);
 					ScriptEngineDoneArgs args = new ScriptEngineDoneArgs(results, error);
 					try
 					{
