@@ -14,6 +14,7 @@ namespace TdsServer
 	public sealed class Answer
 	{
 		private static readonly Regex ErrorLine = new Regex(@"^error\s+(\d+)\s+(\d+)\s+(.*)$", RegexOptions.IgnoreCase);
+		private static readonly Regex RowsLine = new Regex(@"^rows\s+(\d+)$", RegexOptions.IgnoreCase);
 		private static readonly Regex TypeName = new Regex(@"^(\w+)(?:\((\d+)\s*,\s*(\d+)\))?$");
 		private static readonly string[] Types = { "int", "bigint", "smallint", "tinyint", "bit", "decimal", "float", "nvarchar", "datetime", "uniqueidentifier", "varbinary" };
 
@@ -23,6 +24,8 @@ namespace TdsServer
 		public int ErrorNumber { get; private set; }
 		public byte ErrorClass { get; private set; }
 		public string ErrorMessage { get; private set; }
+		/// <summary>The rows a statement without result sets changed, when the answer says ("rows 1").</summary>
+		public int? RowsAffected { get; private set; }
 
 		/// <summary>Reads an answer file's text; a mistake in it throws a FormatException naming the line.</summary>
 		public Answer(string name, string text)
@@ -46,6 +49,10 @@ namespace TdsServer
 						ErrorNumber = int.Parse(error.Groups[1].Value, CultureInfo.InvariantCulture);
 						ErrorClass = byte.Parse(error.Groups[2].Value, CultureInfo.InvariantCulture);
 						ErrorMessage = error.Groups[3].Value;
+					}
+					else if (set == null && ErrorMessage == null && RowsLine.IsMatch(line))
+					{
+						RowsAffected = int.Parse(RowsLine.Match(line).Groups[1].Value, CultureInfo.InvariantCulture);
 					}
 					else if (ErrorMessage != null)
 					{

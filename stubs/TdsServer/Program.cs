@@ -24,7 +24,8 @@
 //     2024-05-01 10:30:00.000; varbinary as 0x0A1B; in nvarchar, \n and \t stand for a line end and a tab, \\ for a
 //     backslash (any other backslash stays as it is). A set without rows is its header alone.
 //   or, instead of (or after) the result sets, an error: a line "error <number> <class> <message>", raised as the
-//   server raises its errors (a class of 10 or less gives a message only).
+//   server raises its errors (a class of 10 or less gives a message only);
+//   or, for a statement that changes rows, a line "rows <count>": the count of rows it changed.
 // A batch of several statements gets all its answer's result sets, one after the other. For example:
 //   ^\s*select\s+@@spid\s*$
 //   (blank line)

@@ -381,6 +381,10 @@ namespace TdsServer
 					set.Write(w);
 					Done(w, done, DoneMore | DoneCount, set.Rows.Count);
 				}
+				if (answer.RowsAffected != null)
+				{
+					Done(w, done, DoneMore | DoneCount, answer.RowsAffected.Value, 0xC5); // an UPDATE's count
+				}
 				if (answer.ErrorMessage != null)
 				{
 					Error(w, answer.ErrorNumber, answer.ErrorClass, answer.ErrorMessage);
@@ -482,11 +486,11 @@ namespace TdsServer
 
 		#region tokens
 
-		private static void Done(BinaryWriter w, byte token, ushort status, long rows)
+		private static void Done(BinaryWriter w, byte token, ushort status, long rows, ushort statement = 0xC1)
 		{
 			w.Write(token);
 			w.Write(status);
-			w.Write((ushort)0xC1); // the statement: SELECT
+			w.Write(statement); // the statement: SELECT unless told
 			w.Write(rows);
 		}
 
