@@ -381,9 +381,9 @@ namespace TdsServer
 					set.Write(w);
 					Done(w, done, DoneMore | DoneCount, set.Rows.Count);
 				}
-				if (answer.RowsAffected != null)
+				if (answer.RowsAffected >= 0)
 				{
-					Done(w, done, DoneMore | DoneCount, answer.RowsAffected.Value, 0xC5); // an UPDATE's count
+					Done(w, done, DoneMore | DoneCount, answer.RowsAffected, 0xC3); // an INSERT, UPDATE or DELETE alike
 				}
 				if (answer.ErrorMessage != null)
 				{
@@ -398,7 +398,7 @@ namespace TdsServer
 				EnvChange(w, 1, database, _database);
 				_database = database;
 			}
-			bool error = answer != null && answer.ErrorMessage != null;
+			bool error = answer != null && answer.ErrorMessage != null && answer.ErrorClass > 10; // a message (class 10 or less) is no error
 			if (rpc && !error)
 			{
 				w.Write((byte)0x79); // RETURNSTATUS: the procedure returned 0
@@ -490,7 +490,7 @@ namespace TdsServer
 		{
 			w.Write(token);
 			w.Write(status);
-			w.Write(statement); // the statement: SELECT unless told
+			w.Write(statement); // the statement: SELECT unless given
 			w.Write(rows);
 		}
 
