@@ -653,7 +653,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
 			// of the language list from the server.
 			IList<DBObjectIDStruct> ilstDBObjectIDStructTemp =
 				DatabaseObjectsLoader.GetDatabaseObjects(
-				connection, null, ToadObjectType.Language,
+				connection, null, ToadObjectType.SQLLanguage,
 				null, invalidateCache);
 
 			return ilstDBObjectIDStructTemp;
