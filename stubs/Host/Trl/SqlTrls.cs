@@ -168,11 +168,8 @@ namespace Quest.Toad.Trl
 		{
 			get
 			{
-				if (fastTable == null && !processing)
-				{
-					if (BackgroundProcessing) Execute();
-					else ExecuteQuery();
-				}
+				// Execute makes the table (a Trl that makes it otherwise than by its query overrides Execute).
+				if (fastTable == null && !processing) Execute();
 				return fastTable ?? new FastTable(Name);
 			}
 			protected set { fastTable = value; }
