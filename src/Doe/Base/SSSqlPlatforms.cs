@@ -210,7 +210,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
             [GlobalizedName("SQL Server Azure"), Id(4), RegistrySubkey(null), DatabaseVersions("10.25")]
             SSAzure = 0x100,
             [Id(6), GlobalizedName("SQL Server 2014"), DatabaseVersions("12.0"), RegistrySubkey("120")]
-            SS2014OrLater = 0x101
+            SS2014OrLater = 0x18
         }
     }
 }
