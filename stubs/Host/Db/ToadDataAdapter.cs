@@ -211,6 +211,7 @@ namespace Quest.Toad.Db
 			if (c != null)
 			{
 				IDbConnection conn = c.Connection;
+				c.Parameters.Clear(); // gives back the parameters the caller handed in, for its next query
 				c.Dispose();
 				if (conn != null && OwnsConnection) Connection.Release(conn);
 			}

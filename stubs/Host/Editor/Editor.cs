@@ -25,6 +25,10 @@ namespace Quest.Toad.Editor
 		{
 			_editor.Dock = DockStyle.Fill;
 			Controls.Add(_editor);
+			BarManager = new DevExpress.XtraBars.BarManager { Form = this };
+			BarManager.Categories.Add("Edit");
+			PopupMenu = new DevExpress.XtraBars.PopupMenu(BarManager);
+			BarManager.SetPopupContextMenu(_editor, PopupMenu);
 		}
 
 		/// <summary>The syntax editor.</summary>
@@ -74,7 +78,7 @@ namespace Quest.Toad.Editor
 			set { _editor.SelectedView.InsertText(value ?? string.Empty); }
 		}
 
-		/// <summary>The bar manager and context menu of the editor (set by the owner).</summary>
+		/// <summary>The bar manager and context menu of the editor (the menu shows on a right click in the text).</summary>
 		[DefaultValue(null)]
 		public DevExpress.XtraBars.BarManager BarManager { get; set; }
 

@@ -388,6 +388,7 @@ namespace Quest.FastData
 			public override bool IsReadOnly { get { return column.ReadOnly; } }
 			public override Type PropertyType { get { return column.DataType ?? typeof(object); } }
 			public override string DisplayName { get { return column.Caption; } }
+			public override bool IsBrowsable { get { return column.Visible; } } // a hidden column isn't shown
 			public override bool CanResetValue(object component) { return false; }
 			public override void ResetValue(object component) { }
 			public override bool ShouldSerializeValue(object component) { return false; }

@@ -248,7 +248,7 @@ namespace Quest.Toad.Trl
 			{
 				FastTable table = new FastTable(Name);
 				// A Trl in a database runs its query in that database.
-				if (fixedConnection == null && InSchema) Connection.ChangeSchema(c, Parser.Schema);
+				if (fixedConnection == null && InSchema && SchemaIsDatabase(this)) Connection.ChangeSchema(c, Parser.Schema);
 				using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
 				{
 					runningAdapter = adapter;
@@ -261,6 +261,34 @@ namespace Quest.Toad.Trl
 				runningAdapter = null;
 				if (fixedConnection == null) Connection.Release(c);
 			}
+		}
+
+		private static readonly Dictionary<string, bool> schemaIsDatabase = new Dictionary<string, bool>();
+
+		/// <summary>
+		/// Whether a location's schema part names a database: on the database type's own locations, and on those of a type
+		/// whose list (the scheme's Trl of the type alone) declares its objects in a database (ITrlType.InSchema); a server
+		/// object's name there (a login's, a job's) is none. Worked out once a platform and type.
+		/// </summary>
+		private static bool SchemaIsDatabase(ITrl trl)
+		{
+			string key = trl.Parser.Scheme + ":" + trl.Parser.Type;
+			bool inDatabase;
+			lock (schemaIsDatabase)
+				if (schemaIsDatabase.TryGetValue(key, out inDatabase)) return inDatabase;
+			ITrlType list = null;
+			try
+			{
+				if (trl.Parser.Type != trl.Connection.Scheme.ResolveTrlName(trl.Connection, ToadObjectType.Database))
+					list = trl.Connection.Scheme.ImplementTrl(new TrlParser { BaseTrl = trl.Parser.BaseTrl, Type = trl.Parser.Type }.Trl, trl.Connection) as ITrlType;
+			}
+			catch (Exception)
+			{
+				// a type whose list can't be made without its parts keeps its schema as a database
+			}
+			inDatabase = list == null || list.InSchema;
+			lock (schemaIsDatabase) schemaIsDatabase[key] = inDatabase;
+			return inDatabase;
 		}
 
 		/// <summary>Runs the query and keeps its table, then calls Done.</summary>
@@ -507,7 +535,7 @@ namespace Quest.Toad.Trl
 	}
 
 	/// <summary>A database object in the browser, whose details come from a query.</summary>
-	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages
+	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages, ITrlObject
 	{
 		/// <summary>The folder name system objects are grouped under.</summary>
 		public const string SystemFolderString = "System";
@@ -520,6 +548,10 @@ namespace Quest.Toad.Trl
 		private TrlRelation[] cachedReferedBy;
 
 		public virtual string ParentDescription { get { return null; } }
+
+		/// <summary>The name the browser shows the object by, and filters it by.</summary>
+		public virtual string DisplayName { get { return Name; } }
+		public virtual string FilterName { get { return Name; } }
 
 		/// <summary>The folder system objects of this kind are shown under.</summary>
 		public string SystemFolder { get; set; } = SystemFolderString;

@@ -158,6 +158,7 @@ namespace ActiproSoftware.SyntaxEditor
 			_textBox.Dock = DockStyle.Fill;
 			_textBox.Font = new Font(FontFamily.GenericMonospace, 9.75f);
 			_textBox.TextChanged += OnBoxTextChanged;
+			_textBox.MouseUp += (s, e) => OnMouseUp(e); // a click in the text is a click in the editor (its context menu)
 			Controls.Add(_textBox);
 
 			_caret = new Caret(this);

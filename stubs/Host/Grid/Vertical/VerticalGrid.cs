@@ -176,40 +176,45 @@ namespace Quest.Toad.Grid.Vertical
 			return false;
 		}
 
-		private IEnumerable<string> AllColumns()
+		/// <summary>The shown (not hidden) columns of the data, by name, with their captions.</summary>
+		private IEnumerable<KeyValuePair<string, string>> AllColumns()
 		{
 			FastTable fast = _dataSource as FastTable;
 			if (fast != null)
 			{
-				foreach (FastColumn column in fast.Columns) yield return column.ColumnName;
+				foreach (FastColumn column in fast.Columns)
+					if (column.Visible) yield return new KeyValuePair<string, string>(column.ColumnName, column.Caption ?? column.ColumnName);
 				yield break;
 			}
 			DataTable table = _dataSource as DataTable;
 			if (table != null)
 			{
-				foreach (DataColumn column in table.Columns) yield return column.ColumnName;
+				foreach (DataColumn column in table.Columns) yield return new KeyValuePair<string, string>(column.ColumnName, column.Caption);
 			}
 		}
 
+		/// <summary>
+		/// Shows the fields in their categories (the default category for a field without one); with no fields, or with a
+		/// default category, the data's other shown columns are lines too (in the default category), under their captions.
+		/// </summary>
 		internal void Rebuild()
 		{
 			_view.Rows.Clear();
 			if (_dataSource == null) return;
-			if (_fields.Count == 0)
+			Dictionary<string, string> captions = new Dictionary<string, string>();
+			List<VerticalGridField> fields = new List<VerticalGridField>(_fields);
+			foreach (KeyValuePair<string, string> column in AllColumns())
 			{
-				foreach (string column in AllColumns())
-				{
-					object value;
-					if (TryGetValue(column, out value)) _view.Rows.Add(column, value);
-				}
-				return;
+				captions[column.Key] = column.Value;
+				if ((_fields.Count == 0 || DefaultCategory != null) && !_fields.Exists(f => f.FieldName == column.Key))
+					fields.Add(new VerticalGridField(column.Key, column.Value, null));
 			}
 			List<VerticalGridCategory> order = new List<VerticalGridCategory>(_categories);
 			order.Insert(0, null);
 			foreach (VerticalGridCategory category in order)
 			{
 				bool header = false;
-				foreach (VerticalGridField field in _fields)
+				foreach (VerticalGridField field in fields)
 				{
 					VerticalGridCategory fieldCategory = field.Category ?? DefaultCategory;
 					if (fieldCategory != category && !(category == null && fieldCategory != null && !_categories.Contains(fieldCategory))) continue;
@@ -221,7 +226,8 @@ namespace Quest.Toad.Grid.Vertical
 						_view.Rows[index].DefaultCellStyle.Font = new System.Drawing.Font(Font, System.Drawing.FontStyle.Bold);
 						header = true;
 					}
-					_view.Rows.Add(field.Caption, value);
+					string caption;
+					_view.Rows.Add(field.Caption == field.FieldName && captions.TryGetValue(field.FieldName, out caption) ? caption : field.Caption, value);
 				}
 			}
 		}
