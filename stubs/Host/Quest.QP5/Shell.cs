@@ -283,6 +283,7 @@ namespace Quest.QP5
 					if (what == "FUNCTION") return "FUNCTION_BODY";
 					if (what == "TRIGGER") return "TRIGGER_BODY";
 					if (what == "VIEW") return "VIEW";
+					if (what == "DEFAULT") return "DEFAULT"; // CREATE DEFAULT name AS value: its tokens, AS among them
 					return "STATEMENT";
 				default:
 					return "STATEMENT";
