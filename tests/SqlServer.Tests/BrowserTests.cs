@@ -19,6 +19,9 @@ namespace Quest.Toad.SqlServer.Tests
 		/// <summary>An object that uses nothing (after the answers of what it uses, if any).</summary>
 		public const string UsesNothing = "@deps TABLE.*@DependencyType = 0\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n";
 
+		/// <summary>The properties of the database Sales, which scripts read for its collation.</summary>
+		public const string DatabaseProperties = "AS \\[RecoveryModelDescription\\].*FROM sys\\.databases d\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tLogSize float\tDataSize float\tIndexSize float\tUnusedSize float\tUnallocatedSpace float\tLastFullBackupDate datetime\tLastDiffBackupDate datetime\tLastLogBackupDate datetime\tDefaultFileGroup nvarchar\tFullTextEnabled nvarchar\tIsBrokerEnabled nvarchar\tIsDbChainingOn nvarchar\tIsTrustworthyOn nvarchar\tLoginSID varbinary\tOriginalDbName nvarchar\tPrimaryFilePath nvarchar\tSystemObject nvarchar\tFederationMember bit\tDefaultLanguageId int\tDefaultLanguageName nvarchar\tDefaultFulltextLanguageId int\tDefaultFulltextLanguageName nvarchar\tIsNestedTriggersOn nvarchar\tIsTransformNoiseWordsOn nvarchar\tTwoDigitYearCutoff int\tRecoveryTimeInSeconds int\tNonTransactedAccess tinyint\tNonTransactedDirectoryName nvarchar\nSales\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t150\tFULL\t24\t8\t10\t2\t1\t3\tNULL\tNULL\tNULL\tPRIMARY\t1\t0\t0\t0\t0x01\t\t/var/opt/mssql/data/Sales.mdf\t0\t0\t0\t\t0\t\t1\t0\t2049\t60\t0\t\n";
+
 		/// <summary>The Trl the scheme makes for a location on the connection, as the host resolves a location.</summary>
 		public static ITrl At(SqlServerConnection connection, string path)
 		{
