@@ -100,9 +100,9 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
 						schedule.FrequencyType = Doe.Job.EnumScheduleFrequencyType.Monthly;
 						schedule.FixedDayOfMonth = (freqType == (int)Doe.Job.EnumScheduleFrequencyType.Monthly_when);
 					}
-					else if (freqType == (int)Doe.Job.EnumScheduleFrequencyType.Daily)
+					else if (freqType == 4) // the server's code of a daily schedule
 						schedule.FrequencyType = Doe.Job.EnumScheduleFrequencyType.Daily;
-					else if (freqType == (int)Doe.Job.EnumScheduleFrequencyType.Weekly)
+					else if (freqType == 8) // and of a weekly one
 						schedule.FrequencyType = Doe.Job.EnumScheduleFrequencyType.Weekly;
 
 					break;
