@@ -795,7 +795,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			SetFocusedRow(cell.RowIndex);
 			SetFocusedColumn(ColumnOf(cell.ColumnIndex));
 		}
-		void OnGridSelectionChanged(object sender, EventArgs e) { if (!building) SelectionChanged?.Invoke(this, new SelectionChangedEventArgs()); }
+		// the row the selection moved to is the grid's current row
+		void OnGridSelectionChanged(object sender, EventArgs e) { if (!building) SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(System.ComponentModel.CollectionChangeAction.Refresh, grid.CurrentCell != null ? grid.CurrentCell.RowIndex : InvalidRowHandle)); }
 		void OnCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
 		{
 			var column = ColumnOf(e.ColumnIndex);

@@ -328,6 +328,9 @@ namespace Quest.Toad.Grid
 			};
 			_gridView.CellValueChanged += delegate { PostChanges(); };
 			Controls.Add(_grid);
+			BarManager = new BarManager { Form = this };
+			PopupMenu = new PopupMenu(BarManager);
+			BarManager.SetPopupContextMenu(_grid, PopupMenu);
 		}
 
 		public GridControl GridControl
@@ -570,7 +573,7 @@ namespace Quest.Toad.Grid
 		public bool ShowContextMenu
 		{
 			get { return _showContextMenu; }
-			set { _showContextMenu = value; }
+			set { _showContextMenu = value; BarManager.SetPopupContextMenu(_grid, value ? PopupMenu : null); }
 		}
 
 		public bool ColumnAutoWidth
@@ -613,7 +616,7 @@ namespace Quest.Toad.Grid
 		public bool AllowPublishing { get; set; }
 		public bool AllowSaveToXSD { get; set; }
 
-		/// <summary>The menu shown on right click, and the bar manager it belongs to.</summary>
+		/// <summary>The menu shown on right click in the grid (while ShowContextMenu), and the bar manager it belongs to.</summary>
 		[DefaultValue(null)]
 		public PopupMenu PopupMenu { get; set; }
 

@@ -41,7 +41,7 @@ namespace Quest.Toad.Norlera
 	{
 		private ITrl _shownTrl;
 
-		/// <summary>The Trl shown. Setting it subscribes to its updates and shows its data.</summary>
+		/// <summary>The Trl shown. Setting it takes its connection, subscribes to its updates and shows its data.</summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public virtual ITrl Trl
@@ -52,6 +52,7 @@ namespace Quest.Toad.Norlera
 				BaseTrl old = _shownTrl as BaseTrl;
 				if (old != null) old.Updated -= OnShownTrlUpdated;
 				_shownTrl = value;
+				if (value != null) Connection = value.Connection; // the view works on its Trl's connection
 				BaseTrl now = value as BaseTrl;
 				if (now != null) now.Updated += OnShownTrlUpdated;
 				if (value != null) TrlUpdated(value, EventArgs.Empty);
@@ -83,11 +84,13 @@ namespace Quest.Toad.Norlera
 		{
 		}
 
-		/// <summary>The data of a Trl: its table, when it has one.</summary>
+		/// <summary>The data of a Trl: its table, when it has one (the table its Data makes, when it makes its own).</summary>
 		protected object GetDataObject(ITrl trl)
 		{
 			BaseSqlTrl sqlTrl = trl as BaseSqlTrl;
-			return sqlTrl == null ? null : sqlTrl.FastTable;
+			if (sqlTrl == null) return null;
+			FastTable table = sqlTrl.FastTable;
+			return (sqlTrl.Processing ? null : sqlTrl.Data as FastTable) ?? table;
 		}
 
 		public virtual void ReleaseLocks()

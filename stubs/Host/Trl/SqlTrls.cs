@@ -357,6 +357,7 @@ namespace Quest.Toad.Trl
 
 		public override void InvalidateCache()
 		{
+			if (processing) return; // the load under way brings the new rows, and its end tells the listeners
 			fastTable = null;
 			base.InvalidateCache();
 		}
@@ -512,10 +513,19 @@ namespace Quest.Toad.Trl
 	/// <summary>A shown Trl for a data tab, with its help file and topic.</summary>
 	public class DataTabShowTrl : ShowTrl, ITrlFilter
 	{
-		public DataTabShowTrl(string trl, IConnection conn, string helpFile, string helpTopic) : base(trl, conn)
+		public DataTabShowTrl(string trl, IConnection conn, string helpFile, string helpTopic) : base(trl, conn, ShowData)
 		{
 			HelpFile = helpFile;
 			HelpTopic = helpTopic;
+		}
+
+		/// <summary>The data tab's view unless the Trl gives its own: a data grid of its rows.</summary>
+		private static Control ShowData(ShowTrl trl, Control oldControl)
+		{
+			Quest.Toad.Norlera.TableDataViewControl view = oldControl != null && oldControl.GetType() == typeof(Quest.Toad.Norlera.TableDataViewControl)
+				? (Quest.Toad.Norlera.TableDataViewControl)oldControl : new Quest.Toad.Norlera.TableDataViewControl();
+			view.Trl = trl;
+			return view;
 		}
 
 		/// <summary>The statement that counts the rows of a select (countOnly), or the select itself.</summary>
