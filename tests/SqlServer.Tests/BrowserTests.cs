@@ -38,7 +38,8 @@ namespace Quest.Toad.SqlServer.Tests
 				window.Controls.Add(view);
 				window.Show();
 				Application.DoEvents();
-				for (int i = 0; i < 100 && Texts(view).Contains("Loading..."); i++)
+				// Views that load in the background show nothing, or "Loading...", until their rows come.
+				for (int i = 0; i < 100 && (Texts(view).Contains("Loading...") || !Texts(view).Any(t => t.Length > 0)); i++)
 				{
 					Thread.Sleep(20);
 					Application.DoEvents();
