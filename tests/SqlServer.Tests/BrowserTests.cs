@@ -28,6 +28,17 @@ namespace Quest.Toad.SqlServer.Tests
 			return StartTests.Provider.Scheme.ImplementTrl(connection.TypeTrlPath + path, connection);
 		}
 
+		/// <summary>
+		/// A tab made as its object's Trl makes it, for a tab the scheme has no location for (under Mono the object's own
+		/// child list can't be made): the Trl type under Quest.Toad.SqlServer.Trl, at the object's location and the tab's part.
+		/// </summary>
+		public static ITrl Tab(SqlServerConnection connection, string type, string path)
+		{
+			System.Type tab = typeof(SqlServerConnection).Assembly.GetType("Quest.Toad.SqlServer.Trl." + type, true);
+			const System.Reflection.BindingFlags constructors = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			return (ITrl)System.Activator.CreateInstance(tab, constructors, null, new object[] { connection.TypeTrlPath + path, connection }, null);
+		}
+
 		/// <summary>What a tab's view shows once filled (grid captions and cells, property lines, tree nodes, text).</summary>
 		public static string[] Shown(ITrl tab)
 		{

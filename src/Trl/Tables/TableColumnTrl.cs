@@ -155,10 +155,6 @@ namespace Quest.Toad.SqlServer.Trl.Tables
                 ++pos;
 				row["pos_column"] = pos;
 
-                ITrlImages childTrl = CreateChildTrl(this, row) as ITrlImages;
-				// Image 694 is used when the child node does not provide images.
-				row["SpecialImageIndexColumn"] = (childTrl == null) ? 694 : childTrl.ImageIndex;
-
 				// "<P>" is the marker for a value the user lacked privileges to read. It is shown
 				// as the localized "Insufficient privileges" text.
 				if (((string)row["Type"]).Equals("<P>"))
@@ -219,6 +215,11 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 
 				// The rule is shown as owner.name, or left empty when no rule is bound.
 				row["Rule"] = string.IsNullOrEmpty((string)row["RuleName"]) ? string.Empty : (string)row["RuleOwner"] + "." + (string)row["RuleName"];
+
+				// The child node is made once the row's type and default are filled, as it reads them.
+                ITrlImages childTrl = CreateChildTrl(this, row) as ITrlImages;
+				// Image 694 is used when the child node does not provide images.
+				row["SpecialImageIndexColumn"] = (childTrl == null) ? 694 : childTrl.ImageIndex;
             }
 
 			table.EndLoadData();

@@ -203,8 +203,8 @@ namespace Quest.Toad.SqlServer.Trl.Tables
                 // Suppress the default text rendering of the cell. 
                 e.DisplayText = string.Empty;
 
-                // Bind the icon. 
-                if(e.CellValue != null)
+                // Bind the icon. Only primary key rows have one; the others hold no value (null or DBNull).
+                if(e.CellValue is int)
                     e.Graphics.DrawImage(GlobalImageListManager.ImageList.Images[((int)e.CellValue)], imgRect);
 
                 // Indicate that the cell is fully customized. 

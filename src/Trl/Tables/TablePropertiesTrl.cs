@@ -545,8 +545,10 @@ namespace Quest.Toad.SqlServer.Trl.Tables
                 {
                     if (properties == null)
                         getProperties();
-                    // This reads the column after its conversion to localized text when one took
-                    // place, and a missing value reads as 0.
+                    // On servers from version 9 on (not Azure) the column holds the localized text by now.
+                    string text = properties["Partitioned"] as string;
+                    if (text != null && text.Equals(localizedTrue))
+                        return true;
                     int is_partitioned = DoeUtils.ReadBoolOrIntField(properties["Partitioned"], 0);
                     return is_partitioned != 0;
                 }
@@ -597,10 +599,10 @@ namespace Quest.Toad.SqlServer.Trl.Tables
                 if (Connection.Type == "SqlServer" && this.Connection.Version.Major >= 9) {
                     if (properties == null)
                         getProperties();
-                    // PartitionBoundary is hidden and never converted, so it may still hold "1".
-                    // Both the raw form and the localized text are therefore accepted as true.
+                    // PartitionBoundary is hidden and never converted.
+                    // The properties query names the side: RIGHT, LEFT, or nothing when not partitioned.
                     string val = (string)properties["PartitionBoundary"];
-                    return val.Equals(localizedTrue) || val.Equals("1");
+                    return val.Equals("RIGHT") || val.Equals(localizedTrue) || val.Equals("1");
                 } else {
                     return false;
                 }                

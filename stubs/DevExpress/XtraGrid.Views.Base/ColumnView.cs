@@ -367,8 +367,12 @@ namespace DevExpress.XtraGrid.Views.Base
 				}
 			}
 			finally { building = false; }
-			LayoutChanged();
+			// A source without properties gives no columns; the layout then doesn't populate again.
+			populating = true;
+			try { LayoutChanged(); }
+			finally { populating = false; }
 		}
+		bool populating;
 		public void AddNewRow()
 		{
 			var l = DataList as IBindingList;
@@ -716,7 +720,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			suppressFocusEvents = true;
 			try
 			{
-				if (Columns.Count == 0 && OptionsBehavior.AutoPopulateColumns && GridControl?.DataSource != null) { building = false; PopulateColumns(); return; }
+				if (Columns.Count == 0 && !populating && OptionsBehavior.AutoPopulateColumns && GridControl?.DataSource != null) { building = false; PopulateColumns(); return; }
 				grid.SuspendLayout();
 				grid.AutoGenerateColumns = false;
 				grid.Columns.Clear();

@@ -272,6 +272,12 @@ namespace Quest.QP5
 			int index = AppendName(doc, body, sig, nameIndex);
 			if (body.Name != "TRIGGER_BODY")
 				index = AppendParameters(doc, body, sig, index, function);
+			else if (index + 1 < sig.Count && sig[index].IsWord("ON") && !sig[index + 1].IsWord("DATABASE") && !sig[index + 1].IsWord("ALL"))
+			{
+				// A DML trigger's table or view after ON is its second name.
+				body.AppendChild(TokenElement(doc, sig[index]));
+				index = AppendName(doc, body, sig, index + 1);
+			}
 			int depth = 0;
 			for (; index < sig.Count; index++)
 			{

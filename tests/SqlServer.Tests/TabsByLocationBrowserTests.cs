@@ -1,0 +1,199 @@
+using System.Linq;
+using Quest.Toad.SqlServer.Trl;
+using Quest.Toad.SqlServer.Trl.Indexes;
+using Quest.Toad.Trl;
+using Xunit;
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// A table's tabs. Under Mono the table node's child list can't be made (its script tab is built on Workflow and WPF),
+	// so each tab is reached by its location through the scheme, as the host does, or, where the scheme has no location
+	// for it, made as the table's child list makes it.
+	public class TableBrowserTests
+	{
+		static readonly string[] Answers = { "AS \\[RecoveryModelDescription\\].*FROM sys\\.databases d\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tLogSize float\tDataSize float\tIndexSize float\tUnusedSize float\tUnallocatedSpace float\tLastFullBackupDate datetime\tLastDiffBackupDate datetime\tLastLogBackupDate datetime\tDefaultFileGroup nvarchar\tFullTextEnabled nvarchar\tIsBrokerEnabled nvarchar\tIsDbChainingOn nvarchar\tIsTrustworthyOn nvarchar\tLoginSID varbinary\tOriginalDbName nvarchar\tPrimaryFilePath nvarchar\tSystemObject nvarchar\tFederationMember bit\tDefaultLanguageId int\tDefaultLanguageName nvarchar\tDefaultFulltextLanguageId int\tDefaultFulltextLanguageName nvarchar\tIsNestedTriggersOn nvarchar\tIsTransformNoiseWordsOn nvarchar\tTwoDigitYearCutoff int\tRecoveryTimeInSeconds int\tNonTransactedAccess tinyint\tNonTransactedDirectoryName nvarchar\nSales\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t150\tFULL\t24\t8\t10\t2\t1\t3\tNULL\tNULL\tNULL\tPRIMARY\t1\t0\t0\t0\t0x01\t\t/var/opt/mssql/data/Sales.mdf\t0\t0\t0\t\t0\t\t1\t0\t2049\t60\t0\t\n", "AS \\[FilestreamColumnsCount\\]\n\nTableID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tSystemObject nvarchar\tFilestreamColumnsCount int\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIndexable nvarchar\tHasIndex nvarchar\tHasClusteredIndex nvarchar\tReplicated nvarchar\tIsFileTable int\tFileTableDirectory nvarchar\tFileTableCollation nvarchar\tDataSpaceUsed float\tFilegroup nvarchar\tIndexSpaceUsed float\tTextFilegroup nvarchar\tRowCount bigint\tPartitioned nvarchar\tPartitionScheme nvarchar\tPartitionFunction nvarchar\tPartitionBoundary nvarchar\tPartitionColumn nvarchar\tVarDecimalStorageFormatEnabled nvarchar\tFStreamFilegroup nvarchar\tFStreamPartitionScheme nvarchar\tLockEscalation tinyint\n581577110\tOrders\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\t0\t1\t1\t1\t1\t1\t0\t0\t\t\t0.0625\tPRIMARY\t0.015625\tPRIMARY\t42\t1\tpsQty\tpfQty\tLEFT\tQty\t0\t\t\t0\n", "AS \\[IdentityIsNotForReplication\\]\n\nColumnID int\tColumn Name nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tPrimaryKey bit\tPosInPKey int\tOrderInPKey nvarchar\tUniqueKey bit\tForeignKey bit\tNot Null bit\tIdentity bit\tSeed bigint\tIncrement bigint\tIdentityIsNotForReplication bit\tRowGuidCol bit\tComputed bit\tComputedText nvarchar\tDeterministic bit\tCollation nvarchar\tDefaultOwner nvarchar\tDefaultName nvarchar\tDefaultCnstr nvarchar\tDefaultCnstrName nvarchar\tRuleOwner nvarchar\tRuleName nvarchar\tDescription nvarchar\tUsesDatabaseCollation bit\tPersisted bit\tXmlSchemaNamespaceSchema nvarchar\tXmlSchemaNamespace nvarchar\tXmlDocumentConstraint int\tFilestream bit\tSparse bit\tColumnSet bit\n1\tOrderID\tsys\tint\t0\t0\t4\t10\t0\t\t1\t1\tA\t0\t0\t1\t1\t1\t1\t0\t0\t0\t\t0\t\t\t\t\t\t\t\tOrder number\t1\t0\t\t\t0\t0\t0\t0\n2\tCustomer\tsys\tnvarchar\t0\t0\t100\t0\t0\t\t0\t0\t\t0\t1\t1\t0\tNULL\tNULL\t0\t0\t0\t\t0\tSQL_Latin1_General_CP1_CI_AS\t\t\t\t\t\t\t\t1\t0\t\t\t0\t0\t0\t0\n3\tQty\tsys\tint\t0\t0\t4\t10\t0\t\t0\t0\t\t0\t0\t0\t0\tNULL\tNULL\t0\t0\t0\t\t0\t\t\t\t((1))\tDF_Orders_Qty\t\t\t\t1\t0\t\t\t0\t0\t0\t0\n4\tTotal\tsys\tint\t0\t0\t4\t10\t0\t\t0\t0\t\t0\t0\t0\t0\tNULL\tNULL\t0\t0\t1\t([Qty]*(2))\t1\t\t\t\t\t\t\t\t\t1\t0\t\t\t0\t0\t0\t0\n", "AS \\[IgnoreDuplKeys\\]\n\nIndexID int\tPK bit\tName nvarchar\tCreateDate datetime\tModifyDate datetime\tUnique bit\tIsUniqueConstraint bit\tType int\tColumnList nvarchar\tPadIndex bit\tFillFactor int\tIgnoreDuplKeys bit\tStatsNorecompute bit\tAllowPageLocks bit\tAllowRowLocks bit\tIndexType int\tSpatialType int\tObjectType nvarchar\tDataspaceType nvarchar\tStorageType nvarchar\tStorageName nvarchar\tDescription nvarchar\tPartitionColumn nvarchar\tPartitionFunction nvarchar\tPartitionBoundary nvarchar\tDisabled bit\tFStreamFilegroup nvarchar\tFStreamPartitionScheme nvarchar\tFilterDefinition nvarchar\n1\t1\tPK_Orders\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t1\t0\t1\t[OrderID]\t0\t0\t0\t0\t1\t1\t1\t0\tU\tFG\tFG\tPRIMARY\t\t\t\t\t0\t\t\t\n2\t0\tIX_Orders_Customer\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\t0\t2\t[Customer] DESC\t1\t80\t0\t0\t1\t1\t2\t0\tU\tFG\tFG\tPRIMARY\tCustomer lookup\t\t\t\t0\t\t\t([Qty]>(0))\n", "AS \\[EnumConstraintType\\]\n\nEnumConstraintType int\tName nvarchar\tEnabled bit\tcreate_date datetime\tmodify_date datetime\tColumnList nvarchar\tDescription nvarchar\tSortOrderField int\tTableQualifier nvarchar\tTableSchema nvarchar\tTableName nvarchar\tTableColumnName nvarchar\tKeySequence int\tRelativeName nvarchar\tRelativeTableQualifier nvarchar\tRelativeTableSchema nvarchar\tRelativeTableName nvarchar\tRelativeTableColumnName nvarchar\tRelativeKeySequence int\tNotForReplication bit\tTrustedFK bit\tUpdateRule int\tDeleteRule int\n4\tPK_Orders\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t[OrderID]\t\t1\tSales\tdbo\tOrders\t\t0\t\t\t\t\t\t0\t0\t1\t-1\t-1\n8\tFK_Orders_Customers\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t[Customer]\tWho ordered\t3\tSales\tdbo\tOrders\t\t0\tPK_Customers\tSales\tdbo\tCustomers\t\t0\t0\t1\t0\t1\n1\tCK_Orders_Qty\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tQty\t\t4\tSales\tdbo\tOrders\t\t0\t\t\t\t\t\t0\t0\t1\t-1\t-1\n16\tDF_Orders_Qty\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tQty\t\t5\tSales\tdbo\tOrders\t\t0\t\t\t\t\t\t0\t0\t1\t-1\t-1\n", "N'TABLE', @Name, NULL, NULL\\)\n\nName nvarchar\tValue nvarchar\nMS_Description\tCustomer orders\n", "AS \\[withnocheck\\]\n\nName nvarchar\tEnabled bit\tText nvarchar\tNotForReplication int\twithnocheck bit\nCK_Orders_Qty\t1\t([Qty]>(0))\t0\t0\n", "^SELECT \\* FROM \\[Sales\\]\\.\\[dbo\\]\\.\\[Orders\\]\n\nOrderID int\tCustomer nvarchar\tQty int\tTotal int\n1\tContoso\t3\t6\n2\tFabrikam\t1\t2\n", "AS \\[RowsInPartition\\]\n\nID int\tPartitionNumber int\tFilegroup nvarchar\tRange nvarchar\tFilestreamFilegroup nvarchar\tDataCompressionDesc nvarchar\tDataSpaceID int\tBoundaryValueOnRight bit\tFSDataSpaceID int\tRowsInPartition bigint\n1\t1\tPRIMARY\t100\t\tNONE\t1\t0\t0\t30\n2\t2\tFG2\t100,200\t\tPAGE\t2\t0\t0\t10\n3\t3\tFG3\t200,\t\tNONE\t3\t0\t0\t2\n",
+			"AS \\[IsFromIndexCreation\\]\n\nName nvarchar\tIsAutoCreated bit\tIsFromIndexCreation bit\tLastUpdated datetime\tIsFiltered bit\tFilter nvarchar\nPK_Orders\t0\t1\t2024-05-03 08:00:00.000\t0\t\nST_Orders_Qty\t0\t0\t2024-05-03 08:05:00.000\t1\t([Qty]>(1))\n", "AS \\[FKForReplication\\].*WHERE ft\\.name = @Name\n\nFKName nvarchar\tFKEnabled bit\tPKTableQualifier nvarchar\tPKTableSchema nvarchar\tPKTableName nvarchar\tPKName nvarchar\tPKTableColumnName nvarchar\tKeySequence int\tFKTableQualifier nvarchar\tFKTableSchema nvarchar\tFKTableName nvarchar\tFKTableColumnName nvarchar\tFKForReplication bit\tTrustedFK bit\tUpdateRule int\tDeleteRule int\nFK_Orders_Customers\t1\tSales\tdbo\tCustomers\tPK_Customers\tName\t1\tSales\tdbo\tOrders\tCustomer\t1\t1\t0\t1\n", "AS \\[FKForReplication\\].*WHERE pt\\.name = @Name\n\nFKName nvarchar\tFKEnabled bit\tPKTableQualifier nvarchar\tPKTableSchema nvarchar\tPKTableName nvarchar\tPKName nvarchar\tPKTableColumnName nvarchar\tKeySequence int\tFKTableQualifier nvarchar\tFKTableSchema nvarchar\tFKTableName nvarchar\tFKTableColumnName nvarchar\tFKForReplication bit\tTrustedFK bit\tUpdateRule int\tDeleteRule int\nFK_Items_Orders\t0\tSales\tdbo\tOrders\tPK_Orders\tOrderID\t1\tSales\tdbo\tItems\tOrderID\t0\t0\t2\t3\n", "AS \\[ExecutionContextPrincipal\\].*WHERE tr\\.parent_class = 1\n\nName nvarchar\tDateCreated datetime\tDateModified datetime\tEnabled bit\tType nvarchar\tInsert bit\tUpdate bit\tDelete bit\tParentType nvarchar\tNotForReplication bit\tAnsiNullsStatus bit\tQuotedIdentifierStatus bit\tIsEncrypted bit\tDefinition nvarchar\tTriggerType nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tAssemblyName nvarchar\tClassName nvarchar\tMethodName nvarchar\ntrOrdersAudit\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t1\tAFTER\t1\t1\t0\tU \t0\t1\t1\t0\tCREATE TRIGGER dbo.trOrdersAudit ON dbo.Orders AFTER INSERT, UPDATE AS SET NOCOUNT ON\tTR\t1\tNULL\t\t\t\n", "@deps TABLE.*@Name = N'Orders'.*@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n2\t\tOrderTotals\tdbo\n8\t\ttrOrdersAudit\tdbo\n", "@deps TABLE.*@Name = N'Orders'.*@DependencyType = 0\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n101\t\tPhone\tdbo\n", "AS \\[ColumnPermissions\\].*FROM sys\\.database_permissions\n\nGrantor nvarchar\tGrantee nvarchar\tGranteeType nvarchar\tPrivilege nvarchar\tPermissionState nvarchar\tColumnPermissions bit\ndbo\tclerk\tS\tSL\tG\t0\ndbo\tclerk\tS\tUP\tG\t1\ndbo\tauditors\tR\tDL\tD\t0\n", "AS \\[TriggerName\\].*WHERE obj\\.parent_class = 1\n\nTriggerName nvarchar\tObjectName nvarchar\tSchemaName nvarchar\tDateCreated datetime\tDateModified datetime\tEnabled bit\ntrOrdersAudit\tOrders\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t1\n", "FROM sys\\.database_principals obj.*WHERE obj\\.type IN \\('S', 'U'\n\nName nvarchar\tUserID int\tLogin nvarchar\tLoginSID varbinary\tDefaultSchema nvarchar\tHasDBAccess bit\tType nvarchar\tCreated datetime\tModified datetime\nu1\t5\tl1\t0x0105\tOps\t1\tSQL_USER\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n", "@Level0Type, @Level0Name, @Level1Type, @Level1Name, @Level2Type, NULL.*@Level2Type = N'TRIGGER'\n\nObjectName nvarchar\tName nvarchar\tValue nvarchar\ntrOrdersAudit\tMS_Description\tAudits order changes\n", "AS \\[CLRType\\].*AS \\[TableType\\].*AS \\[BaseType\\]\\s+FROM sys\\.types t\\s+WHERE\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t0\tint\n", "AS \\[IsSystemObject\\].*AS \\[SchemaBinding\\]\\s+FROM sys\\.all_views v\n\nIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar\n0\t0\t0\n" };
+
+		const string Orders = "TABLE/Sales/Orders//dbo";
+
+		[Fact]
+		public void PropertiesShowTheTableItsStorageAndPartitioning()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl tab = Browser.At(connection, Orders + "/PROPERTIES");
+				Assert.Equal("Properties", tab.Name);
+				string[] properties = Browser.Shown(tab);
+				Assert.Equal(new[] { "ID", "581577110", "Name", "Orders", "Schema", "dbo" }, properties.SkipWhile(p => p != "ID").Take(6));
+				Assert.Equal(new[] { "Row count", "42", "Partitioned", "True", "Partition scheme", "psQty", "Partition column", "Qty" },
+					properties.SkipWhile(p => p != "Row count").Take(8));
+			}
+		}
+
+		[Fact]
+		public void ColumnsShowTypesIdentityDefaultsAndFormulasAndAreColumnNodes()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl tab = Browser.At(connection, Orders + "/COLUMNS");
+				string[] shown = Browser.Shown(tab);
+				Assert.Equal(new[] { "OrderID", "int", "True", "False", "False", "True", "(1, 1)", "Order number" }, shown.SkipWhile(s => s != "OrderID").Take(8));
+				Assert.Equal(new[] { "Customer", "nvarchar(100)" }, shown.SkipWhile(s => s != "Customer").Take(2));
+				Assert.Contains("((1))", shown);
+				Assert.Contains("([Qty]*(2))", shown);
+				TrlCollection columns = tab.GetTrls();
+				Assert.Equal(new[] { "OrderID", "Customer", "Qty", "Total" }, columns.Select(c => c.Name));
+				Assert.All(columns, c => Assert.IsType<ColumnTrl>(c));
+			}
+		}
+
+		[Fact]
+		public void DataShowsTheTablesRows()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl tab = Browser.Tab(connection, "Tables.TableDataTrl", Orders + "/DATA");
+				Assert.Equal(new[] { "OrderID", "Customer", "Qty", "Total", "1", "Contoso", "3", "6", "2", "Fabrikam", "1", "2" }, Browser.Shown(tab));
+			}
+		}
+
+		[Fact]
+		public void StatisticsShowEachStatisticAndAreStatisticNodes()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl tab = Browser.Tab(connection, "Tables.TableStatisticsTrl", Orders + "/STATISTICS");
+				Assert.Equal(new[] { "ST_Orders_Qty", "False", "False", "05/03/2024 08:05:00", "True", "([Qty]>(1))" },
+					Browser.Shown(tab).SkipWhile(s => s != "ST_Orders_Qty").Take(6));
+				Assert.Equal(new[] { "PK_Orders", "ST_Orders_Qty" }, tab.GetTrls().Select(s => s.Name));
+			}
+		}
+
+		[Fact]
+		public void IndexesShowKindKeysAndTheFocusedIndexsOptionsAndAreIndexNodes()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl tab = Browser.At(connection, Orders + "/INDEXES");
+				string[] shown = Browser.Shown(tab);
+				Assert.Equal(new[] { "PK_Orders", "05/01/2024 10:30:00", "05/02/2024 11:00:00", "Clustered, unique, on PRIMARY filegroup", "[OrderID]" },
+					shown.SkipWhile(s => s != "PK_Orders").Take(5));
+				Assert.Equal(new[] { "IX_Orders_Customer", "05/01/2024 10:30:00", "05/02/2024 11:00:00", "Nonclustered, on PRIMARY filegroup", "[Customer] DESC" },
+					shown.SkipWhile(s => s != "IX_Orders_Customer").Take(5));
+				Assert.Equal(new[] { "Unique", "True" }, shown.SkipWhile(s => s != "Unique").Take(2));
+				TrlCollection indexes = tab.GetTrls();
+				Assert.Equal(new[] { "PK_Orders", "IX_Orders_Customer" }, indexes.Select(i => i.Name));
+				// The storage page of a table's script takes its clustered index from these nodes.
+				Assert.Equal("PK_Orders", indexes.Cast<IndexTrl>().Single(i => i.IsClustered).Name);
+			}
+		}
+
+		[Fact]
+		public void ConstraintsShowEveryKindAndAreConstraintNodes()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl tab = Browser.At(connection, Orders + "/CONSTRAINTS");
+				string[] shown = Browser.Shown(tab);
+				Assert.Equal(new[] { "Primary Key", "PK_Orders", "True" }, shown.SkipWhile(s => s != "Primary Key").Take(3));
+				Assert.Equal(new[] { "Foreign Key", "FK_Orders_Customers" }, shown.SkipWhile(s => s != "Foreign Key").Take(2));
+				Assert.Equal(new[] { "Check", "CK_Orders_Qty" }, shown.SkipWhile(s => s != "Check").Take(2));
+				Assert.Equal(new[] { "Default", "DF_Orders_Qty" }, shown.SkipWhile(s => s != "Default").Take(2));
+				Assert.Equal(new[] { "PK_Orders", "FK_Orders_Customers", "CK_Orders_Qty", "DF_Orders_Qty" }, tab.GetTrls().Select(c => c.Name));
+			}
+		}
+
+		// Servers before version 9 have these three tabs instead of Constraints.
+		[Fact]
+		public void OlderServersTabsShowForeignKeysReferencesAndChecks()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl relationships = Browser.Tab(connection, "Tables.TableRelationshipsTrl", Orders + "/RELATIONSHIPS");
+				Assert.Equal(new[] { "FK_Orders_Customers", "True", "[dbo].[Customers]", "PK_Customers", "Name", "True", "True", "No action", "Cascade" },
+					Browser.Shown(relationships).SkipWhile(s => s != "FK_Orders_Customers"));
+				Assert.Equal(new[] { "FK_Orders_Customers" }, relationships.GetTrls().Select(c => c.Name));
+				ITrl referencedBy = Browser.Tab(connection, "Tables.TableReferencedByTrl", Orders + "/REFERENCEDBY");
+				Assert.Equal(new[] { "FK_Items_Orders", "False", "[dbo].[Items]", "OrderID" }, Browser.Shown(referencedBy).SkipWhile(s => s != "FK_Items_Orders").Take(4));
+				ITrl checks = Browser.At(connection, Orders + "/CHECKCONSTRAINTS");
+				Assert.Equal(new[] { "CK_Orders_Qty", "True", "([Qty]>(0))" }, Browser.Shown(checks).SkipWhile(s => s != "CK_Orders_Qty").Take(3));
+				Assert.Equal(new[] { "CK_Orders_Qty" }, checks.GetTrls().Select(c => c.Name));
+			}
+		}
+
+		[Fact]
+		public void TriggersShowTheFocusedTriggersScriptAndAreTriggerNodes()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl tab = Browser.Tab(connection, "Tables.TableTriggersTrl", Orders + "/TRIGGERS");
+				string[] shown = Browser.Shown(tab);
+				Assert.Contains("CREATE TRIGGER dbo.trOrdersAudit ON dbo.Orders AFTER INSERT, UPDATE AS SET NOCOUNT ON", shown[0]);
+				Assert.Equal(new[] { "trOrdersAudit", "True", "AFTER", "True", "True", "False", "False", "False", "CALLER" }, shown.SkipWhile(s => s != "trOrdersAudit"));
+				Assert.Equal(new[] { "trOrdersAudit" }, tab.GetTrls().Select(t => t.Name));
+			}
+		}
+
+		[Fact]
+		public void TriggerScriptDropsAndCreatesTheTriggerWithItsDescription()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl trigger = Browser.Tab(connection, "Tables.TableTriggersTrl", Orders + "/TRIGGERS").GetTrls().Single();
+				Assert.Equal(TriggerScript, ((ITrlSource)trigger).RecreateSource);
+			}
+		}
+
+		const string TriggerScript = "USE [Sales];\nGO\nIF EXISTS (SELECT * FROM sys.triggers WHERE object_id = OBJECT_ID(N'[dbo].[trOrdersAudit]'))\nBEGIN\nUSE [Sales];\nDROP TRIGGER [dbo].[trOrdersAudit];\nEND\nGO\n\nSET ANSI_NULLS ON;\nGO\nSET QUOTED_IDENTIFIER ON;\nGO\nIF NOT EXISTS (SELECT * FROM sys.triggers WHERE object_id = OBJECT_ID(N'[dbo].[trOrdersAudit]'))\nEXEC [sys].[sp_executesql] @statement = N'CREATE TRIGGER dbo.trOrdersAudit ON dbo.Orders AFTER INSERT, UPDATE AS SET NOCOUNT ON';\nGO\nIF NOT EXISTS (SELECT * FROM ::fn_listextendedproperty(N'MS_Description', N'SCHEMA', N'dbo', N'TABLE', N'Orders', N'TRIGGER', N'trOrdersAudit'))\nEXEC [sys].[sp_addextendedproperty] @name = N'MS_Description', @value = N'Audits order changes', @level0type = N'SCHEMA', @level0name = N'dbo', @level1type = N'TABLE', @level1name = N'Orders', @level2type = N'TRIGGER', @level2name = N'trOrdersAudit';\nGO\n";
+
+		[Fact]
+		public void PartitionsShowEachRangeAndThePartitioning()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl tab = Browser.Tab(connection, "Tables.TablePartitionsTrl", Orders + "/PARTITIONS");
+				string[] shown = Browser.Shown(tab);
+				Assert.Equal(new[] { "1", "PRIMARY", "-∞ < value <= 100", "NONE", "30", "2", "FG2", "100 < value <= 200", "PAGE", "10", "3", "FG3", "200 < value < ∞", "NONE", "2" },
+					shown.SkipWhile(s => s != "Rows").Skip(1).Take(15));
+				Assert.Equal(new[] { "Partitioned", "True", "Partition column", "Qty", "Partition scheme", "psQty", "Partition function", "pfQty", "Range", "Left boundary" },
+					shown.SkipWhile(s => s != "Partitioned"));
+			}
+		}
+
+		[Fact]
+		public void DependenciesShowWhatUsesTheTableAndWhatItUses()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl tab = Browser.Tab(connection, "Tables.TableDependencyTrl", Orders + "/FULLDEPENDENCES");
+				Assert.Equal(new[] { "OrderTotals", "trOrdersAudit", "Phone" }, Browser.Shown(tab));
+			}
+		}
+
+		[Fact]
+		public void GrantsShowTableAndColumnPermissionsAndExtendedPropertiesTheDescription()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl grants = Browser.Tab(connection, "Tables.TableGrantsTrl", Orders + "/GRANTS");
+				string[] shown = Browser.Shown(grants);
+				Assert.Equal(new[] { "dbo", "clerk", "Select", "True", "False", "False" }, shown.SkipWhile(s => s != "dbo").Take(6));
+				Assert.Equal(new[] { "auditors", "Delete", "False", "False", "True" }, shown.SkipWhile(s => s != "auditors").Take(5));
+				ITrl extended = Browser.At(connection, Orders + "/EXTENDEDPROPERTIES");
+				Assert.Equal(new[] { "Name", "Value", "MS_Description", "Customer orders" }, Browser.Shown(extended));
+			}
+		}
+	}
+}
