@@ -49,10 +49,18 @@ namespace Quest.Toad.SqlServer.Tests
 				window.Controls.Add(view);
 				window.Show();
 				Application.DoEvents();
-				// Views that load in the background show nothing, or "Loading...", until their rows come.
-				for (int i = 0; i < 100 && (Texts(view).Contains("Loading...") || !Texts(view).Any(t => t.Length > 0)); i++)
+				// Views that load in the background show nothing, or "Loading...", until their rows come; a tab loading its
+				// rows in the background tells its view when they are in.
+				BaseSqlTrl loading = tab as BaseSqlTrl;
+				for (int i = 0; i < 250 && ((loading != null && loading.Processing) || Texts(view).Contains("Loading...") || !Texts(view).Any(t => t.Length > 0)); i++)
 				{
 					Thread.Sleep(20);
+					Application.DoEvents();
+				}
+				// The news of a finished load comes to the view's thread just after the load ends.
+				for (int i = 0; i < 5; i++)
+				{
+					Thread.Sleep(10);
 					Application.DoEvents();
 				}
 				return Texts(view).Where(t => !string.IsNullOrEmpty(t)).ToArray();

@@ -2425,7 +2425,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         sbScript.AppendLine().Append("FILESTREAM_ON").Append(" ").Append(DoeUtils.EncloseInSquareBrackets(this.FileStreamBrowsable.ToString()));
       }
 
-      if (Toad.Util.Global.CurrentConnection.Version.Major >= 9)
+      if (Connection.Version.Major >= 9)
       {
         // Uses the raw fields rather than PartitionScheme and PartitionColumn. Those getters can
         // return empty text or lazily fill values from the table.

@@ -116,7 +116,7 @@ namespace Quest.Toad.SqlServer.Trl.Rules
                 string.Empty, roleName, roleName, rule
                 , (string)row["SchemaName"], (string)row["TableName"]
             };
-            return new BaseTrl(p.Trl, Global.CurrentConnection);
+            return new BaseTrl(p.Trl, parent.Connection);
         }
 
         public static void Init()

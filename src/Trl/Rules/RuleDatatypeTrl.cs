@@ -90,7 +90,7 @@ namespace Quest.Toad.SqlServer.Trl.Rules
                                             , roleName
                                             , dbo };
 
-            return new BaseTrl(p.Trl, Global.CurrentConnection);
+            return new BaseTrl(p.Trl, parent.Connection);
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
             parser.Type = "TABLE-CONSTRAINT";
             parser.DatabaseObject = (string) row["Name"];
             parser.Extra = new string[] { string.Empty, owner, owner, table };
-            TableConstraintChildTrl trl = new TableConstraintChildTrl(parser.Trl, Global.CurrentConnection);
+            TableConstraintChildTrl trl = new TableConstraintChildTrl(parser.Trl, parent.Connection);
             trl.Description = Utils.GetDbObjectDescription(trl.Parser);
             // Assumes the Enabled column comes back as a non-null bool; a null or integer value
             // would throw here.

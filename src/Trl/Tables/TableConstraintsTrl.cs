@@ -317,7 +317,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 			// holds the table name.
 			trlUri.Extra = new string[] { string.Empty, owner, owner, table };
 
-			TableConstraintChildTrl constraintTrl = new TableConstraintChildTrl(trlUri.Trl, Quest.Toad.Util.Global.CurrentConnection);
+			TableConstraintChildTrl constraintTrl = new TableConstraintChildTrl(trlUri.Trl, parent.Connection);
 			constraintTrl.Description = Utils.GetDbObjectDescription(constraintTrl.Parser);
 			constraintTrl.Enabled = (bool)row[ConstStrings.SqlTrlColumnName_Enabled];
 			// Reads the typed copy filled in OnQueryDone, so the grid data must have passed

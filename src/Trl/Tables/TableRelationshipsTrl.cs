@@ -162,7 +162,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 			// key's table at indexes 2 and 3.
 			parser.Extra = new string[] { string.Empty, schema, schema, tableName  } ;
 
-			TableConstraintChildTrl constraintTrl = new TableConstraintChildTrl(parser.Trl, Quest.Toad.Util.Global.CurrentConnection);
+			TableConstraintChildTrl constraintTrl = new TableConstraintChildTrl(parser.Trl, parent.Connection);
 			constraintTrl.Description = Toad.SqlServer.Common.Utils.GetDbObjectDescription( constraintTrl.Parser );
 			// The cast assumes FKEnabled holds a boolean, not a string or a database null.
 			constraintTrl.Enabled = (bool)row["FKEnabled"];

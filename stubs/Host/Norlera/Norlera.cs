@@ -84,12 +84,15 @@ namespace Quest.Toad.Norlera
 		{
 		}
 
-		/// <summary>The data of a Trl: its table, when it has one (the table its Data makes, when it makes its own).</summary>
+		/// <summary>The data of a Trl: its table, when it has one (the table its Data makes, when it makes its own); none while it loads in the background.</summary>
 		protected object GetDataObject(ITrl trl)
 		{
 			BaseSqlTrl sqlTrl = trl as BaseSqlTrl;
 			if (sqlTrl == null) return null;
-			FastTable table = sqlTrl.FastTable;
+			FastTable table = sqlTrl.FastTable; // starts the load when it hasn't run
+			// Rows still read on another thread aren't bound (the grid would read the table while they are added):
+			// the view is told again once they are in.
+			if (sqlTrl.Processing && sqlTrl.BackgroundProcessing) return null;
 			return (sqlTrl.Processing ? null : sqlTrl.Data as FastTable) ?? table;
 		}
 

@@ -247,12 +247,17 @@ namespace Quest.Toad.Trl
 			try
 			{
 				FastTable table = new FastTable(Name);
-				// A Trl in a database runs its query in that database.
-				if (fixedConnection == null && InSchema && SchemaIsDatabase(this)) Connection.ChangeSchema(c, Parser.Schema);
-				using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+				// The connection may be shared with loads on other threads (a view's background load and the
+				// queries of the UI thread): one query at a time uses it.
+				lock (((Connection)Connection).SyncObject(c))
 				{
-					runningAdapter = adapter;
-					adapter.Fill(table);
+					// A Trl in a database runs its query in that database.
+					if (fixedConnection == null && InSchema && SchemaIsDatabase(this)) Connection.ChangeSchema(c, Parser.Schema);
+					using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+					{
+						runningAdapter = adapter;
+						adapter.Fill(table);
+					}
 				}
 				return table;
 			}
