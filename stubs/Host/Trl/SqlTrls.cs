@@ -27,6 +27,9 @@ namespace Quest.Toad.Trl
 		/// <summary>Wraps raw data into what Data returns.</summary>
 		protected virtual object EncapsulateData(object data) { return data; }
 
+		/// <summary>Called when the live cache of this Trl's data is dropped (what it holds changed), before Updated.</summary>
+		protected virtual void CacheDropped() { }
+
 		/// <summary>The live cache this Trl's data sits in, if EncapsulateData made one.</summary>
 		public Quest.Toad.Cache.ILiveCache GetLiveCache()
 		{
@@ -45,7 +48,7 @@ namespace Quest.Toad.Trl
 				if (cache != null)
 				{
 					Quest.Toad.Cache.LiveCache.Register(cache);
-					cache.Updated += (s, e) => OnUpdated();
+					cache.Updated += (s, e) => { CacheDropped(); OnUpdated(); };
 				}
 			}
 		}
@@ -65,7 +68,7 @@ namespace Quest.Toad.Trl
 						if (cache != null)
 						{
 							Quest.Toad.Cache.LiveCache.Register(cache);
-							cache.Updated += (s, e) => OnUpdated();
+							cache.Updated += (s, e) => { CacheDropped(); OnUpdated(); };
 						}
 					}
 					return cache != null ? cache.Data : data;
@@ -367,6 +370,9 @@ namespace Quest.Toad.Trl
 			base.InvalidateCache();
 		}
 
+		/// <summary>The result the dropped cache held is dropped too: the next read runs the query again.</summary>
+		protected override void CacheDropped() { DropSqlCache(); }
+
 		/// <summary>Runs the query now when its result is not at hand (not read yet, or dropped).</summary>
 		protected void ReadData()
 		{
@@ -399,13 +405,14 @@ namespace Quest.Toad.Trl
 		/// <summary>
 		/// The child Trl for a row, or null to leave the row out: the scheme's Trl of this list's
 		/// location with the row's Name in the slot the list leaves open (the schema, else the
-		/// object). A shown Trl's rows are its view's data, not children.
+		/// object; a list of a database's objects leaves the object open, in the current database
+		/// too). A shown Trl's rows are its view's data, not children.
 		/// </summary>
 		protected virtual ITrl CreateTrl(FastRow row)
 		{
 			if (this is ITrlShow) return null;
 			TrlParser parser = new TrlParser(this);
-			if (string.IsNullOrEmpty(parser.Schema)) parser.Schema = row["Name"].ToString();
+			if (string.IsNullOrEmpty(parser.Schema) && !this.InSchema()) parser.Schema = row["Name"].ToString();
 			else if (string.IsNullOrEmpty(parser.DatabaseObject)) parser.DatabaseObject = row["Name"].ToString();
 			else return null;
 			return TrlScheme.CreateTrl(parser.Trl, Connection);
@@ -415,6 +422,7 @@ namespace Quest.Toad.Trl
 		{
 			TrlCollection trls = new TrlCollection();
 			FastTable table = FastTable;
+			GetLiveCache(); // the list's rows in its live cache, which a change to an object of the list drops
 			if (table == null) return trls;
 			foreach (FastRow row in table.Rows.ToList())
 			{
@@ -466,6 +474,9 @@ namespace Quest.Toad.Trl
 		protected List<TrlExtraColumn> extraColumns;
 
 		public FilteredSqlTrl(string trl, IConnection conn) : base(trl, conn) { }
+
+		/// <summary>A filtered list's rows sit in a filtered list's cache, which changes to objects below the list drop.</summary>
+		protected override object EncapsulateData(object data) { return new Quest.Toad.Cache.FilterLiveCache(this, data); }
 
 		public virtual List<TrlExtraColumn> ExtraColumnsAvailable { get { return new List<TrlExtraColumn>(); } }
 	}
