@@ -11,7 +11,7 @@ namespace Quest.Toad.SqlServer.Tests
 	/// The browser's part of the example host: an object's Trl at its location, its detail tabs (its child Trls), and each
 	/// tab's view shown in a window and filled from the server's rows.
 	/// </summary>
-	static class Browser
+	static class BrowserTabs
 	{
 		/// <summary>Grants of an object in a database, as each grants tab reads them.</summary>
 		public const string Grants = "AS \\[Grantor\\].*FROM sys\\.database_permissions\n\nGrantor nvarchar\tGrantee nvarchar\tGranteeType nvarchar\tPrivilege nvarchar\tPermissionState nvarchar\ndbo\tclerk\tS\tEX\tG\ndbo\tauditors\tR\tVW\tD\n";
@@ -113,14 +113,14 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "RULE/Sales/r1//dbo").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "RULE/Sales/r1//dbo").GetTrls();
 				Assert.Equal(new[] { "Properties", "Bound Columns", "Bound Data Types", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
-				Assert.Contains("@v > 0", Browser.Shown(tabs[0]));
-				Assert.Equal(new[] { "Column", "Schema", "Table", "Type" }, Browser.Shown(tabs[1]).Take(4));
-				Assert.Contains("decimal(18, 2)", Browser.Shown(tabs[1]));
+				Assert.Contains("@v > 0", BrowserTabs.Shown(tabs[0]));
+				Assert.Equal(new[] { "Column", "Schema", "Table", "Type" }, BrowserTabs.Shown(tabs[1]).Take(4));
+				Assert.Contains("decimal(18, 2)", BrowserTabs.Shown(tabs[1]));
 				Assert.Equal(new[] { "Qty", "Price" }, tabs[1].GetTrls().Select(t => t.Name));
 				Assert.Equal(new[] { "Positive" }, tabs[2].GetTrls().Select(t => t.Name));
-				Assert.Contains("Positive values only", Browser.Shown(tabs[3]));
+				Assert.Contains("Positive values only", BrowserTabs.Shown(tabs[3]));
 			}
 		}
 
@@ -130,8 +130,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl rule = Browser.At(connection, "RULE/Sales/r1//dbo");
-				Assert.EndsWith("******/\nUSE [Sales];\nGO\nCREATE RULE [dbo].[r1] AS\n@v > 0\nGO\n", Browser.Script(rule.GetTrls().Last()));
+				ITrl rule = BrowserTabs.At(connection, "RULE/Sales/r1//dbo");
+				Assert.EndsWith("******/\nUSE [Sales];\nGO\nCREATE RULE [dbo].[r1] AS\n@v > 0\nGO\n", BrowserTabs.Script(rule.GetTrls().Last()));
 				Assert.Equal("CREATE RULE [dbo].[r1] AS\n@v > 0\nGO\n", ((ITrlSource)rule).Source);
 			}
 		}

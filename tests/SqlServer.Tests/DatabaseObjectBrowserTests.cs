@@ -8,7 +8,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// An extended stored procedure's tabs (of master) and its script: the procedure added back from its library.
 	public class ExtendedStoredProcBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[ProcID\\].*extended_procedures\n\nProcID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tIsSystemObject nvarchar\tDllLocation nvarchar\n-101\txp_x\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\txpx.dll\n", Browser.Grants, "fn_listextendedproperty\\(NULL, N.SCHEMA., @Owner, N.PROCEDURE.\n\nName nvarchar\tValue nvarchar\nMS_Description\tWrites the log\n" };
+		static readonly string[] Answers = { "AS \\[ProcID\\].*extended_procedures\n\nProcID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tIsSystemObject nvarchar\tDllLocation nvarchar\n-101\txp_x\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\txpx.dll\n", BrowserTabs.Grants, "fn_listextendedproperty\\(NULL, N.SCHEMA., @Owner, N.PROCEDURE.\n\nName nvarchar\tValue nvarchar\nMS_Description\tWrites the log\n" };
 
 		[Fact]
 		public void TabsShowTheProcedureItsGrantsAndExtendedProperties()
@@ -16,11 +16,11 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "EXSTOREDPROC/master/xp_x//dbo").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "EXSTOREDPROC/master/xp_x//dbo").GetTrls();
 				Assert.Equal(new[] { "Properties", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
-				Assert.Contains("xpx.dll", Browser.Shown(tabs[0]));
-				Assert.Equal(new[] { "dbo", "clerk", "S", "Execute", "True", "False", "False" }, Browser.Shown(tabs[1]).Skip(7).Take(7));
-				Assert.Contains("Writes the log", Browser.Shown(tabs[2]));
+				Assert.Contains("xpx.dll", BrowserTabs.Shown(tabs[0]));
+				Assert.Equal(new[] { "dbo", "clerk", "S", "Execute", "True", "False", "False" }, BrowserTabs.Shown(tabs[1]).Skip(7).Take(7));
+				Assert.Contains("Writes the log", BrowserTabs.Shown(tabs[2]));
 			}
 		}
 
@@ -30,8 +30,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl procedure = Browser.At(connection, "EXSTOREDPROC/master/xp_x//dbo");
-				Assert.EndsWith("******/\nUSE [master];\nGO\nEXEC sp_addextendedproc N'xp_x', N'xpx.dll';\nGO\n", Browser.Script(procedure.GetTrls().Last()));
+				ITrl procedure = BrowserTabs.At(connection, "EXSTOREDPROC/master/xp_x//dbo");
+				Assert.EndsWith("******/\nUSE [master];\nGO\nEXEC sp_addextendedproc N'xp_x', N'xpx.dll';\nGO\n", BrowserTabs.Script(procedure.GetTrls().Last()));
 			}
 		}
 	}
@@ -39,7 +39,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// An assembly's tabs: its properties, what uses it (procedures and types made from it), grants, extended properties.
 	public class AssemblyBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[AssemblyID\\]\n\nAssemblyID int\tName nvarchar\tOwner nvarchar\tCLRName nvarchar\tSecurityLevel int\tVisible nvarchar\tDateCreated datetime\tDateModified datetime\tCultureInfo nvarchar\tMvID uniqueidentifier\tSimpleName nvarchar\tArchitecture nvarchar\tPublicKey varbinary\tVersionMajor int\tVersionMinor int\tVersionBuild int\tVersionRevision int\tFilename nvarchar\tContent varbinary\n65536\ta1\tdbo\ta1, version=1.2.0.0, culture=neutral, publickeytoken=null, processorarchitecture=msil\t1\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tneutral\t0b8f7b1e-6c5d-4d8e-9f00-123456789abc\ta1\tMSIL\tNULL\t1\t2\t0\t0\ta1.dll\t0x4D5A9000\n", "@deps TABLE.*@ObjectType = 1000\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n4\t\tusp_clr\tdbo\n103\t\tPoint\tdbo\n", Browser.UsesNothing, Browser.Grants, "fn_listextendedproperty\\(NULL, N.ASSEMBLY., @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tGeometry helpers\n" };
+		static readonly string[] Answers = { "AS \\[AssemblyID\\]\n\nAssemblyID int\tName nvarchar\tOwner nvarchar\tCLRName nvarchar\tSecurityLevel int\tVisible nvarchar\tDateCreated datetime\tDateModified datetime\tCultureInfo nvarchar\tMvID uniqueidentifier\tSimpleName nvarchar\tArchitecture nvarchar\tPublicKey varbinary\tVersionMajor int\tVersionMinor int\tVersionBuild int\tVersionRevision int\tFilename nvarchar\tContent varbinary\n65536\ta1\tdbo\ta1, version=1.2.0.0, culture=neutral, publickeytoken=null, processorarchitecture=msil\t1\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tneutral\t0b8f7b1e-6c5d-4d8e-9f00-123456789abc\ta1\tMSIL\tNULL\t1\t2\t0\t0\ta1.dll\t0x4D5A9000\n", "@deps TABLE.*@ObjectType = 1000\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n4\t\tusp_clr\tdbo\n103\t\tPoint\tdbo\n", BrowserTabs.UsesNothing, BrowserTabs.Grants, "fn_listextendedproperty\\(NULL, N.ASSEMBLY., @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tGeometry helpers\n" };
 
 		[Fact]
 		public void TabsShowTheAssemblyAndWhatUsesIt()
@@ -47,14 +47,14 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "ASSEMBLY/Sales/a1//dbo").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "ASSEMBLY/Sales/a1//dbo").GetTrls();
 				Assert.Equal(new[] { "Properties", "a1", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
-				string[] properties = Browser.Shown(tabs[0]);
+				string[] properties = BrowserTabs.Shown(tabs[0]);
 				Assert.Equal(new[] { "Security level", "Safe Access" }, properties.SkipWhile(p => p != "Security level").Take(2));
 				Assert.DoesNotContain("CLRName", properties);
-				Assert.Equal(new[] { "usp_clr", "Point", "(none)" }, Browser.Shown(tabs[1]));
-				Assert.Contains("View Definition", Browser.Shown(tabs[2]));
-				Assert.Contains("Geometry helpers", Browser.Shown(tabs[3]));
+				Assert.Equal(new[] { "usp_clr", "Point", "(none)" }, BrowserTabs.Shown(tabs[1]));
+				Assert.Contains("View Definition", BrowserTabs.Shown(tabs[2]));
+				Assert.Contains("Geometry helpers", BrowserTabs.Shown(tabs[3]));
 			}
 		}
 
@@ -64,9 +64,9 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl assembly = Browser.At(connection, "ASSEMBLY/Sales/a1//dbo");
+				ITrl assembly = BrowserTabs.At(connection, "ASSEMBLY/Sales/a1//dbo");
 				const string create = "USE [Sales];\nGO\nCREATE ASSEMBLY [a1]\nAUTHORIZATION [dbo]\nFROM 0x4d5a9000\nWITH PERMISSION_SET = SAFE\nGO\n";
-				Assert.EndsWith(create, Browser.Script(assembly.GetTrls().Last()));
+				Assert.EndsWith(create, BrowserTabs.Script(assembly.GetTrls().Last()));
 				Assert.EndsWith(create, ((ITrlSource)assembly).Source);
 			}
 		}
@@ -75,7 +75,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// An XML schema collection's tabs: properties, its namespaces, grants and what uses it.
 	public class XmlSchemaCollectionBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[XMLSchemaCollID\\]\n\nXMLSchemaCollID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tXML nvarchar\n65537\tx1\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t<xsd:schema xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"urn:orders\"><xsd:element name=\"order\" type=\"xsd:string\"/></xsd:schema>\n", "AS \\[Namespace\\]\n\nNamespace nvarchar\tComponents int\nurn:orders\t1\nurn:items\t3\n", "@deps TABLE.*@ObjectType = 102\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n", Browser.UsesNothing, Browser.Grants };
+		static readonly string[] Answers = { "AS \\[XMLSchemaCollID\\]\n\nXMLSchemaCollID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tXML nvarchar\n65537\tx1\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t<xsd:schema xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"urn:orders\"><xsd:element name=\"order\" type=\"xsd:string\"/></xsd:schema>\n", "AS \\[Namespace\\]\n\nNamespace nvarchar\tComponents int\nurn:orders\t1\nurn:items\t3\n", "@deps TABLE.*@ObjectType = 102\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n", BrowserTabs.UsesNothing, BrowserTabs.Grants };
 
 		[Fact]
 		public void TabsShowTheCollectionItsNamespacesAndUsers()
@@ -83,12 +83,12 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo").GetTrls();
 				Assert.Equal(new[] { "Properties", "Namespaces", "Permissions", "x1", "Script" }, tabs.Select(t => t.Name));
-				Assert.Contains("65537", Browser.Shown(tabs[0]));
-				Assert.Equal(new[] { "Namespace", "Components", "urn:orders", "1", "urn:items", "3" }, Browser.Shown(tabs[1]));
-				Assert.Contains("Execute", Browser.Shown(tabs[2]));
-				Assert.Equal(new[] { "Orders", "(none)" }, Browser.Shown(tabs[3]));
+				Assert.Contains("65537", BrowserTabs.Shown(tabs[0]));
+				Assert.Equal(new[] { "Namespace", "Components", "urn:orders", "1", "urn:items", "3" }, BrowserTabs.Shown(tabs[1]));
+				Assert.Contains("Execute", BrowserTabs.Shown(tabs[2]));
+				Assert.Equal(new[] { "Orders", "(none)" }, BrowserTabs.Shown(tabs[3]));
 			}
 		}
 
@@ -98,9 +98,9 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl collection = Browser.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo");
+				ITrl collection = BrowserTabs.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo");
 				Assert.EndsWith("CREATE XML SCHEMA COLLECTION [dbo].[x1] AS\nN'<xsd:schema xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"urn:orders\"><xsd:element name=\"order\" type=\"xsd:string\"/></xsd:schema>'\n",
-					Browser.Script(collection.GetTrls().Last()));
+					BrowserTabs.Script(collection.GetTrls().Last()));
 			}
 		}
 	}
@@ -108,7 +108,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// A user-defined (alias) type's tabs: general and CLR properties, what uses it, grants, extended properties.
 	public class UddtBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[CLRType\\].*AS \\[TableType\\].*AS \\[BaseType\\]\\s+FROM sys\\.types t\\s+WHERE\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t0\tint\n", "AS \\[TypeID\\].*@UddtName\n\nTypeID int\tName nvarchar\tSchema nvarchar\tType nvarchar\tLength int\tNumericPrecision int\tNumericScale int\tMaxLength int\tNotNull nvarchar\tAssemblyType nvarchar\tTableType nvarchar\tAllowIdentity nvarchar\tVariableLength nvarchar\tDefault nvarchar\tDefaultSchema nvarchar\tRule nvarchar\tRuleSchema nvarchar\tCollation nvarchar\tAssemblyName nvarchar\tAssemblyClass nvarchar\tBinaryOrdered nvarchar\tFixedLength nvarchar\tProgID nvarchar\tAssemblyQualifiedName nvarchar\tSysTableObjectName nvarchar\tSysTableObjectSchema nvarchar\n257\tt1\tdbo\tint\t4\t10\t0\t4\t1\t0\t0\t1\t0\td1\tdbo\tr1\tdbo\t\t\t\t\t\t\t\t\t\n", "@deps TABLE.*@ObjectType = 101\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n", Browser.UsesNothing, Browser.Grants, "fn_listextendedproperty\\(NULL, N.SCHEMA., @Owner, N.TYPE., @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tCount of items\n", Browser.DatabaseProperties };
+		static readonly string[] Answers = { "AS \\[CLRType\\].*AS \\[TableType\\].*AS \\[BaseType\\]\\s+FROM sys\\.types t\\s+WHERE\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t0\tint\n", "AS \\[TypeID\\].*@UddtName\n\nTypeID int\tName nvarchar\tSchema nvarchar\tType nvarchar\tLength int\tNumericPrecision int\tNumericScale int\tMaxLength int\tNotNull nvarchar\tAssemblyType nvarchar\tTableType nvarchar\tAllowIdentity nvarchar\tVariableLength nvarchar\tDefault nvarchar\tDefaultSchema nvarchar\tRule nvarchar\tRuleSchema nvarchar\tCollation nvarchar\tAssemblyName nvarchar\tAssemblyClass nvarchar\tBinaryOrdered nvarchar\tFixedLength nvarchar\tProgID nvarchar\tAssemblyQualifiedName nvarchar\tSysTableObjectName nvarchar\tSysTableObjectSchema nvarchar\n257\tt1\tdbo\tint\t4\t10\t0\t4\t1\t0\t0\t1\t0\td1\tdbo\tr1\tdbo\t\t\t\t\t\t\t\t\t\n", "@deps TABLE.*@ObjectType = 101\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n", BrowserTabs.UsesNothing, BrowserTabs.Grants, "fn_listextendedproperty\\(NULL, N.SCHEMA., @Owner, N.TYPE., @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tCount of items\n", BrowserTabs.DatabaseProperties };
 
 		[Fact]
 		public void TabsShowTheTypeWithItsBindings()
@@ -116,14 +116,14 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "UDDT/Sales/t1//dbo").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "UDDT/Sales/t1//dbo").GetTrls();
 				Assert.Equal(new[] { "Properties", "t1", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
-				string[] properties = Browser.Shown(tabs[0]);
+				string[] properties = BrowserTabs.Shown(tabs[0]);
 				Assert.Equal(new[] { "General", "ID", "257" }, properties.Skip(2).Take(3));
 				Assert.Equal(new[] { "Default", "dbo.d1", "Rule", "dbo.r1" }, properties.SkipWhile(p => p != "Default").Take(4));
 				Assert.Equal(new[] { "CLR specific", "Assembly name", "N/A" }, properties.SkipWhile(p => p != "CLR specific").Take(3));
-				Assert.Equal(new[] { "Orders", "(none)" }, Browser.Shown(tabs[1]));
-				Assert.Contains("Count of items", Browser.Shown(tabs[3]));
+				Assert.Equal(new[] { "Orders", "(none)" }, BrowserTabs.Shown(tabs[1]));
+				Assert.Contains("Count of items", BrowserTabs.Shown(tabs[3]));
 			}
 		}
 
@@ -133,8 +133,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl type = Browser.At(connection, "UDDT/Sales/t1//dbo");
-				Assert.EndsWith("******/\nUSE [Sales];\nGO\nCREATE TYPE [dbo].[t1] FROM int NOT NULL;\nGO\n", Browser.Script(type.GetTrls().Last()));
+				ITrl type = BrowserTabs.At(connection, "UDDT/Sales/t1//dbo");
+				Assert.EndsWith("******/\nUSE [Sales];\nGO\nCREATE TYPE [dbo].[t1] FROM int NOT NULL;\nGO\n", BrowserTabs.Script(type.GetTrls().Last()));
 				Assert.EndsWith("CREATE TYPE [dbo].[t1] FROM int NOT NULL;\nGO\n", ((ITrlSource)type).Source);
 			}
 		}
@@ -152,13 +152,13 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "DEFAULT/Sales/d1//dbo").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "DEFAULT/Sales/d1//dbo").GetTrls();
 				Assert.Equal(new[] { "Properties", "Bound Columns", "Bound Data Types", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Text", " 0" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Text").Take(2));
-				Assert.Contains("Stock", Browser.Shown(tabs[1]));
+				Assert.Equal(new[] { "Text", " 0" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Text").Take(2));
+				Assert.Contains("Stock", BrowserTabs.Shown(tabs[1]));
 				Assert.Equal(new[] { "Orders.Qty", "Items.Stock" }, tabs[1].GetTrls().Cast<DefaultColumnChildTrl>().Select(c => c.TableName + "." + c.ColumnName));
 				Assert.Equal(new[] { "t1" }, tabs[2].GetTrls().Cast<DefaultTypeChildTrl>().Select(c => c.UserType));
-				Assert.Contains("Zero when missing", Browser.Shown(tabs[3]));
+				Assert.Contains("Zero when missing", BrowserTabs.Shown(tabs[3]));
 			}
 		}
 
@@ -168,8 +168,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl @default = Browser.At(connection, "DEFAULT/Sales/d1//dbo");
-				Assert.EndsWith("CREATE DEFAULT [dbo].[d1] AS 0\nGO\n", Browser.Script(@default.GetTrls().Last()));
+				ITrl @default = BrowserTabs.At(connection, "DEFAULT/Sales/d1//dbo");
+				Assert.EndsWith("CREATE DEFAULT [dbo].[d1] AS 0\nGO\n", BrowserTabs.Script(@default.GetTrls().Last()));
 				Assert.EndsWith("USE [Sales];\nGO\nSET QUOTED_IDENTIFIER ON;\nGO\nCREATE DEFAULT [dbo].[d1] AS 0\nGO\n", ((ITrlSource)@default).Source);
 			}
 		}
@@ -186,9 +186,9 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "SEQUENCE/Sales/s1//dbo").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "SEQUENCE/Sales/s1//dbo").GetTrls();
 				Assert.Equal(new[] { "Properties", "Script" }, tabs.Select(t => t.Name));
-				string[] properties = Browser.Shown(tabs[0]);
+				string[] properties = BrowserTabs.Shown(tabs[0]);
 				Assert.Equal(new[] { "Base type", "bigint" }, properties.SkipWhile(p => p != "Base type").Take(2));
 				Assert.Equal(new[] { "Details", "Current value", "1040", "Start value", "1000", "Increment", "5" }, properties.SkipWhile(p => p != "Details").Take(7));
 			}
@@ -200,9 +200,9 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl sequence = Browser.At(connection, "SEQUENCE/Sales/s1//dbo");
+				ITrl sequence = BrowserTabs.At(connection, "SEQUENCE/Sales/s1//dbo");
 				const string create = "CREATE SEQUENCE [dbo].[s1]\n\tAS bigint\n\tSTART WITH 1000\n\tINCREMENT BY 5\n\tMINVALUE 1\n\tMAXVALUE 999999\n\tCACHE 50\n\tNO CYCLE\nGO\n";
-				Assert.EndsWith(create, Browser.Script(sequence.GetTrls().Last()));
+				Assert.EndsWith(create, BrowserTabs.Script(sequence.GetTrls().Last()));
 				Assert.EndsWith(create, ((ITrlSource)sequence).Source);
 			}
 		}
@@ -217,8 +217,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer("AS \\[MaxLength\\].*t\\.is_user_defined = 0\n\nName nvarchar\tMaxLength smallint\tPrecision tinyint\tScale tinyint\tNotNull nvarchar\tCollation nvarchar\tIsCLR nvarchar\nint\t4\t10\t0\t0\tNULL\t0\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Assert.Single(Browser.At(connection, "SYSDATATYPE/Sales/int").GetTrls());
-				Assert.Equal(new[] { "Name", "int", "Max length", "4", "Precision", "10" }, Browser.Shown(tab).Skip(2).Take(6));
+				ITrl tab = Assert.Single(BrowserTabs.At(connection, "SYSDATATYPE/Sales/int").GetTrls());
+				Assert.Equal(new[] { "Name", "int", "Max length", "4", "Precision", "10" }, BrowserTabs.Shown(tab).Skip(2).Take(6));
 			}
 		}
 	}
@@ -226,7 +226,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// A synonym's tabs: what it stands for, grants, extended properties.
 	public class SynonymBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[SynonymID\\]\n\nSynonymID int\tName nvarchar\tSynonymSchema nvarchar\tDateCreated datetime\tDateModified datetime\tServer nvarchar\tDatabase nvarchar\tSchema nvarchar\tObject nvarchar\n1301\ts1\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t\tArchive\tdbo\tOrders2019\n", Browser.Grants, "fn_listextendedproperty\\(NULL, N.SCHEMA., @Owner, N.SYNONYM., @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tOld orders\n" };
+		static readonly string[] Answers = { "AS \\[SynonymID\\]\n\nSynonymID int\tName nvarchar\tSynonymSchema nvarchar\tDateCreated datetime\tDateModified datetime\tServer nvarchar\tDatabase nvarchar\tSchema nvarchar\tObject nvarchar\n1301\ts1\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t\tArchive\tdbo\tOrders2019\n", BrowserTabs.Grants, "fn_listextendedproperty\\(NULL, N.SCHEMA., @Owner, N.SYNONYM., @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tOld orders\n" };
 
 		[Fact]
 		public void TabsShowWhatTheSynonymStandsFor()
@@ -234,11 +234,11 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "SYNONYM/Sales/s1//dbo").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "SYNONYM/Sales/s1//dbo").GetTrls();
 				Assert.Equal(new[] { "Properties", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Database", "Archive", "Schema", "dbo", "Object", "Orders2019" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Database").Take(6));
-				Assert.Contains("clerk", Browser.Shown(tabs[1]));
-				Assert.Contains("Old orders", Browser.Shown(tabs[2]));
+				Assert.Equal(new[] { "Database", "Archive", "Schema", "dbo", "Object", "Orders2019" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Database").Take(6));
+				Assert.Contains("clerk", BrowserTabs.Shown(tabs[1]));
+				Assert.Contains("Old orders", BrowserTabs.Shown(tabs[2]));
 			}
 		}
 
@@ -248,9 +248,9 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl synonym = Browser.At(connection, "SYNONYM/Sales/s1//dbo");
+				ITrl synonym = BrowserTabs.At(connection, "SYNONYM/Sales/s1//dbo");
 				const string create = "CREATE SYNONYM [dbo].[s1] FOR [Archive].[dbo].[Orders2019];\nGO\n";
-				Assert.EndsWith(create, Browser.Script(synonym.GetTrls().Last()));
+				Assert.EndsWith(create, BrowserTabs.Script(synonym.GetTrls().Last()));
 				Assert.EndsWith(create, ((ITrlSource)synonym).Source);
 			}
 		}
@@ -260,7 +260,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// gives it its schema and adds it to its roles.
 	public class UserBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[UserID\\].*WHERE u\\.name = @UserName\n\nUserID int\tName nvarchar\tLogin nvarchar\tLoginSID varbinary\tCertificate nvarchar\tAsymmetricKey nvarchar\tDefaultSchema nvarchar\tDefaultLanguage nvarchar\tDefaultLanguageLCID int\tHasDBAccess nvarchar\tDateCreated datetime\tDateModified datetime\tUserType nvarchar\tAuthType int\n5\tu1\tl1\t0x0105\t\t\tOps\t\tNULL\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tS\t1\n", "AS \\[RoleName\\].*WHERE u\\.name = @UserName\n\nRoleName nvarchar\ndb_datareader\nclerks\n", "FROM sys\\.schemas s\\s+INNER JOIN sys\\.database_principals u .*@UserName\n\nName nvarchar\nOps\n", "@ServerOrDb = N'D'\n\nObjectType nvarchar\tSchemaName nvarchar\tObjectName nvarchar\tColumnName nvarchar\tGrantor nvarchar\tPrivilege nvarchar\tPermissionState nvarchar\nU\tdbo\tOrders\t\tdbo\tSL\tG\nSCM\t\tOps\t\tdbo\tAL\tW\n", Browser.Grants, "fn_listextendedproperty\\(NULL, N.USER., @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tReport reader\n", "AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales\t1\t1\n", "FROM \\[Sales\\]\\.sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nOps\tu1\t5\n", "AS \\[IsAppRole\\].*FROM \\[Sales\\]\\.sys\\.database_principals obj\n\nName nvarchar\tIsFixedRole bit\tIsAppRole bit\tOwner nvarchar\tDateCreated datetime\ndb_datareader\t1\t0\tdbo\t2024-01-02 09:00:00.000\nclerks\t0\t0\tdbo\t2024-03-01 09:00:00.000\nr1\t0\t0\tdbo\t2024-05-01 10:30:00.000\n" };
+		static readonly string[] Answers = { "AS \\[UserID\\].*WHERE u\\.name = @UserName\n\nUserID int\tName nvarchar\tLogin nvarchar\tLoginSID varbinary\tCertificate nvarchar\tAsymmetricKey nvarchar\tDefaultSchema nvarchar\tDefaultLanguage nvarchar\tDefaultLanguageLCID int\tHasDBAccess nvarchar\tDateCreated datetime\tDateModified datetime\tUserType nvarchar\tAuthType int\n5\tu1\tl1\t0x0105\t\t\tOps\t\tNULL\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tS\t1\n", "AS \\[RoleName\\].*WHERE u\\.name = @UserName\n\nRoleName nvarchar\ndb_datareader\nclerks\n", "FROM sys\\.schemas s\\s+INNER JOIN sys\\.database_principals u .*@UserName\n\nName nvarchar\nOps\n", "@ServerOrDb = N'D'\n\nObjectType nvarchar\tSchemaName nvarchar\tObjectName nvarchar\tColumnName nvarchar\tGrantor nvarchar\tPrivilege nvarchar\tPermissionState nvarchar\nU\tdbo\tOrders\t\tdbo\tSL\tG\nSCM\t\tOps\t\tdbo\tAL\tW\n", BrowserTabs.Grants, "fn_listextendedproperty\\(NULL, N.USER., @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tReport reader\n", "AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales\t1\t1\n", "FROM \\[Sales\\]\\.sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nOps\tu1\t5\n", "AS \\[IsAppRole\\].*FROM \\[Sales\\]\\.sys\\.database_principals obj\n\nName nvarchar\tIsFixedRole bit\tIsAppRole bit\tOwner nvarchar\tDateCreated datetime\ndb_datareader\t1\t0\tdbo\t2024-01-02 09:00:00.000\nclerks\t0\t0\tdbo\t2024-03-01 09:00:00.000\nr1\t0\t0\tdbo\t2024-05-01 10:30:00.000\n" };
 
 		[Fact]
 		public void TabsShowTheUserItsRolesAndPermissions()
@@ -268,13 +268,13 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "USER/Sales/u1").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "USER/Sales/u1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Roles", "Schemas Owned", "Securables", "Permissions", "Extended Properties", "Script", "u1" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Security type", "Associated with Sql login", "Database name", "Sales", "Login", "l1" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Security type").Take(6));
-				Assert.Equal(new[] { "Database Role", "db_datareader", "clerks" }, Browser.Shown(tabs[1]));
-				Assert.Equal(new[] { "Name", "Ops" }, Browser.Shown(tabs[2]));
-				Assert.Equal(new[] { "Table", "dbo", "Orders", "dbo", "Select", "True", "False", "False" }, Browser.Shown(tabs[3]).SkipWhile(p => p != "Table").Take(8));
-				Assert.Contains("Report reader", Browser.Shown(tabs[5]));
+				Assert.Equal(new[] { "Security type", "Associated with Sql login", "Database name", "Sales", "Login", "l1" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Security type").Take(6));
+				Assert.Equal(new[] { "Database Role", "db_datareader", "clerks" }, BrowserTabs.Shown(tabs[1]));
+				Assert.Equal(new[] { "Name", "Ops" }, BrowserTabs.Shown(tabs[2]));
+				Assert.Equal(new[] { "Table", "dbo", "Orders", "dbo", "Select", "True", "False", "False" }, BrowserTabs.Shown(tabs[3]).SkipWhile(p => p != "Table").Take(8));
+				Assert.Contains("Report reader", BrowserTabs.Shown(tabs[5]));
 			}
 		}
 
@@ -284,10 +284,10 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl user = Browser.At(connection, "USER/Sales/u1");
+				ITrl user = BrowserTabs.At(connection, "USER/Sales/u1");
 				const string create = "USE [Sales];\nGO\nCREATE USER [u1]\nFOR LOGIN [l1] WITH \nDEFAULT_SCHEMA=[Ops];\nGO\nALTER AUTHORIZATION ON SCHEMA::[Ops] TO [u1];\nGO\n"
 					+ "EXEC sp_addrolemember N'db_datareader', N'u1';\nGO\nEXEC sp_addrolemember N'clerks', N'u1';\nGO\n";
-				Assert.Contains(create, Browser.Script(user.GetTrls()[6]));
+				Assert.Contains(create, BrowserTabs.Script(user.GetTrls()[6]));
 				Assert.Contains(create, ((ITrlSource)user).Source);
 			}
 		}
@@ -296,7 +296,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// A database role's tabs: properties, members, schemas owned, securables, grants, extended properties.
 	public class DatabaseRoleBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[IsFixedRole\\]\\s+FROM sys\\.database_principals r\\s+WHERE\n\nIsAppRole bit\tIsFixedRole bit\n0\t0\n", "AS \\[RoleID\\].*AS \\[FixedRole\\]\n\nRoleID int\tName nvarchar\tType nvarchar\tFixedRole nvarchar\tOwner nvarchar\tDefaultSchema nvarchar\tDateCreated datetime\tDateModified datetime\n9\tr1\t1\t0\tdbo\tN/A\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n", "FROM sys\\.database_role_members rm.*WHERE r\\.name = @RoleName\n\nName nvarchar\tType nvarchar\nu1\tS\nclerks\tR\n", "FROM sys\\.schemas s\\s+INNER JOIN sys\\.database_principals r .*@RoleName\n\nName nvarchar\nReports\n", "@ServerOrDb = N'D'\n\nObjectType nvarchar\tSchemaName nvarchar\tObjectName nvarchar\tColumnName nvarchar\tGrantor nvarchar\tPrivilege nvarchar\tPermissionState nvarchar\nU\tdbo\tOrders\t\tdbo\tSL\tG\nSCM\t\tOps\t\tdbo\tAL\tW\n", Browser.Grants, "FROM sys\\.extended_properties ep.*sys\\.database_principals r\n\nName nvarchar\tValue nvarchar\nMS_Description\tReport writers\n", "FROM sys\\.database_principals obj.*WHERE obj\\.type IN \\('S', 'U'\n\nName nvarchar\tUserID int\tLogin nvarchar\tLoginSID varbinary\tDefaultSchema nvarchar\tHasDBAccess bit\tType nvarchar\tCreated datetime\tModified datetime\nu1\t5\tl1\t0x0105\tOps\t1\tSQL_USER\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n", "AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales\t1\t1\n", "FROM \\[Sales\\]\\.sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nOps\tu1\t5\n", "AS \\[IsAppRole\\].*FROM \\[Sales\\]\\.sys\\.database_principals obj\n\nName nvarchar\tIsFixedRole bit\tIsAppRole bit\tOwner nvarchar\tDateCreated datetime\ndb_datareader\t1\t0\tdbo\t2024-01-02 09:00:00.000\nclerks\t0\t0\tdbo\t2024-03-01 09:00:00.000\nr1\t0\t0\tdbo\t2024-05-01 10:30:00.000\n" };
+		static readonly string[] Answers = { "AS \\[IsFixedRole\\]\\s+FROM sys\\.database_principals r\\s+WHERE\n\nIsAppRole bit\tIsFixedRole bit\n0\t0\n", "AS \\[RoleID\\].*AS \\[FixedRole\\]\n\nRoleID int\tName nvarchar\tType nvarchar\tFixedRole nvarchar\tOwner nvarchar\tDefaultSchema nvarchar\tDateCreated datetime\tDateModified datetime\n9\tr1\t1\t0\tdbo\tN/A\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n", "FROM sys\\.database_role_members rm.*WHERE r\\.name = @RoleName\n\nName nvarchar\tType nvarchar\nu1\tS\nclerks\tR\n", "FROM sys\\.schemas s\\s+INNER JOIN sys\\.database_principals r .*@RoleName\n\nName nvarchar\nReports\n", "@ServerOrDb = N'D'\n\nObjectType nvarchar\tSchemaName nvarchar\tObjectName nvarchar\tColumnName nvarchar\tGrantor nvarchar\tPrivilege nvarchar\tPermissionState nvarchar\nU\tdbo\tOrders\t\tdbo\tSL\tG\nSCM\t\tOps\t\tdbo\tAL\tW\n", BrowserTabs.Grants, "FROM sys\\.extended_properties ep.*sys\\.database_principals r\n\nName nvarchar\tValue nvarchar\nMS_Description\tReport writers\n", "FROM sys\\.database_principals obj.*WHERE obj\\.type IN \\('S', 'U'\n\nName nvarchar\tUserID int\tLogin nvarchar\tLoginSID varbinary\tDefaultSchema nvarchar\tHasDBAccess bit\tType nvarchar\tCreated datetime\tModified datetime\nu1\t5\tl1\t0x0105\tOps\t1\tSQL_USER\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n", "AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales\t1\t1\n", "FROM \\[Sales\\]\\.sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nOps\tu1\t5\n", "AS \\[IsAppRole\\].*FROM \\[Sales\\]\\.sys\\.database_principals obj\n\nName nvarchar\tIsFixedRole bit\tIsAppRole bit\tOwner nvarchar\tDateCreated datetime\ndb_datareader\t1\t0\tdbo\t2024-01-02 09:00:00.000\nclerks\t0\t0\tdbo\t2024-03-01 09:00:00.000\nr1\t0\t0\tdbo\t2024-05-01 10:30:00.000\n" };
 
 		[Fact]
 		public void TabsShowTheRoleAndItsMembers()
@@ -304,13 +304,13 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "ROLE/Sales/r1").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "ROLE/Sales/r1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Role Members", "Schemas Owned", "Securables", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Type", "Database Role", "Fixed role", "False" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Type").Take(4));
-				Assert.Equal(new[] { "Name", "Type", "u1", "S", "clerks", "R" }, Browser.Shown(tabs[1]));
-				Assert.Equal(new[] { "Name", "Reports" }, Browser.Shown(tabs[2]));
-				Assert.Contains("Alter", Browser.Shown(tabs[3]));
-				Assert.Contains("Report writers", Browser.Shown(tabs[5]));
+				Assert.Equal(new[] { "Type", "Database Role", "Fixed role", "False" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Type").Take(4));
+				Assert.Equal(new[] { "Name", "Type", "u1", "S", "clerks", "R" }, BrowserTabs.Shown(tabs[1]));
+				Assert.Equal(new[] { "Name", "Reports" }, BrowserTabs.Shown(tabs[2]));
+				Assert.Contains("Alter", BrowserTabs.Shown(tabs[3]));
+				Assert.Contains("Report writers", BrowserTabs.Shown(tabs[5]));
 			}
 		}
 
@@ -320,9 +320,9 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl role = Browser.At(connection, "ROLE/Sales/r1");
+				ITrl role = BrowserTabs.At(connection, "ROLE/Sales/r1");
 				const string create = "USE [Sales];\nGO\nCREATE ROLE [r1] AUTHORIZATION [dbo];\nGO\n\nEXEC sp_addrolemember N'r1', N'u1';\nGO\nEXEC sp_addrolemember N'r1', N'clerks';\nGO\n";
-				Assert.Contains(create, Browser.Script(role.GetTrls().Last()));
+				Assert.Contains(create, BrowserTabs.Script(role.GetTrls().Last()));
 				Assert.Contains(create, ((ITrlSource)role).Source);
 			}
 		}
@@ -331,7 +331,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// A schema's tabs: properties, grants, extended properties.
 	public class SchemaBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[SystemObject\\]\\s+FROM sys\\.schemas s\\s+WHERE s\\.name = @Name\n\nID int\tName nvarchar\tOwner nvarchar\tSystemObject nvarchar\n5\ts1\tu1\t0\n", Browser.Grants, "FROM sys\\.extended_properties ep\\s+INNER JOIN sys\\.schemas s\n\nName nvarchar\tValue nvarchar\nMS_Description\tReporting objects\n" };
+		static readonly string[] Answers = { "AS \\[SystemObject\\]\\s+FROM sys\\.schemas s\\s+WHERE s\\.name = @Name\n\nID int\tName nvarchar\tOwner nvarchar\tSystemObject nvarchar\n5\ts1\tu1\t0\n", BrowserTabs.Grants, "FROM sys\\.extended_properties ep\\s+INNER JOIN sys\\.schemas s\n\nName nvarchar\tValue nvarchar\nMS_Description\tReporting objects\n" };
 
 		[Fact]
 		public void TabsShowTheSchemasOwner()
@@ -339,11 +339,11 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "SCHEMA/Sales/s1").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "SCHEMA/Sales/s1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Owner", "u1", "Built-in schema", "False" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Owner").Take(4));
-				Assert.Contains("auditors", Browser.Shown(tabs[1]));
-				Assert.Contains("Reporting objects", Browser.Shown(tabs[2]));
+				Assert.Equal(new[] { "Owner", "u1", "Built-in schema", "False" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Owner").Take(4));
+				Assert.Contains("auditors", BrowserTabs.Shown(tabs[1]));
+				Assert.Contains("Reporting objects", BrowserTabs.Shown(tabs[2]));
 			}
 		}
 
@@ -353,8 +353,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl schema = Browser.At(connection, "SCHEMA/Sales/s1");
-				Assert.EndsWith("******/\nUSE [Sales];\nGO\nCREATE SCHEMA [s1] AUTHORIZATION [u1]\nGO\n", Browser.Script(schema.GetTrls().Last()));
+				ITrl schema = BrowserTabs.At(connection, "SCHEMA/Sales/s1");
+				Assert.EndsWith("******/\nUSE [Sales];\nGO\nCREATE SCHEMA [s1] AUTHORIZATION [u1]\nGO\n", BrowserTabs.Script(schema.GetTrls().Last()));
 			}
 		}
 	}
@@ -363,7 +363,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// the same kind (a certificate's key can't be scripted: its script holds no CREATE).
 	public class KeyBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[KeyID\\].*FROM sys\\.asymmetric_keys k\n\nKeyID int\tName nvarchar\tOwner nvarchar\tEncryptionType nvarchar\tEncryptionTypeDescr nvarchar\tAlgorithm nvarchar\tAlgorithmDescr nvarchar\tKeyLength int\tLoginSID nvarchar\n256\tk1\tdbo\tMK\tENCRYPTED_BY_MASTER_KEY\t3R\tRSA_2048\t2048\t0x0106\n", "AS \\[CertID\\]\n\nCertID int\tName nvarchar\tOwner nvarchar\tEncryptionType nvarchar\tEncryptionTypeDescr nvarchar\tInitiatesDialogs nvarchar\tIssuerName nvarchar\tSerial# nvarchar\tLoginSID nvarchar\tSubject nvarchar\tBecomesValid datetime\tExpires datetime\n257\tc1\tdbo\tMK\tENCRYPTED_BY_MASTER_KEY\t1\tSales CA\t5c 1a 2b\t0x0107\tSales signing\t2024-01-01 00:00:00.000\t2026-01-01 00:00:00.000\n", "AS \\[KeyID\\].*FROM sys\\.symmetric_keys k\n\nKeyID int\tName nvarchar\tOwner nvarchar\tAlgorithm nvarchar\tAlgorithmDescr nvarchar\tKeyLength int\tGUID nvarchar\tDateCreated datetime\tDateModified datetime\n258\tk1\tdbo\tA3\tAES_256\t256\t5E1D8C2A-4B3F-4F10-9C2E-0A1B2C3D4E5F\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n", "FROM sys\\.key_encryptions e\n\nEncryptionType nvarchar\tEncryptionTypeDescr nvarchar\tEncrypted By nvarchar\nEPUC\tENCRYPTION BY CERTIFICATE\tc1\n", Browser.Grants };
+		static readonly string[] Answers = { "AS \\[KeyID\\].*FROM sys\\.asymmetric_keys k\n\nKeyID int\tName nvarchar\tOwner nvarchar\tEncryptionType nvarchar\tEncryptionTypeDescr nvarchar\tAlgorithm nvarchar\tAlgorithmDescr nvarchar\tKeyLength int\tLoginSID nvarchar\n256\tk1\tdbo\tMK\tENCRYPTED_BY_MASTER_KEY\t3R\tRSA_2048\t2048\t0x0106\n", "AS \\[CertID\\]\n\nCertID int\tName nvarchar\tOwner nvarchar\tEncryptionType nvarchar\tEncryptionTypeDescr nvarchar\tInitiatesDialogs nvarchar\tIssuerName nvarchar\tSerial# nvarchar\tLoginSID nvarchar\tSubject nvarchar\tBecomesValid datetime\tExpires datetime\n257\tc1\tdbo\tMK\tENCRYPTED_BY_MASTER_KEY\t1\tSales CA\t5c 1a 2b\t0x0107\tSales signing\t2024-01-01 00:00:00.000\t2026-01-01 00:00:00.000\n", "AS \\[KeyID\\].*FROM sys\\.symmetric_keys k\n\nKeyID int\tName nvarchar\tOwner nvarchar\tAlgorithm nvarchar\tAlgorithmDescr nvarchar\tKeyLength int\tGUID nvarchar\tDateCreated datetime\tDateModified datetime\n258\tk1\tdbo\tA3\tAES_256\t256\t5E1D8C2A-4B3F-4F10-9C2E-0A1B2C3D4E5F\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n", "FROM sys\\.key_encryptions e\n\nEncryptionType nvarchar\tEncryptionTypeDescr nvarchar\tEncrypted By nvarchar\nEPUC\tENCRYPTION BY CERTIFICATE\tc1\n", BrowserTabs.Grants };
 
 		[Fact]
 		public void TabsShowEachKeysAlgorithmAndGrants()
@@ -371,16 +371,16 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection asymmetric = Browser.At(connection, "ASYMMETRICKEY/Sales/k1").GetTrls();
+				TrlCollection asymmetric = BrowserTabs.At(connection, "ASYMMETRICKEY/Sales/k1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Permissions", "Script" }, asymmetric.Select(t => t.Name));
-				Assert.Equal(new[] { "Algorithm description", "RSA_2048" }, Browser.Shown(asymmetric[0]).SkipWhile(p => p != "Algorithm description").Take(2));
-				Assert.Contains("clerk", Browser.Shown(asymmetric[1]));
-				TrlCollection certificate = Browser.At(connection, "CERTIFICATE/Sales/c1").GetTrls();
+				Assert.Equal(new[] { "Algorithm description", "RSA_2048" }, BrowserTabs.Shown(asymmetric[0]).SkipWhile(p => p != "Algorithm description").Take(2));
+				Assert.Contains("clerk", BrowserTabs.Shown(asymmetric[1]));
+				TrlCollection certificate = BrowserTabs.At(connection, "CERTIFICATE/Sales/c1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Permissions", "Script" }, certificate.Select(t => t.Name));
-				Assert.Equal(new[] { "Subject", "Sales signing" }, Browser.Shown(certificate[0]).SkipWhile(p => p != "Subject").Take(2));
-				TrlCollection symmetric = Browser.At(connection, "SYMMETRICKEY/Sales/k1").GetTrls();
+				Assert.Equal(new[] { "Subject", "Sales signing" }, BrowserTabs.Shown(certificate[0]).SkipWhile(p => p != "Subject").Take(2));
+				TrlCollection symmetric = BrowserTabs.At(connection, "SYMMETRICKEY/Sales/k1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Encryptions", "Permissions", "Script" }, symmetric.Select(t => t.Name));
-				Assert.Equal(new[] { "EncryptionTypeDescr", "Encrypted By", "ENCRYPTION BY CERTIFICATE", "c1" }, Browser.Shown(symmetric[1]));
+				Assert.Equal(new[] { "EncryptionTypeDescr", "Encrypted By", "ENCRYPTION BY CERTIFICATE", "c1" }, BrowserTabs.Shown(symmetric[1]));
 			}
 		}
 
@@ -390,13 +390,13 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl asymmetric = Browser.At(connection, "ASYMMETRICKEY/Sales/k1");
-				Assert.EndsWith("USE [Sales];\nGO\nCREATE ASYMMETRIC KEY [k1] AUTHORIZATION [dbo]\nWITH ALGORITHM =RSA_2048;\nGO\n", Browser.Script(asymmetric.GetTrls().Last()));
-				ITrl certificate = Browser.At(connection, "CERTIFICATE/Sales/c1");
-				string certificateScript = Browser.Script(certificate.GetTrls().Last());
+				ITrl asymmetric = BrowserTabs.At(connection, "ASYMMETRICKEY/Sales/k1");
+				Assert.EndsWith("USE [Sales];\nGO\nCREATE ASYMMETRIC KEY [k1] AUTHORIZATION [dbo]\nWITH ALGORITHM =RSA_2048;\nGO\n", BrowserTabs.Script(asymmetric.GetTrls().Last()));
+				ITrl certificate = BrowserTabs.At(connection, "CERTIFICATE/Sales/c1");
+				string certificateScript = BrowserTabs.Script(certificate.GetTrls().Last());
 				Assert.Contains("******/\nUSE [Sales];\nGO\n", certificateScript);
 				Assert.DoesNotContain("CREATE", certificateScript);
-				ITrl symmetric = Browser.At(connection, "SYMMETRICKEY/Sales/k1");
+				ITrl symmetric = BrowserTabs.At(connection, "SYMMETRICKEY/Sales/k1");
 				Assert.EndsWith("CREATE SYMMETRIC KEY [k1] AUTHORIZATION [dbo]\nWITH ALGORITHM = AES_256\nENCRYPTION BY CERTIFICATE < Encrypted >\nGO\n", ((ITrlSource)symmetric).Source);
 			}
 		}
@@ -406,7 +406,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// the function's ranges to the scheme's filegroups.
 	public class PartitionBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[SchemeName\\]\n\nID int\tSchemeName nvarchar\tIsDefault nvarchar\tFunctionID int\tFunctionName nvarchar\n65601\tps1\t0\t65536\tpf1\n", "@deps TABLE.*@ObjectType = 201\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n", Browser.UsesNothing, "FROM \\[Sales\\]\\.sys\\.partition_schemes obj\n\nName nvarchar\tID int\tFunctionName nvarchar\tIsDefault bit\nps1\t65601\tpf1\t0\n", "AS \\[DestinationID\\]\n\nDestinationID int\tFilegroup nvarchar\n1\tFG2023\n2\tFG2024\n3\tPRIMARY\n", "FROM sys\\.data_spaces ds\\s+LEFT JOIN sys\\.filegroups fg\n\nID int\tName nvarchar\tIsDefault bit\tIsReadOnly bit\tIsFileStream bit\tFiles int\n1\tPRIMARY\t1\t0\t0\t1\n2\tFG2023\t0\t0\t0\t1\n3\tFG2024\t0\t0\t0\t1\n", "AS \\[NOfPrtsCreated\\]\n\nID int\tName nvarchar\tNOfPrtsCreated int\tBoundaryValueOnRight nvarchar\tDateCreated datetime\tDateModified datetime\tBaseType nvarchar\tLength int\tNumericPrecision tinyint\tNumericScale tinyint\tCollation nvarchar\n65536\tpf1\t3\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tint\t4\t10\t0\t\n", "AS \\[id_exAlter\\]\n\nid_exAlter int\ttype_id_exAlter int\tlength_exAlter int\tprecision_exAlter int\tscale_exAlter int\tcollation_exAlter nvarchar\ttype_name_exAlter nvarchar\n1\t56\t4\t10\t0\t\tint\n", "FROM sys\\.partition_range_values rv\n\nboundary_id int\tvalue int\n1\t100\n2\t200\n", Browser.DatabaseProperties };
+		static readonly string[] Answers = { "AS \\[SchemeName\\]\n\nID int\tSchemeName nvarchar\tIsDefault nvarchar\tFunctionID int\tFunctionName nvarchar\n65601\tps1\t0\t65536\tpf1\n", "@deps TABLE.*@ObjectType = 201\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n", BrowserTabs.UsesNothing, "FROM \\[Sales\\]\\.sys\\.partition_schemes obj\n\nName nvarchar\tID int\tFunctionName nvarchar\tIsDefault bit\nps1\t65601\tpf1\t0\n", "AS \\[DestinationID\\]\n\nDestinationID int\tFilegroup nvarchar\n1\tFG2023\n2\tFG2024\n3\tPRIMARY\n", "FROM sys\\.data_spaces ds\\s+LEFT JOIN sys\\.filegroups fg\n\nID int\tName nvarchar\tIsDefault bit\tIsReadOnly bit\tIsFileStream bit\tFiles int\n1\tPRIMARY\t1\t0\t0\t1\n2\tFG2023\t0\t0\t0\t1\n3\tFG2024\t0\t0\t0\t1\n", "AS \\[NOfPrtsCreated\\]\n\nID int\tName nvarchar\tNOfPrtsCreated int\tBoundaryValueOnRight nvarchar\tDateCreated datetime\tDateModified datetime\tBaseType nvarchar\tLength int\tNumericPrecision tinyint\tNumericScale tinyint\tCollation nvarchar\n65536\tpf1\t3\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tint\t4\t10\t0\t\n", "AS \\[id_exAlter\\]\n\nid_exAlter int\ttype_id_exAlter int\tlength_exAlter int\tprecision_exAlter int\tscale_exAlter int\tcollation_exAlter nvarchar\ttype_name_exAlter nvarchar\n1\t56\t4\t10\t0\t\tint\n", "FROM sys\\.partition_range_values rv\n\nboundary_id int\tvalue int\n1\t100\n2\t200\n", BrowserTabs.DatabaseProperties };
 
 		[Fact]
 		public void TabsShowTheSchemeAndFunction()
@@ -414,14 +414,14 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection scheme = Browser.At(connection, "PARTITIONSCHEME/Sales/ps1").GetTrls();
+				TrlCollection scheme = BrowserTabs.At(connection, "PARTITIONSCHEME/Sales/ps1").GetTrls();
 				Assert.Equal(new[] { "Properties", "ps1", "Script" }, scheme.Select(t => t.Name));
-				Assert.Equal(new[] { "Partition function used in the scheme", "pf1" }, Browser.Shown(scheme[0]).Skip(8));
-				Assert.Equal(new[] { "Orders", "(none)" }, Browser.Shown(scheme[1]));
-				TrlCollection function = Browser.At(connection, "PARTITIONFUNCTION/Sales/pf1").GetTrls();
+				Assert.Equal(new[] { "Partition function used in the scheme", "pf1" }, BrowserTabs.Shown(scheme[0]).Skip(8));
+				Assert.Equal(new[] { "Orders", "(none)" }, BrowserTabs.Shown(scheme[1]));
+				TrlCollection function = BrowserTabs.At(connection, "PARTITIONFUNCTION/Sales/pf1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Properties", "Script" }, function.Select(t => t.Name));
-				Assert.Equal(new[] { "Number of partitions created by the function", "3" }, Browser.Shown(function[0]).Skip(6).Take(2));
-				Assert.Equal(new[] { "type_name_exAlter", "int" }, Browser.Shown(function[1]).Skip(13));
+				Assert.Equal(new[] { "Number of partitions created by the function", "3" }, BrowserTabs.Shown(function[0]).Skip(6).Take(2));
+				Assert.Equal(new[] { "type_name_exAlter", "int" }, BrowserTabs.Shown(function[1]).Skip(13));
 			}
 		}
 
@@ -431,10 +431,10 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl function = Browser.At(connection, "PARTITIONFUNCTION/Sales/pf1");
-				Assert.EndsWith("CREATE PARTITION FUNCTION [pf1] ( int )\nAS RANGE RIGHT\nFOR VALUES ( 100, 200 );\n", Browser.Script(function.GetTrls().Last()));
-				ITrl scheme = Browser.At(connection, "PARTITIONSCHEME/Sales/ps1");
-				Assert.EndsWith("CREATE PARTITION SCHEME [ps1]\nAS PARTITION [pf1] TO ( [FG2023],\n[FG2024],\n[PRIMARY] );\n", Browser.Script(scheme.GetTrls().Last()));
+				ITrl function = BrowserTabs.At(connection, "PARTITIONFUNCTION/Sales/pf1");
+				Assert.EndsWith("CREATE PARTITION FUNCTION [pf1] ( int )\nAS RANGE RIGHT\nFOR VALUES ( 100, 200 );\n", BrowserTabs.Script(function.GetTrls().Last()));
+				ITrl scheme = BrowserTabs.At(connection, "PARTITIONSCHEME/Sales/ps1");
+				Assert.EndsWith("CREATE PARTITION SCHEME [ps1]\nAS PARTITION [pf1] TO ( [FG2023],\n[FG2024],\n[PRIMARY] );\n", BrowserTabs.Script(scheme.GetTrls().Last()));
 			}
 		}
 	}

@@ -17,16 +17,16 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "LOGIN/l1").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "LOGIN/l1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Mapped Credentials", "Server Roles", "DB Roles", "User Mapping", "Securables", "Permissions", "Script" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Authentication Type", "Standard" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Authentication Type").Take(2));
-				Assert.Equal(new[] { "Credential", "Provider", "BackupCred" }, Browser.Shown(tabs[1]));
-				Assert.Equal(new[] { "sysadmin", "dbcreator" }, Browser.Shown(tabs[2]).Where(t => t.EndsWith("admin") || t.EndsWith("creator")));
-				Assert.Equal(new[] { "Database", "DB Roles", "Sales", "db_datareader, clerks" }, Browser.Shown(tabs[3]));
-				Assert.Equal(new[] { "Map", "Database", "User", "Default Schema", "False", "master", "True", "Sales", "u1", "Ops" }, Browser.Shown(tabs[4]));
+				Assert.Equal(new[] { "Authentication Type", "Standard" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Authentication Type").Take(2));
+				Assert.Equal(new[] { "Credential", "Provider", "BackupCred" }, BrowserTabs.Shown(tabs[1]));
+				Assert.Equal(new[] { "sysadmin", "dbcreator" }, BrowserTabs.Shown(tabs[2]).Where(t => t.EndsWith("admin") || t.EndsWith("creator")));
+				Assert.Equal(new[] { "Database", "DB Roles", "Sales", "db_datareader, clerks" }, BrowserTabs.Shown(tabs[3]));
+				Assert.Equal(new[] { "Map", "Database", "User", "Default Schema", "False", "master", "True", "Sales", "u1", "Ops" }, BrowserTabs.Shown(tabs[4]));
 				Assert.Equal(2, tabs[4].GetTrls().Count);
-				Assert.Equal(new[] { "Server", "SRV1", "sa", "View Server State" }, Browser.Shown(tabs[5]).Skip(7).Take(4));
-				Assert.Contains("Connect Sql", Browser.Shown(tabs[6]));
+				Assert.Equal(new[] { "Server", "SRV1", "sa", "View Server State" }, BrowserTabs.Shown(tabs[5]).Skip(7).Take(4));
+				Assert.Contains("Connect Sql", BrowserTabs.Shown(tabs[6]));
 				// The server's objects are never read in a database named after the login.
 				Assert.DoesNotContain("use [l1]", server.Statements);
 			}
@@ -38,8 +38,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl login = Browser.At(connection, "LOGIN/l1");
-				string script = Browser.Script(login.GetTrls().Last());
+				ITrl login = BrowserTabs.At(connection, "LOGIN/l1");
+				string script = BrowserTabs.Script(login.GetTrls().Last());
 				Assert.Contains("USE [master];\nGO\nCREATE LOGIN [l1] WITH\nPASSWORD = <pwd>,\nCHECK_EXPIRATION = OFF,\nCHECK_POLICY = ON,\nDEFAULT_DATABASE = [Sales],\nDEFAULT_LANGUAGE = [us_english];\nGO\n"
 					+ "ALTER LOGIN [l1] ADD CREDENTIAL [BackupCred]\nGO\nEXEC sys.sp_addsrvrolemember @loginame = N'l1', @rolename = N'dbcreator';\nGO\n", script);
 				Assert.Contains("USE [Sales];\nGO\nCREATE USER [u1]\nFOR LOGIN [l1] WITH \nDEFAULT_SCHEMA=[Ops];\nGO\n", script);
@@ -59,12 +59,12 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "SERVERROLE/sysadmin").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "SERVERROLE/sysadmin").GetTrls();
 				Assert.Equal(new[] { "Properties", "Members", "Securables", "Permissions", "Script" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Owner", "sa" }, Browser.Shown(tabs[0]).Skip(12));
-				Assert.Equal(new[] { "(none)", "sa", "l1" }, Browser.Shown(tabs[1]));
-				Assert.Contains("Endpoint", Browser.Shown(tabs[2]));
-				Assert.Contains("View Server State", Browser.Shown(tabs[3]));
+				Assert.Equal(new[] { "Owner", "sa" }, BrowserTabs.Shown(tabs[0]).Skip(12));
+				Assert.Equal(new[] { "(none)", "sa", "l1" }, BrowserTabs.Shown(tabs[1]));
+				Assert.Contains("Endpoint", BrowserTabs.Shown(tabs[2]));
+				Assert.Contains("View Server State", BrowserTabs.Shown(tabs[3]));
 			}
 		}
 
@@ -74,8 +74,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl role = Browser.At(connection, "SERVERROLE/sysadmin");
-				Assert.EndsWith("USE [master];\nGO\nCREATE SERVER ROLE [sysadmin] AUTHORIZATION [sa];\nGO\nALTER SERVER ROLE [sysadmin] ADD MEMBER [l1];\nGO\n", Browser.Script(role.GetTrls().Last()));
+				ITrl role = BrowserTabs.At(connection, "SERVERROLE/sysadmin");
+				Assert.EndsWith("USE [master];\nGO\nCREATE SERVER ROLE [sysadmin] AUTHORIZATION [sa];\nGO\nALTER SERVER ROLE [sysadmin] ADD MEMBER [l1];\nGO\n", BrowserTabs.Script(role.GetTrls().Last()));
 			}
 		}
 	}
@@ -91,10 +91,10 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "LINKEDSERVER/ls1").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "LINKEDSERVER/ls1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Objects", "Script" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Data source", "branch01" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Data source").Take(2));
-				Assert.Equal(new[] { "Database", "Owner", "Name" }, Browser.Shown(tabs[1]).Skip(5));
+				Assert.Equal(new[] { "Data source", "branch01" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Data source").Take(2));
+				Assert.Equal(new[] { "Database", "Owner", "Name" }, BrowserTabs.Shown(tabs[1]).Skip(5));
 				Assert.Contains(server.Statements, s => s.StartsWith("EXEC master.dbo.sp_catalogs @server_name = @LinkedServerName\n@LinkedServerName = N'ls1'"));
 			}
 		}
@@ -105,7 +105,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl linked = Browser.At(connection, "LINKEDSERVER/ls1");
+				ITrl linked = BrowserTabs.At(connection, "LINKEDSERVER/ls1");
 				Assert.EndsWith("EXEC [msdb].[dbo].[sp_addlinkedserver] @server = N'ls1',\n@srvproduct = N'SQL Server';\nGO\nEXEC [msdb].[dbo].[sp_serveroption] @server = N'ls1',\n@optname = N'rpc out', @optvalue = N'True';\nGO\n"
 					+ "EXEC [msdb].[dbo].[sp_addlinkedsrvlogin] @rmtsrvname = N'ls1',\n@locallogin = N'l1', @useself = 'FALSE', @rmtuser = N'report', @rmtpassword = <pwd>;\nGO\n"
 					+ "EXEC [msdb].[dbo].[sp_addlinkedsrvlogin] @rmtsrvname = N'ls1',\n@locallogin = NULL, @useself = 'TRUE';\nGO\n", ((ITrlSource)linked).Source);
@@ -123,16 +123,16 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer("AS \\[Legacy\\].*@PlanID = N'11111111-1111-1111-1111-111111111111'\n\nLegacy bit\n1\n", "AS \\[Legacy\\]\n\nLegacy bit\n0\n", "AS \\[LogShipStat\\]\\s+FROM msdb\\.dbo\\.sysdbmaintplans T\n\nMaintenance Plan nvarchar\tPlan Type nvarchar\tPlanID uniqueidentifier\tName nvarchar\tOwner nvarchar\tDateCreated datetime\tMaxHistRows int\tRemHistServer nvarchar\tMaxRemHistRows int\tUserDefined1 int\tUserDefined2 nvarchar\tUserDefined3 datetime\tUserDefined4 nvarchar\tLogShipStat nvarchar\nLegacy\tLegacy\t11111111-1111-1111-1111-111111111111\tLegacy\tsa\t2019-01-02 09:00:00.000\t1000\t\t0\t0\t\t2019-01-02 09:00:00.000\t\t0\n", "FROM msdb\\.dbo\\.sysdbmaintplan_history\n\nsequence_id int\tplan_name nvarchar\tdatabase_name nvarchar\tactivity nvarchar\tsucceeded bit\tend_time datetime\tduration int\tmessage nvarchar\n7\tLegacy\tSales\tBackup database\t1\t2024-05-01 02:10:00.000\t600\tBackup done\n", "FROM msdb\\.dbo\\.sysdbmaintplan_databases AS d\n\nplan_id uniqueidentifier\tdatabase_name nvarchar\tDBName nvarchar\n11111111-1111-1111-1111-111111111111\tSales\tSales\n11111111-1111-1111-1111-111111111111\tArchive\tArchive\n", "FROM msdb\\.dbo\\.sysdbmaintplan_jobs mj\n\nJobID uniqueidentifier\tOriginatingSrvr nvarchar\tName nvarchar\tEnabled tinyint\tDescription nvarchar\tCategory nvarchar\tOwner nvarchar\tCreateDate datetime\tModifyDate datetime\tlast_run_date int\tlast_run_time int\tnext_run_date int\tnext_run_time int\tCurExecStat int\tCurExecStep nvarchar\tCurRetryAttempt int\n33333333-3333-3333-3333-333333333333\tSRV1\tDB Backup Job for Legacy\t1\t\tDatabase Maintenance\tsa\t2019-01-02 09:00:00.000\t2019-01-02 09:00:00.000\t20240501\t21000\t0\t0\tNULL\tNULL\tNULL\n", "sp_help_job.*(job_aspect = 'JOB'|@JobAspect = N'JOB')\n\njob_id uniqueidentifier\toriginating_server nvarchar\tname nvarchar\tenabled tinyint\tdescription nvarchar\tstart_step_id int\tcategory nvarchar\towner nvarchar\tnotify_level_eventlog int\tnotify_level_email int\tnotify_level_netsend int\tnotify_level_page int\tnotify_email_operator nvarchar\tnotify_netsend_operator nvarchar\tnotify_page_operator nvarchar\tdelete_level int\tdate_created datetime\tdate_modified datetime\tversion_number int\tlast_run_date int\tlast_run_time int\tlast_run_outcome int\tnext_run_date int\tnext_run_time int\tnext_run_schedule_id int\tcurrent_execution_status int\tcurrent_execution_step nvarchar\tcurrent_retry_attempt int\thas_step int\thas_schedule int\thas_target int\ttype int\n33333333-3333-3333-3333-333333333333\tSRV1\tDB Backup Job for Legacy\t1\tBacks up Sales\t1\tDatabase Maintenance\tsa\t2\t0\t0\t0\t(unknown)\t(unknown)\t(unknown)\t0\t2019-01-02 09:00:00.000\t2024-03-04 10:00:00.000\t3\t20240501\t21000\t1\t20240502\t21000\t8\t4\t0 (unknown)\t0\t1\t1\t1\t1\n", "AS \\[Associated SQLServer Agent Job\\]\n\nMaintenance Plan nvarchar\tDescription nvarchar\tAssociated SQLServer Agent Job uniqueidentifier\tOwner nvarchar\tPlanID uniqueidentifier\tName nvarchar\tDateCreated datetime\tVersionMajor int\tVersionMinor int\tVersionBuild int\tVersionComments nvarchar\tMaxHistRows int\tRemHistServer nvarchar\tMaxRemHistRows int\tUserDefined1 int\tUserDefined2 nvarchar\tUserDefined3 datetime\tUserDefined4 nvarchar\tLogShipStat nvarchar\nNightly\tNightly checks\t44444444-4444-4444-4444-444444444444\tsa\t22222222-2222-2222-2222-222222222222\tNightly\t2024-02-01 09:00:00.000\t1\t0\t5\t\t-1\t\t-1\t0\t\t2024-02-01 09:00:00.000\t\t0\n", "^SELECT '' WHERE 2<1$\n\n nvarchar\n", "FROM msdb\\.dbo\\.sysmaintplan_plans ORDER BY name\n\nid uniqueidentifier\tname nvarchar\tdescription nvarchar\towner nvarchar\tcreate_date datetime\n22222222-2222-2222-2222-222222222222\tNightly\tNightly checks\tsa\t2024-02-01 09:00:00.000\n", "FROM msdb\\.dbo\\.sysmaintplan_logdetail ld\n\nserver_name nvarchar\tname nvarchar\tsubplan_name nvarchar\tstart_time datetime\tend_time datetime\tsucceeded bit\terror_number int\terror_message nvarchar\nSRV1\tNightly\tSubplan_1\t2024-05-01 01:00:00.000\t2024-05-01 01:02:30.000\t1\t0\t\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection legacy = Browser.At(connection, "MAINTPLAN/11111111-1111-1111-1111-111111111111/Legacy").GetTrls();
+				TrlCollection legacy = BrowserTabs.At(connection, "MAINTPLAN/11111111-1111-1111-1111-111111111111/Legacy").GetTrls();
 				Assert.Equal(new[] { "Properties", "History", "Databases", "Jobs" }, legacy.Select(t => t.Name));
-				Assert.Equal(new[] { "Max history rows", "1000" }, Browser.Shown(legacy[0]).SkipWhile(p => p != "Max history rows").Take(2));
-				Assert.Contains("Backup done", Browser.Shown(legacy[1]));
-				Assert.Equal(new[] { "Sales", "Archive" }, Browser.Shown(legacy[2]).Where((t, i) => i > 2 && i % 3 == 2));
-				Assert.Equal(new[] { "33333333-3333-3333-3333-333333333333", "SRV1", "DB Backup Job for Legacy" }, Browser.Shown(legacy[3]).Skip(14).Take(3));
-				TrlCollection nightly = Browser.At(connection, "MAINTPLAN/22222222-2222-2222-2222-222222222222/Nightly").GetTrls();
+				Assert.Equal(new[] { "Max history rows", "1000" }, BrowserTabs.Shown(legacy[0]).SkipWhile(p => p != "Max history rows").Take(2));
+				Assert.Contains("Backup done", BrowserTabs.Shown(legacy[1]));
+				Assert.Equal(new[] { "Sales", "Archive" }, BrowserTabs.Shown(legacy[2]).Where((t, i) => i > 2 && i % 3 == 2));
+				Assert.Equal(new[] { "33333333-3333-3333-3333-333333333333", "SRV1", "DB Backup Job for Legacy" }, BrowserTabs.Shown(legacy[3]).Skip(14).Take(3));
+				TrlCollection nightly = BrowserTabs.At(connection, "MAINTPLAN/22222222-2222-2222-2222-222222222222/Nightly").GetTrls();
 				Assert.Equal(new[] { "Properties", "History" }, nightly.Select(t => t.Name));
-				Assert.Equal(new[] { "Description", "Nightly checks" }, Browser.Shown(nightly[0]).Skip(4).Take(2));
-				Assert.Equal(new[] { "SRV1", "Nightly", "Subplan_1", "00:02:30" }, Browser.Shown(nightly[1]).Skip(9).Take(4));
+				Assert.Equal(new[] { "Description", "Nightly checks" }, BrowserTabs.Shown(nightly[0]).Skip(4).Take(2));
+				Assert.Equal(new[] { "SRV1", "Nightly", "Subplan_1", "00:02:30" }, BrowserTabs.Shown(nightly[1]).Skip(9).Take(4));
 			}
 		}
 	}
@@ -146,11 +146,11 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer("AS \\[IsShutdown\\].*FROM sys\\.traces t\n\nIsRunning bit\tTraceFile nvarchar\tIsShutdown bit\tIsDefault bit\n1\t/var/opt/mssql/log/log_12.trc\t0\t1\n", "AS \\[TraceReaderSessionID\\]\n\nTraceID int\tIsDefault nvarchar\tIsRunning nvarchar\tStopTime datetime\tIsRowset nvarchar\tIsRollover nvarchar\tIsShutdownEnabled nvarchar\tProducesBlackbox nvarchar\tTraceFile nvarchar\tTraceFileLimit bigint\tMaxFiles int\tBufferCount int\tBufferSize int\tStartTime datetime\tLastEventTime datetime\tTotalEventCount bigint\tDroppedEventCount int\tLastTraceFilePosition bigint\tTraceReaderSessionID smallint\n1\t1\t1\t1899-12-31 00:00:00.000\t0\t1\t0\t0\t/var/opt/mssql/log/log_12.trc\t20\t5\t2\t128\t2024-05-01 08:00:00.000\t2024-05-01 10:29:00.000\t3250\t0\t2048\t-1\n", "FROM sys\\.fn_trace_geteventinfo\\(@TraceID\\) ei\n\nTraceEventID smallint\tTraceEventName nvarchar\tTraceCategoryType int\tTraceCategoryName nvarchar\n46\tObject:Created\t1\tObjects\n47\tObject:Deleted\t1\tObjects\n", "FROM ::fn_trace_gettable\\(@TraceFileSpec, -1\\)\n\nTextData nvarchar\tDatabaseName nvarchar\tLoginName nvarchar\tStartTime datetime\tEventClass int\tObjectName nvarchar\nNULL\tSales\tsa\t2024-05-01 10:20:00.000\t46\tOrders2\nNULL\tSales\tsa\t2024-05-01 10:21:00.000\t47\tOrders2\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "TRACE/1").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "TRACE/1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Events", "/var/opt/mssql/log/log_12.trc" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Trace status", "Running" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Trace status").Take(2));
-				Assert.Equal(new[] { "Object:Created", "Objects", "Object:Deleted", "Objects" }, Browser.Shown(tabs[1]).Skip(3));
-				Assert.Equal(new[] { "Sales", "sa" }, Browser.Shown(tabs[2]).Skip(6).Take(2));
+				Assert.Equal(new[] { "Trace status", "Running" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Trace status").Take(2));
+				Assert.Equal(new[] { "Object:Created", "Objects", "Object:Deleted", "Objects" }, BrowserTabs.Shown(tabs[1]).Skip(3));
+				Assert.Equal(new[] { "Sales", "sa" }, BrowserTabs.Shown(tabs[2]).Skip(6).Take(2));
 			}
 		}
 	}
@@ -166,11 +166,11 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "RESOURCEPOOL/p1").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "RESOURCEPOOL/p1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Workloads", "Script" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Maximum CPU %", "60" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Maximum CPU %").Take(2));
+				Assert.Equal(new[] { "Maximum CPU %", "60" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Maximum CPU %").Take(2));
 				Assert.Equal(new[] { "reports", "batch" }, tabs[1].GetTrls().Select(t => t.Name));
-				Assert.Contains("Medium", Browser.Shown(tabs[1]));
+				Assert.Contains("Medium", BrowserTabs.Shown(tabs[1]));
 			}
 		}
 
@@ -180,8 +180,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl pool = Browser.At(connection, "RESOURCEPOOL/p1");
-				string script = Browser.Script(pool.GetTrls().Last());
+				ITrl pool = BrowserTabs.At(connection, "RESOURCEPOOL/p1");
+				string script = BrowserTabs.Script(pool.GetTrls().Last());
 				Assert.Contains("CREATE RESOURCE POOL [p1] WITH \n( \nmin_cpu_percent = 10,\nmax_cpu_percent = 60,\nmin_memory_percent = 5,\nmax_memory_percent = 50\n) \nGO\n", script);
 				Assert.Contains("CREATE WORKLOAD GROUP [batch] WITH \n( \ngroup_max_requests = 0,\nimportance = Low,", script);
 				Assert.EndsWith("USING [p1]\nGO\nALTER RESOURCE GOVERNOR RECONFIGURE;\nGO\n", script);
@@ -200,11 +200,11 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl alert = Assert.Single(Browser.At(connection, "ALERT/a1").GetTrls().Take(1));
-				Assert.Equal(new[] { "Notification message", "Disk trouble" }, Browser.Shown(alert).SkipWhile(p => p != "Notification message").Take(2));
-				TrlCollection @operator = Browser.At(connection, "OPERATOR/o1").GetTrls();
+				ITrl alert = Assert.Single(BrowserTabs.At(connection, "ALERT/a1").GetTrls().Take(1));
+				Assert.Equal(new[] { "Notification message", "Disk trouble" }, BrowserTabs.Shown(alert).SkipWhile(p => p != "Notification message").Take(2));
+				TrlCollection @operator = BrowserTabs.At(connection, "OPERATOR/o1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Script" }, @operator.Select(t => t.Name));
-				Assert.Equal(new[] { "Email", "dba@example.com" }, Browser.Shown(@operator[0]).SkipWhile(p => p != "Email").Take(2));
+				Assert.Equal(new[] { "Email", "dba@example.com" }, BrowserTabs.Shown(@operator[0]).SkipWhile(p => p != "Email").Take(2));
 			}
 		}
 
@@ -214,11 +214,11 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl alert = Browser.At(connection, "ALERT/a1");
-				Assert.Contains("EXEC msdb.dbo.sp_add_alert @name = N'a1',\n@severity = 17,\n@message_id = 0,\n@enabled = 1,", Browser.Script(alert.GetTrls().Last()));
+				ITrl alert = BrowserTabs.At(connection, "ALERT/a1");
+				Assert.Contains("EXEC msdb.dbo.sp_add_alert @name = N'a1',\n@severity = 17,\n@message_id = 0,\n@enabled = 1,", BrowserTabs.Script(alert.GetTrls().Last()));
 				Assert.EndsWith("EXEC msdb.dbo.sp_add_notification\n@alert_name = N'a1',\n@operator_name = N'o1',\n@notification_method = 1;\nGO\n", ((ITrlSource)alert).Source);
-				ITrl @operator = Browser.At(connection, "OPERATOR/o1");
-				string script = Browser.Script(@operator.GetTrls().Last());
+				ITrl @operator = BrowserTabs.At(connection, "OPERATOR/o1");
+				string script = BrowserTabs.Script(@operator.GetTrls().Last());
 				Assert.Contains("EXEC [msdb].[dbo].[sp_add_operator] @name = N'o1', @weekday_pager_start_time = 80000,", script);
 				Assert.Contains("@email_address = N'dba@example.com'", script);
 				Assert.EndsWith("EXEC [msdb].[dbo].[sp_add_notification] N'a1', @operator_name=N'o1', @notification_method=1;\nGO\n", script);
@@ -238,16 +238,16 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "JOB/33333333-3333-3333-3333-333333333333/Backup").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "JOB/33333333-3333-3333-3333-333333333333/Backup").GetTrls();
 				Assert.Equal(new[] { "Properties", "Steps", "Schedules", "Alerts", "History", "Script" }, tabs.Select(t => t.Name));
-				Assert.Equal(new[] { "Description", "Backs up Sales" }, Browser.Shown(tabs[0]).SkipWhile(p => p != "Description").Take(2));
-				string[] steps = Browser.Shown(tabs[1]);
+				Assert.Equal(new[] { "Description", "Backs up Sales" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Description").Take(2));
+				string[] steps = BrowserTabs.Shown(tabs[1]);
 				Assert.Equal(new[] { "1", "Backup Sales", "Transact-SQL Script (T-SQL)", "Go to the next step" }, steps.Skip(6).Take(4));
 				Assert.Contains("BACKUP DATABASE [Sales] TO DISK = N'/backup/Sales.bak'", steps);
 				Assert.Equal(new[] { "Backup Sales", "Shrink log" }, tabs[1].GetTrls().Select(t => t.Name));
-				Assert.Contains("Occurs every 1 day(s), at 02:10:00. Schedule will be used starting on " + new System.DateTime(2019, 1, 2).ToShortDateString() + ".", Browser.Shown(tabs[2]));
-				Assert.Equal(new[] { "a1", "True", "SQL Server event alert" }, Browser.Shown(tabs[3]).Skip(3));
-				Assert.Contains("The job succeeded.", Browser.Shown(tabs[4]));
+				Assert.Contains("Occurs every 1 day(s), at 02:10:00. Schedule will be used starting on " + new System.DateTime(2019, 1, 2).ToShortDateString() + ".", BrowserTabs.Shown(tabs[2]));
+				Assert.Equal(new[] { "a1", "True", "SQL Server event alert" }, BrowserTabs.Shown(tabs[3]).Skip(3));
+				Assert.Contains("The job succeeded.", BrowserTabs.Shown(tabs[4]));
 			}
 		}
 
@@ -257,7 +257,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl job = Browser.At(connection, "JOB/33333333-3333-3333-3333-333333333333/Backup");
+				ITrl job = BrowserTabs.At(connection, "JOB/33333333-3333-3333-3333-333333333333/Backup");
 				string script = ((ITrlSource)job).Source;
 				Assert.Contains("EXECUTE msdb.dbo.sp_add_job @job_id = @JobID OUTPUT, @job_name = N'Backup',\n   @enabled = 1,\n   @owner_login_name = N'sa',\n   @description = N'Backs up Sales',", script);
 				Assert.Contains("EXECUTE msdb.dbo.sp_add_jobstep @job_id = @JobID, @step_id = 2, @step_name = N'Shrink log',\n   @command = N'DBCC SHRINKFILE (2)',\n   @database_name = N'Sales',", script);
@@ -269,7 +269,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// Off-tree objects the host reaches by location: a credential, a full-text catalog and a job schedule.
 	public class OffTreeBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[CredentialID\\].*WHERE c\\.name = @Name\n\nCredentialID int\tName nvarchar\tCredentialIdentity nvarchar\tDateCreated datetime\tDateModified datetime\tProviderName nvarchar\n65536\tBackupCred\tDOMAIN\\\\backup\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tNULL\n", "AS \\[CatID\\]\n\nCatID int\tName nvarchar\tRootPath nvarchar\tLastPopulationDate datetime\tPopulateStatus int\tIndexSize int\tItemCount int\tUniqueKeyCount int\tLogSize int\tHasFullTextIndexedTables nvarchar\tOwner nvarchar\tAccentSensitivity nvarchar\tDefault nvarchar\tFilegroup nvarchar\n5\tc1\tNULL\t2024-05-01 03:00:00.000\t0\t2\t1200\t3400\t0\t1\tdbo\t1\t1\tPRIMARY\n", "FROM sys\\.fulltext_languages l\n\nName nvarchar\tID int\nEnglish\t1033\nGerman\t1031\n", Browser.Grants, "AS \\[ScheduleUniqueID\\].*WHERE s\\.schedule_id = @ScheduleID\n\nScheduleID int\tScheduleUniqueID varbinary\tName nvarchar\tOwner nvarchar\tEnabled bit\tFrequencyType int\tFrequencyInterval int\tFrequencySubdayType int\tFrequencySubdayInterval int\tFrequencyRelativeInterval int\tFrequencyRecurrenceFactor int\tActiveStartDate int\tActiveEndDate int\tActiveStartTime int\tActiveEndTime int\tDateCreated datetime\tDateModified datetime\tVersionNumber int\n8\t0x55555555555555555555555555555555\tNightly\tsa\t1\t4\t1\t1\t0\t0\t0\t20190102\t99991231\t21000\t235959\t2019-01-02 09:00:00.000\t2019-01-02 09:00:00.000\t1\n", "AS \\[job_count\\]\\s+FROM msdb\\.dbo\\.sysschedules s\\s+ORDER BY\n\nschedule_id int\tschedule_name nvarchar\towner nvarchar\tEnabled int\tfreq_type int\tfreq_interval int\tfreq_subday_type int\tfreq_subday_interval int\tfreq_relative_interval int\tfreq_recurrence_factor int\tactive_start_date int\tactive_end_date int\tactive_start_time int\tactive_end_time int\tdate_created datetime\tjob_count int\n8\tNightly\tsa\t1\t4\t1\t1\t0\t0\t0\t20190102\t99991231\t21000\t235959\t2019-01-02 09:00:00.000\t1\n", "FROM sys\\.data_spaces ds\\s+LEFT JOIN sys\\.filegroups fg\n\nID int\tName nvarchar\tIsDefault bit\tIsReadOnly bit\tIsFileStream bit\tFiles int\n1\tPRIMARY\t1\t0\t0\t1\n2\tFG2023\t0\t0\t0\t1\n3\tFG2024\t0\t0\t0\t1\n" };
+		static readonly string[] Answers = { "AS \\[CredentialID\\].*WHERE c\\.name = @Name\n\nCredentialID int\tName nvarchar\tCredentialIdentity nvarchar\tDateCreated datetime\tDateModified datetime\tProviderName nvarchar\n65536\tBackupCred\tDOMAIN\\\\backup\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tNULL\n", "AS \\[CatID\\]\n\nCatID int\tName nvarchar\tRootPath nvarchar\tLastPopulationDate datetime\tPopulateStatus int\tIndexSize int\tItemCount int\tUniqueKeyCount int\tLogSize int\tHasFullTextIndexedTables nvarchar\tOwner nvarchar\tAccentSensitivity nvarchar\tDefault nvarchar\tFilegroup nvarchar\n5\tc1\tNULL\t2024-05-01 03:00:00.000\t0\t2\t1200\t3400\t0\t1\tdbo\t1\t1\tPRIMARY\n", "FROM sys\\.fulltext_languages l\n\nName nvarchar\tID int\nEnglish\t1033\nGerman\t1031\n", BrowserTabs.Grants, "AS \\[ScheduleUniqueID\\].*WHERE s\\.schedule_id = @ScheduleID\n\nScheduleID int\tScheduleUniqueID varbinary\tName nvarchar\tOwner nvarchar\tEnabled bit\tFrequencyType int\tFrequencyInterval int\tFrequencySubdayType int\tFrequencySubdayInterval int\tFrequencyRelativeInterval int\tFrequencyRecurrenceFactor int\tActiveStartDate int\tActiveEndDate int\tActiveStartTime int\tActiveEndTime int\tDateCreated datetime\tDateModified datetime\tVersionNumber int\n8\t0x55555555555555555555555555555555\tNightly\tsa\t1\t4\t1\t1\t0\t0\t0\t20190102\t99991231\t21000\t235959\t2019-01-02 09:00:00.000\t2019-01-02 09:00:00.000\t1\n", "AS \\[job_count\\]\\s+FROM msdb\\.dbo\\.sysschedules s\\s+ORDER BY\n\nschedule_id int\tschedule_name nvarchar\towner nvarchar\tEnabled int\tfreq_type int\tfreq_interval int\tfreq_subday_type int\tfreq_subday_interval int\tfreq_relative_interval int\tfreq_recurrence_factor int\tactive_start_date int\tactive_end_date int\tactive_start_time int\tactive_end_time int\tdate_created datetime\tjob_count int\n8\tNightly\tsa\t1\t4\t1\t1\t0\t0\t0\t20190102\t99991231\t21000\t235959\t2019-01-02 09:00:00.000\t1\n", "FROM sys\\.data_spaces ds\\s+LEFT JOIN sys\\.filegroups fg\n\nID int\tName nvarchar\tIsDefault bit\tIsReadOnly bit\tIsFileStream bit\tFiles int\n1\tPRIMARY\t1\t0\t0\t1\n2\tFG2023\t0\t0\t0\t1\n3\tFG2024\t0\t0\t0\t1\n" };
 
 		[Fact]
 		public void TabsShowTheCredentialCatalogAndSchedule()
@@ -277,16 +277,16 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection credential = Browser.At(connection, "CREDENTIAL/BackupCred").GetTrls();
+				TrlCollection credential = BrowserTabs.At(connection, "CREDENTIAL/BackupCred").GetTrls();
 				Assert.Equal(new[] { "Properties", "Script" }, credential.Select(t => t.Name));
-				Assert.Equal(new[] { "Identity", "DOMAIN\\backup" }, Browser.Shown(credential[0]).Skip(6).Take(2));
-				TrlCollection catalog = Browser.At(connection, "FULLTEXTCATALOG/Sales/c1").GetTrls();
+				Assert.Equal(new[] { "Identity", "DOMAIN\\backup" }, BrowserTabs.Shown(credential[0]).Skip(6).Take(2));
+				TrlCollection catalog = BrowserTabs.At(connection, "FULLTEXTCATALOG/Sales/c1").GetTrls();
 				Assert.Equal(new[] { "Properties", "Permissions", "Script" }, catalog.Select(t => t.Name));
-				Assert.Equal(new[] { "Population status", "Idle", "Catalog size", "2 MB" }, Browser.Shown(catalog[0]).SkipWhile(p => p != "Population status").Take(4));
-				Assert.Contains("clerk", Browser.Shown(catalog[1]));
-				TrlCollection schedule = Browser.At(connection, "SCHEDULE/8/8//Nightly").GetTrls();
+				Assert.Equal(new[] { "Population status", "Idle", "Catalog size", "2 MB" }, BrowserTabs.Shown(catalog[0]).SkipWhile(p => p != "Population status").Take(4));
+				Assert.Contains("clerk", BrowserTabs.Shown(catalog[1]));
+				TrlCollection schedule = BrowserTabs.At(connection, "SCHEDULE/8/8//Nightly").GetTrls();
 				Assert.Equal(new[] { "Properties", "Script" }, schedule.Select(t => t.Name));
-				Assert.Equal(new[] { "Name", "Nightly", "Owner", "sa" }, Browser.Shown(schedule[0]).Skip(6).Take(4));
+				Assert.Equal(new[] { "Name", "Nightly", "Owner", "sa" }, BrowserTabs.Shown(schedule[0]).Skip(6).Take(4));
 			}
 		}
 
@@ -296,13 +296,13 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl credential = Browser.At(connection, "CREDENTIAL/BackupCred");
-				Assert.EndsWith("USE [master];\nGO\nCREATE CREDENTIAL [BackupCred] WITH IDENTITY = N'DOMAIN\\backup', SECRET = <pwd>;\nGO\n", Browser.Script(credential.GetTrls().Last()));
-				ITrl catalog = Browser.At(connection, "FULLTEXTCATALOG/Sales/c1");
+				ITrl credential = BrowserTabs.At(connection, "CREDENTIAL/BackupCred");
+				Assert.EndsWith("USE [master];\nGO\nCREATE CREDENTIAL [BackupCred] WITH IDENTITY = N'DOMAIN\\backup', SECRET = <pwd>;\nGO\n", BrowserTabs.Script(credential.GetTrls().Last()));
+				ITrl catalog = BrowserTabs.At(connection, "FULLTEXTCATALOG/Sales/c1");
 				Assert.EndsWith("USE [Sales];\nGO\nCREATE FULLTEXT CATALOG [c1] \nWITH ACCENT_SENSITIVITY = ON\nAS DEFAULT\nAUTHORIZATION [dbo];\nGO\n", ((ITrlSource)catalog).Source);
 				// A daily schedule (the server's type 4) is scripted as daily.
-				ITrl schedule = Browser.At(connection, "SCHEDULE/8/8//Nightly");
-				Assert.Contains("EXECUTE msdb.dbo.sp_add_schedule @schedule_name = N'Nightly',\n   @enabled = 1,\n   @freq_type = 4,\n   @freq_interval = 1,", Browser.Script(schedule.GetTrls().Last()));
+				ITrl schedule = BrowserTabs.At(connection, "SCHEDULE/8/8//Nightly");
+				Assert.Contains("EXECUTE msdb.dbo.sp_add_schedule @schedule_name = N'Nightly',\n   @enabled = 1,\n   @freq_type = 4,\n   @freq_interval = 1,", BrowserTabs.Script(schedule.GetTrls().Last()));
 			}
 		}
 	}

@@ -22,9 +22,9 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Browser.At(connection, Orders + "/PROPERTIES");
+				ITrl tab = BrowserTabs.At(connection, Orders + "/PROPERTIES");
 				Assert.Equal("Properties", tab.Name);
-				string[] properties = Browser.Shown(tab);
+				string[] properties = BrowserTabs.Shown(tab);
 				Assert.Equal(new[] { "ID", "581577110", "Name", "Orders", "Schema", "dbo" }, properties.SkipWhile(p => p != "ID").Take(6));
 				Assert.Equal(new[] { "Row count", "42", "Partitioned", "True", "Partition scheme", "psQty", "Partition column", "Qty" },
 					properties.SkipWhile(p => p != "Row count").Take(8));
@@ -37,8 +37,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Browser.At(connection, Orders + "/COLUMNS");
-				string[] shown = Browser.Shown(tab);
+				ITrl tab = BrowserTabs.At(connection, Orders + "/COLUMNS");
+				string[] shown = BrowserTabs.Shown(tab);
 				Assert.Equal(new[] { "OrderID", "int", "True", "False", "False", "True", "(1, 1)", "Order number" }, shown.SkipWhile(s => s != "OrderID").Take(8));
 				Assert.Equal(new[] { "Customer", "nvarchar(100)" }, shown.SkipWhile(s => s != "Customer").Take(2));
 				Assert.Contains("((1))", shown);
@@ -55,8 +55,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Browser.Tab(connection, "Tables.TableDataTrl", Orders + "/DATA");
-				Assert.Equal(new[] { "OrderID", "Customer", "Qty", "Total", "1", "Contoso", "3", "6", "2", "Fabrikam", "1", "2" }, Browser.Shown(tab));
+				ITrl tab = BrowserTabs.Tab(connection, "Tables.TableDataTrl", Orders + "/DATA");
+				Assert.Equal(new[] { "OrderID", "Customer", "Qty", "Total", "1", "Contoso", "3", "6", "2", "Fabrikam", "1", "2" }, BrowserTabs.Shown(tab));
 			}
 		}
 
@@ -66,9 +66,9 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Browser.Tab(connection, "Tables.TableStatisticsTrl", Orders + "/STATISTICS");
+				ITrl tab = BrowserTabs.Tab(connection, "Tables.TableStatisticsTrl", Orders + "/STATISTICS");
 				Assert.Equal(new[] { "ST_Orders_Qty", "False", "False", "05/03/2024 08:05:00", "True", "([Qty]>(1))" },
-					Browser.Shown(tab).SkipWhile(s => s != "ST_Orders_Qty").Take(6));
+					BrowserTabs.Shown(tab).SkipWhile(s => s != "ST_Orders_Qty").Take(6));
 				Assert.Equal(new[] { "PK_Orders", "ST_Orders_Qty" }, tab.GetTrls().Select(s => s.Name));
 			}
 		}
@@ -79,8 +79,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Browser.At(connection, Orders + "/INDEXES");
-				string[] shown = Browser.Shown(tab);
+				ITrl tab = BrowserTabs.At(connection, Orders + "/INDEXES");
+				string[] shown = BrowserTabs.Shown(tab);
 				Assert.Equal(new[] { "PK_Orders", "05/01/2024 10:30:00", "05/02/2024 11:00:00", "Clustered, unique, on PRIMARY filegroup", "[OrderID]" },
 					shown.SkipWhile(s => s != "PK_Orders").Take(5));
 				Assert.Equal(new[] { "IX_Orders_Customer", "05/01/2024 10:30:00", "05/02/2024 11:00:00", "Nonclustered, on PRIMARY filegroup", "[Customer] DESC" },
@@ -99,8 +99,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Browser.At(connection, Orders + "/CONSTRAINTS");
-				string[] shown = Browser.Shown(tab);
+				ITrl tab = BrowserTabs.At(connection, Orders + "/CONSTRAINTS");
+				string[] shown = BrowserTabs.Shown(tab);
 				Assert.Equal(new[] { "Primary Key", "PK_Orders", "True" }, shown.SkipWhile(s => s != "Primary Key").Take(3));
 				Assert.Equal(new[] { "Foreign Key", "FK_Orders_Customers" }, shown.SkipWhile(s => s != "Foreign Key").Take(2));
 				Assert.Equal(new[] { "Check", "CK_Orders_Qty" }, shown.SkipWhile(s => s != "Check").Take(2));
@@ -116,14 +116,14 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl relationships = Browser.Tab(connection, "Tables.TableRelationshipsTrl", Orders + "/RELATIONSHIPS");
+				ITrl relationships = BrowserTabs.Tab(connection, "Tables.TableRelationshipsTrl", Orders + "/RELATIONSHIPS");
 				Assert.Equal(new[] { "FK_Orders_Customers", "True", "[dbo].[Customers]", "PK_Customers", "Name", "True", "True", "No action", "Cascade" },
-					Browser.Shown(relationships).SkipWhile(s => s != "FK_Orders_Customers"));
+					BrowserTabs.Shown(relationships).SkipWhile(s => s != "FK_Orders_Customers"));
 				Assert.Equal(new[] { "FK_Orders_Customers" }, relationships.GetTrls().Select(c => c.Name));
-				ITrl referencedBy = Browser.Tab(connection, "Tables.TableReferencedByTrl", Orders + "/REFERENCEDBY");
-				Assert.Equal(new[] { "FK_Items_Orders", "False", "[dbo].[Items]", "OrderID" }, Browser.Shown(referencedBy).SkipWhile(s => s != "FK_Items_Orders").Take(4));
-				ITrl checks = Browser.At(connection, Orders + "/CHECKCONSTRAINTS");
-				Assert.Equal(new[] { "CK_Orders_Qty", "True", "([Qty]>(0))" }, Browser.Shown(checks).SkipWhile(s => s != "CK_Orders_Qty").Take(3));
+				ITrl referencedBy = BrowserTabs.Tab(connection, "Tables.TableReferencedByTrl", Orders + "/REFERENCEDBY");
+				Assert.Equal(new[] { "FK_Items_Orders", "False", "[dbo].[Items]", "OrderID" }, BrowserTabs.Shown(referencedBy).SkipWhile(s => s != "FK_Items_Orders").Take(4));
+				ITrl checks = BrowserTabs.At(connection, Orders + "/CHECKCONSTRAINTS");
+				Assert.Equal(new[] { "CK_Orders_Qty", "True", "([Qty]>(0))" }, BrowserTabs.Shown(checks).SkipWhile(s => s != "CK_Orders_Qty").Take(3));
 				Assert.Equal(new[] { "CK_Orders_Qty" }, checks.GetTrls().Select(c => c.Name));
 			}
 		}
@@ -134,8 +134,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Browser.Tab(connection, "Tables.TableTriggersTrl", Orders + "/TRIGGERS");
-				string[] shown = Browser.Shown(tab);
+				ITrl tab = BrowserTabs.Tab(connection, "Tables.TableTriggersTrl", Orders + "/TRIGGERS");
+				string[] shown = BrowserTabs.Shown(tab);
 				Assert.Contains("CREATE TRIGGER dbo.trOrdersAudit ON dbo.Orders AFTER INSERT, UPDATE AS SET NOCOUNT ON", shown[0]);
 				Assert.Equal(new[] { "trOrdersAudit", "True", "AFTER", "True", "True", "False", "False", "False", "CALLER" }, shown.SkipWhile(s => s != "trOrdersAudit"));
 				Assert.Equal(new[] { "trOrdersAudit" }, tab.GetTrls().Select(t => t.Name));
@@ -148,7 +148,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl trigger = Browser.Tab(connection, "Tables.TableTriggersTrl", Orders + "/TRIGGERS").GetTrls().Single();
+				ITrl trigger = BrowserTabs.Tab(connection, "Tables.TableTriggersTrl", Orders + "/TRIGGERS").GetTrls().Single();
 				Assert.Equal(TriggerScript, ((ITrlSource)trigger).RecreateSource);
 			}
 		}
@@ -161,8 +161,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Browser.Tab(connection, "Tables.TablePartitionsTrl", Orders + "/PARTITIONS");
-				string[] shown = Browser.Shown(tab);
+				ITrl tab = BrowserTabs.Tab(connection, "Tables.TablePartitionsTrl", Orders + "/PARTITIONS");
+				string[] shown = BrowserTabs.Shown(tab);
 				Assert.Equal(new[] { "1", "PRIMARY", "-∞ < value <= 100", "NONE", "30", "2", "FG2", "100 < value <= 200", "PAGE", "10", "3", "FG3", "200 < value < ∞", "NONE", "2" },
 					shown.SkipWhile(s => s != "Rows").Skip(1).Take(15));
 				Assert.Equal(new[] { "Partitioned", "True", "Partition column", "Qty", "Partition scheme", "psQty", "Partition function", "pfQty", "Range", "Left boundary" },
@@ -176,8 +176,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl tab = Browser.Tab(connection, "Tables.TableDependencyTrl", Orders + "/FULLDEPENDENCES");
-				Assert.Equal(new[] { "OrderTotals", "trOrdersAudit", "Phone" }, Browser.Shown(tab));
+				ITrl tab = BrowserTabs.Tab(connection, "Tables.TableDependencyTrl", Orders + "/FULLDEPENDENCES");
+				Assert.Equal(new[] { "OrderTotals", "trOrdersAudit", "Phone" }, BrowserTabs.Shown(tab));
 			}
 		}
 
@@ -187,12 +187,12 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl grants = Browser.Tab(connection, "Tables.TableGrantsTrl", Orders + "/GRANTS");
-				string[] shown = Browser.Shown(grants);
+				ITrl grants = BrowserTabs.Tab(connection, "Tables.TableGrantsTrl", Orders + "/GRANTS");
+				string[] shown = BrowserTabs.Shown(grants);
 				Assert.Equal(new[] { "dbo", "clerk", "Select", "True", "False", "False" }, shown.SkipWhile(s => s != "dbo").Take(6));
 				Assert.Equal(new[] { "auditors", "Delete", "False", "False", "True" }, shown.SkipWhile(s => s != "auditors").Take(5));
-				ITrl extended = Browser.At(connection, Orders + "/EXTENDEDPROPERTIES");
-				Assert.Equal(new[] { "Name", "Value", "MS_Description", "Customer orders" }, Browser.Shown(extended));
+				ITrl extended = BrowserTabs.At(connection, Orders + "/EXTENDEDPROPERTIES");
+				Assert.Equal(new[] { "Name", "Value", "MS_Description", "Customer orders" }, BrowserTabs.Shown(extended));
 			}
 		}
 	}
@@ -208,15 +208,15 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				TrlCollection tabs = Browser.At(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders").GetTrls();
+				TrlCollection tabs = BrowserTabs.At(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders").GetTrls();
 				Assert.Equal(new[] { "Properties", "Spatial", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
-				string[] shown = Browser.Shown(tabs[0]);
+				string[] shown = BrowserTabs.Shown(tabs[0]);
 				Assert.Equal(new[] { "Customer", "nvarchar(100)", "1", "Desc", "False", "False", "Qty", "int", "0", "True", "True" },
 					shown.SkipWhile(s => s != "Customer").Take(11));
 				Assert.Equal(new[] { "Type", "Nonclustered", "Pad index", "True", "Fill factor", "80" }, shown.SkipWhile(s => s != "Type").Skip(1).SkipWhile(s => s != "Type").Take(6));
 				Assert.Equal(new[] { "Filter definition", "([Qty]>(0))" }, shown.SkipWhile(s => s != "Filter definition").Take(2));
 				Assert.Equal(new[] { "Customer", "Qty" }, tabs[0].GetTrls().Select(c => c.Name));
-				Assert.Equal(new[] { "Name", "Value", "MS_Description", "Customer lookup" }, Browser.Shown(tabs[2]));
+				Assert.Equal(new[] { "Name", "Value", "MS_Description", "Customer lookup" }, BrowserTabs.Shown(tabs[2]));
 			}
 		}
 
@@ -226,8 +226,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl spatial = Browser.At(connection, "INDEX/Sales/SIX_Area//dbo/Orders").GetTrls().Single(t => t.Name == "Spatial");
-				string[] shown = Browser.Shown(spatial);
+				ITrl spatial = BrowserTabs.At(connection, "INDEX/Sales/SIX_Area//dbo/Orders").GetTrls().Single(t => t.Name == "Spatial");
+				string[] shown = BrowserTabs.Shown(spatial);
 				Assert.Equal(new[] { "Tessellation scheme", "GEOMETRY_GRID", "Cells per object", "16" }, shown.SkipWhile(s => s != "Tessellation scheme").Take(4));
 				Assert.Equal(new[] { "X-max", "500", "Y-max", "200", "Grids", "Level 1", "Medium", "Level 2", "Medium", "Level 3", "Low", "Level 4", "High" },
 					shown.SkipWhile(s => s != "X-max"));
@@ -240,10 +240,10 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Answers))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				ITrl index = Browser.At(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders");
+				ITrl index = BrowserTabs.At(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders");
 				const string create = "USE [Sales];\nGO\n\nCREATE NONCLUSTERED INDEX [IX_Orders_Customer]\nON [dbo].[Orders]\n([Customer] DESC)\nINCLUDE ([Qty])\nWHERE (([Qty]>(0)))\n"
 					+ "WITH\n(\nPAD_INDEX = ON,\nFILLFACTOR = 80,\nIGNORE_DUP_KEY = OFF,\nSTATISTICS_NORECOMPUTE = OFF,\nONLINE = OFF,\nALLOW_ROW_LOCKS = ON,\nALLOW_PAGE_LOCKS = ON,\nDATA_COMPRESSION = NONE\n)\nON [PRIMARY];\nGO\n";
-				Assert.EndsWith(create, Browser.Script(index.GetTrls().Last()).TrimEnd('\n') + "\n");
+				Assert.EndsWith(create, BrowserTabs.Script(index.GetTrls().Last()).TrimEnd('\n') + "\n");
 				Assert.EndsWith(create, ((ITrlSource)index).Source.TrimEnd('\n') + "\n");
 			}
 		}
