@@ -248,4 +248,53 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 	}
+
+	// A stored procedure's and a function's tabs, reached by their locations (their nodes' child lists hold the script Trl).
+	public class RoutineBrowserTests
+	{
+		const string Parameters = "AS \\[IsReadOnly\\].*FROM sys\\.all_parameters\n\nPos int\tName nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tIsTableType bit\tIsOutput bit\tIsCursor bit\tCLRHasDefaultValue bit\tCLRDefaultValue nvarchar\tIsReadOnly bit\tDescription nvarchar\n1\t@Customer\tsys\tnvarchar\t0\t0\t100\t0\t0\tnvarchar\t0\t0\t0\t0\t\t0\tWho orders\n2\t@Qty\tsys\tint\t0\t0\t4\t10\t0\tint\t0\t1\t0\t0\t\t0\t\n";
+		// It uses the table Orders, and the procedure NightlyLoad uses it.
+		const string Uses = "@deps TABLE.*@DependencyType = 0\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n";
+		const string UsedBy = "@deps TABLE.*@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n4\t\tNightlyLoad\tops\n";
+
+		[Fact]
+		public void ProcedureTabsShowItsPropertiesParametersDependenciesGrantsAndDescription()
+		{
+			using (var server = new TestServer(Parameters, Uses, UsedBy, BrowserTabs.Grants,
+				"AS \\[ProcID\\]\n\nProcID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tIsSystemObject nvarchar\tProcType nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsEncrypted nvarchar\tForReplication nvarchar\tRecompile nvarchar\tAssemblyName nvarchar\tClassName nvarchar\tMethodName nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tDefinition nvarchar\n901\tAddOrder\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\tP\t1\t1\t0\t0\t0\tNULL\tNULL\tNULL\t3\tclerk\tCREATE PROCEDURE dbo.AddOrder @Customer nvarchar(50), @Qty int = 1 OUTPUT AS INSERT INTO dbo.Orders (Customer, Qty) VALUES (@Customer, @Qty)\n",
+				"fn_listextendedproperty\\(NULL, N.SCHEMA., @Owner, N.PROCEDURE.\n\nName nvarchar\tValue nvarchar\nMS_Description\tAdds an order\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				const string procedure = "STOREDPROC/Sales/AddOrder//dbo";
+				Assert.Equal(new[] { "ID", "901", "Name", "AddOrder" }, BrowserTabs.Shown(BrowserTabs.At(connection, procedure + "/PROPERTIES")).SkipWhile(s => s != "ID").Take(4));
+				ITrl parameters = BrowserTabs.At(connection, procedure + "/PARAMS");
+				Assert.Equal(new[] { "1", "@Customer", "nvarchar(100)", "nvarchar", "Input", "Who orders", "2", "@Qty", "int", "int", "Output" }, BrowserTabs.Shown(parameters).SkipWhile(s => s != "1"));
+				Assert.Equal(new[] { "@Customer", "@Qty" }, parameters.GetTrls().Select(p => p.Name));
+				Assert.Equal(new[] { "NightlyLoad", "Orders" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "StoredProcs.StoredProcDependencyTrl", procedure + "/FULLDEPENDENCES")));
+				Assert.Equal(new[] { "dbo", "clerk", "Execute", "True", "False", "False" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "StoredProcs.StoredProcGrantsTrl", procedure + "/GRANTS")).SkipWhile(s => s != "dbo").Take(6));
+				Assert.Contains("Adds an order", BrowserTabs.Shown(BrowserTabs.Tab(connection, "StoredProcs.StoredProcExtendedPropertiesTrl", procedure + "/EXTENDEDPROPERTIES")));
+			}
+		}
+
+		[Fact]
+		public void FunctionTabsShowItsPropertiesParametersDependenciesGrantsAndDescription()
+		{
+			using (var server = new TestServer(Parameters, Uses, UsedBy, BrowserTabs.Grants,
+				"AS \\[UdfID\\]\n\nUdfID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tIsSystemObject nvarchar\tFunctionType nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsSchemaBound nvarchar\tIsEncrypted nvarchar\tIsDeterministic nvarchar\tAssemblyName nvarchar\tClassName nvarchar\tMethodName nvarchar\tNullOnNullInput nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tDefinition nvarchar\n902\tTax\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\tFN\t1\t1\t1\t0\t1\tNULL\tNULL\tNULL\t0\t1\tNULL\tCREATE FUNCTION dbo.Tax (@Amount money) RETURNS money WITH SCHEMABINDING AS BEGIN RETURN @Amount * 0.2 END\n",
+				"fn_listextendedproperty\\(NULL, N.SCHEMA., @Owner, N.FUNCTION.\n\nName nvarchar\tValue nvarchar\nMS_Description\tSales tax\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				const string function = "UDF/Sales/Tax//dbo";
+				string[] properties = BrowserTabs.Shown(BrowserTabs.At(connection, function + "/PROPERTIES"));
+				Assert.Equal(new[] { "ID", "902", "Name", "Tax" }, properties.SkipWhile(s => s != "ID").Take(4));
+				Assert.Equal(new[] { "Deterministic", "True" }, properties.SkipWhile(s => s != "Deterministic").Take(2));
+				ITrl parameters = BrowserTabs.At(connection, function + "/PARAMS");
+				Assert.Equal(new[] { "1", "@Customer", "sys.nvarchar", "nvarchar", "False", "Input", "Who orders" }, BrowserTabs.Shown(parameters).SkipWhile(s => s != "1").Take(7));
+				Assert.Equal(new[] { "@Customer", "@Qty" }, parameters.GetTrls().Select(p => p.Name));
+				Assert.Equal(new[] { "NightlyLoad", "Orders" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "Udfs.UdfDependencyTrl", function + "/FULLDEPENDENCES")));
+				Assert.Equal(new[] { "dbo", "auditors", "View Definition", "False", "False", "True" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "Udfs.UdfGrantsTrl", function + "/GRANTS")).Skip(12));
+				Assert.Contains("Sales tax", BrowserTabs.Shown(BrowserTabs.Tab(connection, "Udfs.UdfExtendedPropertiesTrl", function + "/EXTENDEDPROPERTIES")));
+			}
+		}
+	}
 }

@@ -666,12 +666,13 @@ namespace Quest.Toad.Trl
 		}
 	}
 
-	/// <summary>A declared variable or parameter of a code object.</summary>
+	/// <summary>A declared variable or parameter of a code object, named by the last part of its location.</summary>
 	public class DeclarationTrl : BaseTrl
 	{
 		public DeclarationTrl(string location, IConnection connection, string type, string description)
 			: base(location, connection)
 		{
+			Name = TrlParser.Decode(location.Substring(location.LastIndexOf('/') + 1));
 			Datatype = type;
 			Description = description;
 		}
