@@ -195,6 +195,38 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "Name", "Value", "MS_Description", "Customer orders" }, BrowserTabs.Shown(extended));
 			}
 		}
+
+		// A view of Orders, its materializing index and an INSTEAD OF trigger; answered before the table's answers.
+		static readonly string[] ViewAnswers = { "AS \\[ReturnsViewMetadata\\]\n\nViewID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tSystemObject nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsSchemaBound nvarchar\tIsEncrypted nvarchar\tIndexable nvarchar\tHasIndex nvarchar\tWithCheckOption nvarchar\tReplicated nvarchar\tReturnsViewMetadata nvarchar\tHasReplicationFilter nvarchar\tDefinition nvarchar\n733\tBigOrders\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\t1\t1\t1\t0\t1\t1\t0\t0\t0\t0\tCREATE VIEW dbo.BigOrders WITH SCHEMABINDING AS SELECT OrderID, Customer FROM dbo.Orders WHERE Qty > 10\n",
+			"AS \\[XmlDocumentConstraint\\].*FROM sys\\.all_columns\n\nColumnID int\tColumn Name nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tNot Null bit\tCollation nvarchar\tDescription nvarchar\tXmlSchemaNamespaceSchema nvarchar\tXmlSchemaNamespace nvarchar\tXmlDocumentConstraint bit\tFilestream bit\n1\tOrderID\tsys\tint\t0\t0\t4\t10\t0\t\t1\tNULL\tOrder number\t\t\t0\t0\n2\tCustomer\tsys\tnvarchar\t0\t0\t100\t0\t0\t\t0\tSQL_Latin1_General_CP1_CI_AS\t\t\t\t0\t0\n",
+			"WHERE o\\.name = @ViewName\n\nName nvarchar\tType int\tUnique bit\tColumnList nvarchar\tPadIndex bit\tFillFactor int\tIgnoreDuplKeys bit\tStatsNorecompute bit\tAllowPageLocks bit\tAllowRowLocks bit\tStorageType nvarchar\tStorageName nvarchar\tDescription nvarchar\tPartitionColumn nvarchar\tPartitionFunction nvarchar\tPartitionBoundary nvarchar\tDisabled bit\nCIX_BigOrders\t1\t1\t[OrderID]\t0\t0\t0\t0\t1\t1\tFG\tPRIMARY\tMaterialized\t\t\t\t0\n",
+			"@ObjName = N'BigOrders'\n\nName nvarchar\tDateCreated datetime\tDateModified datetime\tEnabled bit\tType nvarchar\tInsert bit\tUpdate bit\tDelete bit\tParentType nvarchar\tNotForReplication bit\tAnsiNullsStatus bit\tQuotedIdentifierStatus bit\tIsEncrypted bit\tDefinition nvarchar\tTriggerType nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tAssemblyName nvarchar\tClassName nvarchar\tMethodName nvarchar\ntrBigOrders\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t1\tINSTEAD OF\t1\t0\t0\tV \t0\t1\t1\t0\tCREATE TRIGGER dbo.trOrdersAudit ON dbo.BigOrders INSTEAD OF INSERT AS SET NOCOUNT ON\tTR\t1\tNULL\t\t\t\n",
+			"^SELECT \\* FROM \\[Sales\\]\\.\\[dbo\\]\\.\\[BigOrders\\]\n\nOrderID int\tCustomer nvarchar\n7\tContoso\n9\tNorthwind\n", "@deps TABLE.*@Name = N'BigOrders'.*@DependencyType = 0\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n", "@deps TABLE.*@Name = N'BigOrders'.*@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n", "N'VIEW', @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tOrders over ten\n" };
+
+		[Fact]
+		public void ViewTabsShowItsPropertiesColumnsDataIndexesTriggersDependenciesGrantsAndDescription()
+		{
+			using (var server = new TestServer(ViewAnswers.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				const string view = "VIEW/Sales/BigOrders//dbo";
+				Assert.Equal(new[] { "ID", "733", "Name", "BigOrders" }, BrowserTabs.Shown(BrowserTabs.At(connection, view + "/PROPERTIES")).SkipWhile(s => s != "ID").Take(4));
+				ITrl columns = BrowserTabs.At(connection, view + "/COLUMNS");
+				Assert.Equal(new[] { "2", "Customer", "nvarchar(100)", "False", "SQL_Latin1_General_CP1_CI_AS" }, BrowserTabs.Shown(columns).SkipWhile(s => s != "2").Take(5));
+				Assert.All(columns.GetTrls(), c => Assert.IsType<ColumnTrl>(c));
+				Assert.Equal(new[] { "OrderID", "Customer", "7", "Contoso", "9", "Northwind" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "Views.ViewDataTrl", view + "/DATA")));
+				ITrl indexes = BrowserTabs.Tab(connection, "Views.ViewIndexesTrl", view + "/INDEXES");
+				Assert.Equal(new[] { "CIX_BigOrders", "Clustered, unique, on PRIMARY filegroup", "[OrderID]" }, BrowserTabs.Shown(indexes).SkipWhile(s => s != "CIX_BigOrders"));
+				Assert.IsType<IndexTrl>(Assert.Single(indexes.GetTrls()));
+				ITrl triggers = BrowserTabs.Tab(connection, "Views.ViewTriggersTrl", view + "/TRIGGERS");
+				string[] shown = BrowserTabs.Shown(triggers);
+				Assert.Contains("CREATE TRIGGER [dbo].[trBigOrders] ON dbo.BigOrders INSTEAD OF INSERT", shown[0]);
+				Assert.Equal(new[] { "trBigOrders", "True", "INSTEAD OF", "True", "False", "False" }, shown.SkipWhile(s => s != "trBigOrders").Take(6));
+				Assert.Equal(new[] { "(none)", "Orders" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "Views.ViewDependencyTrl", view + "/FULLDEPENDENCES")));
+				Assert.Equal(new[] { "dbo", "clerk", "Select", "True", "False", "False" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "Views.ViewGrantsTrl", view + "/GRANTS")).SkipWhile(s => s != "dbo").Take(6));
+				Assert.Contains("Orders over ten", BrowserTabs.Shown(BrowserTabs.Tab(connection, "Views.ViewExtendedPropertiesTrl", view + "/EXTENDEDPROPERTIES")));
+			}
+		}
 	}
 
 	// An index's tabs (its columns with the index's properties, spatial settings, extended properties) and its script.
