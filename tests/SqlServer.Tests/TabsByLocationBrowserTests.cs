@@ -329,4 +329,39 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 	}
+
+	// A database trigger's and a server trigger's tabs, reached as their nodes make them (the nodes' child lists hold
+	// the CLR script Trl).
+	public class DdlTriggerBrowserTests
+	{
+		[Fact]
+		public void DatabaseTriggerTabsShowItsPropertiesEventsAndDescription()
+		{
+			using (var server = new TestServer("AS \\[TriggerID\\].*WHERE t\\.parent_class = 0\n\nTriggerID int\tName nvarchar\tDateCreated datetime\tDateModified datetime\tEnabled nvarchar\tAssemblyName nvarchar\tClassName nvarchar\tMethodName nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsEncrypted nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tTriggerType nvarchar\tDefinition nvarchar\n811\tAuditDdl\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t1\tNULL\tNULL\tNULL\t1\t1\t0\t3\tauditor\tTR\tCREATE TRIGGER AuditDdl ON DATABASE FOR CREATE_TABLE, DROP_TABLE AS PRINT 1\n",
+				"FROM sys\\.trigger_events te\n\nEventType nvarchar\nCREATE_TABLE\nDROP_TABLE\n", "fn_listextendedproperty\\(NULL, N'TRIGGER', @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tLogs schema changes\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				const string trigger = "DATABASE-TRIGGER/Sales/AuditDdl";
+				string[] properties = BrowserTabs.Shown(BrowserTabs.Tab(connection, "DatabaseTriggers.DatabaseTriggerPropertiesTrl", trigger + "/PROPERTIES"));
+				Assert.Equal(new[] { "ID", "811", "Name", "AuditDdl" }, properties.SkipWhile(s => s != "ID").Take(4));
+				Assert.Equal(new[] { "Enabled", "True", "Execution context", "auditor" }, properties.SkipWhile(s => s != "Enabled").Take(4));
+				Assert.Equal(new[] { "Event", "CREATE_TABLE", "DROP_TABLE" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "DatabaseTriggers.DatabaseTriggerEventsTrl", trigger + "/DDLTRIGGEREVENTS")));
+				Assert.Contains("Logs schema changes", BrowserTabs.Shown(BrowserTabs.Tab(connection, "DatabaseTriggers.DatabaseTriggerExtendedPropertiesTrl", trigger + "/EXTENDEDPROPERTIES")));
+			}
+		}
+
+		[Fact]
+		public void ServerTriggerTabsShowItsPropertiesAndEvents()
+		{
+			using (var server = new TestServer("AS \\[TriggerID\\].*FROM sys\\.server_triggers\n\nTriggerID int\tName nvarchar\tDateCreated datetime\tDateModified datetime\tEnabled nvarchar\tTriggerType nvarchar\tClassName nvarchar\tMethodName nvarchar\tAssemblyName nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsEncrypted nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tDefinition nvarchar\n812\tLogonAudit\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\tTR\t\t\t\t1\t1\t0\t1\t\tCREATE TRIGGER LogonAudit ON ALL SERVER FOR LOGON AS PRINT 1\n",
+				"FROM sys\\.server_trigger_events e\n\nEventType nvarchar\nLOGON\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string[] properties = BrowserTabs.Shown(BrowserTabs.Tab(connection, "ServerTriggers.ServerTriggerPropertiesTrl", "SERVER-TRIGGER/LogonAudit/PROPERTIES"));
+				Assert.Equal(new[] { "ID", "812", "Name", "LogonAudit" }, properties.SkipWhile(s => s != "ID").Take(4));
+				Assert.Equal(new[] { "Enabled", "False", "Execution context", "CALLER" }, properties.SkipWhile(s => s != "Enabled").Take(4));
+				Assert.Equal(new[] { "Event", "LOGON" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "ServerTriggers.ServerTriggerEventsTrl", "SERVER-TRIGGER/LogonAudit/DDLTRIGGEREVENTS")));
+			}
+		}
+	}
 }
