@@ -306,4 +306,49 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 	}
+
+	// A database's tabs, each made as the database's node makes it (the node's child list holds the script Trl), and the
+	// server's SQL Server Agent view.
+	public class DatabaseBrowserTests
+	{
+		[Fact]
+		public void TabsShowTheDatabaseItsOptionsFilesGrantsAndDescription()
+		{
+			using (var server = new TestServer(BrowserTabs.DatabaseProperties, "AS \\[VardecimalStorageFormatEnabled\\]\n\nName nvarchar\tAutoClose nvarchar\tAutoCreateStats nvarchar\tAutoShrink nvarchar\tAutoUpdateStats nvarchar\tAutoUpdateStatsAsyn nvarchar\tCloseCursorOnCommitEnabled nvarchar\tDefaultCursor nvarchar\tAnsiNullDefault nvarchar\tAnsiNullsEnabled nvarchar\tAnsiPaddingEnabled nvarchar\tAnsiWarningsEnabled nvarchar\tArithAbortEnabled nvarchar\tConcatNullYieldsNull nvarchar\tCrossDBOwnershipChainingEnabled nvarchar\tDateCorrelationOptEnabled nvarchar\tNumericRoundAbort nvarchar\tParameterization nvarchar\tQuotedIdentifiersEnabled nvarchar\tRecursiveTriggersEnabled nvarchar\tTrustworthy nvarchar\tRecoveryModel int\tPageVerify int\tReadOnly nvarchar\tState int\tStateDesc nvarchar\tInStandBy nvarchar\tUserAccess int\tUserAccessDesc nvarchar\tComparisonStyle int\tSnapshotIsolationState int\tReadCommittedSnapshot nvarchar\tBrokerEnabled nvarchar\tVardecimalStorageFormatEnabled nvarchar\nSales\t0\t1\t0\t1\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t1\t2\t0\t0\tONLINE\t0\t0\tMULTI_USER\t196609\t1\t1\t0\t0\n",
+				"AS \\[IsFileStream\\]\n\nID int\tName nvarchar\tIsDefault bit\tIsReadOnly bit\tIsFileStream bit\tFiles int\n1\tPRIMARY\t1\t0\t0\t1\n2\tARCHIVE\t0\t1\t0\t2\n",
+				"AS \\[IsPrimaryFile\\]\n\nName nvarchar\tFileName nvarchar\tFileType int\tFilegroup nvarchar\tFilegroupID int\tSize float\tUsedSpace float\tMaxSize float\tGrowth float\tGrowthType int\tIsPercentGrowth bit\tIsPrimaryFile bit\tFileID int\nSales\t/var/opt/mssql/data/Sales.mdf\t0\tPRIMARY\t1\t8192\t4096\t-1\t65536\t1\t0\t1\t1\nSales_log\t/var/opt/mssql/data/Sales_log.ldf\t1\t\t0\t2048\t512\t2097152\t10\t2\t1\t0\t2\n",
+				"AS \\[Grantor\\].*WHERE p\\.class = 0\n\nGrantor nvarchar\tGrantee nvarchar\tGranteeType nvarchar\tPrivilege nvarchar\tPermissionState nvarchar\ndbo\tclerk\tS\tCRTB\tG\ndbo\tauditors\tR\tBADB\tW\n",
+				"fn_listextendedproperty\\(NULL, NULL, NULL\n\nName nvarchar\tValue nvarchar\nMS_Description\tOrders and customers\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(new[] { "Collation", "SQL_Latin1_General_CP1_CI_AS", "Compatibility", "150", "Recovery model", "FULL" },
+					BrowserTabs.Shown(BrowserTabs.At(connection, "DATABASE/Sales/PROPERTIES")).SkipWhile(s => s != "Collation").Take(6));
+				string[] options = BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DatabaseOptionsTrl", "DATABASE/Sales/OPTIONS"));
+				Assert.Equal(new[] { "Auto close", "False", "Auto create statistics", "True" }, options.SkipWhile(s => s != "Auto close").Take(4));
+				Assert.Equal(new[] { "Parameterization", "Simple" }, options.SkipWhile(s => s != "Parameterization").Take(2));
+				Assert.Equal(new[] { "ARCHIVE", "False", "True", "False", "2" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DBFilegroupsTrl", "DATABASE/Sales/FILEGROUPS")).SkipWhile(s => s != "ARCHIVE"));
+				ITrl files = BrowserTabs.Tab(connection, "Databases.DBFilesTrl", "DATABASE/Sales/FILES");
+				Assert.Equal(new[] { "Sales", "/var/opt/mssql/data", "Sales.mdf", "Data", "PRIMARY", "8.00 MB", "4.00 MB", "By 65536 KB, unrestricted growth" },
+					BrowserTabs.Shown(files).SkipWhile(s => s != "Sales").Take(8));
+				Assert.Equal(new[] { "Sales", "Sales_log" }, files.GetTrls().Select(f => f.Name));
+				Assert.Equal(new[] { "dbo", "auditors", "Backup Database", "True", "True", "False" },
+					BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DatabaseGrantsTrl", "DATABASE/Sales/GRANTS")).Skip(12));
+				Assert.Contains("Orders and customers", BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DatabaseExtendedPropertiesTrl", "DATABASE/Sales/EXTENDEDPROPERTIES")));
+			}
+		}
+
+		[Fact]
+		public void AgentViewShowsTheAgentsStateAndSettings()
+		{
+			using (var server = new TestServer("AS \\[AlertReplaceTokens\\]\n\nAgentStatus int\tAutoStart int\tMSXServerName nvarchar\tAgentType int\tStartupAccount nvarchar\tAutoRestart nvarchar\tMaxJobHistLogSize int\tMaxJobHistRows int\tErrorlogFile nvarchar\tErrorloggingLevel int\tErrorRecipient nvarchar\tAgentAutoRestart nvarchar\tLocalHostServer nvarchar\tJobShutdownTimeout int\tCmdExecAccount varbinary\tRegularConnections nvarchar\tHostLoginName nvarchar\tHostLoginPwd varbinary\tLoginTimeout int\tIdleCPUPercent int\tIdleCPUDuration int\tOEMErrorlog nvarchar\tEmailProfile nvarchar\tSaveInSentFolder nvarchar\tCPUPollerEnabled nvarchar\tAlertReplaceTokens nvarchar\n4\t1\tNULL\t2\tNT SERVICE\\\\SQLAgent\t1\t1000\t100\t/var/opt/mssql/log/sqlagent.out\t3\tNULL\t1\tNULL\t15\tNULL\t0\tNULL\tNULL\t30\t10\t600\t0\tNULL\t1\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl agent = connection.TypeTrl.GetTrls().Single(t => t.Name == "SQL Server Agent");
+				string[] shown = BrowserTabs.Shown(agent);
+				Assert.Equal(new[] { "Service state", "Running", "Startup type", "Automatic" }, shown.SkipWhile(s => s != "Service state").Take(4));
+				Assert.Equal(new[] { "Startup account", "NT SERVICE\\SQLAgent" }, shown.SkipWhile(s => s != "Startup account").Take(2));
+				Assert.Equal(new[] { "Shutdown time-out interval", "15 seconds" }, shown.SkipWhile(s => s != "Shutdown time-out interval").Take(2));
+			}
+		}
+	}
 }
