@@ -334,10 +334,15 @@ namespace Quest.Toad.SqlServer.Tests
 	// the CLR script Trl).
 	public class DdlTriggerBrowserTests
 	{
+		const string AuditDdl = "AS \\[TriggerID\\].*WHERE t\\.parent_class = 0\n\nTriggerID int\tName nvarchar\tDateCreated datetime\tDateModified datetime\tEnabled nvarchar\tAssemblyName nvarchar\tClassName nvarchar\tMethodName nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsEncrypted nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tTriggerType nvarchar\tDefinition nvarchar\n811\tAuditDdl\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t1\tNULL\tNULL\tNULL\t1\t1\t0\t3\tauditor\tTR\tCREATE TRIGGER AuditDdl ON DATABASE FOR CREATE_TABLE, DROP_TABLE AS PRINT 1\n";
+		const string LogonAudit = "AS \\[TriggerID\\].*FROM sys\\.server_triggers\n\nTriggerID int\tName nvarchar\tDateCreated datetime\tDateModified datetime\tEnabled nvarchar\tTriggerType nvarchar\tClassName nvarchar\tMethodName nvarchar\tAssemblyName nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsEncrypted nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tDefinition nvarchar\n812\tLogonAudit\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\tTR\t\t\t\t1\t1\t0\t1\t\tCREATE TRIGGER LogonAudit ON ALL SERVER FOR LOGON AS PRINT 1\n";
+		// The server's event groups, as the trigger scripts read them.
+		const string EventTree = "WITH EventTree\n\nevent_level_0 nvarchar\tevent_level_1 nvarchar\tevent_level_2 nvarchar\tevent_level_3 nvarchar\tevent_level_4 nvarchar\tevent_level_5 nvarchar\tevent_level_6 nvarchar\tevent_level_7 nvarchar\nDDL_EVENTS\t\t\t\t\t\t\t\nDDL_EVENTS\tDDL_DATABASE_LEVEL_EVENTS\t\t\t\t\t\t\nDDL_EVENTS\tDDL_DATABASE_LEVEL_EVENTS\tDDL_TABLE_VIEW_EVENTS\t\t\t\t\t\nDDL_EVENTS\tDDL_DATABASE_LEVEL_EVENTS\tDDL_TABLE_VIEW_EVENTS\tDDL_TABLE_EVENTS\t\t\t\t\nDDL_EVENTS\tDDL_DATABASE_LEVEL_EVENTS\tDDL_TABLE_VIEW_EVENTS\tDDL_TABLE_EVENTS\tCREATE_TABLE\t\t\t\nDDL_EVENTS\tDDL_DATABASE_LEVEL_EVENTS\tDDL_TABLE_VIEW_EVENTS\tDDL_TABLE_EVENTS\tDROP_TABLE\t\t\t\nLOGON\t\t\t\t\t\t\t\n";
+
 		[Fact]
 		public void DatabaseTriggerTabsShowItsPropertiesEventsAndDescription()
 		{
-			using (var server = new TestServer("AS \\[TriggerID\\].*WHERE t\\.parent_class = 0\n\nTriggerID int\tName nvarchar\tDateCreated datetime\tDateModified datetime\tEnabled nvarchar\tAssemblyName nvarchar\tClassName nvarchar\tMethodName nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsEncrypted nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tTriggerType nvarchar\tDefinition nvarchar\n811\tAuditDdl\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t1\tNULL\tNULL\tNULL\t1\t1\t0\t3\tauditor\tTR\tCREATE TRIGGER AuditDdl ON DATABASE FOR CREATE_TABLE, DROP_TABLE AS PRINT 1\n",
+			using (var server = new TestServer(AuditDdl,
 				"FROM sys\\.trigger_events te\n\nEventType nvarchar\nCREATE_TABLE\nDROP_TABLE\n", "fn_listextendedproperty\\(NULL, N'TRIGGER', @Name\n\nName nvarchar\tValue nvarchar\nMS_Description\tLogs schema changes\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
@@ -353,7 +358,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void ServerTriggerTabsShowItsPropertiesAndEvents()
 		{
-			using (var server = new TestServer("AS \\[TriggerID\\].*FROM sys\\.server_triggers\n\nTriggerID int\tName nvarchar\tDateCreated datetime\tDateModified datetime\tEnabled nvarchar\tTriggerType nvarchar\tClassName nvarchar\tMethodName nvarchar\tAssemblyName nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsEncrypted nvarchar\tExecutionContext int\tExecutionContextPrincipal nvarchar\tDefinition nvarchar\n812\tLogonAudit\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\tTR\t\t\t\t1\t1\t0\t1\t\tCREATE TRIGGER LogonAudit ON ALL SERVER FOR LOGON AS PRINT 1\n",
+			using (var server = new TestServer(LogonAudit,
 				"FROM sys\\.server_trigger_events e\n\nEventType nvarchar\nLOGON\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
@@ -361,6 +366,30 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "ID", "812", "Name", "LogonAudit" }, properties.SkipWhile(s => s != "ID").Take(4));
 				Assert.Equal(new[] { "Enabled", "False", "Execution context", "CALLER" }, properties.SkipWhile(s => s != "Enabled").Take(4));
 				Assert.Equal(new[] { "Event", "LOGON" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "ServerTriggers.ServerTriggerEventsTrl", "SERVER-TRIGGER/LogonAudit/DDLTRIGGEREVENTS")));
+			}
+		}
+
+		[Fact]
+		public void DatabaseTriggerScriptCreatesTheTriggerAndEnablesIt()
+		{
+			using (var server = new TestServer(AuditDdl, EventTree))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl script = BrowserTabs.Tab(connection, "DatabaseTriggers.DatabaseTriggerObjectScriptTrl", "DATABASE-TRIGGER/Sales/AuditDdl/SCRIPT");
+				Assert.EndsWith("******/\nUSE [Sales];\nGO\nSET ANSI_NULLS ON;\nGO\nSET QUOTED_IDENTIFIER ON;\nGO\nCREATE TRIGGER AuditDdl ON DATABASE FOR CREATE_TABLE, DROP_TABLE AS PRINT 1\nGO\nENABLE TRIGGER [AuditDdl] ON DATABASE;\nGO\n",
+					BrowserTabs.Script(script));
+			}
+		}
+
+		[Fact]
+		public void ServerTriggerScriptCreatesTheTriggerAndDisablesIt()
+		{
+			using (var server = new TestServer(LogonAudit, EventTree))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl script = BrowserTabs.Tab(connection, "ServerTriggers.ServerTriggerObjectScriptTrl", "SERVER-TRIGGER/LogonAudit/SCRIPT");
+				Assert.EndsWith("******/\nUSE [master];\nGO\nSET ANSI_NULLS ON;\nGO\nSET QUOTED_IDENTIFIER ON;\nGO\nCREATE TRIGGER LogonAudit ON ALL SERVER FOR LOGON AS PRINT 1\nGO\nDISABLE TRIGGER [LogonAudit] ON ALL SERVER;\nGO\n",
+					BrowserTabs.Script(script));
 			}
 		}
 	}
