@@ -44,15 +44,18 @@ namespace Quest.Toad.SqlServer.Tests
 		{
 			using (Form window = new Form())
 			{
+				// A tab loading its rows in the background tells its view, and this, when they are in.
+				BaseSqlTrl loading = tab as BaseSqlTrl;
+				bool updated = false;
+				if (loading != null) loading.Updated += (s, e) => updated = true;
 				Control view = ((ITrlShow)tab).Show(null);
+				bool background = loading != null && loading.Processing;
 				view.Dock = DockStyle.Fill;
 				window.Controls.Add(view);
 				window.Show();
 				Application.DoEvents();
-				// Views that load in the background show nothing, or "Loading...", until their rows come; a tab loading its
-				// rows in the background tells its view when they are in.
-				BaseSqlTrl loading = tab as BaseSqlTrl;
-				for (int i = 0; i < 250 && ((loading != null && loading.Processing) || Texts(view).Contains("Loading...") || !Texts(view).Any(t => t.Length > 0)); i++)
+				// Views that load in the background show nothing, or "Loading...", until their rows come.
+				for (int i = 0; i < 250 && ((background && !updated) || Texts(view).Contains("Loading...") || !Texts(view).Any(t => t.Length > 0)); i++)
 				{
 					Thread.Sleep(20);
 					Application.DoEvents();

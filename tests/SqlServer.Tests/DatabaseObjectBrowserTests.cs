@@ -48,7 +48,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				TrlCollection tabs = BrowserTabs.At(connection, "ASSEMBLY/Sales/a1//dbo").GetTrls();
-				Assert.Equal(new[] { "Properties", "a1", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
+				Assert.Equal(new[] { "Properties", "Dependencies", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
 				string[] properties = BrowserTabs.Shown(tabs[0]);
 				Assert.Equal(new[] { "Security level", "Safe Access" }, properties.SkipWhile(p => p != "Security level").Take(2));
 				Assert.DoesNotContain("CLRName", properties);
@@ -84,7 +84,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				TrlCollection tabs = BrowserTabs.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo").GetTrls();
-				Assert.Equal(new[] { "Properties", "Namespaces", "Permissions", "x1", "Script" }, tabs.Select(t => t.Name));
+				Assert.Equal(new[] { "Properties", "Namespaces", "Permissions", "Dependencies", "Script" }, tabs.Select(t => t.Name));
 				Assert.Contains("65537", BrowserTabs.Shown(tabs[0]));
 				Assert.Equal(new[] { "Namespace", "Components", "urn:orders", "1", "urn:items", "3" }, BrowserTabs.Shown(tabs[1]));
 				Assert.Contains("Execute", BrowserTabs.Shown(tabs[2]));
@@ -117,7 +117,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				TrlCollection tabs = BrowserTabs.At(connection, "UDDT/Sales/t1//dbo").GetTrls();
-				Assert.Equal(new[] { "Properties", "t1", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
+				Assert.Equal(new[] { "Properties", "Dependencies", "Permissions", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
 				string[] properties = BrowserTabs.Shown(tabs[0]);
 				Assert.Equal(new[] { "General", "ID", "257" }, properties.Skip(2).Take(3));
 				Assert.Equal(new[] { "Default", "dbo.d1", "Rule", "dbo.r1" }, properties.SkipWhile(p => p != "Default").Take(4));
@@ -415,7 +415,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				TrlCollection scheme = BrowserTabs.At(connection, "PARTITIONSCHEME/Sales/ps1").GetTrls();
-				Assert.Equal(new[] { "Properties", "ps1", "Script" }, scheme.Select(t => t.Name));
+				Assert.Equal(new[] { "Properties", "Dependencies", "Script" }, scheme.Select(t => t.Name));
 				Assert.Equal(new[] { "Partition function used in the scheme", "pf1" }, BrowserTabs.Shown(scheme[0]).Skip(8));
 				Assert.Equal(new[] { "Orders", "(none)" }, BrowserTabs.Shown(scheme[1]));
 				TrlCollection function = BrowserTabs.At(connection, "PARTITIONFUNCTION/Sales/pf1").GetTrls();

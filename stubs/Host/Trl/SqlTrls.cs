@@ -643,13 +643,13 @@ namespace Quest.Toad.Trl
 		public virtual string RecreateSource { get { ITrlSourceAsynchronous s = TrlSource; return s == null ? null : s.RecreateSource; } }
 	}
 
-	/// <summary>A view of what an object uses and what uses it.</summary>
+	/// <summary>A view of what an object uses and what uses it, the object's Dependencies tab.</summary>
 	public class DependencyTrl : BaseTrl, ITrlShow, ITrlDependencies
 	{
-		public DependencyTrl(string trl, IConnection conn) : base(trl, conn) { }
-		public DependencyTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { }
-		public DependencyTrl(ITrlParser parser) : base(parser) { }
-		public DependencyTrl(string trl) : base(trl) { }
+		public DependencyTrl(string trl, IConnection conn) : base(trl, conn) { Name = "Dependencies"; }
+		public DependencyTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { Name = "Dependencies"; }
+		public DependencyTrl(ITrlParser parser) : base(parser) { Name = "Dependencies"; }
+		public DependencyTrl(string trl) : base(trl) { Name = "Dependencies"; }
 
 		protected virtual TrlCollection GenerateDependUses() { return new TrlCollection(); }
 		protected virtual TrlCollection GenerateDependUsedBy() { return new TrlCollection(); }
