@@ -138,6 +138,24 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.EndsWith("CREATE TYPE [dbo].[t1] FROM int NOT NULL;\nGO\n", ((ITrlSource)type).Source);
 			}
 		}
+
+		[Fact]
+		public void TableTypeTabsShowItsColumnsChecksAndKeys()
+		{
+			using (var server = new TestServer(new[] { "AS \\[CLRType\\].*AS \\[TableType\\].*AS \\[BaseType\\]\\s+FROM sys\\.types t\\s+WHERE\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t1\t\n",
+				"WHERE c\\.object_id = \\(SELECT tt\\.type_table_object_id\n\nColumnID int\tColumn Name nvarchar\tTypeSchema nvarchar\tType nvarchar\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tPrimaryKey bit\tPosInPKey int\tOrderInPKey nvarchar\tNot Null bit\tIdentity bit\tSeed bigint\tIncrement bigint\tRowGuidCol bit\tComputed bit\tComputedText nvarchar\tCollation nvarchar\tDefaultCnstr nvarchar\tDescription nvarchar\tUsesDatabaseCollation bit\tPersisted bit\tXmlSchemaNamespaceSchema nvarchar\tXmlSchemaNamespace nvarchar\tXmlDocumentConstraint int\tUserType nvarchar\n1\tLineNo\tsys\tint\t4\t10\t0\t\t1\t1\tA\t1\t1\t1\t1\t0\t0\t\t\t\tLine number\t1\t0\t\t\t0\t\n2\tQty\tdbo\tQuantity\t4\t10\t0\tint\t0\t0\t\t0\t0\tNULL\tNULL\t0\t0\t\t\t((1))\t\t1\t0\t\t\t0\tQuantity\n",
+				"FROM sys\\.check_constraints cc\n\nID int\tSchema nvarchar\tName nvarchar\tDefinition nvarchar\n1001\tops\tLines\t([Qty]>(0))\n",
+				"AS \\[UniqueConstr\\]\n\nID int\tName nvarchar\tClustered bit\tIgnoreDupKey bit\tPrimaryKey bit\tUniqueConstr bit\n1\tPK__Lines__1\t1\t0\t1\t0\n2\tUQ__Lines__2\t0\t0\t0\t1\n" }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				TrlCollection tabs = BrowserTabs.At(connection, "UDDT/Sales/Lines//ops").GetTrls();
+				Assert.Equal(new[] { "Properties", "Dependencies", "Permissions", "Columns", "Check Constraints", "Constraints", "Extended Properties", "Script" }, tabs.Select(t => t.Name));
+				Assert.Equal(new[] { "LineNo", "int", "True", "True", "(1, 1)", "Line number", "Qty", "dbo.Quantity", "int", "False", "False", "((1))", "Quantity" },
+					BrowserTabs.Shown(tabs[3]).SkipWhile(s => s != "LineNo"));
+				Assert.Equal(new[] { "Type", "Definition", "ops.Lines", "([Qty]>(0))" }, BrowserTabs.Shown(tabs[4]));
+				Assert.Equal(new[] { "2", "UQ__Lines__2", "False", "False", "False", "True" }, BrowserTabs.Shown(tabs[5]).SkipWhile(s => s != "2"));
+			}
+		}
 	}
 
 	// A default's tabs: properties, the columns and types bound to it (rows that know their column and type), extended
