@@ -144,10 +144,13 @@ namespace Quest.Toad.Db
 
 		protected virtual void EnsureOpenConnection(IDbConnection connection, bool transaction)
 		{
-			if (connection.State != ConnectionState.Open)
+			lock (SyncObject(connection)) // a connection shared by several threads is opened once
 			{
-				OpenConnection(connection);
-				RunStartupScripts(connection);
+				if (connection.State != ConnectionState.Open)
+				{
+					OpenConnection(connection);
+					RunStartupScripts(connection);
+				}
 			}
 			if (transaction && !AutoCommitEnabled(connection))
 			{
@@ -668,6 +671,7 @@ namespace Quest.Toad.Db
 
 		public ToadDataAdapter Adapter(IDbConnection connection, Sql sql, params object[] args)
 		{
+			if (args != null && args.Length == 1 && args[0] is object[]) args = (object[])args[0]; // a Trl's Parameters handed on as they are
 			return Adapter(connection, sql.String(this), args);
 		}
 

@@ -178,8 +178,10 @@ namespace Quest.Toad.Trl
 			protected set { fastTable = value; }
 		}
 
+		/// <summary>Gives the table when it is filled; otherwise starts the load (on a worker thread with BackgroundProcessing) and gives whether it is filled now.</summary>
 		public bool TryGetFastTableFilled(out FastTable table)
 		{
+			if (fastTable == null && !processing && LastFetchException == null) Execute();
 			table = fastTable;
 			return table != null && !processing;
 		}
@@ -250,12 +252,16 @@ namespace Quest.Toad.Trl
 			try
 			{
 				FastTable table = new FastTable(Name);
-				// The connection may be shared with loads on other threads (a view's background load and the
-				// queries of the UI thread): one query at a time uses it.
+				// The Trls that load in the background share connections: one query at a time runs on each.
 				lock (((Connection)Connection).SyncObject(c))
 				{
-					// A Trl in a database runs its query in that database.
-					if (fixedConnection == null && InSchema && SchemaIsDatabase(this)) Connection.ChangeSchema(c, Parser.Schema);
+					// A Trl in a database runs its query in that database; one whose schema part names no database (an
+					// availability group's id, say) runs where the connection is.
+					if (fixedConnection == null && InSchema && SchemaIsDatabase(this))
+					{
+						try { Connection.ChangeSchema(c, Parser.Schema); }
+						catch (System.Data.Common.DbException) { }
+					}
 					using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
 					{
 						runningAdapter = adapter;
@@ -367,6 +373,7 @@ namespace Quest.Toad.Trl
 		{
 			if (processing) return; // the load under way brings the new rows, and its end tells the listeners
 			fastTable = null;
+			LastFetchException = null;
 			base.InvalidateCache();
 		}
 
@@ -563,6 +570,10 @@ namespace Quest.Toad.Trl
 	/// <summary>A database object in the browser, whose details come from a query.</summary>
 	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages, ITrlObject
 	{
+		/// <summary>The name the object is shown and filtered by.</summary>
+		public virtual string DisplayName { get { return Name; } }
+		public virtual string FilterName { get { return Name; } }
+
 		/// <summary>The folder name system objects are grouped under.</summary>
 		public const string SystemFolderString = "System";
 
@@ -574,10 +585,6 @@ namespace Quest.Toad.Trl
 		private TrlRelation[] cachedReferedBy;
 
 		public virtual string ParentDescription { get { return null; } }
-
-		/// <summary>The name the browser shows the object by, and filters it by.</summary>
-		public virtual string DisplayName { get { return Name; } }
-		public virtual string FilterName { get { return Name; } }
 
 		/// <summary>The folder system objects of this kind are shown under.</summary>
 		public string SystemFolder { get; set; } = SystemFolderString;

@@ -1,0 +1,658 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.XtraCharts;
+using DevExpress.XtraTab;
+using Quest.FastData;
+using Quest.Toad.ActionManagement;
+using Quest.Toad.DatabaseBrowser;
+using Quest.Toad.Grid;
+using Quest.Toad.SqlServer.Doe.Common.Enums;
+using Quest.Toad.SqlServer.Norlera;
+using Quest.Toad.Trl;
+using Quest.Toad.Util;
+using Xunit;
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The host's part for the views: its main window (where the plug-in's deferred calls run), the windows an action
+	// opens, and waiting for the views' background loads.
+	static class Views
+	{
+		/// <summary>Runs the action on the connection's root as the host's Actions menu does, with the main window shown.</summary>
+		public static ObjectViewerForm OpenViewer(MainWindow host, SqlServerConnection connection, string action)
+		{
+			Show(host);
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+			ActionEntry entry = ActionManager.GetActionByName(action);
+			Assert.True(entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host));
+			ObjectViewerForm viewer = Application.OpenForms.OfType<ObjectViewerForm>().Last();
+			Pump(() => false, 10);
+			return viewer;
+		}
+
+		/// <summary>Shows the host's main window, the window the plug-in's calls from other threads run in, until it is disposed.</summary>
+		public static void Show(MainWindow host)
+		{
+			SynchronizationContext previous = SynchronizationContext.Current;
+			Global.MainForm = host;
+			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+			host.Disposed += delegate
+			{
+				Global.MainForm = null;
+				SynchronizationContext.SetSynchronizationContext(previous);
+			};
+			host.Show();
+		}
+
+		/// <summary>Lets the window's messages and the views' loads run until the condition holds (or a few seconds pass).</summary>
+		public static void Pump(Func<bool> done, int rounds = 200)
+		{
+			for (int i = 0; i < rounds && !done(); i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+		}
+
+		public static IEnumerable<T> Find<T>(Control root) where T : Control
+		{
+			foreach (Control child in root.Controls)
+			{
+				if (child is T) yield return (T)child;
+				foreach (T inner in Find<T>(child)) yield return inner;
+			}
+		}
+
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+		}
+	}
+
+	// The session browser: the server's processes with their traces and blocking, and the selected process's details.
+	public class SessionBrowserTests
+	{
+		const string Processes = "AS \\[BlockedByProcessIDString\\].*FROM sys\\.dm_exec_sessions\n\n" +
+			"ProcessID smallint\tSystemProcess bit\tStatus nvarchar\tLogin nvarchar\tHost nvarchar\tDatabase nvarchar\tApplicationName nvarchar\tCommand nvarchar\tHeadBlocker bit\tBlockedByProcessID int\tBlockedByProcessIDString nvarchar\tOpenTransactions int\tWaitTime int\tCPU int\tMemoryUsageKb int\tPhysicalIOMb decimal(18,2)\n" +
+			"1\t1\tbackground\tsa\t\tmaster\t\tLAZY WRITER\t0\t0\t\t0\t0\t10\t16\t0.00\n" +
+			"52\t0\trunning\tsales\tWS1\tSales\tApp One\tUPDATE\t1\t0\t\t1\t0\t250\t64\t1.50\n" +
+			"53\t0\tsuspended\tclerk\tWS2\tSales\tApp Two\tSELECT\t0\t52\t52\t0\t1200\t20\t32\t0.25\n";
+		// A trace that filters on the host and application of process 52.
+		const string TraceFilters = "FROM sys\\.traces t\\s+CROSS APPLY sys\\.fn_trace_getfilterinfo\n\n" +
+			"TraceId int\tColumnId int\tLogicalOperator int\tComparisonOperator int\tFilterValue nvarchar\n2\t8\t0\t0\tWS1\n2\t10\t0\t0\tApp One\n";
+		const string Locks = "FROM sys\\.dm_tran_locks\n\n" +
+			"LockType nvarchar\tMode nvarchar\tProcessID int\tDatabase nvarchar\tObject nvarchar\tLogin nvarchar\tApplicationName nvarchar\tHost nvarchar\tStatus nvarchar\tIndex nvarchar\tResource nvarchar\n" +
+			"KEY\tX\t52\tSales\tOrders\tsales\tApp One\tWS1\tGRANT\tPK_Orders\t(8194443284a0)\nKEY\tS\t53\tSales\tOrders\tclerk\tApp Two\tWS2\tWAIT\tPK_Orders\t(8194443284a0)\n";
+		const string LastSql = "sys\\.dm_exec_sql_text\\(c\\.most_recent_sql_handle\\).*@ProcessID = 52\n\nScript nvarchar\nUPDATE dbo.Orders SET Status = 2 WHERE OrderId = 7\n";
+
+		const string OpenSessionBrowser = "Quest.Toad.SqlServer.DatabaseBrowser.ObjectPaletteControlSSHelper.OpenExternalSessionBrowser";
+
+		static FastRow Row(FastTable table, int processId)
+		{
+			return table.Rows.Single(r => Convert.ToInt32(r["ProcessID"]) == processId);
+		}
+
+		// The processes are listed, and then their traces looked up.
+		static ProcessesViewControl Loaded(ObjectViewerForm viewer)
+		{
+			ProcessesViewControl view = Views.Find<ProcessesViewControl>(viewer).Single();
+			Views.Pump(() => view.Grid.DataSource is FastTable && EnumSessionHasTrace.HasTrace.Equals(Row((FastTable)view.Grid.DataSource, 52)["HasTrace"]));
+			return view;
+		}
+
+		[Fact]
+		public void ProcessesShowTheirTracesAndBlocking()
+		{
+			using (var server = new TestServer(Processes, TraceFilters, Locks))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, OpenSessionBrowser))
+			{
+				ProcessesViewControl view = Loaded(viewer);
+				FastTable table = (FastTable)view.Grid.DataSource;
+				Assert.Equal(3, view.Grid.GridView.RowCount);
+				Assert.Equal(EnumSessionHasTrace.HasTrace, Row(table, 52)["HasTrace"]);
+				Assert.Equal(EnumSessionHasTrace.NoTrace, Row(table, 53)["HasTrace"]);
+				Assert.Equal(EnumSessionLockingStatus.Blocking, Row(table, 52)["BlockingStatusEnum"]);
+				Assert.Equal(EnumSessionLockedByStatus.LockedBy, Row(table, 53)["BlockedByEnum"]);
+				Assert.Equal(new object[] { EnumSessionStatus.Running, true }, new[] { Row(table, 52)["StatusEnum"], Row(table, 52)["ActiveStatus"] });
+				// The raw columns the view's own columns stand for are hidden.
+				Assert.DoesNotContain(view.Grid.GridView.VisibleColumns.Cast<DevExpress.XtraGrid.Columns.GridColumn>(), c => c.FieldName == "HeadBlocker" || c.FieldName == "Status");
+				// The view's toolbar holds the actions defined for sessions.
+				Assert.Contains(view.BarManager.Bars[0].ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>(), l => l.Item.Name == "RefreshProcesses");
+			}
+		}
+
+		// The browser's second category lists the server's locks.
+		[Fact]
+		public void LocksCategoryListsTheLocks()
+		{
+			using (var server = new TestServer(Processes, TraceFilters, Locks))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, OpenSessionBrowser))
+			{
+				TabControl categories = Views.Find<TabControl>(viewer).First();
+				Assert.Equal(new[] { "Processes", "Locks" }, categories.TabPages.Cast<TabPage>().Select(p => p.Text));
+				categories.SelectedIndex = 1;
+				LocksViewControl locks = Views.Find<LocksViewControl>(categories.TabPages[1]).Single();
+				Views.Pump(() => locks.Grid.GridView.RowCount == 2);
+				FastTable table = (FastTable)locks.Grid.DataSource;
+				Assert.Equal(new[] { "52 X GRANT", "53 S WAIT" }, table.Rows.Select(r => r["ProcessID"] + " " + r["Mode"] + " " + r["Status"]));
+				Assert.Equal("Lock Type", table.Columns["LockType"].Caption);
+			}
+		}
+
+		[Fact]
+		public void SelectedProcessShowsItsLastStatementLocksAndCharts()
+		{
+			using (var server = new TestServer(Processes, TraceFilters, Locks, LastSql))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, OpenSessionBrowser))
+			{
+				ProcessesViewControl view = Loaded(viewer);
+				view.Grid.GridView.FocusedRowHandle = 1;
+				XtraTabControl details = Views.Field<XtraTabControl>(view, "xtraTabControl1");
+				details.SelectedTabPageIndex = 1;
+				Quest.Toad.Editor.EditorControl lastStatement = Views.Field<Quest.Toad.Editor.EditorControl>(view, "editorControl1");
+				Views.Pump(() => lastStatement.Editor.Text.Length > 0);
+				Assert.Equal("UPDATE dbo.Orders SET Status = 2 WHERE OrderId = 7", lastStatement.Editor.Text);
+				details.SelectedTabPageIndex = 2;
+				ToadGridControl locks = Views.Field<ToadGridControl>(view, "toadGridControl1");
+				Views.Pump(() => locks.GridView.RowCount > 0);
+				Assert.Equal(52, Convert.ToInt32(Assert.Single(((FastTable)locks.DataSource).Rows)["ProcessID"]));
+				details.SelectedTabPageIndex = 0;
+				// The shown charts: waits and CPU of the selected process.
+				Assert.Equal(new[] { "52=0", "52=250" }, Views.Find<ChartControl>(view).Where(c => c.Visible)
+					.SelectMany(c => c.Series.Cast<Series>()).SelectMany(s => s.Points.Cast<SeriesPoint>()).Select(p => p.Argument + "=" + p.Values[0]));
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The availability browser: a tree of the server's availability groups, their replicas and databases, beside a
+	// page per group with its replicas' states.
+	public class AvailabilityBrowserTests
+	{
+		const string Groups = "FROM sys\\.availability_groups ag\n\n" +
+			"Name nvarchar\tId uniqueidentifier\tSynchronizationHealth int\tLocalReplicaRole int\tPrimaryReplicaServerName nvarchar\n" +
+			"SalesAG\t6f9619ff-8b86-d011-b42d-00c04fc964ff\t2\t1\tNODE1\n";
+		const string Replicas = "FROM sys\\.availability_replicas ar\n\n" +
+			"Id uniqueidentifier\tName nvarchar\tIsLocal bit\tSynchronizationHealth int\tRole int\tFailoverMode int\tAvailabilityMode int\n" +
+			"11111111-2222-3333-4444-555555555555\tNODE1\t1\t2\t1\t0\t1\n21111111-2222-3333-4444-555555555555\tNODE2\t0\t1\t2\t0\t1\n";
+		const string Databases = "dm_hadr_database_replica_states r\n\n" +
+			"Id uniqueidentifier\tName nvarchar\tSynchronizationHealth int\tIsFailoverReadness int\n31111111-2222-3333-4444-555555555555\tSales\t2\t1\n";
+
+		[Fact]
+		public void GroupsListTheirReplicasAndDatabases()
+		{
+			using (var server = new TestServer(Groups, Replicas, Databases))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, "Quest.Toad.SqlServer.DatabaseBrowser.ObjectPaletteControlSSHelper.OpenExternalAvailabilityBrowser"))
+			{
+				DevExpress.XtraTreeList.TreeList tree = Views.Find<DevExpress.XtraTreeList.TreeList>(viewer).Single();
+				Views.Pump(() => tree.Nodes.Count > 0);
+				DevExpress.XtraTreeList.Nodes.TreeListNode group = Assert.Single(tree.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>());
+				Assert.Equal(new object[] { "SalesAG", EnumAvailabilityReplicaRole.Primary, EnumAvailabilityHealthState.Healthy }, new[] { group.GetValue(1), group.GetValue(2), group.GetValue(3) });
+				group.Expanded = true;
+				Views.Pump(() => group.Nodes.Count > 1);
+				Assert.Equal(new object[] { "NODE1", EnumAvailabilityReplicaRole.Primary, "NODE2", EnumAvailabilityReplicaRole.Secondary },
+					group.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().SelectMany(n => new[] { n.GetValue(1), n.GetValue(2) }));
+				group.Nodes[0].Expanded = true;
+				Views.Pump(() => group.Nodes[0].Nodes.Count > 0);
+				Assert.Equal("Sales", Assert.Single(group.Nodes[0].Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>()).GetValue(1));
+				// The group's page beside the tree, with the state of the local replica.
+				Norlera.Availability.AvailibilityGroupPage page = Views.Find<Norlera.Availability.AvailibilityGroupPage>(viewer).Single();
+				Assert.Contains(Views.Find<DevExpress.XtraEditors.LabelControl>(page), l => l.Text == "SalesAG");
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The activity monitor: the server's counters sampled on a timer and drawn on the monitor's charts.
+	public class ActivityMonitorTests
+	{
+		// The counters' script asks for the wait categories and the main counters (mask 0x11), in that order.
+		const string Sample = "SET @TABLE_MASK = 0x11;\n\nCategoryName nvarchar\tAverageWaiting real\nParallelism\t12.5\nNetwork I/O\t3.25\nBuffer I/O\t40\n\n" +
+			"collection_time datetime\tCPU real\tread_IO real\twrite_IO real\tTasks real\tBatchRequestsPerSec real\tCompilationsPerSec real\tReCompilationsPerSec real\tPageSplitsPerSec real\tBufferCacheHitRatio real\tSessionCountUser int\tSessionCountSystem int\tPageLifeExpectancy real\tProcessesBlocked bigint\tLazyWritesPerSec real\tCheckPointsPagesPerSec real\n" +
+			"2024-05-01 10:30:00.000\t37\t120.5\t64.25\t2\t150\t12\t1\t4\t99.5\t14\t40\t3600\t1\t0.5\t8\n";
+
+		[Fact]
+		public void CountersAreSampledOntoTheCharts()
+		{
+			using (var server = new TestServer(Sample))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, "Quest.Toad.SqlServer.DatabaseBrowser.ObjectPaletteControlSSHelper.OpenExternalActivityMonitor"))
+			{
+				Quest.Toad.PerformanceMonitor.PerformanceController controller = Views.Field<Quest.Toad.PerformanceMonitor.PerformanceController>(Views.Find<Quest.Toad.PerformanceMonitor.PerformanceControl>(viewer).Single(), "_controller");
+				Func<string, Quest.Toad.PerformanceMonitor.PerformanceCounter> counter = key => controller.Charts.SelectMany(c => c.Counters).Single(c => c.Key == key);
+				Views.Pump(() => counter("CPU").Values.Count > 0, 300);
+				Assert.Equal(new[] { "cpu", "batch", "io", "sessions", "waits" }, controller.Charts.Select(c => c.Id));
+				Assert.Equal(new DateTime(2024, 5, 1, 10, 30, 0), counter("CPU").Values[0].Key);
+				Assert.Equal(new[] { 37, 14, 40, 12.5, 40, 3.6 }, new[] { "CPU", "SessionsUser", "SessionsSystem", "ParallelismWaits", "BufferIOWaits", "PageLifeExpectancy" }
+					.Select(k => Math.Round(counter(k).Values[0].Value, 2)));
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// A database's Service Broker objects, as the server lists them (answers of the stand-in).
+	static class ServiceBrokerAnswers
+	{
+		public const string CurrentDatabase = "^\\s*SELECT\\s+DB_NAME\\(\\)\\s*$\n\n nvarchar\nSales\n";
+		public const string Queues = "FROM sys\\.service_queues obj\n\nSchema nvarchar\tQueue Name nvarchar\tQueueStatus nvarchar\tRetention nvarchar\tActivationStatus nvarchar\tProcedure Name nvarchar\tUser nvarchar\tMax Queue Readers int\tFilegroup Name nvarchar\tCreate Date datetime\tIsEnqueueEnabled bit\tIsRetentionEnabled bit\tIsActivationEnabled bit\tIsMsShipped bit\ndbo\tOrderQueue\t\t\t\t[dbo].[ProcessOrders]\tdbo\t2\tPRIMARY\t2024-05-01 09:00:00.000\t1\t0\t1\t0\ndbo\tAuditQueue\t\t\t\t\t\t0\tPRIMARY\t2024-05-01 09:05:00.000\t1\t0\t0\t0\n";
+		public const string Contracts = "FROM sys\\.service_contracts obj\n\nId int\tContract Name nvarchar\tOwner nvarchar\tMessageType nvarchar\tIsInitiator bit\tIsTarget bit\n65536\tOrderContract\tdbo\tOrderRequest\t1\t0\n65536\tOrderContract\tdbo\tOrderReply\t0\t1\n";
+		public const string MessageTypes = "FROM sys\\.service_message_types obj\n\nId int\tMessage Type Name nvarchar\tOwner nvarchar\tValidation nvarchar\tCollection Name nvarchar\tSchema nvarchar\n65536\tOrderRequest\tdbo\tX\t\t\n65537\tOrderReply\tdbo\tN\t\t\n";
+		public const string Services = "FROM sys\\.services obj\n\nId int\tService Name nvarchar\tSchema nvarchar\tQueue Name nvarchar\tContract Name nvarchar\tContract owner nvarchar\n65536\tOrderService\tdbo\tOrderQueue\tOrderContract\tdbo\n";
+		public const string Conversations = "FROM sys\\.conversation_endpoints ce\n\nconversation_handle uniqueidentifier\tconversation_id uniqueidentifier\tstate_desc nvarchar\tService nvarchar\tSchema nvarchar\tQueue nvarchar\tfar_service nvarchar\tContract nvarchar\tOwnerContract nvarchar\tis_initiator bit\tconversation_group_id uniqueidentifier\tfar_broker_instance nvarchar\tlifetime datetime\tdialog_timer datetime\n41111111-2222-3333-4444-555555555555\t51111111-2222-3333-4444-555555555555\tCONVERSING\tOrderService\tdbo\tOrderQueue\tShipService\tOrderContract\tdbo\t1\t61111111-2222-3333-4444-555555555555\t\t2030-01-01 00:00:00.000\t1900-01-01 00:00:00.000\n";
+		public const string Routes = "FROM sys\\.routes obj\n\nRoute Name nvarchar\tOwner nvarchar\tService Name nvarchar\tGuid Service Broker nvarchar\tAddress nvarchar\tLifetime datetime\tMirror address nvarchar\nShipRoute\tdbo\tShipService\t\tTCP://ship.example:4022\tNULL\tNULL\n";
+		public const string EventNotifications = "FROM sys\\.event_notifications obj\n\nEvent Notification Name nvarchar\tOwner nvarchar\tService Name nvarchar\tBroker Instance nvarchar\tSchema nvarchar\tQueue Name nvarchar\tCreate Date datetime\tModifyDate datetime\tParentClassDesc nvarchar\tObjectID int\tType int\tEventName nvarchar\nTableChanges\tdbo\tAuditService\tcurrent database\tNULL\tNULL\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\tDATABASE\t1001\t21\tCREATE_TABLE\nTableChanges\tdbo\tAuditService\tcurrent database\tNULL\tNULL\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\tDATABASE\t1001\t22\tALTER_TABLE\n";
+		public const string ServerEventNotifications = "FROM master\\.sys\\.server_event_notifications obj\n\nEvent Notification Name nvarchar\tOwner nvarchar\tService Name nvarchar\tBroker Instance nvarchar\tCreate Date datetime\tModifyDate datetime\tObjectID int\tType int\tEventName nvarchar\nLoginAudit\tsa\tAuditService\t71111111-2222-3333-4444-555555555555\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\t2001\t147\tCREATE_LOGIN\n";
+		public const string Endpoints = "FROM master\\.sys\\.service_broker_endpoints e\n\nPointName nvarchar\tPointOwner nvarchar\tPointForward bit\tPointForwardSize int\tTcpPort int\tListnerIp nvarchar\tPointCertificate nvarchar\tPointState int\tPointEncrypt int\tPointAutent int\nBrokerEndpoint\tsa\t0\t10\t4022\tNULL\tNULL\t0\t1\t1\n";
+		public const string Bindings = "FROM sys\\.remote_service_bindings obj\n\nRemote Service Binding Name nvarchar\tOwner nvarchar\tService Name nvarchar\tUser nvarchar\tis_anonymous_on bit\tContract nvarchar\n";
+		public const string Priorities = "FROM sys\\.conversation_priorities obj\n\nPriority Name nvarchar\tPriority tinyint\tService Name nvarchar\tService Owner nvarchar\tRemote Service Name nvarchar\tContract Name nvarchar\tContract Owner nvarchar\n";
+		public const string TransmissionQueue = "FROM sys\\.transmission_queue tq\n\nConversation Handle uniqueidentifier\tTo Service nvarchar\tTo Broker Instance nvarchar\tFrom Service nvarchar\tContract Name nvarchar\tMessage Type nvarchar\tPriority tinyint\tEnqueue Time datetime\tSequence Number bigint\tConversation Error bit\tEnd Of Dialog bit\tTransmission Status nvarchar\tValidation nvarchar\tBody varbinary\n";
+		public const string NetworkConnections = "FROM sys\\.dm_broker_connections c\n\nConnection Id uniqueidentifier\tState nvarchar\tConnect Time datetime\n";
+		public const string Permissions = "FROM sys\\.server_permissions p\n\nPrivilege nvarchar\tPermissionName nvarchar\tPermissionState nvarchar\nVWSS\tVIEW SERVER STATE\tG\n";
+		public const string Schemas = "FROM \\[Sales\\]\\.sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nsales\tdbo\t5\n";
+		public const string EventTypes = "FROM sys\\.event_notification_event_types et\n\nType int\tParentType int\tEventType nvarchar\n1\tNULL\tQUEUE_ACTIVATION\n21\t10018\tCREATE_TABLE\n22\t10018\tALTER_TABLE\n10018\tNULL\tDDL_TABLE_EVENTS\n";
+		public const string Databases = "FROM sys\\.databases sd\n\nName nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\tIsSystemDatabase bit\tLastBackupDate datetime\tSourceDbId int\tContainment tinyint\tIsBrokerEnabled bit\tDatabaseId int\nmaster\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t1\tNULL\tNULL\t0\t0\t1\nSales\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t1\t5\n";
+		public const string XmlSchemas = "FROM sys\\.xml_schema_collections obj\n\nName nvarchar\tSchema nvarchar\tCreated datetime\tModified datetime\nOrderSchema\tdbo\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\n";
+
+		public static string[] All
+		{
+			get { return new[] { CurrentDatabase, Queues, Contracts, MessageTypes, Services, Conversations, Routes, EventNotifications, ServerEventNotifications, Endpoints, Bindings, Priorities, TransmissionQueue, NetworkConnections, Permissions, Schemas, EventTypes, Databases, XmlSchemas }; }
+		}
+
+		/// <summary>The Service Broker node among the root's children: the current database's (Sales).</summary>
+		public static Quest.Toad.SqlServer.Trl.ServiceBroker.ServiceBrokerTrl Node(SqlServerConnection connection)
+		{
+			return connection.TypeTrl.GetTrls().OfType<Quest.Toad.SqlServer.Trl.ServiceBroker.ServiceBrokerTrl>().Single();
+		}
+
+		/// <summary>Runs an action on a Trl as the host's node menu does, and gives the editor it opens.</summary>
+		public static Quest.Toad.Doe.BaseDoeForm Open(string action, ITrl trl)
+		{
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+			ActionEntry entry = ActionManager.GetActionByName(action);
+			Assert.True(entry.AppliesTo(trl));
+			Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+			entry.Invoker.Invoke(entry, new[] { trl });
+			return (Quest.Toad.Doe.BaseDoeForm)Application.OpenForms.OfType<Quest.Toad.Doe.BaseDoeForm>().Except(before).Single();
+		}
+	}
+
+	// The Service Broker manager: a database's Service Broker objects, a tab per kind, with the server's event
+	// notifications; the node lists the kinds, whose rows the Service Broker actions apply to.
+	public class ServiceBrokerManagerTests
+	{
+		[Fact]
+		public void NodeShowsTheDatabasesServiceBrokerObjects()
+		{
+			using (var server = new TestServer(ServiceBrokerAnswers.All))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			using (MainWindow host = new MainWindow())
+			using (Form window = new Form())
+			{
+				Views.Show(host);
+				var node = ServiceBrokerAnswers.Node(connection);
+				Control view = node.Show(null);
+				window.Controls.Add(view);
+				window.Show();
+				Views.Pump(() => Views.Find<ToadGridControl>(view).Count(g => g.GridView.RowCount > 0) == 8);
+				Assert.Equal(new[] { "Database Event Notifications:1", "Message Types:2", "Contracts:1", "Queues:2", "Services:1", "Remote service bindings:0", "Routes:1",
+					"Conversations:1", "Priorities:0", "Transmission Queue:0", "Server Event Notifications:1" },
+					Views.Find<XtraTabPage>(view).Select(p => p.Text + ":" + Views.Find<ToadGridControl>(p).Single().GridView.RowCount));
+				// The node's children: the lists, with their rows.
+				TrlCollection lists = node.GetTrls();
+				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+				Func<string, string, bool> applies = (action, type) => lists.Concat(lists.SelectMany(l => l.GetTrls()))
+					.Any(t => t.Parser.Type == type && ActionManager.GetActionByName(action).AppliesTo(t));
+				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues.QueueEditForm.Alter", "SERVICEBROKERQUEUES"));
+				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations.SendMessageEditForm.Alter", "SERVICEBROKERCONVERSATIONS"));
+				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.TransportSecurityConfigurationWizardForm.StartWizard", "SERVICEBROKERENDPOINT"));
+				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKERSERVEREVENTNOTIFICATIONS"));
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The Service Broker editors, opened by their actions on the Service Broker node's lists and rows: each is filled in
+	// and run, and its script reaches the server.
+	public class ServiceBrokerEditorTests : IDisposable
+	{
+		readonly TestServer _server = new TestServer(ServiceBrokerAnswers.All);
+		readonly SqlServerConnection _connection;
+		readonly MainWindow _host = new MainWindow();
+		readonly TrlCollection _lists;
+
+		public ServiceBrokerEditorTests()
+		{
+			_connection = _server.Connect("Sales");
+			Views.Show(_host);
+			_lists = ServiceBrokerAnswers.Node(_connection).GetTrls();
+		}
+
+		public void Dispose()
+		{
+			_host.Dispose();
+			_connection.Dispose();
+			_server.Dispose();
+		}
+
+		ITrl List(string type)
+		{
+			return _lists.Single(l => l.Parser.Type == type);
+		}
+
+		// Runs the editor's script as OK does (in the background); gives what the server got once the text came.
+		string Run(Quest.Toad.Doe.BaseDoeForm editor, string expected)
+		{
+			using (editor)
+			{
+				int before = _server.Statements.Length;
+				Assert.True(editor.Execute());
+				Func<string> sent = () => string.Join("\n", _server.Statements.Skip(before));
+				Views.Pump(() => sent().Contains(expected));
+				return sent();
+			}
+		}
+
+		[Fact]
+		public void QueueIsCreated()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues.QueueEditForm.Create", List("SERVICEBROKERQUEUES"));
+			object general = Views.Field<object>(editor, "generalEditQueueControl");
+			Views.Field<Control>(general, "teName").Text = "ShipQueue";
+			Views.Field<Control>(general, "cbSchema").Text = "dbo";
+			Assert.Contains("CREATE QUEUE [dbo].[ShipQueue]", Run(editor, "CREATE QUEUE"));
+		}
+
+		[Fact]
+		public void ContractIsCreatedWithTheMessageTypesChecked()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts.ContractsEditForm.Create", List("SERVICEBROKERCONTRACTS"));
+			Views.Find<Doe.Common.Controls.ObjectNameControl>(editor).Single().ObjectName = "ShipContract";
+			// The user checks the first message type of the list.
+			ToadGridControl messageTypes = Views.Find<ToadGridControl>(editor).Single();
+			messageTypes.GridView.FocusedRowHandle = 0;
+			DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit check = (DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit)messageTypes.GridView.Columns["IsSelected"].ColumnEdit;
+			typeof(DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit).GetMethod("RaiseCheckedChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(check, new object[] { check, EventArgs.Empty });
+			Assert.Contains("CREATE CONTRACT [ShipContract]", Run(editor, "CREATE CONTRACT"));
+		}
+
+		[Fact]
+		public void MessageTypeIsCreated()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.MessageTypes.MessageTypesEditForm.Create", List("SERVICEBROKERMESSAGETYPE"));
+			Views.Field<Control>(editor, "teName").Text = "ShipNotice";
+			Views.Field<Control>(editor, "cbOwner").Text = "dbo";
+			Assert.Contains("CREATE MESSAGE TYPE [ShipNotice]", Run(editor, "CREATE MESSAGE TYPE"));
+		}
+
+		[Fact]
+		public void ConversationIsBegun()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations.ConversationEditForm.Create", List("SERVICEBROKERCONVERSATIONS"));
+			object conversation = Views.Field<object>(editor, "_properties");
+			Editors.Set(conversation, "InitiatorServiceName", "OrderService");
+			Editors.Set(conversation, "TargetServiceName", "ShipService");
+			Editors.Set(conversation, "ContractName", "OrderContract");
+			Assert.Contains("FROM SERVICE [OrderService]" + Editors.NL + "TO SERVICE 'ShipService'" + Editors.NL + "ON CONTRACT [OrderContract]",
+				Run(editor, "BEGIN DIALOG"));
+		}
+
+		// A message is sent on a conversation of the list, as its own text.
+		[Fact]
+		public void MessageIsSentOnTheConversation()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations.SendMessageEditForm.Alter", List("SERVICEBROKERCONVERSATIONS").GetTrls()[0]);
+			object message = Views.Field<object>(editor, "sendMessageControl");
+			Views.Field<Control>(message, "cbMessageType").Text = "OrderRequest";
+			Views.Field<Control>(message, "meBody").Text = "<order id='7'/>";
+			Assert.Contains("SEND ON CONVERSATION N'41111111-2222-3333-4444-555555555555'" + Editors.NL + "MESSAGE TYPE [OrderRequest]" + Editors.NL + "(N'<order id=''7''/>');",
+				Run(editor, "SEND ON CONVERSATION"));
+		}
+
+		[Fact]
+		public void EventNotificationIsCreatedForItsEvents()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.EventNotification.EventNotificationEditForm.Create", List("SERVICEBROKEREVENTNOTIFICATIONS"));
+			object notification = Views.Field<object>(editor, "_properties");
+			Editors.Set(notification, "Name", "ViewChanges");
+			Editors.Set(notification, "TargetService", "AuditService");
+			((List<string>)notification.GetType().GetProperty("Events").GetValue(notification)).Add("CREATE_VIEW");
+			Assert.Contains("CREATE EVENT NOTIFICATION [ViewChanges]" + Editors.NL + "ON DATABASE" + Editors.NL + "FOR CREATE_VIEW" + Editors.NL + "TO SERVICE N'AuditService', 'current database';",
+				Run(editor, "CREATE EVENT NOTIFICATION"));
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The Service Broker wizards, started by their actions on the Service Broker lists and driven step by step as the
+	// user does (the wizards are modal: a timer takes the steps).
+	public class ServiceBrokerWizardTests : IDisposable
+	{
+		readonly TestServer _server = new TestServer(ServiceBrokerAnswers.All);
+		readonly SqlServerConnection _connection;
+		readonly MainWindow _host = new MainWindow();
+		readonly TrlCollection _lists;
+
+		public ServiceBrokerWizardTests()
+		{
+			_connection = _server.Connect("Sales");
+			Views.Show(_host);
+			_lists = ServiceBrokerAnswers.Node(_connection).GetTrls();
+		}
+
+		public void Dispose()
+		{
+			_host.Dispose();
+			_connection.Dispose();
+			_server.Dispose();
+		}
+
+		// Runs the wizard's action; on each tick the step shown is filled in, then Next is taken when it is enabled.
+		string Drive(string action, string listType, Action<Form> fill)
+		{
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+			ActionEntry entry = ActionManager.GetActionByName(action);
+			ITrl list = _lists.Single(l => l.Parser.Type == listType);
+			bool pending = false;
+			using (System.Windows.Forms.Timer driver = new System.Windows.Forms.Timer { Interval = 50 })
+			{
+				driver.Tick += delegate
+				{
+					Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+					if (top == null || pending) return;
+					fill(top);
+					Quest.Toad.Controls.Wizard.Wizard wizard = Views.Find<Quest.Toad.Controls.Wizard.Wizard>(top).FirstOrDefault();
+					// Taken after the tick, as a click is: a step may open a dialog of its own.
+					if (wizard == null || !wizard.NextEnabled) return;
+					pending = true;
+					top.BeginInvoke((MethodInvoker)delegate { pending = false; wizard.Next(); });
+				};
+				driver.Start();
+				Assert.True(entry.Invoker.Invoke(entry, new[] { list }, _host));
+			}
+			return string.Join("\n", _server.Statements);
+		}
+
+		static void Check(Form wizard, string field)
+		{
+			Control step = Views.Find<Control>(wizard).FirstOrDefault(c => c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) != null && c.Visible);
+			if (step != null) ((DevExpress.XtraEditors.CheckEdit)Views.Field<object>(step, field)).Checked = true;
+		}
+
+		// The events step: the first event under the event groups is checked.
+		static void CheckAnEvent(Form wizard)
+		{
+			TreeView events = Views.Find<TreeView>(wizard).FirstOrDefault(t => t.Visible && t.Nodes.Count > 0);
+			if (events != null && !events.Nodes.Cast<TreeNode>().Any(n => n.Checked || n.Nodes.Cast<TreeNode>().Any(c => c.Checked)))
+				events.Nodes.Cast<TreeNode>().First(n => n.Nodes.Count > 0).Nodes[0].Checked = true;
+		}
+
+		[Fact]
+		public void EventNotificationWizardCreatesTheTargetServiceAndTheNotification()
+		{
+			string sent = Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKEREVENTNOTIFICATIONS", wizard =>
+			{
+				Check(wizard, "ceAutoCreate");
+				Check(wizard, "ceDatabase");
+				CheckAnEvent(wizard);
+			});
+			string nl = Editors.NL;
+			Assert.Contains("USE [Sales];" + nl + "CREATE QUEUE [EventNotificationQueue_Sales];" + nl +
+				"CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [EventNotificationQueue_Sales] ([http://schemas.microsoft.com/SQL/Notifications/PostEventNotification]);", sent);
+			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]" + nl + "ON DATABASE" + nl + "FOR ALTER_TABLE" + nl +
+				"TO SERVICE N'EventNotificationService_Sales', 'current database';", sent);
+		}
+
+		// The target server is chosen among the open connections; the endpoints are scripted on both sides.
+		[Fact]
+		public void TransportSecurityWizardConfiguresTheEndpoints()
+		{
+			using (SqlServerConnection target = _server.Connect("Sales"))
+			{
+				Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.TransportSecurityConfigurationWizardForm.StartWizard", "SERVICEBROKERENDPOINT", wizard =>
+			{
+				DevExpress.XtraEditors.ImageComboBoxEdit targets = Views.Find<DevExpress.XtraEditors.ImageComboBoxEdit>(wizard).FirstOrDefault(c => c.Visible);
+				if (targets != null && targets.SelectedItem == null)
+					targets.SelectedItem = targets.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Single(i => i.Value == target);
+				});
+				// Both sides (here two connections to one server) give the server's endpoint to the login of their connection.
+				Func<int> authorized = () => _server.Statements.Count(t => t.Contains("ALTER AUTHORIZATION ON ENDPOINT::[BrokerEndpoint] TO [tester];"));
+				Views.Pump(() => authorized() >= 2);
+				Assert.Equal(2, authorized());
+			}
+		}
+
+		// The manager's route tab alters a route's address in the TCP/IP address dialog.
+		[Fact]
+		public void RouteAddressIsAlteredInTheAddressDialog()
+		{
+			Form window = new Form();
+			Control manager = ServiceBrokerAnswers.Node(_connection).Show(null);
+			window.Controls.Add(manager);
+			window.Show();
+			Norlera.ServiceBroker.Routes.ServiceBrokerRoutesControl routes = Views.Find<Norlera.ServiceBroker.Routes.ServiceBrokerRoutesControl>(manager).Single();
+			ToadGridControl grid = Views.Find<ToadGridControl>(routes).Single();
+			// The first row is focused once the tab has listed it.
+			Views.Pump(() => grid.GridView.RowCount == 1 && grid.GridView.FocusedRowHandle == 0);
+			using (System.Windows.Forms.Timer dialog = new System.Windows.Forms.Timer { Interval = 50 })
+			{
+				dialog.Tick += delegate
+				{
+					var address = Application.OpenForms.OfType<Norlera.ServiceBroker.Routes.TCPIPAddressForm>().FirstOrDefault();
+					if (address == null) return;
+					Assert.Equal("TCP://ship.example:4022", address.Address);
+					address.Address = "TCP://dock.example:4023";
+					address.DialogResult = DialogResult.OK;
+				};
+				dialog.Start();
+				// The Alter button of the tab's toolbar.
+				typeof(Norlera.ServiceBroker.Routes.ServiceBrokerRoutesControl).GetMethod("AlterObjectClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(routes, null);
+			}
+			// The tab lists the routes again.
+			Views.Pump(() => _server.Statements.Count(t => t.Contains("FROM sys.routes")) == 2 && grid.GridView.RowCount == 1);
+			window.Dispose();
+			Assert.Contains(_server.Statements, t => t.Contains("ALTER ROUTE [ShipRoute]" + Editors.NL + "WITH" + Editors.NL + "ADDRESS = 'TCP://dock.example:4023'" + Editors.NL));
+		}
+
+		// Defined manually, the target's queue is the one the user defines in the queue dialog.
+		[Fact]
+		public void EventNotificationWizardCreatesTheQueueTheUserDefines()
+		{
+			string sent = Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKEREVENTNOTIFICATIONS", top =>
+			{
+				var queue = top as Norlera.ServiceBroker.Wizards.EventNotificationWizard.CreateQueueForm;
+				if (queue != null)
+				{
+					object general = Views.Field<object>(Views.Field<object>(queue, "createQueueControl"), "generalEditQueueControl");
+					Views.Field<Control>(general, "teName").Text = "AuditTarget";
+					Views.Field<Control>(general, "cbSchema").Text = "dbo";
+					queue.DialogResult = DialogResult.OK;
+					return;
+				}
+				Check(top, "ceManual");
+				Check(top, "ceDatabase");
+				CheckAnEvent(top);
+			});
+			Assert.Contains("CREATE QUEUE [dbo].[AuditTarget]", sent);
+			Assert.Contains("CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [AuditTarget]", sent);
+			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]", sent);
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The server's and the Agent's error logs: a log's node under the server shows its lines in the log view.
+	public class ErrorLogViewTests
+	{
+		[Theory]
+		[InlineData("SQLSERVERERRORLOG", "xp_enumerrorlogs;\n\nName nvarchar\tArchiveNo int\tCreateDate datetime\tLogSize int\nCurrent\t0\t2024-05-01 10:30:00.000\t4096\nArchive #1\t1\t2024-04-30 09:00:00.000\t2048\n",
+			"xp_readerrorlog @log_no.*@archNoParam1 = N'1'\n\nLogDate datetime\tProcessInfo nvarchar\tText nvarchar\n2024-04-30 09:00:00.000\tServer\tServer started\n2024-04-30 09:01:00.000\tLogon\tLogin failed for user 'ops'\n", "Server started", "Login failed for user 'ops'")]
+		[InlineData("AGENTERRORLOG", "xp_enumerrorlogs 2\n\nArchiveNo int\tCreateDate datetime\tSize int\n0\t2024-05-01 10:30:00.000\t4096\n1\t2024-04-30 09:00:00.000\t2048\n",
+			"xp_readerrorlog @log_no, 2.*@archNoParam = N'1'\n\nLogDate datetime\tErrorLevel int\tText nvarchar\n2024-04-30 09:00:00.000\t3\tAgent started\n2024-04-30 09:01:00.000\t1\tJob Backup failed\n", "Agent started", "Job Backup failed")]
+		public void LogShowsItsLines(string type, string logs, string lines, string first, string second)
+		{
+			using (var server = new TestServer(logs, lines))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (Form window = new Form())
+			{
+				Views.Show(host);
+				ITrl log = Browser.Rows(Browser.List(connection, type)).Cast<ITrl>().ElementAt(1);
+				ShowTrl contents = log.GetTrls().OfType<ShowTrl>().Single();
+				Control view = contents.Show(null);
+				window.Controls.Add(view);
+				window.Show();
+				ToadGridControl grid = Views.Find<ToadGridControl>(view).Single();
+				Views.Pump(() => grid.GridView.RowCount == 2);
+				Assert.Equal(new[] { first, second }, Enumerable.Range(0, grid.GridView.RowCount).Select(r => grid.GridView.GetRowCellValue(r, "Text")));
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// Cycle Log on a log list: the server's or the Agent's log is cycled.
+	public class CycleLogTests
+	{
+		[Theory]
+		[InlineData("Quest.Toad.SqlServer.Norlera.SqlServerLogs.CycleLogForm.Create", "SQLSERVERERRORLOG", "EXEC master.sys.sp_cycle_errorlog")]
+		[InlineData("Quest.Toad.SqlServer.Norlera.SqlServerLogs.CycleLogForm.Alter", "AGENTERRORLOG", "EXEC msdb.dbo.sp_cycle_agent_errorlog")]
+		public void LogIsCycled(string action, string type, string script)
+		{
+			using (var server = new TestServer())
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				using (Quest.Toad.Doe.BaseDoeForm form = ServiceBrokerAnswers.Open(action, Browser.List(connection, type)))
+				{
+					Assert.True(form.Execute());
+				}
+				Assert.Contains(server.Statements, t => t.Contains(script));
+			}
+		}
+	}
+}
