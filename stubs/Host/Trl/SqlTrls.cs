@@ -254,7 +254,7 @@ namespace Quest.Toad.Trl
 				{
 					// A Trl in a database runs its query in that database; one whose schema part names no database (an
 					// availability group's id, say) runs where the connection is.
-					if (fixedConnection == null && InSchema)
+					if (fixedConnection == null && InSchema && SchemaIsDatabase(this))
 					{
 						try { Connection.ChangeSchema(c, Parser.Schema); }
 						catch (System.Data.Common.DbException) { }
@@ -272,6 +272,34 @@ namespace Quest.Toad.Trl
 				runningAdapter = null;
 				if (fixedConnection == null) Connection.Release(c);
 			}
+		}
+
+		private static readonly Dictionary<string, bool> schemaIsDatabase = new Dictionary<string, bool>();
+
+		/// <summary>
+		/// Whether a location's schema part names a database: on the database type's own locations, and on those of a type
+		/// whose list (the scheme's Trl of the type alone) declares its objects in a database (ITrlType.InSchema); a server
+		/// object's name there (a login's, a job's) is none. Worked out once a platform and type.
+		/// </summary>
+		private static bool SchemaIsDatabase(ITrl trl)
+		{
+			string key = trl.Parser.Scheme + ":" + trl.Parser.Type;
+			bool inDatabase;
+			lock (schemaIsDatabase)
+				if (schemaIsDatabase.TryGetValue(key, out inDatabase)) return inDatabase;
+			ITrlType list = null;
+			try
+			{
+				if (trl.Parser.Type != trl.Connection.Scheme.ResolveTrlName(trl.Connection, ToadObjectType.Database))
+					list = trl.Connection.Scheme.ImplementTrl(new TrlParser { BaseTrl = trl.Parser.BaseTrl, Type = trl.Parser.Type }.Trl, trl.Connection) as ITrlType;
+			}
+			catch (Exception)
+			{
+				// a type whose list can't be made without its parts keeps its schema as a database
+			}
+			inDatabase = list == null || list.InSchema;
+			lock (schemaIsDatabase) schemaIsDatabase[key] = inDatabase;
+			return inDatabase;
 		}
 
 		/// <summary>Runs the query and keeps its table, then calls Done.</summary>
@@ -340,6 +368,7 @@ namespace Quest.Toad.Trl
 
 		public override void InvalidateCache()
 		{
+			if (processing) return; // the load under way brings the new rows, and its end tells the listeners
 			fastTable = null;
 			LastFetchException = null;
 			base.InvalidateCache();
@@ -504,10 +533,19 @@ namespace Quest.Toad.Trl
 	/// <summary>A shown Trl for a data tab, with its help file and topic.</summary>
 	public class DataTabShowTrl : ShowTrl, ITrlFilter
 	{
-		public DataTabShowTrl(string trl, IConnection conn, string helpFile, string helpTopic) : base(trl, conn)
+		public DataTabShowTrl(string trl, IConnection conn, string helpFile, string helpTopic) : base(trl, conn, ShowData)
 		{
 			HelpFile = helpFile;
 			HelpTopic = helpTopic;
+		}
+
+		/// <summary>The data tab's view unless the Trl gives its own: a data grid of its rows.</summary>
+		private static Control ShowData(ShowTrl trl, Control oldControl)
+		{
+			Quest.Toad.Norlera.TableDataViewControl view = oldControl != null && oldControl.GetType() == typeof(Quest.Toad.Norlera.TableDataViewControl)
+				? (Quest.Toad.Norlera.TableDataViewControl)oldControl : new Quest.Toad.Norlera.TableDataViewControl();
+			view.Trl = trl;
+			return view;
 		}
 
 		/// <summary>The statement that counts the rows of a select (countOnly), or the select itself.</summary>
@@ -609,13 +647,13 @@ namespace Quest.Toad.Trl
 		public virtual string RecreateSource { get { ITrlSourceAsynchronous s = TrlSource; return s == null ? null : s.RecreateSource; } }
 	}
 
-	/// <summary>A view of what an object uses and what uses it.</summary>
+	/// <summary>A view of what an object uses and what uses it, the object's Dependencies tab.</summary>
 	public class DependencyTrl : BaseTrl, ITrlShow, ITrlDependencies
 	{
-		public DependencyTrl(string trl, IConnection conn) : base(trl, conn) { }
-		public DependencyTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { }
-		public DependencyTrl(ITrlParser parser) : base(parser) { }
-		public DependencyTrl(string trl) : base(trl) { }
+		public DependencyTrl(string trl, IConnection conn) : base(trl, conn) { Name = "Dependencies"; }
+		public DependencyTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { Name = "Dependencies"; }
+		public DependencyTrl(ITrlParser parser) : base(parser) { Name = "Dependencies"; }
+		public DependencyTrl(string trl) : base(trl) { Name = "Dependencies"; }
 
 		protected virtual TrlCollection GenerateDependUses() { return new TrlCollection(); }
 		protected virtual TrlCollection GenerateDependUsedBy() { return new TrlCollection(); }
@@ -632,12 +670,13 @@ namespace Quest.Toad.Trl
 		}
 	}
 
-	/// <summary>A declared variable or parameter of a code object.</summary>
+	/// <summary>A declared variable or parameter of a code object, named by the last part of its location.</summary>
 	public class DeclarationTrl : BaseTrl
 	{
 		public DeclarationTrl(string location, IConnection connection, string type, string description)
 			: base(location, connection)
 		{
+			Name = TrlParser.Decode(location.Substring(location.LastIndexOf('/') + 1));
 			Datatype = type;
 			Description = description;
 		}
