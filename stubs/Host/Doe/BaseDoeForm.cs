@@ -96,6 +96,7 @@ namespace Quest.Toad.Doe
 		private int _pageIndex;
 		private int _redrawSuspended;
 		private bool _loaded;
+		private bool _shown;
 		private string _operation = string.Empty;
 		private string _databaseType = string.Empty;
 		private string _databaseObject = string.Empty;
@@ -562,6 +563,9 @@ namespace Quest.Toad.Doe
 			form.IsAlter = isAlter;
 			form.IsCreateLike = isCreateLike;
 			form.CustomModeTag = customModeTag;
+			// A caller's tag can name the page the editor opens at.
+			Quest.Toad.Doe.Base.DoeCustomTagArgs tagArgs = customModeTag as Quest.Toad.Doe.Base.DoeCustomTagArgs;
+			if (tagArgs != null) form.PageIndex = tagArgs.PageIndexInitial;
 			return form;
 		}
 
@@ -1053,6 +1057,8 @@ namespace Quest.Toad.Doe
 			}
 			if (!_showSqlPage && _sqlPage != null) _sqlPage.Visible = false;
 
+			// The first page is brought forward when the editor is shown, once its own OnLoad has run.
+			if (active == null && !_shown) return;
 			List<DoePageControl> listed = new List<DoePageControl>(ListedPages());
 			DoePageControl target = null;
 			if (active != null && listed.Contains(active))
@@ -1248,12 +1254,11 @@ namespace Quest.Toad.Doe
 			LayoutButtons();
 		}
 
-		/// <summary>An editor opened on one of its pages (its mode tag's initial page) shows that page once it is up.</summary>
 		protected override void OnShown(EventArgs e)
 		{
+			_shown = true;
+			if (_activePage == null) UpdatePageList();
 			base.OnShown(e);
-			Quest.Toad.Doe.Base.DoeCustomTagArgs tag = _customModeTag as Quest.Toad.Doe.Base.DoeCustomTagArgs;
-			if (tag != null && tag.PageIndexInitial > 0) PageIndex = tag.PageIndexInitial;
 		}
 
 		#endregion
