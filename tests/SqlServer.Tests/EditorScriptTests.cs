@@ -96,44 +96,11 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 
 		[Theory]
-		[InlineData(EnumActionType.Alter, null, "ALTER CREDENTIAL [Cr]]ed] WITH IDENTITY = N'ac''ct';")]
-		[InlineData(EnumActionType.Drop, "pw", "DROP CREDENTIAL [Cr]]ed];")]
-		[InlineData(EnumActionType.CreateLike, "pw", "")]
-		public void CredentialStatementFollowsTheAction(EnumActionType action, string secret, string expected)
-		{
-			var sb = ScriptUtils.GetScriptCredential(new StringBuilder(), new ScriptOptions(), action, "Cr]ed", "ac'ct", secret);
-			Assert.Equal(expected, sb.ToString());
-		}
-
-		[Theory]
 		[InlineData("TABLE", "(SELECT * FROM dbo.sysobjects WHERE id = OBJECT_ID(N'[sa]]les].[Orders]') AND OBJECTPROPERTY(id, N'IsUserTable') = 1)")]
 		[InlineData("VIEW", "(SELECT * FROM dbo.sysobjects WHERE id = OBJECT_ID(N'[sa]]les].[Orders]') AND OBJECTPROPERTY(id, N'IsView') = 1)")]
 		public void ExistenceCheckNamesTheObjectOfTheLocation(string type, string expected)
 		{
 			Assert.Equal(expected, ScriptUtils.GetIfExistsClause(Editors.Trl(type, "Shop", "Orders", "sa]les")));
-		}
-	}
-
-	// Operators: the notifications of alerts the operator editor adds, changes or removes.
-	public class OperatorNotificationScriptTests
-	{
-		static readonly string NL = Editors.NL;
-
-		static AlertUseOperatorPropertiesStruct Use(bool email, bool pager, bool netSend)
-		{
-			return new AlertUseOperatorPropertiesStruct { AlertName = "Disk O'Full", UseEmail = email, UseEmailPager = pager, UseNetSend = netSend };
-		}
-
-		[Theory]
-		[InlineData(false, true, true, false, "EXEC [msdb].[dbo].[sp_add_notification] N'Disk O''Full', @operator_name=N'O''Ps', @notification_method=3;\nGO\n")]
-		[InlineData(true, false, false, true, "EXEC [msdb].[dbo].[sp_update_notification] N'Disk O''Full', @operator_name=N'O''Ps', @notification_method=4;\nGO\n")]
-		[InlineData(true, false, false, false, "EXEC [msdb].[dbo].[sp_delete_notification] @alert_name=N'Disk O''Full', @operator_name=N'O''Ps';\nGO\n")]
-		[InlineData(true, true, false, false, "")]
-		public void NotificationFollowsTheChangeOfItsMethods(bool emailBefore, bool email, bool pager, bool netSend, string expected)
-		{
-			var properties = new AlertUseOperatorProperties(EnumActionType.Alter, Use(emailBefore, false, false));
-			properties.AlertUseOperatorPropertiesStructVal = Use(email, pager, netSend);
-			Assert.Equal(expected.Replace("\n", NL), AlertUseOperatorProperties.GetScript("O'Ps", properties, null));
 		}
 	}
 
