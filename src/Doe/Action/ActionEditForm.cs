@@ -2009,7 +2009,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
 
                     // The enable or disable action is chosen from the server's current SQL Mail
                     // state, so one menu command toggles it.
-                    ActionEditForm form = new ActionEditForm(tableCollection, GetCurrentConnection(tableCollection), ActionProperties.GetActionStatusForSQLMail(serverTrl) ? EnumActionRHSType.SQLMailEnable : EnumActionRHSType.SQLMailDisable);
+                    ActionEditForm form = new ActionEditForm(tableCollection, GetCurrentConnection(tableCollection), ActionProperties.GetActionStatusForSQLMail(serverTrl) ? EnumActionRHSType.SQLMailDisable : EnumActionRHSType.SQLMailEnable);
                     
                     form.Show();
                 }

@@ -56,15 +56,17 @@ namespace Quest.Toad.ActionManagement
 
 			if (string.IsNullOrEmpty(_methodName) && typeof(BaseObjectModelActionHandler).IsAssignableFrom(_actionType))
 			{
-				BaseObjectModelActionHandler handler = (BaseObjectModelActionHandler)Activator.CreateInstance(_actionType);
-				handler.Entry = entry;
-				ITrl trl = trls.Length > 0 ? trls[0] : null;
-				handler.Trl = trl;
-				if (trl != null)
+				// Each selected Trl in turn, by a handler of its own.
+				bool done = trls.Length > 0;
+				foreach (ITrl trl in trls)
 				{
+					BaseObjectModelActionHandler handler = (BaseObjectModelActionHandler)Activator.CreateInstance(_actionType);
+					handler.Entry = entry;
+					handler.Trl = trl;
 					handler.SetObjectModelConnection(trl.Connection);
+					done &= handler.RunConfirmed(trl);
 				}
-				return handler.Run(trl);
+				return done;
 			}
 
 			if (string.IsNullOrEmpty(_methodName))

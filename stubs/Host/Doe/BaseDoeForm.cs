@@ -95,6 +95,7 @@ namespace Quest.Toad.Doe
 		private int _pageIndex;
 		private int _redrawSuspended;
 		private bool _loaded;
+		private bool _initialized;
 		private string _operation = string.Empty;
 		private string _databaseType = string.Empty;
 		private string _databaseObject = string.Empty;
@@ -568,7 +569,7 @@ namespace Quest.Toad.Doe
 		public static BaseDoeForm CreateForm(Quest.Toad.Doe.Testing.DoeTest test, ActionEntry action, ITrl trl)
 		{
 			BaseDoeForm form = CreateForm(action, new ITrl[] { trl }, false, true, false, test);
-			form.Initialize();
+			form.PreShowInitialize();
 			return form;
 		}
 
@@ -606,7 +607,7 @@ namespace Quest.Toad.Doe
 		{
 			try
 			{
-				form.Initialize();
+				form.PreShowInitialize();
 			}
 			catch (Exception ex)
 			{
@@ -706,9 +707,10 @@ namespace Quest.Toad.Doe
 			return trl != null && (type == null || type.IsInstanceOfType(trl));
 		}
 
-		/// <summary>Runs Initialize for an editor built directly (not through Create/Alter), before it is shown.</summary>
+		/// <summary>Runs Initialize for an editor built directly (not through Create/Alter), before it is shown; else showing it does.</summary>
 		public void PreShowInitialize()
 		{
+			_initialized = true;
 			Initialize();
 		}
 
@@ -1228,6 +1230,7 @@ namespace Quest.Toad.Doe
 
 		protected override void OnLoad(EventArgs e)
 		{
+			if (!_initialized) PreShowInitialize();
 			base.OnLoad(e);
 			_loaded = true;
 			foreach (DoePageControl page in _pages)

@@ -58,6 +58,19 @@ namespace Quest.Toad.Util
 			return Quest.Toad.Gui.Confirmations.ConfirmationForm.Show(Quest.Toad.Gui.Confirmations.ConfirmationButtons.YesNo, System.Drawing.SystemIcons.Question, System.Windows.Forms.Application.ProductName, prompt) == System.Windows.Forms.DialogResult.Yes;
 		}
 
+		/// <summary>Runs the action on a Trl as the host does: asks the confirmation, runs it and tells its success or error message.</summary>
+		internal bool RunConfirmed(ITrl trl)
+		{
+			if (!ShowConfirmation(trl)) return false;
+			bool done = Run(trl);
+			string message = done ? SuccessMessage : ErrorMessage;
+			if (!string.IsNullOrEmpty(message))
+			{
+				Quest.Toad.Gui.Confirmations.ConfirmationForm.Show(Quest.Toad.Gui.Confirmations.ConfirmationButtons.OK, done ? System.Drawing.SystemIcons.Information : System.Drawing.SystemIcons.Error, System.Windows.Forms.Application.ProductName, message);
+			}
+			return done;
+		}
+
 		public virtual void SetObjectModelConnection(IConnection connection)
 		{
 		}
