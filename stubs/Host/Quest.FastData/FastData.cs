@@ -131,7 +131,7 @@ namespace Quest.FastData
 				newValues[index] = value ?? DBNull.Value;
 				if (Table != null) Table.OnRowChanging(this, FastRowChangedArgs.RowOperation.Change, values.ToArray(), newValues);
 				if (original == null && RowState == DataRowState.Unchanged) { original = values.ToArray(); RowState = DataRowState.Modified; }
-				for (int i = 0; i < newValues.Length; i++) values[i] = newValues[i] ?? DBNull.Value;
+				for (int i = 0; i < newValues.Length; i++) values[i] = newValues[i];
 			}
 		}
 
@@ -507,7 +507,8 @@ namespace Quest.FastData
 
 		internal void OnColumnInserted(int index, FastColumn column)
 		{
-			foreach (FastRow r in Rows.List) r.values.Insert(index, column.DefaultValue ?? DBNull.Value);
+			// a column added to a filled table holds its default, or nothing (null) until set
+			foreach (FastRow r in Rows.List) r.values.Insert(index, column.DefaultValue);
 		}
 		internal void OnColumnRemoved(int index)
 		{
