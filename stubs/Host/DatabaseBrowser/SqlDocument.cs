@@ -12,7 +12,7 @@ namespace Quest.Toad.DatabaseBrowser
 	/// <summary>Finds SQL documents.</summary>
 	public static class SqlDocument
 	{
-		/// <summary>The editor the sender sits in, else the active editor window; null when there is none.</summary>
+		/// <summary>The editor the sender sits in, else the active editor window, else a new one.</summary>
 		public static ISqlDocument FindEditor(object sender)
 		{
 			for (Control c = sender as Control; c != null; c = c.Parent)
@@ -21,7 +21,7 @@ namespace Quest.Toad.DatabaseBrowser
 				if (editor != null) return editor;
 			}
 			Form main = Quest.Toad.Util.Global.MainForm;
-			return main == null ? null : main.ActiveMdiChild as EditorForm;
+			return (main == null ? null : main.ActiveMdiChild as EditorForm) ?? EditorForm.NewEditorForm();
 		}
 	}
 }

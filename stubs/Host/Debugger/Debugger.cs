@@ -382,7 +382,7 @@ namespace Quest.Toad.Debugger
 	/// <summary>Asks the user what to run: the code object and its parameter values.</summary>
 	public static class DebugStartControl
 	{
-		/// <summary>Builds the start of a run of the first code object, asking the user for its parameter values; null if cancelled.</summary>
+		/// <summary>Builds the start of a run of the first code object, asking the user for its parameter values, with the block that runs it; null if cancelled.</summary>
 		public static DebugStart RunStart(ITrl[] trls)
 		{
 			if (trls == null || trls.Length == 0 || trls[0] == null) return null;
@@ -438,7 +438,7 @@ namespace Quest.Toad.Debugger
 					}
 				}
 			}
-			return new DebugStart(trl, null, parameters.ToArray());
+			return new DebugStart(trl, connection == null ? null : connection.GetRunBlock(trl, parameters.ToArray()), parameters.ToArray());
 		}
 	}
 }

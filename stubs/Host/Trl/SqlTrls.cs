@@ -615,6 +615,7 @@ namespace Quest.Toad.Trl
 		public DeclarationTrl(string location, IConnection connection, string type, string description)
 			: base(location, connection)
 		{
+			Name = TrlParser.Decode(location.Substring(location.LastIndexOf('/') + 1)); // the declared name, its location's last part
 			Datatype = type;
 			Description = description;
 		}
