@@ -73,7 +73,8 @@ namespace Quest.Toad.ActionManagement
 			{
 				return false;
 			}
-			MethodInfo[] methods = _actionType.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+			// Looked up by name: a class may hold other methods whose types this runtime can't load (WPF under Mono).
+			MethodInfo[] methods = Array.ConvertAll(_actionType.GetMember(_methodName, MemberTypes.Method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy), m => (MethodInfo)m);
 			foreach (MethodInfo method in methods)
 			{
 				ParameterInfo[] parameters = method.GetParameters();
