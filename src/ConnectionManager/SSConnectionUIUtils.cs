@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.SqlClient;
-using System.Data.SqlTypes;
 using System.Linq;
 using System.Text;
 using DevExpress.XtraBars;
@@ -77,8 +76,8 @@ namespace Quest.Toad.SqlServer.ConnectionManager
                             //-----
                             // group root
                             object[] rgoRow = new object[ftGroup.Columns.Count];
-                            rgoRow[nGroupIdIndex] = new SqlInt32(nGroupRootId);
-                            rgoRow[nGroupParentIdIndex] = new SqlInt32(nGroupRootParentId);
+                            rgoRow[nGroupIdIndex] = nGroupRootId;
+                            rgoRow[nGroupParentIdIndex] = nGroupRootParentId;
                             rgoRow[ftGroup.Columns.IndexOf(ConstStrings.SqlTrlColumnName_Name)] = Global.GetString(typeof(SSConnectionUIUtils), "CMS Connections");
                             rgoRow[ftGroup.Columns.IndexOf(ConstStrings.SqlTrlColumnName_Description)] = Global.GetString(typeof(SSConnectionUIUtils), "Central Management Server Connections");
                             // Every server group hangs under this one added "CMS Connections" row.
@@ -125,11 +124,10 @@ namespace Quest.Toad.SqlServer.ConnectionManager
                                 EnumerableFastRowCollection<FastRow> enumrblFTGroup = ftGroup.AsEnumerable();
                                 EnumerableFastRowCollection<FastRow> enumrblFTConn = ftConnection.AsEnumerable();
                                 // Inner join on group id: a connection whose parent id matches no
-                                // group gets no node in this pass. Group ids are cast straight to
-                                // int, and connection parent ids through SqlInt32, so a null value
-                                // throws.
+                                // group gets no node in this pass. The ids are read as the int
+                                // columns hold them, so a null value throws.
                                 var xj = enumrblFTGroup.Join(enumrblFTConn, ifastRowGroup => (int)ifastRowGroup[nGroupIdIndex],
-                                        ifastRowConn => (int)(SqlInt32)ifastRowConn[nConnParentGroupIdIndex],
+                                        ifastRowConn => (int)ifastRowConn[nConnParentGroupIdIndex],
                                         (ifastRowGroup, ifastRowConn) => new {Row = ifastRowConn, GroupId = (int)ifastRowGroup[nGroupTreeNodeIdIndex] }
                                     );
                                 // Each matched connection is appended under the tree node of its

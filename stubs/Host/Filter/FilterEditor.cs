@@ -8,15 +8,15 @@ namespace Quest.Toad.Filter
 	/// <summary>Edits the filter of a list Trl in a property grid.</summary>
 	public static class FilterEditor
 	{
-		/// <summary>Shows the Trl's filter (a new one of its filter type when it has none); on OK the edited filter becomes the Trl's.</summary>
+		/// <summary>Shows the Trl's filter, as the filter context holds it (a new one of its filter type when it has none); on OK the edited filter becomes the Trl's there.</summary>
 		public static DialogResult ShowDialog(ITrl trl)
 		{
 			ITrlFilter filtered = trl as ITrlFilter;
-			BaseSqlTrl sqlTrl = trl as BaseSqlTrl;
-			if (filtered == null || sqlTrl == null || filtered.FilterInfoType == null) return DialogResult.None;
+			if (filtered == null || filtered.FilterInfoType == null) return DialogResult.None;
 
-			FilterInfo info = sqlTrl.FilterInfo != null && filtered.FilterInfoType.IsInstanceOfType(sqlTrl.FilterInfo)
-				? (FilterInfo)sqlTrl.FilterInfo.Clone()
+			FilterInfo current = Quest.Toad.Util.Global.Settings.FilterContext[trl];
+			FilterInfo info = current != null && filtered.FilterInfoType.IsInstanceOfType(current)
+				? (FilterInfo)current.Clone()
 				: (FilterInfo)Activator.CreateInstance(filtered.FilterInfoType);
 
 			using (Form form = new Form())
@@ -38,7 +38,7 @@ namespace Quest.Toad.Filter
 				form.AcceptButton = ok;
 				form.CancelButton = cancel;
 				DialogResult result = form.ShowDialog();
-				if (result == DialogResult.OK) sqlTrl.FilterInfo = info;
+				if (result == DialogResult.OK) Quest.Toad.Util.Global.Settings.FilterContext[trl] = info;
 				return result;
 			}
 		}
