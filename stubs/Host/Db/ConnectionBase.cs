@@ -431,6 +431,19 @@ namespace Quest.Toad.Db
 		/// argument) becomes a parameter. Plain arguments go to the markers in the order the
 		/// markers first appear; IDataParameter arguments are added as they are.
 		/// </summary>
+		private static bool TryAdd(IDbCommand cmd, IDataParameter p)
+		{
+			try
+			{
+				cmd.Parameters.Add(p);
+				return true;
+			}
+			catch (ArgumentException)
+			{
+				return false;
+			}
+		}
+
 		protected internal void PrepareCommand(IDbCommand cmd, string sql, object[] args)
 		{
 			List<object> values = new List<object>();
@@ -439,8 +452,8 @@ namespace Quest.Toad.Db
 				foreach (object a in args)
 				{
 					IDataParameter p = a as IDataParameter;
-					if (p != null) cmd.Parameters.Add(p);
-					else values.Add(a);
+					if (p == null) values.Add(a);
+					else if (!TryAdd(cmd, p)) cmd.Parameters.Add(((ICloneable)p).Clone()); // one still held by an earlier query goes as a copy
 				}
 			}
 
