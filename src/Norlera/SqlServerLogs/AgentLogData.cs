@@ -1527,7 +1527,8 @@ namespace Quest.Toad.SqlServer.Norlera.SqlServerLogs
 				return retVal;
 			}
 
-			if (caseIgnore == EnumCaseIgnoreOrMatch.Sensitive)
+			// Without the case-sensitive option the match ignores case, as in the server log's view.
+			if (caseIgnore == EnumCaseIgnoreOrMatch.Ignore)
 			{
 				if (mainStr.IndexOf(subStr, StringComparison.OrdinalIgnoreCase) >= 0)
 				{

@@ -449,6 +449,8 @@ namespace Quest.Toad.Db
 			List<object> values = new List<object>();
 			if (args != null)
 			{
+				// A Trl's parameter list may come as one argument (its Parameters property is an object): its items are the arguments.
+				if (args.Length == 1 && args[0] is object[]) args = (object[])args[0];
 				foreach (object a in args)
 				{
 					IDataParameter p = a as IDataParameter;
