@@ -8,7 +8,7 @@ namespace Quest.Toad.Filter
 	/// <summary>Edits the filter of a list Trl in a property grid.</summary>
 	public static class FilterEditor
 	{
-		/// <summary>Shows the Trl's filter, as the filter context holds it (a new one of its filter type when it has none); on OK the edited filter becomes the Trl's there.</summary>
+		/// <summary>Shows the Trl's filter, as the filter context holds it (a new one of its filter type when it has none); on OK the edited filter becomes the Trl's there and the Trl is read again.</summary>
 		public static DialogResult ShowDialog(ITrl trl)
 		{
 			ITrlFilter filtered = trl as ITrlFilter;
@@ -38,7 +38,13 @@ namespace Quest.Toad.Filter
 				form.AcceptButton = ok;
 				form.CancelButton = cancel;
 				DialogResult result = form.ShowDialog();
-				if (result == DialogResult.OK) Quest.Toad.Util.Global.Settings.FilterContext[trl] = info;
+				if (result == DialogResult.OK)
+				{
+					Quest.Toad.Util.Global.Settings.FilterContext[trl] = info;
+					// The list is read again, now with its filter.
+					BaseTrl list = trl as BaseTrl;
+					if (list != null) list.InvalidateCache();
+				}
 				return result;
 			}
 		}
