@@ -144,10 +144,13 @@ namespace Quest.Toad.Db
 
 		protected virtual void EnsureOpenConnection(IDbConnection connection, bool transaction)
 		{
-			if (connection.State != ConnectionState.Open)
+			lock (SyncObject(connection)) // a connection shared by several threads is opened once
 			{
-				OpenConnection(connection);
-				RunStartupScripts(connection);
+				if (connection.State != ConnectionState.Open)
+				{
+					OpenConnection(connection);
+					RunStartupScripts(connection);
+				}
 			}
 			if (transaction && !AutoCommitEnabled(connection))
 			{
@@ -425,12 +428,7 @@ namespace Quest.Toad.Db
 		public virtual string GetOtherInformation(IDataParameter parameter) { return string.Empty; }
 		public virtual int GetRowCount(IDbCommand command, int rowscount) { return rowscount; }
 
-		/// <summary>
-		/// Fills a command from the host's SQL dialect: {{Quote(x)}} and {{Unquote(x)}} are
-		/// replaced with the argument's text, and each named marker (:Name, or ? for the next
-		/// argument) becomes a parameter. Plain arguments go to the markers in the order the
-		/// markers first appear; IDataParameter arguments are added as they are.
-		/// </summary>
+		/// <summary>Adds the parameter to the command; false when another command still holds it.</summary>
 		private static bool TryAdd(IDbCommand cmd, IDataParameter p)
 		{
 			try
@@ -444,13 +442,17 @@ namespace Quest.Toad.Db
 			}
 		}
 
+		/// <summary>
+		/// Fills a command from the host's SQL dialect: {{Quote(x)}} and {{Unquote(x)}} are
+		/// replaced with the argument's text, and each named marker (:Name, or ? for the next
+		/// argument) becomes a parameter. Plain arguments go to the markers in the order the
+		/// markers first appear; IDataParameter arguments are added as they are.
+		/// </summary>
 		protected internal void PrepareCommand(IDbCommand cmd, string sql, object[] args)
 		{
 			List<object> values = new List<object>();
 			if (args != null)
 			{
-				// A Trl's parameter list may come as one argument (its Parameters property is an object): its items are the arguments.
-				if (args.Length == 1 && args[0] is object[]) args = (object[])args[0];
 				foreach (object a in args)
 				{
 					IDataParameter p = a as IDataParameter;
@@ -683,6 +685,7 @@ namespace Quest.Toad.Db
 
 		public ToadDataAdapter Adapter(IDbConnection connection, Sql sql, params object[] args)
 		{
+			if (args != null && args.Length == 1 && args[0] is object[]) args = (object[])args[0]; // a Trl's Parameters handed on as they are
 			return Adapter(connection, sql.String(this), args);
 		}
 

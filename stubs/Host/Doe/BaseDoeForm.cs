@@ -96,6 +96,7 @@ namespace Quest.Toad.Doe
 		private int _redrawSuspended;
 		private bool _loaded;
 		private bool _initialized;
+		private bool _shown;
 		private string _operation = string.Empty;
 		private string _databaseType = string.Empty;
 		private string _databaseObject = string.Empty;
@@ -562,6 +563,9 @@ namespace Quest.Toad.Doe
 			form.IsAlter = isAlter;
 			form.IsCreateLike = isCreateLike;
 			form.CustomModeTag = customModeTag;
+			// A caller's tag can name the page the editor opens at.
+			Quest.Toad.Doe.Base.DoeCustomTagArgs tagArgs = customModeTag as Quest.Toad.Doe.Base.DoeCustomTagArgs;
+			if (tagArgs != null) form.PageIndex = tagArgs.PageIndexInitial;
 			return form;
 		}
 
@@ -1049,6 +1053,8 @@ namespace Quest.Toad.Doe
 			}
 			if (!_showSqlPage && _sqlPage != null) _sqlPage.Visible = false;
 
+			// The first page is brought forward when the editor is shown, once its own OnLoad has run.
+			if (active == null && !_shown) return;
 			List<DoePageControl> listed = new List<DoePageControl>(ListedPages());
 			DoePageControl target = null;
 			if (active != null && listed.Contains(active))
@@ -1243,6 +1249,13 @@ namespace Quest.Toad.Doe
 			}
 			UpdatePageList();
 			LayoutButtons();
+		}
+
+		protected override void OnShown(EventArgs e)
+		{
+			_shown = true;
+			if (_activePage == null) UpdatePageList();
+			base.OnShown(e);
 		}
 
 		#endregion

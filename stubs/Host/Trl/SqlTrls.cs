@@ -178,8 +178,10 @@ namespace Quest.Toad.Trl
 			protected set { fastTable = value; }
 		}
 
+		/// <summary>Gives the table when it is filled; otherwise starts the load (on a worker thread with BackgroundProcessing) and gives whether it is filled now.</summary>
 		public bool TryGetFastTableFilled(out FastTable table)
 		{
+			if (fastTable == null && !processing && LastFetchException == null) Execute();
 			table = fastTable;
 			return table != null && !processing;
 		}
@@ -250,12 +252,21 @@ namespace Quest.Toad.Trl
 			try
 			{
 				FastTable table = new FastTable(Name);
-				// A Trl in a database runs its query in that database.
-				if (fixedConnection == null && InSchema) Connection.ChangeSchema(c, Parser.Schema);
-				using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+				// The Trls that load in the background share connections: one query at a time runs on each.
+				lock (((Connection)Connection).SyncObject(c))
 				{
-					runningAdapter = adapter;
-					adapter.Fill(table);
+					// A Trl in a database runs its query in that database; one whose schema part names no database (an
+					// availability group's id, say) runs where the connection is.
+					if (fixedConnection == null && InSchema)
+					{
+						try { Connection.ChangeSchema(c, Parser.Schema); }
+						catch (System.Data.Common.DbException) { }
+					}
+					using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+					{
+						runningAdapter = adapter;
+						adapter.Fill(table);
+					}
 				}
 				return table;
 			}
@@ -333,6 +344,7 @@ namespace Quest.Toad.Trl
 		public override void InvalidateCache()
 		{
 			fastTable = null;
+			LastFetchException = null;
 			base.InvalidateCache();
 		}
 
@@ -518,8 +530,12 @@ namespace Quest.Toad.Trl
 	}
 
 	/// <summary>A database object in the browser, whose details come from a query.</summary>
-	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages
+	public class ObjectTrl : SqlTrl, ITrlType, ITrlImages, ITrlObject
 	{
+		/// <summary>The name the object is shown and filtered by.</summary>
+		public virtual string DisplayName { get { return Name; } }
+		public virtual string FilterName { get { return Name; } }
+
 		/// <summary>The folder name system objects are grouped under.</summary>
 		public const string SystemFolderString = "System";
 
