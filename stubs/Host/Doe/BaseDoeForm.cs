@@ -287,6 +287,7 @@ namespace Quest.Toad.Doe
 			{
 				_isCreate = value;
 				if (value) _isAlter = false;
+				else if (!_isCreateLike) _isAlter = true; // an editor neither creating nor copying an object alters it
 			}
 		}
 
