@@ -55,6 +55,8 @@ namespace Quest.Toad.SqlServer.Tests
 		public void Dispose()
 		{
 			_server.Dispose();
+			// Pooled connections to this server are dead now: a later server on the same port must not be handed them.
+			System.Data.SqlClient.SqlConnection.ClearAllPools();
 		}
 	}
 }
