@@ -428,6 +428,20 @@ namespace Quest.Toad.Db
 		public virtual string GetOtherInformation(IDataParameter parameter) { return string.Empty; }
 		public virtual int GetRowCount(IDbCommand command, int rowscount) { return rowscount; }
 
+		/// <summary>Adds the parameter to the command; false when another command still holds it.</summary>
+		private static bool TryAdd(IDbCommand cmd, IDataParameter p)
+		{
+			try
+			{
+				cmd.Parameters.Add(p);
+				return true;
+			}
+			catch (ArgumentException)
+			{
+				return false;
+			}
+		}
+
 		/// <summary>
 		/// Fills a command from the host's SQL dialect: {{Quote(x)}} and {{Unquote(x)}} are
 		/// replaced with the argument's text, and each named marker (:Name, or ? for the next
@@ -442,8 +456,8 @@ namespace Quest.Toad.Db
 				foreach (object a in args)
 				{
 					IDataParameter p = a as IDataParameter;
-					if (p != null) cmd.Parameters.Add(p);
-					else values.Add(a);
+					if (p == null) values.Add(a);
+					else if (!TryAdd(cmd, p)) cmd.Parameters.Add(((ICloneable)p).Clone()); // one still held by an earlier query goes as a copy
 				}
 			}
 
