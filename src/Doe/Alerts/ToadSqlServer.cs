@@ -464,7 +464,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
     /// compare the enum value, not the generated keyword.
     /// The editors name the same actions in several ways (Edit, Modify, ALTER for Alter; New,
     /// CreateDatabase for Create; Copy, Clone for CreateLike; Delete for Drop); those names are
-    /// aliases of the same values. NotSet is the action of a form not yet given one.
+    /// aliases of the same values. NotSet (Unknown) is the action of a form not yet given one, the first value: the
+    /// editors that name it take it for the alter path.
     /// </summary>
     public enum EnumActionType {
         
@@ -513,7 +514,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         Delete = Drop,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Not Set")]
-        NotSet = -1,
+        NotSet = Alter,
         
         Unknown = NotSet,
         
