@@ -91,6 +91,7 @@ namespace Quest.Toad.Doe
 		private bool _showPageList = true;
 		private bool _showGroupExecutionPage;
 		private bool _allowBackgroundExecute = true;
+		private bool _runInBackground;
 		private bool _scriptCashing = true;
 		private int _pageIndex;
 		private int _redrawSuspended;
@@ -618,7 +619,8 @@ namespace Quest.Toad.Doe
 				ConfirmationForm.Show(ConfirmationButtons.OK, SystemIcons.Error, Application.ProductName, ex.Message);
 				return;
 			}
-			form.Show();
+			// An editor with nothing to edit closes itself in Initialize.
+			if (!form.IsDisposed) form.Show();
 		}
 
 		public static void Create(ActionEntry action, ITrl trl)
@@ -766,7 +768,8 @@ namespace Quest.Toad.Doe
 		/// <summary>Creates the engine that runs the script on the editor's connection.</summary>
 		protected virtual ScriptEngine CreateScriptEngine()
 		{
-			return new ScriptEngine((Connection)Connection, Connection.Db());
+			// A script run in the background gets a connection of its own, apart from the editor's own queries meanwhile.
+			return new ScriptEngine((Connection)Connection, _runInBackground ? Connection.Db(ConnectionType.Background) : Connection.Db());
 		}
 
 		/// <summary>Called after every statement ran without error.</summary>
@@ -822,9 +825,11 @@ namespace Quest.Toad.Doe
 				return true;
 			}
 
+			_runInBackground = _allowBackgroundExecute && IsHandleCreated && Visible;
 			ScriptEngine engine = CreateScriptEngine();
-			if (_allowBackgroundExecute && IsHandleCreated && Visible)
+			if (_runInBackground)
 			{
+				_runInBackground = false;
 				DisableUI();
 				StartProgressBar("Executing...");
 				Thread thread = new Thread(delegate()
@@ -839,6 +844,7 @@ namespace Quest.Toad.Doe
 					{
 						error = ex;
 					}
+					engine.Connection.Release(engine.DbConnection);
 					ScriptEngineDoneArgs args = new ScriptEngineDoneArgs(results, error);
 					try
 					{
