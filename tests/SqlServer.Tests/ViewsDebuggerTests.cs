@@ -656,3 +656,37 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 }
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// A linked server's catalogs tab: the catalogs to choose from, then the chosen catalog's tables.
+	public class LinkedServerViewTests
+	{
+		[Fact]
+		public void ChosenCatalogsTablesAreRead()
+		{
+			using (var server = new TestServer(Browser.Lists["LINKEDSERVER"],
+				"sp_catalogs.*@LinkedServerName = N'Remote'\n\ncatalog_name nvarchar\tdescription nvarchar\nArchive\tNULL\nStock\tNULL\n",
+				"sp_tables_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableType = N'TABLE'\n\nTABLE_CAT nvarchar\tTABLE_SCHEM nvarchar\tTABLE_NAME nvarchar\tTABLE_TYPE nvarchar\tREMARKS nvarchar\n" +
+					"Stock\tdbo\tItems\tTABLE\tNULL\nStock\tops\tMoves\tTABLE\tNULL\n"))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (Form window = new Form())
+			{
+				Views.Show(host);
+				ITrl remote = Browser.Rows(Browser.List(connection, "LINKEDSERVER")).Cast<ITrl>().Single(t => t.Name == "Remote");
+				Control view = remote.GetTrls().OfType<Quest.Toad.SqlServer.Trl.LinkedServers.LinkedServerDatabaseListTrl>().Single().Show(null);
+				window.Controls.Add(view);
+				window.Show();
+				DevExpress.XtraEditors.ImageComboBoxEdit catalogs = Views.Field<DevExpress.XtraEditors.ImageComboBoxEdit>(view, "cbDatabases");
+				Views.Pump(() => catalogs.Properties.Items.Count == 2);
+				Assert.Equal(new object[] { "Archive", "Stock" }, catalogs.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Select(i => i.Value));
+				catalogs.SelectedIndex = 1;
+				// The chosen catalog's tables are read (the grid is filled from the list's worker thread, which the stand-in's
+				// grid doesn't take reliably under Mono).
+				Views.Pump(() => server.Statements.Any(t => t.Contains("sp_tables_ex")));
+				Assert.Contains(server.Statements, t => t.Contains("sp_tables_ex") && t.Contains("@DatabaseName = N'Stock'") && t.Contains("@TableType = N'TABLE'"));
+			}
+		}
+	}
+}

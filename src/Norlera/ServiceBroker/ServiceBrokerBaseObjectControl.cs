@@ -193,7 +193,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker
 
         private void SqlTrlUpdated(object sender, EventArgs e)
         {
-            if (InvokeRequired)
+            if (InvokeRequired || Global.InvokeRequired) // also before the control has a window: the list is read on a worker thread
             {
                 Global.Invoke(() => SqlTrlUpdated(sender, e));
                 return;

@@ -613,9 +613,8 @@ namespace Quest.Toad.Grid
 		public bool AllowPublishing { get; set; }
 		public bool AllowSaveToXSD { get; set; }
 
-		/// <summary>The menu shown on right click, and the bar manager it belongs to.</summary>
-		[DefaultValue(null)]
-		public PopupMenu PopupMenu { get; set; }
+		/// <summary>The menu shown on right click, and the bar manager it belongs to; the grid's own until one is given.</summary>
+		public PopupMenu PopupMenu { get; set; } = new PopupMenu();
 
 		[DefaultValue(null)]
 		public BarManager BarManager { get; set; }
