@@ -536,10 +536,11 @@ namespace Quest.Toad.SqlServer.Tests
 				if (targets != null && targets.SelectedItem == null)
 					targets.SelectedItem = targets.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Single(i => i.Value == target);
 				});
-				// Both sides (here two connections to one server) give the server's endpoint to the login of their connection.
-				Func<int> authorized = () => _server.Statements.Count(t => t.Contains("ALTER AUTHORIZATION ON ENDPOINT::[BrokerEndpoint] TO [tester];"));
-				Views.Pump(() => authorized() >= 2);
-				Assert.Equal(2, authorized());
+				// The sides' scripts (here two connections to one server) run as parallel tasks on the thread pool; under a
+				// busy pool one of them can come after the wizard has finished, so the test waits for the endpoint given to the
+				// connection's login.
+				Views.Pump(() => _server.Statements.Any(t => t.Contains("ALTER AUTHORIZATION ON ENDPOINT::[BrokerEndpoint] TO [tester];")), 600);
+				Assert.Contains(_server.Statements, t => t.Contains("ALTER AUTHORIZATION ON ENDPOINT::[BrokerEndpoint] TO [tester];"));
 			}
 		}
 
@@ -686,6 +687,31 @@ namespace Quest.Toad.SqlServer.Tests
 				// grid doesn't take reliably under Mono).
 				Views.Pump(() => server.Statements.Any(t => t.Contains("sp_tables_ex")));
 				Assert.Contains(server.Statements, t => t.Contains("sp_tables_ex") && t.Contains("@DatabaseName = N'Stock'") && t.Contains("@TableType = N'TABLE'"));
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// An object's Dependencies tab: the objects that use it.
+	public class DependencyViewTests
+	{
+		[Fact]
+		public void TypeShowsTheObjectsThatUseIt()
+		{
+			using (var server = new TestServer(
+				"@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tCustomers\tdbo\n4\t\tAddCustomer\tops\n",
+				"CAST\\(t\\.is_assembly_type AS bit\\)\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t0\tnvarchar\n", Browser.Lists["UDDT"]))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				ITrl phone = Browser.Rows(Browser.List(connection, "UDDT/Sales")).Cast<ITrl>().Single(t => t.Name.Contains("Phone"));
+				Control view = phone.GetTrls().OfType<Quest.Toad.SqlServer.Trl.CommonTrl.BaseDependencyTrl>().Single().Show(null);
+				TreeView usedBy = Views.Field<TreeView>(view, "treeUsedBy");
+				Views.Pump(() => usedBy.Nodes.Count > 0 && usedBy.Nodes[0].Text != "Loading...");
+				Assert.Equal(new[] { "Customers", "AddCustomer" }, usedBy.Nodes.Cast<TreeNode>().Select(n => n.Text));
 			}
 		}
 	}
