@@ -517,8 +517,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         
         Unknown = NotSet,
         
-        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Default Action")]
-        DefaultAction = 100,
+        DefaultAction = Alter,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"View")]
         View = 101,
@@ -529,8 +528,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Rebuild")]
         Rebuild = 103,
         
-        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Edit or Add")]
-        EditOrAdd = 104,
+        EditOrAdd = Alter,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"New Script")]
         NewScript = 105,

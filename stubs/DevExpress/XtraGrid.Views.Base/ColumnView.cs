@@ -367,7 +367,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				}
 			}
 			finally { building = false; }
-			LayoutChanged();
+			if (Columns.Count > 0) LayoutChanged(); // items with no properties to show give no columns to lay out (nor to populate again)
 		}
 		public void AddNewRow()
 		{
@@ -798,7 +798,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			SetFocusedRow(cell.RowIndex);
 			SetFocusedColumn(ColumnOf(cell.ColumnIndex));
 		}
-		void OnGridSelectionChanged(object sender, EventArgs e) { if (!building) SelectionChanged?.Invoke(this, new SelectionChangedEventArgs()); }
+		// the row the selection moved to is the grid's current row
+		void OnGridSelectionChanged(object sender, EventArgs e) { if (!building) SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(System.ComponentModel.CollectionChangeAction.Refresh, grid.CurrentCell != null ? grid.CurrentCell.RowIndex : InvalidRowHandle)); }
 		void OnCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
 		{
 			var column = ColumnOf(e.ColumnIndex);
@@ -857,7 +858,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 			e.Cancel = true;
 			var row = e.RowIndex;
-			grid.BeginInvoke((Action)(() => OpenEditor(row, column)));
+			if (grid.IsHandleCreated) grid.BeginInvoke((Action)(() => OpenEditor(row, column))); // a grid not yet shown opens no editor
 		}
 		void OnDirtyStateChanged(object sender, EventArgs e)
 		{

@@ -91,10 +91,12 @@ namespace Quest.Toad.Doe
 		private bool _showPageList = true;
 		private bool _showGroupExecutionPage;
 		private bool _allowBackgroundExecute = true;
+		private bool _runInBackground;
 		private bool _scriptCashing = true;
 		private int _pageIndex;
 		private int _redrawSuspended;
 		private bool _loaded;
+		private bool _shown;
 		private string _operation = string.Empty;
 		private string _databaseType = string.Empty;
 		private string _databaseObject = string.Empty;
@@ -561,6 +563,9 @@ namespace Quest.Toad.Doe
 			form.IsAlter = isAlter;
 			form.IsCreateLike = isCreateLike;
 			form.CustomModeTag = customModeTag;
+			// A caller's tag can name the page the editor opens at.
+			Quest.Toad.Doe.Base.DoeCustomTagArgs tagArgs = customModeTag as Quest.Toad.Doe.Base.DoeCustomTagArgs;
+			if (tagArgs != null) form.PageIndex = tagArgs.PageIndexInitial;
 			return form;
 		}
 
@@ -614,7 +619,8 @@ namespace Quest.Toad.Doe
 				ConfirmationForm.Show(ConfirmationButtons.OK, SystemIcons.Error, Application.ProductName, ex.Message);
 				return;
 			}
-			form.Show();
+			// An editor with nothing to edit closes itself in Initialize.
+			if (!form.IsDisposed) form.Show();
 		}
 
 		public static void Create(ActionEntry action, ITrl trl)
@@ -762,7 +768,8 @@ namespace Quest.Toad.Doe
 		/// <summary>Creates the engine that runs the script on the editor's connection.</summary>
 		protected virtual ScriptEngine CreateScriptEngine()
 		{
-			return new ScriptEngine((Connection)Connection, Connection.Db());
+			// A script run in the background gets a connection of its own, apart from the editor's own queries meanwhile.
+			return new ScriptEngine((Connection)Connection, _runInBackground ? Connection.Db(ConnectionType.Background) : Connection.Db());
 		}
 
 		/// <summary>Called after every statement ran without error.</summary>
@@ -818,9 +825,11 @@ namespace Quest.Toad.Doe
 				return true;
 			}
 
+			_runInBackground = _allowBackgroundExecute && IsHandleCreated && Visible;
 			ScriptEngine engine = CreateScriptEngine();
-			if (_allowBackgroundExecute && IsHandleCreated && Visible)
+			if (_runInBackground)
 			{
+				_runInBackground = false;
 				DisableUI();
 				StartProgressBar("Executing...");
 				Thread thread = new Thread(delegate()
@@ -835,6 +844,7 @@ namespace Quest.Toad.Doe
 					{
 						error = ex;
 					}
+					engine.Connection.Release(engine.DbConnection);
 					ScriptEngineDoneArgs args = new ScriptEngineDoneArgs(results, error);
 					try
 					{
@@ -1047,6 +1057,8 @@ namespace Quest.Toad.Doe
 			}
 			if (!_showSqlPage && _sqlPage != null) _sqlPage.Visible = false;
 
+			// The first page is brought forward when the editor is shown, once its own OnLoad has run.
+			if (active == null && !_shown) return;
 			List<DoePageControl> listed = new List<DoePageControl>(ListedPages());
 			DoePageControl target = null;
 			if (active != null && listed.Contains(active))
@@ -1240,6 +1252,13 @@ namespace Quest.Toad.Doe
 			}
 			UpdatePageList();
 			LayoutButtons();
+		}
+
+		protected override void OnShown(EventArgs e)
+		{
+			_shown = true;
+			if (_activePage == null) UpdatePageList();
+			base.OnShown(e);
 		}
 
 		#endregion
