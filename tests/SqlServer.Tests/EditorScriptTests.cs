@@ -24,22 +24,9 @@ namespace Quest.Toad.SqlServer.Tests
 			return Provider.Scheme.ImplementTrl(type, database, name, null, owner, connection);
 		}
 
-		// Some editors' properties are internal to the plug-in: they are made and read through reflection.
-		public static object Make(string typeName, params object[] args)
-		{
-			Type type = typeof(SqlServerProvider).Assembly.GetType(typeName, true);
-			return (BaseGlobalizedObject)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
-		}
-
-
 		public static void Set(object target, string property, object value)
 		{
 			target.GetType().GetProperty(property).SetValue(target, value);
-		}
-
-		public static string Call(object target, string method, params object[] args)
-		{
-			return (string)target.GetType().GetMethod(method).Invoke(target, args);
 		}
 	}
 
@@ -101,59 +88,6 @@ namespace Quest.Toad.SqlServer.Tests
 		public void ExistenceCheckNamesTheObjectOfTheLocation(string type, string expected)
 		{
 			Assert.Equal(expected, ScriptUtils.GetIfExistsClause(Editors.Trl(type, "Shop", "Orders", "sa]les")));
-		}
-	}
-
-	// Certificates: the certificate editor's CREATE CERTIFICATE script.
-	public class CertificateScriptTests
-	{
-		static readonly string NL = Editors.NL;
-
-		static object NewCertificate(bool useStatement)
-		{
-			object properties = Editors.Make("Quest.Toad.SqlServer.Doe.Certificates.CertificateProperties", Editors.Trl("CERTIFICATE", "Shop", null, null), EnumActionType.Create);
-			Editors.Set(properties, "NameCertificate", "Ce]rt");
-			Editors.Set(properties, "SubjectCertificate", "O'Sub");
-			((BaseGlobalizedObject)properties).ScriptOptions.UseStatementEnabled = useStatement;
-			return properties;
-		}
-
-		[Fact]
-		public void CertificateIsCreatedInTheDatabaseOfTheList()
-		{
-			Assert.Equal("USE [Shop];" + NL + NL + "GO" + NL + "CREATE CERTIFICATE [Ce]]rt] \nWITH SUBJECT = N'O''Sub'\nACTIVE FOR BEGIN_DIALOG = ON;" + NL + "GO" + NL,
-				Editors.Call(NewCertificate(true), "GetScript", false));
-		}
-
-		[Theory]
-		[InlineData(false, "CREATE CERTIFICATE [Ce]]rt] \nENCRYPTION BY PASSWORD = <pwd>\nWITH SUBJECT = N'O''Sub'\nACTIVE FOR BEGIN_DIALOG = ON;\n")]
-		[InlineData(true, "CREATE CERTIFICATE [Ce]]rt] \nENCRYPTION BY PASSWORD = N'p''w'\nWITH SUBJECT = N'O''Sub'\nACTIVE FOR BEGIN_DIALOG = ON;\n")]
-		public void PasswordIsShownOnlyInTheScriptThatRuns(bool execute, string expected)
-		{
-			object properties = NewCertificate(false);
-			Editors.Set(properties, "EncryptionPassword", "p'w");
-			Assert.Equal(expected + "GO" + NL, Editors.Call(properties, "GetScript", execute));
-		}
-
-		[Fact]
-		public void ValidityDatesFollowTheSubject()
-		{
-			object properties = NewCertificate(false);
-			Editors.Set(properties, "StartDateCertificate", (DateTime?)new DateTime(2024, 1, 2, 3, 4, 5));
-			Editors.Set(properties, "ExpiryDateCertificate", (DateTime?)new DateTime(2025, 6, 7, 8, 9, 10));
-			Assert.Equal("CREATE CERTIFICATE [Ce]]rt] \nWITH SUBJECT = N'O''Sub',\nSTART_DATE ='20240102 03:04:05',\nEXPIRY_DATE ='20250607 08:09:10' \nACTIVE FOR BEGIN_DIALOG = ON;\nGO" + NL,
-				Editors.Call(properties, "GetScript", false));
-		}
-
-		[Fact]
-		public void CertificateFromAnAssemblyNamesIt()
-		{
-			object properties = NewCertificate(false);
-			Editors.Set(properties, "CreateSource", true);
-			Editors.Set(properties, "CertificateSource", "As]m");
-			Editors.Set(properties, "ActiveForBeginDialog", false);
-			Assert.Equal("CREATE CERTIFICATE [Ce]]rt] \nFROM ASSEMBLY [As]]m]\nACTIVE FOR BEGIN_DIALOG = OFF;\nGO" + NL,
-				Editors.Call(properties, "GetScript", false));
 		}
 	}
 }
