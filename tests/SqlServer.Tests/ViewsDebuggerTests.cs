@@ -720,3 +720,52 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 }
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The debugger setup checker wizard (Tools>Debugger Setup Wizard): it checks the server's debugging set-up over SQL (registry
+	// and files read through the server), sums up what is missing, and remembers the connection once finished.
+	public class DebuggerWizardTests
+	{
+		[Theory]
+		[InlineData(1, "Your configuration is a supported SQL Server 2005 debugger configuration.")]
+		[InlineData(0, "ssdebugps.dll is not registered on the server machine.")]
+		public void WizardChecksTheServer(int registered, string summary)
+		{
+			string shown = null;
+			using (var server = new TestServer(
+				"^select @@version$\n\n nvarchar\nMicrosoft SQL Server 2005 - 9.00.1399.06 (Intel X86)\n",
+				"select \\(PERMISSIONS \\(@sp_id\\) & 32\\)\n\n int\n32\n",
+				"InprocServer32'$\n\n int\n" + registered + "\n",
+				"InprocServer32', N'', @v OUT\n\n nvarchar\nC:\\\\Binn\\\\ssdebugps.dll\n",
+				"^exec master\\.\\.xp_fileexist 'C:\\\\Binn\\\\ssdebugps\\.dll'$\n\n tinyint\n1\n"))
+			using (SqlServerConnection connection = server.Connect())
+			using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+			{
+				// Clicks through the wizard's pages as the user does, reading the summary page on the way.
+				timer.Tick += delegate
+				{
+					foreach (Form form in Application.OpenForms.OfType<Debugger.Checker.DebuggerWizard>().Where(f => f.Visible).ToArray())
+					{
+						shown = Views.Field<DevExpress.XtraEditors.MemoEdit>(form, "memoSummary").Text;
+						Button next = DialogAnswers.Descendants(form).OfType<Button>().FirstOrDefault(b => b.Visible && b.Enabled && (b.Text == "Next >" || b.Text == "Finish"));
+						if (next != null) next.PerformClick();
+					}
+				};
+				timer.Start();
+				Global.CurrentConnection = connection;
+				try
+				{
+					Debugger.SqlServerDebugProvider.InvokeSetupWizard();
+					Assert.Contains(summary, shown);
+					Assert.Contains(connection.TypeTrl.Location, SqlServerSettings.Instance.ConnectionDebuggerWizard);
+				}
+				finally
+				{
+					Global.CurrentConnection = null;
+					SqlServerSettings.Instance.ConnectionDebuggerWizard.Remove(connection.TypeTrl.Location);
+				}
+			}
+		}
+	}
+}
