@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -768,4 +769,25 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 	}
+
+	// The SQL 2005+ debugger's start as the host asks for it: the parameters to ask the user for (the procedure's inputs and
+	// in-out parameters, not its return value) and the call it then debugs.
+	public class DebuggerStartTests
+	{
+		[Fact]
+		public void ProcedureIsCalledWithItsInputs()
+		{
+			using (Session session = new Session("15.0.2000.5"))
+			using (var provider = new Debugger.Yukon.YukonDebugProvider())
+			{
+				var location = new Quest.Toad.Debugger.CodeLocation(session.Node("STOREDPROC/Sales/AddOrder//dbo"), 0);
+				provider.Initialize(session.Connection);
+				IDataParameter[] inputs = provider.CallbackParameters(location);
+				Assert.Equal(new[] { "@CustomerId", "@Note" }, inputs.Select(p => p.ParameterName));
+				inputs[0].Value = 7;
+				Assert.EndsWith("EXEC Sales.dbo.AddOrder \n    7,\n    @Note out ;", provider.DefaultCallback(location, inputs).Replace("\r", ""));
+			}
+		}
+	}
 }
+
