@@ -60,13 +60,17 @@ namespace Quest.Toad.SqlServer.Tests
 					Thread.Sleep(20);
 					Application.DoEvents();
 				}
-				// The news of a finished load comes to the view's thread just after the load ends.
-				for (int i = 0; i < 5; i++)
+				// The news of a finished load comes to the view's thread just after the load ends: the view is read once it stays the same.
+				string[] shown = null;
+				for (int i = 0, same = 0; i < 500 && same < 10; i++)
 				{
-					Thread.Sleep(10);
+					Thread.Sleep(20);
 					Application.DoEvents();
+					string[] now = Texts(view).Where(t => !string.IsNullOrEmpty(t)).ToArray();
+					same = shown != null && now.SequenceEqual(shown) ? same + 1 : 0;
+					shown = now;
 				}
-				return Texts(view).Where(t => !string.IsNullOrEmpty(t)).ToArray();
+				return shown;
 			}
 		}
 
