@@ -117,7 +117,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 			this.settingsRestoreDatabase.Activate
 				(
 					restoreDatabaseProperties: _restoreDatabaseProperties,
-					enumTypeOfSource: this.Trl is DatabaseTrl ? EnumSourceTypeRestoreDB.DbTrl : EnumSourceTypeRestoreDB.PhantomTrl,
+					enumTypeOfSource: this.Trl is DatabaseTrl ? EnumSourceTypeRestoreDB.FromDatabase : EnumSourceTypeRestoreDB.FromFile,
 					bForceReloadData: false
 				);
 

@@ -13,8 +13,6 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
 		[GlobalizedName("None")] None = 0,
 		[GlobalizedName("From &Database")] FromDatabase = 1,
 		[GlobalizedName("From &File")] FromFile = 2,
-		[GlobalizedName("From De&vice")] FromDevice = 4,
-    DbTrl = 8,
-    PhantomTrl = 16
+		[GlobalizedName("From De&vice")] FromDevice = 4
 	}
 }
