@@ -39,6 +39,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.OpenDialogs
         private bool _bExistingDirectoriesOnly;
         private bool _bAllowMultiSelect;
         private bool _bNetworkSearchStarted;
+        // The folder last chosen in the tree: read after the dialog has closed, when the tree may no longer hold its selection.
+        private string _selectedDirectory = string.Empty;
 
         /// <summary>
         /// Raised when an item is chosen outright (double-click on a file or folder).
@@ -110,7 +112,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.OpenDialogs
         [Browsable(false)]
         public string SelectedDirectory
         {
-            get { return _treeFolders.SelectedNode != null ? (string)_treeFolders.SelectedNode.Tag : string.Empty; }
+            get { return _selectedDirectory; }
         }
 
         /// <summary>
@@ -322,6 +324,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.OpenDialogs
 
         private void _treeFolders_AfterSelect(object sender, TreeViewEventArgs e)
         {
+            _selectedDirectory = (string)e.Node.Tag;
             try
             {
                 LoadFiles(e.Node);
