@@ -14,7 +14,8 @@ namespace Quest.Toad.SqlServer.Tests
 	/// </summary>
 	internal sealed class TestServer : IDisposable
 	{
-		private readonly TdsServer.Server _server = new TdsServer.Server(0);
+		private static readonly HashSet<int> s_ports = new HashSet<int>();
+		private readonly TdsServer.Server _server = Started();
 		private readonly List<string> _statements = new List<string>();
 
 		public TestServer(params string[] answers)
@@ -25,7 +26,26 @@ namespace Quest.Toad.SqlServer.Tests
 			string folder = Path.GetDirectoryName(new Uri(typeof(TdsServer.Server).Assembly.CodeBase).LocalPath);
 			_server.Folders.Add(Path.Combine(folder, "Answers"));
 			_server.Received += text => { lock (_statements) _statements.Add(text); };
-			_server.Start();
+		}
+
+		// A server started on a port that no earlier server of the run had: the plug-in's caches and SqlClient's pools know a server by its address.
+		private static TdsServer.Server Started()
+		{
+			List<TdsServer.Server> taken = new List<TdsServer.Server>();
+			while (true)
+			{
+				TdsServer.Server server = new TdsServer.Server(0);
+				server.Start();
+				lock (s_ports)
+				{
+					if (s_ports.Add(server.Port))
+					{
+						taken.ForEach(t => t.Dispose());
+						return server;
+					}
+				}
+				taken.Add(server);
+			}
 		}
 
 		/// <summary>The texts of the requests the server got so far, in order (as the answers' expressions see them).</summary>
