@@ -316,6 +316,7 @@ namespace Quest.Toad.Doe
 			{
 				_isCreateLike = value;
 				if (value) _isAlter = false;
+				else if (!_isCreate) _isAlter = true; // an action type of Alter is handed on as neither create nor create-like, this last
 			}
 		}
 
