@@ -163,10 +163,10 @@ namespace Quest.Toad.Db
 		/// <summary>Runs each startup script, a file of SQL (%APPDATADIR% standing for the settings folder), batch by batch.</summary>
 		private void RunStartupScripts(IDbConnection connection)
 		{
+			string terminator = @"^\s*" + Regex.Escape(string.IsNullOrEmpty(BatchTerminator) ? "GO" : BatchTerminator) + @"\s*$";
 			foreach (string script in startupScripts)
 			{
 				string path = script.Replace("%APPDATADIR%", Quest.Toad.Util.Global.ApplicationDataDirectory.TrimEnd('/', '\\'));
-				string terminator = @"^\s*" + Regex.Escape(string.IsNullOrEmpty(BatchTerminator) ? "GO" : BatchTerminator) + @"\s*$";
 				foreach (string batch in Regex.Split(System.IO.File.ReadAllText(path), terminator, RegexOptions.Multiline | RegexOptions.IgnoreCase))
 				{
 					if (batch.Trim().Length == 0) continue;

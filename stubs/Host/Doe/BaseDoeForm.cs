@@ -91,7 +91,6 @@ namespace Quest.Toad.Doe
 		private bool _showPageList = true;
 		private bool _showGroupExecutionPage;
 		private bool _allowBackgroundExecute = true;
-		private bool _runInBackground;
 		private bool _scriptCashing = true;
 		private int _pageIndex;
 		private int _redrawSuspended;
@@ -772,7 +771,13 @@ namespace Quest.Toad.Doe
 		protected virtual ScriptEngine CreateScriptEngine()
 		{
 			// A script run in the background gets a connection of its own, apart from the editor's own queries meanwhile.
-			return new ScriptEngine((Connection)Connection, _runInBackground ? Connection.Db(ConnectionType.Background) : Connection.Db());
+			return new ScriptEngine((Connection)Connection, RunsInBackground ? Connection.Db(ConnectionType.Background) : Connection.Db());
+		}
+
+		/// <summary>Whether Execute runs the script on a worker thread: a shown editor that allows it.</summary>
+		private bool RunsInBackground
+		{
+			get { return _allowBackgroundExecute && IsHandleCreated && Visible; }
 		}
 
 		/// <summary>Called after every statement ran without error.</summary>
@@ -828,11 +833,9 @@ namespace Quest.Toad.Doe
 				return true;
 			}
 
-			_runInBackground = _allowBackgroundExecute && IsHandleCreated && Visible;
 			ScriptEngine engine = CreateScriptEngine();
-			if (_runInBackground)
+			if (RunsInBackground)
 			{
-				_runInBackground = false;
 				DisableUI();
 				StartProgressBar("Executing...");
 				Thread thread = new Thread(delegate()
