@@ -333,16 +333,15 @@ namespace Quest.Toad.SqlServer.Tests
 
 namespace Quest.Toad.SqlServer.Tests
 {
-	// The Service Broker editors, opened by their actions on the Service Broker node's lists and rows: each is filled in
-	// and run, and its script reaches the server.
-	public class ServiceBrokerEditorTests : IDisposable
+	// A connection to a server with the Service Broker answers, its node's lists and the host's main window, for a test.
+	public abstract class ServiceBrokerSession : IDisposable
 	{
-		readonly TestServer _server = new TestServer(ServiceBrokerAnswers.All);
-		readonly SqlServerConnection _connection;
-		readonly MainWindow _host = new MainWindow();
-		readonly TrlCollection _lists;
+		internal readonly TestServer _server = new TestServer(ServiceBrokerAnswers.All);
+		protected readonly SqlServerConnection _connection;
+		protected readonly MainWindow _host = new MainWindow();
+		protected readonly TrlCollection _lists;
 
-		public ServiceBrokerEditorTests()
+		protected ServiceBrokerSession()
 		{
 			_connection = _server.Connect("Sales");
 			Views.Show(_host);
@@ -355,7 +354,12 @@ namespace Quest.Toad.SqlServer.Tests
 			_connection.Dispose();
 			_server.Dispose();
 		}
+	}
 
+	// The Service Broker editors, opened by their actions on the Service Broker node's lists and rows: each is filled in
+	// and run, and its script reaches the server.
+	public class ServiceBrokerEditorTests : ServiceBrokerSession
+	{
 		ITrl List(string type)
 		{
 			return _lists.Single(l => l.Parser.Type == type);
@@ -448,27 +452,8 @@ namespace Quest.Toad.SqlServer.Tests
 {
 	// The Service Broker wizards, started by their actions on the Service Broker lists and driven step by step as the
 	// user does (the wizards are modal: a timer takes the steps).
-	public class ServiceBrokerWizardTests : IDisposable
+	public class ServiceBrokerWizardTests : ServiceBrokerSession
 	{
-		readonly TestServer _server = new TestServer(ServiceBrokerAnswers.All);
-		readonly SqlServerConnection _connection;
-		readonly MainWindow _host = new MainWindow();
-		readonly TrlCollection _lists;
-
-		public ServiceBrokerWizardTests()
-		{
-			_connection = _server.Connect("Sales");
-			Views.Show(_host);
-			_lists = ServiceBrokerAnswers.Node(_connection).GetTrls();
-		}
-
-		public void Dispose()
-		{
-			_host.Dispose();
-			_connection.Dispose();
-			_server.Dispose();
-		}
-
 		// Runs the wizard's action; on each tick the step shown is filled in, then Next is taken when it is enabled.
 		string Drive(string action, string listType, Action<Form> fill)
 		{
