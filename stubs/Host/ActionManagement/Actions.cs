@@ -107,9 +107,11 @@ namespace Quest.Toad.ActionManagement
 			return false;
 		}
 
+		private static readonly Dictionary<Type, MethodInfo[]> s_readOneByOne = new Dictionary<Type, MethodInfo[]>();
+
 		/// <summary>
 		/// The static methods of a type and its bases. Mono can't list the methods of a class when one of them names a type
-		/// of a library it lacks (WPF, Workflow): the module's methods are then read one by one, leaving those out.
+		/// of a library it lacks (WPF, Workflow): the module's methods are then read one by one, leaving those out, once a type.
 		/// </summary>
 		internal static MethodInfo[] StaticMethods(Type type)
 		{
@@ -119,6 +121,11 @@ namespace Quest.Toad.ActionManagement
 			}
 			catch (TypeLoadException)
 			{
+			}
+			lock (s_readOneByOne)
+			{
+				MethodInfo[] read;
+				if (s_readOneByOne.TryGetValue(type, out read)) return read;
 			}
 			List<MethodInfo> methods = new List<MethodInfo>();
 			for (int row = 1; ; row++)
@@ -131,6 +138,7 @@ namespace Quest.Toad.ActionManagement
 				}
 				catch (ArgumentOutOfRangeException)
 				{
+					lock (s_readOneByOne) s_readOneByOne[type] = methods.ToArray();
 					return methods.ToArray();
 				}
 				catch (Exception)
@@ -493,7 +501,8 @@ namespace Quest.Toad.ActionManagement
 					{
 						int dot = idle.LastIndexOf('.');
 						Type ruleType = assembly.GetType(idle.Substring(0, dot));
-						MethodInfo rule = ruleType == null ? null : Array.Find(ActionInvoker.StaticMethods(ruleType), m => m.IsPublic && m.Name == idle.Substring(dot + 1)
+						string ruleName = idle.Substring(dot + 1);
+						MethodInfo rule = ruleType == null ? null : Array.Find(ActionInvoker.StaticMethods(ruleType), m => m.IsPublic && m.Name == ruleName
 							&& m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(BarItem));
 						if (rule != null)
 						{
