@@ -69,11 +69,13 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 
         /// <summary>
         /// Brings the options up to date with the chosen backups: LiteSpeed is used only when every
-        /// chosen backup is a LiteSpeed backup.
+        /// chosen backup is a LiteSpeed backup; the first chosen backup becomes the source whose
+        /// files the Destination page lists.
         /// </summary>
         public void LoadOptionsProperties()
         {
             _optionsProperties.UpdateBySources(SelectedSources);
+            RestoreDatabaseSettingsProperties.GetFilesFromSource(_settingsProperties, _optionsProperties);
         }
 
         /// <summary>
