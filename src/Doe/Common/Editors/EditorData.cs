@@ -34,11 +34,11 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
         }
 
         /// <summary>
-        /// An editor value holding the text, as both the value and the text shown.
+        /// An editor value showing the text; its callers set the value itself (ObjectValue) where
+        /// there is one.
         /// </summary>
         public EditorData(string value)
         {
-            _objectValue = value;
             _toStringValue = value;
         }
 
