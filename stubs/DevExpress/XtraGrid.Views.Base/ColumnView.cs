@@ -519,7 +519,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			catch (SyntaxErrorException) { }
 			ColumnFilterChanged?.Invoke(this, EventArgs.Empty);
 		}
-		/// <summary>Takes the data settings (sorting and filtering) of another view, matching columns by field name.</summary>
+		/// <summary>Takes the data settings (captions, sorting and filtering) of another view, matching columns by field name.</summary>
 		public override void SynchronizeData(BaseView view)
 		{
 			var source = view as ColumnView;
@@ -530,7 +530,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				foreach (GridColumn c in Columns)
 				{
 					var s = source.Columns.ColumnByFieldName(c.FieldName);
-					if (s != null) { c.SortIndex = s.SortIndex; c.SortOrder = s.SortOrder; c.FilterInfo = s.FilterInfo; }
+					if (s != null) { c.SortIndex = s.SortIndex; c.SortOrder = s.SortOrder; c.FilterInfo = s.FilterInfo; if (s.Caption.Length > 0) c.Caption = s.Caption; }
 				}
 				ActiveFilter.Clear();
 				foreach (ViewColumnFilterInfo f in source.ActiveFilter)

@@ -373,10 +373,13 @@ namespace Quest.Toad.ActionManagement
 			}
 		}
 
-		/// <summary>The first Trl the action works on, or null.</summary>
+		/// <summary>The Trl of the invocation's context (the list or object whose rows are selected), else the first Trl the action works on, or null.</summary>
 		public static ITrl GetContextTrl(ActionEntry entry)
 		{
 			if (entry == null || entry.UIInvocationPoint == null) return null;
+			object context = entry is UIActionEntry ? ((UIActionEntry)entry).Instance : null;
+			if (context is Quest.Toad.ExplainPlan.ObjectColumnsContext) return ((Quest.Toad.ExplainPlan.ObjectColumnsContext)context).GetContextTrl();
+			if (context is ITrl) return (ITrl)context;
 			ITrl[] trls = entry.UIInvocationPoint.GetDataTrls();
 			return trls.Length > 0 ? trls[0] : null;
 		}

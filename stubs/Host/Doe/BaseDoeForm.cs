@@ -558,7 +558,7 @@ namespace Quest.Toad.Doe
 			if (collection.Count > 0)
 			{
 				form.Connection = collection[0].Connection;
-				form.Trl = collection[0];
+				form.Trl = UIActionEntry.GetContextTrl(action) ?? collection[0];
 			}
 			form.IsCreate = isCreate;
 			form.IsAlter = isAlter;
