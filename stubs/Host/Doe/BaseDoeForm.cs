@@ -558,7 +558,7 @@ namespace Quest.Toad.Doe
 			if (collection.Count > 0)
 			{
 				form.Connection = collection[0].Connection;
-				form.Trl = UIActionEntry.GetContextTrl(action) ?? collection[0];
+				form.Trl = (form.HandleMultipleTrls ? UIActionEntry.GetContextTrl(action) : null) ?? collection[0]; // an editor of several rows edits in their context
 			}
 			form.IsCreate = isCreate;
 			form.IsAlter = isAlter;
