@@ -114,6 +114,9 @@ namespace Quest.Toad.SqlServer.Doe.Base
             simpleButtonRemoveAll.Click += delegate(object sender, EventArgs e) { OnButtonRemoveAllColumnsFromIndex(sender, e); };
             simpleButtonMoveUp.Click += delegate(object sender, EventArgs e) { OnButtonUpClick(sender, e); };
             simpleButtonMoveDown.Click += delegate(object sender, EventArgs e) { OnButtonDownClick(sender, e); };
+            // The single-item buttons follow the moving flags once a row of their grid is focused.
+            gridLeft.GridView.FocusedRowChanged += delegate { simpleButtonAdd.Enabled = _leftToRightAddingEnabled; };
+            gridRight.GridView.FocusedRowChanged += delegate { simpleButtonRemove.Enabled = _rightToLeftAddingEnabled; };
 
             Size = new Size(520, 240);
             ResumeLayout(false);
