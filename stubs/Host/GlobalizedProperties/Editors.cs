@@ -130,7 +130,7 @@ namespace Quest.Toad.GlobalizedProperties
 			object instance = context.Instance;
 			PropertyInfo property = instance.GetType().GetProperty(attribute.ListProperty, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.FlattenHierarchy);
 			object source = property == null ? null : property.GetValue(instance, null);
-			IEnumerable values = source as IEnumerable;
+			IEnumerable values = source is ITrl ? ((ITrl)source).GetTrls() : source as IEnumerable; // a list Trl offers its rows' Trls
 			if (values == null || source is string)
 			{
 				return items;
