@@ -985,8 +985,9 @@ namespace Quest.Toad.SqlServer.Doe.Tables.Columns
 
             bringDataSourceIntoAccord();
 
+            string columnName = _tableProperties.GetNewColumnName();
             TableColumnProperties columnProps = _tableProperties.CreateColumn();
-            columnProps.ColumnName = _tableProperties.GetNewColumnName();
+            columnProps.ColumnName = columnName;
             columnProps.Collation = _tableProperties.GetCollationDefault();
 
             // The refresh must not make the property grid follow an intermediate focus while the
