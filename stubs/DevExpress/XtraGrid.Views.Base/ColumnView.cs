@@ -429,7 +429,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		protected virtual void OnFocusedRowChanged(FocusedRowChangedEventArgs e) { FocusedRowChanged?.Invoke(this, e); }
 		public GridColumn FocusedColumn
 		{
-			get { return focusedColumn; }
+			get { return focusedColumn ?? (IsValidRowHandle(focusedRowHandle) ? VisibleColumns.FirstOrDefault() : null); } // a focused row's cell is in the first column until another is focused
 			set
 			{
 				if (value != null && grid != null && focusedRowHandle >= 0 && focusedRowHandle < grid.Rows.Count)
