@@ -135,7 +135,7 @@ namespace TdsServer
 			for (int c = 0; c < Columns.Length; c++)
 			{
 				w.Write(0u); // user type
-				w.Write((ushort)(BaseTable != null ? 0x0009 : 0x0001)); // nullable; in browse mode not read-only (updatability unknown)
+				w.Write((ushort)0x0009); // nullable; updatability unknown (not read-only), as a server tells of a table's columns
 				Columns[c].WriteTypeInfo(w, plp[c]);
 				Tds.WriteBVarChar(w, Columns[c].Name);
 			}

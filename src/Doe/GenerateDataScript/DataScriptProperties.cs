@@ -5,6 +5,7 @@ using System.Data;
 using System.Drawing.Design;
 using System.Globalization;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Quest.Toad.Db;
@@ -306,14 +307,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDataScript
       }
 
       if (_dataScriptOptions.ScriptTables)
-      {
-        string location = TableTrl.GetTableTrlLocation(_connection, record.ObjectDatabase, record.ObjectOwner, record.ObjectName);
-        BaseObjectScriptTrl osTrl = TableObjectScriptTrl.GetTableObjectScriptTrl(location, _connection);
-        ScriptOptions scriptOptions = _dataScriptOptions.TableDDLScriptOptions.GetScriptOptions(osTrl);
-        if (osTrl is ITrlSourceAsynchronous)
-          osTrl.StartLoadObjects(false, scriptOptions, true);
-        sb.AppendLine(osTrl.GetScript(scriptOptions));
-      }
+        sb.AppendLine(GetTableDdl(record));
 
       string select = _dataScriptOptions.LimitData
         ? string.Format(CultureInfo.InvariantCulture, "SELECT TOP ({0}) * FROM {1}", _dataScriptOptions.NumberRecordsScripted, sourceName)
@@ -386,6 +380,21 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDataScript
         sb.AppendFormat("ALTER TABLE {0} ENABLE TRIGGER ALL;", tableName).AppendLine();
       AppendBatchSeparator(sb);
       sb.AppendLine();
+    }
+
+    /// <summary>
+    /// The table's DDL script. Kept apart so the script classes are loaded only when tables are
+    /// scripted (a runtime without their base assemblies then still scripts the data).
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private string GetTableDdl(TableRecord record)
+    {
+      string location = TableTrl.GetTableTrlLocation(_connection, record.ObjectDatabase, record.ObjectOwner, record.ObjectName);
+      BaseObjectScriptTrl osTrl = TableObjectScriptTrl.GetTableObjectScriptTrl(location, _connection);
+      ScriptOptions scriptOptions = _dataScriptOptions.TableDDLScriptOptions.GetScriptOptions(osTrl);
+      if (osTrl is ITrlSourceAsynchronous)
+        osTrl.StartLoadObjects(false, scriptOptions, true);
+      return osTrl.GetScript(scriptOptions);
     }
 
     /// <summary>
