@@ -373,10 +373,13 @@ namespace Quest.Toad.ActionManagement
 			}
 		}
 
-		/// <summary>The first Trl the action works on, or null.</summary>
+		/// <summary>The Trl of the view the action is invoked in, else the first Trl the action works on, or null.</summary>
 		public static ITrl GetContextTrl(ActionEntry entry)
 		{
 			if (entry == null || entry.UIInvocationPoint == null) return null;
+			UIActionEntry ui = entry as UIActionEntry;
+			Quest.Toad.Norlera.INorlera view = ui == null ? null : ui.Instance as Quest.Toad.Norlera.INorlera;
+			if (view != null && view.Trl != null) return view.Trl;
 			ITrl[] trls = entry.UIInvocationPoint.GetDataTrls();
 			return trls.Length > 0 ? trls[0] : null;
 		}
