@@ -169,7 +169,7 @@ namespace Quest.Toad.Trl
 			get
 			{
 				// Execute makes the table (a Trl that makes it otherwise than by its query overrides Execute).
-				if (fastTable == null && !processing && !TakeFilled()) Execute();
+				if (fastTable == null && !processing) Execute();
 				return fastTable ?? new FastTable(Name);
 			}
 			protected set { fastTable = value; }
@@ -178,7 +178,7 @@ namespace Quest.Toad.Trl
 		/// <summary>Gives the table when it is filled; otherwise starts the load (on a worker thread with BackgroundProcessing) and gives whether it is filled now.</summary>
 		public bool TryGetFastTableFilled(out FastTable table)
 		{
-			if (fastTable == null && !processing && LastFetchException == null && !TakeFilled()) Execute();
+			if (fastTable == null && !processing && LastFetchException == null) Execute();
 			table = fastTable;
 			return table != null && !processing;
 		}
@@ -359,8 +359,6 @@ namespace Quest.Toad.Trl
 		{
 			processing = false;
 			QueryDone?.Invoke(this, EventArgs.Empty);
-			Dictionary<string, FastTable> filled = Filled;
-			if (filled != null && fastTable != null && LastFetchException == null) lock (filled) filled[FilledKey] = fastTable;
 			OnUpdated();
 		}
 
@@ -371,7 +369,6 @@ namespace Quest.Toad.Trl
 		public override void InvalidateCache()
 		{
 			if (processing) return; // the load under way brings the new rows, and its end tells the listeners
-			ForgetFilled();
 			fastTable = null;
 			LastFetchException = null;
 			base.InvalidateCache();
@@ -389,32 +386,7 @@ namespace Quest.Toad.Trl
 		/// <summary>Forgets the result of the statement used before, so the next read runs the current Sql.</summary>
 		protected void DropSqlCache()
 		{
-			if (processing) return;
-			ForgetFilled();
-			fastTable = null;
-		}
-
-		// The host keeps a location's rows once a connection: a Trl made again for the location (of the same kind, unfiltered)
-		// that reads them at once (not in the background, as a view loads them) gets the table another one filled, with what its
-		// view set in it, until the location's cache is dropped.
-		private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IConnection, Dictionary<string, FastTable>> s_filled
-			= new System.Runtime.CompilerServices.ConditionalWeakTable<IConnection, Dictionary<string, FastTable>>();
-
-		private Dictionary<string, FastTable> Filled { get { return Connection == null || FilterInfo != null ? null : s_filled.GetOrCreateValue(Connection); } }
-
-		private string FilledKey { get { return GetType().FullName + "|" + Location; } }
-
-		private bool TakeFilled()
-		{
-			Dictionary<string, FastTable> filled = Filled;
-			if (filled == null || BackgroundProcessing) return false;
-			lock (filled) return filled.TryGetValue(FilledKey, out fastTable);
-		}
-
-		private void ForgetFilled()
-		{
-			Dictionary<string, FastTable> filled = Filled;
-			if (filled != null) lock (filled) filled.Remove(FilledKey);
+			if (!processing) fastTable = null;
 		}
 
 	}
