@@ -672,7 +672,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
 				serverOrDBPropertiesServerFound = new ServerOrDBProperties(serverOrDBPropertiesRoot, mediator.HostName + " (" + sUserName + ")", mediator.HostName, null, CheckState.Unchecked, sUserName, sPassword, mediator.WindowsAuthentication);
 
 				// that it was for control
-				new ServerOrDBProperties(serverOrDBPropertiesServerFound, "Loading . . . . .", serverOrDBPropertiesServerFound.ItemValue.ServerName, "B8626828928K3qy4X10IC4BB03K2Q177", CheckState.Unchecked, sUserName, sPassword, mediator.WindowsAuthentication);
+				new ServerOrDBProperties(serverOrDBPropertiesServerFound, "Loading . . . . .", serverOrDBPropertiesServerFound.ItemValue.ServerName, BaseTreeList.TreeBranchStubID, CheckState.Unchecked, sUserName, sPassword, mediator.WindowsAuthentication);
 
 				// Returning true marks the node as matched, while the tree itself is built as a
 				// side effect of the callback.

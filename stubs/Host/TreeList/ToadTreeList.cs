@@ -10,18 +10,10 @@ namespace Quest.Toad.TreeList
 		private readonly TreeListPrintOptions _optionsPrint = new TreeListPrintOptions();
 		private DevExpress.XtraBars.PopupMenu _customPopupMenu;
 
-		/// <summary>Expands the root-level nodes, so their children show.</summary>
+		/// <summary>Shows the tree down to its root-level nodes: every branch collapsed, its children read when it is first expanded.</summary>
 		public void ExpandToRoot()
 		{
-			BeginUpdate();
-			try
-			{
-				foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in Nodes) node.Expanded = true;
-			}
-			finally
-			{
-				EndUpdate();
-			}
+			CollapseAll();
 		}
 
 		/// <summary>The image list of the nodes' images.</summary>
