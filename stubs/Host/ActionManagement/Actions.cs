@@ -373,11 +373,13 @@ namespace Quest.Toad.ActionManagement
 			}
 		}
 
-		/// <summary>The Trl of the invocation's context (the list or object whose rows are selected), else the first Trl the action works on, or null.</summary>
+		/// <summary>The Trl of the invocation's context (the view it is invoked in, or the list or object whose rows are selected), else the first Trl the action works on, or null.</summary>
 		public static ITrl GetContextTrl(ActionEntry entry)
 		{
 			if (entry == null || entry.UIInvocationPoint == null) return null;
 			object context = entry is UIActionEntry ? ((UIActionEntry)entry).Instance : null;
+			Quest.Toad.Norlera.INorlera view = context as Quest.Toad.Norlera.INorlera;
+			if (view != null && view.Trl != null) return view.Trl;
 			if (context is Quest.Toad.ExplainPlan.ObjectColumnsContext) return ((Quest.Toad.ExplainPlan.ObjectColumnsContext)context).GetContextTrl();
 			if (context is ITrl) return (ITrl)context;
 			ITrl[] trls = entry.UIInvocationPoint.GetDataTrls();
