@@ -151,6 +151,20 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A list at the server's node names no database: it runs in the connection's, also after the databases list read
+		// the server's permissions (a location of the server, whose part names none).
+		[Fact]
+		public void ServerNodeListRunsInTheConnectionsDatabase()
+		{
+			using (var server = new TestServer(Browser.Lists["TABLE"], Browser.Sales2, Browser.Permissions))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Browser.Rows(Browser.List(connection, "DATABASE"));
+				Assert.Equal(new[] { "Orders", "Parts" }, Browser.Rows(Browser.List(connection, "TABLE")).Select(t => t.Name));
+				Assert.Contains(server.Statements, s => s.StartsWith("USE [Sales];") && s.Contains("FROM sys.tables"));
+			}
+		}
+
 		// The server's node lists the categories of its version and edition: full-text search only on 9, resource pools from
 		// 10, sequences from 11, no Agent on Express. Full-text search, SQL Mail and Database Mail are nodes without rows.
 		[Theory]

@@ -279,7 +279,7 @@ namespace Quest.Toad.Trl
 		/// <summary>
 		/// Whether a location's schema part names a database: on the database type's own locations, and on those of a type
 		/// whose list (the scheme's Trl of the type alone) declares its objects in a database (ITrlType.InSchema); a server
-		/// object's name there (a login's, a job's) is none. Worked out once a platform and type.
+		/// object's name there (a login's, a job's) is none, nor the server's own part. Worked out once a platform and type.
 		/// </summary>
 		private static bool SchemaIsDatabase(ITrl trl)
 		{
@@ -297,7 +297,10 @@ namespace Quest.Toad.Trl
 			{
 				// a type whose list can't be made without its parts keeps its schema as a database
 			}
-			inDatabase = list == null || list.InSchema;
+			bool server; // the server's own locations (its name, a tab of it) name no database
+			try { server = trl.Connection.GetToadObjectType(trl.Parser.Type) == ToadObjectType.Server; }
+			catch (Exception) { server = false; }
+			inDatabase = !server && (list == null || list.InSchema);
 			lock (schemaIsDatabase) schemaIsDatabase[key] = inDatabase;
 			return inDatabase;
 		}
