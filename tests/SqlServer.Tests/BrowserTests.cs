@@ -55,7 +55,7 @@ namespace Quest.Toad.SqlServer.Tests
 				window.Show();
 				Application.DoEvents();
 				// Views that load in the background show nothing, or "Loading...", until their rows come.
-				for (int i = 0; i < 500 && ((background && !updated) || Texts(view).Contains("Loading...") || !Texts(view).Any(t => t.Length > 0)); i++)
+				for (int i = 0; i < 1000 && ((background && !updated) || Texts(view).Contains("Loading...") || !Texts(view).Any(t => t.Length > 0)); i++)
 				{
 					Thread.Sleep(20);
 					Application.DoEvents();
