@@ -6,13 +6,16 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraCharts;
+using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
 using Quest.FastData;
 using Quest.Toad.ActionManagement;
 using Quest.Toad.DatabaseBrowser;
+using Quest.Toad.Gui;
 using Quest.Toad.Grid;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Norlera;
+using Quest.Toad.SqlServer.Norlera.IndexFragmentation;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Xunit;
@@ -776,3 +779,59 @@ namespace Quest.Toad.SqlServer.Tests
 	}
 }
 
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The index fragmentation document: the chosen databases' indexes are scanned and rated by their fragmentation.
+	[Collection(TestSettings.Collection)]
+	public class IndexFragmentationTests
+	{
+		const string Fragmentation = "sys\\.dm_db_index_physical_stats\n\n" +
+			"IndexName nvarchar\tSchemaName nvarchar\tObjectName nvarchar\tDatabaseName nvarchar\tObjectType nvarchar\tIndexType int\tDataspaceType nvarchar\tSpatialType int\t" +
+			"PartitionNumber int\tAvgFragmentationInPercent float\tAvgPageSpaceUsedInPercent float\tPageCount bigint\tRecordCount bigint\tFillFactor int\n" +
+			"PK_Orders\tdbo\tOrders\tSales2\tU\t1\tFG\t0\t1\t45.5\t80\t2000\t50000\t0\n" +
+			"IX_Orders_Date\tdbo\tOrders\tSales2\tU\t2\tFG\t0\t1\t12\t90\t500\t50000\t90\n";
+
+		[Fact]
+		public void ChosenDatabasesIndexesAreListedAndRated()
+		{
+			using (var server = new TestServer(Browser.Sales2, Fragmentation, Database.TableColumns("OrderId|int|4|1")))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				List<string> saved = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection);
+				SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string> { "Sales2" });
+				try
+				{
+					ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+					ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.IndexFragmentation.FragmentationRhsControl.IndexFragmentation");
+					entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
+					using (FragmentationRhsControl view = Application.OpenForms.OfType<FragmentationRhsControl>().Single())
+					{
+						Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
+						ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
+						Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count == 2);
+						var rows = (IList<IndexDefragmentRecord>)grid.DataSource;
+						Assert.Equal(new[] { "PK_Orders 46", "IX_Orders_Date 12" }, rows.Select(r => r.IndexName + " " + r.AvgFragmentationInPercentInt));
+						Assert.Contains(server.Statements, s => s.Contains("sys.dm_db_index_physical_stats") && s.Contains("Sales2"));
+
+						// The critical index (fragmentation over the settings' limit, on enough pages) is the one picked for defragmenting.
+						Views.Field<SimpleButton>(view, "simpleButtonCriticalOnly").PerformClick();
+						Assert.Equal(new[] { true, false }, rows.Select(r => r.Selection));
+
+						// Defragment opens the editor on the picked index: over the threshold, it is rebuilt in its database.
+						Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonDefragment").PerformClick();
+						RebuildIndexesForm form = Application.OpenForms.OfType<RebuildIndexesForm>().Single();
+						Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+						EditorsA.Ok(form, "The index is successfully defragmented.");
+						EditorsA.Sent(server, "ALTER INDEX [PK_Orders]\nON [Sales2].[dbo].[Orders]\nREBUILD PARTITION = ALL");
+					}
+				}
+				finally
+				{
+					SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, saved);
+				}
+			}
+		}
+	}
+}

@@ -1000,6 +1000,8 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         {
             if (IsNull(value))
                 return defaultValue;
+            if (value is System.Data.SqlTypes.SqlDouble)
+                return (float)((System.Data.SqlTypes.SqlDouble)value).Value;
             string text = value as string;
             if (text != null)
             {

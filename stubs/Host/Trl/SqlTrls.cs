@@ -359,7 +359,9 @@ namespace Quest.Toad.Trl
 		{
 			processing = false;
 			QueryDone?.Invoke(this, EventArgs.Empty);
-			OnUpdated();
+			// A load done on a worker thread is told on the main window's thread, where the views that listen change their controls.
+			if (Quest.Toad.Util.Global.InvokeRequired) Quest.Toad.Util.Global.BeginInvoke(new Action(OnUpdated));
+			else OnUpdated();
 		}
 
 		protected virtual void QueryDone_EventHandler(object sender, EventArgs e) { }
