@@ -835,3 +835,55 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 }
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// Storage management: the server's databases with their files and sizes, and the drives that hold them.
+	public class StorageManagementTests
+	{
+		const string Files = "FROM sys\\.master_files mf\\s+INNER JOIN sys\\.databases obj\n\n" +
+			"DatabaseName nvarchar\tFileType int\tLogicalFileName nvarchar\tFileName nvarchar\tFilegroupName nvarchar\tSize bigint\tmaxsize int\tgrowth int\tis_percent_growth bit\n" +
+			"Sales2\t0\tSales2\t/var/opt/mssql/data/Sales2.mdf\tPRIMARY\t8388608\t-1\t128\t0\n" +
+			"Sales2\t1\tSales2_log\t/var/opt/mssql/log/Sales2_log.ldf\t\t2097152\t268435456\t10\t1\n";
+		const string DiskFiles = "FROM sys\\.master_files AS mf\\s+LEFT JOIN sys\\.dm_io_virtual_file_stats\n\n" +
+			"DatabaseName nvarchar\tLogicalFileName nvarchar\tFilePath nvarchar\tFileType tinyint\tSizeBytes bigint\tio_stall_read_ms bigint\tnum_of_reads bigint\tio_stall_write_ms bigint\tnum_of_writes bigint\tio_stall bigint\n" +
+			"Sales2\tSales2\t/var/opt/mssql/data/Sales2.mdf\t0\t8388608\t100\t50\t20\t10\t120\n" +
+			"Sales2\tSales2_log\t/var/opt/mssql/log/Sales2_log.ldf\t1\t2097152\t0\t0\t30\t15\t30\n";
+		const string Volumes = "sys\\.dm_os_volume_stats\n\nvolume_mount_point nvarchar\tlogical_volume_name nvarchar\ttotal_bytes bigint\tavailable_bytes bigint\n" +
+			"/\tData\t107374182400\t53687091200\n";
+
+		[Fact]
+		public void DatabasesFilesAndDrivesAreShown()
+		{
+			using (var server = new TestServer(Browser.Sales2, Files, DiskFiles, Volumes))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+				ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.StorageManagement.MainStorageManagementControl.StorageManagement");
+				entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
+				using (var view = Application.OpenForms.OfType<Norlera.StorageManagement.MainStorageManagementControl>().Single())
+				{
+					// The document opens on its drives: each with the space of its volume and the IO of the files on it.
+					var drives = Views.Field<Norlera.StorageManagement.DiskListControl>(view, "storageManagementDiskListControl1");
+					Views.Pump(() => Views.Find<Norlera.StorageManagement.DiskControl>(drives).Any());
+					Norlera.StorageManagement.DiskControl drive = Views.Find<Norlera.StorageManagement.DiskControl>(drives).Single();
+					Assert.Equal(new[] { "Data (/:)", "50", "25", "150 ms" }, new[] { "lblDiskName", "lblTotalReads", "lblTotalWrites", "lblTotalStall" }
+						.Select(l => drive.Controls.Find(l, true).Single().Text));
+
+					// The databases tab lists each database with its total size, and its files under it (the log's size limit, 2 TB, in bytes; the data file's unlimited).
+					Views.Field<DevExpress.XtraTab.XtraTabControl>(view, "tabControl").SelectedTabPage = Views.Field<DevExpress.XtraTab.XtraTabPage>(view, "storageManagement");
+					var tree = Views.Field<DevExpress.XtraTreeList.TreeList>(Views.Field<Norlera.StorageManagement.AllDatabaseListControl>(view, "storageManagementControl"), "treeListDatabases");
+					Views.Pump(() => tree.Nodes.Count > 0);
+					Func<DevExpress.XtraTreeList.Nodes.TreeListNode, string> row = n => string.Join("|", new[] { "DatabaseNameBrowsable", "FileTypeStringBrowsable", "FilegroupNameBrowsable", "SizeInt", "Growth", "MaxSize", "FileNameBrowsable" }
+						.Select(f => n.GetValue(tree.Columns[f])));
+					DevExpress.XtraTreeList.Nodes.TreeListNode database = Assert.Single(tree.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>());
+					Assert.Equal("Sales2|||10485760||0|", row(database));
+					Assert.Equal(new[] { "Sales2|Data|PRIMARY|8388608|1 MB|-8192|/var/opt/mssql/data/Sales2.mdf", "Sales2_log|Log||2097152|10 %|2199023255552|/var/opt/mssql/log/Sales2_log.ldf" },
+						database.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Select(row));
+				}
+			}
+		}
+	}
+}

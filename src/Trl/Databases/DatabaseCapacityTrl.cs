@@ -47,13 +47,12 @@ namespace Quest.Toad.SqlServer.Trl.Databases
                 rec.FileName = (string)ftr["FileName"];
                 rec.FilegroupName = (string)ftr["FilegroupName"];
 
-                // Size is read as a long; MaxSizeInt is an int product, so a large maxsize can
-                // overflow.
+                // Size is read as a long; maxsize (in 8 KB pages) is multiplied as a long too.
                 rec.SizeInt = DoeUtils.ReadLongIntField(ftr["Size"], 0);
                 rec.Size = DoeUtils.IntToStringWithKB_MB_GB(rec.SizeInt);
 
                 // maxsize counts 8 KB pages; 100 pages gives 100 * 8 * 1024 = 819200 bytes.
-                rec.MaxSizeInt = DoeUtils.ReadIntField(ftr, "maxsize", 0) * 8 * 1024;
+                rec.MaxSizeInt = DoeUtils.ReadIntField(ftr, "maxsize", 0) * 8L * 1024;
                 // -2 marks a missing growth value, kept apart from real values before SetGrowth
                 // reads it.
                 int growth = DoeUtils.ReadIntField(ftr, "growth", -2);
