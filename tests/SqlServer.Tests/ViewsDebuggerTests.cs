@@ -852,6 +852,18 @@ namespace Quest.Toad.SqlServer.Tests
 		const string Volumes = "sys\\.dm_os_volume_stats\n\nvolume_mount_point nvarchar\tlogical_volume_name nvarchar\ttotal_bytes bigint\tavailable_bytes bigint\n" +
 			"/\tData\t107374182400\t53687091200\n";
 
+		// The document as the Actions menu opens it, once its drives are read.
+		static Norlera.StorageManagement.MainStorageManagementControl Open(MainWindow host, SqlServerConnection connection)
+		{
+			Views.Show(host);
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+			ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.StorageManagement.MainStorageManagementControl.StorageManagement");
+			entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
+			var view = Application.OpenForms.OfType<Norlera.StorageManagement.MainStorageManagementControl>().Single();
+			Views.Pump(() => Views.Find<Norlera.StorageManagement.DiskControl>(view).Any());
+			return view;
+		}
+
 		[Fact]
 		public void DatabasesFilesAndDrivesAreShown()
 		{
@@ -859,16 +871,10 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales2"))
 			using (MainWindow host = new MainWindow())
 			{
-				Views.Show(host);
-				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-				ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.StorageManagement.MainStorageManagementControl.StorageManagement");
-				entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
-				using (var view = Application.OpenForms.OfType<Norlera.StorageManagement.MainStorageManagementControl>().Single())
+				using (var view = Open(host, connection))
 				{
 					// The document opens on its drives: each with the space of its volume and the IO of the files on it.
-					var drives = Views.Field<Norlera.StorageManagement.DiskListControl>(view, "storageManagementDiskListControl1");
-					Views.Pump(() => Views.Find<Norlera.StorageManagement.DiskControl>(drives).Any());
-					Norlera.StorageManagement.DiskControl drive = Views.Find<Norlera.StorageManagement.DiskControl>(drives).Single();
+					Norlera.StorageManagement.DiskControl drive = Views.Find<Norlera.StorageManagement.DiskControl>(view).Single();
 					Assert.Equal(new[] { "Data (/:)", "50", "25", "150 ms" }, new[] { "lblDiskName", "lblTotalReads", "lblTotalWrites", "lblTotalStall" }
 						.Select(l => drive.Controls.Find(l, true).Single().Text));
 
@@ -883,6 +889,57 @@ namespace Quest.Toad.SqlServer.Tests
 					Assert.Equal(new[] { "Sales2|Data|PRIMARY|8388608|1 MB|-8192|/var/opt/mssql/data/Sales2.mdf", "Sales2_log|Log||2097152|10 %|2199023255552|/var/opt/mssql/log/Sales2_log.ldf" },
 						database.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Select(row));
 				}
+			}
+		}
+
+		// A file dropped on a drive, into the folder picked in the server's file browser, is moved in steps: the database
+		// is taken offline, the file's new place is recorded once the user moved it, and the database is brought online.
+		[Fact]
+		public void DroppedFileIsMovedStepByStep()
+		{
+			using (var server = new TestServer(Browser.Sales2, DiskFiles.Replace("/var/opt/mssql/data/", "D:\\\\Data\\\\").Replace("/var/opt/mssql/log/", "D:\\\\Logs\\\\"),
+				EditorHost.Answer("xp_fixeddrives", "Media_type nvarchar", "E:\\\\"),
+				EditorHost.Answer("xp_dirtree.*@Directory = N'E:\\\\'", "Directory nvarchar|Directory_Type smallint|File int", "Logs|0|0")))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			using (var view = Open(host, connection))
+			{
+				// The log file's node is dropped on the drive, into a folder of the server (a Windows one: its browser lists drive letters).
+				var drives = Views.Field<Norlera.StorageManagement.DiskListControl>(view, "storageManagementDiskListControl1");
+				var files = Views.Find<Quest.Toad.TreeList.ToadTreeList>(Views.Find<Norlera.StorageManagement.DiskControl>(drives).Single()).Single();
+				DevExpress.XtraTreeList.Nodes.TreeListNode log = Nodes(files.Nodes).Single(n => n.Tag is Norlera.StorageManagement.Data.DiskListRecord && ((Norlera.StorageManagement.Data.DiskListRecord)n.Tag).LogicalFileName == "Sales2_log");
+				Norlera.StorageManagement.DiskPreviewControl target = Views.Find<Norlera.StorageManagement.DiskPreviewControl>(drives).First();
+				EditorHost.Reply<Doe.Common.OpenDialogs.AdvBrowseDialog>(() => typeof(Norlera.StorageManagement.DiskPreviewControl).GetMethod("DiskPreviewControlDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(target, new object[] { target, new DragEventArgs(new DataObject(log), 0, 0, 0, DragDropEffects.Move, DragDropEffects.None) }), browser =>
+				{
+					browser.SelectedPath = "E:\\Logs";
+					((Button)EditorHost.Find(browser, "m_btnOK")).PerformClick();
+				});
+				// The new path is joined as the client's file system joins paths.
+				string modify = "ALTER DATABASE [Sales2] MODIFY FILE ( NAME = [Sales2_log], FILENAME = '" + System.IO.Path.Combine("E:\\Logs", "Sales2_log.ldf") + "')";
+				Assert.Contains(modify, Views.Find<DevExpress.XtraEditors.MemoEdit>(drives).Single().Text);
+
+				// Each step's button runs its part of the script; the next one is enabled once it ran.
+				string[] steps = { "buttonOffline", "buttonFilesMoved", "buttonModifyFiles", "buttonOnline" };
+				foreach (string step in steps)
+				{
+					var button = (DevExpress.XtraEditors.SimpleButton)drives.Controls.Find(step, true).Single();
+					Assert.True(button.Enabled, step);
+					Assert.Empty(EditorsA.Dialogs(() => button.PerformClick()));
+				}
+				Assert.Equal(new[] { "ALTER DATABASE [Sales2] SET SINGLE_USER WITH ROLLBACK IMMEDIATE;", "ALTER DATABASE [Sales2] SET OFFLINE;", modify + ";",
+					"ALTER DATABASE [Sales2] SET ONLINE;", "ALTER DATABASE [Sales2] SET MULTI_USER WITH ROLLBACK IMMEDIATE;" }, server.Statements.Where(s => s.StartsWith("ALTER DATABASE")));
+				// The session is done: nothing is left to move.
+				Assert.Equal(string.Empty, Views.Find<DevExpress.XtraEditors.MemoEdit>(drives).Single().Text);
+			}
+		}
+
+		static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Nodes(DevExpress.XtraTreeList.Nodes.TreeListNodes nodes)
+		{
+			foreach (DevExpress.XtraTreeList.Nodes.TreeListNode n in nodes)
+			{
+				yield return n;
+				foreach (var child in Nodes(n.Nodes)) yield return child;
 			}
 		}
 	}
