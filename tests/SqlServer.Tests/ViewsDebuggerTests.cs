@@ -676,10 +676,12 @@ namespace Quest.Toad.SqlServer.Tests
 				Views.Pump(() => catalogs.Properties.Items.Count == 2);
 				Assert.Equal(new object[] { "Archive", "Stock" }, catalogs.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Select(i => i.Value));
 				catalogs.SelectedIndex = 1;
-				// The chosen catalog's tables are read (the grid is filled from the list's worker thread, which the stand-in's
-				// grid doesn't take reliably under Mono).
-				Views.Pump(() => server.Statements.Any(t => t.Contains("sp_tables_ex")));
+				// The chosen catalog's tables are listed in the tables tab.
+				var tables = Views.Find<Norlera.LinkedServers.LinkedServerObjectWithColumnsControl>(view).First(c => c.Visible);
+				ToadGridControl objects = Views.Field<ToadGridControl>(tables, "gridObjects");
+				Views.Pump(() => objects.DataSource is FastTable);
 				Assert.Contains(server.Statements, t => t.Contains("sp_tables_ex") && t.Contains("@DatabaseName = N'Stock'") && t.Contains("@TableType = N'TABLE'"));
+				Assert.Equal(new[] { "Stock dbo Items", "Stock ops Moves" }, ((FastTable)objects.DataSource).Rows.Select(r => r["TABLE_CAT"] + " " + r["TABLE_SCHEM"] + " " + r["TABLE_NAME"]));
 			}
 		}
 	}
