@@ -840,6 +840,27 @@ namespace Quest.Toad.SqlServer.Tests
 
 namespace Quest.Toad.SqlServer.Tests
 {
+	// The defragment editor on an index of the browser: with no fragmentation read for it, the settings' critical limits
+	// make it a rebuild (its page space, 0, is under the limit), keeping the index's fill factor.
+	public class RebuildIndexesTests
+	{
+		[Fact]
+		public void IndexIsRebuiltWithItsFillFactor()
+		{
+			using (var server = new TestServer(IndexBrowserTests.Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var form = EditorsA.Open<RebuildIndexesForm>("Quest.Toad.SqlServer.Norlera.IndexFragmentation.RebuildIndexesForm.Alter", EditorsA.Node(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders"));
+				Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+				EditorsA.Ok(form, "The index is successfully defragmented.");
+				EditorsA.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 80,");
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
 	// Storage management: the server's databases with their files and sizes, and the drives that hold them.
 	public class StorageManagementTests
 	{
