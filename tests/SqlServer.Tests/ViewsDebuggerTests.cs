@@ -6,13 +6,16 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraCharts;
+using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
 using Quest.FastData;
 using Quest.Toad.ActionManagement;
 using Quest.Toad.DatabaseBrowser;
+using Quest.Toad.Gui;
 using Quest.Toad.Grid;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Norlera;
+using Quest.Toad.SqlServer.Norlera.IndexFragmentation;
 using Quest.Toad.Trl;
 using Quest.Toad.Util;
 using Xunit;
@@ -673,10 +676,12 @@ namespace Quest.Toad.SqlServer.Tests
 				Views.Pump(() => catalogs.Properties.Items.Count == 2);
 				Assert.Equal(new object[] { "Archive", "Stock" }, catalogs.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Select(i => i.Value));
 				catalogs.SelectedIndex = 1;
-				// The chosen catalog's tables are read (the grid is filled from the list's worker thread, which the stand-in's
-				// grid doesn't take reliably under Mono).
-				Views.Pump(() => server.Statements.Any(t => t.Contains("sp_tables_ex")));
+				// The chosen catalog's tables are listed in the tables tab.
+				var tables = Views.Find<Norlera.LinkedServers.LinkedServerObjectWithColumnsControl>(view).First(c => c.Visible);
+				ToadGridControl objects = Views.Field<ToadGridControl>(tables, "gridObjects");
+				Views.Pump(() => objects.DataSource is FastTable);
 				Assert.Contains(server.Statements, t => t.Contains("sp_tables_ex") && t.Contains("@DatabaseName = N'Stock'") && t.Contains("@TableType = N'TABLE'"));
+				Assert.Equal(new[] { "Stock dbo Items", "Stock ops Moves" }, ((FastTable)objects.DataSource).Rows.Select(r => r["TABLE_CAT"] + " " + r["TABLE_SCHEM"] + " " + r["TABLE_NAME"]));
 			}
 		}
 	}
@@ -776,3 +781,189 @@ namespace Quest.Toad.SqlServer.Tests
 	}
 }
 
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The index fragmentation document: the chosen databases' indexes are scanned and rated by their fragmentation.
+	[Collection(TestSettings.Collection)]
+	public class IndexFragmentationTests
+	{
+		const string Fragmentation = "sys\\.dm_db_index_physical_stats\n\n" +
+			"IndexName nvarchar\tSchemaName nvarchar\tObjectName nvarchar\tDatabaseName nvarchar\tObjectType nvarchar\tIndexType int\tDataspaceType nvarchar\tSpatialType int\t" +
+			"PartitionNumber int\tAvgFragmentationInPercent float\tAvgPageSpaceUsedInPercent float\tPageCount bigint\tRecordCount bigint\tFillFactor int\n" +
+			"PK_Orders\tdbo\tOrders\tSales2\tU\t1\tFG\t0\t1\t45.5\t80\t2000\t50000\t0\n" +
+			"IX_Orders_Date\tdbo\tOrders\tSales2\tU\t2\tFG\t0\t1\t12\t90\t500\t50000\t90\n";
+
+		[Fact]
+		public void ChosenDatabasesIndexesAreListedAndRated()
+		{
+			using (var server = new TestServer(Browser.Sales2, Fragmentation, Database.TableColumns("OrderId|int|4|1")))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				List<string> saved = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection);
+				SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string> { "Sales2" });
+				try
+				{
+					ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+					ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.IndexFragmentation.FragmentationRhsControl.IndexFragmentation");
+					entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
+					using (FragmentationRhsControl view = Application.OpenForms.OfType<FragmentationRhsControl>().Single())
+					{
+						Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
+						ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
+						Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count == 2);
+						var rows = (IList<IndexDefragmentRecord>)grid.DataSource;
+						Assert.Equal(new[] { "PK_Orders 46", "IX_Orders_Date 12" }, rows.Select(r => r.IndexName + " " + r.AvgFragmentationInPercentInt));
+						Assert.Contains(server.Statements, s => s.Contains("sys.dm_db_index_physical_stats") && s.Contains("Sales2"));
+
+						// The critical index (fragmentation over the settings' limit, on enough pages) is the one picked for defragmenting.
+						Views.Field<SimpleButton>(view, "simpleButtonCriticalOnly").PerformClick();
+						Assert.Equal(new[] { true, false }, rows.Select(r => r.Selection));
+
+						// Defragment opens the editor on the picked index: over the threshold, it is rebuilt in its database.
+						Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonDefragment").PerformClick();
+						RebuildIndexesForm form = Application.OpenForms.OfType<RebuildIndexesForm>().Single();
+						Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+						EditorsA.Ok(form, "The index is successfully defragmented.");
+						EditorsA.Sent(server, "ALTER INDEX [PK_Orders]\nON [Sales2].[dbo].[Orders]\nREBUILD PARTITION = ALL");
+					}
+				}
+				finally
+				{
+					SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, saved);
+				}
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// The defragment editor on an index of the browser: with no fragmentation read for it, the settings' critical limits
+	// make it a rebuild (its page space, 0, is under the limit), keeping the index's fill factor.
+	public class RebuildIndexesTests
+	{
+		[Fact]
+		public void IndexIsRebuiltWithItsFillFactor()
+		{
+			using (var server = new TestServer(IndexBrowserTests.Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var form = EditorsA.Open<RebuildIndexesForm>("Quest.Toad.SqlServer.Norlera.IndexFragmentation.RebuildIndexesForm.Alter", EditorsA.Node(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders"));
+				Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+				EditorsA.Ok(form, "The index is successfully defragmented.");
+				EditorsA.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 80,");
+			}
+		}
+	}
+}
+
+namespace Quest.Toad.SqlServer.Tests
+{
+	// Storage management: the server's databases with their files and sizes, and the drives that hold them.
+	public class StorageManagementTests
+	{
+		const string Files = "FROM sys\\.master_files mf\\s+INNER JOIN sys\\.databases obj\n\n" +
+			"DatabaseName nvarchar\tFileType int\tLogicalFileName nvarchar\tFileName nvarchar\tFilegroupName nvarchar\tSize bigint\tmaxsize int\tgrowth int\tis_percent_growth bit\n" +
+			"Sales2\t0\tSales2\t/var/opt/mssql/data/Sales2.mdf\tPRIMARY\t8388608\t-1\t128\t0\n" +
+			"Sales2\t1\tSales2_log\t/var/opt/mssql/log/Sales2_log.ldf\t\t2097152\t268435456\t10\t1\n";
+		const string DiskFiles = "FROM sys\\.master_files AS mf\\s+LEFT JOIN sys\\.dm_io_virtual_file_stats\n\n" +
+			"DatabaseName nvarchar\tLogicalFileName nvarchar\tFilePath nvarchar\tFileType tinyint\tSizeBytes bigint\tio_stall_read_ms bigint\tnum_of_reads bigint\tio_stall_write_ms bigint\tnum_of_writes bigint\tio_stall bigint\n" +
+			"Sales2\tSales2\t/var/opt/mssql/data/Sales2.mdf\t0\t8388608\t100\t50\t20\t10\t120\n" +
+			"Sales2\tSales2_log\t/var/opt/mssql/log/Sales2_log.ldf\t1\t2097152\t0\t0\t30\t15\t30\n";
+		const string Volumes = "sys\\.dm_os_volume_stats\n\nvolume_mount_point nvarchar\tlogical_volume_name nvarchar\ttotal_bytes bigint\tavailable_bytes bigint\n" +
+			"/\tData\t107374182400\t53687091200\n";
+
+		// The document as the Actions menu opens it, once its drives are read.
+		static Norlera.StorageManagement.MainStorageManagementControl Open(MainWindow host, SqlServerConnection connection)
+		{
+			Views.Show(host);
+			ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+			ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.StorageManagement.MainStorageManagementControl.StorageManagement");
+			entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
+			var view = Application.OpenForms.OfType<Norlera.StorageManagement.MainStorageManagementControl>().Single();
+			Views.Pump(() => Views.Find<Norlera.StorageManagement.DiskControl>(view).Any());
+			return view;
+		}
+
+		[Fact]
+		public void DatabasesFilesAndDrivesAreShown()
+		{
+			using (var server = new TestServer(Browser.Sales2, Files, DiskFiles, Volumes))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				using (var view = Open(host, connection))
+				{
+					// The document opens on its drives: each with the space of its volume and the IO of the files on it.
+					Norlera.StorageManagement.DiskControl drive = Views.Find<Norlera.StorageManagement.DiskControl>(view).Single();
+					Assert.Equal(new[] { "Data (/:)", "50", "25", "150 ms" }, new[] { "lblDiskName", "lblTotalReads", "lblTotalWrites", "lblTotalStall" }
+						.Select(l => drive.Controls.Find(l, true).Single().Text));
+
+					// The databases tab lists each database with its total size, and its files under it (the log's size limit, 2 TB, in bytes; the data file's unlimited).
+					Views.Field<DevExpress.XtraTab.XtraTabControl>(view, "tabControl").SelectedTabPage = Views.Field<DevExpress.XtraTab.XtraTabPage>(view, "storageManagement");
+					var tree = Views.Field<DevExpress.XtraTreeList.TreeList>(Views.Field<Norlera.StorageManagement.AllDatabaseListControl>(view, "storageManagementControl"), "treeListDatabases");
+					Views.Pump(() => tree.Nodes.Count > 0);
+					Func<DevExpress.XtraTreeList.Nodes.TreeListNode, string> row = n => string.Join("|", new[] { "DatabaseNameBrowsable", "FileTypeStringBrowsable", "FilegroupNameBrowsable", "SizeInt", "Growth", "MaxSize", "FileNameBrowsable" }
+						.Select(f => n.GetValue(tree.Columns[f])));
+					DevExpress.XtraTreeList.Nodes.TreeListNode database = Assert.Single(tree.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>());
+					Assert.Equal("Sales2|||10485760||0|", row(database));
+					Assert.Equal(new[] { "Sales2|Data|PRIMARY|8388608|1 MB|-8192|/var/opt/mssql/data/Sales2.mdf", "Sales2_log|Log||2097152|10 %|2199023255552|/var/opt/mssql/log/Sales2_log.ldf" },
+						database.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Select(row));
+				}
+			}
+		}
+
+		// A file dropped on a drive, into the folder picked in the server's file browser, is moved in steps: the database
+		// is taken offline, the file's new place is recorded once the user moved it, and the database is brought online.
+		[Fact]
+		public void DroppedFileIsMovedStepByStep()
+		{
+			using (var server = new TestServer(Browser.Sales2, DiskFiles.Replace("/var/opt/mssql/data/", "D:\\\\Data\\\\").Replace("/var/opt/mssql/log/", "D:\\\\Logs\\\\"),
+				EditorHost.Answer("xp_fixeddrives", "Media_type nvarchar", "E:\\\\"),
+				EditorHost.Answer("xp_dirtree.*@Directory = N'E:\\\\'", "Directory nvarchar|Directory_Type smallint|File int", "Logs|0|0")))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			using (var view = Open(host, connection))
+			{
+				// The log file's node is dropped on the drive, into a folder of the server (a Windows one: its browser lists drive letters).
+				var drives = Views.Field<Norlera.StorageManagement.DiskListControl>(view, "storageManagementDiskListControl1");
+				var files = Views.Find<Quest.Toad.TreeList.ToadTreeList>(Views.Find<Norlera.StorageManagement.DiskControl>(drives).Single()).Single();
+				DevExpress.XtraTreeList.Nodes.TreeListNode log = Nodes(files.Nodes).Single(n => n.Tag is Norlera.StorageManagement.Data.DiskListRecord && ((Norlera.StorageManagement.Data.DiskListRecord)n.Tag).LogicalFileName == "Sales2_log");
+				Norlera.StorageManagement.DiskPreviewControl target = Views.Find<Norlera.StorageManagement.DiskPreviewControl>(drives).First();
+				EditorHost.Reply<Doe.Common.OpenDialogs.AdvBrowseDialog>(() => typeof(Norlera.StorageManagement.DiskPreviewControl).GetMethod("DiskPreviewControlDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(target, new object[] { target, new DragEventArgs(new DataObject(log), 0, 0, 0, DragDropEffects.Move, DragDropEffects.None) }), browser =>
+				{
+					browser.SelectedPath = "E:\\Logs";
+					((Button)EditorHost.Find(browser, "m_btnOK")).PerformClick();
+				});
+				// The new path is joined as the client's file system joins paths.
+				string modify = "ALTER DATABASE [Sales2] MODIFY FILE ( NAME = [Sales2_log], FILENAME = '" + System.IO.Path.Combine("E:\\Logs", "Sales2_log.ldf") + "')";
+				Assert.Contains(modify, Views.Find<DevExpress.XtraEditors.MemoEdit>(drives).Single().Text);
+
+				// Each step's button runs its part of the script; the next one is enabled once it ran.
+				string[] steps = { "buttonOffline", "buttonFilesMoved", "buttonModifyFiles", "buttonOnline" };
+				foreach (string step in steps)
+				{
+					var button = (DevExpress.XtraEditors.SimpleButton)drives.Controls.Find(step, true).Single();
+					Assert.True(button.Enabled, step);
+					Assert.Empty(EditorsA.Dialogs(() => button.PerformClick()));
+				}
+				Assert.Equal(new[] { "ALTER DATABASE [Sales2] SET SINGLE_USER WITH ROLLBACK IMMEDIATE;", "ALTER DATABASE [Sales2] SET OFFLINE;", modify + ";",
+					"ALTER DATABASE [Sales2] SET ONLINE;", "ALTER DATABASE [Sales2] SET MULTI_USER WITH ROLLBACK IMMEDIATE;" }, server.Statements.Where(s => s.StartsWith("ALTER DATABASE")));
+				// The session is done: nothing is left to move.
+				Assert.Equal(string.Empty, Views.Find<DevExpress.XtraEditors.MemoEdit>(drives).Single().Text);
+			}
+		}
+
+		static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Nodes(DevExpress.XtraTreeList.Nodes.TreeListNodes nodes)
+		{
+			foreach (DevExpress.XtraTreeList.Nodes.TreeListNode n in nodes)
+			{
+				yield return n;
+				foreach (var child in Nodes(n.Nodes)) yield return child;
+			}
+		}
+	}
+}
