@@ -816,6 +816,8 @@ namespace Quest.Toad.SqlServer.Tests
 						var rows = (IList<IndexDefragmentRecord>)grid.DataSource;
 						Assert.Equal(new[] { "PK_Orders 46", "IX_Orders_Date 12" }, rows.Select(r => r.IndexName + " " + r.AvgFragmentationInPercentInt));
 						Assert.Contains(server.Statements, s => s.Contains("sys.dm_db_index_physical_stats") && s.Contains("Sales2"));
+						Assert.Equal(new[] { "Selection", "FragmStatusIcon", "IndexName", "IndexIcon", "SchemaName", "ObjectName", "DatabaseName", "AvgFragmentationInPercentInt", "AvgPageSpaceUsedInPercentInt", "PageCount" },
+							((DevExpress.XtraGrid.Views.Grid.GridView)grid.GridControl.MainView).VisibleColumns.Select(c => c.FieldName)); // the view's columns, not every field of a record
 
 						// The critical index (fragmentation over the settings' limit, on enough pages) is the one picked for defragmenting.
 						Views.Field<SimpleButton>(view, "simpleButtonCriticalOnly").PerformClick();

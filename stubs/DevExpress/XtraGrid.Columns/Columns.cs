@@ -105,6 +105,16 @@ namespace DevExpress.XtraGrid.Columns
 		public int AbsoluteIndex { get { return View == null ? -1 : View.Columns.IndexOf(this); } set { if (View != null) View.Columns.Move(this, value); } }
 		public int ColumnHandle { get { return AbsoluteIndex; } }
 		public void BestFit() { View?.BestFitColumn(this); }
+		/// <summary>A copy of the column for another view (SynchronizeData): its field, caption, place, width, editor, options, appearance, sorting and filter.</summary>
+		internal GridColumn Copy()
+		{
+			var c = new GridColumn { Name = Name, fieldName = fieldName, caption = caption, ToolTip = ToolTip, visibleIndex = visibleIndex, visible = visible, width = width, MinWidth = MinWidth, MaxWidth = MaxWidth, Fixed = Fixed,
+				GroupIndex = GroupIndex, SortIndex = SortIndex, sortOrder = sortOrder, UnboundType = UnboundType, columnEdit = columnEdit, FilterInfo = FilterInfo, Tag = Tag, ImageIndex = ImageIndex };
+			c.AppearanceCell.Assign(AppearanceCell); c.AppearanceHeader.Assign(AppearanceHeader);
+			foreach (var pair in new[] { Tuple.Create<object, object>(OptionsColumn, c.OptionsColumn), Tuple.Create<object, object>(OptionsFilter, c.OptionsFilter), Tuple.Create<object, object>(AppearanceCell.Options, c.AppearanceCell.Options), Tuple.Create<object, object>(AppearanceHeader.Options, c.AppearanceHeader.Options) })
+				foreach (var p in pair.Item1.GetType().GetProperties()) if (p.CanWrite) p.SetValue(pair.Item2, p.GetValue(pair.Item1));
+			return c;
+		}
 		protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
 		public override string ToString() { return GetCaption(); }
 	}

@@ -49,7 +49,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		/// <summary>Rebuilds the shown columns from the view's settings.</summary>
 		public virtual void LayoutChanged() { }
 		public virtual void RefreshData() { }
-		/// <summary>Takes the data settings (sorting and filtering) of another view.</summary>
+		/// <summary>Takes the column layout and the data settings (sorting and filtering) of another view.</summary>
 		public virtual void SynchronizeData(BaseView view) { }
 		public virtual void Invalidate() { gridControl?.Invalidate(true); }
 		public virtual bool IsEditing { get { return false; } }
@@ -519,7 +519,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			catch (SyntaxErrorException) { }
 			ColumnFilterChanged?.Invoke(this, EventArgs.Empty);
 		}
-		/// <summary>Takes the data settings (captions, sorting and filtering) of another view, matching columns by field name.</summary>
+		/// <summary>Takes the column layout (copies of its columns, with their editors and options) and the data settings (sorting and filtering) of another view.</summary>
 		public override void SynchronizeData(BaseView view)
 		{
 			var source = view as ColumnView;
@@ -527,11 +527,9 @@ namespace DevExpress.XtraGrid.Views.Base
 			BeginUpdate();
 			try
 			{
-				foreach (GridColumn c in Columns)
-				{
-					var s = source.Columns.ColumnByFieldName(c.FieldName);
-					if (s != null) { c.SortIndex = s.SortIndex; c.SortOrder = s.SortOrder; c.FilterInfo = s.FilterInfo; if (s.Caption.Length > 0) c.Caption = s.Caption; }
-				}
+				Columns.Clear();
+				foreach (GridColumn s in source.Columns) Columns.Add(s.Copy());
+				if (focusedColumn != null && !Columns.Contains(focusedColumn)) focusedColumn = null;
 				ActiveFilter.Clear();
 				foreach (ViewColumnFilterInfo f in source.ActiveFilter)
 				{
@@ -716,7 +714,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			suppressFocusEvents = true;
 			try
 			{
-				if (Columns.Count == 0 && OptionsBehavior.AutoPopulateColumns && GridControl?.DataSource != null) { building = false; PopulateColumns(); return; }
 				grid.SuspendLayout();
 				grid.AutoGenerateColumns = false;
 				if (grid.CurrentCell != null) grid.CurrentCell = null; // no current cell is left at a column that goes
@@ -776,7 +773,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		{
 			unboundValues.Clear();
 			HideEditor();
-			if (grid != null && Columns.Count == 0) LayoutChanged();
+			if (grid != null && Columns.Count == 0 && OptionsBehavior.AutoPopulateColumns && GridControl?.DataSource != null) PopulateColumns(); // a view with no columns of its own shows the source's fields
 			else if (grid != null) LayoutChanged();
 			ApplySortInfo();
 			ApplyFilter();
