@@ -588,6 +588,9 @@ namespace Quest.Toad.Trl
 
 		public virtual string ParentDescription { get { return null; } }
 
+		/// <summary>An object lives in a database (the location's, or the connection's current one when it leaves it empty); a server object's type says it doesn't.</summary>
+		public override bool InSchema { get { return true; } }
+
 		/// <summary>The folder system objects of this kind are shown under.</summary>
 		public string SystemFolder { get; set; } = SystemFolderString;
 
