@@ -169,7 +169,7 @@ namespace Quest.Toad.Trl
 			get
 			{
 				// Execute makes the table (a Trl that makes it otherwise than by its query overrides Execute).
-				if (fastTable == null && !processing) Execute();
+				if (fastTable == null && !processing && !TakeShown()) Execute();
 				return fastTable ?? new FastTable(Name);
 			}
 			protected set { fastTable = value; }
@@ -178,7 +178,7 @@ namespace Quest.Toad.Trl
 		/// <summary>Gives the table when it is filled; otherwise starts the load (on a worker thread with BackgroundProcessing) and gives whether it is filled now.</summary>
 		public bool TryGetFastTableFilled(out FastTable table)
 		{
-			if (fastTable == null && !processing && LastFetchException == null) Execute();
+			if (fastTable == null && !processing && LastFetchException == null && !TakeShown()) Execute();
 			table = fastTable;
 			return table != null && !processing;
 		}
@@ -394,6 +394,33 @@ namespace Quest.Toad.Trl
 			if (!processing) fastTable = null;
 		}
 
+		// The host keeps the list a view shows: a list Trl made again for its location and connection (to find a row of the
+		// view) that reads its rows at once gets the shown list's filled table, with what the view set in it, while the view is open.
+		private static readonly List<BaseSqlTrl> shown = new List<BaseSqlTrl>();
+
+		/// <summary>Keeps this list as the one its view shows, until the view is disposed.</summary>
+		protected void KeepShown(Control view)
+		{
+			lock (shown) { shown.RemoveAll(t => SameList(t, this)); shown.Add(this); }
+			view.Disposed += (s, e) => { lock (shown) shown.Remove(this); };
+		}
+
+		private static bool SameList(BaseSqlTrl a, BaseSqlTrl b)
+		{
+			return a.GetType() == b.GetType() && a.Connection == b.Connection && a.Location == b.Location;
+		}
+
+		private bool TakeShown()
+		{
+			if (BackgroundProcessing || FilterInfo != null || !(this is ShowListTrl)) return false;
+			lock (shown)
+			{
+				BaseSqlTrl view = shown.FirstOrDefault(t => t != this && SameList(t, this));
+				fastTable = view == null || view.processing ? null : view.fastTable;
+			}
+			return fastTable != null;
+		}
+
 	}
 
 	public delegate void FetchExceptionHandler(object sender, FetchExceptionArgs args);
@@ -512,7 +539,9 @@ namespace Quest.Toad.Trl
 		/// <summary>The view for this Trl; the previous view may be reused.</summary>
 		public virtual Control Show(Control previous = null)
 		{
-			return showCallback == null ? previous : showCallback(this, previous);
+			Control view = showCallback == null ? previous : showCallback(this, previous);
+			if (view != null && this is ShowListTrl) KeepShown(view);
+			return view;
 		}
 	}
 
