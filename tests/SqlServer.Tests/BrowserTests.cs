@@ -55,7 +55,7 @@ namespace Quest.Toad.SqlServer.Tests
 				window.Show();
 				Application.DoEvents();
 				// Views that load in the background show nothing, or "Loading...", until their rows come.
-				for (int i = 0; i < 1000 && ((background && !updated) || Texts(view).Contains("Loading...") || !Texts(view).Any(t => t.Length > 0)); i++)
+				for (int i = 0; i < 1000 && ((background && !updated) || Read(view).Contains("Loading...") || !Read(view).Any(t => t.Length > 0)); i++)
 				{
 					Thread.Sleep(20);
 					Application.DoEvents();
@@ -66,7 +66,7 @@ namespace Quest.Toad.SqlServer.Tests
 				{
 					Thread.Sleep(20);
 					Application.DoEvents();
-					string[] now = Texts(view).Where(t => !string.IsNullOrEmpty(t)).ToArray();
+					string[] now = Read(view).Where(t => !string.IsNullOrEmpty(t)).ToArray();
 					same = shown != null && now.SequenceEqual(shown) ? same + 1 : 0;
 					shown = now;
 				}
@@ -78,6 +78,14 @@ namespace Quest.Toad.SqlServer.Tests
 		public static string Script(ITrl tab)
 		{
 			return Assert.Single(Shown(tab));
+		}
+
+		// A view whose rows a load is changing while it is read is read again on the next round.
+		private static string[] Read(Control view)
+		{
+			try { return Texts(view).ToArray(); }
+			catch (System.ArgumentOutOfRangeException) { return new string[0]; }
+			catch (System.InvalidOperationException) { return new string[0]; }
 		}
 
 		private static IEnumerable<string> Texts(Control control)
