@@ -662,7 +662,10 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Browser.Lists["LINKEDSERVER"],
 				"sp_catalogs.*@LinkedServerName = N'Remote'\n\ncatalog_name nvarchar\tdescription nvarchar\nArchive\tNULL\nStock\tNULL\n",
 				"sp_tables_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableType = N'TABLE'\n\nTABLE_CAT nvarchar\tTABLE_SCHEM nvarchar\tTABLE_NAME nvarchar\tTABLE_TYPE nvarchar\tREMARKS nvarchar\n" +
-					"Stock\tdbo\tItems\tTABLE\tNULL\nStock\tops\tMoves\tTABLE\tNULL\n"))
+					"Stock\tdbo\tItems\tTABLE\tNULL\nStock\tops\tMoves\tTABLE\tNULL\n",
+				"sp_columns_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableSchema = N'dbo'.*@TableName = N'Items'\n\n" +
+					"TABLE_NAME nvarchar\tCOLUMN_NAME nvarchar\tTYPE_NAME nvarchar\tNULLABLE smallint\tCOLUMN_DEF nvarchar\tORDINAL_POSITION int\n" +
+					"Items\tId\tint\t0\tNULL\t1\nItems\tLabel\tnvarchar\t1\t('none')\t2\n"))
 			using (SqlServerConnection connection = server.Connect())
 			using (MainWindow host = new MainWindow())
 			using (Form window = new Form())
@@ -682,6 +685,12 @@ namespace Quest.Toad.SqlServer.Tests
 				Views.Pump(() => objects.DataSource is FastTable);
 				Assert.Contains(server.Statements, t => t.Contains("sp_tables_ex") && t.Contains("@DatabaseName = N'Stock'") && t.Contains("@TableType = N'TABLE'"));
 				Assert.Equal(new[] { "Stock dbo Items", "Stock ops Moves" }, ((FastTable)objects.DataSource).Rows.Select(r => r["TABLE_CAT"] + " " + r["TABLE_SCHEM"] + " " + r["TABLE_NAME"]));
+				// The focused table's columns are listed below it, read once its column list is read, not over and over.
+				ToadGridControl columns = Views.Field<ToadGridControl>(tables, "gridColumns");
+				Views.Pump(() => columns.DataSource is FastTable);
+				Assert.Equal(new[] { "1 Id int 0 ", "2 Label nvarchar 1 ('none')" }, ((FastTable)columns.DataSource).Rows.Select(r => r["ORDINAL_POSITION"] + " " + r["COLUMN_NAME"] + " " + r["TYPE_NAME"] + " " + r["NULLABLE"] + " " + r["COLUMN_DEF"]));
+				Views.Pump(() => false, 50);
+				Assert.InRange(server.Statements.Count(t => t.Contains("sp_columns_ex")), 1, 2);
 			}
 		}
 	}

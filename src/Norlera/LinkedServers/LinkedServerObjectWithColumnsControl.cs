@@ -425,7 +425,7 @@ namespace Quest.Toad.SqlServer.Norlera.LinkedServers
             }
         }
 
-        private void FillColumnList(FastRow objectRow)
+        private void FillColumnList(FastRow objectRow, LinkedServerColumnListTrl columnListTrl = null)
         {
             LinkedServerObjectsTrl trl = Trl as LinkedServerObjectsTrl;
             if (trl != null)
@@ -433,11 +433,15 @@ namespace Quest.Toad.SqlServer.Norlera.LinkedServers
                 // The first name part comes from the parser's Schema and the other four from the
                 // object row; the casts to String throw if any of these cells holds DBNull or a
                 // non-string.
-                LinkedServerColumnListTrl columnListTrl = LinkedServerColumnListTrl.GetLinkedServerColumnListTrl(trl.Parser.Schema, (String)objectRow[tableCat], (String)objectRow[tableScheme], (String)objectRow[tableName], (String)objectRow[tableType], trl.Connection);
-                columnListTrl.BackgroundProcessing = true;
-                // The handler captures objectRow, so a later update refills columns for that row;
-                // the focus check below drops it if another row is focused by then.
-                columnListTrl.Updated += delegate { FillColumnList(objectRow); };
+                if (columnListTrl == null)
+                {
+                    columnListTrl = LinkedServerColumnListTrl.GetLinkedServerColumnListTrl(trl.Parser.Schema, (String)objectRow[tableCat], (String)objectRow[tableScheme], (String)objectRow[tableName], (String)objectRow[tableType], trl.Connection);
+                    columnListTrl.BackgroundProcessing = true;
+                    // The handler captures objectRow and this column list, so a later update shows
+                    // this list's read for that row (a new list would read again, and so on without
+                    // end); the focus check below drops it if another row is focused by then.
+                    columnListTrl.Updated += delegate { FillColumnList(objectRow, columnListTrl); };
+                }
 
                 // A table with no columns counts as not yet fetched, so the loading notice stays
                 // up until the background fetch delivers a schema.
