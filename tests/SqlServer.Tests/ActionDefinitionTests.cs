@@ -161,6 +161,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (MainWindow main = new MainWindow())
 			{
 				Global.MainForm = main;
+				main.Disposed += delegate { Global.MainForm = null; };
 				ReportsManagerControl reports = ReportsManagerControl.Install(main);
 				OpenFileEventArgs opened = null;
 				main.FileOpening += delegate(object sender, OpenFileEventArgs e) { opened = e; };
