@@ -161,7 +161,6 @@ namespace Quest.Toad.SqlServer.Tests
 			using (MainWindow main = new MainWindow())
 			{
 				Global.MainForm = main;
-				main.Disposed += delegate { Global.MainForm = null; };
 				ReportsManagerControl reports = ReportsManagerControl.Install(main);
 				OpenFileEventArgs opened = null;
 				main.FileOpening += delegate(object sender, OpenFileEventArgs e) { opened = e; };

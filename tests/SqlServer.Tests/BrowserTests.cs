@@ -42,11 +42,8 @@ namespace Quest.Toad.SqlServer.Tests
 		/// <summary>What a tab's view shows once filled (grid captions and cells, property lines, tree nodes, text).</summary>
 		public static string[] Shown(ITrl tab)
 		{
-			// The view lives in the host's main window, where a load done on a worker thread is told to it.
-			using (Quest.Toad.Util.MainWindow window = new Quest.Toad.Util.MainWindow())
+			using (Form window = new Form())
 			{
-				Quest.Toad.Util.Global.MainForm = window;
-				window.Disposed += delegate { Quest.Toad.Util.Global.MainForm = null; };
 				// A tab loading its rows in the background tells its view, and this, when they are in.
 				BaseSqlTrl loading = tab as BaseSqlTrl;
 				bool updated = false;
