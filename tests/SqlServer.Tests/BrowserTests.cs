@@ -47,8 +47,9 @@ namespace Quest.Toad.SqlServer.Tests
 				// A tab loading its rows in the background tells its view, and this, when they are in.
 				BaseSqlTrl loading = tab as BaseSqlTrl;
 				bool updated = false;
-				if (loading != null) loading.Updated += (s, e) => updated = true;
 				Control view = ((ITrlShow)tab).Show(null);
+				// Heard after the view, so the view has taken the rows when this hears of them.
+				if (loading != null) loading.Updated += (s, e) => updated = true;
 				bool background = loading != null && loading.Processing;
 				view.Dock = DockStyle.Fill;
 				window.Controls.Add(view);
