@@ -156,7 +156,7 @@ namespace DevExpress.XtraTreeList
 		public object SelectImageList { get { return selectImageList; } set { selectImageList = value; view.ImageList = value as ImageList; RebuildView(); } }
 		public object ColumnsImageList { get; set; }
 		/// <summary>The data: an IVirtualTreeListData root, or a list of rows (with KeyFieldName/ParentFieldName for a hierarchy).</summary>
-		public object DataSource { get { return dataSource; } set { dataSource = value; LoadFromDataSource(); } }
+		public object DataSource { get { return dataSource; } set { dataSource = value; if (Columns.Count == 0) PopulateColumns(); LoadFromDataSource(); } } // a tree with no columns of its own shows the source's fields
 		public TreeListNode FocusedNode
 		{
 			get { return focusedNode; }
@@ -299,7 +299,9 @@ namespace DevExpress.XtraTreeList
 				v.VirtualTreeSetCellValue(info);
 				return !info.Cancel;
 			}
-			if (data is DataRowView drv && drv.Row.Table.Columns.Contains(column.FieldName)) { drv[column.FieldName] = value ?? DBNull.Value; return true; }
+			// A bound control writes a row view's field through its property descriptor, which the view's AllowEdit (the user's
+			// editing of the view) doesn't guard.
+			if (data is DataRowView drv && drv.Row.Table.Columns.Contains(column.FieldName)) { TypeDescriptor.GetProperties(drv)[column.FieldName].SetValue(drv, value ?? DBNull.Value); return true; }
 			if (data is DataRow dr && dr.Table.Columns.Contains(column.FieldName)) { dr[column.FieldName] = value ?? DBNull.Value; return true; }
 			if (data != null && !(data is object[]))
 			{

@@ -24,18 +24,20 @@ namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
         ItemParentID = (int)DBObjectItem.PropertyID.ParentID,
 
         /// <summary>
-        /// The database name: the last column copied into the item's properties.
+        /// The last column copied into the item's properties: the tree-level keys
+        /// (SecurityObjectProperties.PropertyID) end at ParentID, the keys after it are the
+        /// principal's own, read from the server by the script machine.
         /// </summary>
-        ItemDBName = 4,
+        ItemDBName = ItemParentID,
 
         /// <summary>
         /// The object's ToadObjectType.
         /// </summary>
-        ItemObjectType = 5,
+        ItemObjectType = 4,
 
         /// <summary>
         /// The name of the object's parent (its database), DBNull when it has none.
         /// </summary>
-        ItemDBNameParent = 6,
+        ItemDBNameParent = 5,
     }
 }

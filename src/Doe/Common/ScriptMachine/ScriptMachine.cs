@@ -257,8 +257,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
 		}
 
 		/// <summary>
-		/// Database and User start with children; Login gains the children bit by OR. Every other
-		/// type gets WOChildren (0), so its subtree is never walked from GetScript.
+		/// Database and User, and the tree's root (an empty identity, Undefined), start with
+		/// children; Login gains the children bit by OR. Every other type gets WOChildren (0), so
+		/// its subtree is never walked from GetScript.
 		/// </summary>
 		public static ScriptingDepends DefineScriptingDepends(DBObjectItem dbObjectItem, ScriptingOptions scriptingOptions)
 		{
@@ -267,6 +268,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
 			DBObjectIDStruct dbObjectIDStruct = dbObjectItem.ItemValue;
 			switch (dbObjectIDStruct.ObjectType)
 			{
+				case ToadObjectType.Undefined:
 				case ToadObjectType.Database:
 				case ToadObjectType.User:
 					scriptingDepends = ScriptingDepends.WChildren;
