@@ -169,6 +169,9 @@ namespace Quest.Toad.SqlServer.Doe.SecurityMigration
             base.Initialize();
 
             objectsTree.ActivateControl(LoadObjects().DefaultView, "ID", "ParentID", null);
+            // The objects show their names and types; their check states show as the rows' state images.
+            foreach (DevExpress.XtraTreeList.Columns.TreeListColumn column in objectsTree.Columns)
+                column.Visible = column.FieldName == "Name" || column.FieldName == "ObjectType";
 
             _servers = DatabaseObjectsLoader.LoadServers(Connection != null ? Connection.ConnectOptions : null);
             targetDBsSheet.NeedLoadBranch += targetDBsSheet_NeedLoadBranch;
