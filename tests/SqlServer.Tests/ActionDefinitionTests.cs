@@ -157,8 +157,10 @@ namespace Quest.Toad.SqlServer.Tests
 		public void ReportActionOpensItsTemplateFilledWithTheDatabase(string path, string template, string database)
 		{
 			SqlServerConnection server = Actions.Server("12.0", EnumEngineEdition.Enterprise);
+			string data = Global.ApplicationDataDirectory;
 			Global.ApplicationDataDirectory = Global.ApplicationDirectory + Path.DirectorySeparatorChar;
 			using (MainWindow main = new MainWindow())
+			try
 			{
 				Global.MainForm = main;
 				ReportsManagerControl reports = ReportsManagerControl.Install(main);
@@ -174,6 +176,11 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(database, parameters == null ? null : (string)parameters["DatabaseName"].Value);
 				Assert.Equal(database != null, report.DocumentElement["Query"].InnerText.Contains("@DatabaseName"));
 				Assert.Same(reports, main.GetToolWin(typeof(ReportsManagerControl), false));
+			}
+			finally
+			{
+				Global.MainForm = null;
+				Global.ApplicationDataDirectory = data;
 			}
 		}
 	}

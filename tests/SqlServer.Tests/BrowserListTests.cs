@@ -43,7 +43,7 @@ namespace Quest.Toad.SqlServer.Tests
 				trl.Updated += (s, e) => updated.Set();
 				TrlCollection rows = list.GetTrls();
 				if (!(list is BaseSqlTrl) || !((BaseSqlTrl)list).BackgroundProcessing) return rows;
-				Assert.True(updated.Wait(5000));
+				Tasks.Wait(() => updated.IsSet); // told on this thread, when it pumps
 				return list.GetTrls();
 			}
 		}

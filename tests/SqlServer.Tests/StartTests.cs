@@ -131,7 +131,7 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(2, lists.Length);
 				Assert.Contains("is_ms_shipped = 0", lists[0]);
 				Assert.DoesNotContain("is_ms_shipped = 0", lists[1]);
-				Assert.True(settings.ShowingSystemObjects);
+				Tasks.Wait(() => settings.ShowingSystemObjects); // synced later, on this thread
 			}
 		}
 	}

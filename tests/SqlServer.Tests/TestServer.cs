@@ -17,11 +17,20 @@ namespace Quest.Toad.SqlServer.Tests
 		private static readonly HashSet<int> s_ports = new HashSet<int>();
 		private readonly TdsServer.Server _server = Started();
 		private readonly List<string> _statements = new List<string>();
+		private readonly MainWindow _main;
 
 		public TestServer(params string[] answers)
 		{
 			// Messages that an earlier test's windows left in the queue are handled first: under Mono one of them can end this test's dialog.
 			System.Windows.Forms.Application.DoEvents();
+			// As on the host's UI thread: the plug-in's work on other threads hands its results to this thread, through the host's
+			// main window (one of the test's own, or a hidden one) and the thread's context, and they are taken when it pumps.
+			System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+			if (Global.MainForm == null || Global.MainForm.IsDisposed)
+			{
+				Global.MainForm = _main = new MainWindow();
+				_main.Handle.ToInt64(); // its handle made: other threads hand it work
+			}
 			for (int i = 0; i < answers.Length; i++) _server.Answers.Add(new TdsServer.Answer("answer " + (i + 1), answers[i]));
 			string folder = Path.GetDirectoryName(new Uri(typeof(TdsServer.Server).Assembly.CodeBase).LocalPath);
 			_server.Folders.Add(Path.Combine(folder, "Answers"));
@@ -74,6 +83,11 @@ namespace Quest.Toad.SqlServer.Tests
 
 		public void Dispose()
 		{
+			if (_main != null)
+			{
+				if (Global.MainForm == _main) Global.MainForm = null;
+				_main.Dispose();
+			}
 			_server.Dispose();
 			// Pooled connections to this server are dead now: a later server on the same port must not be handed them.
 			System.Data.SqlClient.SqlConnection.ClearAllPools();
