@@ -89,6 +89,10 @@ namespace Quest.Toad.SqlServer.Tests
 				_main.Dispose();
 			}
 			_server.Dispose();
+			// The test's garbage is finalized now, while this thread waits: Mono's drawing library frees fonts on the finalizer's
+			// thread, which isn't safe beside this thread's drawing.
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
 			// Pooled connections to this server are dead now: a later server on the same port must not be handed them.
 			System.Data.SqlClient.SqlConnection.ClearAllPools();
 		}

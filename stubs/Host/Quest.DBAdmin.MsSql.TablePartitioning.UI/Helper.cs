@@ -154,7 +154,9 @@ namespace Quest.DBAdmin.MsSql.TablePartitioning.UI
 		private readonly ComboBox _second = new ComboBox { DropDownStyle = ComboBoxStyle.DropDown, Dock = DockStyle.Fill };
 		private readonly Label _firstLabel = new Label { AutoSize = true, Margin = new Padding(3, 6, 3, 3) };
 		private readonly Label _secondLabel = new Label { AutoSize = true, Margin = new Padding(3, 6, 3, 3) };
-		private readonly TextBox _script = new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill, Font = new Font(FontFamily.GenericMonospace, 9f) };
+		private readonly TextBox _script = new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill, Font = s_font };
+		// One font for every page (see the syntax editor's stand-in).
+		private static readonly Font s_font = new Font(FontFamily.GenericMonospace, 9f);
 		private IndexInfo _indexInfo;
 		private readonly Dictionary<string, string> _schemeFunctions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 

@@ -132,6 +132,8 @@ namespace ActiproSoftware.SyntaxEditor
 	public class SyntaxEditor : Control
 	{
 		private readonly TextBox _textBox;
+		// One font for every editor: Mono's drawing library frees a font left to the finalizer on its own thread, which isn't safe beside the UI thread's drawing.
+		private static readonly Font s_font = new Font(FontFamily.GenericMonospace, 9.75f);
 		private readonly Caret _caret;
 		private readonly EditorView _view;
 		private readonly IntelliPrompt _intelliPrompt;
@@ -156,7 +158,7 @@ namespace ActiproSoftware.SyntaxEditor
 			_textBox.HideSelection = false;
 			_textBox.BorderStyle = BorderStyle.None;
 			_textBox.Dock = DockStyle.Fill;
-			_textBox.Font = new Font(FontFamily.GenericMonospace, 9.75f);
+			_textBox.Font = s_font;
 			_textBox.TextChanged += OnBoxTextChanged;
 			_textBox.MouseUp += (s, e) => OnMouseUp(e); // a click in the text is a click in the editor (its context menu)
 			Controls.Add(_textBox);
