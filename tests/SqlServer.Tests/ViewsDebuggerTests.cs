@@ -689,10 +689,11 @@ namespace Quest.Toad.SqlServer.Tests
 				ToadGridControl columns = Views.Field<ToadGridControl>(tables, "gridColumns");
 				Views.Pump(() => columns.DataSource is FastTable);
 				Assert.Equal(new[] { "1 Id int 0 ", "2 Label nvarchar 1 ('none')" }, ((FastTable)columns.DataSource).Rows.Select(r => r["ORDINAL_POSITION"] + " " + r["COLUMN_NAME"] + " " + r["TYPE_NAME"] + " " + r["NULLABLE"] + " " + r["COLUMN_DEF"]));
+				Func<int> reads = () => server.Statements.Count(t => t.Contains("sp_columns_ex"));
 				Views.Pump(() => false, 50);
-				int reads = server.Statements.Count(t => t.Contains("sp_columns_ex"));
+				int read = reads();
 				Views.Pump(() => false, 50);
-				Assert.Equal(reads, server.Statements.Count(t => t.Contains("sp_columns_ex")));
+				Assert.Equal(read, reads());
 			}
 		}
 	}
