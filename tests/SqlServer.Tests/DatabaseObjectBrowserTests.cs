@@ -378,7 +378,7 @@ namespace Quest.Toad.SqlServer.Tests
 	}
 
 	// Keys and certificates: properties and grants (a symmetric key also what encrypts it); the scripts make new keys of
-	// the same kind (a certificate's key can't be scripted: its script holds no CREATE).
+	// the same kind.
 	public class KeyBrowserTests
 	{
 		static readonly string[] Answers = { "AS \\[KeyID\\].*FROM sys\\.asymmetric_keys k\n\nKeyID int\tName nvarchar\tOwner nvarchar\tEncryptionType nvarchar\tEncryptionTypeDescr nvarchar\tAlgorithm nvarchar\tAlgorithmDescr nvarchar\tKeyLength int\tLoginSID nvarchar\n256\tk1\tdbo\tMK\tENCRYPTED_BY_MASTER_KEY\t3R\tRSA_2048\t2048\t0x0106\n", "AS \\[CertID\\]\n\nCertID int\tName nvarchar\tOwner nvarchar\tEncryptionType nvarchar\tEncryptionTypeDescr nvarchar\tInitiatesDialogs nvarchar\tIssuerName nvarchar\tSerial# nvarchar\tLoginSID nvarchar\tSubject nvarchar\tBecomesValid datetime\tExpires datetime\n257\tc1\tdbo\tMK\tENCRYPTED_BY_MASTER_KEY\t1\tSales CA\t5c 1a 2b\t0x0107\tSales signing\t2024-01-01 00:00:00.000\t2026-01-01 00:00:00.000\n", "AS \\[KeyID\\].*FROM sys\\.symmetric_keys k\n\nKeyID int\tName nvarchar\tOwner nvarchar\tAlgorithm nvarchar\tAlgorithmDescr nvarchar\tKeyLength int\tGUID nvarchar\tDateCreated datetime\tDateModified datetime\n258\tk1\tdbo\tA3\tAES_256\t256\t5E1D8C2A-4B3F-4F10-9C2E-0A1B2C3D4E5F\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n", "FROM sys\\.key_encryptions e\n\nEncryptionType nvarchar\tEncryptionTypeDescr nvarchar\tEncrypted By nvarchar\nEPUC\tENCRYPTION BY CERTIFICATE\tc1\n", BrowserTabs.Grants };
@@ -412,8 +412,7 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.EndsWith("USE [Sales];\nGO\nCREATE ASYMMETRIC KEY [k1] AUTHORIZATION [dbo]\nWITH ALGORITHM =RSA_2048;\nGO\n", BrowserTabs.Script(asymmetric.GetTrls().Last()));
 				ITrl certificate = BrowserTabs.At(connection, "CERTIFICATE/Sales/c1");
 				string certificateScript = BrowserTabs.Script(certificate.GetTrls().Last());
-				Assert.Contains("******/\nUSE [Sales];\nGO\n", certificateScript);
-				Assert.DoesNotContain("CREATE", certificateScript);
+				Assert.EndsWith("******/\nUSE [Sales];\nGO\nCREATE CERTIFICATE [c1] \nENCRYPTION BY PASSWORD = <pwd>\nWITH SUBJECT = N'Sales signing'\nACTIVE FOR BEGIN_DIALOG = ON;\nGO\n", certificateScript);
 				ITrl symmetric = BrowserTabs.At(connection, "SYMMETRICKEY/Sales/k1");
 				Assert.EndsWith("CREATE SYMMETRIC KEY [k1] AUTHORIZATION [dbo]\nWITH ALGORITHM = AES_256\nENCRYPTION BY CERTIFICATE < Encrypted >\nGO\n", ((ITrlSource)symmetric).Source);
 			}

@@ -474,7 +474,7 @@ namespace Quest.Toad.SqlServer.Doe.Certificates
         public string GetScript(bool execute)
         {
             StringBuilder sb = new StringBuilder();
-            if (_actionType == EnumActionType.Create)
+            if (_actionType != EnumActionType.Alter)
             {
                 if (ScriptOptions.UseStatementEnabled)
                 {
