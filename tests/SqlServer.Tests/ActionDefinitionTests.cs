@@ -35,8 +35,11 @@ namespace Quest.Toad.SqlServer.Tests
 			return connection;
 		}
 
+		// "INDEX/name" an index of Sales.dbo.Orders; "path>Name" the node's child of that name.
 		public static ITrl Node(SqlServerConnection connection, string path)
 		{
+			int child = path.LastIndexOf('>');
+			if (child >= 0) return Node(connection, path.Substring(0, child)).GetTrls().Cast<ITrl>().Single(t => t.Name == path.Substring(child + 1));
 			return path.StartsWith("INDEX/") ? IndexTrl.GetTrl(connection, "Sales", "dbo", "Orders", path.Substring(6))
 				: StartTests.Provider.Scheme.ImplementTrl("SqlServer://srv/" + path, connection);
 		}
@@ -82,6 +85,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("ALERT/a", "Doe.Job.JobEditForm.Alter", false)]
 		[InlineData("DATABASE/Sales", "CreateSnapshot", true)]
 		[InlineData("SESSION/PROCESSES/55", "SetProcessesSetings", true)]
+		[InlineData("RESOURCEPOOL/p1>Workloads", "ActionHandler.SqlServerDropEditForm2.Alter", false)]
 		public void ActionIsOfferedOnTheNodesItsHandlerTakes(string path, string action, bool offered)
 		{
 			ITrl node = Actions.Node(Actions.Server("12.0", EnumEngineEdition.Enterprise), path);
