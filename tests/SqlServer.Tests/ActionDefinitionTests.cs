@@ -35,11 +35,12 @@ namespace Quest.Toad.SqlServer.Tests
 			return connection;
 		}
 
-		// "INDEX/name" an index of Sales.dbo.Orders; "path>Name" the node's child of that name.
+		// "INDEX/name" an index of Sales.dbo.Orders, "INDEX/name/SCRIPT" its Script tab; "path>Name" the node's child of that name.
 		public static ITrl Node(SqlServerConnection connection, string path)
 		{
 			int child = path.LastIndexOf('>');
 			if (child >= 0) return Node(connection, path.Substring(0, child)).GetTrls().Cast<ITrl>().Single(t => t.Name == path.Substring(child + 1));
+			if (path.StartsWith("INDEX/") && path.EndsWith("/SCRIPT")) return new IndexObjectScriptTrl(Node(connection, path.Substring(0, path.Length - 7)).Location + "/SCRIPT", connection);
 			return path.StartsWith("INDEX/") ? IndexTrl.GetTrl(connection, "Sales", "dbo", "Orders", path.Substring(6))
 				: StartTests.Provider.Scheme.ImplementTrl("SqlServer://srv/" + path, connection);
 		}
@@ -100,6 +101,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("USER/Sales/bob", "Drop", "SqlServer.DropUser")]
 		[InlineData("TABLE/Sales/Orders//dbo", "Table Truncate", "ActionHandler.Tables.TableTruncate")]
 		[InlineData("", "Server Properties|Open Server Properies|Open Server Properies General", "Doe.ServerProperties.ServerPropertiesEditForm.Alter")]
+		[InlineData("INDEX/IX_Orders/SCRIPT", "Send Script To Editor", "Norlera.BaseObjectScriptViewControl.SendScriptToEditor")]
 		public void NodeGetsOneActionOfAPurpose(string path, string captions, string action)
 		{
 			ITrl node = Actions.Node(Actions.Server("12.0", EnumEngineEdition.Enterprise), path);
