@@ -151,8 +151,8 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
-		// A list at the server's node names no database: it runs in the connection's, also after the databases list read
-		// the server's permissions (a location of the server, whose part names none).
+		// A list that names no database runs in the connection's, also after the databases list read the server's
+		// permissions (a location of the server, whose part names none) and after a list of another database was read.
 		[Fact]
 		public void ServerNodeListRunsInTheConnectionsDatabase()
 		{
@@ -160,6 +160,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				Browser.Rows(Browser.List(connection, "DATABASE"));
+				Browser.Rows(Browser.List(connection, "TABLE/Sales2"));
 				Assert.Equal(new[] { "Orders", "Parts" }, Browser.Rows(Browser.List(connection, "TABLE")).Select(t => t.Name));
 				Assert.Contains(server.Statements, s => s.StartsWith("USE [Sales];") && s.Contains("FROM sys.tables"));
 			}

@@ -486,8 +486,8 @@ namespace Quest.Toad.Db
 				switch (m.Groups[1].Value)
 				{
 					case "Quote":
-						// A name left out (a list of the current database has none) names the connection's current database.
-						if ((v == null || v is DBNull) && cmd.Connection != null) s = cmd.Connection.Database;
+						// A name left out or empty (a list of the current database has none) names the connection's current database.
+						if (s.Length == 0 && cmd.Connection != null) s = cmd.Connection.Database;
 						text.Append(Scheme != null ? Scheme.Quote(this, s, true) : s);
 						break;
 					default:

@@ -252,17 +252,31 @@ namespace Quest.Toad.Trl
 				// The Trls that load in the background share connections: one query at a time runs on each.
 				lock (((Connection)Connection).SyncObject(c))
 				{
-					// A Trl in a database runs its query in that database; one whose schema part names no database (an
-					// availability group's id, say) runs where the connection is.
+					// A Trl in a database runs its query in that database, and the connection goes back to the database it
+					// was in; one whose schema part names no database (an availability group's id, say) runs where the
+					// connection is.
+					string previous = null;
 					if (fixedConnection == null && InSchema && SchemaIsDatabase(this))
 					{
+						previous = c.Database;
 						try { Connection.ChangeSchema(c, Parser.Schema); }
 						catch (System.Data.Common.DbException) { }
 					}
-					using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+					try
 					{
-						runningAdapter = adapter;
-						adapter.Fill(table);
+						using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+						{
+							runningAdapter = adapter;
+							adapter.Fill(table);
+						}
+					}
+					finally
+					{
+						if (!string.IsNullOrEmpty(previous) && c.Database != previous)
+						{
+							try { Connection.ChangeSchema(c, previous); }
+							catch (System.Data.Common.DbException) { }
+						}
 					}
 				}
 				return table;
