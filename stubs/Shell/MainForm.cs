@@ -177,7 +177,8 @@ namespace Shell
 			try
 			{
 				Cursor = Cursors.WaitCursor;
-				foreach (ITrl child in ((ITrl)node.Tag).GetTrls())
+				// the connection's node lists its categories in the connection's database
+				foreach (ITrl child in node.Parent == null ? TrlScheme.GetTypeTrls(_connection) : ((ITrl)node.Tag).GetTrls())
 				{
 					node.Nodes.Add(CreateNode(child));
 				}

@@ -166,6 +166,21 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The server's node opens the lists of a database's objects in the connection's database, as the host's browser does:
+		// their rows are that database's objects, whose scripts run there, also after a list of another database was read.
+		[Fact]
+		public void ServerNodeListsTheConnectionsDatabase()
+		{
+			using (var server = new TestServer(DefaultBrowserTests.Answers.Concat(new[] { Browser.Answer("so\\.type = 'D'", "Name nvarchar\tOwner nvarchar", "d1\tdbo"), Browser.Lists["TABLE"], ServiceBrokerAnswers.CurrentDatabase }).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Browser.Rows(Browser.List(connection, "TABLE/Shop"));
+				ITrl @default = Assert.Single(Browser.Rows(TrlScheme.GetTypeTrls(connection).Single(t => t.Parser.Type == "DEFAULT")));
+				Assert.Equal("Default Sales.dbo.d1", @default.Description);
+				Assert.EndsWith("USE [Sales];\nGO\nSET QUOTED_IDENTIFIER ON;\nGO\nCREATE DEFAULT [dbo].[d1] AS 0\nGO\n", BrowserTabs.Script(@default.GetTrls().Last()));
+			}
+		}
+
 		// The server's node lists the categories of its version and edition: full-text search only on 9, resource pools from
 		// 10, sequences from 11, no Agent on Express. Full-text search, SQL Mail and Database Mail are nodes without rows.
 		[Theory]

@@ -295,7 +295,7 @@ namespace Quest.Toad.Trl
 		/// whose list (the scheme's Trl of the type alone) declares its objects in a database (ITrlType.InSchema); a server
 		/// object's name there (a login's, a job's) is none, nor the server's own part. Worked out once a platform and type.
 		/// </summary>
-		private static bool SchemaIsDatabase(ITrl trl)
+		internal static bool SchemaIsDatabase(ITrl trl)
 		{
 			string key = trl.Parser.Scheme + ":" + trl.Parser.Type;
 			bool inDatabase;

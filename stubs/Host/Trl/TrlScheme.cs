@@ -110,6 +110,21 @@ namespace Quest.Toad.Trl
 			return new TrlCollection(all.Where(t => !(t is BaseTrl && ((BaseTrl)t).SystemObject)));
 		}
 
+		/// <summary>
+		/// The lists under a connection's node, as the browser opens them for the database it browses, the connection's (the
+		/// one chosen at connect, else the login's default): a list of a database's objects that names no database is opened
+		/// for it; the databases list and the server's own lists stay as they are.
+		/// </summary>
+		public static TrlCollection GetTypeTrls(IConnection connection)
+		{
+			TrlCollection lists = connection.TypeTrl.GetTrls();
+			string database = connection.DefaultSchema;
+			if (lists == null || string.IsNullOrEmpty(database)) return lists;
+			string databases = connection.Scheme.ResolveTrlName(connection, ToadObjectType.Database);
+			return new TrlCollection(lists.Select(list => !string.IsNullOrEmpty(list.Parser.Schema) || list.Parser.Type == databases || !BaseSqlTrl.SchemaIsDatabase(list)
+				? list : CreateTrl(new TrlParser(list) { Schema = database }.Trl, connection)));
+		}
+
 		/// <summary>The object's name as the scheme quotes it.</summary>
 		public static string ObjectName(ITrl trl)
 		{
