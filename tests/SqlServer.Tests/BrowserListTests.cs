@@ -151,8 +151,8 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
-		// A list at the server's node names no database: it runs in the connection's, also after the databases list read
-		// the server's permissions (a location of the server, whose part names none).
+		// A list that names no database runs in the connection's, also after the databases list read the server's
+		// permissions (a location of the server, whose part names none) and after a list of another database was read.
 		[Fact]
 		public void ServerNodeListRunsInTheConnectionsDatabase()
 		{
@@ -160,8 +160,24 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				Browser.Rows(Browser.List(connection, "DATABASE"));
+				Browser.Rows(Browser.List(connection, "TABLE/Sales2"));
 				Assert.Equal(new[] { "Orders", "Parts" }, Browser.Rows(Browser.List(connection, "TABLE")).Select(t => t.Name));
 				Assert.Contains(server.Statements, s => s.StartsWith("USE [Sales];") && s.Contains("FROM sys.tables"));
+			}
+		}
+
+		// The server's node opens the lists of a database's objects in the connection's database, as the host's browser does:
+		// their rows are that database's objects, whose scripts run there, also after a list of another database was read.
+		[Fact]
+		public void ServerNodeListsTheConnectionsDatabase()
+		{
+			using (var server = new TestServer(DefaultBrowserTests.Answers.Concat(new[] { Browser.Answer("so\\.type = 'D'", "Name nvarchar\tOwner nvarchar", "d1\tdbo"), Browser.Lists["TABLE"], ServiceBrokerAnswers.CurrentDatabase }).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Browser.Rows(Browser.List(connection, "TABLE/Shop"));
+				ITrl @default = Assert.Single(Browser.Rows(TrlScheme.GetTypeTrls(connection).Single(t => t.Parser.Type == "DEFAULT")));
+				Assert.Equal("Default Sales.dbo.d1", @default.Description);
+				Assert.EndsWith("USE [Sales];\nGO\nSET QUOTED_IDENTIFIER ON;\nGO\nCREATE DEFAULT [dbo].[d1] AS 0\nGO\n", BrowserTabs.Script(@default.GetTrls().Last()));
 			}
 		}
 

@@ -252,17 +252,31 @@ namespace Quest.Toad.Trl
 				// The Trls that load in the background share connections: one query at a time runs on each.
 				lock (((Connection)Connection).SyncObject(c))
 				{
-					// A Trl in a database runs its query in that database; one whose schema part names no database (an
-					// availability group's id, say) runs where the connection is.
+					// A Trl in a database runs its query in that database, and the connection goes back to the database it
+					// was in; one whose schema part names no database (an availability group's id, say) runs where the
+					// connection is.
+					string previous = null;
 					if (fixedConnection == null && InSchema && SchemaIsDatabase(this))
 					{
+						previous = c.Database;
 						try { Connection.ChangeSchema(c, Parser.Schema); }
 						catch (System.Data.Common.DbException) { }
 					}
-					using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+					try
 					{
-						runningAdapter = adapter;
-						adapter.Fill(table);
+						using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+						{
+							runningAdapter = adapter;
+							adapter.Fill(table);
+						}
+					}
+					finally
+					{
+						if (!string.IsNullOrEmpty(previous) && c.Database != previous)
+						{
+							try { Connection.ChangeSchema(c, previous); }
+							catch (System.Data.Common.DbException) { }
+						}
 					}
 				}
 				return table;
@@ -281,7 +295,7 @@ namespace Quest.Toad.Trl
 		/// whose list (the scheme's Trl of the type alone) declares its objects in a database (ITrlType.InSchema); a server
 		/// object's name there (a login's, a job's) is none, nor the server's own part. Worked out once a platform and type.
 		/// </summary>
-		private static bool SchemaIsDatabase(ITrl trl)
+		internal static bool SchemaIsDatabase(ITrl trl)
 		{
 			string key = trl.Parser.Scheme + ":" + trl.Parser.Type;
 			bool inDatabase;
