@@ -119,6 +119,7 @@ namespace TdsServer
 		// DONE status bits.
 		private const ushort DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttention = 0x20;
 		private static readonly Regex UseDatabase = new Regex(@"^\s*use\s+\[((?:[^\]]|\]\])+)\]\s*$", RegexOptions.IgnoreCase);
+		private static readonly Regex CurrentDatabase = new Regex(@"^\s*select\s+db_name\(\)\s*$", RegexOptions.IgnoreCase);
 		// The procedures a client may call by number instead of by name.
 		private static readonly Dictionary<int, string> Procedures = new Dictionary<int, string>
 		{
@@ -367,6 +368,8 @@ namespace TdsServer
 			try
 			{
 				answer = _server.Find(text);
+				// with no answer of its own, the session's database: the login's, or the one a use changed to
+				if (answer == null && !rpc && CurrentDatabase.IsMatch(text)) answer = new Answer("current database", "^\n\n nvarchar\n" + _database.Replace("\\", "\\\\") + "\n");
 			}
 			catch (Exception ex) when (ex is FormatException || ex is ArgumentException)
 			{

@@ -171,7 +171,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void ServerNodeListsTheConnectionsDatabase()
 		{
-			using (var server = new TestServer(DefaultBrowserTests.Answers.Concat(new[] { Browser.Answer("so\\.type = 'D'", "Name nvarchar\tOwner nvarchar", "d1\tdbo"), Browser.Lists["TABLE"], ServiceBrokerAnswers.CurrentDatabase }).ToArray()))
+			using (var server = new TestServer(DefaultBrowserTests.Answers.Concat(new[] { Browser.Answer("so\\.type = 'D'", "Name nvarchar\tOwner nvarchar", "d1\tdbo"), Browser.Lists["TABLE"] }).ToArray()))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				Browser.Rows(Browser.List(connection, "TABLE/Shop"));

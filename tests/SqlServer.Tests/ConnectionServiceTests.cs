@@ -471,7 +471,7 @@ namespace Quest.Toad.SqlServer.Tests
 		public void ProcedureIdIsAskedOnce()
 		{
 			using (var server = new TestServer("^select object_id\\(N'Sales\\.dbo\\.GetOrders'\\)$\n\n int\n1237579447\n"))
-			using (SqlServerConnection connection = server.Connect("Sales"))
+			using (SqlServerConnection connection = server.Connect()) // in master: the procedure's database is changed to
 			{
 				SqlServerScheme.ResetObjectIDResolveCache();
 				Quest.Toad.Trl.ITrl procedure = ObjectModel.Object(connection, "STOREDPROC", "Sales", "GetOrders", "dbo");
