@@ -108,13 +108,20 @@ namespace Quest.Toad.ActionManagement
 		}
 
 		private static readonly Dictionary<Type, MethodInfo[]> s_readOneByOne = new Dictionary<Type, MethodInfo[]>();
+		private static readonly HashSet<Module> s_modulesRead = new HashSet<Module>();
 
 		/// <summary>
 		/// The static methods of a type and its bases. Mono can't list the methods of a class when one of them names a type
 		/// of a library it lacks (WPF, Workflow): the module's methods are then read one by one, leaving those out, once a type.
+		/// The class whose listing first meets the missing library can't be run afterwards either, while after its module's
+		/// methods were read one by one Mono lists any class; so a module is read that way before its first class is listed.
 		/// </summary>
 		internal static MethodInfo[] StaticMethods(Type type)
 		{
+			lock (s_modulesRead)
+			{
+				if (s_modulesRead.Add(type.Module)) ReadOneByOne(type);
+			}
 			try
 			{
 				return type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy);
@@ -122,6 +129,11 @@ namespace Quest.Toad.ActionManagement
 			catch (TypeLoadException)
 			{
 			}
+			return ReadOneByOne(type);
+		}
+
+		private static MethodInfo[] ReadOneByOne(Type type)
+		{
 			lock (s_readOneByOne)
 			{
 				MethodInfo[] read;
