@@ -139,6 +139,20 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The server sizes an nvarchar type in bytes (max_length 40 for an nvarchar(20)); the script gives its length in characters.
+		[Fact]
+		public void ScriptGivesAnNvarcharTypesLengthInCharacters()
+		{
+			string properties = Answers[1].Split('\n')[2] + "\n"; // the columns of the type's properties
+			using (var server = new TestServer(new[] { "AS \\[CLRType\\].*AS \\[TableType\\].*AS \\[BaseType\\]\\s+FROM sys\\.types t\\s+WHERE\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t0\tnvarchar\n",
+				"WHEN TYPE_NAME\\(t\\.system_type_id\\) IN \\(N'nchar', N'nvarchar'\\) AND t\\.max_length > 0 THEN t\\.max_length / 2.*@UddtName\n\n" + properties + "258\tPhone\tdbo\tnvarchar\t20\t0\t0\t40\t1\t0\t0\t0\t1\t\t\t\t\t\t\t\t\t\t\t\t\t\n",
+				"CAST\\(t\\.max_length AS int\\) AS \\[Length\\].*@UddtName\n\n" + properties + "258\tPhone\tdbo\tnvarchar\t40\t0\t0\t40\t1\t0\t0\t0\t1\t\t\t\t\t\t\t\t\t\t\t\t\t\n" }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.EndsWith("CREATE TYPE [dbo].[Phone] FROM nvarchar(20) NOT NULL;\nGO\n", BrowserTabs.Script(BrowserTabs.At(connection, "UDDT/Sales/Phone//dbo").GetTrls().Last()));
+			}
+		}
+
 		[Fact]
 		public void TableTypeTabsShowItsColumnsChecksAndKeys()
 		{
