@@ -50,6 +50,7 @@ namespace Quest.Toad.SqlServer.Tests
 		private readonly SqlServerSettings settings = SqlServerSettings.Instance;
 		private readonly string script = SqlServerSettings.Instance.NewConnectionScript, separator = SqlServerSettings.Instance.BatchSeparator;
 		private readonly bool enabled = SqlServerSettings.Instance.NewConnectionScriptEnabled, system = SqlServerSettings.Instance.ShowSystemObjects;
+		private readonly int minimumClass = SqlServerSettings.Instance.OutputMinClass;
 
 		public void Dispose()
 		{
@@ -57,6 +58,7 @@ namespace Quest.Toad.SqlServer.Tests
 			settings.NewConnectionScriptEnabled = enabled;
 			settings.BatchSeparator = separator;
 			settings.ShowSystemObjects = system;
+			settings.OutputMinClass = minimumClass;
 			settings.SyncShowing(null, EventArgs.Empty);
 		}
 
@@ -110,6 +112,19 @@ namespace Quest.Toad.SqlServer.Tests
 				page.SaveConfig();
 			}
 			Assert.Equal("RUN", StartTests.NewConnection().BatchTerminator);
+		}
+
+		// The output's minimum class emptied on the page: OK keeps the number the spin edit holds.
+		[Fact]
+		public void OptionsPageKeepsTheMinimumClassWhenEmptied()
+		{
+			settings.OutputMinClass = 10;
+			using (var page = new SqlServerConfigControl())
+			{
+				page.Controls.Find("outputMinimumClass", true).Single().Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = "";
+				page.SaveConfig();
+			}
+			Assert.Equal(10, settings.OutputMinClass);
 		}
 
 		// Showing system objects is changed in the options: the host tells the scheme, which clears the cached lists and

@@ -501,7 +501,6 @@ namespace DevExpress.XtraEditors
 		{
 			decimal d;
 			if (decimal.TryParse(textBox.Text, out d)) EditValue = Properties.Normalize(d);
-			else if (textBox.Text.Length == 0) EditValue = null;
 			OnTextChanged(EventArgs.Empty);
 		}
 	}
