@@ -50,11 +50,6 @@ namespace Quest.Toad.Controls
 		private int _globalImageIndex = -1;
 		private Quest.Toad.Providers.GlobalImageList _globalImageList = Quest.Toad.Providers.GlobalImageList.None;
 
-		public ToadLabel()
-		{
-			AutoSize = true;
-		}
-
 		[DefaultValue(-1)]
 		public int GlobalImageIndex
 		{
@@ -240,6 +235,13 @@ namespace Quest.Toad.Controls
 	/// <summary>A page of the host's options dialog; SaveConfig stores what the user set.</summary>
 	public class ConfigControl : BaseUserControl
 	{
+		public ConfigControl()
+		{
+			// The size the host's options pages are designed at: a page's designer writes no size of its own, and its
+			// anchored fields keep their distance to this size's edges when the dialog sizes the page.
+			Size = new Size(440, 360);
+		}
+
 		/// <summary>Stores the page's settings (called when the options dialog is accepted).</summary>
 		public virtual void SaveConfig()
 		{
