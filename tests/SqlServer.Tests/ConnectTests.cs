@@ -1,4 +1,5 @@
 using System.Linq;
+using Quest.Toad.ConnectionManager;
 using Quest.Toad.Exceptions;
 using Quest.Toad.Map;
 using Quest.Toad.Trl;
@@ -73,6 +74,33 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(System.Data.ConnectionState.Closed, session.State);
 				Assert.Null(connection.ConnectionIdentifier(session));
 				Assert.DoesNotContain(connection, Util.Global.Connections);
+			}
+		}
+
+		// A reconnect with the same options: the example host lists a connect's options among the saved connections
+		// unless the connection manager finds them there, so the connection is listed once, and its node gives the new
+		// connection.
+		[Fact]
+		public void ReconnectIsListedOnce()
+		{
+			using (var server = new TestServer())
+			using (SqlServerConnection first = server.Connect())
+			{
+				ConnListNode node = new ConnListNode(first.ConnectOptions.Name, first.ConnectOptions);
+				ConnectionHierarchy.Instance.Root.Add(node);
+				try
+				{
+					using (SqlServerConnection second = server.Connect())
+					{
+						Assert.Same(node, ConnectionHierarchy.Instance.Find(second.ConnectOptions));
+						first.Dispose();
+						Assert.Same(second, ConnectionHierarchy.FindConnection(node));
+					}
+				}
+				finally
+				{
+					ConnectionHierarchy.Instance.Root.Remove(node);
+				}
 			}
 		}
 	}

@@ -208,12 +208,12 @@ namespace Quest.Toad.ConnectionManager
 			if (connection != null) AddConnection(connection, connection.ConnectOptions);
 		}
 
-		/// <summary>Adds an open connection (once), with the options it was opened with.</summary>
+		/// <summary>Adds an open connection (once), with the options it was opened with: the saved ones equal to them, if any.</summary>
 		public void AddConnection(Connection connection, ConnectMediator options)
 		{
 			if (connection == null) return;
 			if (!_connections.Contains(connection)) _connections.Add(connection);
-			_options[connection] = options;
+			_options[connection] = ConnectionFacade.GetOwnedMediator(options);
 		}
 
 		public void RemoveConnection(Connection connection)
@@ -222,10 +222,10 @@ namespace Quest.Toad.ConnectionManager
 			_options.Remove(connection);
 		}
 
-		/// <summary>The node whose connect options are the mediator (the same object), or null.</summary>
+		/// <summary>The node whose connect options are the mediator or equal to it (the same server, user and database), or null.</summary>
 		public Node Find(ConnectMediator mediator)
 		{
-			return _root.Descendants().FirstOrDefault(n => ReferenceEquals(n.ConnectOptions, mediator));
+			return _root.Descendants().FirstOrDefault(n => ReferenceEquals(n.ConnectOptions, mediator) || (mediator != null && mediator.IsEqual(n.ConnectOptions, true)));
 		}
 
 		/// <summary>The connection nodes the predicate accepts for the source.</summary>
