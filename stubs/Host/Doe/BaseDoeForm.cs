@@ -597,7 +597,11 @@ namespace Quest.Toad.Doe
 			if (first.HandleMultipleTrls || handled.Count <= 1)
 			{
 				first._trls = new TrlCollection();
-				foreach (ITrl trl in handled) first._trls.Add(trl);
+				foreach (ITrl trl in handled)
+				{
+					// An editor of several rows asked to create on the object it works in (not on rows of it) has no rows selected.
+					if (!(isCreate && first.HandleMultipleTrls && trl.Equals(first.Trl))) first._trls.Add(trl);
+				}
 				ShowEditor(first);
 				return;
 			}
