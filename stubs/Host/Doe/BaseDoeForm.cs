@@ -775,7 +775,10 @@ namespace Quest.Toad.Doe
 		protected virtual ScriptEngine CreateScriptEngine()
 		{
 			// A script run in the background gets a connection of its own, apart from the editor's own queries meanwhile.
-			return new ScriptEngine((Connection)Connection, RunsInBackground ? Connection.Db(ConnectionType.Background) : Connection.Db());
+			System.Data.IDbConnection db = RunsInBackground ? Connection.Db(ConnectionType.Background) : Connection.Db();
+			// The script runs in the database of the Trl the editor works on, when that lies in one (a USE of its own goes on from there).
+			if (Trl != null && Trl.InSchema() && !string.IsNullOrEmpty(Trl.Parser.Schema)) Connection.ChangeSchema(db, Trl.Parser.Schema);
+			return new ScriptEngine((Connection)Connection, db);
 		}
 
 		/// <summary>Whether Execute runs the script on a worker thread: a shown editor that allows it.</summary>
