@@ -597,7 +597,11 @@ namespace Quest.Toad.Doe
 			if (first.HandleMultipleTrls || handled.Count <= 1)
 			{
 				first._trls = new TrlCollection();
-				foreach (ITrl trl in handled) first._trls.Add(trl);
+				foreach (ITrl trl in handled)
+				{
+					// An editor of several rows asked to create on the object it works in (not on rows of it) has no rows selected.
+					if (!(isCreate && first.HandleMultipleTrls && trl.Equals(first.Trl))) first._trls.Add(trl);
+				}
 				ShowEditor(first);
 				return;
 			}
@@ -771,7 +775,10 @@ namespace Quest.Toad.Doe
 		protected virtual ScriptEngine CreateScriptEngine()
 		{
 			// A script run in the background gets a connection of its own, apart from the editor's own queries meanwhile.
-			return new ScriptEngine((Connection)Connection, RunsInBackground ? Connection.Db(ConnectionType.Background) : Connection.Db());
+			System.Data.IDbConnection db = RunsInBackground ? Connection.Db(ConnectionType.Background) : Connection.Db();
+			// The script runs in the database of the Trl the editor works on, when that lies in one (a USE of its own goes on from there).
+			if (Trl != null && Trl.InSchema() && !string.IsNullOrEmpty(Trl.Parser.Schema)) Connection.ChangeSchema(db, Trl.Parser.Schema);
+			return new ScriptEngine((Connection)Connection, db);
 		}
 
 		/// <summary>Whether Execute runs the script on a worker thread: a shown editor that allows it.</summary>
