@@ -25,7 +25,7 @@ namespace DevExpress.XtraEditors.Popup
 				else if (e.KeyCode == Keys.Escape) { dropDown.Close(ToolStripDropDownCloseReason.Keyboard); e.Handled = true; }
 			};
 			listBox.DrawItem += OnDrawItem;
-			var host = new ToolStripControlHost(listBox) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false };
+			var host = new ToolStripControlHost(listBox) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, ControlAlign = ContentAlignment.TopLeft }; // the list fills its host from the top
 			dropDown = new ToolStripDropDown { Padding = Padding.Empty, AutoSize = false };
 			dropDown.Items.Add(host);
 			dropDown.Closed += (s, e) => owner.OnPopupClosed(accepted);
@@ -52,6 +52,7 @@ namespace DevExpress.XtraEditors.Popup
 			foreach (object item in p.Items) listBox.Items.Add(new Entry(item, p.GetItemText(item)));
 			listBox.EndUpdate();
 			listBox.DrawMode = p.HasDrawItem ? DrawMode.OwnerDrawFixed : DrawMode.Normal;
+			listBox.Font = OwnerEdit.Font; // the editor's font, not the drop-down's: the rows are measured in the font they are drawn in
 			listBox.SelectedIndex = OwnerEdit.SelectedIndex < listBox.Items.Count ? OwnerEdit.SelectedIndex : -1;
 			int rows = Math.Max(1, Math.Min(p.DropDownRows, Math.Max(1, listBox.Items.Count)));
 			int h = rows * listBox.ItemHeight + 4;
