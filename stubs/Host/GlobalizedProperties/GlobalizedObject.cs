@@ -103,6 +103,12 @@ namespace Quest.Toad.GlobalizedProperties
 			}
 		}
 
+		/// <summary>Sets the category apart from a property of the same name: shown alike, with a trailing space.</summary>
+		internal void SetCategoryApart()
+		{
+			_category = Category + " ";
+		}
+
 		/// <summary>The property's PropertyOrder, or int.MaxValue.</summary>
 		public int Order
 		{
@@ -326,6 +332,15 @@ namespace Quest.Toad.GlobalizedProperties
 			{
 				if (!IsListed(property)) continue;
 				list.Add(new GlobalizedPropertyDescriptor(property, this));
+			}
+			// Mono's property grid files a property under the first of the object's entries labelled as its category, a
+			// property too; a category named as a property (the synonym's "Object") is set apart, or its properties vanish.
+			foreach (GlobalizedPropertyDescriptor property in list)
+			{
+				if (list.Exists(delegate(GlobalizedPropertyDescriptor other) { return other.DisplayName == property.Category; }))
+				{
+					property.SetCategoryApart();
+				}
 			}
 			// Stable sort by PropertyOrder.
 			List<KeyValuePair<int, GlobalizedPropertyDescriptor>> indexed = new List<KeyValuePair<int, GlobalizedPropertyDescriptor>>();
