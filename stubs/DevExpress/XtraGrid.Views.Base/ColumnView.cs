@@ -639,6 +639,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			g.CellBeginEdit += OnCellBeginEdit;
 			g.CellValueChanged += OnGridCellValueChanged;
 			g.CurrentCellDirtyStateChanged += OnDirtyStateChanged;
+			g.CellContentClick += OnDirtyStateChanged; // Mono's grid tells no ticked check box dirty: it is committed as it is ticked
 			g.CurrentCellChanged += OnCurrentCellChanged;
 			g.SelectionChanged += OnGridSelectionChanged;
 			g.DataError += OnDataError;
@@ -667,6 +668,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			g.CellBeginEdit -= OnCellBeginEdit;
 			g.CellValueChanged -= OnGridCellValueChanged;
 			g.CurrentCellDirtyStateChanged -= OnDirtyStateChanged;
+			g.CellContentClick -= OnDirtyStateChanged;
 			g.CurrentCellChanged -= OnCurrentCellChanged;
 			g.SelectionChanged -= OnGridSelectionChanged;
 			g.DataError -= OnDataError;
@@ -728,7 +730,7 @@ namespace DevExpress.XtraGrid.Views.Base
 					{
 						var cc = new DataGridViewCheckBoxColumn();
 						var chk = item as RepositoryItemCheckEdit;
-						if (chk != null) { cc.TrueValue = chk.ValueChecked; cc.FalseValue = chk.ValueUnchecked; cc.ThreeState = chk.AllowGrayed; }
+						if (chk != null) { cc.CellTemplate = new CheckEditCell(); cc.TrueValue = chk.ValueChecked; cc.FalseValue = chk.ValueUnchecked; cc.IndeterminateValue = chk.ValueGrayed; cc.ThreeState = chk.AllowGrayed; }
 						col = cc;
 					}
 					else if (item is RepositoryItemPictureEdit || (item == null && typeof(Image).IsAssignableFrom(type)))
@@ -860,7 +862,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		void OnDirtyStateChanged(object sender, EventArgs e)
 		{
 			var cell = grid.CurrentCell;
-			if (cell == null || !grid.IsCurrentCellDirty || !(cell.OwningColumn is DataGridViewCheckBoxColumn)) return;
+			if (cell == null || !(grid.IsCurrentCellDirty || grid.IsCurrentCellInEditMode) || !(cell.OwningColumn is DataGridViewCheckBoxColumn)) return;
 			var column = ColumnOf(cell.ColumnIndex);
 			CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(cell.RowIndex, column, cell.EditedFormattedValue));
 			grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
@@ -891,5 +893,26 @@ namespace DevExpress.XtraGrid.Views.Base
 		}
 		public void BestFitColumns() { foreach (var c in VisibleColumns) BestFitColumn(c); }
 		#endregion
+	}
+
+	/// <summary>
+	/// The check box cell of a check edit's column. Mono's check box cell shows and gives only booleans and check states, not
+	/// the check edit's values: the row's ValueChecked, ValueUnchecked or ValueGrayed is shown as such, and a tick is given back as one.
+	/// </summary>
+	class CheckEditCell : DataGridViewCheckBoxCell
+	{
+		protected override object GetValue(int rowIndex)
+		{
+			object value = base.GetValue(rowIndex);
+			if (Equals(value, TrueValue)) return ThreeState ? (object)CheckState.Checked : true;
+			if (Equals(value, FalseValue)) return ThreeState ? (object)CheckState.Unchecked : false;
+			return ThreeState && Equals(value, IndeterminateValue) ? CheckState.Indeterminate : value;
+		}
+
+		public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+		{
+			CheckState state = formattedValue is CheckState ? (CheckState)formattedValue : Equals(formattedValue, true) ? CheckState.Checked : CheckState.Unchecked;
+			return state == CheckState.Checked ? TrueValue : state == CheckState.Unchecked ? FalseValue : IndeterminateValue;
+		}
 	}
 }
