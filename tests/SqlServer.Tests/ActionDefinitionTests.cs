@@ -71,8 +71,9 @@ namespace Quest.Toad.SqlServer.Tests
 	public class ActionDefinitionTests
 	{
 		// A node is offered the actions whose handler takes it: a view's columns make a table, database triggers are
-		// edited by the server (DDL) trigger editor, a trace is created for sessions, not for traces; the actions whose
-		// name the code tests (a snapshot's rules, the session browser's settings button) are there.
+		// edited by the server (DDL) trigger editor, a trace is created for sessions, not for traces, permissions are edited on
+		// a principal, not on a list of them; the actions whose name the code tests (a snapshot's rules, the session browser's
+		// settings button) are there.
 		[Theory]
 		[InlineData("VIEW/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", true)]
 		[InlineData("TABLE/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", false)]
@@ -82,6 +83,8 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("ALERT/a", "Doe.Job.JobEditForm.Alter", false)]
 		[InlineData("DATABASE/Sales", "CreateSnapshot", true)]
 		[InlineData("SESSION/PROCESSES/55", "SetProcessesSetings", true)]
+		[InlineData("ROLE/Sales/Clerks", "Doe.Permissions.PermissionsEditForm.Alter", true)]
+		[InlineData("ROLE/Sales", "Doe.Permissions.PermissionsEditForm.Alter", false)]
 		public void ActionIsOfferedOnTheNodesItsHandlerTakes(string path, string action, bool offered)
 		{
 			ITrl node = Actions.Node(Actions.Server("12.0", EnumEngineEdition.Enterprise), path);
