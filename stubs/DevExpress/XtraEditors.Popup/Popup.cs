@@ -25,7 +25,8 @@ namespace DevExpress.XtraEditors.Popup
 				else if (e.KeyCode == Keys.Escape) { dropDown.Close(ToolStripDropDownCloseReason.Keyboard); e.Handled = true; }
 			};
 			listBox.DrawItem += OnDrawItem;
-			var host = new ToolStripControlHost(listBox) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false };
+			// The list stands at its host's top: Mono lays the host out taller first and centres the list in it, below the drop-down's edge.
+			var host = new ToolStripControlHost(listBox) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, ControlAlign = ContentAlignment.TopLeft };
 			dropDown = new ToolStripDropDown { Padding = Padding.Empty, AutoSize = false };
 			dropDown.Items.Add(host);
 			dropDown.Closed += (s, e) => owner.OnPopupClosed(accepted);
