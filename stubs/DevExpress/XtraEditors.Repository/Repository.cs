@@ -162,10 +162,18 @@ namespace DevExpress.XtraEditors.Repository
 	public class RepositoryItemButtonEdit : RepositoryItemTextEdit
 	{
 		protected TextEditStyles fTextEditStyle = TextEditStyles.Standard;
+		bool defaultButtons = true;
 		public RepositoryItemButtonEdit()
 		{
 			Buttons.Add(new EditorButton());
-			Buttons.CollectionChanged += (s, e) => OnPropertiesChanged();
+			Buttons.CollectionChanged += (s, e) => { ReplaceDefaultButtons(e); OnPropertiesChanged(); };
+		}
+		/// <summary>The first button added while the item loads (a designer's buttons) takes the place of the default ones the item was made with.</summary>
+		void ReplaceDefaultButtons(CollectionChangeEventArgs e)
+		{
+			if (e.Action != CollectionChangeAction.Add || !defaultButtons) return;
+			defaultButtons = false;
+			if (IsLoading) while (Buttons.Count > 1) Buttons.RemoveAt(0);
 		}
 		public override string EditorTypeName { get { return "ButtonEdit"; } }
 		public event ButtonPressedEventHandler ButtonClick;

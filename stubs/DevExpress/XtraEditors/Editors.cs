@@ -215,7 +215,8 @@ namespace DevExpress.XtraEditors
 		public override string Text { get { return textBox.Text; } set { EditValue = value; } }
 		public int SelectionStart { get { return textBox.SelectionStart; } set { textBox.SelectionStart = value; } }
 		public int SelectionLength { get { return textBox.SelectionLength; } set { textBox.SelectionLength = value; } }
-		public string SelectedText { get { return textBox.SelectedText; } set { textBox.SelectedText = value; } }
+		/// <summary>Replaces the selected text; an editor whose text can't be typed keeps its text, as a drop-down list does.</summary>
+		public string SelectedText { get { return textBox.SelectedText; } set { if (!IsTextReadOnly) textBox.SelectedText = value; } }
 		public override void SelectAll() { textBox.SelectAll(); }
 		public void Select(int start, int length) { textBox.Select(start, length); }
 		public void DeselectAll() { textBox.DeselectAll(); }
