@@ -1,4 +1,6 @@
+using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using Quest.Toad.SqlServer.Trl.Defaults;
 using Quest.Toad.Trl;
 using Xunit;
@@ -189,6 +191,25 @@ namespace Quest.Toad.SqlServer.Tests
 				ITrl @default = BrowserTabs.At(connection, "DEFAULT/Sales/d1//dbo");
 				Assert.EndsWith("CREATE DEFAULT [dbo].[d1] AS 0\nGO\n", BrowserTabs.Script(@default.GetTrls().Last()));
 				Assert.EndsWith("USE [Sales];\nGO\nSET QUOTED_IDENTIFIER ON;\nGO\nCREATE DEFAULT [dbo].[d1] AS 0\nGO\n", ((ITrlSource)@default).Source);
+			}
+		}
+
+		// The script tab docked in a window, as the host shows a tab: its text is in sight below the options.
+		[Fact]
+		public void ScriptTabShowsItsTextInTheWindow()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			using (Form window = new Form { Size = new Size(800, 600) })
+			{
+				window.Show(); // the host's view window is open when it takes a tab's view
+				Control view = ((ITrlShow)BrowserTabs.At(connection, "DEFAULT/Sales/d1//dbo").GetTrls().Last()).Show(null);
+				view.Dock = DockStyle.Fill;
+				window.Controls.Add(view);
+				Application.DoEvents();
+				TextBox text = Views.Find<TextBox>(view).Single(t => t.Text.Contains("CREATE DEFAULT [dbo].[d1] AS 0"));
+				Rectangle shown = Rectangle.Intersect(view.ClientRectangle, view.RectangleToClient(text.RectangleToScreen(text.ClientRectangle)));
+				Assert.InRange(shown.Height, view.ClientSize.Height / 2, view.ClientSize.Height);
 			}
 		}
 	}
