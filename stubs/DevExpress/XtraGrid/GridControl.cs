@@ -34,7 +34,7 @@ namespace DevExpress.XtraGrid
 		ToolTipController toolTipController;
 		public GridControl()
 		{
-			grid = new DataGridView
+			grid = new RowsGrid
 			{
 				Dock = DockStyle.Fill,
 				AllowUserToAddRows = false,
@@ -157,6 +157,15 @@ namespace DevExpress.XtraGrid
 		public void BeginUpdate() { grid.SuspendLayout(); }
 		public void EndUpdate() { grid.ResumeLayout(); grid.Invalidate(); }
 		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); grid.Focus(); }
+		/// <summary>
+		/// The rows' grid. When an empty list gets an item, Mono's grid moves to the list's new position before it adds the
+		/// item's row, so it enters its new-item row as if the user did and adds an item of its own (then fails to find its
+		/// row): the new-item row adds an item only when the list has one item fewer than the grid has rows.
+		/// </summary>
+		class RowsGrid : DataGridView
+		{
+			protected override void OnUserAddedRow(DataGridViewRowEventArgs e) { if (DataSource == null || BindingContext[DataSource, DataMember].Count < Rows.Count) base.OnUserAddedRow(e); }
+		}
 	}
 
 	/// <summary>A button of a record navigator.</summary>

@@ -437,7 +437,7 @@ namespace Quest.Toad.Doe
 			set { _allowBackgroundExecute = value; }
 		}
 
-		/// <summary>Whether the SQL page keeps the script it built until something changes.</summary>
+		/// <summary>Whether the SQL page keeps the script it built until another page, where something may change, is shown.</summary>
 		[DefaultValue(true)]
 		public bool ScriptCashing
 		{
@@ -1136,6 +1136,10 @@ namespace Quest.Toad.Doe
 			if (page == _sqlPage)
 			{
 				ShowScript();
+			}
+			else
+			{
+				_cachedScript = null; // what is changed on another page is scripted anew when the SQL page is shown again
 			}
 			page.OnPageShown(EventArgs.Empty);
 			OnActivePageChanged(EventArgs.Empty);
