@@ -246,6 +246,42 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "Orders" }, list.GetFilteredTrls(filter).Select(t => t.Name));
 			}
 		}
+
+		// The host's Filter... on a list, as the example host's menu runs it (the filter dialog, then the list read again): the
+		// list shows the rows of the condition given in the dialog, whose owner field shows its pattern.
+		[Fact]
+		public void FilterDialogFiltersTheList()
+		{
+			const string Tables = "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsFileTable int\tPartitioned bit";
+			using (var server = new TestServer(Browser.Answer(Regex.Escape("(LOWER(obj.name) LIKE N'%inv%') AND (LOWER(SCHEMA_NAME(obj.schema_id)) LIKE N'dbo')"), Tables, "Invoices\tdbo\tU\t0\t0"),
+				Browser.Answer("FROM sys\\.tables", Tables, "Invoices\tdbo\tU\t0\t0|Orders\tdbo\tU\t0\t0"), Browser.Permissions))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var list = (BaseTrl)Browser.List(connection, "TABLE");
+				Assert.Equal(2, list.GetTrls().Count);
+				string owner = null;
+				EditorHost.Reply<System.Windows.Forms.Form>(() => Assert.Equal(System.Windows.Forms.DialogResult.OK, FilterEditor.ShowDialog(list)), dialog =>
+				{
+					var grid = Views.Find<System.Windows.Forms.PropertyGrid>(dialog).Single();
+					var filter = (SqlServer2005FilterInfo)grid.SelectedObject;
+					filter.Criteria = "inv";
+					filter.SchemaName.Criteria = "dbo";
+					var schema = System.ComponentModel.TypeDescriptor.GetProperties(filter)["SchemaName"];
+					owner = schema.Converter.ConvertToString(schema.GetValue(filter));
+					((System.Windows.Forms.Button)dialog.AcceptButton).PerformClick();
+				});
+				list.InvalidateCache();
+				try
+				{
+					Assert.Equal(new[] { "Invoices" }, list.GetTrls().Select(t => t.Name));
+					Assert.Equal("dbo", owner);
+				}
+				finally
+				{
+					Quest.Toad.Util.Global.Settings.FilterContext[list] = null;
+				}
+			}
+		}
 	}
 
 	// Azure lists: the test takes the edition that may connect to Azure, apart from the other tests.

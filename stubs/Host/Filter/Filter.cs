@@ -137,6 +137,9 @@ namespace Quest.Toad.Filter
 
 		public override bool IncludeTrl(Quest.Toad.Trl.ITrl trl) { return trl != null && Matches(trl.Name); }
 
+		/// <summary>The condition as the user gave it (its pattern, or its values), as the filter dialog shows it.</summary>
+		public override string ToString() { return IsList ? string.Join(", ", Values ?? new string[0]) : Criteria ?? string.Empty; }
+
 		public override object Clone() { return new StringFilterInfo(this); }
 
 		public override bool Equals(object obj)

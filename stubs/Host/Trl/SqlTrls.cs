@@ -116,6 +116,7 @@ namespace Quest.Toad.Trl
 	{
 		private static readonly Regex CountMacro = new Regex(@"\{\{Count\((\w*)\)\}\}", RegexOptions.Compiled);
 		private FastTable fastTable;
+		private FilterInfo filterInfo;
 		private volatile bool processing;
 		private IDbConnection fixedConnection;
 
@@ -138,7 +139,12 @@ namespace Quest.Toad.Trl
 		public ConnectionType ConnectionType { get; set; } = ConnectionType.Metadata;
 		/// <summary>The statement text for this connection, as the query runs it (without filter).</summary>
 		public string Statement { get { return Sql == null ? null : PrepareSql(null, false); } }
-		public FilterInfo FilterInfo { get; set; }
+		/// <summary>The filter the query takes: the one set on the Trl, else the one the user set for its location (the filter context).</summary>
+		public FilterInfo FilterInfo
+		{
+			get { return filterInfo ?? Quest.Toad.Util.Global.Settings.FilterContext[this]; }
+			set { filterInfo = value; }
+		}
 		/// <summary>Rows to read; negative reads all.</summary>
 		public int ReadRows { get; set; }
 		public bool BackgroundProcessing { get; set; }
