@@ -971,6 +971,25 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A database shrunk while the document is open: the document reads the database list once more, asks whether to
+		// refresh, and the editor ends with its message.
+		[Fact]
+		public void ShrinkReadsTheDatabaseListOnce()
+		{
+			using (var server = new TestServer(Agent.Databases, SalesDb.Access, SalesDb.Properties, Files, DiskFiles, Volumes))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (var view = Open(host, connection))
+			{
+				var form = EditorHost.Open<Doe.Databases.Shrink.ShrinkEditForm>("Quest.Toad.SqlServer.Doe.Databases.Shrink.ShrinkEditForm.Alter", EditorHost.Node(connection, "DATABASE/Sales"));
+				Func<int> reads = () => server.Statements.Count(s => s.Contains("FROM sys.databases sd"));
+				int before = reads();
+				EditorHost.Ok(form, "Database list was updated", "The database was shrinked successfully.");
+				Views.Pump(() => false, 25);
+				Assert.Equal(before + 1, reads());
+			}
+		}
+
 		static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Nodes(DevExpress.XtraTreeList.Nodes.TreeListNodes nodes)
 		{
 			foreach (DevExpress.XtraTreeList.Nodes.TreeListNode n in nodes)

@@ -118,6 +118,7 @@ namespace Quest.Toad.Trl
 		private FastTable fastTable;
 		private FilterInfo filterInfo;
 		private volatile bool processing;
+		private bool waited;
 		private IDbConnection fixedConnection;
 
 		public BaseSqlTrl(string trl, IConnection conn) : base(trl, conn)
@@ -338,7 +339,9 @@ namespace Quest.Toad.Trl
 		{
 			if (!BackgroundProcessing)
 			{
-				ExecuteQuery();
+				waited = true;
+				try { ExecuteQuery(); }
+				finally { waited = false; }
 				return;
 			}
 			processing = true;
@@ -363,11 +366,13 @@ namespace Quest.Toad.Trl
 			CompletelyDone();
 		}
 
-		/// <summary>Ends the processing: raises QueryDone and Updated.</summary>
+		/// <summary>Ends the processing: raises QueryDone, and Updated unless the load was one its reader waited for.</summary>
 		protected void CompletelyDone()
 		{
 			processing = false;
 			QueryDone?.Invoke(this, EventArgs.Empty);
+			// The reader that waited for the rows has them: the listeners hear of loads in the background and of dropped caches.
+			if (waited) return;
 			// A load done on a worker thread is told on the main window's thread, where the views that listen change their controls.
 			if (Quest.Toad.Util.Global.InvokeRequired) Quest.Toad.Util.Global.BeginInvoke(new Action(OnUpdated));
 			else OnUpdated();
