@@ -131,6 +131,25 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The toolbar's Refresh Processes reads the processes again into the view.
+		[Fact]
+		public void RefreshReadsTheProcessesAgain()
+		{
+			using (var server = new TestServer(Processes, TraceFilters, Locks))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, OpenSessionBrowser))
+			{
+				ProcessesViewControl view = Loaded(viewer);
+				Func<int> reads = () => server.Statements.Count(s => s.Contains("AS [BlockedByProcessIDString]"));
+				int before = reads();
+				view.BarManager.Bars[0].ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>().Single(l => l.Item.Name == "RefreshProcesses").Item.PerformClick();
+				Views.Pump(() => reads() > before, 100);
+				Assert.Equal(before + 1, reads());
+				Assert.Equal(3, view.Grid.GridView.RowCount);
+			}
+		}
+
 		// The browser's second category lists the server's locks.
 		[Fact]
 		public void LocksCategoryListsTheLocks()

@@ -37,8 +37,11 @@ namespace Quest.Toad.Norlera
 	{
 	}
 
-	/// <summary>The base of object views: holds the Trl shown and reacts when its data is updated.</summary>
-	public class NorleraUserControl : BaseUserControl, INorlera
+	/// <summary>
+	/// The base of object views: holds the Trl shown and reacts when its data is updated; told that objects of its Trl
+	/// changed (a notification about the Trl's location or one below it), it reads its Trl again.
+	/// </summary>
+	public class NorleraUserControl : BaseUserControl, INorlera, Quest.Toad.Notification.IDBObjectEventSink
 	{
 		private ITrl _shownTrl;
 
@@ -56,9 +59,24 @@ namespace Quest.Toad.Norlera
 				if (value != null) Connection = value.Connection; // the view works on its Trl's connection
 				BaseTrl now = value as BaseTrl;
 				if (now != null) now.Updated += OnShownTrlUpdated;
+				if (now != null) Quest.Toad.Notification.NotificationManager.AddSubscriber(this);
 				if (value != null) TrlUpdated(value, EventArgs.Empty);
 			}
 		}
+
+		/// <summary>A change to the objects the view shows (at its Trl's location or below it): the Trl is read again.</summary>
+		private void ShownObjectsChanged(Quest.Toad.Notification.DBObjectEventArgs args)
+		{
+			BaseTrl shown = _shownTrl as BaseTrl;
+			if (shown == null || args.Trl == null || !IsNotDisposingOrDisposed() || !Quest.Toad.Cache.LiveCache.IsLocationInPaths(args.Trl.Location, new[] { shown.Location })) return;
+			if (InvokeRequired) BeginInvoke((MethodInvoker)delegate { if (_shownTrl == shown) shown.InvalidateCache(); });
+			else shown.InvalidateCache();
+		}
+
+		void Quest.Toad.Notification.IDBObjectEventSink.DBObjectCreateNotification(object sender, Quest.Toad.Notification.DBObjectEventArgs args) { ShownObjectsChanged(args); }
+		void Quest.Toad.Notification.IDBObjectEventSink.DBObjectAlterNotification(object sender, Quest.Toad.Notification.DBObjectEventArgs args) { ShownObjectsChanged(args); }
+		void Quest.Toad.Notification.IDBObjectEventSink.DBObjectDropNotification(object sender, Quest.Toad.Notification.DBObjectEventArgs args) { ShownObjectsChanged(args); }
+		object[] Quest.Toad.Notification.IDBObjectEventSink.GetListenPaths() { return _shownTrl == null ? new object[0] : new object[] { _shownTrl.Location }; }
 
 		/// <summary>The control that has the view's data (for focus and printing).</summary>
 		[Browsable(false)]
@@ -198,6 +216,7 @@ namespace Quest.Toad.Norlera
 				BaseTrl old = _shownTrl as BaseTrl;
 				if (old != null) old.Updated -= OnShownTrlUpdated;
 				_shownTrl = null;
+				Quest.Toad.Notification.NotificationManager.RemoveSubscriber(this);
 			}
 			base.Dispose(disposing);
 		}
