@@ -131,6 +131,25 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The toolbar's Refresh Processes reads the processes again into the view.
+		[Fact]
+		public void RefreshReadsTheProcessesAgain()
+		{
+			using (var server = new TestServer(Processes, TraceFilters, Locks))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, OpenSessionBrowser))
+			{
+				ProcessesViewControl view = Loaded(viewer);
+				Func<int> reads = () => server.Statements.Count(s => s.Contains("AS [BlockedByProcessIDString]"));
+				int before = reads();
+				view.BarManager.Bars[0].ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>().Single(l => l.Item.Name == "RefreshProcesses").Item.PerformClick();
+				Views.Pump(() => reads() > before, 100);
+				Assert.Equal(before + 1, reads());
+				Assert.Equal(3, view.Grid.GridView.RowCount);
+			}
+		}
+
 		// The browser's second category lists the server's locks.
 		[Fact]
 		public void LocksCategoryListsTheLocks()
@@ -968,6 +987,25 @@ namespace Quest.Toad.SqlServer.Tests
 					"ALTER DATABASE [Sales2] SET ONLINE;", "ALTER DATABASE [Sales2] SET MULTI_USER WITH ROLLBACK IMMEDIATE;" }, server.Statements.Where(s => s.StartsWith("ALTER DATABASE")));
 				// The session is done: nothing is left to move.
 				Assert.Equal(string.Empty, Views.Find<DevExpress.XtraEditors.MemoEdit>(drives).Single().Text);
+			}
+		}
+
+		// A database shrunk while the document is open: the document reads the database list once more, asks whether to
+		// refresh, and the editor ends with its message.
+		[Fact]
+		public void ShrinkReadsTheDatabaseListOnce()
+		{
+			using (var server = new TestServer(Agent.Databases, SalesDb.Access, SalesDb.Properties, Files, DiskFiles, Volumes))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (var view = Open(host, connection))
+			{
+				var form = EditorHost.Open<Doe.Databases.Shrink.ShrinkEditForm>("Quest.Toad.SqlServer.Doe.Databases.Shrink.ShrinkEditForm.Alter", EditorHost.Node(connection, "DATABASE/Sales"));
+				Func<int> reads = () => server.Statements.Count(s => s.Contains("FROM sys.databases sd"));
+				int before = reads();
+				EditorHost.Ok(form, "Database list was updated", "The database was shrinked successfully.");
+				Views.Pump(() => false, 25);
+				Assert.Equal(before + 1, reads());
 			}
 		}
 

@@ -116,7 +116,9 @@ namespace Quest.Toad.Trl
 	{
 		private static readonly Regex CountMacro = new Regex(@"\{\{Count\((\w*)\)\}\}", RegexOptions.Compiled);
 		private FastTable fastTable;
+		private FilterInfo filterInfo;
 		private volatile bool processing;
+		private bool waited;
 		private IDbConnection fixedConnection;
 
 		public BaseSqlTrl(string trl, IConnection conn) : base(trl, conn)
@@ -138,7 +140,12 @@ namespace Quest.Toad.Trl
 		public ConnectionType ConnectionType { get; set; } = ConnectionType.Metadata;
 		/// <summary>The statement text for this connection, as the query runs it (without filter).</summary>
 		public string Statement { get { return Sql == null ? null : PrepareSql(null, false); } }
-		public FilterInfo FilterInfo { get; set; }
+		/// <summary>The filter the query takes: the one set on the Trl, else the one the user set for its location (the filter context).</summary>
+		public FilterInfo FilterInfo
+		{
+			get { return filterInfo ?? Quest.Toad.Util.Global.Settings.FilterContext[this]; }
+			set { filterInfo = value; }
+		}
 		/// <summary>Rows to read; negative reads all.</summary>
 		public int ReadRows { get; set; }
 		public bool BackgroundProcessing { get; set; }
@@ -346,7 +353,9 @@ namespace Quest.Toad.Trl
 		{
 			if (!BackgroundProcessing)
 			{
-				ExecuteQuery();
+				waited = true;
+				try { ExecuteQuery(); }
+				finally { waited = false; }
 				return;
 			}
 			processing = true;
@@ -371,11 +380,13 @@ namespace Quest.Toad.Trl
 			CompletelyDone();
 		}
 
-		/// <summary>Ends the processing: raises QueryDone and Updated.</summary>
+		/// <summary>Ends the processing: raises QueryDone, and Updated unless the load was one its reader waited for.</summary>
 		protected void CompletelyDone()
 		{
 			processing = false;
 			QueryDone?.Invoke(this, EventArgs.Empty);
+			// The reader that waited for the rows has them: the listeners hear of loads in the background and of dropped caches.
+			if (waited) return;
 			// A load done on a worker thread is told on the main window's thread, where the views that listen change their controls.
 			if (Quest.Toad.Util.Global.InvokeRequired) Quest.Toad.Util.Global.BeginInvoke(new Action(OnUpdated));
 			else OnUpdated();
