@@ -28,10 +28,18 @@ namespace Quest.Toad.Controls
 		public void BeginInit() { SuspendLayout(); }
 		public void EndInit() { ResumeLayout(); }
 
-		/// <summary>False once the control is disposing or disposed.</summary>
+		private bool _finalizing;
+
+		/// <summary>A control left to the collector is past its use: the finalizer's Dispose(false) comes after this.</summary>
+		~BaseUserControl()
+		{
+			_finalizing = true;
+		}
+
+		/// <summary>False once the control is disposing (or being finalized) or disposed.</summary>
 		protected bool IsNotDisposingOrDisposed()
 		{
-			return !Disposing && !IsDisposed;
+			return !_finalizing && !Disposing && !IsDisposed;
 		}
 
 		protected override void Dispose(bool disposing)
