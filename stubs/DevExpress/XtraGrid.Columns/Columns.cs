@@ -15,8 +15,8 @@ namespace DevExpress.XtraGrid.Columns
 	{
 		internal event EventHandler Changed;
 		bool allowEdit = true, readOnly;
-		public bool AllowEdit { get { return allowEdit; } set { allowEdit = value; Changed?.Invoke(this, EventArgs.Empty); } }
-		public bool ReadOnly { get { return readOnly; } set { readOnly = value; Changed?.Invoke(this, EventArgs.Empty); } }
+		public bool AllowEdit { get { return allowEdit; } set { if (allowEdit == value) return; allowEdit = value; Changed?.Invoke(this, EventArgs.Empty); } }
+		public bool ReadOnly { get { return readOnly; } set { if (readOnly == value) return; readOnly = value; Changed?.Invoke(this, EventArgs.Empty); } }
 		public bool AllowFocus { get; set; } = true;
 		public bool AllowSize { get; set; } = true;
 		public DefaultBoolean AllowSort { get; set; } = DefaultBoolean.Default;

@@ -94,7 +94,7 @@ namespace DevExpress.XtraGrid.Views.Base
 	{
 		internal event EventHandler Changed;
 		bool editable = true, readOnly;
-		public bool Editable { get { return editable; } set { editable = value; Changed?.Invoke(this, EventArgs.Empty); } }
+		public bool Editable { get { return editable; } set { if (editable == value) return; editable = value; Changed?.Invoke(this, EventArgs.Empty); } }
 		public bool ReadOnly { get { return readOnly; } set { readOnly = value; Changed?.Invoke(this, EventArgs.Empty); } }
 		public bool AutoPopulateColumns { get; set; } = true;
 		public bool AutoSelectAllInEditor { get; set; } = true;
@@ -560,6 +560,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		/// <summary>Opens an editor over the focused cell, made from the cell's repository item.</summary>
 		bool OpenEditor(int rowHandle, GridColumn column)
 		{
+			if (activeEditor != null && editorRow == rowHandle && editorColumn == column) return true; // already open: a typed key's down and its character both begin the edit
 			CloseEditor();
 			var showing = new CancelEventArgs();
 			ShowingEditor?.Invoke(this, showing);
@@ -615,8 +616,10 @@ namespace DevExpress.XtraGrid.Views.Base
 			var edit = activeEditor;
 			if (edit == null) return;
 			activeEditor = null; editorColumn = null; editorRow = InvalidRowHandle;
+			bool focused = edit.ContainsFocus;
 			grid?.Controls.Remove(edit);
 			edit.Dispose();
+			if (focused) grid?.Focus(); // the grid keeps the focus its editor had
 			HiddenEditor?.Invoke(this, EventArgs.Empty);
 		}
 		#endregion
@@ -645,6 +648,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			g.DataError += OnDataError;
 			g.DataBindingComplete += OnDataBindingComplete;
 			g.Scroll += (s, e) => CloseEditor();
+			g.CellLeave += (s, e) => CloseEditor(); // the editor's value is posted before the grid moves to another cell
 			g.ColumnWidthChanged += OnColumnWidthChanged;
 			g.Click += OnGridClick;
 			g.DoubleClick += OnGridDoubleClick;
@@ -695,7 +699,11 @@ namespace DevExpress.XtraGrid.Views.Base
 		void OnGridMouseMove(object s, MouseEventArgs e) { RaiseMouseMove(e); }
 		void OnGridKeyDown(object s, KeyEventArgs e) { RaiseKeyDown(e); }
 		void OnGridKeyUp(object s, KeyEventArgs e) { RaiseKeyUp(e); }
-		void OnGridKeyPress(object s, KeyPressEventArgs e) { RaiseKeyPress(e); }
+		void OnGridKeyPress(object s, KeyPressEventArgs e)
+		{
+			RaiseKeyPress(e);
+			if (!e.Handled && !char.IsControl(e.KeyChar) && grid.IsHandleCreated) grid.BeginInvoke((Action)(() => { if (activeEditor is TextEdit edit) edit.SelectedText = e.KeyChar.ToString(); })); // the key typed on a cell is the first of its editor's text
+		}
 		void OnGridGotFocus(object s, EventArgs e) { RaiseGotFocus(e); }
 		void OnGridLostFocus(object s, EventArgs e) { RaiseLostFocus(e); }
 		void OnDefaultValuesNeeded(object s, DataGridViewRowEventArgs e) { OnInitNewRow(e.Row.Index); }
