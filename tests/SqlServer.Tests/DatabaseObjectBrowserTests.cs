@@ -155,11 +155,14 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		const string TableTypeKind = "AS \\[CLRType\\].*AS \\[TableType\\].*AS \\[BaseType\\]\\s+FROM sys\\.types t\\s+WHERE\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t1\t\n";
+		const string TableTypeColumns = "ColumnID int\tColumn Name nvarchar\tTypeSchema nvarchar\tType nvarchar\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tPrimaryKey bit\tPosInPKey int\tOrderInPKey nvarchar\tNot Null bit\tIdentity bit\tSeed bigint\tIncrement bigint\tRowGuidCol bit\tComputed bit\tComputedText nvarchar\tCollation nvarchar\tDefaultCnstr nvarchar\tDescription nvarchar\tUsesDatabaseCollation bit\tPersisted bit\tXmlSchemaNamespaceSchema nvarchar\tXmlSchemaNamespace nvarchar\tXmlDocumentConstraint int\tUserType nvarchar\n";
+
 		[Fact]
 		public void TableTypeTabsShowItsColumnsChecksAndKeys()
 		{
-			using (var server = new TestServer(new[] { "AS \\[CLRType\\].*AS \\[TableType\\].*AS \\[BaseType\\]\\s+FROM sys\\.types t\\s+WHERE\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t1\t\n",
-				"WHERE c\\.object_id = \\(SELECT tt\\.type_table_object_id\n\nColumnID int\tColumn Name nvarchar\tTypeSchema nvarchar\tType nvarchar\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tPrimaryKey bit\tPosInPKey int\tOrderInPKey nvarchar\tNot Null bit\tIdentity bit\tSeed bigint\tIncrement bigint\tRowGuidCol bit\tComputed bit\tComputedText nvarchar\tCollation nvarchar\tDefaultCnstr nvarchar\tDescription nvarchar\tUsesDatabaseCollation bit\tPersisted bit\tXmlSchemaNamespaceSchema nvarchar\tXmlSchemaNamespace nvarchar\tXmlDocumentConstraint int\tUserType nvarchar\n1\tLineNo\tsys\tint\t4\t10\t0\t\t1\t1\tA\t1\t1\t1\t1\t0\t0\t\t\t\tLine number\t1\t0\t\t\t0\t\n2\tQty\tdbo\tQuantity\t4\t10\t0\tint\t0\t0\t\t0\t0\tNULL\tNULL\t0\t0\t\t\t((1))\t\t1\t0\t\t\t0\tQuantity\n",
+			using (var server = new TestServer(new[] { TableTypeKind,
+				"WHERE c\\.object_id = \\(SELECT tt\\.type_table_object_id\n\n" + TableTypeColumns + "1\tLineNo\tsys\tint\t4\t10\t0\t\t1\t1\tA\t1\t1\t1\t1\t0\t0\t\t\t\tLine number\t1\t0\t\t\t0\t\n2\tQty\tdbo\tQuantity\t4\t10\t0\tint\t0\t0\t\t0\t0\tNULL\tNULL\t0\t0\t\t\t((1))\t\t1\t0\t\t\t0\tQuantity\n",
 				"FROM sys\\.check_constraints cc\n\nID int\tSchema nvarchar\tName nvarchar\tDefinition nvarchar\n1001\tops\tLines\t([Qty]>(0))\n",
 				"AS \\[UniqueConstr\\]\n\nID int\tName nvarchar\tClustered bit\tIgnoreDupKey bit\tPrimaryKey bit\tUniqueConstr bit\n1\tPK__Lines__1\t1\t0\t1\t0\n2\tUQ__Lines__2\t0\t0\t0\t1\n" }.Concat(Answers).ToArray()))
 			using (SqlServerConnection connection = server.Connect("Sales"))
@@ -170,6 +173,21 @@ namespace Quest.Toad.SqlServer.Tests
 					BrowserTabs.Shown(tabs[3]).SkipWhile(s => s != "LineNo"));
 				Assert.Equal(new[] { "Type", "Definition", "ops.Lines", "([Qty]>(0))" }, BrowserTabs.Shown(tabs[4]));
 				Assert.Equal(new[] { "2", "UQ__Lines__2", "False", "False", "False", "True" }, BrowserTabs.Shown(tabs[5]).SkipWhile(s => s != "2"));
+			}
+		}
+
+		// The server sizes an nvarchar column in bytes (max_length 40 for an nvarchar(20)); a table type's columns show its length in characters.
+		[Fact]
+		public void TableTypesColumnsGiveAnNvarcharLengthInCharacters()
+		{
+			const string label = "1\tLabel\tsys\tnvarchar\t{0}\t0\t0\t\t0\t0\t\t0\t0\tNULL\tNULL\t0\t0\t\t\t\t\t1\t0\t\t\t0\t\n";
+			using (var server = new TestServer(new[] { TableTypeKind,
+				"c\\.max_length / 2.*WHERE c\\.object_id = \\(SELECT tt\\.type_table_object_id\n\n" + TableTypeColumns + string.Format(label, 20),
+				"WHERE c\\.object_id = \\(SELECT tt\\.type_table_object_id\n\n" + TableTypeColumns + string.Format(label, 40) }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl columns = BrowserTabs.At(connection, "UDDT/Sales/Lines//ops").GetTrls().Single(t => t.Name == "Columns");
+				Assert.Equal(new[] { "Label", "nvarchar(20)" }, BrowserTabs.Shown(columns).SkipWhile(s => s != "Label").Take(2));
 			}
 		}
 	}
