@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
+using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
@@ -168,6 +169,27 @@ namespace Quest.Toad.GlobalizedProperties
 			}
 			TrlEditorAttribute attribute = (TrlEditorAttribute)context.PropertyDescriptor.Attributes[typeof(TrlEditorAttribute)];
 			return GetItems(attribute, context);
+		}
+	}
+
+	/// <summary>Shows the Trl of a property that a TrlEditorAttribute edits as the attribute shows it; no Trl as a reference shows none.</summary>
+	public class TrlConverter : ReferenceConverter
+	{
+		private readonly TrlEditorAttribute _attribute;
+
+		public TrlConverter(TrlEditorAttribute attribute)
+			: base(typeof(ITrl))
+		{
+			_attribute = attribute;
+		}
+
+		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+		{
+			if (value is ITrl && destinationType == typeof(string))
+			{
+				return TrlEditor.ConvertTrl(_attribute, (ITrl)value);
+			}
+			return base.ConvertTo(context, culture, value, destinationType);
 		}
 	}
 

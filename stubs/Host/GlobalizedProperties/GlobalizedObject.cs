@@ -127,6 +127,16 @@ namespace Quest.Toad.GlobalizedProperties
 			get { return _inner.IsReadOnly || (_owner != null && _owner.IsForcedReadOnly(_inner)); }
 		}
 
+		/// <summary>A property that a TrlEditorAttribute edits shows its Trl as the attribute does.</summary>
+		public override TypeConverter Converter
+		{
+			get
+			{
+				TrlEditorAttribute trlEditor = (TrlEditorAttribute)_inner.Attributes[typeof(TrlEditorAttribute)];
+				return trlEditor != null && typeof(ITrl).IsAssignableFrom(PropertyType) ? new TrlConverter(trlEditor) : base.Converter;
+			}
+		}
+
 		public override bool CanResetValue(object component) { return _inner.CanResetValue(component); }
 		public override object GetValue(object component) { return _inner.GetValue(component); }
 		public override void ResetValue(object component) { _inner.ResetValue(component); }
