@@ -109,7 +109,7 @@ namespace Quest.Toad.SqlServer.Trl
         private string baseType;
         private string dataTypeBrowsable;
         private string type;
-        private int datatypeLength; // The maximum byte length of the encoded value.
+        private int datatypeLength; // The declared length: characters for (n)char and (n)varchar, else bytes.
         private bool isCLRType;
         private bool isUDDT;
         private string typeSchema;
