@@ -93,6 +93,19 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The detail pane shows the columns of the index in the focused row (the first).
+		[Fact]
+		public void IndexesShowTheFocusedIndexsColumns()
+		{
+			using (var server = new TestServer(new[] { "AS \\[Included\\].*AS \\[AllowNulls\\].*@IndexName = N'PK_Orders'\n\nName nvarchar\tColumnID int\tTypeSchema nvarchar\tType nvarchar\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tPosInPKey int\tOrderInPKey nvarchar\tIncluded bit\tAllowNulls bit\nOrderID\t1\tsys\tint\t4\t10\t0\t\t1\tA\t0\t0\n" }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, Orders + "/INDEXES"));
+				Assert.Equal(new[] { "OrderID", "int", "1", "Asc" }, shown.SkipWhile(s => s != "OrderID").Take(4));
+				Assert.Contains(server.Statements, s => s.Contains("@IndexName = N'PK_Orders'"));
+			}
+		}
+
 		[Fact]
 		public void ConstraintsShowEveryKindAndAreConstraintNodes()
 		{

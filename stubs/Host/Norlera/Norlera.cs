@@ -340,13 +340,19 @@ namespace Quest.Toad.Norlera
 		public ITrl Trl { get; private set; }
 	}
 
-	/// <summary>A grid view with a detail pane: the focused row's properties and description.</summary>
+	/// <summary>
+	/// A grid view with a detail pane: the rows of the focused row's detail Trl (its Trl's ITrlDetail), beside the focused
+	/// row's properties and description.
+	/// </summary>
 	public class MasterDetailGridViewControl : BaseGridViewControl
 	{
 		public delegate FastTable FocusedRowGetPropertiesDelegate(FastRow row);
 		public delegate string FocusedRowGetDescriptionDelegate(FastRow row);
 
 		private readonly SplitContainer _split = new SplitContainer();
+		private readonly SplitContainer _detailSplit = new SplitContainer();
+		private readonly BaseGridViewControl _detail = new BaseGridViewControl();
+		private FastRow _detailRow;
 		private readonly Label _propertiesCaption = new Label();
 		private readonly ToadGridControl _properties = new ToadGridControl();
 		private readonly Label _detailsCaption = new Label();
@@ -358,6 +364,8 @@ namespace Quest.Toad.Norlera
 			_split.Dock = DockStyle.Fill;
 			_split.Orientation = Orientation.Horizontal;
 			_split.Panel1.Controls.Add(grid);
+			_detailSplit.Dock = DockStyle.Fill;
+			_detail.Dock = DockStyle.Fill;
 			_propertiesCaption.Dock = DockStyle.Top;
 			_properties.Dock = DockStyle.Fill;
 			_properties.Editable = false;
@@ -366,10 +374,12 @@ namespace Quest.Toad.Norlera
 			_description.Multiline = true;
 			_description.ReadOnly = true;
 			_description.Height = 60;
-			_split.Panel2.Controls.Add(_properties);
-			_split.Panel2.Controls.Add(_propertiesCaption);
-			_split.Panel2.Controls.Add(_description);
-			_split.Panel2.Controls.Add(_detailsCaption);
+			_detailSplit.Panel1.Controls.Add(_detail);
+			_detailSplit.Panel1.Controls.Add(_detailsCaption);
+			_detailSplit.Panel2.Controls.Add(_properties);
+			_detailSplit.Panel2.Controls.Add(_propertiesCaption);
+			_detailSplit.Panel2.Controls.Add(_description);
+			_split.Panel2.Controls.Add(_detailSplit);
 			Controls.Add(_split);
 			grid.GridView.FocusedRowChanged += delegate { ShowFocusedRow(); };
 		}
@@ -407,6 +417,13 @@ namespace Quest.Toad.Norlera
 		private void ShowFocusedRow()
 		{
 			FastRow row = grid.CurrentView.GetRow(grid.CurrentView.FocusedRowHandle) as FastRow;
+			if (row != _detailRow) // a row's detail is read once (the row is told of on its focus and again with its Trl's data)
+			{
+				ITrlDetail master = Trl as ITrlDetail;
+				_detailRow = row;
+				_detail.Trl = row != null && master != null ? master.DetailTrl(row) : null;
+				if (_detail.Trl == null) _detail.Grid.DataSource = null;
+			}
 			_properties.DataSource = row != null && FocusedRowPropertiesDelegate != null ? FocusedRowPropertiesDelegate(row) : null;
 			_description.Text = row != null && FocusedRowDescriptionDelegate != null ? FocusedRowDescriptionDelegate(row) : string.Empty;
 		}
