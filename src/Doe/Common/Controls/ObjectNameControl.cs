@@ -21,7 +21,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
     /// each on its own line of a HeaderControl. Which lines are shown depends on the
     /// ActivateControl overload the editor calls. The databases, schemas and owning objects are
     /// picked from lists read through the connection; an object that is altered keeps its
-    /// database, schema and name.
+    /// database, schema and name (an owner, see OwnerLineTypes, may change).
     /// <p>Editors add their own lines under the name (AddControlToHeader) and may ask for an extra
     /// drop-down line (ActivateAdditionalDropDown). MissingNameExceptionPlace is the control an
     /// editor points its error at when the name is missing. A derived control can build its own
@@ -72,9 +72,21 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         protected string _currentDataBase;
 
         /// <summary>
-        /// What the schema line lists: schemas, or owners (users and roles) on SQL Server 2000.
+        /// What the schema line lists: schemas, or owners (users and roles) on SQL Server 2000 and
+        /// for the objects of OwnerLineTypes.
         /// </summary>
         protected EnumNecessaryObjects _WhatToShowField = EnumNecessaryObjects.Schemas;
+
+        /// <summary>
+        /// The location types of the objects whose line above the name is their owner (a user or
+        /// role of the database, which their editors write as AUTHORIZATION and alter), not a schema.
+        /// </summary>
+        private static readonly string[] OwnerLineTypes = { "SCHEMA", "ASSEMBLY", "ASYMMETRICKEY", "CERTIFICATE", "SYMMETRICKEY", "FULLTEXTCATALOG" };
+
+        /// <summary>
+        /// The schema line is the owner of an object of OwnerLineTypes.
+        /// </summary>
+        private bool _ownerLine;
 
         private SqlServerTrlComboBoxEdit _additionalDropDown;
         private EnumActionType _actionType = EnumActionType.Create;
@@ -197,7 +209,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         }
 
         /// <summary>
-        /// The object's schema (owner on SQL Server 2000).
+        /// The object's schema (its owner on SQL Server 2000 and for the objects of OwnerLineTypes).
         /// </summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string SchemaName
@@ -303,8 +315,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         }
 
         /// <summary>
-        /// For an object of a database and schema; showSchema false hides the schema line (for
-        /// objects that have an owner rather than a schema).
+        /// For an object of a database and schema (or owner); showSchema false hides the schema
+        /// line.
         /// </summary>
         public void ActivateControl(string databaseName, string schemaName, string objectName, ITrl trl, EnumActionType actionType, bool showSchema)
         {
@@ -395,13 +407,14 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         }
 
         /// <summary>
-        /// Decides what the schema line lists for the connection: owners (users and roles) on SQL
-        /// Server 2000, schemas on later servers.
+        /// Decides what the schema line lists for the connection and object: owners (users and
+        /// roles) on SQL Server 2000 and for the objects of OwnerLineTypes, schemas otherwise.
         /// </summary>
         protected void WhatToShow()
         {
             IConnection connection = _trl == null ? null : _trl.Connection;
-            _WhatToShowField = connection != null && connection.Version.Major <= 8
+            _ownerLine = _trl != null && _trl.Parser != null && Array.IndexOf(OwnerLineTypes, _trl.Parser.Type) >= 0;
+            _WhatToShowField = connection != null && (connection.Version.Major <= 8 || _ownerLine)
                 ? EnumNecessaryObjects.UsersAndRoles
                 : EnumNecessaryObjects.Schemas;
         }
@@ -591,7 +604,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         {
             bool creating = _actionType != EnumActionType.Alter;
             comboBoxDatabase.Properties.ReadOnly = !creating || _databaseListForcedDisabled;
-            cmbSchema.Properties.ReadOnly = !creating;
+            cmbSchema.Properties.ReadOnly = !creating && !_ownerLine;
             cmbEditContainerName.Properties.ReadOnly = !creating || _containerListForcedDisabled;
             textEditName.Properties.ReadOnly = !creating;
         }
