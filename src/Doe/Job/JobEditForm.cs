@@ -1380,7 +1380,6 @@ namespace Quest.Toad.SqlServer.Doe.Job
                 }
                 if (ActionType == Quest.Toad.SqlServer.Doe.Common.Enums.EnumActionType.Create)
                 {
-                    textName.Enabled = false;
                     textHistoryNotified.BackColor = SystemColors.InactiveBorder;
                     memoHistoryText.BackColor = SystemColors.InactiveBorder;
                     
