@@ -822,8 +822,8 @@ namespace Quest.Toad.SqlServer.Doe.FullTextCatalog
             TableProperties.UniqueIndex.Add(_uniqueIndex.Index);
           }
         }
-        // This takes the first unique index as the key when none is set. An object with no unique
-        // index would throw here.
+        // This takes the first unique index as the key when none is set; the tables query lists only
+        // tables that have an eligible one.
         if (string.IsNullOrEmpty(TableProperties.CurrentUniqueIndex))
           TableProperties.CurrentUniqueIndex = TableProperties.UniqueIndex[0];
         bool show = false;
