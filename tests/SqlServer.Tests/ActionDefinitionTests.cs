@@ -76,8 +76,8 @@ namespace Quest.Toad.SqlServer.Tests
 	{
 		// A node is offered the actions whose handler takes it: a view's columns make a table, database triggers are
 		// edited by the server (DDL) trigger editor, a trace is created for sessions, not for traces, permissions are edited on
-		// a principal, not on a list of them; the actions whose name the code tests (a snapshot's rules, the session browser's
-		// settings button) are there.
+		// a principal, not on a list of them, a sequence is reset on its row, not on the list; the actions whose name the code
+		// tests (a snapshot's rules, the session browser's settings button) are there.
 		[Theory]
 		[InlineData("VIEW/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", true)]
 		[InlineData("TABLE/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", false)]
@@ -90,6 +90,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("RESOURCEPOOL/p1>Workloads", "ActionHandler.SqlServerDropEditForm2.Alter", false)]
 		[InlineData("ROLE/Sales/Clerks", "Doe.Permissions.PermissionsEditForm.Alter", true)]
 		[InlineData("ROLE/Sales", "Doe.Permissions.PermissionsEditForm.Alter", false)]
+		[InlineData("SEQUENCE/Sales", "Doe.Action.ActionEditForm.ResetSequence", false)]
 		public void ActionIsOfferedOnTheNodesItsHandlerTakes(string path, string action, bool offered)
 		{
 			ITrl node = Actions.Node(Actions.Server("12.0", EnumEngineEdition.Enterprise), path);
