@@ -148,7 +148,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		BaseEdit activeEditor;
 		int editorRow = InvalidRowHandle;
 		GridColumn editorColumn;
-		bool building, suppressFocusEvents;
+		bool building, suppressFocusEvents, raisingValueChanged;
 		readonly Dictionary<Tuple<object, GridColumn>, object> unboundValues = new Dictionary<Tuple<object, GridColumn>, object>();
 
 		public ColumnView()
@@ -877,7 +877,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		}
 		void OnGridCellValueChanged(object sender, DataGridViewCellEventArgs e)
 		{
-			if (building || e.RowIndex < 0) return;
+			if (building || raisingValueChanged || e.RowIndex < 0) return; // a refresh in a CellValueChanged handler ends the cell's edit, and Mono's grid commits its value again: no new change
 			var column = ColumnOf(e.ColumnIndex);
 			if (column == null) return;
 			var dgvCol = grid.Columns[e.ColumnIndex];
@@ -892,7 +892,9 @@ namespace DevExpress.XtraGrid.Views.Base
 				var drv = GetRow(e.RowIndex) as DataRowView;
 				if (drv != null && drv.IsEdit) drv.EndEdit();
 			}
-			OnCellValueChanged(new CellValueChangedEventArgs(e.RowIndex, column, value));
+			raisingValueChanged = true;
+			try { OnCellValueChanged(new CellValueChangedEventArgs(e.RowIndex, column, value)); }
+			finally { raisingValueChanged = false; }
 		}
 		protected internal void BestFitColumn(GridColumn column)
 		{
