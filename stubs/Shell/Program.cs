@@ -1,9 +1,13 @@
 // The example host program: starts, loads the plug-in (its action definitions and its provider) and opens the main window.
 using System;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Quest.Toad.ActionManagement;
+using Quest.Toad.Gui.Confirmations;
+using Quest.Toad.Notification;
 using Quest.Toad.SqlServer;
 using Quest.Toad.Util;
 
@@ -24,6 +28,12 @@ namespace Shell
 			InstallTemplates(Path.Combine(Global.ApplicationDirectory, "Templates", "Reports"), Path.Combine(Global.ApplicationDataDirectory, "Templates", "Reports"));
 			SqlServerProvider provider = new SqlServerProvider();
 
+			// What an action, a view or a form throws later on the window's thread is shown, and the program goes on.
+			Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+			Application.ThreadException += delegate(object sender, ThreadExceptionEventArgs e)
+			{
+				ConfirmationForm.Show(ConfirmationButtons.OK, SystemIcons.Error, Application.ProductName, NotificationManager.PreProcessException(e.Exception).Message);
+			};
 			Application.Run(new MainForm(provider));
 		}
 

@@ -1,9 +1,12 @@
 // Stand-in for the host IDE's action management: named actions, the class and method that run them, and where they were invoked.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Reflection;
 using DevExpress.XtraBars;
 using Quest.Toad.Db;
+using Quest.Toad.Gui.Confirmations;
+using Quest.Toad.Notification;
 using Quest.Toad.Trl;
 
 using Quest.Toad.Util;
@@ -361,7 +364,7 @@ namespace Quest.Toad.ActionManagement
 			get { return _instance; }
 		}
 
-		/// <summary>Binds the action to a bar item: clicking the item runs the action.</summary>
+		/// <summary>Binds the action to a bar item: clicking the item runs the action; an error it throws is shown.</summary>
 		public void Bind(BarItem item)
 		{
 			if (item == null) return;
@@ -369,7 +372,17 @@ namespace Quest.Toad.ActionManagement
 			{
 				s_items[item] = this;
 			}
-			item.ItemClick += delegate(object sender, ItemClickEventArgs e) { Invoke(sender, e); };
+			item.ItemClick += delegate(object sender, ItemClickEventArgs e)
+			{
+				try
+				{
+					Invoke(sender, e);
+				}
+				catch (Exception ex)
+				{
+					ConfirmationForm.Show(ConfirmationButtons.OK, SystemIcons.Error, Caption, NotificationManager.PreProcessException(ex).Message);
+				}
+			};
 		}
 
 		/// <summary>The action bound to a bar item, or null.</summary>

@@ -1250,9 +1250,17 @@ namespace Quest.Toad.Doe
 			}
 		}
 
+		/// <summary>Runs the editor; an error its script building or run throws is shown, and the editor stays open.</summary>
 		private void OnOkClicked()
 		{
-			Execute();
+			try
+			{
+				Execute();
+			}
+			catch (Exception ex)
+			{
+				ConfirmationForm.Show(ConfirmationButtons.OK, SystemIcons.Error, Text, ex.Message);
+			}
 		}
 
 		protected override void OnLoad(EventArgs e)
