@@ -51,7 +51,7 @@ namespace Shell
 			{
 				if (e.Button != MouseButtons.Right) return;
 				_tree.SelectedNode = e.Node;
-				FillActions(_nodeMenu.Items, e.Node.Tag as ITrl, this);
+				FillActions(_nodeMenu.Items, e.Node.Tag as ITrl, ListedIn(e.Node) ?? (object)this);
 				_nodeMenu.Show(_tree, e.Location);
 			};
 
@@ -264,10 +264,21 @@ namespace Shell
 		}
 
 		/// <summary>
-		/// Lists the actions for a node's Trl (those defined for its type), or with no Trl the actions that need none; each
-		/// action's idle rule decides, in the context of the invoking control, whether it is shown and enabled.
+		/// The Trl a node is listed in when it is of the node's type (the list a row is one of, the object a tab is of), the
+		/// context the host's explorer gives the actions on its rows; null for the categories a connection or a database lists.
 		/// </summary>
-		private void FillActions(ToolStripItemCollection items, ITrl trl, Control context)
+		private static ITrl ListedIn(TreeNode node)
+		{
+			ITrl trl = node.Tag as ITrl, list = node.Parent == null ? null : node.Parent.Tag as ITrl;
+			return trl != null && list != null && list.Parser.Type == trl.Parser.Type ? list : null;
+		}
+
+		/// <summary>
+		/// Lists the actions for a node's Trl (those defined for its type), or with no Trl the actions that need none; each
+		/// action's idle rule decides, in the context given (the list the node is a row of, else the invoking control), whether
+		/// it is shown and enabled.
+		/// </summary>
+		private void FillActions(ToolStripItemCollection items, ITrl trl, object context)
 		{
 			items.Clear();
 			ITrl[] trls = trl != null ? new ITrl[] { trl } : _connection != null ? new ITrl[] { _connection.TypeTrl } : new ITrl[0];
@@ -296,7 +307,7 @@ namespace Shell
 			if (items.Count == 0) items.Add(new ToolStripMenuItem("(none)") { Enabled = false });
 		}
 
-		private void Run(ActionEntry action, ITrl[] trls, Control context)
+		private void Run(ActionEntry action, ITrl[] trls, object context)
 		{
 			try
 			{
