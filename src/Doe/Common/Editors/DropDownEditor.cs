@@ -16,10 +16,10 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
         #region Members
 
         /// <summary>
-        /// Sizes are in pixels. Height is the item count times 13, clamped to 13..300. For example,
-        /// 5 items give 65, and 30 items give 390, which is cut to 300.
+        /// Sizes are in pixels. Height is the item count times the list's item height, clamped to
+        /// one item..300. For example, with items 13 high, 5 items give 65, and 30 items give 390,
+        /// which is cut to 300.
         /// </summary>
-        private const int _lineHeight = 13;
         private const int _maxHeight = 300;
         private const int _width = 80;
 
@@ -148,14 +148,14 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
             }
 
             // determine height & width
-            int h = listBox.Items.Count * _lineHeight;
+            int h = listBox.Items.Count * listBox.ItemHeight;
             if (h > _maxHeight)
             {
                 h = _maxHeight;
             }
-            if (h < _lineHeight)	// min height
+            if (h < listBox.ItemHeight)	// min height
             {
-                h = _lineHeight;
+                h = listBox.ItemHeight;
             }
 
             listBox.Size = new Size(_width, h);
