@@ -1687,13 +1687,13 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         }
 
         /// <summary>
-        /// Sorts a list of values in place, texts ignoring case.
+        /// Sorts a list of values in place by the text each shows, ignoring case.
         /// </summary>
         public static void SortArrayList(IList list)
         {
             if (list == null)
                 return;
-            ArrayList.Adapter(list).Sort(new CaseInsensitiveComparer(CultureInfo.CurrentCulture));
+            ArrayList.Adapter(list).Sort(Comparer<object>.Create((x, y) => string.Compare(Convert.ToString(x, CultureInfo.CurrentCulture), Convert.ToString(y, CultureInfo.CurrentCulture), true, CultureInfo.CurrentCulture)));
         }
 
         #endregion

@@ -11,7 +11,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
     /// own text otherwise.
     /// </summary>
     [Serializable]
-    public class EditorData : IComparable
+    public class EditorData
     {
         private object _objectValue;
         private string _toStringValue;
@@ -184,15 +184,6 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
         public override int GetHashCode()
         {
             return ToString().GetHashCode();
-        }
-
-        /// <summary>
-        /// Editor values compare by the text they show, ignoring case, as the lists offered are
-        /// sorted.
-        /// </summary>
-        public int CompareTo(object obj)
-        {
-            return string.Compare(ToString(), obj == null ? null : obj.ToString(), StringComparison.CurrentCultureIgnoreCase);
         }
     }
 }
