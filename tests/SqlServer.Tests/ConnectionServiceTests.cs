@@ -398,7 +398,7 @@ namespace Quest.Toad.SqlServer.Tests
 			"PasswordHash varbinary\tPasswordPolicyEnforced nvarchar\tPasswordExpirationEnabled nvarchar\tIsLocked nvarchar\tIsExpired nvarchar\tMustChangePassword nvarchar\t" +
 			"Credential nvarchar\tCertificate nvarchar\tCertificateOwner nvarchar\tAsymmetricKey nvarchar\tAsymmetricKeyOwner nvarchar\n" +
 			"0x0A0B\ttester\tus_english\tEnglish\tSales\t0\t0\t1\t2024-01-01 00:00:00.000\t2024-01-01 00:00:00.000\tS\t1\t0\t0x00\t1\t0\t0\t0\t0\t\t\t\t\t\n";
-		private const string Users = "FROM sys\\.database_principals obj\n\nName nvarchar\tUserID int\tLogin nvarchar\tLoginSID varbinary\tDefaultSchema nvarchar\tHasDBAccess bit\tType nvarchar\n" +
+		private const string Users = "FROM sys\\.database_principals\\) obj\n\nName nvarchar\tUserID int\tLogin nvarchar\tLoginSID varbinary\tDefaultSchema nvarchar\tHasDBAccess bit\tType nvarchar\n" +
 			"dbo\t1\tsa\t0x01\tdbo\t1\tSQL_USER\ntester\t5\ttester\t0x0A0B\tOps\t1\tSQL_USER\n";
 
 		[Theory]
