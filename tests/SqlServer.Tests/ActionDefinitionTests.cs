@@ -76,7 +76,9 @@ namespace Quest.Toad.SqlServer.Tests
 	{
 		// A node is offered the actions whose handler takes it: a view's columns make a table, database triggers are
 		// edited by the server (DDL) trigger editor, a trace is created for sessions, not for traces, permissions are edited on
-		// a principal, not on a list of them, a sequence is reset on its row, not on the list; the actions whose name the code
+		// a principal, not on a list of them, a sequence is reset on its row, not on the list; a default is bound and a table's
+		// columns and constraints edited from their object's tabs (in the object's context), not from its row (in its list's), and
+		// an index created from the Indexes list, not on a table's row (whose Alter creates it); the actions whose name the code
 		// tests (a snapshot's rules, the session browser's settings button) are there.
 		[Theory]
 		[InlineData("VIEW/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", true)]
@@ -91,6 +93,12 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("ROLE/Sales/Clerks", "Doe.Permissions.PermissionsEditForm.Alter", true)]
 		[InlineData("ROLE/Sales", "Doe.Permissions.PermissionsEditForm.Alter", false)]
 		[InlineData("SEQUENCE/Sales", "Doe.Action.ActionEditForm.ResetSequence", false)]
+		[InlineData("DEFAULT/Sales/Zero//dbo", "Doe.Defaults.DefaultEditForm.BindDefaultToColumn", false)]
+		[InlineData("DEFAULT/Sales/Zero//dbo", "Doe.Defaults.DefaultEditForm.BindDefaultToUDDT", false)]
+		[InlineData("TABLE/Sales/Orders//dbo", "Doe.Tables.TableEditForm.EditTableColumns", false)]
+		[InlineData("TABLE/Sales/Orders//dbo/COLUMNS", "Doe.Tables.TableEditForm.EditTableColumns", true)]
+		[InlineData("TABLE/Sales/Orders//dbo/CONSTRAINTS", "Doe.Tables.TableEditForm.EditTableConstraints", true)]
+		[InlineData("TABLE/Sales/Orders//dbo", "Doe.Indexes.IndexEditBaseForm.Create", false)]
 		public void ActionIsOfferedOnTheNodesItsHandlerTakes(string path, string action, bool offered)
 		{
 			ITrl node = Actions.Node(Actions.Server("12.0", EnumEngineEdition.Enterprise), path);
