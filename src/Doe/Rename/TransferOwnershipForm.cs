@@ -251,7 +251,7 @@ namespace Quest.Toad.SqlServer.Doe.Rename
 			}
 			else
 			{
-				DatabaseObject = Trl.Parser.DatabaseObject;
+				DatabaseObject = Trls[0].Parser.DatabaseObject;
 			}
 
 			cmbSchema.Properties.CaseSensitiveSearch = true;
