@@ -209,7 +209,7 @@ namespace Quest.Toad.SqlServer.Doe.PartitionFunctions
 			this._basePropertyGrid.Dock = System.Windows.Forms.DockStyle.Top;
 			this._basePropertyGrid.Name = "_basePropertyGrid";
 			this._basePropertyGrid.PropertySort = System.Windows.Forms.PropertySort.Categorized;
-			this._basePropertyGrid.Size = new System.Drawing.Size(450, 170);
+			this._basePropertyGrid.Size = new System.Drawing.Size(450, 110);
 			this._basePropertyGrid.ToolbarVisible = false;
 			// 
 			// _labelBoundaries
