@@ -160,11 +160,17 @@ namespace DevExpress.XtraGrid
 		/// <summary>
 		/// The rows' grid. When an empty list gets an item, Mono's grid moves to the list's new position before it adds the
 		/// item's row, so it enters its new-item row as if the user did and adds an item of its own (then fails to find its
-		/// row): the new-item row adds an item only when the list has one item fewer than the grid has rows.
+		/// row): the new-item row adds an item only when the list has one item fewer than the grid has rows. Grown so that
+		/// all its rows fit, it shows them from the first (Mono's grid kept them scrolled, the first ones out of reach).
 		/// </summary>
 		class RowsGrid : DataGridView
 		{
 			protected override void OnUserAddedRow(DataGridViewRowEventArgs e) { if (DataSource == null || BindingContext[DataSource, DataMember].Count < Rows.Count) base.OnUserAddedRow(e); }
+			protected override void OnResize(EventArgs e)
+			{
+				if (Rows.GetRowsHeight(DataGridViewElementStates.Visible) <= ClientSize.Height - (ColumnHeadersVisible ? ColumnHeadersHeight : 0)) VerticalScrollBar.Value = 0;
+				base.OnResize(e);
+			}
 		}
 	}
 
