@@ -183,7 +183,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 			g.CellBorderStyle = horz && vert ? DataGridViewCellBorderStyle.Single
 				: horz ? DataGridViewCellBorderStyle.SingleHorizontal
 				: vert ? DataGridViewCellBorderStyle.SingleVertical : DataGridViewCellBorderStyle.None;
-			g.ScrollBars = VertScrollVisibility == ScrollVisibility.Never ? (HorzScrollVisibility == ScrollVisibility.Never ? ScrollBars.None : ScrollBars.Horizontal) : (HorzScrollVisibility == ScrollVisibility.Never ? ScrollBars.Vertical : ScrollBars.Both);
+			bool noHorz = HorzScrollVisibility == ScrollVisibility.Never || OptionsView.ColumnAutoWidth; // columns fitted to the width scroll no further (the fill's rounding could overflow it)
+			g.ScrollBars = VertScrollVisibility == ScrollVisibility.Never ? (noHorz ? ScrollBars.None : ScrollBars.Horizontal) : (noHorz ? ScrollBars.Vertical : ScrollBars.Both);
 			g.AllowUserToOrderColumns = OptionsCustomization.AllowColumnMoving;
 			g.AllowUserToResizeColumns = OptionsCustomization.AllowColumnResizing;
 			g.AllowUserToResizeRows = OptionsCustomization.AllowRowSizing;

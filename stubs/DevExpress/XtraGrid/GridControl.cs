@@ -45,6 +45,7 @@ namespace DevExpress.XtraGrid
 				AutoGenerateColumns = false,
 				EditMode = DataGridViewEditMode.EditOnKeystrokeOrF2,
 			};
+			grid.RowTemplate.Height = grid.Font.Height + 6; // rows as high as the grid's, its text and a margin (a DataGridView's are higher)
 			grid.KeyDown += (s, e) => { ProcessGridKey?.Invoke(this, e); if (!e.Handled) OnKeyDown(e); };
 			grid.MouseDown += (s, e) => OnMouseDown(e);
 			grid.MouseUp += (s, e) => OnMouseUp(e);
