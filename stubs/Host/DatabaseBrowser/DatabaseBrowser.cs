@@ -304,6 +304,7 @@ namespace Quest.Toad.DatabaseBrowser
 				System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(Quest.Toad.Controls.GlobalImageListManager.ImageList.Images[imageIndex]);
 				form.Icon = System.Drawing.Icon.FromHandle(bitmap.GetHicon());
 			}
+			form.Show(); // the views are laid out at the window's size
 			if (show != null)
 			{
 				Control view = show.Show(null);
@@ -316,6 +317,7 @@ namespace Quest.Toad.DatabaseBrowser
 			else if (trl is ITrlList)
 			{
 				TabControl tabs = new TabControl { Dock = DockStyle.Fill };
+				form.Controls.Add(tabs);
 				foreach (ITrl category in trl.GetTrls())
 				{
 					ITrlShow categoryShow = category as ITrlShow;
@@ -323,12 +325,10 @@ namespace Quest.Toad.DatabaseBrowser
 					if (view == null) continue;
 					view.Dock = DockStyle.Fill;
 					TabPage page = new TabPage(category.Description);
-					page.Controls.Add(view);
 					tabs.TabPages.Add(page);
+					page.Controls.Add(view);
 				}
-				form.Controls.Add(tabs);
 			}
-			form.Show();
 			return form;
 		}
 	}
