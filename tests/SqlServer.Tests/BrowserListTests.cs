@@ -285,7 +285,7 @@ namespace Quest.Toad.SqlServer.Tests
 					var schema = System.ComponentModel.TypeDescriptor.GetProperties(filter)["SchemaName"];
 					owner = schema.Converter.ConvertToString(schema.GetValue(filter));
 					((System.Windows.Forms.Button)dialog.AcceptButton).PerformClick();
-				});
+				}, "Form"); // the filter dialog, not an editor another test left open
 				list.InvalidateCache();
 				try
 				{

@@ -87,45 +87,6 @@ namespace Quest.Toad.GlobalizedProperties
 		}
 	}
 
-	/// <summary>
-	/// A property's editor as the host's property grid runs it: a list the editor drops down shows its rows, up to twelve
-	/// (the editors size their lists by the rows of the host's font, lower than the rows of Mono's lists).
-	/// </summary>
-	internal sealed class DropDownRowsEditor : UITypeEditor, IServiceProvider, IWindowsFormsEditorService
-	{
-		private readonly UITypeEditor _inner;
-		private IServiceProvider _provider;
-		private IWindowsFormsEditorService _service;
-
-		public DropDownRowsEditor(UITypeEditor inner)
-		{
-			_inner = inner;
-		}
-
-		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) { return _inner.GetEditStyle(context); }
-		public override bool GetPaintValueSupported(ITypeDescriptorContext context) { return _inner.GetPaintValueSupported(context); }
-		public override void PaintValue(PaintValueEventArgs e) { _inner.PaintValue(e); }
-		public override bool IsDropDownResizable { get { return _inner.IsDropDownResizable; } }
-
-		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
-		{
-			_provider = provider;
-			_service = provider == null ? null : provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
-			return _inner.EditValue(context, _service == null ? provider : this, value);
-		}
-
-		object IServiceProvider.GetService(Type serviceType) { return serviceType == typeof(IWindowsFormsEditorService) ? this : _provider.GetService(serviceType); }
-		void IWindowsFormsEditorService.CloseDropDown() { _service.CloseDropDown(); }
-		DialogResult IWindowsFormsEditorService.ShowDialog(Form dialog) { return _service.ShowDialog(dialog); }
-
-		void IWindowsFormsEditorService.DropDownControl(Control control)
-		{
-			ListBox list = control as ListBox;
-			if (list != null) list.Height = Math.Max(list.Height, list.ItemHeight * Math.Min(Math.Max(list.Items.Count, 1), 12) + list.Height - list.ClientSize.Height);
-			_service.DropDownControl(control);
-		}
-	}
-
 	/// <summary>Drops down the Trls a TrlEditorAttribute names (the values of another property of the edited object).</summary>
 	public class TrlEditor : BaseListEditor
 	{

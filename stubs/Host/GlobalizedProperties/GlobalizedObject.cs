@@ -137,13 +137,6 @@ namespace Quest.Toad.GlobalizedProperties
 			}
 		}
 
-		/// <summary>The property's editor, run as the host's property grid runs it (DropDownRowsEditor).</summary>
-		public override object GetEditor(Type editorBaseType)
-		{
-			object editor = base.GetEditor(editorBaseType);
-			return editor is System.Drawing.Design.UITypeEditor ? new DropDownRowsEditor((System.Drawing.Design.UITypeEditor)editor) : editor;
-		}
-
 		public override bool CanResetValue(object component) { return _inner.CanResetValue(component); }
 		public override object GetValue(object component) { return _inner.GetValue(component); }
 		public override void ResetValue(object component) { _inner.ResetValue(component); }
