@@ -1148,7 +1148,8 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         }
 
         /// <summary>
-        /// The kind of object a type code of sys.objects (sysobjects.xtype) names.
+        /// The kind of object a type code of sys.objects (sysobjects.xtype) names, or the code of
+        /// another securable class that the object permissions query gives.
         /// </summary>
         public static ToadObjectType ConvertStringToToadObjectType(string typeCode)
         {
@@ -1194,6 +1195,49 @@ namespace Quest.Toad.SqlServer.Doe.Utils
                 case "F":
                 case "EC":
                     return ToadObjectType.Constraint;
+                case "DB":
+                    return ToadObjectType.Database;
+                case "SCM":
+                    return ToadObjectType.Schema;
+                case "P_R":
+                    return ToadObjectType.DatabaseRole;
+                case "P_A":
+                    return ToadObjectType.ApplicationRole;
+                case "P_S":
+                case "P_U":
+                    return ToadObjectType.User;
+                case "ASM":
+                    return ToadObjectType.Assembly;
+                case "TYP":
+                    return ToadObjectType.UserDefinedType;
+                case "XML":
+                    return ToadObjectType.XmlSchemaCollection;
+                case "FTC":
+                    return ToadObjectType.FullTextCatalog;
+                case "SYK":
+                    return ToadObjectType.SymmetricKey;
+                case "CRT":
+                    return ToadObjectType.Certificate;
+                case "ASK":
+                    return ToadObjectType.AsymmetricKey;
+                case "MESSAGE_TYPE":
+                    return ToadObjectType.MessageType;
+                case "SERVICE_CONTRACT":
+                    return ToadObjectType.SqlServerSB2005Contract;
+                case "SERVICE":
+                    return ToadObjectType.Service;
+                case "REMOTE_SERVICE_BINDING":
+                    return ToadObjectType.RemoteServiceBinding;
+                case "ROUTE":
+                    return ToadObjectType.Route;
+                case "SR":
+                    return ToadObjectType.Server;
+                case "LG":
+                    return ToadObjectType.Login;
+                case "SROLE":
+                    return ToadObjectType.ServerRole;
+                case "E":
+                    return ToadObjectType.Endpoint;
                 default:
                     return ToadObjectType.Undefined;
             }
