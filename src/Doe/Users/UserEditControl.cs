@@ -183,13 +183,13 @@ namespace Quest.Toad.SqlServer.Doe.Users
                 comboBoxUserType.SelectedTrl = new VirtualChildTrl(_userProperties.Connection, _userProperties.For.GlobalizedName(), _userProperties.For.IconIndex(), _userProperties.For);
             }
                         
-            if (_userProperties.ActionType == EnumActionType.Create)
+            if (_userProperties.ActionType != EnumActionType.Alter)
             {
                 DatabaseListTrl databaseListTrl = DatabaseListTrl.GetDatabaseListTrl(_userProperties.Connection);
                 comboBoxDatabase.DisplayType = TrlDisplayType.Name;
                 comboBoxDatabase.Trl = databaseListTrl;
             }
-            else
+            if (_userProperties.ActionType != EnumActionType.Create)
             {
                 trlcmbCertificates.SelectedTrl = _userProperties.CertificateTrl;
                 trlCmbKeys.SelectedTrl = _userProperties.AsymmetricKeyTrl;
@@ -259,7 +259,7 @@ namespace Quest.Toad.SqlServer.Doe.Users
             // Editing locks the identity fields (database, name, type, login, certificate, key and
             // principal) and hides the principal lookup button. Only defaults and memberships
             // remain editable.
-            if (_userProperties.ActionType != EnumActionType.Create)
+            if (_userProperties.ActionType == EnumActionType.Alter)
             {
                 comboBoxDatabase.Properties.ReadOnly = true;
                 comboBoxDatabase.Properties.TextEditStyle = TextEditStyles.Standard;
