@@ -831,6 +831,7 @@ namespace Quest.Toad.Doe
 				return false;
 			}
 			if (!CheckOnExecute(info)) return false;
+			info = GetScript(); // the check may change what the script is built from (a job's last step)
 			info = ScriptModifier(info) ?? info;
 			string script = info.Script;
 			_cachedScript = info;
