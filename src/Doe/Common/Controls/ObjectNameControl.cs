@@ -121,7 +121,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
         public event EventHandler TextAnyDataChanged;
 
         /// <summary>
-        /// Another owning object was chosen (or its name typed).
+        /// Another owning object was chosen (or its name typed) in the parent combo box, the sender.
         /// </summary>
         public event EventHandler ContainerNameChanged;
 
@@ -741,7 +741,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
             EventHandler handler = ContainerNameChanged;
             if (handler != null)
             {
-                handler(this, EventArgs.Empty);
+                handler(sender, EventArgs.Empty);
             }
             OnTextAnyDataChanged();
         }
