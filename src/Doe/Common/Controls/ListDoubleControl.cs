@@ -52,6 +52,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
             LoadObjectObjectsList(ilstobjectsPropertiesAll, bRemoveSelectedFromAll);
             gridRight.DataSource = _objectsSelected;
             RefreshGrids();
+            // The moving buttons, off in a designer until the lists are there, are switched on with them.
+            AddingButtonsEnabled = RemovingButtonsEnabled = true;
         }
 
         /// <summary>
