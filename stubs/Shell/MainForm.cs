@@ -65,7 +65,7 @@ namespace Shell
 			_connections.ContextMenuStrip = _connectionMenu;
 			_connectionMenu.Opening += delegate { FillActions(_connectionMenu.Items, null, _connections); };
 			ToolStripMenuItem tools = new ToolStripMenuItem("&Tools");
-			tools.DropDownItems.Add("&SQL Window", null, delegate { if (_connection != null) AddDocument(new SqlWindow(_connection)); });
+			tools.DropDownItems.Add("&SQL Window", null, delegate { if (_connection != null) AddDocument(new Quest.Toad.Editor.EditorForm { Connection = _connection }); });
 			tools.DropDownItems.Add("&Debugger Setup Wizard...", null, delegate { SqlServerDebugProvider.InvokeSetupWizard(); });
 			tools.DropDownItems.Add("&Options...", null, delegate { ShowOptions(); });
 			menu.Items.AddRange(new ToolStripItem[] { file, _actionsMenu, tools });

@@ -1,6 +1,7 @@
 // Stand-in for the host IDE's SQL editor: the editor control (a syntax editor on a connection) and the SQL editor window.
 using System;
 using System.ComponentModel;
+using System.Data;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -120,19 +121,38 @@ namespace Quest.Toad.Editor
 	public class EditorForm : DocumentForm, Quest.Toad.DatabaseBrowser.ISqlDocument
 	{
 		private readonly EditorControl _editorControl = new EditorControl();
+		private readonly DataGridView _grid = new DataGridView();
+		private readonly Label _status = new Label();
 
 		public EditorForm()
 		{
 			_editorControl.Dock = DockStyle.Fill;
 			_editorControl.EditorForm = this;
-			Controls.Add(_editorControl);
 			Text = "SQL Editor";
+			WindowState = FormWindowState.Maximized; // a document fills the host's document area
+			_grid.Dock = DockStyle.Fill;
+			_grid.ReadOnly = true;
+			_grid.AllowUserToAddRows = false;
+			_status.Dock = DockStyle.Bottom;
+			_status.Height = 20;
+
+			ToolStrip toolbar = new ToolStrip();
+			toolbar.Items.Add("Run (F5)", null, delegate { ExecuteSqlScript(); });
+			KeyPreview = true;
+			KeyDown += delegate(object sender, KeyEventArgs e) { if (e.KeyCode == Keys.F5) ExecuteSqlScript(); };
+
+			SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
+			split.Panel1.Controls.Add(_editorControl);
+			split.Panel2.Controls.Add(_grid);
+			Controls.Add(split);
+			Controls.Add(_status);
+			Controls.Add(toolbar);
 		}
 
-		/// <summary>Opens a new, empty editor window.</summary>
+		/// <summary>Opens a new, empty editor window on the current connection.</summary>
 		public static EditorForm NewEditorForm()
 		{
-			EditorForm form = new EditorForm();
+			EditorForm form = new EditorForm { Connection = Quest.Toad.Util.Global.CurrentConnection };
 			Form main = Quest.Toad.Util.Global.MainForm;
 			if (main != null && main.IsMdiContainer)
 			{
@@ -186,16 +206,65 @@ namespace Quest.Toad.Editor
 			Editor.Caret.Offset = 0;
 		}
 
-		/// <summary>Runs the editor's text on its connection, in its database.</summary>
+		/// <summary>
+		/// Runs the text (or the selection), batch by batch, on a connection of its connection, in its database; shows the last
+		/// result set, else the rows affected, or the error.
+		/// </summary>
 		public void ExecuteSqlScript()
 		{
 			Connection connection = Connection as Connection;
 			if (connection == null) return;
-			using (ScriptEngine engine = new ScriptEngine(connection, connection.Db()))
+			DataTable last = null;
+			int affected = 0;
+			IDbConnection db = connection.Db();
+			try
 			{
-				if (!string.IsNullOrEmpty(SelectedDatabase)) engine.DefaultSchema = SelectedDatabase;
-				engine.ExecuteScript(Editor.Text);
+				if (!string.IsNullOrEmpty(SelectedDatabase)) connection.ChangeSchema(db, SelectedDatabase);
+				foreach (string batch in Batches(_editorControl.SendSql(), connection.BatchTerminator))
+				{
+					using (IDbCommand command = connection.CreateCommand(db, batch))
+					{
+						using (IDataReader reader = command.ExecuteReader())
+						{
+							while (!reader.IsClosed)
+							{
+								DataTable table = new DataTable();
+								table.Load(reader);
+								if (table.Columns.Count > 0) last = table;
+							}
+							if (reader.RecordsAffected > 0) affected += reader.RecordsAffected;
+						}
+					}
+				}
+				_grid.DataSource = last;
+				_status.Text = last != null ? last.Rows.Count + " row(s)" : affected + " row(s) affected";
 			}
+			catch (Exception ex)
+			{
+				_status.Text = ex.Message;
+			}
+			finally
+			{
+				connection.Release(db);
+			}
+		}
+
+		private static System.Collections.Generic.IEnumerable<string> Batches(string script, string terminator)
+		{
+			System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
+			foreach (string line in (script ?? string.Empty).Split('\n'))
+			{
+				if (!string.IsNullOrEmpty(terminator) && string.Equals(line.Trim(), terminator, StringComparison.OrdinalIgnoreCase))
+				{
+					if (string.Join("\n", lines).Trim().Length > 0) yield return string.Join("\n", lines);
+					lines.Clear();
+				}
+				else
+				{
+					lines.Add(line);
+				}
+			}
+			if (string.Join("\n", lines).Trim().Length > 0) yield return string.Join("\n", lines);
 		}
 
 		public override bool CanCopy { get { return true; } }
