@@ -873,6 +873,13 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (cell == null || !(grid.IsCurrentCellDirty || grid.IsCurrentCellInEditMode) || !(cell.OwningColumn is DataGridViewCheckBoxColumn)) return;
 			var column = ColumnOf(cell.ColumnIndex);
 			CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(cell.RowIndex, column, cell.EditedFormattedValue));
+			var item = GetRowCellRepositoryItem(cell.RowIndex, column) as RepositoryItemCheckEdit;
+			if (item != null) // the check edit toggled in the cell raises its item's CheckedChanged, with itself as the sender
+				using (var edit = new CheckEdit())
+				{
+					edit.Properties.Assign(item);
+					edit.CheckState = cell.EditedFormattedValue is CheckState ? (CheckState)cell.EditedFormattedValue : Equals(cell.EditedFormattedValue, true) ? CheckState.Checked : CheckState.Unchecked;
+				}
 			grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
 		}
 		void OnGridCellValueChanged(object sender, DataGridViewCellEventArgs e)
