@@ -245,6 +245,22 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The Synonyms list's filter adds its condition to the query's own WHERE 1 = 1: the query has one WHERE.
+		[Fact]
+		public void SynonymsFilterAddsToTheQuerysWhere()
+		{
+			using (var server = new TestServer(Browser.Lists["SYNONYM"]))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var list = (SqlTrl)Browser.List(connection, "SYNONYM/Sales");
+				var filter = (SqlServer2005FilterInfo)Activator.CreateInstance(list.FilterInfoType);
+				filter.Criteria = "cust";
+				list.GetFilteredTrls(filter);
+				string sent = Assert.Single(server.Statements, s => s.Contains("FROM sys.synonyms obj") && s.Contains("(LOWER(obj.name) LIKE N'%cust%')"));
+				Assert.Matches("FROM sys\\.synonyms obj\\s+WHERE 1 = 1\\s+AND\\s+\\(LOWER\\(obj\\.name\\) LIKE N'%cust%'\\)\\s+ORDER BY", sent);
+			}
+		}
+
 		// The filters of lists that can hide system objects add the condition that hides them (tables: not shipped with
 		// the server; databases: not the four system databases).
 		[Theory]

@@ -72,11 +72,6 @@ namespace Quest.Toad.SqlServer.Trl.Synonyms
 			return new SynonymTrl( childParser.Trl, Connection, data );
 		}
 
-		protected override string FilterString
-		{
-			get { return "WHERE"; }
-		}
-
 		public override List<TrlExtraColumn> ExtraColumnsAvailable 
 		{
 			get 
