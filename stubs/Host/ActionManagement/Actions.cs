@@ -67,6 +67,8 @@ namespace Quest.Toad.ActionManagement
 					handler.Entry = entry;
 					handler.Trl = trl;
 					handler.SetObjectModelConnection(trl.Connection);
+					// The handler runs in the database of its Trl, when that lies in one, as the editors' scripts and the lists' queries do.
+					if (trl.InSchema() && BaseSqlTrl.SchemaIsDatabase(trl)) trl.Connection.ChangeSchema(trl.Connection.Db(), trl.Parser.Schema);
 					done &= handler.RunConfirmed(trl);
 				}
 				return done;
