@@ -290,6 +290,14 @@ namespace ActiproSoftware.SyntaxEditor
 			_textBox.Focus();
 		}
 
+		// Mono sets a multi-line text box, as it makes its handle, back to the height last set on it (a line), not its docked one: the box
+		// is docked again once made (an editor on a page shown later, such as the session browser's Last T-SQL, showed it a line high).
+		protected override void OnCreateControl()
+		{
+			base.OnCreateControl();
+			PerformLayout();
+		}
+
 		protected override void OnFontChanged(EventArgs e)
 		{
 			base.OnFontChanged(e);
