@@ -842,14 +842,19 @@ namespace DevExpress.XtraGrid.Views.Base
 			var a = new AppearanceObject();
 			a.BackColor = e.CellStyle.BackColor; a.ForeColor = e.CellStyle.ForeColor; a.Font = e.CellStyle.Font;
 			a.Options.UseBackColor = false; a.Options.UseForeColor = false; a.Options.UseFont = false;
+			const DataGridViewPaintParts background = DataGridViewPaintParts.Background | DataGridViewPaintParts.SelectionBackground | DataGridViewPaintParts.Border;
+			e.Paint(e.ClipBounds, e.PaintParts & background); // the background before the handler, the content after it: what the handler draws stays
+			e.Handled = true;
 			using (var cache = new GraphicsCache(e.Graphics))
 			{
 				var args = new RowCellCustomDrawEventArgs(cache, e.CellBounds, a, e.RowIndex, column, GetRowCellValue(e.RowIndex, column), GetRowCellDisplayText(e.RowIndex, column));
 				CustomDrawCell(this, args);
-				if (args.Handled) { e.Handled = true; return; }
-				if (a.Options.UseBackColor) e.CellStyle.BackColor = a.BackColor;
+				if (args.Handled) return;
+				if (a.Options.UseBackColor) { e.CellStyle.BackColor = a.BackColor; e.Paint(e.ClipBounds, e.PaintParts & (DataGridViewPaintParts.Background | DataGridViewPaintParts.Border)); }
 				if (a.Options.UseForeColor) e.CellStyle.ForeColor = a.ForeColor;
 				if (a.Options.UseFont) e.CellStyle.Font = a.Font;
+				// the text is the handler's DisplayText: a blanked one draws nothing
+				new DataGridViewCellPaintingEventArgs(grid, e.Graphics, e.ClipBounds, e.CellBounds, e.RowIndex, e.ColumnIndex, e.State, e.Value, e.FormattedValue is string ? args.DisplayText : e.FormattedValue, e.ErrorText, e.CellStyle, e.AdvancedBorderStyle, e.PaintParts).Paint(e.ClipBounds, e.PaintParts & ~background);
 			}
 		}
 		void OnCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
