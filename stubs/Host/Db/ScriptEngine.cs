@@ -65,9 +65,19 @@ namespace Quest.Toad.Db
 		public IList<CommandResult> ExecuteScript(string script)
 		{
 			List<CommandResult> results = new List<CommandResult>();
-			string terminator = ((Connection)Connection).BatchTerminator;
+			foreach (string b in Batches(script, ((Connection)Connection).BatchTerminator))
+			{
+				if (IsCancelled) break;
+				results.Add(ExecuteStatement(b));
+			}
+			return results;
+		}
+
+		/// <summary>The script's batches, which end at the terminator line (the whole script without one); blank ones are left out.</summary>
+		public static List<string> Batches(string script, string terminator)
+		{
 			List<string> batches = new List<string>();
-			if (string.IsNullOrEmpty(terminator)) batches.Add(script);
+			if (string.IsNullOrEmpty(terminator)) batches.Add(script ?? string.Empty);
 			else
 			{
 				System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -78,13 +88,8 @@ namespace Quest.Toad.Db
 				}
 				batches.Add(sb.ToString());
 			}
-			foreach (string b in batches)
-			{
-				if (IsCancelled) break;
-				if (b.Trim().Length == 0) continue;
-				results.Add(ExecuteStatement(b));
-			}
-			return results;
+			batches.RemoveAll(b => b.Trim().Length == 0);
+			return batches;
 		}
 
 		public void Dispose() { }

@@ -220,7 +220,7 @@ namespace Quest.Toad.Editor
 			try
 			{
 				if (!string.IsNullOrEmpty(SelectedDatabase)) connection.ChangeSchema(db, SelectedDatabase);
-				foreach (string batch in Batches(_editorControl.SendSql(), connection.BatchTerminator))
+				foreach (string batch in ScriptEngine.Batches(_editorControl.SendSql(), connection.BatchTerminator))
 				{
 					using (IDbCommand command = connection.CreateCommand(db, batch))
 					{
@@ -247,24 +247,6 @@ namespace Quest.Toad.Editor
 			{
 				connection.Release(db);
 			}
-		}
-
-		private static System.Collections.Generic.IEnumerable<string> Batches(string script, string terminator)
-		{
-			System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
-			foreach (string line in (script ?? string.Empty).Split('\n'))
-			{
-				if (!string.IsNullOrEmpty(terminator) && string.Equals(line.Trim(), terminator, StringComparison.OrdinalIgnoreCase))
-				{
-					if (string.Join("\n", lines).Trim().Length > 0) yield return string.Join("\n", lines);
-					lines.Clear();
-				}
-				else
-				{
-					lines.Add(line);
-				}
-			}
-			if (string.Join("\n", lines).Trim().Length > 0) yield return string.Join("\n", lines);
 		}
 
 		public override bool CanCopy { get { return true; } }
