@@ -941,6 +941,8 @@ namespace Quest.Toad.SqlServer.Doe.Utils
                 return defaultValue;
             if (value is int)
                 return (int)value;
+            if (value is System.Data.SqlTypes.SqlInt32)
+                return ((System.Data.SqlTypes.SqlInt32)value).Value;
             if (value is bool)
                 return (bool)value ? 1 : 0;
             string text = value as string;

@@ -178,7 +178,7 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
 				case 8:		//weekly
 					{
 						ret.AppendFormat(Global.GetString(typeof(JobSchedulesTrl), "Occurs every {0} week(s)"),
-						((System.Data.SqlTypes.SqlInt32)row["freq_recurrence_factor"]).Value);
+						DoeUtils.ReadIntField(row, "freq_recurrence_factor", 0));
 
 						// In weekly schedules freq_interval is a bitmask, one bit per day starting
 						// with Sunday; for example 0x22 gives Monday and Friday.

@@ -172,7 +172,7 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
                     {
                         // proxy_id may come back as a SqlInt32 that holds null, so it is checked
                         // in that form as well as for null and DBNull.
-                        if (row["proxy_id"] == null || row["proxy_id"].Equals(DBNull.Value) || ((SqlInt32)row["proxy_id"]).IsNull)
+                        if (DoeUtils.ReadField(row, "proxy_id", null) == null)
                         {
                             row["proxy_id"] = 0;
                         }
