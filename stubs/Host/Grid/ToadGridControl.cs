@@ -1,4 +1,4 @@
-// Stand-in for the host IDE's data grid: a grid (with a card view) over a table, with the host's grid options, editors for enum columns and layout keeping.
+// Stand-in for the host IDE's data grid: a grid (with a card view) over a table, with the host's grid options, editors for enum columns, the image column drawn and layout keeping.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -409,9 +409,22 @@ namespace Quest.Toad.Grid
 				RepositoryItem editor = _repositoryGenerator.RepositoryItem(type);
 				if (editor != null) column.ColumnEdit = editor;
 				column.OptionsColumn.AllowEdit = _editable;
+				if (column.FieldName == ImageIndexColumn) { _gridView.CustomDrawCell -= DrawImageIndexCell; _gridView.CustomDrawCell += DrawImageIndexCell; }
 			}
 			if (_autoBestFit == SettingOverride.Enable) _gridView.BestFitColumns();
 			if (ColumnsPopulated != null) ColumnsPopulated(this, EventArgs.Empty);
+		}
+
+		/// <summary>The host's image column (" " as its caption): its cells hold indexes in the global image list.</summary>
+		private const string ImageIndexColumn = "SpecialImageIndexColumn";
+
+		/// <summary>A cell of the image column shows its image, not its number.</summary>
+		private static void DrawImageIndexCell(object sender, RowCellCustomDrawEventArgs e)
+		{
+			if (e.Column.FieldName != ImageIndexColumn) return;
+			ImageList images = GlobalImageListManager.ImageList;
+			if (e.CellValue is int && (int)e.CellValue >= 0 && (int)e.CellValue < images.Images.Count) e.Graphics.DrawImage(images.Images[(int)e.CellValue], e.Bounds.X + 2, e.Bounds.Y + (e.Bounds.Height - 16) / 2, 16, 16);
+			e.DisplayText = string.Empty;
 		}
 
 		public void RefreshDataSource()
