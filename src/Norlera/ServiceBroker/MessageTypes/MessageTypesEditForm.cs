@@ -32,6 +32,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.MessageTypes
 			helpTopicProvider.SetHelpFile(this, "toad.chm");
 			helpTopicProvider.SetHelpTopic(this, "1081");
 
+			headerControl.SetLabelWidth(110);
 			headerControl.Add(Global.GetString(GetType(), "Name:"), teName, out _teNameErrorPlace);
 			headerControl.Add(Global.GetString(GetType(), "Owner:"), cbOwner, out _cbOwnerErrorPlace);
 			headerControl.Add(Global.GetString(GetType(), "Validation:"), cbValidation);
