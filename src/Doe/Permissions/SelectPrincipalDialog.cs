@@ -178,7 +178,7 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
             GridColumn column = _origView.Columns[0];
 
             column.FieldName = "IsSelected";
-            column.Caption = "";
+            column.Caption = " ";
             column.VisibleIndex = 0;
 
             RepositoryItemCheckEdit selectCheckEdit = new RepositoryItemCheckEdit();
