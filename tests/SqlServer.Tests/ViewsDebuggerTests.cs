@@ -423,6 +423,19 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Contains("CREATE CONTRACT [ShipContract]", Run(editor, "CREATE CONTRACT"));
 		}
 
+		// The user unticks one of the contract's two message types (Space on its check box): the contract is made again with the other.
+		[Fact]
+		public void ContractLosesAnUntickedMessageType()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts.ContractsEditForm.Alter", List("SERVICEBROKERCONTRACTS").GetTrls()[0]);
+			DataGridView cells = Views.Find<DataGridView>(Views.Find<ToadGridControl>(editor).Single()).Single();
+			cells.CurrentCell = cells.Rows.Cast<DataGridViewRow>().Single(r => Equals(r.Cells[1].FormattedValue, "OrderReply")).Cells[0];
+			typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cells, new object[] { new KeyEventArgs(Keys.Space) });
+			string sent = Run(editor, "CREATE CONTRACT");
+			Assert.Contains("DROP CONTRACT [OrderContract]", sent);
+			Assert.Contains("([OrderRequest] SENT BY INITIATOR" + Editors.NL + ")", sent);
+		}
+
 		[Fact]
 		public void MessageTypeIsCreated()
 		{

@@ -745,13 +745,13 @@ namespace DevExpress.XtraGrid.Views.Base
 						col = new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Zoom };
 					else col = new DataGridViewTextBoxColumn();
 					var prop = c.UnboundType == UnboundColumnType.Bound ? FindProperty(c.FieldName) : null;
-					if (prop != null) col.DataPropertyName = prop.Name;
+					if (prop != null && prop.IsBrowsable) col.DataPropertyName = prop.Name; // the grid binds browsable fields only: the view reads and writes the others
 					col.Name = string.IsNullOrEmpty(c.Name) ? c.FieldName : c.Name;
 					col.HeaderText = c.OptionsColumn.ShowCaption ? c.GetCaption() : "";
 					col.Width = Math.Max(c.Width, 5);
 					col.MinimumWidth = Math.Max(2, Math.Min(c.MinWidth, col.Width));
 					col.ReadOnly = !CanEdit(c) || (prop == null && c.UnboundType == UnboundColumnType.Bound && !(col is DataGridViewCheckBoxColumn));
-					col.SortMode = c.OptionsColumn.AllowSort != DefaultBoolean.False && prop != null ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
+					col.SortMode = c.OptionsColumn.AllowSort != DefaultBoolean.False && col.DataPropertyName.Length > 0 ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
 					col.Resizable = c.OptionsColumn.AllowSize && !c.OptionsColumn.FixedWidth ? DataGridViewTriState.True : DataGridViewTriState.False;
 					col.Frozen = c.Fixed == FixedStyle.Left;
 					if (col.Frozen) col.AutoSizeMode = DataGridViewAutoSizeColumnMode.None; // a fixed column keeps its width under the view's auto width
@@ -882,8 +882,10 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (item != null) // the check edit toggled in the cell raises its item's CheckedChanged, with itself as the sender
 				using (var edit = new CheckEdit())
 				{
+					var state = cell.EditedFormattedValue is CheckState ? (CheckState)cell.EditedFormattedValue : Equals(cell.EditedFormattedValue, true) ? CheckState.Checked : CheckState.Unchecked;
+					edit.Checked = state != CheckState.Checked; // it starts at the other state (its item not yet assigned, so unheard): an untick is a change too
 					edit.Properties.Assign(item);
-					edit.CheckState = cell.EditedFormattedValue is CheckState ? (CheckState)cell.EditedFormattedValue : Equals(cell.EditedFormattedValue, true) ? CheckState.Checked : CheckState.Unchecked;
+					edit.CheckState = state;
 				}
 			grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
 		}
@@ -894,7 +896,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (column == null) return;
 			var dgvCol = grid.Columns[e.ColumnIndex];
 			object value = grid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
-			if (string.IsNullOrEmpty(dgvCol.DataPropertyName))
+			if (string.IsNullOrEmpty(dgvCol.DataPropertyName) && column.UnboundType == UnboundColumnType.Bound && FindProperty(column.FieldName) != null) SetFieldValue(e.RowIndex, column.FieldName, value);
+			else if (string.IsNullOrEmpty(dgvCol.DataPropertyName))
 			{
 				var row = GetRow(e.RowIndex);
 				if (row != null) unboundValues[Tuple.Create(row, column)] = value;
@@ -925,7 +928,9 @@ namespace DevExpress.XtraGrid.Views.Base
 	{
 		protected override object GetValue(int rowIndex)
 		{
-			object value = base.GetValue(rowIndex);
+			var column = OwningColumn?.Tag as GridColumn;
+			bool viewField = column != null && DataGridView != null && OwningColumn.DataPropertyName.Length == 0 && column.UnboundType == UnboundColumnType.Bound && column.View != null;
+			object value = viewField ? column.View.GetRowCellValue(rowIndex, column) : base.GetValue(rowIndex); // a field the grid doesn't bind (not browsable) is the view's to read: Mono's check box cell shows its value as it is, unformatted
 			if (Equals(value, TrueValue)) return ThreeState ? (object)CheckState.Checked : true;
 			if (Equals(value, FalseValue)) return ThreeState ? (object)CheckState.Unchecked : false;
 			return ThreeState && Equals(value, IndeterminateValue) ? CheckState.Indeterminate : value;
