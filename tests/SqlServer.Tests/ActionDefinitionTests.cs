@@ -79,7 +79,7 @@ namespace Quest.Toad.SqlServer.Tests
 		// a principal, not on a list of them, a sequence is reset on its row, not on the list; a default is bound and a table's
 		// columns and constraints edited from their object's tabs (in the object's context), not from its row (in its list's), and
 		// an index created from the Indexes list, not on a table's row (whose Alter creates it); an object is altered or copied
-		// on its row, not on its list, where it is created; a missing index of a plan is created from the plan, not on a table's
+		// on its row (and a job's history viewed there), not on its list, where it is created; a missing index of a plan is created from the plan, not on a table's
 		// row; the actions whose name the code tests (a snapshot's rules, the session browser's settings button) are there.
 		[Theory]
 		[InlineData("VIEW/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", true)]
@@ -103,6 +103,8 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("JOB", "Doe.Job.JobEditForm.Alter", false)]
 		[InlineData("JOB/1e0d4b3c-2a19-4f8e-8d7c-6b5a49382716/Backup", "Doe.Job.JobEditForm.Alter", true)]
 		[InlineData("JOB", "Doe.Job.JobEditForm.Create", true)]
+		[InlineData("JOB", "Doe.Job.JobEditForm.ViewJobHistory", false)]
+		[InlineData("JOB/1e0d4b3c-2a19-4f8e-8d7c-6b5a49382716/Backup", "Doe.Job.JobEditForm.ViewJobHistory", true)]
 		[InlineData("USER/Sales", "Doe.Users.UserEditForm.CreateLike", false)]
 		[InlineData("USER/Sales/bob", "Doe.Users.UserEditForm.CreateLike", true)]
 		[InlineData("TABLE/Sales/Orders//dbo", "Doe.Indexes.IndexEditBaseForm.CreateIndexOnColumns", false)]

@@ -350,6 +350,19 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKERSERVEREVENTNOTIFICATIONS"));
 			}
 		}
+
+		// The browser captions a service row by its name (the services can be told apart), and their list by its word.
+		[Fact]
+		public void ServiceRowIsCaptionedByItsName()
+		{
+			using (var server = new TestServer(ServiceBrokerAnswers.All))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl services = ServiceBrokerAnswers.Node(connection).GetTrls().Cast<ITrl>().Single(l => l.Parser.Type == "SERVICEBROKERSERVICES");
+				Assert.Equal("Services", services.Description);
+				Assert.Equal("OrderService", services.GetTrls().Cast<ITrl>().Single().Description);
+			}
+		}
 	}
 }
 

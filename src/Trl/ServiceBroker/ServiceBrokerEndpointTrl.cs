@@ -34,6 +34,7 @@ namespace Quest.Toad.SqlServer.Trl.ServiceBroker
             : base(trl, conn)
         {
             this.Sql = sql;
+            Description = DoeUtils.GetGlobalizedName(Common.Utils.TrlTypeNameToToadObjectType(this));
         }
 
         protected override void Done(object sender, EventArgs args)

@@ -27,6 +27,7 @@ namespace Quest.Toad.SqlServer.Trl.ServiceBroker
             
             // Require these statements to handle the TRL configuration
             Sql = sql;
+            Description = Strings.GetLocalizedName("Network Connections");
         } //ServiceBrokerNetworkConnectionsTrl 
 
 	    /// <summary>

@@ -21,10 +21,7 @@ namespace Quest.Toad.SqlServer.Trl.ServiceBroker
 		private bool _isSystem;
 
 		public ServiceBrokerServiceTrl(string trl, IConnection conn): base(trl, conn)
-		{			
-			// Description is set once from the localized object-type name, not from the service
-			// name.
-			Description = DoeUtils.GetGlobalizedName(Utils.TrlTypeNameToToadObjectType(this));
+		{
 		}
 
 

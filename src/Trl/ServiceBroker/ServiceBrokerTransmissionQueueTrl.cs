@@ -20,6 +20,7 @@ namespace Quest.Toad.SqlServer.Trl.ServiceBroker
             Parameters = new object[] { 
                 new System.Data.SqlClient.SqlParameter("@DatabaseName", Parser.Schema),
             };
+            Description = Strings.GetLocalizedName("Transmission Queue");
         }
 
         // Hide certain columns that we need internally but don't need to show

@@ -51,6 +51,27 @@ namespace Quest.Toad.ActionManagement
 		/// <summary>Runs the action on the given Trls, as if clicked in the given context (the view or window it was invoked from).</summary>
 		public bool Invoke(ActionEntry entry, ITrl[] trls, object context)
 		{
+			// The connection's shared session goes back to the database it was in once the handler has run (which may
+			// have moved it to its Trl's database, or a script's USE to another), as the lists' queries do.
+			IConnection connection = trls != null && trls.Length > 0 && trls[0] != null ? trls[0].Connection : null;
+			System.Data.IDbConnection session = connection != null && connection.Connected ? connection.DbWithoutTransaction() : null;
+			string previous = session == null ? null : session.Database;
+			try
+			{
+				return InvokeHandler(entry, trls, context);
+			}
+			finally
+			{
+				if (!string.IsNullOrEmpty(previous) && session.State == System.Data.ConnectionState.Open && session.Database != previous)
+				{
+					try { connection.ChangeSchema(session, previous); }
+					catch (System.Data.Common.DbException) { }
+				}
+			}
+		}
+
+		private bool InvokeHandler(ActionEntry entry, ITrl[] trls, object context)
+		{
 			if (_actionType == null)
 			{
 				return false;

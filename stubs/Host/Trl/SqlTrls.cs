@@ -467,11 +467,12 @@ namespace Quest.Toad.Trl
 		/// The child Trl for a row, or null to leave the row out: the scheme's Trl of this list's
 		/// location with the row's Name in the slot the list leaves open (the schema, else the
 		/// object; a list of a database's objects leaves the object open, in the current database
-		/// too). A shown Trl's rows are its view's data, not children.
+		/// too). A shown Trl's rows are its view's data, not children, and so are the rows of a Trl that reads one object's
+		/// details (rows without a Name).
 		/// </summary>
 		protected virtual ITrl CreateTrl(FastRow row)
 		{
-			if (this is ITrlShow) return null;
+			if (this is ITrlShow || !row.Table.Columns.Contains("Name")) return null;
 			TrlParser parser = new TrlParser(this);
 			if (string.IsNullOrEmpty(parser.Schema) && !this.InSchema()) parser.Schema = row["Name"].ToString();
 			else if (string.IsNullOrEmpty(parser.DatabaseObject)) parser.DatabaseObject = row["Name"].ToString();
