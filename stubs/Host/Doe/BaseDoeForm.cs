@@ -841,6 +841,9 @@ namespace Quest.Toad.Doe
 				return true;
 			}
 
+			// The shared session goes back to the database it was in once the script ran here (the editor's Trl, or a USE of the
+			// script, may move it), as the lists' queries and the actions do.
+			string previous = RunsInBackground ? null : Connection.Db().Database;
 			ScriptEngine engine = CreateScriptEngine();
 			if (RunsInBackground)
 			{
@@ -883,6 +886,11 @@ namespace Quest.Toad.Doe
 			{
 				FormExecuteExceptionHandler(ex);
 				return false;
+			}
+			finally
+			{
+				if (!string.IsNullOrEmpty(previous) && engine.DbConnection.State == System.Data.ConnectionState.Open && engine.DbConnection.Database != previous)
+					Connection.ChangeSchema(engine.DbConnection, previous);
 			}
 			Finish(engine, done);
 			return true;
