@@ -445,11 +445,11 @@ namespace Quest.Toad.Doe
 			set { _scriptCashing = value; }
 		}
 
-		/// <summary>The caption of the OK button.</summary>
+		/// <summary>The caption of the OK button, which is widened to show it whole.</summary>
 		public string OKButtonText
 		{
 			get { return _btnOK.Text; }
-			set { _btnOK.Text = value; LayoutButtons(); }
+			set { _btnOK.Text = value; _btnOK.Width = Math.Max(80, TextRenderer.MeasureText(value, _btnOK.Font).Width + 16); LayoutButtons(); }
 		}
 
 		/// <summary>The operation shown in the caption, e.g. "Create".</summary>
