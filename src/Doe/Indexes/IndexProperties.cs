@@ -3452,6 +3452,10 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
       {
         this.BaseTrl = newBaseTrl;
         this._objectName = newBaseTrl.Name;
+        // The table's properties and the filestream filegroup taken from them belong to the former parent.
+        _tablePropTrl = null;
+        _parentTableIsFilestream = null;
+        _fileStreamEDataString = string.Empty;
       }
     }
 
