@@ -97,6 +97,7 @@ namespace Quest.Toad.Doe
 		private bool _loaded;
 		private bool _initialized;
 		private bool _shown;
+		private bool _hostRun;
 		private string _operation = string.Empty;
 		private string _databaseType = string.Empty;
 		private string _databaseObject = string.Empty;
@@ -823,6 +824,7 @@ namespace Quest.Toad.Doe
 		/// <summary>Validates the script, then runs it. True when the script ran (or there was nothing to run).</summary>
 		public virtual bool Execute()
 		{
+			_hostRun = true;
 			ScriptInfo info = GetScript();
 			if (info == null) return false;
 			if (info.Errors.Count > 0)
@@ -1259,12 +1261,19 @@ namespace Quest.Toad.Doe
 			}
 		}
 
-		/// <summary>Runs the editor; an error its script building or run throws is shown, and the editor stays open.</summary>
+		/// <summary>Runs the editor; an error its script building or run throws is shown, and the editor stays open. An editor whose
+		/// own Execute did its work without the host's run (sent its script to the SQL editor, say) and returned true is closed here,
+		/// as the host's run closes its editor when it ends.</summary>
 		private void OnOkClicked()
 		{
 			try
 			{
-				Execute();
+				_hostRun = false;
+				if (Execute() && !_hostRun)
+				{
+					if (Modal) DialogResult = DialogResult.OK;
+					else Close();
+				}
 			}
 			catch (Exception ex)
 			{
