@@ -748,13 +748,13 @@ namespace DevExpress.XtraGrid.Views.Base
 					if (prop != null && prop.IsBrowsable) col.DataPropertyName = prop.Name; // the grid binds browsable fields only: the view reads and writes the others
 					col.Name = string.IsNullOrEmpty(c.Name) ? c.FieldName : c.Name;
 					col.HeaderText = c.OptionsColumn.ShowCaption ? c.GetCaption() : "";
-					col.Width = Math.Max(c.Width, 5);
+					col.Width = Math.Max(c.Width, c.OptionsColumn.FixedWidth ? c.MinWidth : 5); // a fixed-width column is no narrower than its MinWidth, as the suite's
 					col.MinimumWidth = Math.Max(2, Math.Min(c.MinWidth, col.Width));
 					col.ReadOnly = !CanEdit(c) || (prop == null && c.UnboundType == UnboundColumnType.Bound && !(col is DataGridViewCheckBoxColumn));
 					col.SortMode = c.OptionsColumn.AllowSort != DefaultBoolean.False && col.DataPropertyName.Length > 0 ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
 					col.Resizable = c.OptionsColumn.AllowSize && !c.OptionsColumn.FixedWidth ? DataGridViewTriState.True : DataGridViewTriState.False;
 					col.Frozen = c.Fixed == FixedStyle.Left;
-					if (col.Frozen) col.AutoSizeMode = DataGridViewAutoSizeColumnMode.None; // a fixed column keeps its width under the view's auto width
+					if (col.Frozen || c.OptionsColumn.FixedWidth) col.AutoSizeMode = DataGridViewAutoSizeColumnMode.None; // a fixed or fixed-width column keeps its width under the view's auto width
 					col.ToolTipText = c.ToolTip;
 					ApplyAppearance(c.AppearanceCell, col.DefaultCellStyle);
 					ApplyAppearance(c.AppearanceHeader, col.HeaderCell.Style);
