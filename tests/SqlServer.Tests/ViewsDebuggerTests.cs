@@ -904,6 +904,41 @@ namespace Quest.Toad.SqlServer.Tests
 				}
 			}
 		}
+
+		// With Include heaps ticked, a table without a clustered index is listed too: the scan leaves no heap out.
+		[Fact]
+		public void HeapsAreListedWhenIncluded()
+		{
+			string heaps = "sys\\.dm_db_index_physical_stats.*WHERE ps\\.alloc_unit_type_desc\n\n" + Fragmentation.Split('\n')[2] + "\n" +
+				"\tdbo\tAuditLog\tSales2\tU\t0\tFG\t0\t1\t60\t50\t900\t40000\t0\n";
+			using (var server = new TestServer(Browser.Sales2, heaps))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				List<string> saved = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection);
+				SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string> { "Sales2" });
+				try
+				{
+					ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+					ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.IndexFragmentation.FragmentationRhsControl.IndexFragmentation");
+					entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
+					using (FragmentationRhsControl view = Application.OpenForms.OfType<FragmentationRhsControl>().Single())
+					{
+						Views.Field<CheckEdit>(view, "checkEditIncludeHeaps").Checked = true;
+						Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
+						ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
+						Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count > 0);
+						IndexDefragmentRecord heap = Assert.Single((IList<IndexDefragmentRecord>)grid.DataSource);
+						Assert.Equal(new object[] { "AuditLog", 0, "" }, new object[] { heap.ObjectName, heap.IndexType, heap.IndexName });
+					}
+				}
+				finally
+				{
+					SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, saved);
+				}
+			}
+		}
 	}
 }
 
