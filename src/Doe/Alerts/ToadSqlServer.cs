@@ -505,7 +505,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         
         CreateDatabase = Create,
         
-        AlterLike = CreateLike,
+        AlterLike = Alter,
         
         Copy = CreateLike,
         
