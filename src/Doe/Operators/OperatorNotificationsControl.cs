@@ -129,9 +129,9 @@ namespace Quest.Toad.SqlServer.Doe.Operators
                 if (ilstalertUseOperatorPropertiesStruct != null)
                 {
                     _ilstalertUseOperatorProperties = SetGridList<AlertUseOperatorProperties, AlertUseOperatorPropertiesStruct>(ilstalertUseOperatorPropertiesStruct, enumActionType);
-                    // Alerts are marked as new in every mode except View, whichever list is on
-                    // view. Jobs are never marked.
-                    if(enumActionType != EnumActionType.View)
+                    // Alerts are marked as new in every mode but Alter (where the operator's
+                    // notifications exist), whichever list is on view. Jobs are never marked.
+                    if(enumActionType != EnumActionType.Alter)
                          SetAlertUseOperatorAsNew(_ilstalertUseOperatorProperties);
                 }
 
@@ -194,7 +194,7 @@ namespace Quest.Toad.SqlServer.Doe.Operators
                 }
 
                 _ilstalertUseOperatorProperties = SetGridList<AlertUseOperatorProperties, AlertUseOperatorPropertiesStruct>(ilstalertUseOperatorPropertiesStruct, enumActionType);
-                if(enumActionType != EnumActionType.View)
+                if(enumActionType != EnumActionType.Alter)
                     SetAlertUseOperatorAsNew(_ilstalertUseOperatorProperties);
 
                 if (ilstjobUseOperatorPropertiesStruct != null)
