@@ -1373,7 +1373,7 @@ namespace Quest.Toad.SqlServer.Common
 			ITrl itrl = (ITrl)itrlObject;
 			if (currentOptions.ObjectPermissionsEnabled)
 			{
-				MainPermissionsProperties permissionsPage = new MainPermissionsProperties(itrl, dbObjectIDStruct, EnumActionType.CreateLike);
+				MainPermissionsProperties permissionsPage = dbObjectIDStruct == DBObjectIDStruct.Empty ? new MainPermissionsProperties(itrl, EnumActionType.CreateLike) : new MainPermissionsProperties(itrl, dbObjectIDStruct, EnumActionType.CreateLike);
 				permissionsPage.ScriptOptions = currentOptions;
 				string sMain = permissionsPage.GetPermissionsScript();
 				if (!string.IsNullOrEmpty(sMain))

@@ -397,6 +397,17 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Contains(create, ((ITrlSource)role).Source);
 			}
 		}
+
+		[Fact]
+		public void ScriptWithObjectPermissionsHasThePermissionsOnTheRole()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var script = (Quest.Toad.SqlServer.Trl.BaseObjectScriptTrl)BrowserTabs.At(connection, "ROLE/Sales/r1").GetTrls().Last();
+				Assert.Contains("DENY VIEW DEFINITION ON ROLE::[r1] TO [auditors];", script.GetScript(new Quest.Toad.SqlServer.Doe.Base.ScriptOptions { ObjectPermissionsEnabled = true }));
+			}
+		}
 	}
 
 	// A schema's tabs: properties, grants, extended properties.
