@@ -338,6 +338,18 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 
 		[Fact]
+		public void PropertiesShowTheDatabasesOwner()
+		{
+			// Answered only when the properties ask for the owner.
+			string properties = BrowserTabs.DatabaseProperties.Replace("\\].*FROM", "\\].*AS \\[Owner\\].*FROM").Replace("NonTransactedDirectoryName nvarchar\n", "NonTransactedDirectoryName nvarchar\tOwner nvarchar\n").TrimEnd('\n') + "\tsa\n";
+			using (var server = new TestServer(properties))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(new[] { "Owner", "sa" }, BrowserTabs.Shown(BrowserTabs.At(connection, "DATABASE/Sales/PROPERTIES")).SkipWhile(s => s != "Owner").Take(2));
+			}
+		}
+
+		[Fact]
 		public void AgentViewShowsTheAgentsStateAndSettings()
 		{
 			using (var server = new TestServer("AS \\[AlertReplaceTokens\\]\n\nAgentStatus int\tAutoStart int\tMSXServerName nvarchar\tAgentType int\tStartupAccount nvarchar\tAutoRestart nvarchar\tMaxJobHistLogSize int\tMaxJobHistRows int\tErrorlogFile nvarchar\tErrorloggingLevel int\tErrorRecipient nvarchar\tAgentAutoRestart nvarchar\tLocalHostServer nvarchar\tJobShutdownTimeout int\tCmdExecAccount varbinary\tRegularConnections nvarchar\tHostLoginName nvarchar\tHostLoginPwd varbinary\tLoginTimeout int\tIdleCPUPercent int\tIdleCPUDuration int\tOEMErrorlog nvarchar\tEmailProfile nvarchar\tSaveInSentFolder nvarchar\tCPUPollerEnabled nvarchar\tAlertReplaceTokens nvarchar\n4\t1\tNULL\t2\tNT SERVICE\\\\SQLAgent\t1\t1000\t100\t/var/opt/mssql/log/sqlagent.out\t3\tNULL\t1\tNULL\t15\tNULL\t0\tNULL\tNULL\t30\t10\t600\t0\tNULL\t1\t0\t0\n"))
