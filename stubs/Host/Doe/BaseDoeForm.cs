@@ -1151,16 +1151,16 @@ namespace Quest.Toad.Doe
 				ResumeLayout(true);
 			}
 			SelectInList(page);
-			if (page == _sqlPage)
-			{
-				ShowScript();
-			}
-			else
+			if (page != _sqlPage)
 			{
 				_cachedScript = null; // what is changed on another page is scripted anew when the SQL page is shown again
 			}
 			page.OnPageShown(EventArgs.Empty);
 			OnActivePageChanged(EventArgs.Empty);
+			if (page == _sqlPage)
+			{
+				ShowScript(); // after the editor read the page left into its model, on the page change
+			}
 		}
 
 		/// <summary>Puts the current script (or its first error) on the SQL page.</summary>
