@@ -561,9 +561,9 @@ namespace Quest.Toad.SqlServer.Doe.Synonyms
 
                 string currentServer = ( ( SqlServerConnectMediator )_connection.ConnectOptions ).FullInstanceName;
 
-				// The synonym counts as pointing at the current server when its stored server name
-				// compares equal to the connection's instance name.
-				IsProcessedServer = ( 0 == DoeUtils.CompareServerNames( serverName, currentServer ) );
+				// The synonym counts as pointing at the current server when it stores no server name,
+				// or one that compares equal to the connection's instance name.
+				IsProcessedServer = String.IsNullOrEmpty( serverName ) || ( 0 == DoeUtils.CompareServerNames( serverName, currentServer ) );
 			}
 			else
 			{
