@@ -492,6 +492,7 @@ namespace Quest.Toad.SqlServer.Doe.Certificates
                 }
 
                 sb.AppendFormat("CREATE CERTIFICATE {0} ", DoeUtils.EncloseInSquareBrackets(_nameCertificate));
+                if (!string.IsNullOrEmpty(_owner)) sb.AppendFormat("AUTHORIZATION {0}", DoeUtils.EncloseInSquareBrackets(_owner));
 
                 if (_createSource)
                 {
