@@ -62,11 +62,7 @@ namespace Quest.Toad.ActionManagement
 			}
 			finally
 			{
-				if (!string.IsNullOrEmpty(previous) && session.State == System.Data.ConnectionState.Open && session.Database != previous)
-				{
-					try { connection.ChangeSchema(session, previous); }
-					catch (System.Data.Common.DbException) { }
-				}
+				if (session != null) ((Connection)connection).ReturnToSchema(session, previous);
 			}
 		}
 

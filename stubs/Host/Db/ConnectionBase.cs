@@ -295,6 +295,15 @@ namespace Quest.Toad.Db
 			lastSchema = database;
 		}
 
+		/// <summary>Takes a session a run moved back to the database it was in (none: where it is); a database that can't be
+		/// used any more leaves it where it is.</summary>
+		public void ReturnToSchema(IDbConnection conn, string previous)
+		{
+			if (string.IsNullOrEmpty(previous) || conn.State != ConnectionState.Open || conn.Database == previous) return;
+			try { ChangeSchema(conn, previous); }
+			catch (System.Data.Common.DbException) { }
+		}
+
 		public virtual string CurrentSchema(IDbConnection connection) { return connection.Database; }
 
 		#endregion

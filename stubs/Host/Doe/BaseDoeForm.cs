@@ -891,8 +891,7 @@ namespace Quest.Toad.Doe
 			}
 			finally
 			{
-				if (!string.IsNullOrEmpty(previous) && engine.DbConnection.State == System.Data.ConnectionState.Open && engine.DbConnection.Database != previous)
-					Connection.ChangeSchema(engine.DbConnection, previous);
+				((Connection)Connection).ReturnToSchema(engine.DbConnection, previous);
 			}
 			Finish(engine, done);
 			return true;

@@ -279,11 +279,7 @@ namespace Quest.Toad.Trl
 					}
 					finally
 					{
-						if (!string.IsNullOrEmpty(previous) && c.Database != previous)
-						{
-							try { Connection.ChangeSchema(c, previous); }
-							catch (System.Data.Common.DbException) { }
-						}
+						((Connection)Connection).ReturnToSchema(c, previous);
 					}
 				}
 				return table;
