@@ -1,8 +1,8 @@
 // Stand-in for SQL Server: a plain TDS server on this machine, for the example host and the tests. It speaks the protocol
 // System.Data.SqlClient speaks (pre-login without encryption, LOGIN7, SQL batches, RPCs, transaction-manager requests,
 // attention, bulk load), writes out each request it gets, and answers from its answers folders. It neither parses nor
-// runs T-SQL; it only keeps each session's database: the login's, changed by "use [name]", and given to a
-// "SELECT DB_NAME()" that no answer answers.
+// runs T-SQL; it only keeps each session's database: the login's, changed by "use [name]" (or "USE [name];") as a
+// batch of its own, and given to a "SELECT DB_NAME()" that no answer answers.
 //
 // Usage: TdsServer.exe [port [answers folder ...]]
 //   port: the port to listen on (else Port in App.config, such as 14330; 0 for any free port).

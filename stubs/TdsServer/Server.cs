@@ -118,7 +118,7 @@ namespace TdsServer
 		private const byte SqlBatch = 0x01, Rpc = 0x03, Reply = 0x04, Attention = 0x06, BulkLoad = 0x07, TransactionManager = 0x0E, Login7 = 0x10, PreLogin = 0x12;
 		// DONE status bits.
 		private const ushort DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttention = 0x20;
-		private static readonly Regex UseDatabase = new Regex(@"^\s*use\s+\[((?:[^\]]|\]\])+)\]\s*$", RegexOptions.IgnoreCase);
+		private static readonly Regex UseDatabase = new Regex(@"^\s*use\s+\[((?:[^\]]|\]\])+)\];?\s*$", RegexOptions.IgnoreCase);
 		private static readonly Regex CurrentDatabase = new Regex(@"^\s*select\s+db_name\(\)\s*$", RegexOptions.IgnoreCase);
 		// The procedures a client may call by number instead of by name.
 		private static readonly Dictionary<int, string> Procedures = new Dictionary<int, string>
@@ -396,7 +396,7 @@ namespace TdsServer
 			Match use = UseDatabase.Match(text);
 			if (answer == null && !rpc && use.Success)
 			{
-				// a change of database, as SqlConnection.ChangeDatabase asks
+				// a change of database, as SqlConnection.ChangeDatabase or a script's USE asks
 				string database = use.Groups[1].Value.Replace("]]", "]");
 				EnvChange(w, 1, database, _database);
 				_database = database;
