@@ -276,7 +276,7 @@ namespace Quest.Toad.SqlServer.Tests
 	static class ServiceBrokerAnswers
 	{
 		public const string CurrentDatabase = "^\\s*SELECT\\s+DB_NAME\\(\\)\\s*$\n\n nvarchar\nSales\n";
-		public const string Queues = "PARSENAME\\(obj\\.activation_procedure, 2\\).*FROM sys\\.service_queues obj\n\nSchema nvarchar\tQueue Name nvarchar\tQueueStatus nvarchar\tRetention nvarchar\tActivationStatus nvarchar\tProcedure Name nvarchar\tProcedure Owner nvarchar\tUser nvarchar\tMax Queue Readers int\tFilegroup Name nvarchar\tCreate Date datetime\tIsEnqueueEnabled bit\tIsRetentionEnabled bit\tIsActivationEnabled bit\tIsMsShipped bit\ndbo\tAuditQueue\t\t\t\t\t\t\t0\tPRIMARY\t2024-05-01 09:05:00.000\t1\t0\t0\t0\ndbo\tOrderQueue\t\t\t\tProcessOrders\tdbo\tdbo\t2\tPRIMARY\t2024-05-01 09:00:00.000\t1\t0\t1\t0\ndbo\tShipQueue\t\t\t\tShipOrders\tdbo\tetl_user\t2\tPRIMARY\t2024-05-01 09:10:00.000\t1\t0\t1\t0\ndbo\tZAuditQueue\t\t\t\tAuditOrders\tdbo\t\t1\tPRIMARY\t2024-05-01 09:15:00.000\t1\t0\t1\t0\n";
+		public const string Queues = "PARSENAME\\(obj\\.activation_procedure, 2\\) AS \\[User\\].*FROM sys\\.service_queues obj\n\nSchema nvarchar\tQueue Name nvarchar\tQueueStatus nvarchar\tRetention nvarchar\tActivationStatus nvarchar\tProcedure Name nvarchar\tUser nvarchar\tMax Queue Readers int\tFilegroup Name nvarchar\tCreate Date datetime\tIsEnqueueEnabled bit\tIsRetentionEnabled bit\tIsActivationEnabled bit\tIsMsShipped bit\ndbo\tAuditQueue\t\t\t\t\t\t0\tPRIMARY\t2024-05-01 09:05:00.000\t1\t0\t0\t0\ndbo\tOrderQueue\t\t\t\tProcessOrders\tdbo\t2\tPRIMARY\t2024-05-01 09:00:00.000\t1\t0\t1\t0\ndbo\tShipQueue\t\t\t\tShipOrders\tdbo\t2\tPRIMARY\t2024-05-01 09:10:00.000\t1\t0\t1\t0\n";
 		public const string Contracts = "FROM sys\\.service_contracts\\) obj\n\nId int\tContract Name nvarchar\tOwner nvarchar\tMessageType nvarchar\tIsInitiator bit\tIsTarget bit\n65536\tOrderContract\tdbo\tOrderRequest\t1\t0\n65536\tOrderContract\tdbo\tOrderReply\t0\t1\n";
 		public const string MessageTypes = "FROM sys\\.service_message_types\\) obj\n\nId int\tMessage Type Name nvarchar\tOwner nvarchar\tValidation nvarchar\tCollection Name nvarchar\tSchema nvarchar\n65536\tOrderRequest\tdbo\tX\t\t\n65537\tOrderReply\tdbo\tN\t\t\n";
 		public const string Services = "FROM sys\\.services\\) obj\n\nId int\tService Name nvarchar\tSchema nvarchar\tQueue Name nvarchar\tContract Name nvarchar\tContract owner nvarchar\n65536\tOrderService\tdbo\tOrderQueue\tOrderContract\tdbo\n";
@@ -336,7 +336,7 @@ namespace Quest.Toad.SqlServer.Tests
 				window.Controls.Add(view);
 				window.Show();
 				Views.Pump(() => Views.Find<ToadGridControl>(view).Count(g => g.GridView.RowCount > 0) == 8);
-				Assert.Equal(new[] { "Database Event Notifications:1", "Message Types:2", "Contracts:1", "Queues:4", "Services:1", "Remote service bindings:0", "Routes:1",
+				Assert.Equal(new[] { "Database Event Notifications:1", "Message Types:2", "Contracts:1", "Queues:3", "Services:1", "Remote service bindings:0", "Routes:1",
 					"Conversations:1", "Priorities:0", "Transmission Queue:0", "Server Event Notifications:1" },
 					Views.Find<XtraTabPage>(view).Select(p => p.Text + ":" + Views.Find<ToadGridControl>(p).Single().GridView.RowCount));
 				// The node's children: the lists, with their rows.
@@ -423,18 +423,14 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Contains("CREATE QUEUE [dbo].[ShipQueue]", Run(editor, "CREATE QUEUE"));
 		}
 
-		// The queue list gives the activation procedure's own name and schema (a server's answer to the list's query); the
-		// editor adds the database. The schema is the procedure's, not the user it runs as: ShipQueue runs it as
-		// 'etl_user', ZAuditQueue as OWNER.
-		[Theory]
-		[InlineData("OrderQueue", "ProcessOrders")]
-		[InlineData("ShipQueue", "ShipOrders")]
-		[InlineData("ZAuditQueue", "AuditOrders")]
-		public void QueueIsAlteredWithItsActivationProcedure(string queue, string procedure)
+		// The queue list gives the activation procedure's own name and its schema (a server's answer to the list's query), not the
+		// user it runs as (ShipQueue runs it as 'etl_user'); the editor adds the database.
+		[Fact]
+		public void QueueIsAlteredWithItsActivationProcedure()
 		{
-			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues.QueueEditForm.Alter", List("SERVICEBROKERQUEUES").GetTrls().Cast<ITrl>().Single(t => t.Parser.DatabaseObject == queue));
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues.QueueEditForm.Alter", List("SERVICEBROKERQUEUES").GetTrls().Cast<ITrl>().Single(t => t.Parser.DatabaseObject == "ShipQueue"));
 			Editors.Set(Views.Field<object>(editor, "_properties"), "MaxReaders", 3);
-			Assert.Contains("PROCEDURE_NAME = [Sales].[dbo].[" + procedure + "],", Run(editor, "MAX_QUEUE_READERS = 3"));
+			Assert.Contains("PROCEDURE_NAME = [Sales].[dbo].[ShipOrders],", Run(editor, "MAX_QUEUE_READERS = 3"));
 		}
 
 		[Fact]

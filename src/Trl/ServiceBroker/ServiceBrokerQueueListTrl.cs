@@ -70,7 +70,7 @@ namespace Quest.Toad.SqlServer.Trl.ServiceBroker
          queueTrl.IsRetentionEnabled = row.ReadSqlBooleanField("IsRetentionEnabled");
          string activation = row.ReadSqlStringField("Procedure Name");
          queueTrl.ProcedureName = activation;
-         queueTrl.OwnerProcedure = row.ReadSqlStringField("Procedure Owner");
+         queueTrl.OwnerProcedure = row.ReadSqlStringField("User");
          queueTrl.MaxReaders = row.ReadSqlInt32Field("Max Queue Readers");
          // A reader count of 0 is shown as 1, so the queue object never carries zero readers.
          if (queueTrl.MaxReaders == 0)
