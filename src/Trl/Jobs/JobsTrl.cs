@@ -98,6 +98,16 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
                 // initialize column values
                 foreach (FastRow row in table.Rows)
                 {
+                    // The STEPS aspect gives these as the number, a space and its description,
+                    // e.g. "1 (quit with success)": only the number is kept.
+                    foreach (string column in new[] { "flags", "on_success_action", "on_fail_action", "os_run_priority" })
+                    {
+                        string text = row[column] as string;
+                        if (text != null)
+                        {
+                            row[column] = text.Split(' ')[0];
+                        }
+                    }
                     // Nulls are replaced before the casts below and in GetJobSteps, because a cast
                     // of DBNull to string fails. Text columns get an empty string and numeric
                     // columns get 0.
