@@ -946,6 +946,7 @@ namespace Quest.Toad.SqlServer.Tests
 {
 	// The defragment editor on an index of the browser: with no fragmentation read for it, the settings' critical limits
 	// make it a rebuild (its page space, 0, is under the limit), keeping the index's fill factor.
+	[Collection(TestSettings.Collection)]
 	public class RebuildIndexesTests
 	{
 		[Fact]
@@ -958,6 +959,37 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
 				EditorsA.Ok(form, "The index is successfully defragmented.");
 				EditorsA.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 80,");
+			}
+		}
+
+		// The fill factor chosen on the General page is the rebuild's: a custom value, Keep existing the index's own, OLTP 85.
+		[Fact]
+		public void IndexIsRebuiltWithTheFillFactorChosen()
+		{
+			FragmentationOptions settings = SqlServerSettings.Instance.FragmentationSettings;
+			EnumFillFactorAdvance setting = settings.FillFactorAdvanceEnum;
+			int custom = settings.FillFactorCustom;
+			using (var server = new TestServer(IndexBrowserTests.Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				try
+				{
+					var form = EditorsA.Open<RebuildIndexesForm>("Quest.Toad.SqlServer.Norlera.IndexFragmentation.RebuildIndexesForm.Alter", EditorsA.Node(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders"));
+					Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+					EditorsA.Grid(form, "propertyGrid", "FillFactorAdvance", EnumFillFactorAdvance.Custom);
+					EditorsA.Grid(form, "propertyGrid", "FillfactorCustomBrowsable", "70");
+					Assert.Contains("FILLFACTOR = 70,", form.GetScript().Script);
+					EditorsA.Grid(form, "propertyGrid", "FillFactorAdvance", EnumFillFactorAdvance.KeepExisting);
+					Assert.Contains("FILLFACTOR = 80,", form.GetScript().Script);
+					EditorsA.Grid(form, "propertyGrid", "FillFactorAdvance", EnumFillFactorAdvance.OLTP);
+					EditorsA.Ok(form, "The index is successfully defragmented.");
+					EditorsA.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 85,");
+				}
+				finally
+				{
+					settings.FillFactorAdvanceEnum = setting;
+					settings.FillFactorCustom = custom;
+				}
 			}
 		}
 	}

@@ -23,24 +23,34 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
             if (_properties != null)
             {
                 _properties.NeedRefreshGrid -= PropertiesChanged;
-                _properties.FillFactorSettingChanged -= PropertiesChanged;
-                _properties.FillFactorValueChanged -= PropertiesChanged;
+                _properties.FillFactorSettingChanged -= FillFactorChanged;
+                _properties.FillFactorValueChanged -= FillFactorChanged;
             }
 
             _properties = properties;
             _properties.NeedRefreshGrid += PropertiesChanged;
-            _properties.FillFactorSettingChanged += PropertiesChanged;
-            _properties.FillFactorValueChanged += PropertiesChanged;
+            _properties.FillFactorSettingChanged += FillFactorChanged;
+            _properties.FillFactorValueChanged += FillFactorChanged;
 
             propertyGrid.SelectedObject = _properties;
             grid.DataSource = _properties.DataSource;
         }
 
         /// <summary>
-        /// A new threshold or fill factor changes the action or fill factor shown for the indexes.
+        /// A new threshold changes the action shown for the indexes.
         /// </summary>
         private void PropertiesChanged(object sender, EventArgs e)
         {
+            grid.RefreshDataSource();
+        }
+
+        /// <summary>
+        /// A new fill factor setting or value is given to every index; Keep existing leaves each its own.
+        /// </summary>
+        private void FillFactorChanged(object sender, EventArgs e)
+        {
+            foreach (IndexDefragmentRecord record in _properties.DataSource)
+                record.FillFactor = _properties.FillFactorAdvance == EnumFillFactorAdvance.KeepExisting ? IndexDefragmentRecord.KeepExistingStr : _properties.FillFactorCustom.ToString();
             grid.RefreshDataSource();
         }
     }

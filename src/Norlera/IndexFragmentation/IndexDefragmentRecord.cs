@@ -152,9 +152,9 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
         public string FillFactor
         {
             get { return _fillFactor; }
-            // Input is validated against the range 0 to 100. Refer to DoeUtils for how bad input
-            // falls back to the current value.
-            set { _fillFactor = DoeUtils.ValidateInteger(value, 0, 100, "0", _fillFactor); }
+            // "Keep existing" is taken as it is; other input is validated against the range 0 to 100.
+            // Refer to DoeUtils for how bad input falls back to the current value.
+            set { _fillFactor = value == _keepExistingStr ? value : DoeUtils.ValidateInteger(value, 0, 100, "0", _fillFactor); }
         }
 
         /// <summary>fillfactor original</summary>
