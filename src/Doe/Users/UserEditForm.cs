@@ -555,10 +555,10 @@ namespace Quest.Toad.SqlServer.Doe.Users
                     UserTrl userTrl = UserTrl.GetUserTrl(_userProperties.Connection, _userProperties.Database, _userProperties.UserName);
                     NotificationInfo nInfo;
 
-                    // When a created user's resolved location differs from the form's original
+                    // When an altered user's resolved location differs from the form's original
                     // Trl, the original is reported as dropped and the new one as modified. This
                     // way, listeners see a rename and not a new object.
-                    if (activity == ObjectActivity.Created && userTrl.Location != Trl.Location)
+                    if (ActionType == EnumActionType.Alter && userTrl.Location != Trl.Location)
                     {
                         nInfo = new NotificationInfo(ObjectActivity.Dropped, Trl);
                         nInfo.Append(string.Format("-- Renamed to {0}\r\n", TrlScheme.ObjectName(userTrl)));
