@@ -1,7 +1,9 @@
 // Stand-in for the schema compare module's extended alter (Quest.Schema.MSSQL.ComparePlugin.dll), which the table editor
 // loads by file name (Common/SchemaModel/ExtendedAlterEngine) for the changes that need the table rebuilt. The rebuild is
 // made from the plug-in's own table properties: the rows kept aside, the other tables' foreign keys to the table dropped,
-// the table dropped and created again by its properties' Create script, the rows put back.
+// the table dropped and created again by its properties' Create script, the rows put back, then the table's plain indexes
+// (less those on a column the change drops) and DML triggers created again by their own scripts, as the table's DDL script
+// (TableObjectScriptTrl) builds them.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -12,6 +14,9 @@ using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.Tables;
 using Quest.Toad.SqlServer.Doe.Tables.Columns;
 using Quest.Toad.SqlServer.Doe.Utils;
+using Quest.Toad.SqlServer.Trl.Indexes;
+using Quest.Toad.SqlServer.Trl.Triggers;
+using Quest.Toad.Trl;
 
 namespace Quest.Schema.MSSQL.ComparePlugin.ExtendedAlter
 {
@@ -101,6 +106,17 @@ namespace Quest.Schema.MSSQL.ComparePlugin.ExtendedAlter
 				if (identity) sb.AppendFormat("SET IDENTITY_INSERT {0} OFF;", newName).AppendLine();
 				ScriptUtils.AppendGo(sb.AppendFormat("DROP TABLE {0};", kept), options).AppendLine();
 			}
+			// The plain indexes (less one on a column dropped) and DML triggers the table had, each by its own script without a USE.
+			var objectOptions = options.CloneDeep();
+			objectOptions.UseStatementEnabled = false;
+			foreach (string index in original.TrueIndexes)
+			{
+				IndexTrl indexTrl = IndexTrl.GetTrl(original.Connection, original.TableDatabase, original.TableOwner, original.TableName, index);
+				if (indexTrl.GetColumnTrls().Cast<ITrl>().Any(c => result.LosingColumns.Contains(c.Parser.DatabaseObject))) continue;
+				sb.Append(IndexObjectScriptTrl.GetTrl(indexTrl.Location, original.Connection).GetScript(objectOptions));
+			}
+			foreach (ITrl trigger in DMLTriggersTrl.GetTrl(original.Connection, original.TableDatabase, original.TableOwner, original.TableName).GetTrls())
+				sb.Append(TableTriggerObjectScriptTrl.GetTableTriggerObjectScriptTrl(trigger.Location, original.Connection).GetScript(objectOptions));
 			result.Script = sb.ToString();
 			return result;
 		}
