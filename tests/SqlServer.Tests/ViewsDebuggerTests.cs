@@ -674,6 +674,26 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { first, second }, Enumerable.Range(0, grid.GridView.RowCount).Select(r => grid.GridView.GetRowCellValue(r, "Text")));
 			}
 		}
+
+		// The detail panel names the server's log with the date the log list gives it.
+		[Fact]
+		public void LogIsNamedWithItsDate()
+		{
+			using (var server = new TestServer("xp_enumerrorlogs;\n\nName nvarchar\tArchiveNo int\tCreateDate datetime\tLogSize int\nCurrent\t0\t2024-05-01 10:30:00.000\t4096\nArchive #1\t1\t2024-04-30 09:00:00.000\t2048\n",
+				"xp_readerrorlog @log_no.*@archNoParam1 = N'1'\n\nLogDate datetime\tProcessInfo nvarchar\tText nvarchar\n2024-04-30 09:00:00.000\tServer\tServer started\n"))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (Form window = new Form())
+			{
+				Views.Show(host);
+				ITrl log = Browser.Rows(Browser.List(connection, "SQLSERVERERRORLOG")).Cast<ITrl>().ElementAt(1);
+				Control view = log.GetTrls().OfType<ShowTrl>().Single().Show(null);
+				window.Controls.Add(view);
+				window.Show();
+				Views.Pump(() => Views.Find<ToadGridControl>(view).Single().GridView.RowCount == 1);
+				Assert.Equal("Archive #1 - " + new DateTime(2024, 4, 30, 9, 0, 0).ToString("G"), Views.Field<Control>(view, "logName").Text);
+			}
+		}
 	}
 }
 

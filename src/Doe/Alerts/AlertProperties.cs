@@ -169,6 +169,7 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
 				// An empty database name is shown as the "all databases" entry.
 				DatabaseNameBrowsable	= (String.IsNullOrEmpty(strDatabaseName)) ? 
 					new DBObjectIDStruct(ConstStrings.ALL_DB, 0) : new DBObjectIDStruct(strDatabaseName);
+				_origBasicAlertProperties.DatabaseName = this.DatabaseName;
 				
 				this._messageText		= this._alertPropertiesTrl.EventDescriptionKeyword;
 				// Set up the original basic properties values. Used to determine which properties have been changed 

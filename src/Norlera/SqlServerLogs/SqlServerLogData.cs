@@ -227,6 +227,10 @@ namespace Quest.Toad.SqlServer.Norlera.SqlServerLogs
                 // converted.
                 int logIndex = DoeUtils.ConvertToInt(_trl.Parser.Schema, -1);
                 SqlServerLogTrl currentTrl = SqlServerLogTrl.GetSqlServerLogTrl(_trl.Connection, logIndex);
+                // A log made from its location has no date; the log list gives it.
+                foreach (FastRow row in SqlServerLogListTrl.GetSqlServerLogListTrl(_trl.Connection).FastTable.Rows)
+                    if (DoeUtils.ReadIntField(row, "ArchiveNo", -1) == logIndex)
+                        currentTrl.LogCreate = DoeUtils.ConvertToDateTime(row["CreateDate"], DateTime.MinValue);
                                 
                 logName.Text = currentTrl.Name;
             }
