@@ -4,6 +4,7 @@ using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Trl.RestoreDatabase;
 using Quest.Toad.Trl;
+using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 {
@@ -60,6 +61,25 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
         public string DateExpiration { get; set; }
         public string BackupSetDescription { get; set; }
         public EnumBackupMediaSourceType MediaSourceType { get; set; }
+        /// <summary>
+        /// The backup's type in words, as the grids show it: Full, Transaction Log, Differential, ...
+        /// </summary>
+        public string BackupType
+        {
+            get { return MediaSourceType.GlobalizedName(); }
+        }
+        /// <summary>
+        /// What the backup set holds, as the grids show it: the database, or files and filegroups
+        /// (a file or filegroup backup, or its differential).
+        /// </summary>
+        public string Component
+        {
+            get
+            {
+                return (MediaSourceType == EnumBackupMediaSourceType.F || MediaSourceType == EnumBackupMediaSourceType.G
+                    ? EnumBackupComponentType.FilesAndFileGroups : EnumBackupComponentType.Database).GlobalizedName();
+            }
+        }
         public int MediaSetID { get; set; }
         public int BackupID { get; set; }
         /// <summary>

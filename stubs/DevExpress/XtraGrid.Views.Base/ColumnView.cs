@@ -265,7 +265,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		{
 			var row = GetRow(rowHandle);
 			if (row == null || column == null) return null;
-			if (column.UnboundType == UnboundColumnType.Bound && FindProperty(column.FieldName) != null) return GetFieldValue(row, column.FieldName);
+			if (FindProperty(column.FieldName) != null) return GetFieldValue(row, column.FieldName);
 			object kept;
 			unboundValues.TryGetValue(Tuple.Create(row, column), out kept);
 			if (CustomUnboundColumnData != null)
@@ -288,7 +288,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		{
 			var row = GetRow(rowHandle);
 			if (row == null || column == null) return;
-			if (column.UnboundType == UnboundColumnType.Bound && FindProperty(column.FieldName) != null) SetFieldValue(rowHandle, column.FieldName, value);
+			if (FindProperty(column.FieldName) != null) SetFieldValue(rowHandle, column.FieldName, value);
 			else
 			{
 				unboundValues[Tuple.Create(row, column)] = value;
@@ -744,7 +744,7 @@ namespace DevExpress.XtraGrid.Views.Base
 					else if (item is RepositoryItemPictureEdit || (item == null && typeof(Image).IsAssignableFrom(type)))
 						col = new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Zoom };
 					else col = new DataGridViewTextBoxColumn();
-					var prop = c.UnboundType == UnboundColumnType.Bound ? FindProperty(c.FieldName) : null;
+					var prop = FindProperty(c.FieldName); // a column whose field name names a field of the rows is bound, whatever its UnboundType, as the suite's
 					if (prop != null && prop.IsBrowsable) col.DataPropertyName = prop.Name; // the grid binds browsable fields only: the view reads and writes the others
 					col.Name = string.IsNullOrEmpty(c.Name) ? c.FieldName : c.Name;
 					col.HeaderText = c.OptionsColumn.ShowCaption ? c.GetCaption() : "";
@@ -896,7 +896,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (column == null) return;
 			var dgvCol = grid.Columns[e.ColumnIndex];
 			object value = grid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
-			if (string.IsNullOrEmpty(dgvCol.DataPropertyName) && column.UnboundType == UnboundColumnType.Bound && FindProperty(column.FieldName) != null) SetFieldValue(e.RowIndex, column.FieldName, value);
+			if (string.IsNullOrEmpty(dgvCol.DataPropertyName) && FindProperty(column.FieldName) != null) SetFieldValue(e.RowIndex, column.FieldName, value);
 			else if (string.IsNullOrEmpty(dgvCol.DataPropertyName))
 			{
 				var row = GetRow(e.RowIndex);
