@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
@@ -171,6 +172,19 @@ namespace DevExpress.XtraGrid
 			{
 				if (Rows.GetRowsHeight(DataGridViewElementStates.Visible) <= ClientSize.Height - (ColumnHeadersVisible ? ColumnHeadersHeight : 0)) VerticalScrollBar.Value = 0;
 				base.OnResize(e);
+			}
+			// Fitted to the width (no horizontal scroll bar), the columns take the room beside the vertical scroll bar when it shows: where their
+			// minimum widths exceed it they give way (Mono's fill keeps them, and the bar lay over the last column), as nothing could scroll to it.
+			protected override void OnLayout(LayoutEventArgs e)
+			{
+				base.OnLayout(e);
+				if (AutoSizeColumnsMode != DataGridViewAutoSizeColumnsMode.Fill || (ScrollBars & ScrollBars.Horizontal) != 0) return;
+				var shown = Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).ToList();
+				var fill = shown.Where(c => c.InheritedAutoSizeMode == DataGridViewAutoSizeColumnMode.Fill).ToList();
+				int room = ClientSize.Width - (RowHeadersVisible ? RowHeadersWidth : 0) - (VerticalScrollBar.Visible ? VerticalScrollBar.Width : 0) - shown.Except(fill).Sum(c => c.Width), floors = fill.Sum(c => c.MinimumWidth);
+				if (fill.Count == 0 || floors <= room || floors <= 2 * fill.Count) return;
+				foreach (var c in fill) c.MinimumWidth = Math.Max(2, c.MinimumWidth * room / floors);
+				PerformLayout();
 			}
 		}
 	}
