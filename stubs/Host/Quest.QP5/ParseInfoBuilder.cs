@@ -286,6 +286,16 @@ namespace Quest.QP5
 				else if (token.Text == ")") depth--;
 				if (function && depth == 0 && (token.IsWord("BEGIN") || (token.IsWord("RETURN") && index > 0 && sig[index - 1].IsWord("AS"))))
 					break;
+				if (depth == 0 && (token.IsWord("EXECUTE") || token.IsWord("EXEC")) && index + 2 < sig.Count && sig[index + 1].IsWord("AS"))
+				{
+					// The option EXECUTE AS principal is an element of its own: its AS is not the one before the body.
+					XmlElement executeAs = Element(doc, "EXECUTE_AS", sig, index, index + 3);
+					for (int k = index; k < index + 3; k++)
+						executeAs.AppendChild(TokenElement(doc, sig[k]));
+					body.AppendChild(executeAs);
+					index += 2;
+					continue;
+				}
 				body.AppendChild(TokenElement(doc, token));
 			}
 			if (!function || index >= sig.Count)
