@@ -1230,8 +1230,8 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
 			
 			// A job id is scripted for a new alert, for a job switched to another job while it
 			// stays checked, or for a job that is newly checked. In every other case strJobID
-			// stays empty, and when the job is changed that empty id becomes "@job_id = NULL",
-			// which detaches the job.
+			// stays empty, and when the job is changed that empty id becomes the empty job id,
+			// which detaches the job (a NULL id keeps the alert's job).
 			if(this.ActionType != Toad.SqlServer.Doe.Common.Enums.EnumActionType.Edit && this.IsJobsChecked)				
 				strJobID = this.CurrentJob.Schema;
 			else if(this.ActionType == Toad.SqlServer.Doe.Common.Enums.EnumActionType.Edit && 
@@ -1249,7 +1249,7 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
 				if(strJobID.Length > 0)								
 					script.AppendFormat("@job_id = {0}", DoeUtils.EncloseInScriptString(strJobID));
 				else
-					script.Append("@job_id = NULL");
+					script.AppendFormat("@job_id = {0}", DoeUtils.EncloseInScriptString(Guid.Empty.ToString()));
 			}
 		}
 		
