@@ -862,6 +862,8 @@ namespace Quest.Toad.SqlServer.Doe.Action
                 tableName = Trl.Parser.Extra[3];
                 columnName = Trl.Parser.DatabaseObject;
             }
+            script.AppendFormat("USE {0}", DoeUtils.EncloseInSquareBrackets(Trl.Parser.Schema));
+            ScriptUtils.AppendGoCommand(script, ScriptOptions);
             script.AppendFormat("sp_unbindefault {0}",
                 DoeUtils.EncloseInScriptString(string.Format("{0}.{1}.{2}", DoeUtils.EncloseInSquareBrackets(schemaName), DoeUtils.EncloseInSquareBrackets(tableName), DoeUtils.EncloseInSquareBrackets(columnName))));
             ScriptUtils.AppendGoCommand(script, ScriptOptions);
@@ -889,6 +891,8 @@ namespace Quest.Toad.SqlServer.Doe.Action
             // use the type name alone.
             string definition = (Trl.Connection.Version.Major > 8) ?
                                 DoeUtils.EncloseInSquareBrackets(schemaName, udtName) : DoeUtils.EncloseInSquareBrackets(udtName);
+            script.AppendFormat("USE {0}", DoeUtils.EncloseInSquareBrackets(Trl.Parser.Schema));
+            ScriptUtils.AppendGoCommand(script, ScriptOptions);
             script.Append("sp_unbindefault ").Append(DoeUtils.EncloseInScriptString(definition));
             ScriptUtils.AppendGoCommand(script, ScriptOptions);
         }
