@@ -85,7 +85,8 @@ namespace Quest.Toad.SqlServer.Tests
 					shown.SkipWhile(s => s != "PK_Orders").Take(5));
 				Assert.Equal(new[] { "IX_Orders_Customer", "05/01/2024 10:30:00", "05/02/2024 11:00:00", "Nonclustered, on PRIMARY filegroup", "[Customer] DESC" },
 					shown.SkipWhile(s => s != "IX_Orders_Customer").Take(5));
-				Assert.Equal(new[] { "Unique", "True" }, shown.SkipWhile(s => s != "Unique").Take(2));
+				// The focused index is enabled (the server gives it as not disabled).
+				Assert.Equal(new[] { "Unique", "True", "Enabled", "True" }, shown.SkipWhile(s => s != "Unique").Take(4));
 				TrlCollection indexes = tab.GetTrls();
 				Assert.Equal(new[] { "PK_Orders", "IX_Orders_Customer" }, indexes.Select(i => i.Name));
 				// The storage page of a table's script takes its clustered index from these nodes.
@@ -229,7 +230,9 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.All(columns.GetTrls(), c => Assert.IsType<ColumnTrl>(c));
 				Assert.Equal(new[] { "OrderID", "Customer", "7", "Contoso", "9", "Northwind" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "Views.ViewDataTrl", view + "/DATA")));
 				ITrl indexes = BrowserTabs.Tab(connection, "Views.ViewIndexesTrl", view + "/INDEXES");
-				Assert.Equal(new[] { "CIX_BigOrders", "Clustered, unique, on PRIMARY filegroup", "[OrderID]" }, BrowserTabs.Shown(indexes).SkipWhile(s => s != "CIX_BigOrders"));
+				string[] index = BrowserTabs.Shown(indexes);
+				Assert.Equal(new[] { "CIX_BigOrders", "Clustered, unique, on PRIMARY filegroup", "[OrderID]" }, index.SkipWhile(s => s != "CIX_BigOrders"));
+				Assert.Equal(new[] { "Unique", "True", "Enabled", "True" }, index.SkipWhile(s => s != "Unique").Take(4));
 				Assert.IsType<IndexTrl>(Assert.Single(indexes.GetTrls()));
 				ITrl triggers = BrowserTabs.Tab(connection, "Views.ViewTriggersTrl", view + "/TRIGGERS");
 				string[] shown = BrowserTabs.Shown(triggers);

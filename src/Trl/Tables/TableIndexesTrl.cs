@@ -287,7 +287,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
             if ((Connection.Type == SqlServerDatabase.PROVIDER_IDENTIFIER && Connection.Version.Major >= 9) ||
                Connection.Type == SqlAzureDatabase.PROVIDER_IDENTIFIER)
             {
-                properties.Add("Enabled", Global.GetString(typeof(TableIndexesTrl), "Enabled"));
+                properties.Add("Disabled", Global.GetString(typeof(TableIndexesTrl), "Enabled"));
             }
 
             if (indexType != 6)

@@ -192,7 +192,7 @@ namespace Quest.Toad.SqlServer.Trl.Views
       // carry an enabled state.
       if ((Connection.Type == "SqlServer" && Connection.Version.Major >= 9) || (Connection.Type == "SqlAzure"))
       {
-        map.Add("Enabled", Global.GetString(typeof(ViewIndexesTrl), "Enabled"));
+        map.Add("Disabled", Global.GetString(typeof(ViewIndexesTrl), "Enabled"));
       }
       map.Add("IgnoreDuplKeys", Global.GetString(typeof(ViewIndexesTrl), "Ignore duplicate values"));
       int type = DoeUtils.ReadIntField(row, "Type", -1);

@@ -354,7 +354,7 @@ namespace Quest.Toad.Norlera
 		private readonly BaseGridViewControl _detail = new BaseGridViewControl();
 		private FastRow _detailRow;
 		private readonly Label _propertiesCaption = new Label();
-		private readonly ToadGridControl _properties = new ToadGridControl();
+		private readonly ToadVerticalGrid _properties = new ToadVerticalGrid();
 		private readonly Label _detailsCaption = new Label();
 		private readonly TextBox _description = new TextBox();
 
@@ -368,7 +368,6 @@ namespace Quest.Toad.Norlera
 			_detail.Dock = DockStyle.Fill;
 			_propertiesCaption.Dock = DockStyle.Top;
 			_properties.Dock = DockStyle.Fill;
-			_properties.Editable = false;
 			_detailsCaption.Dock = DockStyle.Top;
 			_description.Dock = DockStyle.Bottom;
 			_description.Multiline = true;

@@ -534,19 +534,19 @@ namespace Quest.FastData
 		public void Clear() { Rows.Clear(); }
 
 		/// <summary>
-		/// A two-column table (Property, Value) showing some of a row's values: one row per entry,
-		/// the entry's key naming the row's column and its value giving the caption.
+		/// A one-row table of some of a row's values: a column per entry, named by the entry's key (the row's column, whose
+		/// value it takes) and captioned by the entry's value.
 		/// </summary>
 		public static FastTable CreateTable(FastRow row, IDictionary<string, string> properties)
 		{
 			FastTable t = new FastTable();
-			t.Columns.Add("Property", typeof(string));
-			t.Columns.Add("Value", typeof(object));
+			List<object> values = new List<object>();
 			foreach (KeyValuePair<string, string> p in properties)
 			{
-				object v = row.Table.Columns.Contains(p.Key) ? row[p.Key] : DBNull.Value;
-				t.AddRowAccepted(new object[] { p.Value, v });
+				t.Columns.Add(new FastColumn(p.Key, row.Table.Columns.Contains(p.Key) ? row.Table.Columns[p.Key].DataType : typeof(object)) { Caption = p.Value });
+				values.Add(row.Table.Columns.Contains(p.Key) ? row[p.Key] : DBNull.Value);
 			}
+			t.AddRowAccepted(values.ToArray());
 			return t;
 		}
 
