@@ -334,11 +334,6 @@ namespace Quest.Toad.SqlServer.Doe.Utils
 						}
 						int nType = tableData.Columns.IndexOf("Type");
 						int nId = tableData.Columns.IndexOf(ConstStrings.SqlTrlColumnName_Id);
-						// The languages list gives its id (langid) as Lcid.
-						if (nId < 0)
-						{
-							nId = tableData.Columns.IndexOf("Lcid");
-						}
 
 						foreach (FastRow fastRow in tableData)
 						{
