@@ -1002,6 +1002,9 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
 
                                                         string strProfileName = null;
                                                         string strDescription = null;
+                                                        // A renamed profile is found by its id, as @profile_name carries the new name.
+                                                        string strProfileId = dr.RowState == DataRowState.Modified && DoeUtils.CompareDatabaseNames((string) dr[nFieldIDProfileName], (string) dr[nFieldIDProfileName, DataRowVersion.Original]) != 0
+                                                          ? dr[nFieldIDProfileID].ToString() : null;
 
                                                         // A deleted row only has its Original version, and
                                                         // only the name is needed to drop it.
@@ -1023,7 +1026,7 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
                                                               : (string) dr[nFieldIDProfileDescription];
                                                         }
 
-                                                        GetScriptProfile(dbMailProperties, strProfileName, enumActionType, strDescription, sbBuffer, scriptOptions);
+                                                        GetScriptProfile(dbMailProperties, strProfileId, strProfileName, enumActionType, strDescription, sbBuffer, scriptOptions);
 
                                                         if (sbBuffer.Length > 0)
                                                         {
@@ -1274,10 +1277,10 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
     }
 
     /// <summary>
-    /// One statement to add, update or delete a profile by name. Any other action type writes
+    /// One statement to add, update or delete a profile by name (a renamed one by its id). Any other action type writes
     /// nothing and sets no flag.
     /// </summary>
-    public static string GetScriptProfile(DBMailProperties dbMailProperties, string sProfileName, EnumActionType enumActionType, string sDescription, StringBuilder sbScript, ScriptOptions scriptOptions)
+    public static string GetScriptProfile(DBMailProperties dbMailProperties, string sProfileId, string sProfileName, EnumActionType enumActionType, string sDescription, StringBuilder sbScript, ScriptOptions scriptOptions)
     {
       StringBuilder sb = sbScript ?? new StringBuilder(InitialScriptLength);
 
@@ -1301,6 +1304,10 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
       {
         sb.Append(ConstStrings.SqlKeyWord_EXEC).Append(" ");
         sb.Append(DoeUtils.CompoundName(new string[] { "msdb", ConstStrings.SqlPrincipal_dbo, strStoredProcName }));
+        if (sProfileId != null)
+        {
+          sb.Append(" ").Append("@profile_id = ").Append(sProfileId).Append(",");
+        }
         sb.Append(" ").Append("@profile_name = ").Append(DoeUtils.EncloseInScriptString(sProfileName));
         // The delete procedure takes only the name.
         if (enumActionType != EnumActionType.Drop)
