@@ -771,6 +771,36 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(read, reads());
 			}
 		}
+
+		// A table of a source without schemas (its owner NULL, as sp_tables_ex gives it) has its columns read with no schema.
+		[Fact]
+		public void TableWithoutOwnerHasItsColumnsRead()
+		{
+			using (var server = new TestServer(Browser.Lists["LINKEDSERVER"],
+				"sp_catalogs.*@LinkedServerName = N'Remote'\n\ncatalog_name nvarchar\tdescription nvarchar\nStock\tNULL\n",
+				"sp_tables_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableType = N'TABLE'\n\nTABLE_CAT nvarchar\tTABLE_SCHEM nvarchar\tTABLE_NAME nvarchar\tTABLE_TYPE nvarchar\tREMARKS nvarchar\n" +
+					"Stock\tNULL\tItems\tTABLE\tNULL\n",
+				"sp_columns_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableSchema = NULL.*@TableName = N'Items'\n\n" +
+					"TABLE_NAME nvarchar\tCOLUMN_NAME nvarchar\tTYPE_NAME nvarchar\tNULLABLE smallint\tCOLUMN_DEF nvarchar\tORDINAL_POSITION int\n" +
+					"Items\tId\tint\t0\tNULL\t1\n"))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (Form window = new Form())
+			{
+				Views.Show(host);
+				ITrl remote = Browser.Rows(Browser.List(connection, "LINKEDSERVER")).Cast<ITrl>().Single(t => t.Name == "Remote");
+				Control view = remote.GetTrls().OfType<Quest.Toad.SqlServer.Trl.LinkedServers.LinkedServerDatabaseListTrl>().Single().Show(null);
+				window.Controls.Add(view);
+				window.Show();
+				DevExpress.XtraEditors.ImageComboBoxEdit catalogs = Views.Field<DevExpress.XtraEditors.ImageComboBoxEdit>(view, "cbDatabases");
+				Views.Pump(() => catalogs.Properties.Items.Count == 1);
+				catalogs.SelectedIndex = 0;
+				var tables = Views.Find<Norlera.LinkedServers.LinkedServerObjectWithColumnsControl>(view).First(c => c.Visible);
+				ToadGridControl columns = Views.Field<ToadGridControl>(tables, "gridColumns");
+				Views.Pump(() => columns.DataSource is FastTable);
+				Assert.Equal(new[] { "Id" }, ((FastTable)columns.DataSource).Rows.Select(r => r["COLUMN_NAME"]));
+			}
+		}
 	}
 }
 

@@ -431,11 +431,10 @@ namespace Quest.Toad.SqlServer.Norlera.LinkedServers
             if (trl != null)
             {
                 // The first name part comes from the parser's Schema and the other four from the
-                // object row; the casts to String throw if any of these cells holds DBNull or a
-                // non-string.
+                // object row; a source without catalogs or owners gives NULL for them, read as none.
                 if (columnListTrl == null)
                 {
-                    columnListTrl = LinkedServerColumnListTrl.GetLinkedServerColumnListTrl(trl.Parser.Schema, (String)objectRow[tableCat], (String)objectRow[tableScheme], (String)objectRow[tableName], (String)objectRow[tableType], trl.Connection);
+                    columnListTrl = LinkedServerColumnListTrl.GetLinkedServerColumnListTrl(trl.Parser.Schema, objectRow[tableCat] as String, objectRow[tableScheme] as String, (String)objectRow[tableName], (String)objectRow[tableType], trl.Connection);
                     columnListTrl.BackgroundProcessing = true;
                     // The handler captures objectRow and this column list, so a later update shows
                     // this list's read for that row (a new list would read again, and so on without
