@@ -1101,6 +1101,35 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A database sent from the databases tab to the objects tab: its objects are listed, and the tab's database list
+		// offers the server's databases to choose another.
+		[Fact]
+		public void DatabaseSentToObjectsKeepsTheDatabaseList()
+		{
+			using (var server = new TestServer(Browser.Sales2, Files, DiskFiles, Volumes,
+				"SELECT name FROM sys\\.databases WHERE state = 0\n\nname nvarchar\nSales\nSales2\n",
+				"dm_db_index_physical_stats\n\nSchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tXtype nvarchar\tGroupName nvarchar\tDataspaceType nvarchar\tIndexType tinyint\tRecordCount bigint\t" +
+					"AvgRecordSize float\tMaxRecordSize int\tMinRecordSize int\tPageCount bigint\tAvgPageSpaceUsed float\tCompressedPageCount bigint\tSpatialType int\n" +
+					"dbo\tOrders\tPK_Orders\tU \tPRIMARY\tFG\t1\t1000\t50.5\t60\t40\t20\t90.25\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			using (var view = Open(host, connection))
+			{
+				Views.Field<DevExpress.XtraTab.XtraTabControl>(view, "tabControl").SelectedTabPage = Views.Field<DevExpress.XtraTab.XtraTabPage>(view, "storageManagement");
+				var databases = Views.Field<Norlera.StorageManagement.AllDatabaseListControl>(view, "storageManagementControl");
+				var tree = Views.Field<DevExpress.XtraTreeList.TreeList>(databases, "treeListDatabases");
+				Views.Pump(() => tree.Nodes.Count > 0);
+				tree.FocusedNode = tree.Nodes[0];
+				typeof(Norlera.StorageManagement.AllDatabaseListControl).GetMethod("barbtnSendToObjects_ItemClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(databases, new object[] { null, null });
+				var objects = Views.Field<Norlera.StorageManagement.ObjectListControl>(view, "storageManagementObjectListControl");
+				var list = Views.Field<DevExpress.XtraTreeList.TreeList>(objects, "treeListObjects");
+				Views.Pump(() => list.Nodes.Count > 0);
+				Assert.Equal("dbo.Orders", list.Nodes[0].GetValue(0));
+				Views.Pump(() => false, 25);
+				Assert.Equal(new object[] { "Sales", "Sales2" }, Views.Field<DevExpress.XtraEditors.ComboBoxEdit>(objects, "comboDatabases").Properties.Items.Cast<object>());
+			}
+		}
+
 		// A file dropped on a drive, into the folder picked in the server's file browser, is moved in steps: the database
 		// is taken offline, the file's new place is recorded once the user moved it, and the database is brought online.
 		[Fact]

@@ -27,6 +27,11 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
         /// Counts the loads, so a late result of an earlier load is dropped.
         /// </summary>
         private int _loadNumber;
+        /// <summary>
+        /// Counts the database list's loads apart, so a database's objects read meanwhile don't drop the list.
+        /// </summary>
+        private int _databasesLoadNumber;
+        private readonly object _readLock = new object();
 
         public ObjectListControl()
         {
@@ -64,10 +69,11 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             }
 
             ShowWait(Global.GetString(GetType(), "Loading..."));
-            int loadNumber = ++_loadNumber;
+            int loadNumber = ++_databasesLoadNumber;
+            ++_loadNumber;
             RunInBackground(() => ReadDatabases(), databases =>
             {
-                if (loadNumber != _loadNumber)
+                if (loadNumber != _databasesLoadNumber)
                 {
                     return;
                 }
@@ -167,7 +173,13 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement
             {
                 try
                 {
-                    T result = work();
+                    T result;
+                    // The reads share the connection: one waits for the other (the database list and
+                    // a database's objects, when a database is sent here).
+                    lock (_readLock)
+                    {
+                        result = work();
+                    }
                     _context.Post(s =>
                     {
                         if (!IsDisposed)
