@@ -771,6 +771,36 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(read, reads());
 			}
 		}
+
+		// A table of a source without schemas (its owner NULL, as sp_tables_ex gives it) has its columns read with no schema.
+		[Fact]
+		public void TableWithoutOwnerHasItsColumnsRead()
+		{
+			using (var server = new TestServer(Browser.Lists["LINKEDSERVER"],
+				"sp_catalogs.*@LinkedServerName = N'Remote'\n\ncatalog_name nvarchar\tdescription nvarchar\nStock\tNULL\n",
+				"sp_tables_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableType = N'TABLE'\n\nTABLE_CAT nvarchar\tTABLE_SCHEM nvarchar\tTABLE_NAME nvarchar\tTABLE_TYPE nvarchar\tREMARKS nvarchar\n" +
+					"Stock\tNULL\tItems\tTABLE\tNULL\n",
+				"sp_columns_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableSchema = NULL.*@TableName = N'Items'\n\n" +
+					"TABLE_NAME nvarchar\tCOLUMN_NAME nvarchar\tTYPE_NAME nvarchar\tNULLABLE smallint\tCOLUMN_DEF nvarchar\tORDINAL_POSITION int\n" +
+					"Items\tId\tint\t0\tNULL\t1\n"))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (Form window = new Form())
+			{
+				Views.Show(host);
+				ITrl remote = Browser.Rows(Browser.List(connection, "LINKEDSERVER")).Cast<ITrl>().Single(t => t.Name == "Remote");
+				Control view = remote.GetTrls().OfType<Quest.Toad.SqlServer.Trl.LinkedServers.LinkedServerDatabaseListTrl>().Single().Show(null);
+				window.Controls.Add(view);
+				window.Show();
+				DevExpress.XtraEditors.ImageComboBoxEdit catalogs = Views.Field<DevExpress.XtraEditors.ImageComboBoxEdit>(view, "cbDatabases");
+				Views.Pump(() => catalogs.Properties.Items.Count == 1);
+				catalogs.SelectedIndex = 0;
+				var tables = Views.Find<Norlera.LinkedServers.LinkedServerObjectWithColumnsControl>(view).First(c => c.Visible);
+				ToadGridControl columns = Views.Field<ToadGridControl>(tables, "gridColumns");
+				Views.Pump(() => columns.DataSource is FastTable);
+				Assert.Equal(new[] { "Id" }, ((FastTable)columns.DataSource).Rows.Select(r => r["COLUMN_NAME"]));
+			}
+		}
 	}
 }
 
@@ -1068,6 +1098,35 @@ namespace Quest.Toad.SqlServer.Tests
 					Assert.Equal(new[] { "Sales2|Data|PRIMARY|8388608|1 MB|-8192|/var/opt/mssql/data/Sales2.mdf", "Sales2_log|Log||2097152|10 %|2199023255552|/var/opt/mssql/log/Sales2_log.ldf" },
 						database.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Select(row));
 				}
+			}
+		}
+
+		// A database sent from the databases tab to the objects tab: its objects are listed, and the tab's database list
+		// offers the server's databases to choose another.
+		[Fact]
+		public void DatabaseSentToObjectsKeepsTheDatabaseList()
+		{
+			using (var server = new TestServer(Browser.Sales2, Files, DiskFiles, Volumes,
+				"SELECT name FROM sys\\.databases WHERE state = 0\n\nname nvarchar\nSales\nSales2\n",
+				"dm_db_index_physical_stats\n\nSchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tXtype nvarchar\tGroupName nvarchar\tDataspaceType nvarchar\tIndexType tinyint\tRecordCount bigint\t" +
+					"AvgRecordSize float\tMaxRecordSize int\tMinRecordSize int\tPageCount bigint\tAvgPageSpaceUsed float\tCompressedPageCount bigint\tSpatialType int\n" +
+					"dbo\tOrders\tPK_Orders\tU \tPRIMARY\tFG\t1\t1000\t50.5\t60\t40\t20\t90.25\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			using (var view = Open(host, connection))
+			{
+				Views.Field<DevExpress.XtraTab.XtraTabControl>(view, "tabControl").SelectedTabPage = Views.Field<DevExpress.XtraTab.XtraTabPage>(view, "storageManagement");
+				var databases = Views.Field<Norlera.StorageManagement.AllDatabaseListControl>(view, "storageManagementControl");
+				var tree = Views.Field<DevExpress.XtraTreeList.TreeList>(databases, "treeListDatabases");
+				Views.Pump(() => tree.Nodes.Count > 0);
+				tree.FocusedNode = tree.Nodes[0];
+				typeof(Norlera.StorageManagement.AllDatabaseListControl).GetMethod("barbtnSendToObjects_ItemClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(databases, new object[] { null, null });
+				var objects = Views.Field<Norlera.StorageManagement.ObjectListControl>(view, "storageManagementObjectListControl");
+				var list = Views.Field<DevExpress.XtraTreeList.TreeList>(objects, "treeListObjects");
+				Views.Pump(() => list.Nodes.Count > 0);
+				Assert.Equal("dbo.Orders", list.Nodes[0].GetValue(0));
+				Views.Pump(() => false, 25);
+				Assert.Equal(new object[] { "Sales", "Sales2" }, Views.Field<DevExpress.XtraEditors.ComboBoxEdit>(objects, "comboDatabases").Properties.Items.Cast<object>());
 			}
 		}
 
