@@ -737,8 +737,8 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(Browser.Lists["LINKEDSERVER"],
 				"sp_catalogs.*@LinkedServerName = N'Remote'\n\ncatalog_name nvarchar\tdescription nvarchar\nArchive\tNULL\nStock\tNULL\n",
 				"sp_tables_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableType = N'TABLE'\n\nTABLE_CAT nvarchar\tTABLE_SCHEM nvarchar\tTABLE_NAME nvarchar\tTABLE_TYPE nvarchar\tREMARKS nvarchar\n" +
-					"Stock\tdbo\tItems\tTABLE\tNULL\nStock\tops\tMoves\tTABLE\tNULL\n",
-				"sp_columns_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableSchema = N'dbo'.*@TableName = N'Items'\n\n" +
+					"Stock\tNULL\tItems\tTABLE\tNULL\nStock\tops\tMoves\tTABLE\tNULL\n",
+				"sp_columns_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableSchema = NULL.*@TableName = N'Items'\n\n" +
 					"TABLE_NAME nvarchar\tCOLUMN_NAME nvarchar\tTYPE_NAME nvarchar\tNULLABLE smallint\tCOLUMN_DEF nvarchar\tORDINAL_POSITION int\n" +
 					"Items\tId\tint\t0\tNULL\t1\nItems\tLabel\tnvarchar\t1\t('none')\t2\n"))
 			using (SqlServerConnection connection = server.Connect())
@@ -759,8 +759,8 @@ namespace Quest.Toad.SqlServer.Tests
 				ToadGridControl objects = Views.Field<ToadGridControl>(tables, "gridObjects");
 				Views.Pump(() => objects.DataSource is FastTable);
 				Assert.Contains(server.Statements, t => t.Contains("sp_tables_ex") && t.Contains("@DatabaseName = N'Stock'") && t.Contains("@TableType = N'TABLE'"));
-				Assert.Equal(new[] { "Stock dbo Items", "Stock ops Moves" }, ((FastTable)objects.DataSource).Rows.Select(r => r["TABLE_CAT"] + " " + r["TABLE_SCHEM"] + " " + r["TABLE_NAME"]));
-				// The focused table's columns are listed below it, read once its column list is read, not over and over.
+				Assert.Equal(new[] { "Stock  Items", "Stock ops Moves" }, ((FastTable)objects.DataSource).Rows.Select(r => r["TABLE_CAT"] + " " + r["TABLE_SCHEM"] + " " + r["TABLE_NAME"]));
+				// The focused table's columns are listed below it (a source without schemas gives no owner), read once its column list is read, not over and over.
 				ToadGridControl columns = Views.Field<ToadGridControl>(tables, "gridColumns");
 				Views.Pump(() => columns.DataSource is FastTable);
 				Assert.Equal(new[] { "1 Id int 0 ", "2 Label nvarchar 1 ('none')" }, ((FastTable)columns.DataSource).Rows.Select(r => r["ORDINAL_POSITION"] + " " + r["COLUMN_NAME"] + " " + r["TYPE_NAME"] + " " + r["NULLABLE"] + " " + r["COLUMN_DEF"]));
@@ -769,36 +769,6 @@ namespace Quest.Toad.SqlServer.Tests
 				int read = reads();
 				Views.Pump(() => false, 50);
 				Assert.Equal(read, reads());
-			}
-		}
-
-		// A table of a source without schemas (its owner NULL, as sp_tables_ex gives it) has its columns read with no schema.
-		[Fact]
-		public void TableWithoutOwnerHasItsColumnsRead()
-		{
-			using (var server = new TestServer(Browser.Lists["LINKEDSERVER"],
-				"sp_catalogs.*@LinkedServerName = N'Remote'\n\ncatalog_name nvarchar\tdescription nvarchar\nStock\tNULL\n",
-				"sp_tables_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableType = N'TABLE'\n\nTABLE_CAT nvarchar\tTABLE_SCHEM nvarchar\tTABLE_NAME nvarchar\tTABLE_TYPE nvarchar\tREMARKS nvarchar\n" +
-					"Stock\tNULL\tItems\tTABLE\tNULL\n",
-				"sp_columns_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableSchema = NULL.*@TableName = N'Items'\n\n" +
-					"TABLE_NAME nvarchar\tCOLUMN_NAME nvarchar\tTYPE_NAME nvarchar\tNULLABLE smallint\tCOLUMN_DEF nvarchar\tORDINAL_POSITION int\n" +
-					"Items\tId\tint\t0\tNULL\t1\n"))
-			using (SqlServerConnection connection = server.Connect())
-			using (MainWindow host = new MainWindow())
-			using (Form window = new Form())
-			{
-				Views.Show(host);
-				ITrl remote = Browser.Rows(Browser.List(connection, "LINKEDSERVER")).Cast<ITrl>().Single(t => t.Name == "Remote");
-				Control view = remote.GetTrls().OfType<Quest.Toad.SqlServer.Trl.LinkedServers.LinkedServerDatabaseListTrl>().Single().Show(null);
-				window.Controls.Add(view);
-				window.Show();
-				DevExpress.XtraEditors.ImageComboBoxEdit catalogs = Views.Field<DevExpress.XtraEditors.ImageComboBoxEdit>(view, "cbDatabases");
-				Views.Pump(() => catalogs.Properties.Items.Count == 1);
-				catalogs.SelectedIndex = 0;
-				var tables = Views.Find<Norlera.LinkedServers.LinkedServerObjectWithColumnsControl>(view).First(c => c.Visible);
-				ToadGridControl columns = Views.Field<ToadGridControl>(tables, "gridColumns");
-				Views.Pump(() => columns.DataSource is FastTable);
-				Assert.Equal(new[] { "Id" }, ((FastTable)columns.DataSource).Rows.Select(r => r["COLUMN_NAME"]));
 			}
 		}
 	}
