@@ -530,6 +530,21 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "Hr.Order Notes|[Hr].[Order Notes]", orderLines, "Orders|[Orders]" }, items.Select(i => i.Name + "|" + i.Text).OrderBy(n => n, StringComparer.Ordinal));
 			}
 		}
+
+		// The editor's database is the one the script's last USE before the caret names, as the server spells it.
+		[Fact]
+		public void ScriptsUseGivesTheContextDatabase()
+		{
+			using (var server = new TestServer(
+				"FROM sys\\.server_permissions\n\nPrivilege nvarchar\tPermissionName nvarchar\tPermissionState nvarchar\n",
+				"FROM sys\\.databases\n\nName nvarchar\tHasAccess bit\tLastBackupDate datetime\tOwner nvarchar\tSourceDbId int\tIsBrokerEnabled bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\tIsSystemDatabase bit\tContainment int\n" +
+					"master\t1\tNULL\tsa\tNULL\t0\tONLINE\t0\tMULTI_USER\t0\t1\t0\nSales\t1\tNULL\tsa\tNULL\t1\tONLINE\t0\tMULTI_USER\t0\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("master"))
+			{
+				string script = "USE [sales]\nGO\nSELECT * FROM ";
+				Assert.Equal("Sales", StartTests.Provider.Scheme.CodeInsight(connection).GetContextDatabase(script, script.Length, connection));
+			}
+		}
 	}
 
 	// Version control asks for the objects of a schema and when each was last changed.

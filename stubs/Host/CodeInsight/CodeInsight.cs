@@ -277,7 +277,7 @@ namespace Quest.Toad.CodeInsight
 			{
 				int offset;
 				int.TryParse(t.GetAttribute("offset"), NumberStyles.Integer, CultureInfo.InvariantCulture, out offset);
-				tokens.Add(new Token(t.InnerText, t.GetAttribute("cat"), offset));
+				tokens.Add(new Token(t.GetAttribute("value"), t.GetAttribute("cat"), offset));
 			}
 			return tokens;
 		}
