@@ -179,6 +179,11 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                 StringBuilder sqlScriptCreate = new StringBuilder();
                 if (this.actionType == EnumActionType.Modify)
                 {
+                    // A bound rule can't be dropped: its columns and types are unbound first and bound again below.
+                    foreach (BoundColumnClass col in this._bindColumnsOrig.FindAll(c => c.BindColumn))
+                        script.AppendFormat("EXEC {0}.sp_unbindrule N'{1}';", ScriptUtils.SysOrDbo(this._trl), DoeUtils.EncloseInSquareBrackets(new string[] { col.TableOwner, col.TableName, col.ColumnName }).Replace("'", "''")).AppendGo(base.ScriptOptions).AppendLine();
+                    foreach (BoundUddtClass col in this._uddtListOrig.FindAll(c => c.Checked))
+                        script.AppendFormat("EXEC {0}.sp_unbindrule N'{1}';", ScriptUtils.SysOrDbo(this._trl), this.packUddtName(col.TableOwner, col.TableName).Replace("'", "''")).AppendGo(base.ScriptOptions).AppendLine();
                     sqlScriptCreate.AppendFormat("DROP RULE {0}", str);
                     sqlScriptCreate.AppendLine();
                     // The drop is followed by the batch separator because SQL Server requires
@@ -222,9 +227,9 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                     if (col.BindColumn)
                     {
                         BoundColumnClass colOrig = BoundColumnClass.FindNode(this._bindColumnsOrig, col.TableOwner, col.TableName, col.ColumnName);
-                        // For Create and CreateLike, every checked column is bound. For Modify,
-                        // only columns that were not bound in the snapshot are bound.
-                        if ((((colOrig == null) || !colOrig.BindColumn) || (this.actionType == EnumActionType.Create)) || (this.actionType == EnumActionType.CreateLike))
+                        // For Create, CreateLike and a recreated rule, every checked column is bound. For
+                        // Modify, only columns that were not bound in the snapshot are bound.
+                        if ((((colOrig == null) || !colOrig.BindColumn) || (this.actionType == EnumActionType.Create)) || (this.actionType == EnumActionType.CreateLike) || this.IsRuleRecreated)
                         {
                             boundColNew.Add(col);
                         }
@@ -232,7 +237,7 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                 }
                 // Removals exist only for Modify. Only there does the snapshot reflect what is
                 // actually bound on the server.
-                if (this.actionType == EnumActionType.Modify)
+                if (this.actionType == EnumActionType.Modify && !this.IsRuleRecreated)
                 {
                     foreach (BoundColumnClass colOrig in this._bindColumnsOrig)
                     {
@@ -271,13 +276,13 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                     if (col.Checked)
                     {
                         BoundUddtClass colOrig = BoundUddtClass.FindRecord(this._uddtListOrig, col.TableOwner, col.TableName);
-                        if ((((colOrig == null) || !colOrig.Checked) || (this.actionType == EnumActionType.CreateLike)) || (this.actionType == EnumActionType.Create))
+                        if ((((colOrig == null) || !colOrig.Checked) || (this.actionType == EnumActionType.CreateLike)) || (this.actionType == EnumActionType.Create) || this.IsRuleRecreated)
                         {
                             boundUddtNew.Add(col);
                         }
                     }
                 }
-                if (this.actionType == EnumActionType.Modify)
+                if (this.actionType == EnumActionType.Modify && !this.IsRuleRecreated)
                 {
                     foreach (BoundUddtClass colOrig in this._uddtListOrig)
                     {
