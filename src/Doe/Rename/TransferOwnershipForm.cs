@@ -124,10 +124,15 @@ namespace Quest.Toad.SqlServer.Doe.Rename
 
 				switch (dbType)
 				{
-					// A schema keeps its place and changes only its owner; every other type is
-					// moved into the chosen schema.
+					// A schema or an assembly keeps its place and changes only its owner; every
+					// other type is moved into the chosen schema.
 					case ToadObjectType.Schema:
 						scriptBuilder.AppendFormat("ALTER AUTHORIZATION ON SCHEMA::{0} TO {1}"
+							, DoeUtils.EncloseInSquareBrackets(objName)
+							, DoeUtils.EncloseInSquareBrackets(_newOwnerName));
+						break;
+					case ToadObjectType.SqlServerAssembly:
+						scriptBuilder.AppendFormat("ALTER AUTHORIZATION ON ASSEMBLY::{0} TO {1}"
 							, DoeUtils.EncloseInSquareBrackets(objName)
 							, DoeUtils.EncloseInSquareBrackets(_newOwnerName));
 						break;
@@ -262,7 +267,7 @@ namespace Quest.Toad.SqlServer.Doe.Rename
             DOEHeaderControl.Add(Global.GetString(typeof(TransferOwnershipForm), "&New Owner:"), cmbSchema, out _missingNewSchemaName);
 
 			// Load Roles or Schemas 
-			if (Trl is SchemaListTrl)
+			if (Trl is SchemaListTrl || Trl is Quest.Toad.SqlServer.Trl.Assemblies.AssemblyListTrl)
 			{
 				Operation = Global.GetString(typeof(TransferOwnershipForm), "Change Owner for");
 				LoadRoles(Trl, Trl.Parser.Schema);
