@@ -181,9 +181,9 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                 {
                     // A bound rule can't be dropped: its columns and types are unbound first and bound again below.
                     foreach (BoundColumnClass col in this._bindColumnsOrig.FindAll(c => c.BindColumn))
-                        script.AppendFormat("EXEC {0}.sp_unbindrule N'{1}';", ScriptUtils.SysOrDbo(this._trl), DoeUtils.EncloseInSquareBrackets(new string[] { col.TableOwner, col.TableName, col.ColumnName }).Replace("'", "''")).AppendGo(base.ScriptOptions).AppendLine();
+                        AppendUnbind(script, DoeUtils.EncloseInSquareBrackets(new string[] { col.TableOwner, col.TableName, col.ColumnName }));
                     foreach (BoundUddtClass col in this._uddtListOrig.FindAll(c => c.Checked))
-                        script.AppendFormat("EXEC {0}.sp_unbindrule N'{1}';", ScriptUtils.SysOrDbo(this._trl), this.packUddtName(col.TableOwner, col.TableName).Replace("'", "''")).AppendGo(base.ScriptOptions).AppendLine();
+                        AppendUnbind(script, this.packUddtName(col.TableOwner, col.TableName));
                     sqlScriptCreate.AppendFormat("DROP RULE {0}", str);
                     sqlScriptCreate.AppendLine();
                     // The drop is followed by the batch separator because SQL Server requires
@@ -254,9 +254,7 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                 // All unbinds are written before any binds.
                 foreach (BoundColumnClass col in boundColRemoved)
                 {
-                    script.AppendFormat("EXEC {0}.sp_unbindrule N'{1}'", ScriptUtils.SysOrDbo(this._trl), DoeUtils.EncloseInSquareBrackets(new string[] { col.TableOwner, col.TableName, col.ColumnName }).Replace("'", "''"));
-                    script.Append(";");
-                    ScriptUtils.AppendGo(script, base.ScriptOptions).AppendLine();
+                    AppendUnbind(script, DoeUtils.EncloseInSquareBrackets(new string[] { col.TableOwner, col.TableName, col.ColumnName }));
                 }
                 foreach (BoundColumnClass col in boundColNew)
                 {
@@ -298,9 +296,7 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                 }
                 foreach (BoundUddtClass col in boundUddtRemoved)
                 {
-                    script.AppendFormat("EXEC {0}.sp_unbindrule N'{1}'", ScriptUtils.SysOrDbo(this._trl), this.packUddtName(col.TableOwner, col.TableName).Replace("'", "''"));
-                    script.Append(";");
-                    ScriptUtils.AppendGo(script, base.ScriptOptions).AppendLine();
+                    AppendUnbind(script, this.packUddtName(col.TableOwner, col.TableName));
                 }
                 foreach (BoundUddtClass col in boundUddtNew)
                 {
@@ -316,6 +312,15 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                 }
             }
             return script.ToString();
+        }
+
+        /// <summary>
+        /// Unbinds the rule from a column or type, named as sp_unbindrule takes it.
+        /// </summary>
+        private void AppendUnbind(StringBuilder script, string objectName)
+        {
+            script.AppendFormat("EXEC {0}.sp_unbindrule N'{1}';", ScriptUtils.SysOrDbo(this._trl), objectName.Replace("'", "''"));
+            ScriptUtils.AppendGo(script, base.ScriptOptions).AppendLine();
         }
 
         public void InitBindings()

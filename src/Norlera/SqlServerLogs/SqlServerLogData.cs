@@ -226,11 +226,9 @@ namespace Quest.Toad.SqlServer.Norlera.SqlServerLogs
                 // The Parser schema carries the log index; -1 is the fallback when it cannot be
                 // converted.
                 int logIndex = DoeUtils.ConvertToInt(_trl.Parser.Schema, -1);
-                SqlServerLogTrl currentTrl = SqlServerLogTrl.GetSqlServerLogTrl(_trl.Connection, logIndex);
-                // A log made from its location has no date; the log list gives it.
-                foreach (FastRow row in SqlServerLogListTrl.GetSqlServerLogListTrl(_trl.Connection).FastTable.Rows)
-                    if (DoeUtils.ReadIntField(row, "ArchiveNo", -1) == logIndex)
-                        currentTrl.LogCreate = DoeUtils.ConvertToDateTime(row["CreateDate"], DateTime.MinValue);
+                // A log made from its location has no date: the log list's own log has it.
+                SqlServerLogTrl currentTrl = (SqlServerLogTrl)SqlServerLogListTrl.GetSqlServerLogListTrl(_trl.Connection).GetTrls().Find(t => ((SqlServerLogTrl)t).LogNo == logIndex)
+                    ?? SqlServerLogTrl.GetSqlServerLogTrl(_trl.Connection, logIndex);
                                 
                 logName.Text = currentTrl.Name;
             }
