@@ -880,6 +880,29 @@ namespace Quest.Toad.SqlServer.Tests
 			"PK_Orders\tdbo\tOrders\tSales2\tU\t1\tFG\t0\t1\t45.5\t80\t2000\t50000\t0\n" +
 			"IX_Orders_Date\tdbo\tOrders\tSales2\tU\t2\tFG\t0\t1\t12\t90\t500\t50000\t90\n";
 
+		// The Index Fragmentation document on Sales2, opened by its action from the host as the program does; the databases
+		// chosen before are put back after.
+		static void Open(SqlServerConnection connection, MainWindow host, Action<FragmentationRhsControl> use)
+		{
+			Views.Show(host);
+			List<string> saved = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection);
+			SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string> { "Sales2" });
+			try
+			{
+				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+				ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.IndexFragmentation.FragmentationRhsControl.IndexFragmentation");
+				entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
+				using (FragmentationRhsControl view = Application.OpenForms.OfType<FragmentationRhsControl>().Single())
+				{
+					use(view);
+				}
+			}
+			finally
+			{
+				SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, saved);
+			}
+		}
+
 		[Fact]
 		public void ChosenDatabasesIndexesAreListedAndRated()
 		{
@@ -887,41 +910,28 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales2"))
 			using (MainWindow host = new MainWindow())
 			{
-				Views.Show(host);
-				List<string> saved = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection);
-				SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string> { "Sales2" });
-				try
+				Open(connection, host, view =>
 				{
-					ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-					ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.IndexFragmentation.FragmentationRhsControl.IndexFragmentation");
-					entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
-					using (FragmentationRhsControl view = Application.OpenForms.OfType<FragmentationRhsControl>().Single())
-					{
-						Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
-						ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
-						Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count == 2);
-						var rows = (IList<IndexDefragmentRecord>)grid.DataSource;
-						Assert.Equal(new[] { "PK_Orders 46", "IX_Orders_Date 12" }, rows.Select(r => r.IndexName + " " + r.AvgFragmentationInPercentInt));
-						Assert.Contains(server.Statements, s => s.Contains("sys.dm_db_index_physical_stats") && s.Contains("Sales2"));
-						Assert.Equal(new[] { "Selection", "FragmStatusIcon", "IndexName", "IndexIcon", "SchemaName", "ObjectName", "DatabaseName", "AvgFragmentationInPercentInt", "AvgPageSpaceUsedInPercentInt", "PageCount" },
-							((DevExpress.XtraGrid.Views.Grid.GridView)grid.GridControl.MainView).VisibleColumns.Select(c => c.FieldName)); // the view's columns, not every field of a record
+					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
+					ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
+					Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count == 2);
+					var rows = (IList<IndexDefragmentRecord>)grid.DataSource;
+					Assert.Equal(new[] { "PK_Orders 46", "IX_Orders_Date 12" }, rows.Select(r => r.IndexName + " " + r.AvgFragmentationInPercentInt));
+					Assert.Contains(server.Statements, s => s.Contains("sys.dm_db_index_physical_stats") && s.Contains("Sales2"));
+					Assert.Equal(new[] { "Selection", "FragmStatusIcon", "IndexName", "IndexIcon", "SchemaName", "ObjectName", "DatabaseName", "AvgFragmentationInPercentInt", "AvgPageSpaceUsedInPercentInt", "PageCount" },
+						((DevExpress.XtraGrid.Views.Grid.GridView)grid.GridControl.MainView).VisibleColumns.Select(c => c.FieldName)); // the view's columns, not every field of a record
 
-						// The critical index (fragmentation over the settings' limit, on enough pages) is the one picked for defragmenting.
-						Views.Field<SimpleButton>(view, "simpleButtonCriticalOnly").PerformClick();
-						Assert.Equal(new[] { true, false }, rows.Select(r => r.Selection));
+					// The critical index (fragmentation over the settings' limit, on enough pages) is the one picked for defragmenting.
+					Views.Field<SimpleButton>(view, "simpleButtonCriticalOnly").PerformClick();
+					Assert.Equal(new[] { true, false }, rows.Select(r => r.Selection));
 
-						// Defragment opens the editor on the picked index: over the threshold, it is rebuilt in its database.
-						Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonDefragment").PerformClick();
-						RebuildIndexesForm form = Application.OpenForms.OfType<RebuildIndexesForm>().Single();
-						Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
-						EditorsA.Ok(form, "The index is successfully defragmented.");
-						EditorsA.Sent(server, "ALTER INDEX [PK_Orders]\nON [Sales2].[dbo].[Orders]\nREBUILD PARTITION = ALL");
-					}
-				}
-				finally
-				{
-					SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, saved);
-				}
+					// Defragment opens the editor on the picked index: over the threshold, it is rebuilt in its database.
+					Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonDefragment").PerformClick();
+					RebuildIndexesForm form = Application.OpenForms.OfType<RebuildIndexesForm>().Single();
+					Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+					EditorsA.Ok(form, "The index is successfully defragmented.");
+					EditorsA.Sent(server, "ALTER INDEX [PK_Orders]\nON [Sales2].[dbo].[Orders]\nREBUILD PARTITION = ALL");
+				});
 			}
 		}
 
@@ -935,28 +945,15 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales2"))
 			using (MainWindow host = new MainWindow())
 			{
-				Views.Show(host);
-				List<string> saved = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection);
-				SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string> { "Sales2" });
-				try
+				Open(connection, host, view =>
 				{
-					ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
-					ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.IndexFragmentation.FragmentationRhsControl.IndexFragmentation");
-					entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
-					using (FragmentationRhsControl view = Application.OpenForms.OfType<FragmentationRhsControl>().Single())
-					{
-						Views.Field<CheckEdit>(view, "checkEditIncludeHeaps").Checked = true;
-						Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
-						ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
-						Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count > 0);
-						IndexDefragmentRecord heap = Assert.Single((IList<IndexDefragmentRecord>)grid.DataSource);
-						Assert.Equal(new object[] { "AuditLog", 0, "" }, new object[] { heap.ObjectName, heap.IndexType, heap.IndexName });
-					}
-				}
-				finally
-				{
-					SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, saved);
-				}
+					Views.Field<CheckEdit>(view, "checkEditIncludeHeaps").Checked = true;
+					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
+					ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
+					Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count > 0);
+					IndexDefragmentRecord heap = Assert.Single((IList<IndexDefragmentRecord>)grid.DataSource);
+					Assert.Equal(new object[] { "AuditLog", 0, "" }, new object[] { heap.ObjectName, heap.IndexType, heap.IndexName });
+				});
 			}
 		}
 	}
