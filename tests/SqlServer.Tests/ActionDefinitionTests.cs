@@ -162,6 +162,16 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Equal(visible, item.Visibility != BarItemVisibility.Never);
 		}
 
+		// Shrink on a database row shrinks the database: offered on an online one, greyed on an offline one.
+		[Theory]
+		[InlineData("Sales", true)]
+		[InlineData("Archive", false)]
+		public void DatabaseShrinkIsOfferedOnAnOnlineDatabase(string database, bool enabled)
+		{
+			using (Session session = new Session("15.0.2000.5"))
+				Assert.Equal(enabled, Actions.Item(Actions.Named("Doe.Databases.Shrink.ShrinkEditForm.Alter"), session.Node("DATABASE/" + database)).Enabled);
+		}
+
 		// Child connections of a central management server are shown from the connection manager, whose control is the
 		// action's invoker; from any other window the action stays off.
 		[Fact]

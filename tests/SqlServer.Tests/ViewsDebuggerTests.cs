@@ -962,20 +962,21 @@ namespace Quest.Toad.SqlServer.Tests
 namespace Quest.Toad.SqlServer.Tests
 {
 	// The defragment editor on an index of the browser: with no fragmentation read for it, the settings' critical limits
-	// make it a rebuild (its page space, 0, is under the limit), keeping the index's fill factor.
+	// make it a rebuild (its page space, 0, is under the limit), keeping the index's fill factor; its own 0 (the server's
+	// default) is written as 100, since an index option takes 1 to 100.
 	[Collection(TestSettings.Collection)]
 	public class RebuildIndexesTests
 	{
 		[Fact]
 		public void IndexIsRebuiltWithItsFillFactor()
 		{
-			using (var server = new TestServer(IndexBrowserTests.Answers))
+			using (var server = new TestServer(IndexBrowserTests.Answers.Select(a => a.Replace("IX_Orders_Customer\t0\t0\t2\t2\t1\t80\t", "IX_Orders_Customer\t0\t0\t2\t2\t1\t0\t")).ToArray()))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				var form = EditorsA.Open<RebuildIndexesForm>("Quest.Toad.SqlServer.Norlera.IndexFragmentation.RebuildIndexesForm.Alter", EditorsA.Node(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders"));
 				Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
 				EditorsA.Ok(form, "The index is successfully defragmented.");
-				EditorsA.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 80,");
+				EditorsA.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 100,");
 			}
 		}
 

@@ -1033,7 +1033,7 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
 			}
 			else if( bAlertMessageAndAlertSeverity && this.ActionType != Toad.SqlServer.Doe.Common.Enums.EnumActionType.Edit ||
 				bAlertMessageAndAlertSeverity && this.ActionType == Toad.SqlServer.Doe.Common.Enums.EnumActionType.Edit && 
-				this._origBasicAlertProperties.SeverityLevel != this.SeverityLevel)
+				this.AlertDependence == EnumAlertDependence.Severity && this._origBasicAlertProperties.SeverityLevel != this.SeverityLevel)
 			{							
 				severityLevel = Torritix.Common.Attributes.AttributeUtils.GetScriptString(this.SeverityLevel);
 				bSeveityChanged = true;

@@ -368,13 +368,13 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
                 // original value instead, with 100 if that is unparsable too. A value of 0 is
                 // written as 100.
                 int fillFactor = DoeUtils.ConvertToInt(FillFactor, -1);
-                if (fillFactor == 0)
-                {
-                    fillFactor = 100;
-                }
                 if (fillFactor < 0)
                 {
                     fillFactor = DoeUtils.ConvertToInt(FillFactorOriginal,100);
+                }
+                if (fillFactor == 0)
+                {
+                    fillFactor = 100;
                 }
                 sb.AppendFormat("FILLFACTOR = {0},", fillFactor.ToString());
                 sb.AppendLine();
