@@ -130,6 +130,15 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
             if (sb.Length > 0)
             {
                 ScriptUtils.AppendGo(sb, ScriptOptions);
+                // The permissions of an object in a database (the database's own too) are set in
+                // that database, with a USE as the Securables page writes it.
+                if (!BultinPermissions.IsServerPermissions(_trl) && !string.IsNullOrEmpty(_trl.Parser.Schema))
+                {
+                    StringBuilder use = new StringBuilder();
+                    use.AppendFormat("USE [{0}];", _trl.Parser.Schema.Replace("]", "]]"));
+                    ScriptUtils.AppendGo(use, ScriptOptions);
+                    sb.Insert(0, use.AppendLine().ToString());
+                }
             }
             return sb.ToString();
         }

@@ -205,6 +205,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 
 			ScriptInfo scriptInfo = new ScriptInfo();
 
+			LoadDataForExecuteOrGenerateScript();
 			if (CheckForErrors(scriptInfo))
 			{
 				ObjectActivity result = ObjectActivity.Create;
@@ -290,11 +291,13 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 			return script.Errors.Count <= 0;
 		}
 
+		/// <summary>
+		/// Takes over the sources ticked on the General page as leaving it does: only a change
+		/// since then reloads them, so the Restore As names edited on Destination stay.
+		/// </summary>
 		private void LoadDataForExecuteOrGenerateScript()
 		{
-			_restoreDatabaseProperties.LoadOptionsProperties();
-			this.destinationRestoreDatabase.Activate(Trl, _restoreDatabaseProperties.SettingsProperties);
-			
+			this.settingsRestoreDatabase.Deactivate();
 		}
 
 		#region STATIC
