@@ -680,7 +680,7 @@ namespace Quest.Toad.SqlServer.Doe.PartitionFunctions
         /// <summary>
         /// Binary values already written as 0x hex are left as they are. Other binary, string, date
         /// and uniqueidentifier values are quoted with embedded single quotes doubled, so O'Neil
-        /// becomes 'O''Neil'.
+        /// becomes 'O''Neil'; values of the Unicode string types take the N prefix.
         /// </summary>
         private string Quote(string str, DataTypeClass2 dtype)
         {
@@ -693,6 +693,8 @@ namespace Quest.Toad.SqlServer.Doe.PartitionFunctions
             }
             else if (dtype.IsBinaryTypeIndicator && (str.StartsWith("0x") || str.StartsWith("0X")))
                 rez = str;
+            else if (dtype.IsStringTypeIndicator && dtype.DataTypeStandard.ToString().StartsWith("n"))
+                rez = DoeUtils.EncloseInScriptString(str);
             else if (dtype.IsBinaryTypeIndicator || dtype.IsStringTypeIndicator ||
                      dtype.IsDateTypeIndicator || dtype.IsUniqueidentifierIndicator)
             {
