@@ -1020,7 +1020,7 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
             // The new account goes to the end of the priority order: it gets one more than the
             // largest priority among rows that are not deleted. Live priorities 1 and 3 give 4; an
             // empty table gives 1. The nullable branch keeps the column's SqlInt32 type.
-            dr[m_nAccountsSortColumnNumber] = bIsSortValueNullable ? oMaxSortValueNullable + 1 : ++nMaxSortValueInt;
+            dr[m_nAccountsSortColumnNumber] = bIsSortValueNullable ? (object)(oMaxSortValueNullable + 1) : ++nMaxSortValueInt;
         }
 
         private void OnAccountNameColumnEditor_QueryPopUp (object sender, CancelEventArgs e)

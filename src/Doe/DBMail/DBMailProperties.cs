@@ -1055,8 +1055,9 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
             }
             else
             {
+              // The removals run before the profile's rename, so they name it as the server knows it.
               strProfileName =
-                (string) dr[nFieldIDProfileName];
+                (string) dr[nFieldIDProfileName, enumActionType == EnumActionType.Drop && dr.RowState == DataRowState.Modified ? DataRowVersion.Original : DataRowVersion.Current];
               oValue = dr[nFieldIDProfileID];
               nProfileID = (oValue is INullable)
                              ? ((SqlInt32) oValue).Value

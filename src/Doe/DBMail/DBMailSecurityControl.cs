@@ -646,7 +646,7 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
                     gcCheckBoxColumn.ColumnEdit = repositoryItemCheckEdit;
                 }
             }
-            GridColumn gcColumnWithProfilesNames = gvGridView.Columns[nNameColumnNumber];
+            GridColumn gcColumnWithProfilesNames = gvGridView.Columns[nProfileNameColumnNumber];
             gcColumnWithProfilesNames.OptionsColumn.ReadOnly = true;
         }
         /// <summary>

@@ -35,7 +35,8 @@ namespace DevExpress.XtraGrid.Views.Base
 				if (value != null && value.MainView == null) value.MainView = this;
 			}
 		}
-		public object DataSource { get { return gridControl == null ? null : gridControl.DataSource; } }
+		/// <summary>The list the view shows: a table's DataView, or the grid's list itself.</summary>
+		public object DataSource { get { return gridControl == null ? null : gridControl.BoundList; } }
 		public bool IsLoading { get { return updateLock > 0; } }
 		public virtual void BeginInit() { updateLock++; }
 		public virtual void EndInit() { if (updateLock > 0 && --updateLock == 0) LayoutChanged(); }
@@ -148,6 +149,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		BaseEdit activeEditor;
 		int editorRow = InvalidRowHandle;
 		GridColumn editorColumn;
+		bool editorAsked;
 		bool building, suppressFocusEvents, raisingValueChanged;
 		readonly Dictionary<Tuple<object, GridColumn>, object> unboundValues = new Dictionary<Tuple<object, GridColumn>, object>();
 
@@ -555,7 +557,8 @@ namespace DevExpress.XtraGrid.Views.Base
 		public override void ShowEditor()
 		{
 			if (grid == null || grid.CurrentCell == null) return;
-			grid.BeginEdit(true);
+			editorAsked = true; // the editor opens at once, as the suite's: the caller goes on to its ActiveEditor
+			try { grid.BeginEdit(true); } finally { editorAsked = false; }
 		}
 		/// <summary>Opens an editor over the focused cell, made from the cell's repository item.</summary>
 		bool OpenEditor(int rowHandle, GridColumn column)
@@ -870,7 +873,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 			e.Cancel = true;
 			var row = e.RowIndex;
-			if (grid.IsHandleCreated) grid.BeginInvoke((Action)(() => OpenEditor(row, column))); // a grid not yet shown opens no editor
+			if (editorAsked) OpenEditor(row, column);
+			else if (grid.IsHandleCreated) grid.BeginInvoke((Action)(() => OpenEditor(row, column))); // a grid not yet shown opens no editor
 		}
 		void OnDirtyStateChanged(object sender, EventArgs e)
 		{

@@ -175,6 +175,8 @@ namespace DevExpress.XtraGrid
 			}
 			// Fitted to the width (no horizontal scroll bar), the columns take the room beside the vertical scroll bar when it shows: where their
 			// minimum widths exceed it they give way (Mono's fill keeps them, and the bar lay over the last column), as nothing could scroll to it.
+			// Mono's fill rounds each column's share to the nearest pixel, so the columns could overrun the room by a few (a click on the last
+			// one scrolled the grid to show it whole): the last columns give the excess back.
 			protected override void OnLayout(LayoutEventArgs e)
 			{
 				base.OnLayout(e);
@@ -182,9 +184,18 @@ namespace DevExpress.XtraGrid
 				var shown = Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).ToList();
 				var fill = shown.Where(c => c.InheritedAutoSizeMode == DataGridViewAutoSizeColumnMode.Fill).ToList();
 				int room = ClientSize.Width - (RowHeadersVisible ? RowHeadersWidth : 0) - (VerticalScrollBar.Visible ? VerticalScrollBar.Width : 0) - shown.Except(fill).Sum(c => c.Width), floors = fill.Sum(c => c.MinimumWidth);
-				if (fill.Count == 0 || floors <= room || floors <= 2 * fill.Count) return;
-				foreach (var c in fill) c.MinimumWidth = Math.Max(2, c.MinimumWidth * room / floors);
-				PerformLayout();
+				if (fill.Count == 0) return;
+				if (floors > room && floors > 2 * fill.Count)
+				{
+					foreach (var c in fill) c.MinimumWidth = Math.Max(2, c.MinimumWidth * room / floors);
+					PerformLayout();
+				}
+				for (int i = fill.Count - 1, over = fill.Sum(c => c.Width) - room; i >= 0 && over > 0; i--)
+				{
+					int cut = Math.Min(over, fill[i].Width - fill[i].MinimumWidth);
+					fill[i].Width -= cut;
+					over -= cut;
+				}
 			}
 		}
 	}
