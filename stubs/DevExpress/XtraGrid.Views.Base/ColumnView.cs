@@ -562,6 +562,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		{
 			if (activeEditor != null && editorRow == rowHandle && editorColumn == column) return true; // already open: a typed key's down and its character both begin the edit
 			CloseEditor();
+			SetFocusedColumn(column); // the cell edited is the focused one, whose column the editor's checks read
 			var showing = new CancelEventArgs();
 			ShowingEditor?.Invoke(this, showing);
 			if (showing.Cancel) return false;
@@ -605,7 +606,13 @@ namespace DevExpress.XtraGrid.Views.Base
 			var value = edit.EditValue;
 			var e = new BaseContainerValidateEditorEventArgs(value);
 			ValidatingEditor?.Invoke(this, e);
-			if (!e.Valid) { edit.ErrorText = e.ErrorText; return false; }
+			if (!e.Valid)
+			{
+				edit.ErrorText = e.ErrorText;
+				MessageBox.Show(grid.FindForm(), e.ErrorText, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); // the grid tells the check's message and keeps the cell in edit to correct it
+				edit.Focus();
+				return false;
+			}
 			if (!Equals(e.Value, GetRowCellValue(editorRow, editorColumn)))
 				SetRowCellValue(editorRow, editorColumn, e.Value);
 			return true;

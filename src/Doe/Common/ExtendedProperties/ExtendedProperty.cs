@@ -72,7 +72,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.ExtendedProperties
         public string Name
         {
             get { return name; }
-            set { name = value; }
+            set { name = value; if (state == EnumObjectState.Unchanged && initProps != null) state = EnumObjectState.Altered; } // an edit of a loaded property leaves its state to be worked out
         }
 
         private string name = String.Empty;
@@ -83,7 +83,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.ExtendedProperties
         public string Value
         {
             get { return val; }
-            set { val = value; }
+            set { val = value; if (state == EnumObjectState.Unchanged && initProps != null) state = EnumObjectState.Altered; } // an edit of a loaded property leaves its state to be worked out
         }
 
         private string val = String.Empty;
