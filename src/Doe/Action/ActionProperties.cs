@@ -1283,9 +1283,10 @@ namespace Quest.Toad.SqlServer.Doe.Action
                              select fastRow;
                 DatabaseDropOptions dropOptions = new DatabaseDropOptions(EnumDropOrRenameState.Drop);
                 dropOptions.CloseConnections = true;
+                dropOptions.IsSnapshot = true;
                 dropOptions.ScriptOptions = scriptOptions;
-                // Each snapshot is dropped with its connections closed, using the same
-                // ScriptOptions with USE turned off.
+                // Each snapshot is dropped as a snapshot (no SINGLE_USER, which a snapshot
+                // refuses), using the same ScriptOptions with USE turned off.
                 foreach (FastRow row in joined)
                 {
                     //drop the selected snapshot
@@ -1295,7 +1296,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
             }
             if ((options != null) && options.CloseConnections)
             {
-                sbScript.AppendLine("DECLARE @sess_id int;");
+                sbScript.AppendLine("DECLARE @sess_id nvarchar(10);");
                 // The cursor walks every session connected to the source database and kills each
                 // one in turn. A revert needs the database free of other connections.
                 sbScript.AppendFormat("DECLARE records CURSOR LOCAL FOR SELECT spid FROM sys.sysprocesses WHERE dbid = db_id({0}); ", DoeUtils.EncloseInScriptString(origDbName)).AppendLine();
@@ -1304,8 +1305,8 @@ namespace Quest.Toad.SqlServer.Doe.Action
                 sbScript.AppendLine("WHILE @@FETCH_STATUS = 0");
                 sbScript.AppendLine("BEGIN");
                 sbScript.AppendLine("  PRINT @sess_id;");
-                // @sess_id is an int, so it is concatenated into the dynamic kill statement. kill
-                // cannot take a variable directly.
+                // @sess_id holds the session id as a string, so it can be concatenated into the
+                // dynamic kill statement. kill cannot take a variable directly.
                 sbScript.AppendLine("  EXEC (N'kill ' + @sess_id);");
                 sbScript.AppendLine("  FETCH NEXT FROM records INTO @sess_id;");
                 sbScript.AppendLine("END;");
