@@ -245,8 +245,9 @@ namespace Quest.Toad.SqlServer.Tests
 	// The activity monitor: the server's counters sampled on a timer and drawn on the monitor's charts.
 	public class ActivityMonitorTests
 	{
-		// The counters' script asks for the wait categories and the main counters (mask 0x11), in that order.
-		const string Sample = "SET @TABLE_MASK = 0x11;\n\nCategoryName nvarchar\tAverageWaiting real\nParallelism\t12.5\nNetwork I/O\t3.25\nBuffer I/O\t40\n\n" +
+		// The counters' script asks for the wait categories and the main counters (mask 0x11), in that order; the bytes
+		// read and written per second in MB, the charts' unit.
+		const string Sample = "SET @TABLE_MASK = 0x11;.*bytes_read\\) / 1048576\\.0 / @seconds.*bytes_written\\) / 1048576\\.0 / @seconds\n\nCategoryName nvarchar\tAverageWaiting real\nParallelism\t12.5\nNetwork I/O\t3.25\nBuffer I/O\t40\n\n" +
 			"collection_time datetime\tCPU real\tread_IO real\twrite_IO real\tTasks real\tBatchRequestsPerSec real\tCompilationsPerSec real\tReCompilationsPerSec real\tPageSplitsPerSec real\tBufferCacheHitRatio real\tSessionCountUser int\tSessionCountSystem int\tPageLifeExpectancy real\tProcessesBlocked bigint\tLazyWritesPerSec real\tCheckPointsPagesPerSec real\n" +
 			"2024-05-01 10:30:00.000\t37\t120.5\t64.25\t2\t150\t12\t1\t4\t99.5\t14\t40\t3600\t1\t0.5\t8\n";
 
