@@ -192,8 +192,9 @@ namespace Quest.Toad.SqlServer.Doe.XMLSchemaCollections
                 properties = new XMLSchemaCollectionProperties(schemaCollectionPropertiesTrl);
                 NameControl.ActivateControl(properties.Database, properties.Schema, properties.Name, Trl, ActionType, true);
                 // Assigning the editor text raises Editor_TextChanged, which stores the formatted
-                // XML back into properties.XML.
+                // XML back into properties.XML; the original takes it too, so an unchanged text alters nothing.
                 XMLEditorControl.Editor.Text = Global.FormatXml(properties.XML);
+                properties.OriginalProperties.XML = properties.XML;
             }
 
             if (ActionType == EnumActionType.Create)
