@@ -49,7 +49,7 @@ namespace DevExpress.XtraGrid.Columns
 		internal event EventHandler Changed;
 		public GridColumn()
 		{
-			OptionsColumn.Changed += (s, e) => OnChanged();
+			OptionsColumn.Changed += (s, e) => { if (View == null || !View.UpdateReadOnly(this)) OnChanged(); };
 			AppearanceCell.Changed += (s, e) => OnChanged();
 			AppearanceHeader.Changed += (s, e) => OnChanged();
 		}

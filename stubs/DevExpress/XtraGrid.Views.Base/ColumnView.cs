@@ -554,6 +554,14 @@ namespace DevExpress.XtraGrid.Views.Base
 		{
 			return OptionsBehavior.Editable && !OptionsBehavior.ReadOnly && column.OptionsColumn.AllowEdit && !column.OptionsColumn.ReadOnly;
 		}
+		bool IsReadOnly(GridColumn c, DataGridViewColumn col) { return !CanEdit(c) || (FindProperty(c.FieldName) == null && c.UnboundType == UnboundColumnType.Bound && !(col is DataGridViewCheckBoxColumn)); }
+		/// <summary>Applies a column's changed edit options to the column shown, as the suite's: a new layout would lose the grid's current cell.</summary>
+		internal bool UpdateReadOnly(GridColumn column)
+		{
+			var col = building ? null : FindGridColumn(column);
+			if (col != null) col.ReadOnly = IsReadOnly(column, col);
+			return col != null;
+		}
 		public override void ShowEditor()
 		{
 			if (grid == null || grid.CurrentCell == null) return;
@@ -618,6 +626,14 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 			if (!Equals(e.Value, GetRowCellValue(editorRow, editorColumn)))
 				SetRowCellValue(editorRow, editorColumn, e.Value);
+			if (grid.AllowUserToAddRows && editorRow == grid.NewRowIndex && RowCount == grid.Rows.Count)
+			{
+				// the row is the item Mono's grid added to the list as its new-item row was entered, which it ends only at an edit of its own
+				// cell: the item is kept, and a fresh new-item row shows under it
+				(DataList as ICancelAddNew)?.EndNew(editorRow);
+				grid.AllowUserToAddRows = false;
+				grid.AllowUserToAddRows = true;
+			}
 			return true;
 		}
 		public override void HideEditor()
@@ -760,7 +776,7 @@ namespace DevExpress.XtraGrid.Views.Base
 					col.HeaderText = c.OptionsColumn.ShowCaption ? c.GetCaption() : "";
 					col.Width = Math.Max(c.Width, c.OptionsColumn.FixedWidth ? c.MinWidth : 5); // a fixed-width column is no narrower than its MinWidth, as the suite's
 					col.MinimumWidth = Math.Max(2, Math.Min(c.MinWidth, col.Width));
-					col.ReadOnly = !CanEdit(c) || (prop == null && c.UnboundType == UnboundColumnType.Bound && !(col is DataGridViewCheckBoxColumn));
+					col.ReadOnly = IsReadOnly(c, col);
 					col.SortMode = c.OptionsColumn.AllowSort != DefaultBoolean.False && col.DataPropertyName.Length > 0 ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
 					col.Resizable = c.OptionsColumn.AllowSize && !c.OptionsColumn.FixedWidth ? DataGridViewTriState.True : DataGridViewTriState.False;
 					col.Frozen = c.Fixed == FixedStyle.Left;
