@@ -295,6 +295,18 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.EndsWith(create, ((ITrlSource)index).Source.TrimEnd('\n') + "\n");
 			}
 		}
+
+		// A partitioned index is placed on its partition scheme by its partition column, both names in brackets.
+		[Fact]
+		public void ScriptPlacesAPartitionedIndexOnItsSchemeByItsColumn()
+		{
+			using (var server = new TestServer(Answers.Select(a => a.Replace("FG\tPRIMARY\t\t\t0\t1", "PS\tpsQty\tQty\tpfQty\t0\t1").Replace("U\tFG\t0\t1\tPRIMARY\t", "U\tPS\t0\t1\tpsQty\tQty")).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl index = BrowserTabs.At(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders");
+				Assert.EndsWith("\n)\nON [psQty] ([Qty]);\nGO\n", BrowserTabs.Script(index.GetTrls().Last()));
+			}
+		}
 	}
 
 	// A stored procedure's and a function's tabs, reached by their locations (their nodes' child lists hold the script Trl).

@@ -2431,7 +2431,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         // return empty text or lazily fill values from the table.
         if (IsPartitioned && (this.IndexType != EnumIndexType.XML))
         {
-          sbScript.AppendLine().AppendFormat("ON [{0}] ({1})", this.m_PartitionScheme, this.m_PartitionColumn);
+          sbScript.AppendLine().AppendFormat("ON [{0}] ([{1}])", this.m_PartitionScheme.Replace("]", "]]"), this.m_PartitionColumn.Replace("]", "]]"));
         }
         if (ObjectType == ToadObjectType.Table && this.ParentTableIsFilestream && (this.IndexType == EnumIndexType.Clustered) && (this.IsPartitioned))
         {
