@@ -53,7 +53,8 @@ namespace Quest.Toad.SqlServer.Tests
 		{
 			{ "TABLE", Answer("FROM sys\\.tables", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsFileTable int\tPartitioned bit", "Orders\tdbo\tU\t0\t0|Parts\tops\tU\t0\t1") },
 			{ "VIEW", Answer("FROM sys\\.all_views", "Name nvarchar\tSchema nvarchar\tIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar", "Big Orders\tdbo\t0\t0\t0|Stock\tops\t0\t1\t1") },
-			{ "INDEX", Answer("FROM .*sys\\.indexes", "SchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tIndexType int\tObjectType nvarchar\tDataspaceType nvarchar\tSpatialType int\tEnabled bit", "dbo\tOrders\tPK_Orders\t1\tU\tFG\t0\t1|ops\tStock\tIX_Stock\t2\tV\tFG\t0\t0") },
+			// An index in no data space (one of a memory-optimized table) is given as on a filegroup.
+			{ "INDEX", Answer("ISNULL\\(RTRIM\\(ds\\.type\\), 'FG'\\).*FROM .*sys\\.indexes", "SchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tIndexType int\tObjectType nvarchar\tDataspaceType nvarchar\tSpatialType int\tEnabled bit", "dbo\tOrders\tPK_Orders\t1\tU\tFG\t0\t1|ops\tStock\tIX_Stock\t2\tV\tFG\t0\t0") },
 			// Archive's owner has no login (a database restored from another server): the server names none.
 			{ "DATABASE", Answer("ISNULL\\(SUSER_SNAME\\(sd\\.owner_sid\\), N''\\).*FROM sys\\.databases sd", "Name nvarchar\tOwner nvarchar\tHasAccess bit\tStatus nvarchar\tInStandBy bit\tAccessMode nvarchar\tReadOnly bit\tIsSystemDatabase bit\tLastBackupDate datetime\tSourceDbId int\tContainment tinyint\tIsBrokerEnabled bit\tDatabaseId int", "Archive\t\t1\tOFFLINE\t0\tMULTI_USER\t1\t0\t2024-05-01 10:30:00.000\tNULL\t0\t0\t6|Sales\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t1\t5") },
 			{ "STOREDPROC", Answer("obj\\.type IN \\('P'", "Name nvarchar\tSchema nvarchar\tType nvarchar\tIsSystemObject bit\tIsEncrypted bit", "AddOrder\tdbo\tP\t0\t0|Ship\tops\tPC\t0\t0") },
