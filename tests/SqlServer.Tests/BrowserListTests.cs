@@ -65,7 +65,8 @@ namespace Quest.Toad.SqlServer.Tests
 			{ "DATABASE-TRIGGER", Answer("FROM sys\\.triggers\\) obj", "Name nvarchar\tTriggerType nvarchar", "AuditDdl\tTR|ClrDdl\tTA") },
 			{ "UDDT", Answer("is_user_defined = 1", "Name nvarchar\tSchema nvarchar\tCLRType bit\tTableType bit\tBaseType nvarchar", "Lines\tops\t0\t1\t|Phone\tdbo\t0\t0\tnvarchar") },
 			{ "RULE", Answer("obj\\.type = 'R'", "Name nvarchar\tOwner nvarchar", "Positive\tdbo|Zip]Code\to]ps") },
-			{ "DEFAULT", Answer("so\\.type = 'D'", "Name nvarchar\tOwner nvarchar", "Today\tdbo|Ze]ro\to]ps") },
+			// A default whose owner was changed is still listed in its schema (su).
+			{ "DEFAULT", Answer("su\\.name AS \"Owner\".*so\\.type = 'D'", "Name nvarchar\tOwner nvarchar", "Today\tdbo|Ze]ro\to]ps") },
 			{ "SEQUENCE", Answer("FROM .*sys\\.sequences obj", "Name nvarchar\tSchema nvarchar", "InvoiceNo\tdbo|Order]No\to]ps") },
 			{ "SYSDATATYPE", Answer("is_user_defined = 0", "Name nvarchar\tOwner nvarchar", "int\tsys|nvarchar\tsys") },
 			{ "SYNONYM", Answer("FROM sys\\.synonyms", "Name nvarchar\tSchema nvarchar\tBaseObjectDatabase nvarchar\tBaseObjectSchema nvarchar\tBaseObjectObject nvarchar", "Clients\tdbo\tCrm\tdbo\tCustomers|Go]ods\to]ps\t\tdbo\tParts") },
