@@ -330,7 +330,7 @@ namespace Quest.Toad.SqlServer
                             {
                                 sqlParam.UdtTypeName = SqlHierarchyIdTypeName;
                             }
-                            else if ((SqlBoolean)row["IsTableType"])
+                            else if ((bool)row["IsTableType"])
                             {
                                 sqlParam.UdtTypeName = SqlUdttTypeName;
                                 sqlParam.TypeName = row["User Type"].ToString();

@@ -328,6 +328,25 @@ namespace Quest.Toad.SqlServer.Tests
 					"EXEC Sales.dbo.GetOrders \n    @CustomerId = 7,\n    @Since = @Since,\n    @Note = @Note out;", block);
 			}
 		}
+
+		// A function's binary argument is written as a literal in the SELECT that calls it.
+		[Fact]
+		public void FunctionRunsWithABinaryValue()
+		{
+			using (var server = new TestServer(
+				"^exec \\[Sales\\]\\.\\[sys\\]\\.\\[sp_procedure_params_100_managed\\]\n\nPARAMETER_NAME nvarchar\tPARAMETER_TYPE smallint\tMANAGED_DATA_TYPE smallint\tCHARACTER_MAXIMUM_LENGTH int\tNUMERIC_PRECISION smallint\tNUMERIC_SCALE smallint\n" +
+					"@RETURN_VALUE\t4\t8\tNULL\t10\t0\n@Data\t1\t21\t16\tNULL\tNULL\n",
+				"FROM sys\\.all_parameters\n\nPos int\tName nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tIsOutput bit\tFnType nvarchar\tIsTableType bit\tCLRHasDefaultValue bit\tCLRDefaultValue nvarchar\tIsReadOnly bit\tDescription nvarchar\n" +
+					"0\t\tsys\tint\t0\t0\t4\t10\t0\t\t1\tFN\t0\t0\t\t0\t\n1\t@Data\tsys\tvarbinary\t0\t0\t16\t0\t0\t\t0\tFN\t0\t0\t\t0\t\n",
+				"RTRIM\\(o\\.type\\) AS \\[Type\\]\n\nType nvarchar\tIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar\nFN\t0\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Quest.Toad.Trl.ITrl function = ObjectModel.Object(connection, "UDF", "Sales", "Checksum", "dbo");
+				var parameters = connection.GetRunParameters(function).Select(p => p.Parameter).ToArray();
+				parameters[0].Value = new SqlBinary(new byte[] { 1, 0xAB });
+				Assert.EndsWith("SELECT Sales.dbo.Checksum ( \n    0x01AB);", connection.GetRunBlock(function, parameters).Replace("\r\n", "\n"));
+			}
+		}
 	}
 
 	// Debugging a procedure: the debugger opens the procedure's text as the server gives it, in the procedure's database.
