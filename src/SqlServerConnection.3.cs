@@ -333,7 +333,7 @@ namespace Quest.Toad.SqlServer
                             else if ((bool)row["IsTableType"])
                             {
                                 sqlParam.UdtTypeName = SqlUdttTypeName;
-                                sqlParam.TypeName = row["User Type"].ToString();
+                                sqlParam.TypeName = row["TypeSchema"] + "." + row["Type"];
                             }
                             else if (string.Compare(row["Type"].ToString(), SqlServerConnection.SqlImageTypeName, true) == 0)
                             {

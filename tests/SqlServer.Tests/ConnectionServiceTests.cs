@@ -329,22 +329,23 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
-		// A function's binary argument is written as a literal in the SELECT that calls it.
+		// A function's binary argument is written as a literal in the SELECT that calls it, a table-valued one as a variable of its table type.
 		[Fact]
-		public void FunctionRunsWithABinaryValue()
+		public void FunctionRunsWithBinaryAndTableValues()
 		{
 			using (var server = new TestServer(
-				"^exec \\[Sales\\]\\.\\[sys\\]\\.\\[sp_procedure_params_100_managed\\]\n\nPARAMETER_NAME nvarchar\tPARAMETER_TYPE smallint\tMANAGED_DATA_TYPE smallint\tCHARACTER_MAXIMUM_LENGTH int\tNUMERIC_PRECISION smallint\tNUMERIC_SCALE smallint\n" +
-					"@RETURN_VALUE\t4\t8\tNULL\t10\t0\n@Data\t1\t21\t16\tNULL\tNULL\n",
+				"^exec \\[Sales\\]\\.\\[sys\\]\\.\\[sp_procedure_params_100_managed\\]\n\nPARAMETER_NAME nvarchar\tPARAMETER_TYPE smallint\tMANAGED_DATA_TYPE smallint\tCHARACTER_MAXIMUM_LENGTH int\tNUMERIC_PRECISION smallint\tNUMERIC_SCALE smallint\tTYPE_CATALOG_NAME nvarchar\tTYPE_SCHEMA_NAME nvarchar\tTYPE_NAME nvarchar\tXML_CATALOGNAME nvarchar\tXML_SCHEMANAME nvarchar\tXML_SCHEMACOLLECTIONNAME nvarchar\tSS_DATETIME_PRECISION smallint\n" +
+					"@RETURN_VALUE\t4\t8\tNULL\t10\t0\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\n@Data\t1\t21\t16\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\n@Ids\t1\t30\tNULL\tNULL\tNULL\tSales\tdbo\tIdList\tNULL\tNULL\tNULL\tNULL\n",
 				"FROM sys\\.all_parameters\n\nPos int\tName nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tIsOutput bit\tFnType nvarchar\tIsTableType bit\tCLRHasDefaultValue bit\tCLRDefaultValue nvarchar\tIsReadOnly bit\tDescription nvarchar\n" +
-					"0\t\tsys\tint\t0\t0\t4\t10\t0\t\t1\tFN\t0\t0\t\t0\t\n1\t@Data\tsys\tvarbinary\t0\t0\t16\t0\t0\t\t0\tFN\t0\t0\t\t0\t\n",
+					"0\t\tsys\tint\t0\t0\t4\t10\t0\t\t1\tFN\t0\t0\t\t0\t\n1\t@Data\tsys\tvarbinary\t0\t0\t16\t0\t0\t\t0\tFN\t0\t0\t\t0\t\n2\t@Ids\tdbo\tIdList\t0\t1\t-1\t0\t0\t\t0\tFN\t1\t0\t\t1\t\n",
 				"RTRIM\\(o\\.type\\) AS \\[Type\\]\n\nType nvarchar\tIsSystemObject bit\tIsEncrypted bit\tSchemaBinding nvarchar\nFN\t0\t0\t0\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				Quest.Toad.Trl.ITrl function = ObjectModel.Object(connection, "UDF", "Sales", "Checksum", "dbo");
 				var parameters = connection.GetRunParameters(function).Select(p => p.Parameter).ToArray();
 				parameters[0].Value = new SqlBinary(new byte[] { 1, 0xAB });
-				Assert.EndsWith("SELECT Sales.dbo.Checksum ( \n    0x01AB);", connection.GetRunBlock(function, parameters).Replace("\r\n", "\n"));
+				parameters[1].Value = DBNull.Value;
+				Assert.Equal("DECLARE @Ids dbo.IdList;\n\n\n\nSELECT Sales.dbo.Checksum ( \n    0x01AB,\n    @Ids);", connection.GetRunBlock(function, parameters).Replace("\r\n", "\n"));
 			}
 		}
 	}
