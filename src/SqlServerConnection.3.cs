@@ -330,10 +330,10 @@ namespace Quest.Toad.SqlServer
                             {
                                 sqlParam.UdtTypeName = SqlHierarchyIdTypeName;
                             }
-                            else if ((SqlBoolean)row["IsTableType"])
+                            else if ((bool)row["IsTableType"])
                             {
                                 sqlParam.UdtTypeName = SqlUdttTypeName;
-                                sqlParam.TypeName = row["User Type"].ToString();
+                                sqlParam.TypeName = row["TypeSchema"] + "." + row["Type"];
                             }
                             else if (string.Compare(row["Type"].ToString(), SqlServerConnection.SqlImageTypeName, true) == 0)
                             {
