@@ -803,11 +803,7 @@ namespace Quest.Toad.SqlServer.Doe.UDT
 				sbDDL.Append(ConstStrings.SqlDelimiter_Blank).Append(DoeUtils.EncloseInScriptString(BaseDataType.DataTypeStrForScript));
 				sbDDL.Append(ConstStrings.SqlDelimiter_Comma).Append(ConstStrings.SqlDelimiter_Blank);
 				sbDDL.Append(ConstStrings.SysNameParam_nulltype).Append(ConstStrings.SqlDelimiter_Blank).Append(ConstStrings.SqlDelimiter_Assignment);
-				if (NotNull == true)
-					sbDDL.Append(ConstStrings.SqlKeyWord_NOT).Append(ConstStrings.SqlDelimiter_Blank);
-				// This produces @nulltype = 'NULL', or @nulltype = NOT 'NULL' when NotNull is set,
-				// because the NOT keyword is written outside the quoted string.
-				sbDDL.Append(ConstStrings.SqlDelimiter_Blank).Append(DoeUtils.EncloseInScriptString(ConstStrings.SqlKeyWord_NULL));
+				sbDDL.Append(ConstStrings.SqlDelimiter_Blank).Append(DoeUtils.EncloseInScriptString(NotNull == true ? ConstStrings.SqlKeyWord_NOT + ConstStrings.SqlDelimiter_Blank + ConstStrings.SqlKeyWord_NULL : ConstStrings.SqlKeyWord_NULL));
 
 				if (scriptOptions.SchemaQualifyEnabled)
 				{
