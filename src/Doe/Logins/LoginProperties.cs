@@ -1102,6 +1102,9 @@ namespace Quest.Toad.SqlServer.Doe.Logins
 
                 sb.Append(scriptSR);
                 ScriptUtils.AppendGoCommand(sb, ScriptOptions);
+                // A copied user takes its roles in its own script; a new one joins the roles ticked.
+                if (actionType == EnumActionType.Create)
+                    AddRolemember(sb, dbUserClass);
 
                 DBObjectIDStruct dbObject = DatabaseObjectsLoader.GetDatabaseObject(foundRec);
                 dbObject.ObjectName = curDBU.UserName;
