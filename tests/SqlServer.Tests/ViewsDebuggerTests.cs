@@ -444,7 +444,8 @@ namespace Quest.Toad.SqlServer.Tests
 			messageTypes.GridView.FocusedRowHandle = 0;
 			DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit check = (DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit)messageTypes.GridView.Columns["IsSelected"].ColumnEdit;
 			typeof(DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit).GetMethod("RaiseCheckedChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(check, new object[] { check, EventArgs.Empty });
-			Assert.Contains("CREATE CONTRACT [ShipContract]", Run(editor, "CREATE CONTRACT"));
+			// The editor has no owner line on Create: the contract is the server's default owner's.
+			Assert.Contains("CREATE CONTRACT [ShipContract]" + Editors.NL + "([OrderRequest] SENT BY ANY" + Editors.NL + ")", Run(editor, "CREATE CONTRACT"));
 		}
 
 		// The user unticks one of the contract's two message types (Space on its check box): the contract is made again with the other.

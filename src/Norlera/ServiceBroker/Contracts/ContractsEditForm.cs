@@ -289,9 +289,12 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts
             sb.AppendFormat("CREATE CONTRACT {0}",
                 DoeUtils.EncloseInSquareBrackets(ContractName));
             sb.Append(System.Environment.NewLine);
-            sb.AppendFormat("AUTHORIZATION {0}",
-                DoeUtils.EncloseInSquareBrackets(OwnerName));
-            sb.Append(System.Environment.NewLine);
+            if (!string.IsNullOrEmpty(OwnerName))
+            {
+                sb.AppendFormat("AUTHORIZATION {0}",
+                    DoeUtils.EncloseInSquareBrackets(OwnerName));
+                sb.Append(System.Environment.NewLine);
+            }
             sb.Append("(");
             bool first = true;
             // An empty MessageTypes list yields "()" with nothing inside it.
