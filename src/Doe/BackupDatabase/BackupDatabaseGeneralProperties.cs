@@ -975,6 +975,11 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
                 // to the disk list, tape kinds go to the tape list, and any other type is dropped.
                 foreach (RestoreDatabaseBackupMediaDeviceProperties file in trlListBackupDevices.ListDevices)
                 {
+                    // A backup device is named by its logical name, not written to a file of that name.
+                    if (file.TypeDevice == EnumBackupDeviceType.PermanentDisk || file.TypeDevice == EnumBackupDeviceType.PermanentTape)
+                    {
+                        file.TypeMedia = EnumBackupMedia.BackupDevice;
+                    }
                     switch (file.TypeDevice)
                     {
                         case EnumBackupDeviceType.Disk:
