@@ -72,7 +72,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.ExtendedProperties
         public string Name
         {
             get { return name; }
-            set { name = value; if (state == EnumObjectState.Unchanged && initProps != null) state = EnumObjectState.Altered; } // an edit of a loaded property leaves its state to be worked out
+            set { name = value; Edited(); }
         }
 
         private string name = String.Empty;
@@ -83,10 +83,19 @@ namespace Quest.Toad.SqlServer.Doe.Common.ExtendedProperties
         public string Value
         {
             get { return val; }
-            set { val = value; if (state == EnumObjectState.Unchanged && initProps != null) state = EnumObjectState.Altered; } // an edit of a loaded property leaves its state to be worked out
+            set { val = value; Edited(); }
         }
 
         private string val = String.Empty;
+
+        /// <summary>
+        /// An edit of a loaded property leaves its state to be worked out from its initial values.
+        /// </summary>
+        private void Edited()
+        {
+            if (state == EnumObjectState.Unchanged && initProps != null)
+                state = EnumObjectState.Altered;
+        }
 
         /// <summary>
         /// Gets or sets the MinorID for a given ExtendedProperty.
