@@ -80,7 +80,7 @@ namespace Quest.Toad.SqlServer.Tests
 		// columns and constraints edited from their object's tabs (in the object's context), not from its row (in its list's), and
 		// an index created from the Indexes list, not on a table's row (whose Alter creates it); an object is altered or copied
 		// on its row (and a job's history viewed there), not on its list, where it is created; a missing index of a plan is created from the plan, not on a table's
-		// row; the actions whose name the code tests (a snapshot's rules, the session browser's settings button) are there.
+		// row; the classifier function is chosen on the Resource Governor node, not on a pool's tabs; the actions whose name the code tests (a snapshot's rules, the session browser's settings button) are there.
 		[Theory]
 		[InlineData("VIEW/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", true)]
 		[InlineData("TABLE/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CreateTableWithColumns", false)]
@@ -91,6 +91,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("DATABASE/Sales", "CreateSnapshot", true)]
 		[InlineData("SESSION/PROCESSES/55", "SetProcessesSetings", true)]
 		[InlineData("RESOURCEPOOL/p1>Workloads", "ActionHandler.SqlServerDropEditForm2.Alter", false)]
+		[InlineData("RESOURCEPOOL/p1>Workloads", "Doe.ResourceGovernor.SelectClassifierFunctionForm.Alter", false)]
 		[InlineData("ROLE/Sales/Clerks", "Doe.Permissions.PermissionsEditForm.Alter", true)]
 		[InlineData("ROLE/Sales", "Doe.Permissions.PermissionsEditForm.Alter", false)]
 		[InlineData("SEQUENCE/Sales", "Doe.Action.ActionEditForm.ResetSequence", false)]
