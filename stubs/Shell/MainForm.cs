@@ -223,10 +223,7 @@ namespace Shell
 		{
 			ITrlFilter list = node == null ? null : node.Tag as ITrlFilter;
 			if (list == null || list.FilterInfoType == null) return;
-			items.Add(new ToolStripMenuItem("&Filter...", null, delegate
-			{
-				if (Quest.Toad.Filter.FilterEditor.ShowDialog((ITrl)list) == DialogResult.OK) ((BaseTrl)list).InvalidateCache();
-			}));
+			items.Add(new ToolStripMenuItem("&Filter...", null, delegate { Quest.Toad.Filter.FilterEditor.ShowDialog((ITrl)list); }));
 		}
 
 		/// <summary>Shows the view of the selected Trl (a shown Trl's control) in the view window.</summary>
@@ -284,7 +281,7 @@ namespace Shell
 			ITrl[] trls = trl != null ? new ITrl[] { trl } : _connection != null ? new ITrl[] { _connection.TypeTrl } : new ITrl[0];
 			foreach (ActionEntry action in ActionManager.Actions.OrderBy(a => a.Caption))
 			{
-				if (trl != null ? !action.AppliesTo(trl) : action.TrlTypes != null && action.TrlTypes.Length > 0) continue;
+				if (trl != null ? !action.AppliesTo(trl) : action.TrlTypes != null && action.TrlTypes.Length > 0 || action.InvocationPointName != null) continue;
 				ClickStubActionControlItem item = new ClickStubActionControlItem(context, action, trls);
 				if (action.Idle != null)
 				{

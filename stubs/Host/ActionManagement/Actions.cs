@@ -246,6 +246,9 @@ namespace Quest.Toad.ActionManagement
 		/// <summary>The Trl types the action applies to: Parser.Type strings ("TABLE") or Trl class or interface full names. Empty for actions that need no Trl.</summary>
 		public string[] TrlTypes { get; set; }
 
+		/// <summary>The invocation point (an extensible view's InvocationPoint) whose context menu offers the action; null for an action not on a view's menu.</summary>
+		public string InvocationPointName { get; set; }
+
 		/// <summary>The action's idle rule: sets the bar item's Enabled or Visibility from its context; null when the action is always available.</summary>
 		public Action<BarItem> Idle { get; set; }
 
@@ -519,7 +522,7 @@ namespace Quest.Toad.ActionManagement
 		/// <summary>
 		/// Reads a plug-in's action definitions, its embedded resources named *Actions.xml: each Action element binds
 		/// Name to Class (and its static Method; none for an action handler class), with its Idle rule ("Class.Method"
-		/// taking the bar item), Caption and Trls (comma-separated Trl types).
+		/// taking the bar item), Caption, Trls (comma-separated Trl types) and InvocationPoint (the view whose menu offers it).
 		/// </summary>
 		public static void LoadActions(Assembly assembly)
 		{
@@ -545,6 +548,8 @@ namespace Quest.Toad.ActionManagement
 					entry.Caption = element.GetAttribute("Caption");
 					string trls = element.GetAttribute("Trls");
 					entry.TrlTypes = trls.Length == 0 ? new string[0] : trls.Split(',');
+					string invocationPoint = element.GetAttribute("InvocationPoint");
+					entry.InvocationPointName = invocationPoint.Length == 0 ? null : invocationPoint;
 					string idle = element.GetAttribute("Idle");
 					if (idle.Length > 0)
 					{

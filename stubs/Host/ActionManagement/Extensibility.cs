@@ -26,7 +26,11 @@ namespace Quest.Toad.ActionManagement
 		ShowTrl GetTrl { get; }
 	}
 
-	/// <summary>Attaches the host's actions to an extensible view: its context menu shows the actions defined for its invocation point.</summary>
+	/// <summary>
+	/// Attaches the host's actions to an extensible view: its context menu shows the actions defined for its invocation point,
+	/// items of its bar manager bound to the view, which run on its selected Trls (the Trl it shows when it selects none);
+	/// their idle rules run each time the menu opens.
+	/// </summary>
 	public class SimpleExtensible
 	{
 		private readonly ContainerControl _control;
@@ -42,6 +46,34 @@ namespace Quest.Toad.ActionManagement
 			if (extended != null && extended.PopupMenu != null && target != null)
 			{
 				PopupMenu menu = extended.PopupMenu;
+				Func<ITrl[]> selected = delegate
+				{
+					ITrl[] trls = extensible.GetDataTrls();
+					return trls != null && trls.Length > 0 ? trls : new ITrl[] { extended.GetTrl };
+				};
+				foreach (ActionEntry action in ActionManager.Actions)
+				{
+					if (!string.Equals(action.InvocationPointName, extensible.InvocationPoint, StringComparison.OrdinalIgnoreCase)) continue;
+					BarButtonItem item = new BarButtonItem(extended.BarManager, action.Caption, action.ImageIndex);
+					new UIActionEntry(action, control, selected, delegate { return _connection; }).Bind(item);
+					menu.AddItem(item);
+				}
+				menu.BeforePopup += delegate
+				{
+					foreach (BarItemLink link in menu.ItemLinks)
+					{
+						UIActionEntry entry = UIActionEntry.GetUIActionEntry(link.Item);
+						if (entry == null || entry.Idle == null) continue;
+						try
+						{
+							entry.Idle(link.Item);
+						}
+						catch (Exception)
+						{
+							link.Item.Enabled = false; // a rule that can't judge the view leaves the action off
+						}
+					}
+				};
 				target.MouseUp += delegate(object sender, MouseEventArgs e)
 				{
 					if (e.Button == MouseButtons.Right) menu.ShowPopup(System.Windows.Forms.Control.MousePosition);

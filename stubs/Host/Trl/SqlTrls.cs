@@ -558,10 +558,12 @@ namespace Quest.Toad.Trl
 			set { showCallback = value; }
 		}
 
-		/// <summary>The view for this Trl; the previous view may be reused.</summary>
+		/// <summary>The view for this Trl; the previous view may be reused. A new extensible view gets the actions of its invocation point.</summary>
 		public virtual Control Show(Control previous = null)
 		{
 			Control view = showCallback == null ? previous : showCallback(this, previous);
+			if (view is ContainerControl && view is Quest.Toad.ActionManagement.ISimpleExtensible && view != previous)
+				new Quest.Toad.ActionManagement.SimpleExtensible((ContainerControl)view, Connection);
 			if (view != null && this is ShowListTrl) KeepShown(view);
 			return view;
 		}
