@@ -1176,8 +1176,8 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
             if (nRowHandle >= 0)
             {
                 DataRow dr = ((DataRowView)gridView.GetRow(nRowHandle)).Row;
-                // Stores SqlInt32 in both branches.
-                dr[nColumnNumber] = dr[nColumnNumber] is INullable ? new SqlInt32(nValue) : (SqlInt32)nValue;
+                // Stores the value in the column's own type, SqlInt32 or int.
+                dr[nColumnNumber] = dr[nColumnNumber] is INullable ? (object)new SqlInt32(nValue) : nValue;
             }
         }
         

@@ -31,7 +31,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
         /// <summary>
         /// Logical name of the file in the backup.
         /// </summary>
-        public string LogicalName
+        public string LogicalFileName
         {
             get { return _logicalName; }
             set { _logicalName = value; }

@@ -104,6 +104,9 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
             if (sources.Count == 0 || string.IsNullOrEmpty(database))
                 return script.ToString();
 
+            // A session can't restore the database it is in, so the script runs in master.
+            ScriptUtils.GetScriptChangeDB("master", script, scriptOptions);
+
             // Single-user mode only makes sense for a database that already exists.
             bool singleUser = settings.SetSingleUserMode && !settings.RestoreToNewDatabase;
             if (singleUser)
@@ -168,7 +171,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
                 return files;
             foreach (RestoreDatabaseFileProperties file in dataSource.RestoreFilesProperties)
             {
-                if (string.IsNullOrEmpty(file.LogicalName) || string.IsNullOrEmpty(file.RestoreAs))
+                if (string.IsNullOrEmpty(file.LogicalFileName) || string.IsNullOrEmpty(file.RestoreAs))
                     continue;
                 if (string.Equals(file.RestoreAs, file.OriginalFileName, StringComparison.OrdinalIgnoreCase))
                     continue;
@@ -191,7 +194,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
                 foreach (RestoreDatabaseFileProperties file in files)
                 {
                     options.Add(string.Format("MOVE {0} TO {1}",
-                                              DoeUtils.EncloseInScriptString(file.LogicalName),
+                                              DoeUtils.EncloseInScriptString(file.LogicalFileName),
                                               DoeUtils.EncloseInScriptString(file.RestoreAs)));
                 }
                 // REPLACE is needed once, on the statement that creates the database again.

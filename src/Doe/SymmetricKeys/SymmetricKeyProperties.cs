@@ -82,7 +82,7 @@ namespace Quest.Toad.SqlServer.Doe.SymmetricKeys
         private void AlterOrCreateLikeSymmetricKey()
         {            
             SymmetricKeyPropsTrl props = new SymmetricKeyPropsTrl(_trl.Location + "/PROPERTIES", _trl.Connection);
-            this._createDate = props.DateModified;
+            this._createDate = props.DateCreated;
             this._modifDate = props.DateModified;
             this._schema = props.Owner;
             this._nameSymmetricKey = props.KeyName;
