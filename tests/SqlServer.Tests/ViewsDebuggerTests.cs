@@ -554,20 +554,46 @@ namespace Quest.Toad.SqlServer.Tests
 				events.Nodes.Cast<TreeNode>().First(n => n.Nodes.Count > 0).Nodes[0].Checked = true;
 		}
 
+		// The events page's Next stays disabled until an event is ticked.
 		[Fact]
 		public void EventNotificationWizardCreatesTheTargetServiceAndTheNotification()
 		{
+			bool greyed = false;
 			string sent = Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKEREVENTNOTIFICATIONS", wizard =>
 			{
 				Check(wizard, "ceAutoCreate");
 				Check(wizard, "ceDatabase");
+				greyed |= Views.Find<TreeView>(wizard).Any(t => t.Visible) && !Views.Find<Quest.Toad.Controls.Wizard.Wizard>(wizard).Single().NextEnabled;
 				CheckAnEvent(wizard);
 			});
+			Assert.True(greyed);
 			string nl = Editors.NL;
 			Assert.Contains("USE [Sales];" + nl + "CREATE QUEUE [EventNotificationQueue_Sales];" + nl +
 				"CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [EventNotificationQueue_Sales] ([http://schemas.microsoft.com/SQL/Notifications/PostEventNotification]);", sent);
 			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]" + nl + "ON DATABASE" + nl + "FOR ALTER_TABLE" + nl +
 				"TO SERVICE N'EventNotificationService_Sales', 'current database';", sent);
+		}
+
+		// The wizard ends on its summary: the service and queue, the server's error when it refuses the notification, and the
+		// scripts; with only the source script to create, nothing is run.
+		[Theory]
+		[InlineData("ceExecute", "Error: Incorrect syntax near 'FOR'.")]
+		[InlineData("ceCreateScript", "The scripts were created and not executed.")]
+		public void EventNotificationWizardEndsOnItsSummary(string action, string outcome)
+		{
+			Views.Field<TdsServer.Server>(_server, "_server").Answers.Insert(0, new TdsServer.Answer("refused", "CREATE EVENT NOTIFICATION\nerror 102 15 Incorrect syntax near 'FOR'.\n"));
+			string summary = null;
+			string sent = Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKEREVENTNOTIFICATIONS", wizard =>
+			{
+				Check(wizard, "ceDatabase");
+				CheckAnEvent(wizard);
+				Check(wizard, action);
+				Control memo = Views.Find<DevExpress.XtraEditors.MemoEdit>(wizard).FirstOrDefault(m => m.Visible);
+				if (memo != null) summary = memo.Text;
+			});
+			Assert.Contains("Service: EventNotificationService_Sales" + Editors.NL + "Queue: EventNotificationQueue_Sales" + Editors.NL + Editors.NL + outcome, summary);
+			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]", summary);
+			Assert.Equal(action == "ceExecute", sent.Contains("CREATE QUEUE") || sent.Contains("CREATE EVENT NOTIFICATION"));
 		}
 
 		// The target server is chosen among the open connections; the endpoints are scripted on both sides.

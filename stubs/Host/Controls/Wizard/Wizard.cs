@@ -274,8 +274,10 @@ namespace Quest.Toad.Controls.Wizard
 			_history.Push(_current);
 			WizardPage target = args.Page;
 			PageEventArgs showing = new PageEventArgs(target);
+			// The page is current while its handlers run: one that moves on (Next or Back) has shown the page it went to.
+			_current = target;
 			target.RaiseShowFromNext(showing);
-			ShowPage(showing.Page ?? target);
+			if (_current == target) ShowPage(showing.Page ?? target);
 		}
 
 		/// <summary>Goes back to the page shown before.</summary>
@@ -295,8 +297,9 @@ namespace Quest.Toad.Controls.Wizard
 			if (_history.Count > 0) _history.Pop();
 			WizardPage target = args.Page;
 			PageEventArgs showing = new PageEventArgs(target);
+			_current = target;
 			target.RaiseShowFromBack(showing);
-			ShowPage(showing.Page ?? target);
+			if (_current == target) ShowPage(showing.Page ?? target);
 		}
 
 		private void ShowPage(WizardPage page)

@@ -9,11 +9,15 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
         private Quest.Toad.Controls.Wizard.WizardPage pageSelectMode;
         private Quest.Toad.Controls.Wizard.WizardPage pageScope;
         private Quest.Toad.Controls.Wizard.WizardPage pageSelectEvents;
+        private Quest.Toad.Controls.Wizard.WizardPage pageScriptAction;
         private Quest.Toad.Controls.Wizard.WizardPage pageScriptExecution;
+        private Quest.Toad.Controls.Wizard.WizardPage pageSummary;
         private SelectModeStep selectModeStep;
         private ScopeStep scopeStep;
         private SelectEventsStep selectEventsStep;
+        private ScriptActionStep scriptActionStep;
         private ScriptExecutionStep scriptExecutionStep;
+        private SummaryStep summaryStep;
 
         /// <summary>
         /// Clean up any resources being used.
@@ -39,16 +43,22 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             this.pageSelectMode = new Quest.Toad.Controls.Wizard.WizardPage();
             this.pageScope = new Quest.Toad.Controls.Wizard.WizardPage();
             this.pageSelectEvents = new Quest.Toad.Controls.Wizard.WizardPage();
+            this.pageScriptAction = new Quest.Toad.Controls.Wizard.WizardPage();
             this.pageScriptExecution = new Quest.Toad.Controls.Wizard.WizardPage();
+            this.pageSummary = new Quest.Toad.Controls.Wizard.WizardPage();
             this.selectModeStep = new SelectModeStep();
             this.scopeStep = new ScopeStep();
             this.selectEventsStep = new SelectEventsStep();
+            this.scriptActionStep = new ScriptActionStep();
             this.scriptExecutionStep = new ScriptExecutionStep();
+            this.summaryStep = new SummaryStep();
             this.wizard1.SuspendLayout();
             this.pageSelectMode.SuspendLayout();
             this.pageScope.SuspendLayout();
             this.pageSelectEvents.SuspendLayout();
+            this.pageScriptAction.SuspendLayout();
             this.pageScriptExecution.SuspendLayout();
+            this.pageSummary.SuspendLayout();
             this.SuspendLayout();
             // 
             // wizard1
@@ -56,12 +66,16 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             this.wizard1.Controls.Add(this.pageSelectMode);
             this.wizard1.Controls.Add(this.pageScope);
             this.wizard1.Controls.Add(this.pageSelectEvents);
+            this.wizard1.Controls.Add(this.pageScriptAction);
             this.wizard1.Controls.Add(this.pageScriptExecution);
+            this.wizard1.Controls.Add(this.pageSummary);
             this.wizard1.Pages.AddRange(new Quest.Toad.Controls.Wizard.WizardPage[] {
                 this.pageSelectMode,
                 this.pageScope,
                 this.pageSelectEvents,
-                this.pageScriptExecution});
+                this.pageScriptAction,
+                this.pageScriptExecution,
+                this.pageSummary});
             // 
             // pageSelectMode
             // 
@@ -108,6 +122,21 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             this.selectEventsStep.Name = "selectEventsStep";
             this.selectEventsStep.TabIndex = 0;
             // 
+            // pageScriptAction
+            // 
+            this.helpTopicProvider.SetHelpFile(this.pageScriptAction, "");
+            this.helpTopicProvider.SetHelpTopic(this.pageScriptAction, "");
+            this.pageScriptAction.Name = "pageScriptAction";
+            this.pageScriptAction.PageTitle = "Script Action";
+            this.pageScriptAction.Description = "Select whether the scripts are executed or only created.";
+            // 
+            // scriptActionStep
+            // 
+            this.helpTopicProvider.SetHelpFile(this.scriptActionStep, "");
+            this.helpTopicProvider.SetHelpTopic(this.scriptActionStep, "");
+            this.scriptActionStep.Name = "scriptActionStep";
+            this.scriptActionStep.TabIndex = 0;
+            // 
             // pageScriptExecution
             // 
             this.helpTopicProvider.SetHelpFile(this.pageScriptExecution, "");
@@ -123,6 +152,21 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             this.scriptExecutionStep.Name = "scriptExecutionStep";
             this.scriptExecutionStep.TabIndex = 0;
             // 
+            // pageSummary
+            // 
+            this.helpTopicProvider.SetHelpFile(this.pageSummary, "");
+            this.helpTopicProvider.SetHelpTopic(this.pageSummary, "");
+            this.pageSummary.Name = "pageSummary";
+            this.pageSummary.PageTitle = "Summary";
+            this.pageSummary.Description = "The service and queue, the outcome and the scripts.";
+            // 
+            // summaryStep
+            // 
+            this.helpTopicProvider.SetHelpFile(this.summaryStep, "");
+            this.helpTopicProvider.SetHelpTopic(this.summaryStep, "");
+            this.summaryStep.Name = "summaryStep";
+            this.summaryStep.TabIndex = 0;
+            // 
             // EventNotificationWizardForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -136,7 +180,9 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             this.pageSelectMode.ResumeLayout(false);
             this.pageScope.ResumeLayout(false);
             this.pageSelectEvents.ResumeLayout(false);
+            this.pageScriptAction.ResumeLayout(false);
             this.pageScriptExecution.ResumeLayout(false);
+            this.pageSummary.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }

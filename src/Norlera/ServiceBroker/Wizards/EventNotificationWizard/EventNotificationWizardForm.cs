@@ -19,7 +19,9 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             selectModeStep.Join(wizard1, pageSelectMode, _context);
             scopeStep.Join(wizard1, pageScope, _context);
             selectEventsStep.Join(wizard1, pageSelectEvents, _context);
+            scriptActionStep.Join(wizard1, pageScriptAction, _context);
             scriptExecutionStep.Join(wizard1, pageScriptExecution, _context);
+            summaryStep.Join(wizard1, pageSummary, _context);
         }
 
         /// <summary>

@@ -16,6 +16,13 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
 			// current connection and database.
 			cbQueue.Trl = ServiceBrokerQueueListTrl.GetTrl(Context.Connection, Context.Database);
 		}
+
+		protected override void ShownFromBack()
+		{
+			// The events step leaves Next disabled while nothing is selected there.
+			RefreshUiState();
+		}
+
 		private void RefreshUiState()
 		{
 			// With the database option checked Next is always allowed; with the queue option it

@@ -25,6 +25,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             // The selection is reset each time the page is entered from the previous step, so
             // earlier picks are not kept.
             Init(Context.Connection, Context.Database);
+            SelectionChanged(this, System.EventArgs.Empty);
 
             // Database scope lists DDL events; any other scope lists queue events.
             if(Context.ScopeType == EnumScopeType.DATABASE)
