@@ -570,23 +570,41 @@ namespace Quest.Toad.SqlServer.Tests
 				"TO SERVICE N'EventNotificationService_Sales', 'current database';", sent);
 		}
 
-		// The target server is chosen among the open connections; the endpoints are scripted on both sides.
+		// The target server is chosen among the open connections, then each side's endpoint (from its server's list),
+		// certificate authentication and each side's new certificate; nothing runs before. The scripts name them, and the
+		// last page gives the outcome.
 		[Fact]
 		public void TransportSecurityWizardConfiguresTheEndpoints()
 		{
 			using (SqlServerConnection target = _server.Connect("Sales"))
 			{
-				Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.TransportSecurityConfigurationWizardForm.StartWizard", "SERVICEBROKERENDPOINT", wizard =>
-			{
-				DevExpress.XtraEditors.ImageComboBoxEdit targets = Views.Find<DevExpress.XtraEditors.ImageComboBoxEdit>(wizard).FirstOrDefault(c => c.Visible);
-				if (targets != null && targets.SelectedItem == null)
-					targets.SelectedItem = targets.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Single(i => i.Value == target);
+				bool early = false;
+				string outcome = null;
+				string sent = Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.TransportSecurityConfigurationWizardForm.StartWizard", "SERVICEBROKERENDPOINT", wizard =>
+				{
+					DevExpress.XtraEditors.ImageComboBoxEdit targets = Views.Find<DevExpress.XtraEditors.ImageComboBoxEdit>(wizard).FirstOrDefault(c => c.Visible);
+					if (targets != null && targets.SelectedItem == null)
+						targets.SelectedItem = targets.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Single(i => i.Value == target);
+					var choices = Views.Find<Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.SelectEndpointsStep>(wizard).FirstOrDefault(c => c.Visible);
+					if (choices != null)
+					{
+						early |= _server.Statements.Any(t => t.Contains("/*Run this script"));
+						Views.Field<ImageComboBoxEdit>(choices, "cbAuthentication").EditValue = Norlera.ServiceBroker.Endpoint.EndpointAutentication.Certificate;
+						Views.Field<TextEdit>(choices, "teInitiatorCertificate").Text = "InitCert";
+						Views.Field<TextEdit>(choices, "teTargetCertificate").Text = "TargetCert";
+						Views.Field<CheckEdit>(choices, "ceNewInitCertificate").Checked = Views.Field<CheckEdit>(choices, "ceNewTargetCertificate").Checked = true;
+					}
+					var summary = Views.Find<Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.SummaryStep>(wizard).FirstOrDefault(c => c.Visible);
+					if (summary != null) outcome = Views.Field<LabelControl>(summary, "lblOutcome").Text;
 				});
-				// The sides' scripts (here two connections to one server) run as parallel tasks on the thread pool; under a
-				// busy pool one of them can come after the wizard has finished, so the test waits for the endpoint given to the
-				// connection's login.
-				Views.Pump(() => _server.Statements.Any(t => t.Contains("ALTER AUTHORIZATION ON ENDPOINT::[BrokerEndpoint] TO [tester];")), 600);
-				Assert.Contains(_server.Statements, t => t.Contains("ALTER AUTHORIZATION ON ENDPOINT::[BrokerEndpoint] TO [tester];"));
+				Assert.False(early);
+				Assert.Equal("Done: the scripts were run on both servers.", outcome);
+				Assert.Contains("CREATE CERTIFICATE [InitCert] WITH SUBJECT", sent);
+				Assert.Contains("ALTER AUTHORIZATION ON ENDPOINT::[BrokerEndpoint] TO [tester];", sent);
+				Assert.Contains("AUTHENTICATION = CERTIFICATE [TargetCert]", sent);
+				Assert.Contains("BACKUP CERTIFICATE [TargetCert] TO FILE", sent);
+				Assert.Contains("CREATE CERTIFICATE [InitCert] AUTHORIZATION [dbo] FROM FILE", sent);
+				Assert.Contains("GRANT CONNECT ON ENDPOINT::[BrokerEndpoint] TO [sa];", sent);
 			}
 		}
 

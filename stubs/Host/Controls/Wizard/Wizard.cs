@@ -18,7 +18,7 @@ namespace Quest.Toad.Controls.Wizard
 		Custom,
 	}
 
-	/// <summary>Passed when a page is left or entered. Setting Page redirects the wizard to another page; Cancel stays on the current one.</summary>
+	/// <summary>Passed when a page is left or entered. Setting Page when it is left redirects the wizard to another page; Cancel stays on the current one.</summary>
 	public class PageEventArgs : EventArgs
 	{
 		private WizardPage _page;
@@ -273,9 +273,9 @@ namespace Quest.Toad.Controls.Wizard
 			if (args.Cancel || args.Page == null || args.Page == _current) return;
 			_history.Push(_current);
 			WizardPage target = args.Page;
-			PageEventArgs showing = new PageEventArgs(target);
-			target.RaiseShowFromNext(showing);
-			ShowPage(showing.Page ?? target);
+			// The page is shown before it is told: its handler may move the wizard on (or back) from it.
+			ShowPage(target);
+			target.RaiseShowFromNext(new PageEventArgs(target));
 		}
 
 		/// <summary>Goes back to the page shown before.</summary>
@@ -294,9 +294,8 @@ namespace Quest.Toad.Controls.Wizard
 			if (args.Cancel || args.Page == null) return;
 			if (_history.Count > 0) _history.Pop();
 			WizardPage target = args.Page;
-			PageEventArgs showing = new PageEventArgs(target);
-			target.RaiseShowFromBack(showing);
-			ShowPage(showing.Page ?? target);
+			ShowPage(target);
+			target.RaiseShowFromBack(new PageEventArgs(target));
 		}
 
 		private void ShowPage(WizardPage page)

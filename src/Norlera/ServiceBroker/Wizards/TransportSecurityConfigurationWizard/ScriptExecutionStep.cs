@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
@@ -16,12 +17,14 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityCo
         }
 
         /// <summary>
-        /// With no script action chosen, the page advances straight away and runs nothing.
+        /// With no script action chosen, the scripts are only built, for the last page to show, and
+        /// the page advances straight away and runs nothing.
         /// </summary>
         protected override void ShownFromNext()
         {
             if (Context.ScriptAction == EnumCreateScriptAction.SCRIPT_NONE)
             {
+                Context.Scripts = GetScripts();
                 Wizard.Next();
                 return;
             }
@@ -32,87 +35,81 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityCo
 
             lblProgressStep.Text = Global.GetString(GetType(), "Target side");
 
+            // The scripts run one after another, each once the one before it has ended: a
+            // certificate is created before the endpoint that uses it, and backed up before the
+            // other side restores it. The wizard moves on when the last has ended.
+            Task task = Task.Factory.StartNew(ExecuteScripts);
+            task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
+            task.ContinueWith(ExecutionFinished, TaskContinuationOptions.NotOnFaulted);
+        }
 
-            Task task = null;
+        private void ExecuteScripts()
+        {
+            Context.Scripts = GetScripts();
+            foreach (KeyValuePair<IConnection, string> script in Context.Scripts)
+            {
+                ExecuteCommand(script.Key, script.Value);
+            }
+        }
+
+        /// <summary>
+        /// The scripts in the order they run, each with the connection of the side it runs on.
+        /// </summary>
+        private List<KeyValuePair<IConnection, string>> GetScripts()
+        {
+            var scripts = new List<KeyValuePair<IConnection, string>>();
 
             // Certificate scripts run for every authentication type except Windows, first on the
             // initiator and then on the target.
             if (Context.AuthentificationType != EndpointAutentication.Windows)
             {
-                // If a step faults, HandleException records the error. The NotOnFaulted step then
-                // runs against the handler's task, which completed normally, so the target script
-                // still runs.
-                task = Task.Factory.StartNew(() => ExecuteCommand(Context.InitiatorConnection, Context.GetCreateInitCertificateScript())).ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted)
-                    .ContinueWith(t => ExecuteCommand(Context.TargetConnection, Context.GetCreateTargetCertificateScript()), TaskContinuationOptions.NotOnFaulted).ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
+                AddScript(scripts, Context.InitiatorConnection, Context.GetCreateInitCertificateScript());
+                AddScript(scripts, Context.TargetConnection, Context.GetCreateTargetCertificateScript());
             }
 
-            // Windows authentication leaves task null here, so the endpoint script becomes the
-            // root task.
-            if (task == null)
-            {
-                task = Task.Factory.StartNew(() => ExecuteCommand(Context.InitiatorConnection, Context.CreateOrAlterInitEndpoint()));
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
-                task.ContinueWith(t => ExecuteCommand(Context.TargetConnection, Context.CreateOrAlterTargetEndpoint()), TaskContinuationOptions.NotOnFaulted);
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
-            }
-            else
-            {
-                // Each ContinueWith from here on attaches to task itself. They all start once task
-                // completes, with no order among them.
-                task.ContinueWith(t => ExecuteCommand(Context.InitiatorConnection, Context.CreateOrAlterInitEndpoint()), TaskContinuationOptions.NotOnFaulted);
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
-                task.ContinueWith(t => ExecuteCommand(Context.TargetConnection, Context.CreateOrAlterTargetEndpoint()), TaskContinuationOptions.NotOnFaulted);
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
-            }
+            AddScript(scripts, Context.InitiatorConnection, Context.CreateOrAlterInitEndpoint());
+            AddScript(scripts, Context.TargetConnection, Context.CreateOrAlterTargetEndpoint());
 
             if (Context.AuthentificationType != EndpointAutentication.Windows)
             {
-                task.ContinueWith(t => ExecuteCommand(Context.InitiatorConnection, Context.CreateBackupInitCertificate()), TaskContinuationOptions.NotOnFaulted);
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
-                task.ContinueWith(t => ExecuteCommand(Context.TargetConnection, Context.CreateBackupTargetCertificate()), TaskContinuationOptions.NotOnFaulted);
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
+                AddScript(scripts, Context.InitiatorConnection, Context.CreateBackupInitCertificate());
+                AddScript(scripts, Context.TargetConnection, Context.CreateBackupTargetCertificate());
             }
 
             // Windows-based logins apply to every type except Certificate, so a mixed type gets
             // both these and the certificate restores.
             if (Context.AuthentificationType != EndpointAutentication.Certificate)
             {
-                task.ContinueWith(t => ExecuteCommand(Context.InitiatorConnection, Context.GetCreateLoginBasedOnWindowsForInit()), TaskContinuationOptions.NotOnFaulted);
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
-                task.ContinueWith(t => ExecuteCommand(Context.TargetConnection, Context.RestoreInitCertificateOnTargetSide()), TaskContinuationOptions.NotOnFaulted);
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
+                AddScript(scripts, Context.InitiatorConnection, Context.GetCreateLoginBasedOnWindowsForInit());
+                AddScript(scripts, Context.TargetConnection, Context.GetCreateLoginBasedOnWindowsForTarget());
             }
             if (Context.AuthentificationType != EndpointAutentication.Windows)
             {
-                task.ContinueWith(t => ExecuteCommand(Context.InitiatorConnection, Context.RestoreTargetCertificateOnInitSide()), TaskContinuationOptions.NotOnFaulted);
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
-                task.ContinueWith(t => ExecuteCommand(Context.TargetConnection, Context.RestoreInitCertificateOnTargetSide()), TaskContinuationOptions.NotOnFaulted);
-                task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
+                AddScript(scripts, Context.InitiatorConnection, Context.RestoreTargetCertificateOnInitSide());
+                AddScript(scripts, Context.TargetConnection, Context.RestoreInitCertificateOnTargetSide());
             }
-            task.ContinueWith(t => ExecuteCommand(Context.InitiatorConnection, Context.GetGrantsForInitEndpoint()), TaskContinuationOptions.NotOnFaulted);
-            task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
-            task.ContinueWith(t => ExecuteCommand(Context.TargetConnection, Context.GetGrantsForTargetEndpoint()), TaskContinuationOptions.NotOnFaulted);
-            task.ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted);
-            // This runs when task completes, whatever its outcome.
-            task.ContinueWith(ExecutionFinished);
+            AddScript(scripts, Context.InitiatorConnection, Context.GetGrantsForInitEndpoint());
+            AddScript(scripts, Context.TargetConnection, Context.GetGrantsForTargetEndpoint());
+
+            return scripts;
         }
 
         /// <summary>
-        /// A null or empty script is skipped, so a Context method can return nothing when a step
+        /// A null or empty script is left out, so a Context method can return nothing when a step
         /// doesn't apply.
         /// </summary>
+        private static void AddScript(List<KeyValuePair<IConnection, string>> scripts, IConnection connection, string script)
+        {
+            if (!String.IsNullOrEmpty(script))
+            {
+                scripts.Add(new KeyValuePair<IConnection, string>(connection, script));
+            }
+        }
+
         private void ExecuteCommand(IConnection connection, string script)
         {
-            if (String.IsNullOrEmpty(script))
-            {
-                return;
-            }
             IDbCommand command = connection.CreateCommand(script);
-            // The scripts of one side run from several tasks at once: one at a time on its connection.
-            lock (((Connection)connection).SyncObject(command.Connection))
-            {
-                ExecuteAndDisposeCommand(command);
-            }
+            ExecuteAndDisposeCommand(command);
         }
 
         /// <summary>

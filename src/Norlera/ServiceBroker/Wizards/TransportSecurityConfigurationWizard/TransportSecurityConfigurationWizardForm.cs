@@ -17,7 +17,9 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityCo
 			InitializeComponent();
 
 			selectTargetStep.Join(wizard1, pageSelectTarget, _context);
+			selectEndpointsStep.Join(wizard1, pageSelectEndpoints, _context);
 			scriptExecutionStep.Join(wizard1, pageScriptExecution, _context);
+			summaryStep.Join(wizard1, pageSummary, _context);
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Quest.Toad.Db;
@@ -48,6 +49,12 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityCo
 		public bool NewTargetCertificate { get; set; }
 
 		public Exception Exception { get; set; }
+
+		/// <summary>
+		/// The scripts the execution step built, in the order they run, each with the connection
+		/// of the server it runs on; the last page shows them.
+		/// </summary>
+		public List<KeyValuePair<IConnection, string>> Scripts { get; set; }
 
 		public String GetCreateInitCertificateScript()
 		{
