@@ -461,6 +461,16 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Contains("([OrderRequest] SENT BY INITIATOR" + Editors.NL + ")", sent);
 		}
 
+		// The user swaps the Send By of the contract's two message types, each picked in its row's list: both reach the script.
+		[Fact]
+		public void ContractTakesTheSendByPickedInEachRow()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts.ContractsEditForm.Alter", List("SERVICEBROKERCONTRACTS").GetTrls()[0]);
+			EditorsA.Pick(editor, "gcMessageTypes", 0, "SendBy", "TARGET");
+			EditorsA.Pick(editor, "gcMessageTypes", 1, "SendBy", "INITIATOR");
+			Assert.Contains("([OrderRequest] SENT BY TARGET" + Editors.NL + ", [OrderReply] SENT BY INITIATOR" + Editors.NL + ")", Run(editor, "CREATE CONTRACT"));
+		}
+
 		[Fact]
 		public void MessageTypeIsCreated()
 		{

@@ -263,8 +263,8 @@ namespace DevExpress.XtraEditors.Repository
 			foreach (object o in items) if (Equals(o, value) || (o is ComboBoxItem ci && Equals(ci.Value, value))) return o;
 			return null;
 		}
-		/// <summary>The value an editor takes when a list item is picked.</summary>
-		public virtual object GetValueOfItem(object item) { return item; }
+		/// <summary>The value an editor takes when a list item is picked: a combo box item's value, else the item.</summary>
+		public virtual object GetValueOfItem(object item) { return item is ComboBoxItem i ? i.Value : item; }
 		public virtual string GetItemText(object item) { return item == null ? "" : item.ToString(); }
 		protected internal bool HasDrawItem { get { return DrawItem != null; } }
 		protected internal void RaiseDrawItem(object sender, ListBoxDrawItemEventArgs e) { DrawItem?.Invoke(sender, e); }
@@ -292,7 +292,6 @@ namespace DevExpress.XtraEditors.Repository
 		public object LargeImages { get; set; }
 		public HorzAlignment GlyphAlignment { get; set; } = HorzAlignment.Near;
 		public override object GetItemByValue(object value) { return Items.GetItem(value); }
-		public override object GetValueOfItem(object item) { return item is ImageComboBoxItem i ? i.Value : item; }
 		public override string GetItemText(object item) { return Items.GetItemDescription(item); }
 		public override string GetDisplayText(object editValue)
 		{
