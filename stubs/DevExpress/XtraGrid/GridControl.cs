@@ -145,6 +145,7 @@ namespace DevExpress.XtraGrid
 		/// <summary>Re-reads the rows of DataSource.</summary>
 		public void RefreshDataSource()
 		{
+			if (((RowsGrid)grid).Keying) { BeginInvoke((Action)RefreshDataSource); return; } // read once the grid's key has moved its current cell: Mono's grid fails on rows reset under that move
 			if (dataSource != null && !(dataSource is IList || dataSource is IListSource)) { Bind(); return; }
 			if (dataSource != null && BindingContext != null)
 			{
@@ -167,6 +168,14 @@ namespace DevExpress.XtraGrid
 		/// </summary>
 		class RowsGrid : DataGridView
 		{
+			internal bool Keying { get; private set; }
+			protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+			{
+				bool was = Keying;
+				Keying = true;
+				try { return base.ProcessDataGridViewKey(e); }
+				finally { Keying = was; }
+			}
 			protected override void OnUserAddedRow(DataGridViewRowEventArgs e) { if (DataSource == null || BindingContext[DataSource, DataMember].Count < Rows.Count) base.OnUserAddedRow(e); }
 			protected override void OnResize(EventArgs e)
 			{
