@@ -181,6 +181,7 @@ namespace DevExpress.XtraGrid
 			{
 				if (Rows.GetRowsHeight(DataGridViewElementStates.Visible) <= ClientSize.Height - (ColumnHeadersVisible ? ColumnHeadersHeight : 0)) VerticalScrollBar.Value = 0;
 				base.OnResize(e);
+				PerformLayout(); // Mono's resize fills the columns again after its layout: they are fitted beside the scroll bar once more
 			}
 			// Fitted to the width (no horizontal scroll bar), the columns take the room beside the vertical scroll bar when it shows: where their
 			// minimum widths exceed it they give way (Mono's fill keeps them, and the bar lay over the last column), as nothing could scroll to it.
