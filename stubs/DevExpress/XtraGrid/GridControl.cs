@@ -145,6 +145,7 @@ namespace DevExpress.XtraGrid
 		/// <summary>Re-reads the rows of DataSource.</summary>
 		public void RefreshDataSource()
 		{
+			if (((RowsGrid)grid).Keying) { BeginInvoke((Action)RefreshDataSource); return; } // read once the grid's key has moved its current cell: Mono's grid fails on rows reset under that move
 			if (dataSource != null && !(dataSource is IList || dataSource is IListSource)) { Bind(); return; }
 			if (dataSource != null && BindingContext != null)
 			{
@@ -167,11 +168,20 @@ namespace DevExpress.XtraGrid
 		/// </summary>
 		class RowsGrid : DataGridView
 		{
+			internal bool Keying { get; private set; }
+			protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+			{
+				bool was = Keying;
+				Keying = true;
+				try { return base.ProcessDataGridViewKey(e); }
+				finally { Keying = was; }
+			}
 			protected override void OnUserAddedRow(DataGridViewRowEventArgs e) { if (DataSource == null || BindingContext[DataSource, DataMember].Count < Rows.Count) base.OnUserAddedRow(e); }
 			protected override void OnResize(EventArgs e)
 			{
 				if (Rows.GetRowsHeight(DataGridViewElementStates.Visible) <= ClientSize.Height - (ColumnHeadersVisible ? ColumnHeadersHeight : 0)) VerticalScrollBar.Value = 0;
 				base.OnResize(e);
+				PerformLayout(); // Mono's resize fills the columns again after its layout: they are fitted beside the scroll bar once more
 			}
 			// Fitted to the width (no horizontal scroll bar), the columns take the room beside the vertical scroll bar when it shows: where their
 			// minimum widths exceed it they give way (Mono's fill keeps them, and the bar lay over the last column), as nothing could scroll to it.
