@@ -299,7 +299,7 @@ namespace Shell
 				}
 				if (item.Visibility == BarItemVisibility.Never) continue;
 				ActionEntry entry = action;
-				ToolStripMenuItem menuItem = new ToolStripMenuItem(action.Caption, null, delegate { Run(entry, trls, context); });
+				ToolStripMenuItem menuItem = new ToolStripMenuItem(item.Caption, null, delegate { Run(entry, trls, context); });
 				menuItem.Enabled = item.Enabled;
 				menuItem.ToolTipText = action.ActionID;
 				items.Add(menuItem);

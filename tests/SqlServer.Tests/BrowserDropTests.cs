@@ -201,7 +201,6 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				ITrl list = Browser.List(connection, path);
-				if (name == null) Assert.NotNull(((BaseTrl)list).Data); // the endpoint, one object, reads its properties as its view does
 				ITrl node = name == null ? list : Browser.Rows(list).Single(t => t.Name == name);
 				string[] sent = Drop(server, node);
 				Assert.Contains(sent, s => s.Contains(statement));

@@ -228,11 +228,12 @@ namespace Quest.Toad.SqlServer.Trl.ServiceBroker
 
         /// <summary>
         /// The name is put in square brackets so that names with spaces or reserved words still
-        /// form a valid statement. If no row was loaded the name is empty and the statement has no
-        /// real target.
+        /// form a valid statement. The row is read first (Data fills the name), so a node dropped
+        /// before it was read names its endpoint too; with no row the name is empty.
         /// </summary>
         public string GetDropSql(object options)
         {
+            object data = Data;
             return String.Format("DROP ENDPOINT {0};", DoeUtils.EncloseInSquareBrackets(EndpointName));
         }
 

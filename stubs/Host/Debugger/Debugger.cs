@@ -434,11 +434,35 @@ namespace Quest.Toad.Debugger
 					for (int i = 0; i < parameters.Count; i++)
 					{
 						object value = grid.Rows[i].Cells[1].Value;
-						parameters[i].Value = value == null ? (object)DBNull.Value : value;
+						parameters[i].Value = value == null ? (object)DBNull.Value : ValueOf(parameters[i], value);
 					}
 				}
 			}
 			return new DebugStart(trl, connection == null ? null : connection.GetRunBlock(trl, parameters.ToArray()), parameters.ToArray());
+		}
+
+		/// <summary>A typed value in its parameter's type, as the grid's date and time editors give it: a date as a DateTime, a time as a TimeSpan; other values as typed.</summary>
+		private static object ValueOf(IDataParameter parameter, object value)
+		{
+			Type type;
+			switch (parameter.DbType)
+			{
+				case DbType.Date:
+				case DbType.DateTime:
+				case DbType.DateTime2:
+					type = typeof(DateTime);
+					break;
+				case DbType.DateTimeOffset:
+					type = typeof(DateTimeOffset);
+					break;
+				case DbType.Time:
+					type = typeof(TimeSpan);
+					break;
+				default:
+					return value;
+			}
+			string text = value as string;
+			return text == null ? value : System.ComponentModel.TypeDescriptor.GetConverter(type).ConvertFromString(text);
 		}
 	}
 }

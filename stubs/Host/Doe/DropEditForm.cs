@@ -220,6 +220,7 @@ namespace Quest.Toad.Doe
 				_impactPage = new DoePageControl();
 				_impactPage.Description = "Drop Impact";
 				_impactPage.Controls.Add(_impactController.Control);
+				_impactController.Control.BringToFront(); // laid out last: it fills what the page's header leaves
 				Controls.Add(_impactPage);
 				Pages.Add(_impactPage);
 				List<ITrl> dropped = new List<ITrl>();

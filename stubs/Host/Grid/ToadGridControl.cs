@@ -332,7 +332,13 @@ namespace Quest.Toad.Grid
 			{
 				if (GridDoubleClick != null) GridDoubleClick(this, new GridDoubleClickArgs(_gridView.FocusedRowHandle));
 			};
-			_gridView.CellValueChanged += delegate { PostChanges(); };
+			_gridView.CellValueChanged += delegate
+			{
+				// The owner is told once the grid has ended the cell's edit; the grid then shows the rows the owner left (it may take the edited one out).
+				if (CustomPostChanges == null) return;
+				if (IsHandleCreated) BeginInvoke((MethodInvoker)delegate { PostChanges(); RefreshDataSource(); });
+				else PostChanges();
+			};
 			// The columns, with their editors, are there before the owner hears of the new data source.
 			_grid.DataSourceChanged += delegate { if (_autoPopulateColumns) PopulateColumns(); };
 			Controls.Add(_grid);
