@@ -149,8 +149,9 @@ namespace DevExpress.XtraGrid.Views.Base
 		BaseEdit activeEditor;
 		int editorRow = InvalidRowHandle;
 		GridColumn editorColumn;
-		bool editorAsked;
+		bool editorAsked, refusing;
 		bool building, suppressFocusEvents, raisingValueChanged;
+		object newRow; // the item (a table's row) of a row AddNewRow added that no value was posted to yet
 		readonly Dictionary<Tuple<object, GridColumn>, object> unboundValues = new Dictionary<Tuple<object, GridColumn>, object>();
 
 		public ColumnView()
@@ -380,6 +381,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (handle < 0) handle = l.Count - 1;
 			OnInitNewRow(handle);
 			if (item is IEditableObject eo) eo.EndEdit();
+			if (grid != null && grid.Rows.Count > l.Count + (grid.AllowUserToAddRows ? 1 : 0)) RefreshData(); // Mono's table view tells its ended new row as added once more: the grid showed it twice
+			newRow = ItemOf(GetRow(handle));
 			FocusedRowHandle = handle;
 		}
 		protected virtual void OnInitNewRow(int rowHandle) { InitNewRow?.Invoke(this, new Grid.InitNewRowEventArgs(rowHandle)); }
@@ -389,6 +392,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (l == null || !IsValidRowHandle(rowHandle)) return;
 			var row = l[rowHandle];
 			if (row is DataRowView drv) drv.Delete(); else l.RemoveAt(rowHandle);
+			if (focusedRowHandle >= RowCount) FocusedRowHandle = RowCount - 1; // the focus goes to a row that is left
 			RowCountChanged?.Invoke(this, EventArgs.Empty);
 		}
 		public void DeleteSelectedRows() { foreach (int h in GetSelectedRows().OrderByDescending(h => h)) DeleteRow(h); }
@@ -598,8 +602,9 @@ namespace DevExpress.XtraGrid.Views.Base
 			edit.KeyDown += (s, e) =>
 			{
 				if (e.KeyCode == Keys.Enter && !(edit is MemoEdit)) { CloseEditor(); grid.Focus(); e.Handled = true; }
-				else if (e.KeyCode == Keys.Escape) { HideEditor(); grid.Focus(); e.Handled = true; }
+				else if (e.KeyCode == Keys.Escape) { CancelUpdateCurrentRow(); grid.Focus(); e.Handled = true; }
 			};
+			foreach (Control c in edit.Controls) c.PreviewKeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) e.IsInputKey = true; }; // Escape is the cell's, not the form's Cancel
 			edit.Leave += (s, e) => { if (activeEditor == edit) CloseEditor(); };
 			grid.Controls.Add(edit);
 			edit.Focus();
@@ -614,16 +619,20 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (grid != null && grid.IsCurrentCellInEditMode) return grid.EndEdit();
 			var edit = activeEditor;
 			if (edit == null) return true;
+			if (refusing) return false; // the value was refused in this input (a click moves the focus, then the cell): nothing is posted, nor told again
 			var value = edit.EditValue;
 			var e = new BaseContainerValidateEditorEventArgs(value);
 			ValidatingEditor?.Invoke(this, e);
 			if (!e.Valid)
 			{
 				edit.ErrorText = e.ErrorText;
+				refusing = true;
 				MessageBox.Show(grid.FindForm(), e.ErrorText, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); // the grid tells the check's message and keeps the cell in edit to correct it
 				edit.Focus();
+				grid.BeginInvoke((Action)(() => refusing = false));
 				return false;
 			}
+			if (newRow != null && ItemOf(GetRow(editorRow)) == newRow) newRow = null;
 			if (!Equals(e.Value, GetRowCellValue(editorRow, editorColumn)))
 				SetRowCellValue(editorRow, editorColumn, e.Value);
 			if (grid.AllowUserToAddRows && editorRow == grid.NewRowIndex && RowCount == grid.Rows.Count)
@@ -635,6 +644,13 @@ namespace DevExpress.XtraGrid.Views.Base
 				grid.AllowUserToAddRows = true;
 			}
 			return true;
+		}
+		/// <summary>Closes the editor unposted; a row added that got no value goes again.</summary>
+		public override void CancelUpdateCurrentRow()
+		{
+			int row = editorRow != InvalidRowHandle ? editorRow : FocusedRowHandle;
+			HideEditor();
+			if (newRow != null && ItemOf(GetRow(row)) == newRow) { newRow = null; DeleteRow(row); }
 		}
 		public override void HideEditor()
 		{
@@ -687,6 +703,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			g.GotFocus += OnGridGotFocus;
 			g.LostFocus += OnGridLostFocus;
 			g.DefaultValuesNeeded += OnDefaultValuesNeeded;
+			g.RowLeave += OnGridRowLeave;
+			g.Leave += OnGridLeave;
 			LayoutChanged();
 			OnDataSourceChanged();
 		}
@@ -715,6 +733,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			g.GotFocus -= OnGridGotFocus;
 			g.LostFocus -= OnGridLostFocus;
 			g.DefaultValuesNeeded -= OnDefaultValuesNeeded;
+			g.RowLeave -= OnGridRowLeave;
+			g.Leave -= OnGridLeave;
 			g.Columns.Clear();
 			grid = null;
 		}
@@ -733,6 +753,18 @@ namespace DevExpress.XtraGrid.Views.Base
 		void OnGridGotFocus(object s, EventArgs e) { RaiseGotFocus(e); }
 		void OnGridLostFocus(object s, EventArgs e) { RaiseLostFocus(e); }
 		void OnDefaultValuesNeeded(object s, DataGridViewRowEventArgs e) { OnInitNewRow(e.Row.Index); }
+		// Mono's grid adds an item to the list as its new-item row is entered, and keeps it as the row or the grid is left. An item still in
+		// the new-item row got no value (PostEditor ends it): it is taken back, and the new-item row shows again.
+		void OnGridRowLeave(object s, DataGridViewCellEventArgs e) { CancelNewItem(e.RowIndex); }
+		void OnGridLeave(object s, EventArgs e) { if (activeEditor == null && grid.CurrentCell != null) CancelNewItem(grid.CurrentCell.RowIndex); }
+		void CancelNewItem(int rowHandle)
+		{
+			if (!grid.AllowUserToAddRows || rowHandle != grid.NewRowIndex || !IsValidRowHandle(rowHandle)) return;
+			(DataList as ICancelAddNew)?.CancelNew(rowHandle);
+			grid.AllowUserToAddRows = false;
+			grid.AllowUserToAddRows = true;
+		}
+		static object ItemOf(object row) { return row is DataRowView v ? v.Row : row; }
 		void OnDataError(object sender, DataGridViewDataErrorEventArgs e) { e.ThrowException = false; }
 		void OnColumnWidthChanged(object sender, DataGridViewColumnEventArgs e) { var c = e.Column.Tag as GridColumn; if (c != null && !building) { building = true; try { c.Width = e.Column.Width; } finally { building = false; } } }
 		/// <summary>Applies the view's settings to the DataGridView.</summary>

@@ -168,6 +168,23 @@ namespace DevExpress.XtraGrid
 		class RowsGrid : DataGridView
 		{
 			protected override void OnUserAddedRow(DataGridViewRowEventArgs e) { if (DataSource == null || BindingContext[DataSource, DataMember].Count < Rows.Count) base.OnUserAddedRow(e); }
+			// The current cell is left only once the view's editor in it is closed: a value its check refuses keeps the focus in that cell.
+			protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+			{
+				var view = (Parent as GridControl)?.MainView;
+				if (view != null && CurrentCellAddress != new System.Drawing.Point(columnIndex, rowIndex))
+				{
+					view.CloseEditor();
+					if (view.ActiveEditor != null) { BeginInvoke((Action)KeepSelection); return false; } // the cell kept stays selected (a click selects the row clicked, a key none)
+				}
+				return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+			}
+			void KeepSelection()
+			{
+				if (CurrentCell == null) return;
+				ClearSelection();
+				if (SelectionMode == DataGridViewSelectionMode.FullRowSelect) CurrentCell.OwningRow.Selected = true; else CurrentCell.Selected = true;
+			}
 			protected override void OnResize(EventArgs e)
 			{
 				if (Rows.GetRowsHeight(DataGridViewElementStates.Visible) <= ClientSize.Height - (ColumnHeadersVisible ? ColumnHeadersHeight : 0)) VerticalScrollBar.Value = 0;
