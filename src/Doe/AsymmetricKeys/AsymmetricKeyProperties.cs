@@ -584,6 +584,7 @@ namespace Quest.Toad.SqlServer.Doe.AsymmetricKeys
                                     !string.IsNullOrEmpty(_encryptionPassword) ? String.Format("ENCRYPTION BY PASSWORD ={0}", GetScriptPassword(_encryptionPassword, execute)) : string.Empty)
                                     );
                             }
+                            result.AppendLine(";");
                         }
 
                         // The owner comparison is ordinal and case-sensitive, so a change in case
