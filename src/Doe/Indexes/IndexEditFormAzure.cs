@@ -62,6 +62,9 @@ namespace Quest.Toad.SqlServer.Doe.Indexes {
         /// </summary>
         protected override void OnLoad(EventArgs e) {
             base.OnLoad(e);
+            // The column lists start disabled, as the designer leaves them, and are enabled here as
+            // the on-premise editor does on load.
+            SetControlsAsReadOnly(!_isParentObjectSystem, true);
             // A copy cannot stay clustered, because the parent already has that clustered index.
             // The type is switched to Nonclustered in the properties, the setter and the combo.
             if (ActionType == EnumActionType.CreateLike) {
