@@ -142,6 +142,7 @@ namespace Quest.Toad.SqlServer.Doe.Job
 
         protected override void Dispose(bool disposing)
         {
+            NotificationManager.RemoveSubscriber(this);
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -1685,6 +1686,10 @@ namespace Quest.Toad.SqlServer.Doe.Job
 
                 // Target servers
                 refreshTargetServers();
+
+                // The operators and alerts created or dropped from this editor's pages come back
+                // through the object notifications.
+                NotificationManager.AddSubscriber(this);
 
                 if (SqlPageControl != null)
                 {

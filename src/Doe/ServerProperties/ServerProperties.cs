@@ -1485,7 +1485,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
             { GetScript_RegWriteValue(serverPropertiesTarget, "HKEY_LOCAL_MACHINE", @"Software\Microsoft\MSSQLServer\MSSQLServer", "DefaultLog", "REG_SZ", DoeUtils.EncloseInScriptString(serverPropertiesTarget._serverSettings.ServerSettingsStructVal.DefaultLogPath), sbScript, databaseVersion); }
         }
         /// <summary>
-        /// CreateLike serves here as "no change". Turning the proxy on scripts an Alter and turning
+        /// CreateLike serves here as "no change". Turning the proxy on scripts a Create and turning
         /// it off scripts a Drop. While it stays on, a change of name, password flag or password
         /// (compared case-sensitively) also scripts an Alter. The password is passed only when
         /// UseProxyPassword is set.
@@ -1495,7 +1495,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
             ScriptOptions scriptOptions = serverPropertiesTarget.ScriptOptions;
             EnumActionType enumActionType = EnumActionType.CreateLike;
             if (serverPropertiesTarget.ServerSecurityVal.UseProxy != serverPropertiesOriginal.ServerSecurityVal.UseProxy)
-            { enumActionType = serverPropertiesTarget.ServerSecurityVal.UseProxy ? EnumActionType.Alter : EnumActionType.Drop; }
+            { enumActionType = serverPropertiesTarget.ServerSecurityVal.UseProxy ? EnumActionType.Create : EnumActionType.Drop; }
             else if (serverPropertiesTarget.ServerSecurityVal.UseProxy)
             { if (serverPropertiesTarget.ServerSecurityVal.UseProxyPassword != serverPropertiesOriginal.ServerSecurityVal.UseProxyPassword || DoeUtils.CompareNetworkAccountNames(serverPropertiesTarget.ServerSecurityVal.ProxyName, serverPropertiesOriginal.ServerSecurityVal.ProxyName) != 0 || DoeUtils.CompareOrdinalStrings(serverPropertiesTarget.ServerSecurityVal.ProxyPassword, serverPropertiesOriginal.ServerSecurityVal.ProxyPassword, false) != 0) { enumActionType = EnumActionType.Alter; } }
             if (enumActionType != EnumActionType.CreateLike)

@@ -73,7 +73,10 @@ namespace Quest.Toad.Db
 			return results;
 		}
 
-		/// <summary>The script's batches, which end at the terminator line (the whole script without one); blank ones are left out.</summary>
+		/// <summary>
+		/// The script's batches, which end at the terminator line (the whole script without one); blank ones are left out. A
+		/// terminator line inside a string literal or a block comment (a job step's command of several batches) ends none.
+		/// </summary>
 		public static List<string> Batches(string script, string terminator)
 		{
 			List<string> batches = new List<string>();
@@ -81,10 +84,13 @@ namespace Quest.Toad.Db
 			else
 			{
 				System.Text.StringBuilder sb = new System.Text.StringBuilder();
+				List<Quest.QP5.LexToken> tokens = Quest.QP5.Lexer.Tokenize(script ?? string.Empty);
+				int offset = 0;
 				foreach (string line in (script ?? string.Empty).Split('\n'))
 				{
-					if (string.Equals(line.Trim(), terminator, StringComparison.OrdinalIgnoreCase)) { batches.Add(sb.ToString()); sb.Clear(); }
+					if (string.Equals(line.Trim(), terminator, StringComparison.OrdinalIgnoreCase) && !tokens.Exists(t => (t.Kind == Quest.QP5.LexTokenKind.String || t.Kind == Quest.QP5.LexTokenKind.BlockComment) && t.Offset < offset && offset < t.Offset + t.Size)) { batches.Add(sb.ToString()); sb.Clear(); }
 					else sb.Append(line).Append('\n');
+					offset += line.Length + 1;
 				}
 				batches.Add(sb.ToString());
 			}
