@@ -938,19 +938,19 @@ namespace Quest.Toad.SqlServer.Tests
 	[Collection(TestSettings.Collection)]
 	public class IndexFragmentationTests
 	{
-		const string Fragmentation = "sys\\.dm_db_index_physical_stats\n\n" +
+		const string Fragmentation = "\\[Sales2\\]\\.\\.sp_executesql.*sys\\.dm_db_index_physical_stats\n\n" +
 			"IndexName nvarchar\tSchemaName nvarchar\tObjectName nvarchar\tDatabaseName nvarchar\tObjectType nvarchar\tIndexType int\tDataspaceType nvarchar\tSpatialType int\t" +
 			"PartitionNumber int\tAvgFragmentationInPercent float\tAvgPageSpaceUsedInPercent float\tPageCount bigint\tRecordCount bigint\tFillFactor int\n" +
 			"PK_Orders\tdbo\tOrders\tSales2\tU\t1\tFG\t0\t1\t45.5\t80\t2000\t50000\t0\n" +
 			"IX_Orders_Date\tdbo\tOrders\tSales2\tU\t2\tFG\t0\t1\t12\t90\t500\t50000\t90\n";
 
-		// The Index Fragmentation document on Sales2, opened by its action from the host as the program does; the databases
-		// chosen before are put back after.
-		static void Open(SqlServerConnection connection, MainWindow host, Action<FragmentationRhsControl> use)
+		// The Index Fragmentation document on the databases, opened by its action from the host as the program does; the
+		// databases chosen before are put back after.
+		static void Open(SqlServerConnection connection, MainWindow host, string[] databases, Action<FragmentationRhsControl> use)
 		{
 			Views.Show(host);
 			List<string> saved = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection);
-			SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string> { "Sales2" });
+			SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string>(databases));
 			try
 			{
 				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
@@ -970,11 +970,13 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void ChosenDatabasesIndexesAreListedAndRated()
 		{
-			using (var server = new TestServer(Browser.Sales2, Fragmentation, Database.TableColumns("OrderId|int|4|1")))
+			// Stock, listed too, has no indexes.
+			using (var server = new TestServer(Browser.Sales2 + "Stock\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t0\t6\n", Fragmentation,
+				"\\[Stock\\]\\.\\.sp_executesql.*sys\\.dm_db_index_physical_stats\n\n" + Fragmentation.Split('\n')[2] + "\n", Database.TableColumns("OrderId|int|4|1")))
 			using (SqlServerConnection connection = server.Connect("Sales2"))
 			using (MainWindow host = new MainWindow())
 			{
-				Open(connection, host, view =>
+				Open(connection, host, new[] { "Sales2", "Stock" }, view =>
 				{
 					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
 					ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
@@ -989,12 +991,14 @@ namespace Quest.Toad.SqlServer.Tests
 					Views.Field<SimpleButton>(view, "simpleButtonCriticalOnly").PerformClick();
 					Assert.Equal(new[] { true, false }, rows.Select(r => r.Selection));
 
-					// Defragment opens the editor on the picked index: over the threshold, it is rebuilt in its database.
+					// Defragment opens the editor on the picked index: over the threshold, it is rebuilt in its database (the editor
+					// works in it, not in a database named by the list's text).
 					Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonDefragment").PerformClick();
 					RebuildIndexesForm form = Application.OpenForms.OfType<RebuildIndexesForm>().Single();
 					Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
 					EditorsA.Ok(form, "The index is successfully defragmented.");
 					EditorsA.Sent(server, "ALTER INDEX [PK_Orders]\nON [Sales2].[dbo].[Orders]\nREBUILD PARTITION = ALL");
+					Assert.DoesNotContain(server.Statements, s => s.StartsWith("use [Sales2;"));
 				});
 			}
 		}
@@ -1009,7 +1013,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales2"))
 			using (MainWindow host = new MainWindow())
 			{
-				Open(connection, host, view =>
+				Open(connection, host, new[] { "Sales2" }, view =>
 				{
 					Views.Field<CheckEdit>(view, "checkEditIncludeHeaps").Checked = true;
 					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();

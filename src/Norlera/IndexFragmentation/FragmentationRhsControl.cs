@@ -1401,7 +1401,7 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
 				}
 			}
 			if(someIndSelected)
-				RebuildIndexesForm.Defragment(IndexCMTrl.GetTrl(_connection, textEditDatabases.Text), _dataSource);
+				RebuildIndexesForm.Defragment(IndexCMTrl.GetTrl(_connection, _dataSource.Find(r => r.Selection).DatabaseName), _dataSource);
 			else ConfirmationForm.Show(Global.GetString(typeof(FragmentationRhsControl), "Warning"), 
 				Global.GetString(typeof(FragmentationRhsControl), "Please select indexes for defragmentation first."));
 		}
