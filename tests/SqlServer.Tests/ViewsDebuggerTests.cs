@@ -283,7 +283,7 @@ namespace Quest.Toad.SqlServer.Tests
 		public const string Services = "FROM sys\\.services\\) obj\n\nId int\tService Name nvarchar\tSchema nvarchar\tQueue Name nvarchar\tContract Name nvarchar\tContract owner nvarchar\n65536\tOrderService\tdbo\tOrderQueue\tOrderContract\tdbo\n";
 		public const string Conversations = "FROM sys\\.conversation_endpoints ce\n\nconversation_handle uniqueidentifier\tconversation_id uniqueidentifier\tstate_desc nvarchar\tService nvarchar\tSchema nvarchar\tQueue nvarchar\tfar_service nvarchar\tContract nvarchar\tOwnerContract nvarchar\tis_initiator bit\tconversation_group_id uniqueidentifier\tfar_broker_instance nvarchar\tlifetime datetime\tdialog_timer datetime\n41111111-2222-3333-4444-555555555555\t51111111-2222-3333-4444-555555555555\tCONVERSING\tOrderService\tdbo\tOrderQueue\tShipService\tOrderContract\tdbo\t1\t61111111-2222-3333-4444-555555555555\t\t2030-01-01 00:00:00.000\t1900-01-01 00:00:00.000\n";
 		public const string Routes = "FROM sys\\.routes\\) obj\n\nRoute Name nvarchar\tOwner nvarchar\tService Name nvarchar\tGuid Service Broker nvarchar\tAddress nvarchar\tLifetime datetime\tMirror address nvarchar\nShipRoute\tdbo\tShipService\t\tTCP://ship.example:4022\tNULL\tNULL\n";
-		public const string EventNotifications = "FROM sys\\.event_notifications\\) obj\n\nEvent Notification Name nvarchar\tOwner nvarchar\tService Name nvarchar\tBroker Instance nvarchar\tSchema nvarchar\tQueue Name nvarchar\tCreate Date datetime\tModifyDate datetime\tParentClassDesc nvarchar\tObjectID int\tType int\tEventName nvarchar\nTableChanges\tdbo\tAuditService\tcurrent database\tNULL\tNULL\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\tDATABASE\t1001\t21\tCREATE_TABLE\nTableChanges\tdbo\tAuditService\tcurrent database\tNULL\tNULL\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\tDATABASE\t1001\t22\tALTER_TABLE\n";
+		public const string EventNotifications = "ISNULL\\(q\\.name, N''\\) AS \\[Queue Name\\].*FROM sys\\.event_notifications\\) obj\n\nEvent Notification Name nvarchar\tOwner nvarchar\tService Name nvarchar\tBroker Instance nvarchar\tSchema nvarchar\tQueue Name nvarchar\tCreate Date datetime\tModifyDate datetime\tParentClassDesc nvarchar\tObjectID int\tType int\tEventName nvarchar\nTableChanges\tdbo\tAuditService\tcurrent database\tNULL\t\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\tDATABASE\t1001\t21\tCREATE_TABLE\nTableChanges\tdbo\tAuditService\tcurrent database\tNULL\t\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\tDATABASE\t1001\t22\tALTER_TABLE\n";
 		public const string ServerEventNotifications = "FROM master\\.sys\\.server_event_notifications\\) obj\n\nEvent Notification Name nvarchar\tOwner nvarchar\tService Name nvarchar\tBroker Instance nvarchar\tCreate Date datetime\tModifyDate datetime\tObjectID int\tType int\tEventName nvarchar\nLoginAudit\tsa\tAuditService\t71111111-2222-3333-4444-555555555555\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\t2001\t147\tCREATE_LOGIN\n";
 		public const string Endpoints = "FROM master\\.sys\\.service_broker_endpoints e\n\nPointName nvarchar\tPointOwner nvarchar\tPointForward bit\tPointForwardSize int\tTcpPort int\tListnerIp nvarchar\tPointCertificate nvarchar\tPointState int\tPointEncrypt int\tPointAutent int\nBrokerEndpoint\tsa\t0\t10\t4022\tNULL\tNULL\t0\t1\t1\n";
 		public const string Bindings = "FROM sys\\.remote_service_bindings\\) obj\n\nRemote Service Binding Name nvarchar\tOwner nvarchar\tService Name nvarchar\tUser nvarchar\tis_anonymous_on bit\tContract nvarchar\n";
@@ -349,6 +349,14 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations.SendMessageEditForm.Alter", "SERVICEBROKERCONVERSATIONS"));
 				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.TransportSecurityConfigurationWizardForm.StartWizard", "SERVICEBROKERENDPOINT"));
 				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKERSERVEREVENTNOTIFICATIONS"));
+				// The first tab's Drop drops the database's notification (it has no queue) on the database.
+				var notifications = Views.Find<Norlera.ServiceBroker.EventNotification.ServiceBrokerEventNotificationsControl>(view).Single();
+				((DevExpress.XtraBars.BarButtonItem)typeof(Norlera.ServiceBroker.ServiceBrokerBaseObjectControl).GetField("barButtonDrop", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(notifications)).PerformClick();
+				using (var dialog = Application.OpenForms.OfType<ActionHandler.SqlServerDropEditForm2>().Last())
+				{
+					Assert.True(dialog.Execute());
+				}
+				Assert.Contains(server.Statements, s => s.Contains("DROP EVENT NOTIFICATION [TableChanges] ON DATABASE;"));
 			}
 		}
 
@@ -930,19 +938,19 @@ namespace Quest.Toad.SqlServer.Tests
 	[Collection(TestSettings.Collection)]
 	public class IndexFragmentationTests
 	{
-		const string Fragmentation = "sys\\.dm_db_index_physical_stats\n\n" +
+		const string Fragmentation = "\\[Sales2\\]\\.\\.sp_executesql.*sys\\.dm_db_index_physical_stats\n\n" +
 			"IndexName nvarchar\tSchemaName nvarchar\tObjectName nvarchar\tDatabaseName nvarchar\tObjectType nvarchar\tIndexType int\tDataspaceType nvarchar\tSpatialType int\t" +
 			"PartitionNumber int\tAvgFragmentationInPercent float\tAvgPageSpaceUsedInPercent float\tPageCount bigint\tRecordCount bigint\tFillFactor int\n" +
 			"PK_Orders\tdbo\tOrders\tSales2\tU\t1\tFG\t0\t1\t45.5\t80\t2000\t50000\t0\n" +
 			"IX_Orders_Date\tdbo\tOrders\tSales2\tU\t2\tFG\t0\t1\t12\t90\t500\t50000\t90\n";
 
-		// The Index Fragmentation document on Sales2, opened by its action from the host as the program does; the databases
-		// chosen before are put back after.
-		static void Open(SqlServerConnection connection, MainWindow host, Action<FragmentationRhsControl> use)
+		// The Index Fragmentation document on the databases, opened by its action from the host as the program does; the
+		// databases chosen before are put back after.
+		static void Open(SqlServerConnection connection, MainWindow host, string[] databases, Action<FragmentationRhsControl> use)
 		{
 			Views.Show(host);
 			List<string> saved = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection);
-			SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string> { "Sales2" });
+			SqlServerSettings.Instance.IndexDefragmentationDatabases.SetDatabases(connection, new List<string>(databases));
 			try
 			{
 				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
@@ -962,11 +970,13 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void ChosenDatabasesIndexesAreListedAndRated()
 		{
-			using (var server = new TestServer(Browser.Sales2, Fragmentation, Database.TableColumns("OrderId|int|4|1")))
+			// Stock, listed too, has no indexes.
+			using (var server = new TestServer(Browser.Sales2 + "Stock\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t0\t6\n", Fragmentation,
+				"\\[Stock\\]\\.\\.sp_executesql.*sys\\.dm_db_index_physical_stats\n\n" + Fragmentation.Split('\n')[2] + "\n", Database.TableColumns("OrderId|int|4|1")))
 			using (SqlServerConnection connection = server.Connect("Sales2"))
 			using (MainWindow host = new MainWindow())
 			{
-				Open(connection, host, view =>
+				Open(connection, host, new[] { "Sales2", "Stock" }, view =>
 				{
 					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
 					ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
@@ -981,12 +991,14 @@ namespace Quest.Toad.SqlServer.Tests
 					Views.Field<SimpleButton>(view, "simpleButtonCriticalOnly").PerformClick();
 					Assert.Equal(new[] { true, false }, rows.Select(r => r.Selection));
 
-					// Defragment opens the editor on the picked index: over the threshold, it is rebuilt in its database.
+					// Defragment opens the editor on the picked index: over the threshold, it is rebuilt in its database (the editor
+					// works in it, not in a database named by the list's text).
 					Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonDefragment").PerformClick();
 					RebuildIndexesForm form = Application.OpenForms.OfType<RebuildIndexesForm>().Single();
 					Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
 					EditorsA.Ok(form, "The index is successfully defragmented.");
 					EditorsA.Sent(server, "ALTER INDEX [PK_Orders]\nON [Sales2].[dbo].[Orders]\nREBUILD PARTITION = ALL");
+					Assert.DoesNotContain(server.Statements, s => s.StartsWith("use [Sales2;"));
 				});
 			}
 		}
@@ -1001,7 +1013,7 @@ namespace Quest.Toad.SqlServer.Tests
 			using (SqlServerConnection connection = server.Connect("Sales2"))
 			using (MainWindow host = new MainWindow())
 			{
-				Open(connection, host, view =>
+				Open(connection, host, new[] { "Sales2" }, view =>
 				{
 					Views.Field<CheckEdit>(view, "checkEditIncludeHeaps").Checked = true;
 					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
