@@ -352,6 +352,8 @@ namespace Quest.Toad.SqlServer.Doe.Indexes {
             // This is subscribed last, so adding preselected columns during setup does not trigger
             // the handler before it is ready.
             _indexProperties.IndexColumns.Changed += IndexColumns_Changed;
+            // Add all fills the key list in place, with no Changed event; the control tells of it.
+            indexColumnsEditControl.ColumnListChanged += IndexColumns_Changed;
 
             base.Initialize();
         }
@@ -612,6 +614,8 @@ namespace Quest.Toad.SqlServer.Doe.Indexes {
 
         public override ScriptInfo GetScript() {
             ScriptInfo scriptInfo = new ScriptInfo();
+            // The name box's name is copied in, since a generated name is written with its handler detached.
+            _indexProperties.IndexName = doeObjectNameControl.ObjectName;
             if (!CheckForErrors(scriptInfo))
                 return scriptInfo;
             ITrl parentTrl = null;
