@@ -115,6 +115,15 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Equal(offered, Actions.Named(action).AppliesTo(node));
 		}
 
+		// A full-text catalog is offered its editor's items, and no item whose handler does nothing (starting or stopping its
+		// population has none).
+		[Fact]
+		public void FullTextCatalogIsOfferedNoItemThatDoesNothing()
+		{
+			ITrl catalog = Actions.Node(Actions.Server("12.0", EnumEngineEdition.Enterprise), "FULLTEXTCATALOG/Sales/c");
+			Assert.Equal(new[] { "Create", "Alter", "CreateLike" }, ActionManager.Actions.Where(a => a.Invoker.ActionType == typeof(Doe.FullTextCatalog.FullTextCatalogEditForm) && a.AppliesTo(catalog)).Select(a => a.Invoker.MethodName));
+		}
+
 		// One definition a purpose: of the actions offered on a node under these captions, one is left.
 		[Theory]
 		[InlineData("DATABASE-TRIGGER/Sales/trg", "Create Trigger|Create Server Trigger", "Doe.ServerTriggers.ServerTriggerEditForm.Create")]
@@ -171,6 +180,18 @@ namespace Quest.Toad.SqlServer.Tests
 		{
 			using (Session session = new Session("15.0.2000.5"))
 				Assert.Equal(enabled, Actions.Item(Actions.Named("Doe.Databases.Shrink.ShrinkEditForm.Alter"), session.Node("DATABASE/" + database)).Enabled);
+		}
+
+		// The item that enables or disables the server's SQL Mail is captioned by what it does; the mail profile editor keeps its own caption.
+		[Fact]
+		public void SqlMailToggleIsCaptionedByWhatItDoes()
+		{
+			using (Session session = new Session("15.0.2000.5", Catalog.SqlMail(1)))
+			{
+				ITrl node = session.Node("SQLMAIL");
+				Assert.Equal("&Disable SQL Mail...", Actions.Item(Actions.Named("Doe.Action.ActionEditForm.SQLMailEnableAndDisable"), node).Caption);
+				Assert.Equal("SQL Mail", Actions.Item(Actions.Named("Doe.SQLMail.SQLMailEditForm.Alter"), node).Caption);
+			}
 		}
 
 		// Child connections of a central management server are shown from the connection manager, whose control is the

@@ -387,11 +387,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums {
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Unbind UDDT From Default")]
         UDDTUnbindFromDefault = 27,
         
-        /// <summary>
-        /// This label is the same as the one for UDDTUnbindFromDefault, so the two cannot be told
-        /// apart by their display text alone.
-        /// </summary>
-        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Unbind UDDT From Default")]
+        [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Unbind UDDT From Rule")]
         UDDTUnbindFromRule = 28,
         
         [Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute(@"Enable Full-Text Indexing")]
