@@ -283,17 +283,7 @@ namespace Shell
 			{
 				if (trl != null ? !action.AppliesTo(trl) : action.TrlTypes != null && action.TrlTypes.Length > 0 || action.InvocationPointName != null) continue;
 				ClickStubActionControlItem item = new ClickStubActionControlItem(context, action, trls);
-				if (action.Idle != null)
-				{
-					try
-					{
-						action.Idle(item);
-					}
-					catch (Exception)
-					{
-						item.Enabled = false; // a rule that can't judge the context leaves the action off
-					}
-				}
+				action.RunIdle(item);
 				if (item.Visibility == BarItemVisibility.Never) continue;
 				ActionEntry entry = action;
 				ToolStripMenuItem menuItem = new ToolStripMenuItem(item.Caption, null, delegate { Run(entry, trls, context); });

@@ -252,6 +252,20 @@ namespace Quest.Toad.ActionManagement
 		/// <summary>The action's idle rule: sets the bar item's Enabled or Visibility from its context; null when the action is always available.</summary>
 		public Action<BarItem> Idle { get; set; }
 
+		/// <summary>Runs the idle rule, if any, on the action's item; a rule that can't judge the item's context leaves the action off.</summary>
+		public void RunIdle(BarItem item)
+		{
+			if (Idle == null) return;
+			try
+			{
+				Idle(item);
+			}
+			catch (Exception)
+			{
+				item.Enabled = false;
+			}
+		}
+
 		/// <summary>Whether the action applies to the Trl: its Parser.Type, its class (or a base class) or an interface it implements is one of TrlTypes.</summary>
 		public bool AppliesTo(ITrl trl)
 		{

@@ -63,15 +63,7 @@ namespace Quest.Toad.ActionManagement
 					foreach (BarItemLink link in menu.ItemLinks)
 					{
 						UIActionEntry entry = UIActionEntry.GetUIActionEntry(link.Item);
-						if (entry == null || entry.Idle == null) continue;
-						try
-						{
-							entry.Idle(link.Item);
-						}
-						catch (Exception)
-						{
-							link.Item.Enabled = false; // a rule that can't judge the view leaves the action off
-						}
+						if (entry != null) entry.RunIdle(link.Item);
 					}
 				};
 				target.MouseUp += delegate(object sender, MouseEventArgs e)
