@@ -278,6 +278,7 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
                 this.DatabaseObject = _alertProperties.AlertName;
 
             _textEditName.Text = _alertProperties.AlertName;
+            _alertProperties.IsAttachedToPropGrid = true;
             _basePropertyGridGeneral.SelectedObject = _alertProperties;
             _basePropertyGridOptions.SelectedObject = _alertProperties.IncludeOptions;
             _alertProperties.ActivatePropertiesEditingChecker();
