@@ -681,6 +681,7 @@ namespace DevExpress.XtraTreeList
 		public void ShowPrintPreview() { using (var doc = CreatePrintDocument()) using (var dlg = new PrintPreviewDialog { Document = doc }) dlg.ShowDialog(FindForm()); }
 		#endregion
 		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); view.Focus(); }
+		public override bool Focused { get { return base.Focused || view.Focused; } } // the focus it hands to its tree view is its own, as in the one control it stands in for
 		protected override void OnResize(EventArgs e) { base.OnResize(e); header?.Invalidate(); view?.Invalidate(); }
 		#endregion
 	}
