@@ -256,8 +256,21 @@ namespace DevExpress.XtraGrid.Views.Base
 		public int RowCount { get { var l = DataList; return l == null ? 0 : l.Count; } }
 		public int DataRowCount { get { return RowCount; } }
 		public bool IsValidRowHandle(int rowHandle) { return rowHandle >= 0 && rowHandle < RowCount; }
-		public int GetRowHandle(int listSourceRowIndex) { return IsValidRowHandle(listSourceRowIndex) ? listSourceRowIndex : InvalidRowHandle; }
-		public int GetDataSourceRowIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rowHandle : -1; }
+		public int GetRowHandle(int listSourceRowIndex) { return MapRow(listSourceRowIndex, true); }
+		public int GetDataSourceRowIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? MapRow(rowHandle, false) : -1; }
+		/// <summary>A row's index in the other order: the view sorts the DataView it shows (ApplySortInfo), and the data source's order is that of the same rows unsorted.</summary>
+		int MapRow(int index, bool toHandle)
+		{
+			var dv = DataList as DataView;
+			if (dv == null || dv.Sort.Length == 0) return IsValidRowHandle(index) ? index : InvalidRowHandle;
+			using (var source = new DataView(dv.Table, dv.RowFilter, "", dv.RowStateFilter))
+			{
+				DataView from = toHandle ? source : dv, to = toHandle ? dv : source;
+				if (index < 0 || index >= from.Count) return InvalidRowHandle;
+				for (int i = 0; i < to.Count; i++) if (to[i].Row == from[index].Row) return i;
+				return InvalidRowHandle;
+			}
+		}
 		/// <summary>The data object of a row (a DataRowView for table sources).</summary>
 		public object GetRow(int rowHandle) { var l = DataList; return l != null && rowHandle >= 0 && rowHandle < l.Count ? l[rowHandle] : null; }
 		public DataRow GetDataRow(int rowHandle) { var r = GetRow(rowHandle); return r is DataRowView v ? v.Row : r as DataRow; }
