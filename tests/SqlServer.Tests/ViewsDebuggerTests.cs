@@ -684,28 +684,37 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Contains(_server.Statements, t => t.Contains("ALTER ROUTE [ShipRoute]" + Editors.NL + "WITH" + Editors.NL + "ADDRESS = 'TCP://dock.example:4023'" + Editors.NL));
 		}
 
-		// Defined manually, the target's queue is the one the user defines in the queue dialog.
+		// Defined manually, the target's queue is the one the user defines in the queue dialog, whose OK is greyed until a
+		// name is typed; the queue and the service on it are sent as a server runs them (it refuses a batch separator).
 		[Fact]
 		public void EventNotificationWizardCreatesTheQueueTheUserDefines()
 		{
+			Views.Field<TdsServer.Server>(_server, "_server").Answers.Insert(0, new TdsServer.Answer("separator", "(?m)^\\s*GO\\s*$\nerror 102 15 Incorrect syntax near 'GO'.\n"));
+			bool? greyed = null;
+			string summary = null;
 			string sent = Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKEREVENTNOTIFICATIONS", top =>
 			{
 				var queue = top as Norlera.ServiceBroker.Wizards.EventNotificationWizard.CreateQueueForm;
 				if (queue != null)
 				{
+					Button ok = Views.Field<Quest.Toad.Controls.ButtonPanelControl>(queue, "buttonPanelControl").Buttons[0];
+					greyed = greyed ?? !ok.Enabled;
 					object general = Views.Field<object>(Views.Field<object>(queue, "createQueueControl"), "generalEditQueueControl");
-					Views.Field<Control>(general, "teName").Text = "AuditTarget";
-					Views.Field<Control>(general, "cbSchema").Text = "dbo";
-					queue.DialogResult = DialogResult.OK;
+					Views.Field<Control>(general, "teName").Text = "AuditQueue";
+					ok.PerformClick();
 					return;
 				}
 				Check(top, "ceManual");
 				Check(top, "ceDatabase");
 				CheckAnEvent(top);
+				Control memo = Views.Find<DevExpress.XtraEditors.MemoEdit>(top).FirstOrDefault(m => m.Visible);
+				if (memo != null) summary = memo.Text;
 			});
-			Assert.Contains("CREATE QUEUE [dbo].[AuditTarget]", sent);
-			Assert.Contains("CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [AuditTarget]", sent);
+			Assert.True(greyed);
+			Assert.Contains("CREATE QUEUE [AuditQueue]", sent);
+			Assert.Contains("CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [AuditQueue]", sent);
 			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]", sent);
+			Assert.Contains(Editors.NL + "Done." + Editors.NL, summary);
 		}
 	}
 }

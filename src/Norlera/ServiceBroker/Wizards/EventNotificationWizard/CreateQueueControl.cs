@@ -41,11 +41,13 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
         }
 
         /// <summary>
-        /// The CREATE QUEUE script.
+        /// The CREATE QUEUE script, without the editor's USE of the database and batch separator,
+        /// so that it runs within the caller's batch.
         /// </summary>
         public string GetCreationScript()
         {
-            return _properties.GetScript();
+            string script = _properties.GetScript();
+            return script.Substring(script.IndexOf("CREATE QUEUE", StringComparison.Ordinal));
         }
 
         public string QueueName
@@ -87,6 +89,15 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
                     return (value == null || value is DBNull) ? string.Empty : (string)value;
                 }
             }
+        }
+
+        /// <summary>
+        /// Reports again once shown, since the owner listens only after Init.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            RaiseValid();
         }
 
         private void QueueNameChanged(string name)
