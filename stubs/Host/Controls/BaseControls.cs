@@ -221,9 +221,9 @@ namespace Quest.Toad.Controls
 			}
 		}
 
-		protected override void OnResize(EventArgs eventargs)
+		protected override void OnLayout(LayoutEventArgs levent)
 		{
-			base.OnResize(eventargs);
+			base.OnLayout(levent);
 			LayoutButtons();
 		}
 
