@@ -507,6 +507,9 @@ namespace Quest.Toad.Db
 			}
 			text.Append(ReplaceMarkers((sql ?? string.Empty).Substring(pos), cmd, valueFor));
 			cmd.CommandText = text.ToString();
+			// Only the parameters the text still names are sent (those only a macro took are not): a text that names none goes as a plain batch.
+			foreach (IDataParameter p in cmd.Parameters.Cast<IDataParameter>().ToList())
+				if (!Regex.IsMatch(cmd.CommandText, Regex.Escape(ParameterMarker + p.ParameterName.TrimStart('@', ':', '?')) + @"\b", RegexOptions.IgnoreCase)) cmd.Parameters.Remove(p);
 		}
 
 		/// <summary>Expands the {{...}} macros only, leaving parameter markers as they are.</summary>
