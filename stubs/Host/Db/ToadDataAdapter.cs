@@ -167,12 +167,12 @@ namespace Quest.Toad.Db
 
 		public int Update(DataSet dataSet) { return DbDataAdapter.Update(dataSet); }
 
-		/// <summary>Writes the table's added, changed and deleted rows back through the connection's commands.</summary>
+		/// <summary>Writes the table's added, changed and deleted rows back through the adapter's own commands, else the connection's.</summary>
 		public int Update(FastTable table)
 		{
 			DataTable changes = table.GetChanges(Connection);
 			if (changes == null) return 0;
-			object builder = Connection.CreateCommandBuilder(DbDataAdapter);
+			Lazy<object> builder = new Lazy<object>(() => Connection.CreateCommandBuilder(DbDataAdapter)); // made only for a command the adapter lacks
 			int n = 0;
 			foreach (DataRow row in changes.Rows)
 			{
@@ -181,13 +181,13 @@ namespace Quest.Toad.Db
 				{
 					case DataRowState.Added:
 						string[] fields = changes.Columns.Cast<DataColumn>().Where(c => !(row[c] is DBNull)).Select(c => c.ColumnName).ToArray();
-						cmd = Connection.GetInsertCommand(this, builder, row, fields);
+						cmd = DbDataAdapter.InsertCommand ?? Connection.GetInsertCommand(this, builder.Value, row, fields);
 						break;
 					case DataRowState.Modified:
-						cmd = Connection.GetUpdateCommand(this, changes, builder);
+						cmd = DbDataAdapter.UpdateCommand ?? Connection.GetUpdateCommand(this, changes, builder.Value);
 						break;
 					case DataRowState.Deleted:
-						cmd = Connection.GetDeleteCommand(changes, builder);
+						cmd = DbDataAdapter.DeleteCommand ?? Connection.GetDeleteCommand(changes, builder.Value);
 						break;
 					default:
 						continue;
