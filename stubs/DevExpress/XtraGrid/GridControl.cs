@@ -176,7 +176,8 @@ namespace DevExpress.XtraGrid
 				try { return base.ProcessDataGridViewKey(e); }
 				finally { Keying = was; }
 			}
-			protected override void OnUserAddedRow(DataGridViewRowEventArgs e) { if (DataSource == null || BindingContext[DataSource, DataMember].Count < Rows.Count) base.OnUserAddedRow(e); }
+			bool leavingNewRow; // as the new-item row is left, Mono's grid takes back its item and moves the current cell through that row again: no item is added then
+			protected override void OnUserAddedRow(DataGridViewRowEventArgs e) { if (!leavingNewRow && (DataSource == null || BindingContext[DataSource, DataMember].Count < Rows.Count)) base.OnUserAddedRow(e); }
 			// The current cell is left only once the view's editor in it is closed: a value its check refuses keeps the focus in that cell.
 			protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
 			{
@@ -186,7 +187,10 @@ namespace DevExpress.XtraGrid
 					view.CloseEditor();
 					if (view.ActiveEditor != null) { BeginInvoke((Action)KeepSelection); return false; } // the cell kept stays selected (a click selects the row clicked, a key none)
 				}
-				return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+				bool was = leavingNewRow;
+				leavingNewRow |= CurrentCellAddress.Y == NewRowIndex && rowIndex != NewRowIndex;
+				try { return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick); }
+				finally { leavingNewRow = was; }
 			}
 			void KeepSelection()
 			{
