@@ -176,6 +176,15 @@ namespace DevExpress.XtraGrid
 				try { return base.ProcessDataGridViewKey(e); }
 				finally { Keying = was; }
 			}
+			// An error raised as a key is handled (a handler of the value it posts, of the focus it moves) goes to the thread's handler:
+			// Mono's message loop lets an error of a key's pre-processing escape and end the program.
+			protected override bool ProcessDialogKey(Keys keyData)
+			{
+				try { return base.ProcessDialogKey(keyData); }
+				catch (Exception ex) { new ErrorWindow().Raise(ex); return true; }
+			}
+			// Hands an error to the thread's handler (Application.ThreadException) as an error in a window's message reaches it: Mono's NativeWindow.OnThreadException raises it.
+			class ErrorWindow : NativeWindow { internal void Raise(Exception e) { OnThreadException(e); } }
 			bool leavingNewRow; // as the new-item row is left, Mono's grid takes back its item and moves the current cell through that row again: no item is added then
 			protected override void OnUserAddedRow(DataGridViewRowEventArgs e) { if (!leavingNewRow && (DataSource == null || BindingContext[DataSource, DataMember].Count < Rows.Count)) base.OnUserAddedRow(e); }
 			// The current cell is left only once the view's editor in it is closed: a value its check refuses keeps the focus in that cell.
