@@ -787,6 +787,35 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Contains(server.Statements, t => t.Contains(script));
 			}
 		}
+
+		// From the current log's contents (the grid's context menu) too, with no change to a database named by the log's number.
+		[Theory]
+		[InlineData("SQLSERVERERRORLOG", "xp_enumerrorlogs;\n\nName nvarchar\tArchiveNo int\tCreateDate datetime\tLogSize int\nCurrent\t0\t2024-05-01 10:30:00.000\t4096\n",
+			"xp_readerrorlog @log_no\n\nLogDate datetime\tProcessInfo nvarchar\tText nvarchar\n2024-05-01 10:30:00.000\tServer\tServer started\n", "EXEC master.sys.sp_cycle_errorlog")]
+		[InlineData("AGENTERRORLOG", "xp_enumerrorlogs 2\n\nArchiveNo int\tCreateDate datetime\tSize int\n0\t2024-05-01 10:30:00.000\t4096\n",
+			"xp_readerrorlog @log_no, 2\n\nLogDate datetime\tErrorLevel int\tText nvarchar\n2024-05-01 10:30:00.000\t3\tAgent started\n", "EXEC msdb.dbo.sp_cycle_agent_errorlog")]
+		public void LogIsCycledFromItsContents(string type, string logs, string lines, string script)
+		{
+			using (var server = new TestServer(logs, lines))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (Form window = new Form())
+			{
+				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+				Views.Show(host);
+				Control view = Browser.Rows(Browser.List(connection, type)).Cast<ITrl>().First().GetTrls().OfType<ShowTrl>().Single().Show(null);
+				window.Controls.Add(view);
+				window.Show();
+				ToadGridControl grid = Views.Find<ToadGridControl>(view).Single();
+				Views.Pump(() => grid.GridView.RowCount == 1);
+				Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+				grid.PopupMenu.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>().Single(l => l.Caption == "Cycle Log").Item.PerformClick();
+				using (var form = Application.OpenForms.OfType<Quest.Toad.Doe.BaseDoeForm>().Single(f => !before.Contains(f)))
+					EditorHost.Dialogs(() => Assert.True(form.Execute()));
+				Assert.Contains(server.Statements, t => t.Contains(script));
+				Assert.DoesNotContain(server.Statements, t => t.IndexOf("use [0]", StringComparison.OrdinalIgnoreCase) >= 0);
+			}
+		}
 	}
 }
 

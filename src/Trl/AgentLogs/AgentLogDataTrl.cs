@@ -104,6 +104,8 @@ namespace Quest.Toad.SqlServer.Trl.AgentLogs
             Parameters = new object[ 1 ] { new System.Data.SqlClient.SqlParameter( "@archNoParam", logNo.ToString() ) };
         }
 
+        public override bool InSchema { get { return false; } }
+
         /// <summary>
         /// Encapsulates the returned data so to improve cached search lookup performance.
         /// </summary> 

@@ -187,6 +187,8 @@ drop table #tmpTable_SqlServerErrorLog";
 
         }
 
+        public override bool InSchema { get { return false; } }
+
         protected override object EncapsulateData(object data) {
             return new UncachedCache(this, data);
         }
