@@ -22,6 +22,8 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
             return null;
         }
 
+        public override bool InSchema { get { return false; } }
+
         #region ITrlDrop Members
 
         public string GetDropSql(object options)
