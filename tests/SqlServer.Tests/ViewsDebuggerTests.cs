@@ -1003,6 +1003,27 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A database the scan can't read is reported on the errors panel (its scan run once); the others' indexes are listed.
+		[Fact]
+		public void UnreadableDatabaseIsReported()
+		{
+			using (var server = new TestServer(Browser.Sales2 + "Stock\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t0\t6\n", Fragmentation,
+				"\\[Stock\\]\\.\\.sp_executesql.*sys\\.dm_db_index_physical_stats\n\nerror 916 14 The server principal \"tester\" is not able to access the database \"Stock\" under the current security context.\n"))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Open(connection, host, new[] { "Sales2", "Stock" }, view =>
+				{
+					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
+					ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
+					Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count == 2);
+					Assert.True(Views.Field<PanelControl>(view, "panelErrors").Visible);
+					Assert.Contains("is not able to access the database \"Stock\"", Assert.Single(Views.Field<Dictionary<string, Exception>>(view, "_errorList"), e => e.Key == "Stock").Value.Message);
+					Assert.Single(server.Statements, s => s.Contains("[Stock]..sp_executesql"));
+				});
+			}
+		}
+
 		// With Include heaps ticked, a table without a clustered index is listed too: the scan leaves no heap out.
 		[Fact]
 		public void HeapsAreListedWhenIncluded()

@@ -176,7 +176,12 @@ namespace Quest.Toad.Trl
 			get
 			{
 				// Execute makes the table (a Trl that makes it otherwise than by its query overrides Execute).
-				if (fastTable == null && !processing && !TakeShown()) Execute();
+				if (fastTable == null && !processing && !TakeShown())
+				{
+					// A load in the background that failed gives its error to the reader, as a load it waits for does, unless a handler took it.
+					if (BackgroundProcessing && LastFetchException != null && FetchException == null) throw LastFetchException;
+					Execute();
+				}
 				return fastTable ?? new FastTable(Name);
 			}
 			protected set { fastTable = value; }
