@@ -1024,6 +1024,25 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// Options slides the settings in over the document at their own size, not squeezed to a row or two.
+		[Fact]
+		public void OptionsAreShownWhole()
+		{
+			using (var server = new TestServer(Browser.Sales2))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Open(connection, host, new[] { "Sales2" }, view =>
+				{
+					Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonOptions").PerformClick();
+					Views.Pump(() => false, 5);
+					FragmentationSettingsControl settings = Views.Field<FragmentationSettingsControl>(view, "_dlgOptions");
+					Assert.True(settings.Visible);
+					Assert.InRange(settings.Height, 400, view.Height);
+				});
+			}
+		}
+
 		// With Include heaps ticked, a table without a clustered index is listed too: the scan leaves no heap out.
 		[Fact]
 		public void HeapsAreListedWhenIncluded()

@@ -38,7 +38,7 @@ namespace Quest.Toad.Controls
 			_panel.BorderStyle = BorderStyle.FixedSingle;
 			_panel.BackColor = SystemColors.Control;
 			_panel.Dock = fromRight ? DockStyle.Right : DockStyle.Top;
-			Size preferred = content == null ? new Size(300, 200) : content.PreferredSize;
+			Size preferred = content == null ? new Size(300, 200) : content.Size; // the content at the size it was made with
 			_panel.Width = Math.Max(preferred.Width, 200);
 			_panel.Height = Math.Max(preferred.Height, 120) + 24;
 			_caption.Dock = DockStyle.Top;
