@@ -1041,6 +1041,46 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A database the scan can't read is reported on the errors panel (its scan run once); the others' indexes are listed.
+		[Fact]
+		public void UnreadableDatabaseIsReported()
+		{
+			using (var server = new TestServer(Browser.Sales2 + "Stock\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t0\t6\n", Fragmentation,
+				"\\[Stock\\]\\.\\.sp_executesql.*sys\\.dm_db_index_physical_stats\n\nerror 916 14 The server principal \"tester\" is not able to access the database \"Stock\" under the current security context.\n"))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Open(connection, host, new[] { "Sales2", "Stock" }, view =>
+				{
+					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
+					ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
+					Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count == 2);
+					Assert.True(Views.Field<PanelControl>(view, "panelErrors").Visible);
+					Assert.Contains("is not able to access the database \"Stock\"", Assert.Single(Views.Field<Dictionary<string, Exception>>(view, "_errorList"), e => e.Key == "Stock").Value.Message);
+					Assert.Single(server.Statements, s => s.Contains("[Stock]..sp_executesql"));
+				});
+			}
+		}
+
+		// Options slides the settings in over the document at their own size, not squeezed to a row or two.
+		[Fact]
+		public void OptionsAreShownWhole()
+		{
+			using (var server = new TestServer(Browser.Sales2))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Open(connection, host, new[] { "Sales2" }, view =>
+				{
+					Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonOptions").PerformClick();
+					Views.Pump(() => false, 5);
+					FragmentationSettingsControl settings = Views.Field<FragmentationSettingsControl>(view, "_dlgOptions");
+					Assert.True(settings.Visible);
+					Assert.InRange(settings.Height, 400, view.Height);
+				});
+			}
+		}
+
 		// With Include heaps ticked, a table without a clustered index is listed too: the scan leaves no heap out.
 		[Fact]
 		public void HeapsAreListedWhenIncluded()
