@@ -33,6 +33,8 @@ namespace Quest.Toad.SqlServer.Trl.Alerts
             sqlStatement.Add(Quest.Toad.SqlServer.Query.Alerts.PerformanceConditions2005, "SqlServer", "9.0");
         }
 
+        public override bool InSchema { get { return false; } }
+
         protected override object EncapsulateData(object data)
         {
             // The rows are wrapped in a live cache, so FastTable reads go through it and are not
