@@ -1122,6 +1122,7 @@ namespace Quest.Toad.Doe
 		private void ActivatePage(DoePageControl page)
 		{
 			if (page == _activePage) return;
+			page.ShowPage = true; // a page brought forward is listed, as one the editor hid until then (the job's History)
 			SuspendLayout();
 			try
 			{
