@@ -745,6 +745,9 @@ namespace Quest.Toad.SqlServer.Tests
 				ToadGridControl grid = Views.Find<ToadGridControl>(view).Single();
 				Views.Pump(() => grid.GridView.RowCount == 2);
 				Assert.Equal(new[] { first, second }, Enumerable.Range(0, grid.GridView.RowCount).Select(r => grid.GridView.GetRowCellValue(r, "Text")));
+				// The upper panel shows each value with its caption beside it.
+				Assert.Equal(new[] { "Log:", "Total rows:", "Date:", "Message:" }, new[] { "logName", "totalRows", "logDate", "logMessage" }.Select(n => Views.Field<Control>(view, n))
+					.Select(v => v.Parent.Controls.Cast<Control>().Single(c => c.Top == v.Top && c.Right <= v.Left).Text));
 			}
 		}
 
