@@ -253,8 +253,8 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
                         Util.Global.GetString(typeof(ServerPropertiesEditForm),"Some options are requiring a restart of the Database Engine to apply. You can restart Database Engine from Service Manager. Do you want to continue?")
                     );
 
-                // Any result other than OK cancels execution.
-                if(dlgResult != DialogResult.OK)
+                // Any result other than Yes cancels execution.
+                if(dlgResult != DialogResult.Yes)
                 {
                     bResult = false;
                 }
