@@ -34,6 +34,8 @@ namespace Quest.Toad.SqlServer.Trl.Alerts
          return new DBObjectLiveCache(this, data);
          }
 
+      public override bool InSchema { get { return false; } }
+
       public int MaxUserMessageNumber
          {
          get

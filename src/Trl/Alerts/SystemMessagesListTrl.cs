@@ -28,6 +28,8 @@ namespace Quest.Toad.SqlServer.Trl.Alerts
       {
          return new FilterLiveCache( this, data );
       }
+
+      public override bool InSchema { get { return false; } }
       #endregion
 
       #region *Information

@@ -50,6 +50,9 @@ namespace Quest.Toad.SqlServer.Trl.Logins
         {
             return new DBObjectLiveCache(this, data);
         }
+
+        public override bool InSchema { get { return false; } }
+
         /// <summary>
         /// Return windows major version
         /// </summary>
