@@ -773,15 +773,15 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 
 		object ITrlActionOption.ActionOptions(string actionName)
 		{
-		   // On SqlServer, the CheckDatabase action gets a new options object, and every other
-		   // action shares the single snapshot revert options instance.
+		   // On SqlServer, the CheckDatabase action gets a new options object, and the snapshot
+		   // revert shares the single snapshot revert options instance.
 		   if (Connection.Type == "SqlServer")
 		   {
 		    	if(actionName.CompareTo(EnumActionRHSType.CheckDatabase.ToString())==0)
 		    	{
 		    		return new CheckDatabaseOptions(Connection);
 		    	}
-		    	else
+		    	else if(actionName.CompareTo(EnumActionRHSType.RestoreDbFromSnapshot.ToString())==0)
 		    	{
 		    		return snapshotOptions;
 		    	}
