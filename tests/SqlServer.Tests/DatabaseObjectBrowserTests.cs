@@ -277,6 +277,21 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.EndsWith(create, ((ITrlSource)sequence).Source);
 			}
 		}
+
+		// Two schemas hold a sequence of one name: the script takes the rows of its own schema's sequence.
+		[Fact]
+		public void ScriptTakesTheSequenceOfItsSchema()
+		{
+			string header = Answers[0].Split('\n')[2];
+			const string dbo = "Ticket\tdbo\t1206\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\t1\t1\t1\t999\t1\t0\t1\t10\t56\tint\t56\tint\tsys\t1\t10\t0\t0\n";
+			const string ops = "Ticket\tops\t1207\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\t-10\t-2\t-100\t0\t-10\t1\t0\tNULL\t56\tint\t56\tint\tsys\t1\t10\t0\t0\n";
+			using (var server = new TestServer("FROM \\[Sales\\]\\.sys\\.sequences obj.*@Schema = N'ops'\n\n" + header + "\n" + ops, "FROM \\[Sales\\]\\.sys\\.sequences obj\n\n" + header + "\n" + dbo + ops))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl sequence = BrowserTabs.At(connection, "SEQUENCE/Sales/Ticket//ops");
+				Assert.EndsWith("CREATE SEQUENCE [ops].[Ticket]\n\tAS int\n\tSTART WITH -10\n\tINCREMENT BY -2\n\tMINVALUE -100\n\tMAXVALUE 0\n\tNO CACHE\n\tCYCLE\nGO\n", BrowserTabs.Script(sequence.GetTrls().Last()));
+			}
+		}
 	}
 
 	// A system data type's one tab: its properties.

@@ -34,7 +34,8 @@ namespace Quest.Toad.SqlServer.Trl.Sequences
             Parameters = new object[] 
 				{
 					new SqlParameter("@DatabaseName", Parser.Schema), 
-					new SqlParameter("@Name", Parser.DatabaseObject)
+					new SqlParameter("@Name", Parser.DatabaseObject),
+					new SqlParameter("@Schema", Parser.Extra[1])
 				};
         }
 
@@ -454,9 +455,9 @@ namespace Quest.Toad.SqlServer.Trl.Sequences
 
         public static void Init()
         {
-            // The shared sequence list query is narrowed to a single sequence by name.
+            // The shared sequence list query is narrowed to a single sequence by name and schema.
             sequencePropertiesSql = new Sql(typeof(SequencePropertiesTrl), "SequenceProperties", "List Sequence Properties",
-                                            Query.Sequence.SequenceList2012.Replace("{{Filter}}", " WHERE obj.[name] = :Name"),
+                                            Query.Sequence.SequenceList2012.Replace("{{Filter}}", " WHERE obj.[name] = :Name AND s.[name] = :Schema"),
                                             "SqlServer", "11.0");
         }
         
