@@ -44,6 +44,7 @@ namespace Quest.Toad.Doe.Base
 			_toolStrip.Visible = false;
 			Controls.Add(_toolStrip);
 			Controls.Add(_header);
+			UpdateHeader(); // the caption line shows once it has a text: an empty one lay over the top of the page's own controls
 		}
 
 		/// <summary>The page's caption line text.</summary>
