@@ -88,6 +88,7 @@ namespace Quest.Toad.SqlServer
                 // The connect string is rebuilt from the updated options so that later connections
                 // use the new password and not the old one.
                 ConnectString = Provider.ConnectString(ConnectOptions);
+                pwdChanged = true;
             }
 
             return pwdChanged;

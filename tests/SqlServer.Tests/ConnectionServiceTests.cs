@@ -747,7 +747,7 @@ namespace Quest.Toad.SqlServer.Tests
 					}
 				};
 				type.Start();
-				connection.ChangePassword();
+				Assert.True(connection.ChangePassword());
 				Assert.Equal("n3w!", new System.Data.SqlClient.SqlConnectionStringBuilder(connection.ConnectString).Password);
 				connection.Release(connection.Db(ConnectionType.ThreadSafe));
 			}
