@@ -277,7 +277,7 @@ namespace Quest.Toad.SqlServer.Tests
 	static class ServiceBrokerAnswers
 	{
 		public const string CurrentDatabase = "^\\s*SELECT\\s+DB_NAME\\(\\)\\s*$\n\n nvarchar\nSales\n";
-		public const string Queues = "PARSENAME\\(obj\\.activation_procedure, 2\\).*FROM sys\\.service_queues obj\n\nSchema nvarchar\tQueue Name nvarchar\tQueueStatus nvarchar\tRetention nvarchar\tActivationStatus nvarchar\tProcedure Name nvarchar\tUser nvarchar\tMax Queue Readers int\tFilegroup Name nvarchar\tCreate Date datetime\tIsEnqueueEnabled bit\tIsRetentionEnabled bit\tIsActivationEnabled bit\tIsMsShipped bit\ndbo\tAuditQueue\t\t\t\t\t\t0\tPRIMARY\t2024-05-01 09:05:00.000\t1\t0\t0\t0\ndbo\tOrderQueue\t\t\t\tProcessOrders\tdbo\t2\tPRIMARY\t2024-05-01 09:00:00.000\t1\t0\t1\t0\ndbo\tShipQueue\t\t\t\tShipOrders\tdbo\t2\tPRIMARY\t2024-05-01 09:10:00.000\t1\t0\t1\t0\n";
+		public const string Queues = "PARSENAME\\(obj\\.activation_procedure, 2\\).*FROM sys\\.service_queues obj\n\nSchema nvarchar\tQueue Name nvarchar\tProcedure Name nvarchar\tUser nvarchar\tMax Queue Readers int\tFilegroup Name nvarchar\tCreate Date datetime\tIsEnqueueEnabled bit\tIsRetentionEnabled bit\tIsActivationEnabled bit\tIsMsShipped bit\ndbo\tAuditQueue\t\t\t0\tPRIMARY\t2024-05-01 09:05:00.000\t1\t0\t0\t0\ndbo\tOrderQueue\tProcessOrders\tdbo\t2\tPRIMARY\t2024-05-01 09:00:00.000\t1\t0\t1\t0\ndbo\tShipQueue\tShipOrders\tdbo\t2\tPRIMARY\t2024-05-01 09:10:00.000\t1\t0\t1\t0\n";
 		public const string Contracts = "FROM sys\\.service_contracts\\) obj\n\nId int\tContract Name nvarchar\tOwner nvarchar\tMessageType nvarchar\tIsInitiator bit\tIsTarget bit\n65536\tOrderContract\tdbo\tOrderRequest\t1\t0\n65536\tOrderContract\tdbo\tOrderReply\t0\t1\n";
 		public const string MessageTypes = "FROM sys\\.service_message_types\\) obj\n\nId int\tMessage Type Name nvarchar\tOwner nvarchar\tValidation nvarchar\tCollection Name nvarchar\tSchema nvarchar\n65536\tOrderRequest\tdbo\tX\t\t\n65537\tOrderReply\tdbo\tN\t\t\n";
 		public const string Services = "FROM sys\\.services\\) obj\n\nId int\tService Name nvarchar\tSchema nvarchar\tQueue Name nvarchar\tContract Name nvarchar\tContract owner nvarchar\n65536\tOrderService\tdbo\tOrderQueue\tOrderContract\tdbo\n";
@@ -340,6 +340,12 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "Database Event Notifications:1", "Message Types:2", "Contracts:1", "Queues:3", "Services:1", "Remote service bindings:0", "Routes:1",
 					"Conversations:1", "Priorities:0", "Transmission Queue:0", "Server Event Notifications:1" },
 					Views.Find<XtraTabPage>(view).Select(p => p.Text + ":" + Views.Find<ToadGridControl>(p).Single().GridView.RowCount));
+				// The queues tab gives each queue's states once, ON/OFF from its flags: the list adds them, the server isn't asked for them.
+				DevExpress.XtraGrid.Views.Grid.GridView queues = Views.Find<ToadGridControl>(Views.Find<Norlera.ServiceBroker.Queues.ServiceBrokerQueuesControl>(view).Single()).Single().GridView;
+				Assert.Equal(new[] { "Schema", "Queue Name", "Procedure Name", "User", "Max Queue Readers", "Filegroup Name", "Create Date", "Queue Status", "Retention", "Activation Status" },
+					queues.VisibleColumns.Select(c => c.Caption));
+				Assert.Equal("ON|OFF|ON", string.Join("|", new[] { "QueueStatus", "Retention", "ActivationStatus" }.Select(c => queues.GetRowCellDisplayText(1, c))));
+				Assert.DoesNotContain(server.Statements, s => s.Contains("AS [QueueStatus]"));
 				// The node's children: the lists, with their rows.
 				TrlCollection lists = node.GetTrls();
 				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
