@@ -871,6 +871,8 @@ namespace Quest.Toad.SqlServer.Tests
 				Views.Pump(() => objects.DataSource is FastTable);
 				Assert.Contains(server.Statements, t => t.Contains("sp_tables_ex") && t.Contains("@DatabaseName = N'Stock'") && t.Contains("@TableType = N'TABLE'"));
 				Assert.Equal(new[] { "Stock  Items", "Stock ops Moves" }, ((FastTable)objects.DataSource).Rows.Select(r => r["TABLE_CAT"] + " " + r["TABLE_SCHEM"] + " " + r["TABLE_NAME"]));
+				// The list is read-only: its navigator moves between the rows, it adds or removes none.
+				Assert.Equal(new[] { "|<", "<", ">", ">|" }, Views.Find<ToolStrip>(objects).Single().Items.Cast<ToolStripItem>().Select(i => i.Text));
 				// The focused table's columns are listed below it (a source without schemas gives no owner), read once its column list is read, not over and over.
 				ToadGridControl columns = Views.Field<ToadGridControl>(tables, "gridColumns");
 				Views.Pump(() => columns.DataSource is FastTable);

@@ -245,6 +245,7 @@ namespace Quest.Toad.Grid
 		private bool _autoPopulateColumns = true;
 		private bool _allowCardView;
 		private bool _showContextMenu = true;
+		private bool _showNavigatorPanelEditButtons;
 		private SettingOverride _allowFilter, _allowFooter, _allowGroup, _allowSort, _autoBestFit, _showBatchPanel, _showNavigatorPanel, _commitButtonBatchPanel;
 		private IConnection _connection;
 		private TrlCollection _columnDescriptors;
@@ -591,7 +592,16 @@ namespace Quest.Toad.Grid
 			set { _grid.UseEmbeddedNavigator = value; }
 		}
 
-		public bool ShowNavigatorPanelEditButtons { get; set; }
+		public bool ShowNavigatorPanelEditButtons
+		{
+			get { return _showNavigatorPanelEditButtons; }
+			set
+			{
+				_showNavigatorPanelEditButtons = value;
+				NavigatorButtons b = _grid.EmbeddedNavigator.Buttons;
+				b.Append.Visible = b.Remove.Visible = b.Edit.Visible = b.EndEdit.Visible = b.CancelEdit.Visible = value;
+			}
+		}
 
 		public bool ShowContextMenu
 		{
