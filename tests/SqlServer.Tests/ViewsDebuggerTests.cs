@@ -235,6 +235,13 @@ namespace Quest.Toad.SqlServer.Tests
 				// The group's page beside the tree, with the state of the local replica.
 				Norlera.Availability.AvailibilityGroupPage page = Views.Find<Norlera.Availability.AvailibilityGroupPage>(viewer).Single();
 				Assert.Contains(Views.Find<DevExpress.XtraEditors.LabelControl>(page), l => l.Text == "SalesAG");
+				// Its state and primary replica beside their captions, no label over another; a healthy group needs no description.
+				Control captions = Views.Field<Control>(page, "_labProperties"), values = Views.Field<Control>(page, "_labPropertyValues");
+				Assert.Equal("Healthy" + Environment.NewLine + "NODE1", values.Text);
+				Assert.True(values.Left >= captions.Right && values.Top == captions.Top);
+				Assert.Equal("", Views.Field<Control>(page, "_labDescription").Text);
+				Control[] labels = Views.Find<DevExpress.XtraEditors.LabelControl>(page).Cast<Control>().ToArray();
+				Assert.DoesNotContain(labels, a => labels.Any(b => b != a && a.Bounds.IntersectsWith(b.Bounds)));
 			}
 		}
 	}
