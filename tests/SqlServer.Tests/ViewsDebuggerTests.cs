@@ -1023,20 +1023,30 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The databases list with Sales2 and Stock.
+		static readonly string SalesAndStock = Browser.Sales2 + "Stock\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t0\t6\n";
+
+		// Search, and the grid once the search has ended with Sales2's two indexes listed.
+		static ToadGridControl Search(FragmentationRhsControl view)
+		{
+			Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
+			ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
+			Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count == 2);
+			return grid;
+		}
+
 		[Fact]
 		public void ChosenDatabasesIndexesAreListedAndRated()
 		{
 			// Stock, listed too, has no indexes.
-			using (var server = new TestServer(Browser.Sales2 + "Stock\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t0\t6\n", Fragmentation,
+			using (var server = new TestServer(SalesAndStock, Fragmentation,
 				"\\[Stock\\]\\.\\.sp_executesql.*sys\\.dm_db_index_physical_stats\n\n" + Fragmentation.Split('\n')[2] + "\n", Database.TableColumns("OrderId|int|4|1")))
 			using (SqlServerConnection connection = server.Connect("Sales2"))
 			using (MainWindow host = new MainWindow())
 			{
 				Open(connection, host, new[] { "Sales2", "Stock" }, view =>
 				{
-					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
-					ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
-					Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count == 2);
+					ToadGridControl grid = Search(view);
 					var rows = (IList<IndexDefragmentRecord>)grid.DataSource;
 					Assert.Equal(new[] { "PK_Orders 46", "IX_Orders_Date 12" }, rows.Select(r => r.IndexName + " " + r.AvgFragmentationInPercentInt));
 					Assert.Contains(server.Statements, s => s.Contains("sys.dm_db_index_physical_stats") && s.Contains("Sales2"));
@@ -1063,16 +1073,14 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void UnreadableDatabaseIsReported()
 		{
-			using (var server = new TestServer(Browser.Sales2 + "Stock\tsa\t1\tONLINE\t0\tMULTI_USER\t0\t0\tNULL\tNULL\t0\t0\t6\n", Fragmentation,
+			using (var server = new TestServer(SalesAndStock, Fragmentation,
 				"\\[Stock\\]\\.\\.sp_executesql.*sys\\.dm_db_index_physical_stats\n\nerror 916 14 The server principal \"tester\" is not able to access the database \"Stock\" under the current security context.\n"))
 			using (SqlServerConnection connection = server.Connect("Sales2"))
 			using (MainWindow host = new MainWindow())
 			{
 				Open(connection, host, new[] { "Sales2", "Stock" }, view =>
 				{
-					Views.Field<SimpleButton>(view, "simpleButtonSearch").PerformClick();
-					ToadGridControl grid = Views.Field<ToadGridControl>(view, "grid");
-					Views.Pump(() => Views.Field<SimpleButton>(view, "simpleButtonSearch").Enabled && grid.DataSource is IList<IndexDefragmentRecord> && ((IList<IndexDefragmentRecord>)grid.DataSource).Count == 2);
+					ToadGridControl grid = Search(view);
 					Assert.True(Views.Field<PanelControl>(view, "panelErrors").Visible);
 					Assert.Contains("is not able to access the database \"Stock\"", Assert.Single(Views.Field<Dictionary<string, Exception>>(view, "_errorList"), e => e.Key == "Stock").Value.Message);
 					Assert.Single(server.Statements, s => s.Contains("[Stock]..sp_executesql"));
