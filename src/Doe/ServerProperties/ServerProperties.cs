@@ -652,6 +652,10 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
                                     serverPropertiesAdvancedStructConfigured.OpenObjects = DoeUtils.ReadSqlInt32Field(frowServerProperties, nRunValueIndex);
                                     serverPropertiesAdvancedStructTarget.OpenObjects = DoeUtils.ReadSqlInt32Field(frowServerProperties, nConfigValueIndex);
                                     break;
+                                case EnumServerConfigureOptions.priority_boost:
+                                    serverResourcesStructConfigured.BoostServerPriority = DoeUtils.ReadSqlBooleanField(frowServerProperties, nRunValueIndex);
+                                    serverResourcesStructTarget.BoostServerPriority = DoeUtils.ReadSqlBooleanField(frowServerProperties, nConfigValueIndex);
+                                    break;
                                 case EnumServerConfigureOptions.query_governor_cost_limit:
                                     serverSettingsStructConfigured.QueryGovernorCostLimit = DoeUtils.ReadSqlInt32Field(frowServerProperties, nRunValueIndex);
                                     serverSettingsStructTarget.QueryGovernorCostLimit = DoeUtils.ReadSqlInt32Field(frowServerProperties, nConfigValueIndex);
