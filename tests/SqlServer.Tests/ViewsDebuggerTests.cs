@@ -698,7 +698,7 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 
 		// Defined manually, the target's queue is the one the user defines in the queue dialog, whose OK is greyed until a
-		// name is typed; the queue and the service on it are sent as a server runs them (it refuses a batch separator).
+		// name is typed; the queue and the service on it (by its schema) are sent as a server runs them (it refuses a batch separator).
 		[Fact]
 		public void EventNotificationWizardCreatesTheQueueTheUserDefines()
 		{
@@ -714,6 +714,7 @@ namespace Quest.Toad.SqlServer.Tests
 					greyed = greyed ?? !ok.Enabled;
 					object general = Views.Field<object>(Views.Field<object>(queue, "createQueueControl"), "generalEditQueueControl");
 					Views.Field<Control>(general, "teName").Text = "AuditQueue";
+					Views.Field<Control>(general, "cbSchema").Text = "sales";
 					ok.PerformClick();
 					return;
 				}
@@ -724,8 +725,8 @@ namespace Quest.Toad.SqlServer.Tests
 				if (memo != null) summary = memo.Text;
 			});
 			Assert.True(greyed);
-			Assert.Contains("CREATE QUEUE [AuditQueue]", sent);
-			Assert.Contains("CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [AuditQueue]", sent);
+			Assert.Contains("CREATE QUEUE [sales].[AuditQueue]", sent);
+			Assert.Contains("CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [sales].[AuditQueue]", sent);
 			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]", sent);
 			Assert.Contains(Editors.NL + "Done." + Editors.NL, summary);
 		}

@@ -55,6 +55,11 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             get { return _properties == null ? string.Empty : _properties.QueueName; }
         }
 
+        public string QueueSchema
+        {
+            get { return _properties == null ? string.Empty : _properties.SchemaName; }
+        }
+
         /// <summary>
         /// The bracketed name of the activation procedure; empty without activation.
         /// </summary>

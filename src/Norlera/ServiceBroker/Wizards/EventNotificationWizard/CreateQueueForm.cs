@@ -51,6 +51,15 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
       get { return createQueueControl.QueueName; }
     }
 
+    /// <summary>
+    /// Gets the schema of the queue.
+    /// </summary>
+    /// <value>The schema of the queue.</value>
+    public string QueueSchema
+    {
+      get { return createQueueControl.QueueSchema; }
+    }
+
     private void Valid(bool isValid)
     {
       // The panel is built as OK/Cancel, so this toggles only the first button and leaves the

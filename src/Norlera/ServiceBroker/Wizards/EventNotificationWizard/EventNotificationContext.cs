@@ -97,6 +97,11 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
         private string _targetQueue;
 
         /// <summary>
+        /// The schema of the queue the user defined for a service defined manually; empty when none was.
+        /// </summary>
+        public string TargetQueueSchema { get; set; }
+
+        /// <summary>
         /// The script of the queue the user defined for a service defined manually; empty when none was.
         /// </summary>
         public string TargetQueueScript { get; set; }
@@ -125,7 +130,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             script.AppendLine();
             script.AppendFormat("CREATE SERVICE {0} ON QUEUE {1} ({2});",
                 DoeUtils.EncloseInSquareBrackets(TargetService),
-                DoeUtils.EncloseInSquareBrackets(TargetQueue),
+                DoeUtils.EncloseInSquareBrackets(TargetQueueSchema, TargetQueue),
                 DoeUtils.EncloseInSquareBrackets(PostEventNotificationContract));
             script.AppendLine();
             return script.ToString();

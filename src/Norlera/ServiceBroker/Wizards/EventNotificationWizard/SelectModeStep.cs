@@ -27,6 +27,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
                         return false;
                     }
                     Context.TargetQueue = form.QueueName;
+                    Context.TargetQueueSchema = form.QueueSchema;
                     Context.TargetQueueScript = form.GetCreationScript();
                 }
             }
