@@ -931,6 +931,7 @@ namespace Quest.Toad.SqlServer.Tests
 		public void WizardChecksTheServer(int registered, string summary)
 		{
 			string shown = null;
+			var pages = new List<string>();
 			using (var server = new TestServer(
 				"^select @@version$\n\n nvarchar\nMicrosoft SQL Server 2005 - 9.00.1399.06 (Intel X86)\n",
 				"select \\(PERMISSIONS \\(@sp_id\\) & 32\\)\n\n int\n32\n",
@@ -946,6 +947,8 @@ namespace Quest.Toad.SqlServer.Tests
 					foreach (Form form in Application.OpenForms.OfType<Debugger.Checker.DebuggerWizard>().Where(f => f.Visible).ToArray())
 					{
 						shown = Views.Field<DevExpress.XtraEditors.MemoEdit>(form, "memoSummary").Text;
+						string page = ((Debugger.Checker.DebuggerWizard)form).wizard1.CurrentPage.Name;
+						if (pages.LastOrDefault() != page) pages.Add(page);
 						Button next = DialogAnswers.Descendants(form).OfType<Button>().FirstOrDefault(b => b.Visible && b.Enabled && (b.Text == "Next >" || b.Text == "Finish"));
 						if (next != null) next.PerformClick();
 					}
@@ -956,6 +959,8 @@ namespace Quest.Toad.SqlServer.Tests
 				{
 					Debugger.SqlServerDebugProvider.InvokeSetupWizard();
 					Assert.Contains(summary, shown);
+					// The remote computer's page, which the check removed (no file of the server needs it), is skipped.
+					Assert.Equal(new[] { "pageWelcome", "pageSummary", "pageFinal" }, pages);
 					Assert.Contains(connection.TypeTrl.Location, SqlServerSettings.Instance.ConnectionDebuggerWizard);
 				}
 				finally

@@ -270,6 +270,8 @@ namespace Quest.Toad.Controls.Wizard
 			}
 			PageEventArgs args = new PageEventArgs(_pages[index + 1]);
 			_current.RaiseCloseFromNext(args);
+			// A handler that removed the next page goes on to the page now after this one.
+			if (!_pages.Contains(args.Page) && args.Page != null && index + 1 < _pages.Count) args.Page = _pages[index + 1];
 			if (args.Cancel || args.Page == null || args.Page == _current) return;
 			_history.Push(_current);
 			WizardPage target = args.Page;
