@@ -605,6 +605,35 @@ namespace Quest.Toad.SqlServer.Tests
 				"TO SERVICE N'EventNotificationService_Sales', 'current database';", sent);
 		}
 
+		// A queue defined manually, then left by Back for automatic creation, is not the queue the service is made on.
+		[Fact]
+		public void EventNotificationWizardMakesItsOwnQueueAfterAManualOneIsLeft()
+		{
+			bool back = false;
+			string sent = Drive("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKEREVENTNOTIFICATIONS", top =>
+			{
+				var queue = top as Norlera.ServiceBroker.Wizards.EventNotificationWizard.CreateQueueForm;
+				if (queue != null)
+				{
+					object general = Views.Field<object>(Views.Field<object>(queue, "createQueueControl"), "generalEditQueueControl");
+					Views.Field<Control>(general, "teName").Text = "AuditQueue";
+					Views.Field<Control>(general, "cbSchema").Text = "sales";
+					Views.Field<Quest.Toad.Controls.ButtonPanelControl>(queue, "buttonPanelControl").Buttons[0].PerformClick();
+					return;
+				}
+				if (!back && Views.Find<Control>(top).Any(c => c.Visible && c.GetType().GetField("ceDatabase", BindingFlags.Instance | BindingFlags.NonPublic) != null))
+				{
+					back = true;
+					Views.Find<Quest.Toad.Controls.Wizard.Wizard>(top).Single().Back();
+				}
+				Check(top, back ? "ceAutoCreate" : "ceManual");
+				Check(top, "ceDatabase");
+				CheckAnEvent(top);
+			});
+			Assert.Contains("CREATE QUEUE [EventNotificationQueue_Sales];" + Editors.NL +
+				"CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [EventNotificationQueue_Sales]", sent);
+		}
+
 		// The wizard ends on its summary: the service and queue, the server's error when it refuses the notification, and the
 		// scripts; with only the source script to create, nothing is run.
 		[Theory]

@@ -31,6 +31,11 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
                     Context.TargetQueueScript = form.GetCreationScript();
                 }
             }
+            else
+            {
+                // A queue defined manually before Back is not the one made with the service.
+                Context.TargetQueue = Context.TargetQueueSchema = null;
+            }
             return true;
         }
     }
