@@ -24,6 +24,24 @@ namespace Quest.Toad.SqlServer.Norlera
             InitializeComponent();
             treeUses.ImageList = Global.ImageList;
             treeUsedBy.ImageList = Global.ImageList;
+            _usesCaption = labelUses.Text;
+            _usedByCaption = labelUsedBy.Text;
+        }
+
+        private readonly string _usesCaption, _usedByCaption;
+
+        /// <summary>The caption over the objects the shown object uses (a server role's members); showing a Trl gives the default again.</summary>
+        public string UsesNodeName
+        {
+            get { return labelUses.Text; }
+            set { labelUses.Text = value; }
+        }
+
+        /// <summary>The caption over the objects that use the shown object (the roles a server role is a member of).</summary>
+        public string UsedByNodeName
+        {
+            get { return labelUsedBy.Text; }
+            set { labelUsedBy.Text = value; }
         }
 
         /// <summary>
@@ -35,6 +53,8 @@ namespace Quest.Toad.SqlServer.Norlera
             set
             {
                 base.Trl = value;
+                labelUses.Text = _usesCaption;
+                labelUsedBy.Text = _usedByCaption;
                 LoadDependencies(value as ITrlDependencies);
             }
         }

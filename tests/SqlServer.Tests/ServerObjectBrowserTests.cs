@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using Quest.Toad.Trl;
 using Xunit;
 
@@ -65,6 +66,19 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "(none)", "sa", "l1" }, BrowserTabs.Shown(tabs[1]));
 				Assert.Contains("Endpoint", BrowserTabs.Shown(tabs[2]));
 				Assert.Contains("View Server State", BrowserTabs.Shown(tabs[3]));
+			}
+		}
+
+		// The Members tab captions its two lists as a role's members and the roles it is a member of, not as objects used.
+		[Fact]
+		public void MembersTabCaptionsTheMembersAndTheRolesItIsAMemberOf()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			using (Control view = ((ITrlShow)BrowserTabs.At(connection, "SERVERROLE/sysadmin").GetTrls()[1]).Show(null))
+			{
+				string[] captions = view.Controls[0].Controls.Cast<Control>().SelectMany(panel => panel.Controls.OfType<DevExpress.XtraEditors.LabelControl>()).Select(label => label.Text).OrderBy(text => text).ToArray();
+				Assert.Equal(new[] { "Members", "Members Of" }, captions);
 			}
 		}
 

@@ -52,9 +52,9 @@ namespace Quest.Toad.SqlServer.Trl.Roles
         public override Control Show(Control previous)
         {
             Control refRes = base.Show(previous);
-            // Node names are relabelled only when the base returns a DependencyControl; any other
+            // Node names are relabelled only when the base returns its dependency view; any other
             // control is passed back unchanged.
-            DependencyControl res = refRes as DependencyControl;
+            Norlera.DependencyViewControl res = refRes as Norlera.DependencyViewControl;
             if (res == null)
             {
                 return refRes;
