@@ -515,7 +515,7 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "Partition function used in the scheme", "pf1" }, BrowserTabs.Shown(scheme[0]).Skip(8));
 				Assert.Equal(new[] { "Orders", "(none)" }, BrowserTabs.Shown(scheme[1]));
 				TrlCollection function = BrowserTabs.At(connection, "PARTITIONFUNCTION/Sales/pf1").GetTrls();
-				Assert.Equal(new[] { "Properties", "Properties", "Script" }, function.Select(t => t.Name));
+				Assert.Equal(new[] { "Properties", "Parameters", "Script" }, function.Select(t => t.Name));
 				Assert.Equal(new[] { "Number of partitions created by the function", "3" }, BrowserTabs.Shown(function[0]).Skip(6).Take(2));
 				Assert.Equal(new[] { "type_name_exAlter", "int" }, BrowserTabs.Shown(function[1]).Skip(13));
 			}

@@ -20,6 +20,7 @@ namespace Quest.Toad.SqlServer.Trl.PartitionFunctions
         public PartitionFunctionParametersTrl(string trl, IConnection conn) : 
             base(trl, conn)
         {
+            Name = Strings.GetLocalizedName("Parameters");
             SqlParameter dbParam = new SqlParameter("@DatabaseName", Parser.Schema);
             SqlParameter psParam = new SqlParameter("@FunctionName", Parser.DatabaseObject);
 
