@@ -565,6 +565,23 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal("Sales", StartTests.Provider.Scheme.CodeInsight(connection).GetContextDatabase(script, script.Length, connection));
 			}
 		}
+
+		// The temporary tables and variables the script uses before the caret are offered, from the parse of its statements.
+		[Fact]
+		public void ScriptsTempTablesAndVariablesAreOffered()
+		{
+			SqlServerConnection connection = StartTests.NewConnection();
+			var dialect = StartTests.Provider.Scheme.CodeInsight(connection);
+			Func<string, object[], object> call = (name, args) => typeof(SqlServerLanguageDialect).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialect, args);
+			string script = "SELECT Id INTO #big FROM Orders WHERE Total > @min\nSELECT * FROM ";
+			var insight = new CodeInsight.Insight("#");
+			foreach (IParserChunk chunk in connection.Parser.Chunks(script))
+				foreach (Quest.QP5.IParsable piece in chunk.Pieces)
+					call("ParseExtraContext", new object[] { connection, piece, script.Length, "Sales", insight.ExtraContext });
+			var temp = new CodeInsight.IncludeInsight("TEMPTABLE", CodeInsight.IncludeTypeEnum.Insight, false, false, false, CodeInsight.IncludeCombine.Or, false);
+			Assert.Equal(new[] { "#big" }, ((List<CodeInsight.IInsightItem>)call("ReadVirtualList", new object[] { connection, insight, temp, false, "Sales", false })).Select(i => i.Name));
+			Assert.Equal(new[] { "@min" }, (List<string>)insight.ExtraContext["Variables"]);
+		}
 	}
 
 	// Version control asks for the objects of a schema and when each was last changed.

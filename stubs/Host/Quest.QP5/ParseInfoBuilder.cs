@@ -10,6 +10,7 @@ namespace Quest.QP5
 	{
 		private static readonly HashSet<string> s_selectEnd = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
 		{ "FROM", "INTO", "WHERE", "GROUP", "ORDER", "HAVING", "UNION", "EXCEPT", "INTERSECT", "OPTION", "FOR" };
+		private static readonly HashSet<string> s_reserved = new HashSet<string>(Quest.Toad.Editor.EditorLanguages.SqlServerReservedWords.Split(','), StringComparer.OrdinalIgnoreCase);
 
 		public static XmlDocument Build(string script, List<LexToken> tokens, int from, int to)
 		{
@@ -68,6 +69,8 @@ namespace Quest.QP5
 		{
 			XmlElement element = doc.CreateElement(name);
 			element.SetAttribute("value", name == "TOKEN" ? token.Text : token.Name);
+			if (name == "TOKEN" && IsName(token)) // the token's category: a name, or a reserved word
+				element.SetAttribute("cat", token.Kind == LexTokenKind.Word && s_reserved.Contains(token.Text) ? "keyword" : "identifier");
 			element.SetAttribute("offset", token.Offset.ToString(CultureInfo.InvariantCulture));
 			element.SetAttribute("size", token.Size.ToString(CultureInfo.InvariantCulture));
 			element.SetAttribute("line", token.Line.ToString(CultureInfo.InvariantCulture));
