@@ -261,11 +261,9 @@ namespace Quest.Toad.SqlServer
                         }
                         else
                         { // handle Image and Timestamp 
-                            // istt starts true only when the column holds a SqlBoolean and is then
-                            // combined with that value, so DBNull or any other type counts as not
-                            // a table type.
-                            SqlBoolean istt = row["IsTableType"] is SqlBoolean;
-                            if (istt != (SqlBoolean)false) istt &= (SqlBoolean)row["IsTableType"];
+                            // istt is true only when the column holds the bit true (the connection
+                            // reads a bit as bool), so DBNull counts as not a table type.
+                            bool istt = row["IsTableType"] is bool && (bool)row["IsTableType"];
                             
                             if (istt)
                             {
@@ -273,7 +271,7 @@ namespace Quest.Toad.SqlServer
                                 // For a table-valued parameter the marker goes in UdtTypeName and
                                 // the real table type name goes in TypeName; GetRunBlock later
                                 // reads TypeName to declare the variable.
-                                param.TypeName = row["UserDefined"].ToString();
+                                param.TypeName = row["TypeSchema"] + "." + row["Type"];
                             }
                             else if (string.Compare(typeName, SqlImageTypeName, true) == 0)
                             {
@@ -285,10 +283,10 @@ namespace Quest.Toad.SqlServer
                             }
                         }
                         // This runs after the branches above, so for any type outside the sys
-                        // schema it replaces whatever UdtTypeName they set with the form
-                        // schema.type.
+                        // schema other than a table type (whose marker GetRunBlock reads) it
+                        // replaces whatever UdtTypeName they set with the form schema.type.
                         string typeSchema = row["Typeschema"].ToString();
-                        if (typeSchema != "sys")
+                        if (typeSchema != "sys" && param.UdtTypeName != SqlUdttTypeName)
                             param.UdtTypeName = typeSchema + "." + row["Type"];
                     }
                 }

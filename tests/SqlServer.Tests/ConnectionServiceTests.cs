@@ -329,6 +329,25 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A procedure's table-valued argument is passed as a variable of its table type, even when the user gave no rows.
+		[Fact]
+		public void ProcedureRunsWithATableValue()
+		{
+			using (var server = new TestServer(
+				"^exec \\[Sales\\]\\.\\[sys\\]\\.\\[sp_procedure_params_100_managed\\]\n\nPARAMETER_NAME nvarchar\tPARAMETER_TYPE smallint\tMANAGED_DATA_TYPE smallint\tCHARACTER_MAXIMUM_LENGTH int\tNUMERIC_PRECISION smallint\tNUMERIC_SCALE smallint\tTYPE_CATALOG_NAME nvarchar\tTYPE_SCHEMA_NAME nvarchar\tTYPE_NAME nvarchar\n" +
+					"@RETURN_VALUE\t4\t8\tNULL\t10\t0\tNULL\tNULL\tNULL\n@CustomerId\t1\t8\tNULL\t10\t0\tNULL\tNULL\tNULL\n@Ids\t1\t30\tNULL\tNULL\tNULL\tSales\tdbo\tIdList\n",
+				"FROM sys\\.all_parameters\n\nPos int\tName nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tIsTableType bit\tIsOutput bit\tIsCursor bit\tCLRHasDefaultValue bit\tCLRDefaultValue nvarchar\tIsReadOnly bit\tDescription nvarchar\n" +
+					"1\t@CustomerId\tsys\tint\t0\t0\t4\t10\t0\tint\t0\t0\t0\t0\t\t0\t\n2\t@Ids\tdbo\tIdList\t0\t1\t-1\t0\t0\tIdList\t1\t0\t0\t0\t\t1\t\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Quest.Toad.Trl.ITrl procedure = ObjectModel.Object(connection, "STOREDPROC", "Sales", "GetOrders", "dbo");
+				var parameters = connection.GetRunParameters(procedure).Select(p => p.Parameter).ToArray();
+				parameters[0].Value = 7;
+				parameters[1].Value = DBNull.Value;
+				Assert.Equal("DECLARE @Ids dbo.IdList;\n\n\n\nEXEC Sales.dbo.GetOrders \n    @CustomerId = 7,\n    @Ids = @Ids;", connection.GetRunBlock(procedure, parameters).Replace("\r\n", "\n"));
+			}
+		}
+
 		// A function's binary argument is written as a literal in the SELECT that calls it, a table-valued one as a variable of its table type.
 		[Fact]
 		public void FunctionRunsWithBinaryAndTableValues()
