@@ -491,7 +491,7 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.EndsWith("USE [Sales];\nGO\nCREATE ASYMMETRIC KEY [k1] AUTHORIZATION [dbo]\nWITH ALGORITHM =RSA_2048;\nGO\n", BrowserTabs.Script(asymmetric.GetTrls().Last()));
 				ITrl certificate = BrowserTabs.At(connection, "CERTIFICATE/Sales/c1");
 				string certificateScript = BrowserTabs.Script(certificate.GetTrls().Last());
-				Assert.EndsWith("******/\nUSE [Sales];\nGO\nCREATE CERTIFICATE [c1] AUTHORIZATION [dbo]\nENCRYPTION BY PASSWORD = <pwd>\nWITH SUBJECT = N'Sales signing'\nACTIVE FOR BEGIN_DIALOG = ON;\nGO\n", certificateScript);
+				Assert.EndsWith("******/\nUSE [Sales];\nGO\nCREATE CERTIFICATE [c1] AUTHORIZATION [dbo]\nWITH SUBJECT = N'Sales signing'\nACTIVE FOR BEGIN_DIALOG = ON;\nGO\n", certificateScript);
 				ITrl symmetric = BrowserTabs.At(connection, "SYMMETRICKEY/Sales/k1");
 				Assert.EndsWith("CREATE SYMMETRIC KEY [k1] AUTHORIZATION [dbo]\nWITH ALGORITHM = AES_256\nENCRYPTION BY CERTIFICATE < Encrypted >\nGO\n", ((ITrlSource)symmetric).Source);
 			}

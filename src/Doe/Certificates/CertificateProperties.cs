@@ -513,7 +513,8 @@ namespace Quest.Toad.SqlServer.Doe.Certificates
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(_encryptionPassword)) sb.AppendFormat("\nENCRYPTION BY PASSWORD = {0}", EncryptPassword(_encryptionPassword, execute));
+                    // A certificate scripted from the server keeps the protection it has: a password only when its private key is encrypted by one.
+                    if (!string.IsNullOrEmpty(_encryptionPassword) && (_actionType == EnumActionType.Create || _pvtKeyEncryptionType == EnumPvtKeyEncryptionType.ENCRYPTED_BY_PASSWORD)) sb.AppendFormat("\nENCRYPTION BY PASSWORD = {0}", EncryptPassword(_encryptionPassword, execute));
                     sb.AppendFormat("\nWITH SUBJECT = {0}", DoeUtils.EncloseInScriptString(_subjectCertificate));
 
                     if (_startDateCertificate.HasValue || _expiryDateCertificate.HasValue)
