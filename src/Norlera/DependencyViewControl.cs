@@ -96,14 +96,22 @@ namespace Quest.Toad.SqlServer.Norlera
                     {
                         return;
                     }
-                    if (error != null)
+                    if (error == null)
                     {
-                        ShowError(treeUses, error);
-                        ShowError(treeUsedBy, error);
-                        return;
+                        // Filling reads each object's icon, which can query the server (a member's login) and fail too.
+                        try
+                        {
+                            Fill(treeUses, uses);
+                            Fill(treeUsedBy, usedBy);
+                            return;
+                        }
+                        catch (Exception ex)
+                        {
+                            error = ex;
+                        }
                     }
-                    Fill(treeUses, uses);
-                    Fill(treeUsedBy, usedBy);
+                    ShowError(treeUses, error);
+                    ShowError(treeUsedBy, error);
                 }, null);
             });
         }

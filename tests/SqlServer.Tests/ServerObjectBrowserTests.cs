@@ -82,6 +82,21 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A member's lookup that fails is reported in both lists (the members list stayed empty, the other on "Loading...").
+		[Fact]
+		public void MembersTabReportsAFailedMemberLookup()
+		{
+			const string Deadlock = "Transaction (Process ID 57) was deadlocked on lock resources with another process and has been chosen as the deadlock victim. Rerun the transaction.";
+			using (var server = new TestServer(new[] { "AS \\[IsSA\\].*WHERE p\\.name = @LoginName\n\nerror 1205 13 " + Deadlock + "\n" }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				// Each list gives the server's message (SqlClient under Mono repeats it on a second line).
+				string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, "SERVERROLE/sysadmin").GetTrls()[1]);
+				Assert.Equal(2, shown.Length);
+				Assert.All(shown, text => Assert.StartsWith(Deadlock, text));
+			}
+		}
+
 		[Fact]
 		public void ScriptCreatesTheRoleWithItsMembers()
 		{
