@@ -400,6 +400,18 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A fixed role's Privileges tab lists the permissions the server builds into it, which no grant gives a fixed role.
+		[Fact]
+		public void PrivilegesTabListsAFixedRolesPermissions()
+		{
+			using (var server = new TestServer(new[] { "AS \\[IsFixedRole\\]\\s+FROM sys\\.database_principals r\\s+WHERE.*N'db_datareader'\n\nIsAppRole bit\tIsFixedRole bit\n0\t1\n", "EXEC sp_dbfixedrolepermission @rolename = @RoleName.*@RoleName = N'db_datareader'\n\nPrivilege nvarchar\nSELECT permission on any object\n" }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl privileges = BrowserTabs.At(connection, "ROLE/Sales/db_datareader").GetTrls().Single(t => t.Name == "Privileges");
+				Assert.Equal(new[] { "Privilege", "SELECT permission on any object" }, BrowserTabs.Shown(privileges));
+			}
+		}
+
 		[Fact]
 		public void ScriptCreatesTheRoleAndAddsItsMembers()
 		{
