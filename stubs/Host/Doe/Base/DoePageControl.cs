@@ -135,6 +135,18 @@ namespace Quest.Toad.Doe.Base
 			_toolStrip.Visible = true;
 		}
 
+		/// <summary>
+		/// The caption line and the toolbar stay behind the page's own controls: docked first, they keep the top, and a control
+		/// the page docks lies below them (it lay under the toolbar).
+		/// </summary>
+		protected override void OnControlAdded(ControlEventArgs e)
+		{
+			base.OnControlAdded(e);
+			if (e.Control == _toolStrip || e.Control == _header) return;
+			_toolStrip.SendToBack();
+			_header.SendToBack();
+		}
+
 		/// <summary>Brings this page forward in its editor.</summary>
 		public void Activate()
 		{
