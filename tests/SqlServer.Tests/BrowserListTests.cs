@@ -264,6 +264,20 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A list whose filter gives its query no condition (the error logs': a name pattern) keeps the rows whose nodes pass it.
+		[Fact]
+		public void FilterWithoutConditionKeepsTheRowsThatPassIt()
+		{
+			using (var server = new TestServer(Browser.Lists["SQLSERVERERRORLOG"]))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var list = (SqlTrl)Browser.List(connection, "SQLSERVERERRORLOG");
+				var filter = (SimpleFilterInfo)Activator.CreateInstance(list.FilterInfoType);
+				filter.Criteria = "archive";
+				Assert.Equal(new[] { "Archive #1 - 05/01/2024 08:00:00" }, list.GetFilteredTrls(filter).Select(t => t.Name));
+			}
+		}
+
 		// The filters of lists that can hide system objects add the condition that hides them (tables: not shipped with
 		// the server; databases: not the four system databases).
 		[Theory]

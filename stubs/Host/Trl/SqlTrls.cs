@@ -487,10 +487,13 @@ namespace Quest.Toad.Trl
 			FastTable table = FastTable;
 			GetLiveCache(); // the list's rows in its live cache, which a change to an object of the list drops
 			if (table == null) return trls;
+			// A filter that gives the query no condition (one on the nodes, such as a name pattern) is applied to the nodes.
+			FilterInfo filter = FilterInfo;
+			bool onNodes = filter != null && !filter.Unfiltered && string.IsNullOrEmpty(filter.GetSql());
 			foreach (FastRow row in table.Rows.ToList())
 			{
 				ITrl t = CreateTrl(row);
-				if (t != null) trls.Add(t);
+				if (t != null && (!onNodes || filter.IncludeTrl(t))) trls.Add(t);
 			}
 			if (SortedTrls) trls.Sort((a, b) => string.Compare(a.Name, b.Name, StringComparison.CurrentCultureIgnoreCase));
 			return trls;
