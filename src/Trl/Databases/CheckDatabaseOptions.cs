@@ -98,8 +98,9 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 		public bool CheckForWith()
 		{
 			// Returns true when any option departs from its default and so needs a WITH clause.
-			// NoIndex, RepairType and SetSingleUser are not part of this test.
-			if (physicalOnly || logicalCheck || messagingType != CheckDatabaseMessagingType.AllErrorMessages)
+			// NoIndex, RepairType and SetSingleUser are not part of this test; Default messages add
+			// no option.
+			if (physicalOnly || logicalCheck || messagingType == CheckDatabaseMessagingType.NO_INFOMSGS)
 			{
 				return true;
 			}
