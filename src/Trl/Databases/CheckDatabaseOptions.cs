@@ -16,7 +16,7 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 		private CheckDatabaseRepairTypes repairType;
 		private bool logicalCheck;
 		private bool physicalOnly;
-		private CheckDatabaseMessagingType messagingType = CheckDatabaseMessagingType.AllErrorMessages;
+		private CheckDatabaseMessagingType messagingType = CheckDatabaseMessagingType.ALL_ERRORMSGS;
 		private bool setSingleUser;
 		#endregion
 

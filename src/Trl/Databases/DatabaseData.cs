@@ -9,8 +9,7 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 		[Quest.Toad.GlobalizedProperties.GlobalizedName("Suppresses all informational messages")]
 		NO_INFOMSGS, 
 		[Quest.Toad.GlobalizedProperties.GlobalizedName("Displays all reported errors per object")]
-		ALL_ERRORMSGS,
-		AllErrorMessages = ALL_ERRORMSGS
+		ALL_ERRORMSGS
 	}
 	
 	/// <summary>
