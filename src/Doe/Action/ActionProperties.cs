@@ -240,7 +240,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
                     break;
                 case EnumActionRHSType.UpdateStatistics:
                     GenerateUseDatabase(sbScript, Trl, ref prevDatabase);
-                    GenerateScriptForUpdateStatistics(sbScript);
+                    GenerateScriptForUpdateStatistics(sbScript, extraProperties as TableStatisticsUpdateOptions);
                     break;
                 case EnumActionRHSType.ResourceGovernorResetStatistics:
                     GenerateScriptForResourceResetStatistics(sbScript);
@@ -525,13 +525,16 @@ namespace Quest.Toad.SqlServer.Doe.Action
         /// Generates script for update statistics.
         /// </summary>
         /// <param name="script">Script container to generate to.</param>
-        private void GenerateScriptForUpdateStatistics(StringBuilder script)
+        private void GenerateScriptForUpdateStatistics(StringBuilder script, TableStatisticsUpdateOptions options)
         {
+            // The options the statistic's form offers (mode, NORECOMPUTE) go in its WITH clause.
+            string sOptions = GetStatisticsUpdateOptions(options).TrimEnd();
             script.Append(
-                string.Format("UPDATE STATISTICS {0}.{1} {2};",
+                string.Format("UPDATE STATISTICS {0}.{1} {2}{3};",
                               DoeUtils.EncloseInSquareBrackets(Trl.Parser.Extra[1]),
                               DoeUtils.EncloseInSquareBrackets(Trl.Parser.Extra[3]),
-                              DoeUtils.EncloseInSquareBrackets(Trl.Parser.DatabaseObject)));
+                              DoeUtils.EncloseInSquareBrackets(Trl.Parser.DatabaseObject),
+                              sOptions.Length > 0 ? Environment.NewLine + "WITH " + sOptions : string.Empty));
 
             ScriptUtils.AppendGo(script, ScriptOptions);
 
@@ -789,6 +792,19 @@ namespace Quest.Toad.SqlServer.Doe.Action
                     string.Format("{0}.{1}", DoeUtils.EncloseInSquareBrackets(Trl.Parser.Extra[1]), DoeUtils.EncloseInSquareBrackets(Trl.Parser.Extra[2])),
                     DoeUtils.EncloseInSquareBrackets(Trl.Parser.DatabaseObject));
             }
+            string sParams = GetStatisticsUpdateOptions(options);
+            if (sParams.Length > 0)
+            {
+                script.Append(Environment.NewLine + "WITH " + sParams);
+            }
+            ScriptUtils.AppendGoCommand(script, ScriptOptions);
+        }
+
+        /// <summary>
+        /// The WITH options of an update of statistics: the mode, then NORECOMPUTE; empty for none.
+        /// </summary>
+        private static string GetStatisticsUpdateOptions(TableStatisticsUpdateOptions options)
+        {
             StringBuilder sbParams = new StringBuilder();
             if (options != null)
             {
@@ -816,11 +832,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
                     sbParams.AppendLine("NORECOMPUTE");
                 }
             }
-            if (sbParams.Length > 0)
-            {
-                script.Append(Environment.NewLine + "WITH " + sbParams.ToString());
-            }
-            ScriptUtils.AppendGoCommand(script, ScriptOptions);
+            return sbParams.ToString();
         }
 
         /// <summary>
