@@ -571,10 +571,24 @@ namespace Quest.Toad.SqlServer.Tests
 			return string.Join("\n", _server.Statements);
 		}
 
+		// The step shown that has the field; null when none does.
+		static Control Step(Form wizard, string field)
+		{
+			return Views.Find<Control>(wizard).FirstOrDefault(c => c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) != null && c.Visible);
+		}
+
 		static void Check(Form wizard, string field)
 		{
-			Control step = Views.Find<Control>(wizard).FirstOrDefault(c => c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) != null && c.Visible);
+			Control step = Step(wizard, field);
 			if (step != null) ((DevExpress.XtraEditors.CheckEdit)Views.Field<object>(step, field)).Checked = true;
+		}
+
+		// The queue dialog filled in: the queue AuditQueue in the schema sales.
+		static void DefineAuditQueue(Norlera.ServiceBroker.Wizards.EventNotificationWizard.CreateQueueForm queue)
+		{
+			object general = Views.Field<object>(Views.Field<object>(queue, "createQueueControl"), "generalEditQueueControl");
+			Views.Field<Control>(general, "teName").Text = "AuditQueue";
+			Views.Field<Control>(general, "cbSchema").Text = "sales";
 		}
 
 		// The events step: the first event under the event groups is checked.
@@ -615,13 +629,11 @@ namespace Quest.Toad.SqlServer.Tests
 				var queue = top as Norlera.ServiceBroker.Wizards.EventNotificationWizard.CreateQueueForm;
 				if (queue != null)
 				{
-					object general = Views.Field<object>(Views.Field<object>(queue, "createQueueControl"), "generalEditQueueControl");
-					Views.Field<Control>(general, "teName").Text = "AuditQueue";
-					Views.Field<Control>(general, "cbSchema").Text = "sales";
+					DefineAuditQueue(queue);
 					Views.Field<Quest.Toad.Controls.ButtonPanelControl>(queue, "buttonPanelControl").Buttons[0].PerformClick();
 					return;
 				}
-				if (!back && Views.Find<Control>(top).Any(c => c.Visible && c.GetType().GetField("ceDatabase", BindingFlags.Instance | BindingFlags.NonPublic) != null))
+				if (!back && Step(top, "ceDatabase") != null)
 				{
 					back = true;
 					Views.Find<Quest.Toad.Controls.Wizard.Wizard>(top).Single().Back();
@@ -741,9 +753,7 @@ namespace Quest.Toad.SqlServer.Tests
 				{
 					Button ok = Views.Field<Quest.Toad.Controls.ButtonPanelControl>(queue, "buttonPanelControl").Buttons[0];
 					greyed = greyed ?? !ok.Enabled;
-					object general = Views.Field<object>(Views.Field<object>(queue, "createQueueControl"), "generalEditQueueControl");
-					Views.Field<Control>(general, "teName").Text = "AuditQueue";
-					Views.Field<Control>(general, "cbSchema").Text = "sales";
+					DefineAuditQueue(queue);
 					ok.PerformClick();
 					return;
 				}
