@@ -585,21 +585,37 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
-		// The temporary tables and variables the script uses before the caret are offered, from the parse of its statements.
+		// The temporary tables, variables and table variables the script declares or uses before the caret are offered, from the
+		// parse of its statements (a DECLARE ends with its last declaration, with no ';').
 		[Fact]
 		public void ScriptsTempTablesAndVariablesAreOffered()
 		{
-			SqlServerConnection connection = StartTests.NewConnection();
-			var dialect = StartTests.Provider.Scheme.CodeInsight(connection);
-			Func<string, object[], object> call = (name, args) => typeof(SqlServerLanguageDialect).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialect, args);
-			string script = "SELECT Id INTO #big FROM Orders WHERE Total > @min\nSELECT * FROM ";
-			var insight = new CodeInsight.Insight("#");
-			foreach (IParserChunk chunk in connection.Parser.Chunks(script))
-				foreach (Quest.QP5.IParsable piece in chunk.Pieces)
-					call("ParseExtraContext", new object[] { connection, piece, script.Length, "Sales", insight.ExtraContext });
-			var temp = new CodeInsight.IncludeInsight("TEMPTABLE", CodeInsight.IncludeTypeEnum.Insight, false, false, false, CodeInsight.IncludeCombine.Or, false);
-			Assert.Equal(new[] { "#big" }, ((List<CodeInsight.IInsightItem>)call("ReadVirtualList", new object[] { connection, insight, temp, false, "Sales", false })).Select(i => i.Name));
-			Assert.Equal(new[] { "@min" }, (List<string>)insight.ExtraContext["Variables"]);
+			// The declared types are looked up among the database's user-defined types: it has none.
+			using (var server = new TestServer("FROM sys\\.types obj\\s+WHERE obj\\.is_user_defined = 1\n\nName nvarchar\tSchema nvarchar\tCLRType bit\tTableType bit\tBaseType nvarchar\tLength int\tPrecision int\tScale int\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var dialect = StartTests.Provider.Scheme.CodeInsight(connection);
+				Func<string, object[], object> call = (name, args) => typeof(SqlServerLanguageDialect).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialect, args);
+				string script = "DECLARE @Count int, @Name nvarchar(50)\nDECLARE @Lines TABLE (Id int, Qty int)\nSELECT Id INTO #Big FROM dbo.Orders WHERE Total > @Count\nSET @";
+				Func<string, CodeInsight.Insight> parsed = typed =>
+				{
+					var insight = new CodeInsight.Insight(typed);
+					foreach (IParserChunk chunk in connection.Parser.Chunks(script))
+						foreach (Quest.QP5.IParsable piece in chunk.Pieces)
+							call("ParseExtraContext", new object[] { connection, piece, script.Length, "Sales", insight.ExtraContext });
+					return insight;
+				};
+				Func<string, CodeInsight.Insight, List<CodeInsight.IInsightItem>> offered = (list, insight) => (List<CodeInsight.IInsightItem>)call("ReadVirtualList",
+					new object[] { connection, insight, new CodeInsight.IncludeInsight(list, CodeInsight.IncludeTypeEnum.Insight, false, false, false, CodeInsight.IncludeCombine.Or, false), false, "Sales", false });
+				var variables = offered("VARIABLE", parsed("@")).Select(i => i.Name).ToList();
+				Assert.Equal(new[] { "@Count", "@Lines", "@Name" }, variables.Where(v => !v.StartsWith("@@")));
+				Assert.Contains("@@ROWCOUNT", variables);
+				Assert.Equal(new[] { "#Big" }, offered("TEMPTABLE", parsed("#")).Select(i => i.Name));
+				var tables = parsed("@");
+				Assert.Equal("@Lines -- TABLE (Id int, Qty int)", offered("VARTABLE", tables).Single().Description);
+				var table = (Quest.Toad.Trl.ITrlSynonym)((System.Collections.IEnumerable)tables.ExtraContext["TypeTables"]).Cast<object>().Single();
+				Assert.Equal(new[] { "Id", "Qty" }, ((Quest.Toad.Trl.ITrlColumnList)table.GetRealTrl()).GetColumnTrls().Select(c => c.Name));
+			}
 		}
 	}
 

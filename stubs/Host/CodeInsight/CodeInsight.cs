@@ -328,11 +328,11 @@ namespace Quest.Toad.CodeInsight
 			return items;
 		}
 
-		/// <summary>Resolves the object named by tokens[start..end) ("owner.name") in the piece.</summary>
+		/// <summary>Resolves the object named by tokens[start..end) ("owner.name", up to what follows the name, as a type's size) in the piece.</summary>
 		protected DatabaseObject AddObject(IConnection connection, IParsable piece, ObjectInsight objectInsight, List<Token> tokens, int start, int end, string defaultSchema, Hashtable extraContext)
 		{
 			List<string> parts = new List<string>();
-			for (int i = start; i < end && i < tokens.Count; i++)
+			for (int i = start; i < end && i < tokens.Count && (i == start || tokens[i].Text == "." || tokens[i - 1].Text == "."); i++)
 				if (tokens[i].Text != ".") parts.Add(UnquotedName(connection, tokens[i].Text));
 			if (parts.Count == 0) return null;
 			string name = parts[parts.Count - 1];
@@ -413,10 +413,14 @@ namespace Quest.Toad.CodeInsight
 
 		protected virtual ColumnInsightItem CreateColumnInsightItem(IInsightItem item, ITrl objectTrl) { return new ColumnInsightItem(item, objectTrl); }
 
-		/// <summary>Items that are not server objects (variables, temp tables) for the insight.</summary>
+		/// <summary>Items that are not server objects for the insight: for VARIABLE, the script's variables that start with the typed text.</summary>
 		protected virtual List<IInsightItem> ReadVirtualList(IConnection connection, Insight insight, IncludeInsight include, bool filtering, string defaultSchema, bool refresh)
 		{
-			return new List<IInsightItem>();
+			List<string> variables = include.Name == "VARIABLE" ? insight.ExtraContext["Variables"] as List<string> : null;
+			if (variables == null) return new List<IInsightItem>();
+			string partialMatch = insight.Exactly ? string.Empty : insight.PartialList[0];
+			return variables.Where(v => v.StartsWith(partialMatch, StringComparison.OrdinalIgnoreCase))
+				.Select(v => (IInsightItem)new InsightItem(-1, InsightItemTypeEnum.Variable, Quest.Toad.Db.ToadObjectType.Variable, v, include)).ToList();
 		}
 
 		/// <summary>The objects of the include's type in the schema, as items.</summary>

@@ -432,16 +432,22 @@ namespace Quest.QP5
 			parent.AppendChild(def);
 		}
 
-		/// <summary>DECLARE @a type [= default], ...: one VAR_DECL per variable with its name, TYPE (name, size, scale) and DEFAULT.</summary>
+		/// <summary>
+		/// DECLARE @a type [= default], ...: the DECLARE and each comma as TOKENs, one VAR_DECL per variable with its
+		/// name, its TOKENs (a table's column list inside a COLUMN_SPEC), TYPE (name, size, scale) and DEFAULT; a closing
+		/// ';' follows the statement.
+		/// </summary>
 		private static void BuildDeclare(XmlDocument doc, XmlElement declare, List<LexToken> sig)
 		{
+			int last = sig[sig.Count - 1].Text == ";" ? sig.Count - 1 : sig.Count;
+			declare.AppendChild(TokenElement(doc, sig[0]));
 			int i = 1;
-			while (i < sig.Count)
+			while (i < last)
 			{
 				int start = i;
 				int depth = 0;
 				int end = i;
-				while (end < sig.Count && !(depth == 0 && (sig[end].Text == "," || sig[end].Text == ";")))
+				while (end < last && !(depth == 0 && sig[end].Text == ","))
 				{
 					if (sig[end].Text == "(") depth++;
 					else if (sig[end].Text == ")") depth--;
@@ -452,11 +458,33 @@ namespace Quest.QP5
 					XmlElement varDecl = Element(doc, "VAR_DECL", sig, start, end);
 					XmlElement name = TokenElement(doc, sig[start], "QNAME");
 					varDecl.AppendChild(name);
+					for (int k = start; k < end; k++)
+					{
+						varDecl.AppendChild(TokenElement(doc, sig[k]));
+						if (sig[k].Text == "(" && sig[k - 1].IsWord("TABLE"))
+						{
+							int close = SkipParens(sig, k, end) - 1;
+							XmlElement columns = Element(doc, "COLUMN_SPEC", sig, k + 1, close);
+							for (k++; k < close; k++)
+								columns.AppendChild(TokenElement(doc, sig[k]));
+							varDecl.AppendChild(columns);
+							k--;
+						}
+					}
 					AppendTypeAndDefault(doc, varDecl, sig, start + 1, end, false);
 					declare.AppendChild(varDecl);
 				}
+				else
+				{
+					for (int k = start; k < end; k++)
+						declare.AppendChild(TokenElement(doc, sig[k]));
+				}
+				if (end < last)
+					declare.AppendChild(TokenElement(doc, sig[end]));
 				i = end + 1;
 			}
+			if (last < sig.Count)
+				declare.ParentNode.AppendChild(TokenElement(doc, sig[last]));
 		}
 
 		private static XmlElement Value(XmlDocument doc, string name, string value)

@@ -186,14 +186,19 @@ namespace Quest.QP5
 		{
 			int statementStart = from;
 			string previousKind = null;
+			LexToken previous = null;
+			int depth = 0;
 			for (int i = from; i < to; i++)
 			{
 				LexToken token = tokens[i];
 				if (token.IsTrivia)
 					continue;
+				LexToken before = previous;
+				previous = token;
 				bool first = FirstSignificant(tokens, statementStart, i);
 				if (first)
 				{
+					depth = 0;
 					string kind = StatementKind(tokens, i, to);
 					if (kind == "PROCEDURE_BODY" || kind == "FUNCTION_BODY" || kind == "TRIGGER_BODY" || kind == "VIEW")
 					{
@@ -204,6 +209,8 @@ namespace Quest.QP5
 					continue;
 				}
 				bool cut = false;
+				if (token.Text == "(") depth++;
+				else if (token.Text == ")") depth--;
 				if (token.Text == ";")
 				{
 					chunks.Add(new Chunk(text, tokens, statementStart, i + 1));
@@ -216,6 +223,12 @@ namespace Quest.QP5
 					if (word == "USE" || word == "DECLARE" || word == "CREATE" || word == "ALTER")
 						cut = true;
 					else if (word == "SET" && (previousKind == "USE_DB" || previousKind == "SET" || previousKind == "DECL_SET"))
+						cut = true;
+					// A DECLARE of variables ends with its last declaration: a word on a new line,
+					// outside parentheses, after what can end a declaration (its type, size or value).
+					else if (previousKind == "DECL_SET" && depth == 0 && DeclaresVariable(tokens, statementStart, i)
+						&& (before.Text == ")" || before.Kind == LexTokenKind.Number || before.Kind == LexTokenKind.String
+							|| before.Kind == LexTokenKind.QuotedIdentifier || (before.Kind == LexTokenKind.Word && !before.IsWord("AS"))))
 						cut = true;
 				}
 				if (cut)
@@ -230,6 +243,16 @@ namespace Quest.QP5
 				chunks.Add(new Chunk(text, tokens, statementStart, to));
 			else if (to > statementStart && chunks.Count > 0)
 				chunks.Add(new Chunk(text, tokens, statementStart, to));
+		}
+
+		/// <summary>Whether the DECLARE starting at from names a variable first (a cursor's declaration runs on to its query).</summary>
+		private static bool DeclaresVariable(List<LexToken> tokens, int from, int index)
+		{
+			int count = 0;
+			for (int i = from; i < index; i++)
+				if (!tokens[i].IsTrivia && ++count == 2)
+					return tokens[i].Kind == LexTokenKind.Variable;
+			return false;
 		}
 
 		private static bool FirstSignificant(List<LexToken> tokens, int from, int index)
