@@ -105,6 +105,8 @@ namespace Quest.Toad.SqlServer.Tests
 			{
 				ITrl role = BrowserTabs.At(connection, "SERVERROLE/sysadmin");
 				Assert.EndsWith("USE [master];\nGO\nCREATE SERVER ROLE [sysadmin] AUTHORIZATION [sa];\nGO\nALTER SERVER ROLE [sysadmin] ADD MEMBER [l1];\nGO\n", BrowserTabs.Script(role.GetTrls().Last()));
+				// Its drop, guarded by its existence, stays inside one batch.
+				Assert.Contains("DROP SERVER ROLE [sysadmin];\nEND\nGO\n", ((ITrlSource)role.GetTrls().Last()).RecreateSource);
 			}
 		}
 	}

@@ -169,8 +169,6 @@ END;");
 
             // Closing brackets are doubled to escape the name inside [ ].
             newBuilder.AppendFormat("DROP SERVER ROLE [{0}];", this.Parser.Schema.Replace("]", "]]"));
-            ScriptUtils.AppendGo(newBuilder, new Doe.Base.ScriptOptions());
-            newBuilder.AppendLine();
             return newBuilder.ToString();
         }
 
