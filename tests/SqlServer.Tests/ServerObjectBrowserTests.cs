@@ -218,6 +218,8 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Contains("CREATE RESOURCE POOL [p1] WITH \n( \nmin_cpu_percent = 10,\nmax_cpu_percent = 60,\nmin_memory_percent = 5,\nmax_memory_percent = 50\n) \nGO\n", script);
 				Assert.Contains("CREATE WORKLOAD GROUP [batch] WITH \n( \ngroup_max_requests = 0,\nimportance = Low,", script);
 				Assert.EndsWith("USING [p1]\nGO\nALTER RESOURCE GOVERNOR RECONFIGURE;\nGO\n", script);
+				// Checked for existence, each group is made when it is missing.
+				Assert.Contains("IF NOT EXISTS (SELECT name FROM sys.resource_governor_workload_groups WHERE name = N'batch')\nBEGIN\nCREATE WORKLOAD GROUP [batch]", ((ITrlSource)pool.GetTrls().Last()).RecreateSource);
 			}
 		}
 	}

@@ -208,12 +208,12 @@ namespace Quest.Toad.SqlServer.Trl.ResourceGovernor
 		internal string GetScript(ScriptOptions scriptOptions)
 		{
 			StringBuilder tmpBuilder = new StringBuilder();
-			// The IF EXISTS/BEGIN opened here must be closed by the matching END at the bottom,
+			// The IF NOT EXISTS/BEGIN opened here must be closed by the matching END at the bottom,
 			// under the same flag.
 			if (scriptOptions.CheckForExistenceEnabled)
 			{
 				string ifClause = Quest.Toad.SqlServer.Common.ScriptUtils.GetIfExistsClause(this);
-				tmpBuilder.Append("IF EXISTS " + ifClause);
+				tmpBuilder.Append("IF NOT EXISTS " + ifClause);
 				tmpBuilder.AppendLine();
 				tmpBuilder.Append("BEGIN");
 				tmpBuilder.AppendLine();
