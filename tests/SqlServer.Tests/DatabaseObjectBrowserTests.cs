@@ -77,7 +77,7 @@ namespace Quest.Toad.SqlServer.Tests
 	// An XML schema collection's tabs: properties, its namespaces, grants and what uses it.
 	public class XmlSchemaCollectionBrowserTests
 	{
-		static readonly string[] Answers = { "AS \\[XMLSchemaCollID\\]\n\nXMLSchemaCollID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tXML nvarchar\n65537\tx1\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t<xsd:schema xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"urn:orders\"><xsd:element name=\"order\" type=\"xsd:string\"/></xsd:schema>\n", "AS \\[Namespace\\]\n\nNamespace nvarchar\tComponents int\nurn:orders\t1\nurn:items\t3\n", "@deps TABLE.*@ObjectType = 102\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n", BrowserTabs.UsesNothing, BrowserTabs.Grants };
+		internal static readonly string[] Answers = { "AS \\[XMLSchemaCollID\\]\n\nXMLSchemaCollID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tXML nvarchar\n65537\tx1\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t<xsd:schema xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"urn:orders\"><xsd:element name=\"order\" type=\"xsd:string\"/></xsd:schema>\n", "AS \\[Namespace\\]\n\nNamespace nvarchar\tComponents int\nurn:orders\t1\nurn:items\t3\n", "@deps TABLE.*@ObjectType = 102\\n@DependencyType = 1\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tOrders\tdbo\n", BrowserTabs.UsesNothing, BrowserTabs.Grants };
 
 		[Fact]
 		public void TabsShowTheCollectionItsNamespacesAndUsers()
@@ -103,6 +103,34 @@ namespace Quest.Toad.SqlServer.Tests
 				ITrl collection = BrowserTabs.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo");
 				Assert.EndsWith("CREATE XML SCHEMA COLLECTION [dbo].[x1] AS\nN'<xsd:schema xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"urn:orders\"><xsd:element name=\"order\" type=\"xsd:string\"/></xsd:schema>'\n",
 					BrowserTabs.Script(collection.GetTrls().Last()));
+			}
+		}
+	}
+
+	// The collection's script with the settings of its script tab: existence checked, names not schema-qualified.
+	[Collection(TestSettings.Collection)]
+	public class XmlSchemaCollectionScriptSettingsTests
+	{
+		[Fact]
+		public void ExistenceIsCheckedByTheQualifiedName()
+		{
+			ScriptSettings.BaseScriptSettings settings = SqlServerSettings.Instance.GetScriptSettings(Db.ToadObjectType.XMLSchemaCollection);
+			bool existence = settings.ScriptExistence, qualify = settings.ScriptOwnerQualify;
+			try
+			{
+				settings.ScriptExistence = true;
+				settings.ScriptOwnerQualify = false;
+				using (var server = new TestServer(XmlSchemaCollectionBrowserTests.Answers))
+				using (SqlServerConnection connection = server.Connect("Sales"))
+				{
+					string script = BrowserTabs.Script(BrowserTabs.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo").GetTrls().Last());
+					Assert.Contains("(quotename(s.name) + '.' + quotename(c.name)) = N'[dbo].[x1]')\nCREATE XML SCHEMA COLLECTION [x1] AS\n", script);
+				}
+			}
+			finally
+			{
+				settings.ScriptExistence = existence;
+				settings.ScriptOwnerQualify = qualify;
 			}
 		}
 	}

@@ -104,11 +104,11 @@ namespace Quest.Toad.SqlServer.Doe.XMLSchemaCollections
 
          if( ScriptOptions.CheckForExistenceEnabled == true )
          {
-            // The name is compared in its quotename form, so nameInBracketsUse must be bracketed
-            // the same way; single quotes are doubled to stay inside the N'' literal.
+            // The name is compared in its quotename form, so it is the schema-qualified bracketed
+            // name; single quotes are doubled to stay inside the N'' literal.
             sb.AppendLine( String.Format(
              "IF NOT EXISTS (SELECT * FROM sys.xml_schema_collections c, sys.schemas s WHERE c.schema_id = s.schema_id AND (quotename(s.name) + '.' + quotename(c.name)) = N'{0}')",
-             (object)( nameInBracketsUse ?? string.Empty ).Replace( "'", "''" ) ) );
+             (object)( nameInBrackets ?? string.Empty ).Replace( "'", "''" ) ) );
          }
 
          sb.AppendLine( String.Format( "CREATE XML SCHEMA COLLECTION {0} AS", (object)nameInBracketsUse ) );
