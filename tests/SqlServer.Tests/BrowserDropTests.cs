@@ -181,6 +181,24 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A table that other tables reference is dropped after their foreign keys: the objects that use it (which the
+		// server gives with the tables whose foreign keys reference it) name the referencing table, and the script drops
+		// its key first.
+		[Fact]
+		public void ReferencedTableIsDroppedAfterTheForeignKeysOnIt()
+		{
+			using (var server = new TestServer(new[] {
+				"@DependencyType.*sys\\.foreign_keys fk WHERE fk\\.referenced_object_id = @id\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tParts\tops\n",
+				Browser.Answer("select distinct rfs\\.\\[name\\], rf\\.\\[name\\], fo\\.\\[name\\]", "Schema nvarchar\tTable nvarchar\tName nvarchar", "ops\tParts\tFK_Parts") }
+				.Concat(DropAnswers).Concat(new[] { Browser.Lists["TABLE"] }).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl table = Browser.Rows(Browser.List(connection, "TABLE")).Single(t => t.Name == "Orders");
+				string script = string.Join("\n", Drop(server, table));
+				Assert.Contains("ALTER TABLE [ops].[Parts] \n    DROP CONSTRAINT [FK_Parts];\nDROP TABLE [dbo].[Orders];", script);
+			}
+		}
+
 		// Objects off the browser's tree (schedules, Service Broker objects), in lists the host reaches by their locations.
 		[Theory]
 		[InlineData("SCHEDULE", "FROM msdb\\.dbo\\.sysschedules s", "schedule_id int\tschedule_name nvarchar\towner nvarchar", "7\tNightly\tsa|9\tHourly\tclerk", "clerk", "EXEC msdb..sp_delete_schedule @schedule_id = 9;")]
