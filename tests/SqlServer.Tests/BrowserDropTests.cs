@@ -199,6 +199,30 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// Detaching the classifier function and dropping it: the function is dropped in master, where it lives.
+		[Fact]
+		public void ClassifierFunctionIsDroppedInMaster()
+		{
+			using (var server = new TestServer(DropAnswers.Concat(new[] { Browser.Lists["RESOURCEPOOL"] }).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl pools = Browser.List(connection, "RESOURCEPOOL");
+				ActionEntry entry = DropOf(pools);
+				Assert.True(entry.Invoker.Invoke(entry, new[] { pools }));
+				int before = server.Statements.Length;
+				using (SqlServerDropEditForm2 dialog = Application.OpenForms.OfType<SqlServerDropEditForm2>().Last())
+				{
+					Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+					all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+					((Trl.ResourceGovernor.ClassifierFunctionDropOptions)all(dialog).OfType<Quest.Toad.GlobalizedProperties.LivePropertyGrid>().Single().SelectedObject).DropFunction = true;
+					Assert.True(dialog.Execute());
+				}
+				string[] sent = server.Statements.Skip(before).ToArray();
+				int drop = Array.FindIndex(sent, s => s.Contains("DROP FUNCTION [dbo].[Classify]"));
+				Assert.True(drop > 0 && sent[drop - 1].Contains("USE [master]"), string.Join("\n----\n", sent));
+			}
+		}
+
 		// Objects off the browser's tree (schedules, Service Broker objects), in lists the host reaches by their locations.
 		[Theory]
 		[InlineData("SCHEDULE", "FROM msdb\\.dbo\\.sysschedules s", "schedule_id int\tschedule_name nvarchar\towner nvarchar", "7\tNightly\tsa|9\tHourly\tclerk", "clerk", "EXEC msdb..sp_delete_schedule @schedule_id = 9;")]

@@ -155,8 +155,12 @@ namespace Quest.Toad.SqlServer.Trl.ResourceGovernor {
             ScriptUtils.AppendGo(sb, scriptOptions);
 
             if (opt.DropFunction) {
-                // The function's owner and name are read from the current governor status.
+                // The function's owner and name are read from the current governor status; the
+                // function lives in master.
                 ResourcePoolStatusTrl resourcePoolStatus = ResourcePoolStatusTrl.GetResourcePoolStatusTrl(this.Connection);
+                sb.AppendLine();
+                sb.Append("USE [master]");
+                ScriptUtils.AppendGo(sb, scriptOptions);
                 sb.AppendLine();
 
                 sb.AppendFormat("DROP FUNCTION [{0}].[{1}]", resourcePoolStatus.FunctionOwner, resourcePoolStatus.FunctionName);
