@@ -181,6 +181,48 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A table that other tables reference is dropped after their foreign keys: the objects that use it (which the
+		// server gives with the tables whose foreign keys reference it) name the referencing table, and the script drops
+		// its key first.
+		[Fact]
+		public void ReferencedTableIsDroppedAfterTheForeignKeysOnIt()
+		{
+			using (var server = new TestServer(new[] {
+				"@DependencyType.*sys\\.foreign_keys fk WHERE fk\\.referenced_object_id = @id\n\nObjectType smallint\tType nvarchar\tName nvarchar\tOwner nvarchar\n3\t\tParts\tops\n",
+				Browser.Answer("select distinct rfs\\.\\[name\\], rf\\.\\[name\\], fo\\.\\[name\\]", "Schema nvarchar\tTable nvarchar\tName nvarchar", "ops\tParts\tFK_Parts") }
+				.Concat(DropAnswers).Concat(new[] { Browser.Lists["TABLE"] }).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl table = Browser.Rows(Browser.List(connection, "TABLE")).Single(t => t.Name == "Orders");
+				string script = string.Join("\n", Drop(server, table));
+				Assert.Contains("ALTER TABLE [ops].[Parts] \n    DROP CONSTRAINT [FK_Parts];\nDROP TABLE [dbo].[Orders];", script);
+			}
+		}
+
+		// Detaching the classifier function and dropping it: the function is dropped in master, where it lives.
+		[Fact]
+		public void ClassifierFunctionIsDroppedInMaster()
+		{
+			using (var server = new TestServer(DropAnswers.Concat(new[] { Browser.Lists["RESOURCEPOOL"] }).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl pools = Browser.List(connection, "RESOURCEPOOL");
+				ActionEntry entry = DropOf(pools);
+				Assert.True(entry.Invoker.Invoke(entry, new[] { pools }));
+				int before = server.Statements.Length;
+				using (SqlServerDropEditForm2 dialog = Application.OpenForms.OfType<SqlServerDropEditForm2>().Last())
+				{
+					Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+					all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+					((Trl.ResourceGovernor.ClassifierFunctionDropOptions)all(dialog).OfType<Quest.Toad.GlobalizedProperties.LivePropertyGrid>().Single().SelectedObject).DropFunction = true;
+					Assert.True(dialog.Execute());
+				}
+				string[] sent = server.Statements.Skip(before).ToArray();
+				int drop = Array.FindIndex(sent, s => s.Contains("DROP FUNCTION [dbo].[Classify]"));
+				Assert.True(drop > 0 && sent[drop - 1].Contains("USE [master]"), string.Join("\n----\n", sent));
+			}
+		}
+
 		// Objects off the browser's tree (schedules, Service Broker objects), in lists the host reaches by their locations.
 		[Theory]
 		[InlineData("SCHEDULE", "FROM msdb\\.dbo\\.sysschedules s", "schedule_id int\tschedule_name nvarchar\towner nvarchar", "7\tNightly\tsa|9\tHourly\tclerk", "clerk", "EXEC msdb..sp_delete_schedule @schedule_id = 9;")]
