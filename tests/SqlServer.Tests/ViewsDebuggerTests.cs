@@ -1173,6 +1173,35 @@ namespace Quest.Toad.SqlServer.Tests
 				});
 			}
 		}
+
+		// A LIMITED scan (the default mode) measures no page space: the server gives NULL, which the scan counts as full pages,
+		// so a large index is rated by its fragmentation alone (read as 0 % used, every large index was critical).
+		[Fact]
+		public void LimitedScanRatesIndexesByTheirFragmentation()
+		{
+			string limited = "ISNULL\\(ps\\.avg_page_space_used_in_percent, 100\\).*@ScanningMode = N'LIMITED'\n\n" + Fragmentation.Split('\n')[2] + "\n" +
+				"PK_Orders\tdbo\tOrders\tSales2\tU\t1\tFG\t0\t1\t45.5\t100\t2000\t50000\t0\nIX_Orders_Date\tdbo\tOrders\tSales2\tU\t2\tFG\t0\t1\t2\t100\t3000\t50000\t90\n";
+			string mode = SqlServerSettings.Instance.FragmentationSettings.SelectMode;
+			using (var server = new TestServer(Browser.Sales2, limited))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				try
+				{
+					Open(connection, host, new[] { "Sales2" }, view =>
+					{
+						Views.Field<ComboBoxEdit>(view, "comboBoxMode").Text = "LIMITED";
+						var rows = (IList<IndexDefragmentRecord>)Search(view).DataSource;
+						Views.Field<SimpleButton>(view, "simpleButtonCriticalOnly").PerformClick();
+						Assert.Equal(new[] { true, false }, rows.Select(r => r.Selection));
+					});
+				}
+				finally
+				{
+					SqlServerSettings.Instance.FragmentationSettings.SelectMode = mode;
+				}
+			}
+		}
 	}
 }
 
