@@ -1107,6 +1107,8 @@ namespace Quest.Toad.SqlServer.Tests
 					Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonDefragment").PerformClick();
 					RebuildIndexesForm form = Application.OpenForms.OfType<RebuildIndexesForm>().Single();
 					Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+					// The rebuild's SORT_IN_TEMPDB, which its script sets, is offered for the picked rowstore index.
+					Assert.True(Views.Field<DefragmentProperties>(form, "_defragProps").GetVisible("UseSortInTempDb"));
 					EditorsA.Ok(form, "The index is successfully defragmented.");
 					EditorsA.Sent(server, "ALTER INDEX [PK_Orders]\nON [Sales2].[dbo].[Orders]\nREBUILD PARTITION = ALL");
 					Assert.DoesNotContain(server.Statements, s => s.StartsWith("use [Sales2;"));

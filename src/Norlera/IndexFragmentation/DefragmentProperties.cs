@@ -506,6 +506,7 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
       {
         foreach (IndexDefragmentRecord record in _dataSource)
         {
+          visibleSortInTempDb = true;
           if (record.IndexType != 6)//Columnstore
             isAllColumnStore = false;
         }
