@@ -73,6 +73,22 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A statement's parameters are declared and set before it for the plan; their markers take the values.
+		[Fact]
+		public void StatementParametersAreDeclaredForThePlan()
+		{
+			using (var server = new TestServer("^declare @a NVarChar\n" + Showplan))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				const string statement = "SELECT c FROM T WHERE a = :a";
+				object[] parameters = Util.Global.StatementParameters(connection, statement);
+				((IDataParameter)parameters[0]).Value = "O'Neil";
+				connection.GenerateExplainPlan(statement, "Sales", parameters.Cast<IDataParameter>().ToArray());
+				Assert.Equal(0.5, connection.TotalCost);
+				Assert.Contains("declare @a NVarChar\nset @a = 'O''Neil'\nSELECT c FROM T WHERE a = 'O''Neil'", server.Statements);
+			}
+		}
+
 		// A statement the server can't plan gives the plan of its error.
 		[Fact]
 		public void StatementTheServerRefusesGivesAnErrorPlan()

@@ -304,7 +304,7 @@ namespace Quest.Toad.Util
 			}
 		}
 
-		/// <summary>Writes each parameter's value into the text in place of its name, as a literal.</summary>
+		/// <summary>Writes each parameter's value into the text in place of its ":name" marker, as a literal.</summary>
 		public static string SubstituteParameters(string sql, IDataParameter[] parameters)
 		{
 			if (parameters == null) return sql;
@@ -314,7 +314,7 @@ namespace Quest.Toad.Util
 				string literal = v == null || v is DBNull ? "NULL"
 					: (v is string || v is DateTime || v is Guid || IsDbTypeStringType(p.DbType)) ? "'" + Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''") + "'"
 					: Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
-				sql = Regex.Replace(sql, Regex.Escape(p.ParameterName) + @"\b", literal.Replace("$", "$$"));
+				sql = Regex.Replace(sql, @"(?<![:\w]):" + Regex.Escape(p.ParameterName.TrimStart('@', ':')) + @"\b", literal.Replace("$", "$$"));
 			}
 			return sql;
 		}
