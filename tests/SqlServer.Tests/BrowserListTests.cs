@@ -333,7 +333,7 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// Azure lists: the test takes the edition that may connect to Azure, apart from the other tests.
+	// Azure lists and tabs: the test takes the edition that may connect to Azure, apart from the other tests.
 	[Collection(EditionCollection.Name)]
 	public class AzureListTests
 	{
@@ -362,5 +362,31 @@ namespace Quest.Toad.SqlServer.Tests
 				MapValidation.AppFreeware = true;
 			}
 		}
+
+		// An Azure database's properties give its size and limit; the on-premise space rows (log, data, index, unused,
+		// unallocated) are not among them.
+		[Fact]
+		public void AzureDatabasePropertiesShowNoOnPremiseSpaceRows()
+		{
+			MapValidation.AppFreeware = false;
+			try
+			{
+				// The server gives the columns asked for: the space rows only when the query asks for them.
+				using (var server = new TestServer("AS \\[UnallocatedSpace\\].*AS \\[MaxSize\\].*FROM sys\\.databases d\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tLogSize float\tDataSize float\tIndexSize float\tUnusedSize float\tUnallocatedSpace float\tFederationMember bit\tSystemObject nvarchar\tFullTextEnabled nvarchar\tEdition int\tMaxSize int\tLoginSID varbinary\nSales2\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t150\tFULL\t24\t8\t10\t2\t1\t0\t0\t0\t0\t1\t250\t0x01\n",
+					"AS \\[MaxSize\\].*FROM sys\\.databases d\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tFederationMember bit\tSystemObject nvarchar\tFullTextEnabled nvarchar\tEdition int\tMaxSize int\tLoginSID varbinary\nSales2\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t150\tFULL\t24\t0\t0\t0\t1\t250\t0x01\n",
+					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
+				using (SqlServerConnection connection = server.Connect("Sales2"))
+				{
+					string[] shown = BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DatabasePropertiesTrl", "DATABASE/Sales2/PROPERTIES"));
+					Assert.Equal(new[] { "Owner", "N/A", "System database", "False" }, shown.SkipWhile(s => s != "Owner").Take(4));
+					Assert.Equal(new[] { "Size limit", "250 GB", "Space Usage", "Size", "24 MB" }, shown.SkipWhile(s => s != "Size limit").Take(5));
+				}
+			}
+			finally
+			{
+				MapValidation.AppFreeware = true;
+			}
+		}
+
 	}
 }
