@@ -388,5 +388,27 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// An Azure role's properties have no role type (every Azure role is a database role).
+		[Fact]
+		public void AzureRolePropertiesShowNoType()
+		{
+			MapValidation.AppFreeware = false;
+			try
+			{
+				// The server gives the columns asked for: a Type only when the query asks for it.
+				using (var server = new TestServer("AS \\[Type\\].*AS \\[FixedRole\\]\n\nRoleID int\tName nvarchar\tType nvarchar\tFixedRole nvarchar\tOwner nvarchar\tDefaultSchema nvarchar\tDateCreated datetime\tDateModified datetime\n9\tr1\t1\t0\tdbo\tN/A\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n",
+					"AS \\[RoleID\\].*AS \\[FixedRole\\]\n\nRoleID int\tName nvarchar\tFixedRole nvarchar\tOwner nvarchar\tDefaultSchema nvarchar\tDateCreated datetime\tDateModified datetime\n9\tr1\t0\tdbo\tN/A\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n",
+					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
+				using (SqlServerConnection connection = server.Connect("Sales2"))
+				{
+					string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, "ROLE/Sales2/r1").GetTrls()[0]);
+					Assert.Equal(new[] { "Name", "r1", "Fixed role", "False", "Owner", "dbo" }, shown.SkipWhile(s => s != "Name").Skip(2).SkipWhile(s => s != "Name").Take(6));
+				}
+			}
+			finally
+			{
+				MapValidation.AppFreeware = true;
+			}
+		}
 	}
 }
