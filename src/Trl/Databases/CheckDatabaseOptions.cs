@@ -23,12 +23,9 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 	    protected override void CalculateEditable()
 	    {
 	        base.CalculateEditable();
-            // RepairType's editable state is set twice; the later call, based on physicalOnly,
-            // overrides the one based on NoIndex.
-            SetEditable("RepairType", !NoIndex);
 	        SetEditable("NoIndex", RepairType == CheckDatabaseRepairTypes.NO_REPAIR);
 	        SetEditable("LogicalCheck", !physicalOnly);
-	        SetEditable("RepairType", !physicalOnly);
+	        SetEditable("RepairType", !NoIndex && !physicalOnly);
 	    }
 
 		public CheckDatabaseOptions(IConnection connection)
