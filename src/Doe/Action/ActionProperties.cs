@@ -759,6 +759,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
         {
             // A statistics trail keeps schema and table in Extra[2] and Extra[3], while index
             // trails keep them in Extra[1] and Extra[2].
+            bool supported = true;
             if (Trl.Parser.Type == "TABLE-STATISTICS")
             {
                 script.AppendFormat("UPDATE STATISTICS {0} ({1}) ",
@@ -767,7 +768,6 @@ namespace Quest.Toad.SqlServer.Doe.Action
             }
             else
             {
-                bool supported = true;
                 //columnstore indexes are not supported by UPDATE STATISTICS
                 if (Trl.Parser.Type == "INDEX")
                 {
@@ -780,9 +780,8 @@ namespace Quest.Toad.SqlServer.Doe.Action
                         }
                     }
                 }
-                // For a columnstore index the statement is still written but commented out, so the
-                // script runs without error. The WITH clause appended later continues on a new
-                // line and is not commented out.
+                // For a columnstore index the statement is still written but commented out, with its
+                // WITH clause, so the script runs without error.
                 if (!supported)
                 {
                     script.AppendLine("-- Columnstore index does not supported in UPDATE STATISTICS clause");
@@ -795,7 +794,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
             string sParams = GetStatisticsUpdateOptions(options);
             if (sParams.Length > 0)
             {
-                script.Append(Environment.NewLine + "WITH " + sParams);
+                script.Append(Environment.NewLine + (supported ? "" : "-- ") + "WITH " + sParams);
             }
             ScriptUtils.AppendGoCommand(script, ScriptOptions);
         }
