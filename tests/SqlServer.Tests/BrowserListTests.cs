@@ -184,6 +184,20 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// On SQL Server 2000 the indexes list hides only the system tables' indexes: those of a user table whose name begins
+		// with "sys" are listed.
+		[Fact]
+		public void IndexesListOn2000KeepsUserTablesNamedSys()
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n",
+				Browser.Answer("\\.\\.sysindexes i.*AND OBJECTPROPERTY\\(o\\.id, N'IsMSShipped'\\) = 0\\s+\\) obj", "SchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tIndexType int\tObjectType nvarchar\tDataspaceType nvarchar\tSpatialType int\tEnabled bit",
+					"dbo\tOrders\tPK_Orders\t1\tU\tFG\t0\t1|dbo\tSystemLog\tIX_SystemLog\t2\tU\tFG\t0\t1")))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(new[] { "IX_SystemLog", "PK_Orders" }, Browser.Rows(Browser.List(connection, "INDEX/Sales2")).Select(t => t.Name));
+			}
+		}
+
 		// The server's node lists the categories of its version and edition: full-text search only on 9, resource pools from
 		// 10, sequences from 11, no Agent on Express. Full-text search, SQL Mail and Database Mail are nodes without rows.
 		[Theory]
