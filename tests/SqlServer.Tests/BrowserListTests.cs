@@ -410,5 +410,34 @@ namespace Quest.Toad.SqlServer.Tests
 				MapValidation.AppFreeware = true;
 			}
 		}
+	
+		// An Azure user's script makes the user for its login, gives it its schema and adds it to its role.
+		[Fact]
+		public void AzureUserScriptCreatesTheUser()
+		{
+			MapValidation.AppFreeware = false;
+			try
+			{
+				// The server gives the columns asked for: the default language only when the query asks for it.
+				const string user = "UserID int\tName nvarchar\tLoginSID varbinary\tCertificate nvarchar\tAsymmetricKey nvarchar\tDefaultSchema nvarchar\t{0}HasDBAccess nvarchar\tDateCreated datetime\tDateModified datetime\tUserType nvarchar\tAuthType int\n5\tu1\t0x0105\t\t\tOps\t{1}1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tS\t1\n";
+				using (var server = new TestServer("AS \\[DefaultLanguageLCID\\].*WHERE u\\.name = @UserName\n\n" + string.Format(user, "DefaultLanguage nvarchar\tDefaultLanguageLCID int\t", "\tNULL\t"),
+					"AS \\[UserID\\].*WHERE u\\.name = @UserName\n\n" + string.Format(user, "", ""),
+					"AS \\[RoleName\\].*WHERE u\\.name = @UserName\n\nRoleName nvarchar\ndb_datareader\n", "FROM sys\\.schemas s\\s+INNER JOIN sys\\.database_principals u .*@UserName\n\nName nvarchar\nOps\n",
+					"FROM sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nOps\tu1\t5\n",
+					"AS \\[IsAppRole\\].*FROM sys\\.database_principals\\) obj\n\nName nvarchar\tIsFixedRole bit\tIsAppRole bit\tOwner nvarchar\tDateCreated datetime\ndb_datareader\t1\t0\tdbo\t2024-01-02 09:00:00.000\n",
+					"AS \\[IsSA\\].*FROM sys\\.sql_logins\\) obj\n\nName nvarchar\tType nvarchar\tIsSA bit\tLoginSID varbinary\tDenyWindowsLogin bit\tHasAccess bit\tEnabled bit\tIsLocked bit\tIsExpired bit\tDateCreated datetime\nl1\tS\t0\t0x0105\t0\t1\t1\t0\t0\t2024-05-01 10:30:00.000\n",
+					"AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales2\t1\t0\n",
+					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
+				using (SqlServerConnection connection = server.Connect("Sales2"))
+				{
+					string script = BrowserTabs.Script(BrowserTabs.At(connection, "USER/Sales2/u1").GetTrls().Single(t => t.Name == "Script"));
+					Assert.Contains("CREATE USER [u1]\nFOR LOGIN [l1] WITH \nDEFAULT_SCHEMA=[Ops];\nGO\nALTER AUTHORIZATION ON SCHEMA::[Ops] TO [u1];\nGO\nEXEC sp_addrolemember N'db_datareader', N'u1';\nGO\n", script);
+				}
+			}
+			finally
+			{
+				MapValidation.AppFreeware = true;
+			}
+		}
 	}
 }
