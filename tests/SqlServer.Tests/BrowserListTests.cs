@@ -363,6 +363,34 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// An Azure database's federations tab: its members' grid gives each member's database, size, limit and capacity, as the
+		// tab reads them from the member, among the columns of the federation's query.
+		[Fact]
+		public void AzureFederationsTabShowsItsMembers()
+		{
+			MapValidation.AppFreeware = false;
+			try
+			{
+				// The server gives the columns asked for: the member's database and size columns only when the query asks for them.
+				const string members = "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int\tmember_id int\tfed_member_number bigint\tfederation_range_low bigint\tfederation_range_high bigint\tfederation_member_create_date datetime{0}\n1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0\t65536\t1\t0\t1000\tNULL{1}\n";
+				using (var server = new TestServer("AS federation_db_name.*WHERE f\\.name = @FederationName\n\n" + string.Format(members, "\tfederation_db_name nvarchar\tfederation_db_size decimal\tfederation_db_sizeStr nvarchar\tfederation_db_max_size bigint\tfederation_db_max_sizeStr nvarchar\tfederation_db_capacity decimal\tfederation_db_capacityStr nvarchar", "\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL"),
+					"FROM sys\\.federations f.*WHERE f\\.name = @FederationName\n\n" + string.Format(members, "", ""),
+					Browser.Answer("FROM sys\\.federations f", "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int", "1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0|2\tByRegion\trid\tRANGE\tint\t4\t10\t0"),
+					"DM_DB_PARTITION_STATS\n\n nvarchar\t decimal\t bigint\nByCustomer_m1\t10485760\t1073741824\n",
+					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
+				using (SqlServerConnection connection = server.Connect("Sales2"))
+				{
+					string[] shown = BrowserTabs.Shown(Browser.List(connection, "FEDERATION/Sales2"));
+					Assert.Equal(new[] { "Federation Member", "Size", "Size Limit", "Capacity", "Member ID", "#", "Low Range", "High Range", "Creation Date",
+						"ByCustomer_m1", "10 MB", "1 GB", "0.98%", "65536", "1", "0", "1000", "Federation ID" }, shown.Take(18));
+				}
+			}
+			finally
+			{
+				MapValidation.AppFreeware = true;
+			}
+		}
+
 		// An Azure database's properties give its size and limit; the on-premise space rows (log, data, index, unused,
 		// unallocated) are not among them.
 		[Fact]
