@@ -377,6 +377,34 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// An Azure database's federations tab: its members' grid gives each member's database, size, limit and capacity, as the
+		// tab reads them from the member, among the columns of the federation's query.
+		[Fact]
+		public void AzureFederationsTabShowsItsMembers()
+		{
+			MapValidation.AppFreeware = false;
+			try
+			{
+				// The server gives the columns asked for: the member's database and size columns only when the query asks for them.
+				const string members = "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int\tmember_id int\tfed_member_number bigint\tfederation_range_low bigint\tfederation_range_high bigint\tfederation_member_create_date datetime{0}\n1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0\t65536\t1\t0\t1000\tNULL{1}\n";
+				using (var server = new TestServer("AS federation_db_name.*WHERE f\\.name = @FederationName\n\n" + string.Format(members, "\tfederation_db_name nvarchar\tfederation_db_size decimal\tfederation_db_sizeStr nvarchar\tfederation_db_max_size bigint\tfederation_db_max_sizeStr nvarchar\tfederation_db_capacity decimal\tfederation_db_capacityStr nvarchar", "\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL"),
+					"FROM sys\\.federations f.*WHERE f\\.name = @FederationName\n\n" + string.Format(members, "", ""),
+					Browser.Answer("FROM sys\\.federations f", "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int", "1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0|2\tByRegion\trid\tRANGE\tint\t4\t10\t0"),
+					"DM_DB_PARTITION_STATS\n\n nvarchar\t decimal\t bigint\nByCustomer_m1\t10485760\t1073741824\n",
+					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
+				using (SqlServerConnection connection = server.Connect("Sales2"))
+				{
+					string[] shown = BrowserTabs.Shown(Browser.List(connection, "FEDERATION/Sales2"));
+					Assert.Equal(new[] { "Federation Member", "Size", "Size Limit", "Capacity", "Member ID", "#", "Low Range", "High Range", "Creation Date",
+						"ByCustomer_m1", "10 MB", "1 GB", "0.98%", "65536", "1", "0", "1000", "Federation ID" }, shown.Take(18));
+				}
+			}
+			finally
+			{
+				MapValidation.AppFreeware = true;
+			}
+		}
+
 		// An Azure database's properties give its size and limit; the on-premise space rows (log, data, index, unused,
 		// unallocated) are not among them.
 		[Fact]
@@ -417,6 +445,35 @@ namespace Quest.Toad.SqlServer.Tests
 				{
 					string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, "ROLE/Sales2/r1").GetTrls()[0]);
 					Assert.Equal(new[] { "Name", "r1", "Fixed role", "False", "Owner", "dbo" }, shown.SkipWhile(s => s != "Name").Skip(2).SkipWhile(s => s != "Name").Take(6));
+				}
+			}
+			finally
+			{
+				MapValidation.AppFreeware = true;
+			}
+		}
+	
+		// An Azure user's script makes the user for its login, gives it its schema and adds it to its role.
+		[Fact]
+		public void AzureUserScriptCreatesTheUser()
+		{
+			MapValidation.AppFreeware = false;
+			try
+			{
+				// The server gives the columns asked for: the default language only when the query asks for it.
+				const string user = "UserID int\tName nvarchar\tLoginSID varbinary\tCertificate nvarchar\tAsymmetricKey nvarchar\tDefaultSchema nvarchar\t{0}HasDBAccess nvarchar\tDateCreated datetime\tDateModified datetime\tUserType nvarchar\tAuthType int\n5\tu1\t0x0105\t\t\tOps\t{1}1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tS\t1\n";
+				using (var server = new TestServer("AS \\[DefaultLanguageLCID\\].*WHERE u\\.name = @UserName\n\n" + string.Format(user, "DefaultLanguage nvarchar\tDefaultLanguageLCID int\t", "\tNULL\t"),
+					"AS \\[UserID\\].*WHERE u\\.name = @UserName\n\n" + string.Format(user, "", ""),
+					"AS \\[RoleName\\].*WHERE u\\.name = @UserName\n\nRoleName nvarchar\ndb_datareader\n", "FROM sys\\.schemas s\\s+INNER JOIN sys\\.database_principals u .*@UserName\n\nName nvarchar\nOps\n",
+					"FROM sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nOps\tu1\t5\n",
+					"AS \\[IsAppRole\\].*FROM sys\\.database_principals\\) obj\n\nName nvarchar\tIsFixedRole bit\tIsAppRole bit\tOwner nvarchar\tDateCreated datetime\ndb_datareader\t1\t0\tdbo\t2024-01-02 09:00:00.000\n",
+					"AS \\[IsSA\\].*FROM sys\\.sql_logins\\) obj\n\nName nvarchar\tType nvarchar\tIsSA bit\tLoginSID varbinary\tDenyWindowsLogin bit\tHasAccess bit\tEnabled bit\tIsLocked bit\tIsExpired bit\tDateCreated datetime\nl1\tS\t0\t0x0105\t0\t1\t1\t0\t0\t2024-05-01 10:30:00.000\n",
+					"AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales2\t1\t0\n",
+					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
+				using (SqlServerConnection connection = server.Connect("Sales2"))
+				{
+					string script = BrowserTabs.Script(BrowserTabs.At(connection, "USER/Sales2/u1").GetTrls().Single(t => t.Name == "Script"));
+					Assert.Contains("CREATE USER [u1]\nFOR LOGIN [l1] WITH \nDEFAULT_SCHEMA=[Ops];\nGO\nALTER AUTHORIZATION ON SCHEMA::[Ops] TO [u1];\nGO\nEXEC sp_addrolemember N'db_datareader', N'u1';\nGO\n", script);
 				}
 			}
 			finally
