@@ -575,12 +575,10 @@ namespace Quest.Toad.SqlServer.Doe.AsymmetricKeys
                             else
                             {
                                 // The DECRYPTION clause is written only for password-protected
-                                // keys, and the comma only then. With password protection and an
-                                // empty new password the result is, for example, "(DECRYPTION BY
-                                // PASSWORD =...,)".
+                                // keys, and the comma only when a new password follows it.
                                 result.AppendFormat("WITH PRIVATE KEY ({0}{1})", 
                                     _pvtKeyEncryptionType == EnumPvtKeyEncryptionType.ENCRYPTED_BY_PASSWORD ? String.Format("DECRYPTION BY PASSWORD ={0}", GetScriptPassword(decryptionPassword, execute)) : string.Empty,
-                                    string.Format("{0}{1}", _pvtKeyEncryptionType == EnumPvtKeyEncryptionType.ENCRYPTED_BY_PASSWORD ? "," : string.Empty,
+                                    string.Format("{0}{1}", _pvtKeyEncryptionType == EnumPvtKeyEncryptionType.ENCRYPTED_BY_PASSWORD && !string.IsNullOrEmpty(_encryptionPassword) ? "," : string.Empty,
                                     !string.IsNullOrEmpty(_encryptionPassword) ? String.Format("ENCRYPTION BY PASSWORD ={0}", GetScriptPassword(_encryptionPassword, execute)) : string.Empty)
                                     );
                             }
