@@ -322,9 +322,9 @@ namespace Quest.Toad.SqlServer.Doe.Assemblies
                     ScriptUtils.AppendGoCommand(resultsb, ScriptOptions);
                 }
                 // The CREATE or ALTER ASSEMBLY header is written only when the statement has a
-                // body; a visibility-only alter skips it and just emits the final ALTER ... WITH
-                // VISIBILITY.
-                if ((_actionType == EnumActionType.Alter && IsAssemblyChanged) || _actionType != EnumActionType.Alter)
+                // body (a new file or permission set); a visibility-only or owner-only alter skips it
+                // and just emits the final ALTER ... WITH VISIBILITY or ALTER AUTHORIZATION.
+                if ((_actionType == EnumActionType.Alter && (PathAssembly.Length > 0 || ChangedPermission())) || _actionType != EnumActionType.Alter)
                 {
                     if (ScriptOptions.CheckForExistenceEnabled && _itrl != null)
                     {
