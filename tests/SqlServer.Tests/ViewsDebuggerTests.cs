@@ -361,7 +361,9 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues.QueueEditForm.Alter", "SERVICEBROKERQUEUES"));
 				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Conversations.SendMessageEditForm.Alter", "SERVICEBROKERCONVERSATIONS"));
 				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.TransportSecurityConfigurationWizard.TransportSecurityConfigurationWizardForm.StartWizard", "SERVICEBROKERENDPOINT"));
-				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKERSERVEREVENTNOTIFICATIONS"));
+				// The event notification wizard makes a database's or a queue's notification: not offered on the server's ones (it had no database to make one in).
+				Assert.True(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKEREVENTNOTIFICATIONS"));
+				Assert.False(applies("Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard.EventNotificationWizardForm.StartWizard", "SERVICEBROKERSERVEREVENTNOTIFICATIONS"));
 				// The first tab's Drop drops the database's notification (it has no queue) on the database.
 				var notifications = Views.Find<Norlera.ServiceBroker.EventNotification.ServiceBrokerEventNotificationsControl>(view).Single();
 				((DevExpress.XtraBars.BarButtonItem)typeof(Norlera.ServiceBroker.ServiceBrokerBaseObjectControl).GetField("barButtonDrop", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(notifications)).PerformClick();
