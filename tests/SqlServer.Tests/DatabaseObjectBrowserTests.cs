@@ -463,6 +463,18 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Contains("DENY VIEW DEFINITION ON ROLE::[r1] TO [auditors];", script.GetScript(new Quest.Toad.SqlServer.Doe.Base.ScriptOptions { ObjectPermissionsEnabled = true }));
 			}
 		}
+
+		// On SQL Server 2000 a role's owner isn't read (its properties give N/A): the role is added without naming one.
+		[Fact]
+		public void ScriptOn2000AddsTheRoleWithoutAnOwner()
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n", "AS \\[IsFixedRole\\]\\s+FROM sysusers r\n\nIsAppRole bit\tIsFixedRole bit\n0\t0\n",
+				"AS \\[RoleID\\].*FROM sysusers r\n\nRoleID int\tName nvarchar\tType nvarchar\tFixedRole nvarchar\tOwner nvarchar\tDefaultSchema nvarchar\tDateCreated datetime\tDateModified datetime\n16400\tr1\t1\t0\tN/A\tN/A\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.EndsWith("USE [Sales];\nGO\nEXEC dbo.sp_addrole @rolename = N'r1';\nGO\n", BrowserTabs.Script(BrowserTabs.At(connection, "ROLE/Sales/r1").GetTrls().Last()).TrimEnd('\n') + "\n");
+			}
+		}
 	}
 
 	// A schema's tabs: properties, grants, extended properties.

@@ -904,8 +904,9 @@ namespace Quest.Toad.SqlServer.Doe.Roles
                 }
                 else
                 {
+                    // "N/A" is the owner the 2000 properties give: none known.
                     if (Owner != "" && Owner != ConstStrings.Default &&
-                        Owner != ConstStrings.NotSpecified)
+                        Owner != ConstStrings.NotSpecified && Owner != "N/A")
                     {
                         sbSql.AppendFormat("EXEC dbo.sp_addrole @rolename = {0}, @ownername = {1}",
                                                 N(RoleName), N(Owner));
