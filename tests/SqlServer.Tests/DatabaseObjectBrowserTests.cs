@@ -169,6 +169,18 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// On SQL Server 2000 the type's recreate script adds it with sp_addtype of dbo (2000 has no sys schema).
+		[Fact]
+		public void RecreateSourceOn2000AddsTheTypeThroughDbo()
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n", "AS \\[CLRType\\].*FROM systypes t\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t0\tint\n",
+				"AS \\[TypeID\\].*FROM systypes t\n\nTypeID int\tName nvarchar\tSchema nvarchar\tType nvarchar\tLength int\tNumericPrecision int\tNumericScale int\tMaxLength int\tNotNull nvarchar\tAllowIdentity nvarchar\tVariableLength nvarchar\tDefault nvarchar\tDefaultSchema nvarchar\tRule nvarchar\tRuleSchema nvarchar\tCollation nvarchar\n257\tt1\tdbo\tint\t4\t10\t0\t4\t1\t1\t0\t\t\t\t\t\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Contains("\nEXEC [dbo].[sp_addtype] @typename = N't1', @phystype = N'int', @nulltype = N'NOT NULL', @owner = N'dbo';\nGO\n", ((ITrlSource)BrowserTabs.At(connection, "UDDT/Sales/t1//dbo")).RecreateSource);
+			}
+		}
+
 		// The server sizes an nvarchar type in bytes (max_length 40 for an nvarchar(20)); the script gives its length in characters.
 		[Fact]
 		public void ScriptGivesAnNvarcharTypesLengthInCharacters()

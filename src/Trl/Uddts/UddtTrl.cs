@@ -259,7 +259,7 @@ namespace Quest.Toad.SqlServer.Trl.Uddts
 			get
 			{
 				UddtObjectScriptTrl uddtScript = UddtObjectScriptTrl.GetUddtObjectScriptTrl(this.Location, this.Connection);
-				return uddtScript.GetScript(ScriptOptions.ScriptOptionsForRecreateSource);
+				return uddtScript.GetScript(ScriptOptions.GetScriptOptionsForRecreateSource(this.Connection));
 			}
 		}
 
