@@ -145,7 +145,7 @@ namespace Quest.Toad.SqlServer.ActionHandler
                 if(Trl.Parser.Type == "LOGIN" ||
                     Trl.Parser.Type == "DATABASE" ||
                     Trl.Parser.Type == "EXSTOREDPROC" ||
-                    Trl.Parser.Type == "FIREWALL")
+                    Trl.Parser.Type == "FIREWALL-RULE")
                 {
                     scriptEngine.DefaultSchema = "master";
                 }

@@ -351,7 +351,7 @@ namespace Quest.Toad.SqlServer.Tests
 	[Collection(EditionCollection.Name)]
 	public class AzureListTests
 	{
-		// On Azure the server's node has the firewall, whose tab lists its rules (each dropped from there), and a database
+		// On Azure the server's node has the firewall, whose tab lists its rules (each dropped from there, in master), and a database
 		// has its federations (a tab).
 		[Theory]
 		[InlineData("FIREWALL", "FROM sys\\.firewall_rules", "id int\tName nvarchar\tstart_ip_address nvarchar\tend_ip_address nvarchar", "1\tOffice\t10.0.0.1\t10.0.0.9|2\tVpn\t10.8.0.1\t10.8.0.1", "Office,Vpn")]
@@ -368,7 +368,11 @@ namespace Quest.Toad.SqlServer.Tests
 					if (path == "FIREWALL") list = list.GetTrls().Single();
 					TrlCollection nodes = Browser.Rows(list);
 					Assert.Equal(expected.Split(','), nodes.Select(t => t.Name));
-					if (path == "FIREWALL") Assert.Contains(BrowserDropTests.Drop(server, nodes[1]), s => s.Contains("exec sp_delete_firewall_rule @name = [Vpn];"));
+					if (path == "FIREWALL")
+					{
+						Assert.Contains(BrowserDropTests.Drop(server, nodes[1]), s => s.Contains("exec sp_delete_firewall_rule @name = [Vpn];"));
+						Assert.DoesNotContain(") to Vpn", server.Log); // in master, not in a database named after the rule
+					}
 				}
 			}
 			finally

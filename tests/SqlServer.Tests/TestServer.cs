@@ -17,6 +17,7 @@ namespace Quest.Toad.SqlServer.Tests
 		private static readonly HashSet<int> s_ports = new HashSet<int>();
 		private readonly TdsServer.Server _server = Started();
 		private readonly List<string> _statements = new List<string>();
+		private readonly StringWriter _log = new StringWriter();
 		private readonly MainWindow _main;
 
 		public TestServer(params string[] answers)
@@ -35,6 +36,7 @@ namespace Quest.Toad.SqlServer.Tests
 			string folder = Path.GetDirectoryName(new Uri(typeof(TdsServer.Server).Assembly.CodeBase).LocalPath);
 			_server.Folders.Add(Path.Combine(folder, "Answers"));
 			_server.Received += text => { lock (_statements) _statements.Add(text); };
+			_server.Output = _log;
 		}
 
 		// A server started on a port that no earlier server of the run had: the plug-in's caches and SqlClient's pools know a server by its address.
@@ -61,6 +63,12 @@ namespace Quest.Toad.SqlServer.Tests
 		public string[] Statements
 		{
 			get { lock (_statements) return _statements.ToArray(); }
+		}
+
+		/// <summary>What the server wrote: its logins ("-- spid: login user (application) to database"), requests and mistakes in answers.</summary>
+		public string Log
+		{
+			get { lock (_log) return _log.ToString(); }
 		}
 
 		/// <summary>Connect options for the server, as the host's connect dialog gives them (SQL Server authentication).</summary>
