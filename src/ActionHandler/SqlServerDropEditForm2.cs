@@ -516,7 +516,7 @@ namespace Quest.Toad.SqlServer.ActionHandler
                     foreach (DropListItem dli in this.imageListBoxControl.Items)
                     {
                         ITrl trl = dli.Trl;
-                        if (trl != null && !trl.Parser.Schema.Equals(schema))
+                        if (trl != null && trl.InSchema() && !trl.Parser.Schema.Equals(schema))
                         {
                             ConfirmationForm.Show(ConfirmationButtons.OK, SystemIcons.Exclamation,
                                             Global.ApplicationTitle, Global.GetString(typeof(SqlServerDropEditForm2), "Cannot drop objects in different databases at the same time"));

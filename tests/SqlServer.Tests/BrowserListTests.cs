@@ -370,7 +370,9 @@ namespace Quest.Toad.SqlServer.Tests
 					Assert.Equal(expected.Split(','), nodes.Select(t => t.Name));
 					if (path == "FIREWALL")
 					{
-						Assert.Contains(BrowserDropTests.Drop(server, nodes[1]), s => s.Contains("exec sp_delete_firewall_rule @name = [Vpn];"));
+						string[] sent = BrowserDropTests.Drop(server, nodes.ToArray()); // rules, in no database, are dropped together
+						Assert.Contains(sent, s => s.Contains("exec sp_delete_firewall_rule @name = [Office];"));
+						Assert.Contains(sent, s => s.Contains("exec sp_delete_firewall_rule @name = [Vpn];"));
 						Assert.DoesNotContain(") to Vpn", server.Log); // in master, not in a database named after the rule
 					}
 				}

@@ -34,6 +34,11 @@ namespace Quest.Toad.SqlServer.Trl.Firewall
         }
 
         /// <summary>
+        /// A rule is the server's, in no database (its Schema holds the rule's name).
+        /// </summary>
+        public override bool InSchema { get { return false; } }
+
+        /// <summary>
         /// The firewall rule name.
         /// </summary>
         public string RuleName
