@@ -220,9 +220,9 @@ namespace Quest.Toad.SqlServer.ActionHandler
                         else
                         {
                             // For several objects, the label is the description of the Trl with
-                            // its schema removed, which names the object type rather than one
-                            // object.
-                            text = TrlScheme.CreateTrl(new TrlParser(this._itrl) { Schema = null }.Trl, this._itrl.Connection).Description;
+                            // its schema, object and extra parts removed (the type's list), which
+                            // names the object type rather than one object.
+                            text = TrlScheme.CreateTrl(new TrlParser(this._itrl) { Schema = null, DatabaseObject = null, Extra = null }.Trl, this._itrl.Connection).Description;
                         }
                         this.DatabaseType = text;
                     }

@@ -181,6 +181,23 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The dialog on several objects of a database names their type, not the first of them with an empty database.
+		[Fact]
+		public void SeveralObjectsOfADatabaseAreNamedByTheirType()
+		{
+			using (var server = new TestServer(DropAnswers.Concat(new[] { Browser.Lists["CERTIFICATE"] }).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl[] certificates = Browser.Rows(Browser.List(connection, "CERTIFICATE/Sales2")).ToArray();
+				ActionEntry entry = DropOf(certificates);
+				Assert.True(entry.Invoker.Invoke(entry, certificates));
+				using (SqlServerDropEditForm2 dialog = Application.OpenForms.OfType<SqlServerDropEditForm2>().Last())
+				{
+					Assert.Equal("Drop Certificates", dialog.Text);
+				}
+			}
+		}
+
 		// A table that other tables reference is dropped after their foreign keys: the objects that use it (which the
 		// server gives with the tables whose foreign keys reference it) name the referencing table, and the script drops
 		// its key first.
