@@ -145,7 +145,7 @@ namespace Quest.Toad.SqlServer.ActionHandler
                 if(Trl.Parser.Type == "LOGIN" ||
                     Trl.Parser.Type == "DATABASE" ||
                     Trl.Parser.Type == "EXSTOREDPROC" ||
-                    Trl.Parser.Type == "FIREWALL")
+                    Trl.Parser.Type == "FIREWALL-RULE")
                 {
                     scriptEngine.DefaultSchema = "master";
                 }
@@ -220,9 +220,9 @@ namespace Quest.Toad.SqlServer.ActionHandler
                         else
                         {
                             // For several objects, the label is the description of the Trl with
-                            // its schema removed, which names the object type rather than one
-                            // object.
-                            text = TrlScheme.CreateTrl(new TrlParser(this._itrl) { Schema = null }.Trl, this._itrl.Connection).Description;
+                            // its schema, object and extra parts removed (the type's list), which
+                            // names the object type rather than one object.
+                            text = TrlScheme.CreateTrl(new TrlParser(this._itrl) { Schema = null, DatabaseObject = null, Extra = null }.Trl, this._itrl.Connection).Description;
                         }
                         this.DatabaseType = text;
                     }
@@ -516,7 +516,7 @@ namespace Quest.Toad.SqlServer.ActionHandler
                     foreach (DropListItem dli in this.imageListBoxControl.Items)
                     {
                         ITrl trl = dli.Trl;
-                        if (trl != null && !trl.Parser.Schema.Equals(schema))
+                        if (trl != null && trl.InSchema() && !trl.Parser.Schema.Equals(schema))
                         {
                             ConfirmationForm.Show(ConfirmationButtons.OK, SystemIcons.Exclamation,
                                             Global.ApplicationTitle, Global.GetString(typeof(SqlServerDropEditForm2), "Cannot drop objects in different databases at the same time"));
