@@ -263,6 +263,8 @@ namespace Quest.Toad.SqlServer.Tests
 					shown.SkipWhile(s => s != "Customer").Take(11));
 				Assert.Equal(new[] { "Type", "Nonclustered", "Pad index", "True", "Fill factor", "80" }, shown.SkipWhile(s => s != "Type").Skip(1).SkipWhile(s => s != "Type").Take(6));
 				Assert.Equal(new[] { "Filter definition", "([Qty]>(0))" }, shown.SkipWhile(s => s != "Filter definition").Take(2));
+				// The properties the tab hides (the partition boundary, read only for scripts) are not lines of its view.
+				Assert.DoesNotContain("PartitionBoundary", shown);
 				Assert.Equal(new[] { "Customer", "Qty" }, tabs[0].GetTrls().Select(c => c.Name));
 				Assert.Equal(new[] { "Name", "Value", "MS_Description", "Customer lookup" }, BrowserTabs.Shown(tabs[2]));
 			}

@@ -162,7 +162,7 @@ namespace Quest.Toad.Grid.Vertical
 			FastTable fast = _dataSource as FastTable;
 			if (fast != null)
 			{
-				if (fast.Rows.Count == 0 || !fast.Columns.Contains(field)) return false;
+				if (fast.Rows.Count == 0 || !fast.Columns.Contains(field) || !fast.Columns[field].Visible) return false;
 				value = fast.Rows[0][field];
 				return true;
 			}
@@ -194,8 +194,9 @@ namespace Quest.Toad.Grid.Vertical
 		}
 
 		/// <summary>
-		/// Shows the fields in their categories (the default category for a field without one); with no fields, or with a
-		/// default category, the data's other shown columns are lines too (in the default category), under their captions.
+		/// Shows the fields in their categories (the default category for a field without one), but not those of hidden columns;
+		/// with no fields, or with a default category, the data's other shown columns are lines too (in the default category),
+		/// under their captions.
 		/// </summary>
 		internal void Rebuild()
 		{
