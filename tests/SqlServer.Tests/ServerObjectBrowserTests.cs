@@ -33,6 +33,21 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// SQL Server 2000 has no password policy, credentials or certificate logins: the properties neither ask for nor show them.
+		[Fact]
+		public void PropertiesOn2000HaveNoLaterServersOptions()
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n",
+				"FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\nSID varbinary\tName nvarchar\tLanguage nvarchar\tLanguageName nvarchar\tDefaultDatabase nvarchar\tDenyWindowsLogin nvarchar\tWindowsLoginAccessType int\tHasAccess nvarchar\tDateCreated datetime\tDateModified datetime\tLoginType nvarchar\tEnabled nvarchar\tIsSystemObject nvarchar\tPasswordHash nvarchar\n"
+				+ "0x0105\tl1\tus_english\tEnglish\tSales\t0\t1\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tS\t1\t0\t\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, "LOGIN/l1").GetTrls()[0]);
+				Assert.Equal(new[] { "Authentication Type", "Standard", "Enabled", "True", "System login", "False" }, shown.SkipWhile(p => p != "Authentication Type"));
+				Assert.DoesNotContain(server.Statements, s => s.Contains("syslogins") && s.Contains("[PasswordPolicyEnforced]"));
+			}
+		}
+
 		[Fact]
 		public void ScriptCreatesTheLoginWithItsRolesAndUsers()
 		{
