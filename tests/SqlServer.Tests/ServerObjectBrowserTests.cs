@@ -387,6 +387,25 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// Containment (default languages, nested triggers, noise words) comes with SQL Server 2012: older servers' properties
+		// neither ask for nor show it.
+		[Theory]
+		[InlineData("8.0.2039.0")]
+		[InlineData("10.0.1600.22")]
+		public void PropertiesBefore2012HaveNoContainmentSettings(string version)
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\t3\n",
+				"(master\\.dbo\\.sysdatabases|sys\\.databases) d\\s+WHERE d\\.name = @DatabaseName\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tLogSize float\tDataSize float\tIndexSize float\tUnusedSize float\tUnallocatedSpace float"
+				+ "\tLastFullBackupDate datetime\tLastDiffBackupDate datetime\tLastLogBackupDate datetime\tDefaultFileGroup nvarchar\tFullTextEnabled nvarchar\tIsBrokerEnabled nvarchar\tIsDbChainingOn nvarchar\tIsTrustworthyOn nvarchar\tLoginSID varbinary\tOwner nvarchar\tOriginalDbName nvarchar\tPrimaryFilePath nvarchar\tSystemObject nvarchar\tFederationMember bit\n"
+				+ "Sales\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t80\tFULL\t24\t8\t10\t2\t1\t3\tNULL\tNULL\tNULL\tPRIMARY\t1\t0\t0\t0\t0x01\tsa\t\t/data/Sales.mdf\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(new[] { "Collation", "SQL_Latin1_General_CP1_CI_AS", "Compatibility", "SQL Server 2000 (80)", "Recovery model", "FULL" },
+					BrowserTabs.Shown(BrowserTabs.At(connection, "DATABASE/Sales/PROPERTIES")).SkipWhile(s => s != "Collation").Take(6));
+				Assert.DoesNotContain(server.Statements, s => s.Contains("@DatabaseName") && s.Contains("[DefaultLanguageName]"));
+			}
+		}
+
 		[Fact]
 		public void PropertiesShowTheDatabasesOwner()
 		{
