@@ -33,6 +33,21 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// SQL Server 2000 has no password policy, credentials or certificate logins: the properties neither ask for nor show them.
+		[Fact]
+		public void PropertiesOn2000HaveNoLaterServersOptions()
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n",
+				"FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\nSID varbinary\tName nvarchar\tLanguage nvarchar\tLanguageName nvarchar\tDefaultDatabase nvarchar\tDenyWindowsLogin nvarchar\tWindowsLoginAccessType int\tHasAccess nvarchar\tDateCreated datetime\tDateModified datetime\tLoginType nvarchar\tEnabled nvarchar\tIsSystemObject nvarchar\tPasswordHash nvarchar\n"
+				+ "0x0105\tl1\tus_english\tEnglish\tSales\t0\t1\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tS\t1\t0\t\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, "LOGIN/l1").GetTrls()[0]);
+				Assert.Equal(new[] { "Authentication Type", "Standard", "Enabled", "True", "System login", "False" }, shown.SkipWhile(p => p != "Authentication Type"));
+				Assert.DoesNotContain(server.Statements, s => s.Contains("syslogins") && s.Contains("[PasswordPolicyEnforced]"));
+			}
+		}
+
 		[Fact]
 		public void ScriptCreatesTheLoginWithItsRolesAndUsers()
 		{
@@ -369,6 +384,25 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "dbo", "auditors", "Backup Database", "True", "True", "False" },
 					BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DatabaseGrantsTrl", "DATABASE/Sales/GRANTS")).Skip(12));
 				Assert.Contains("Orders and customers", BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DatabaseExtendedPropertiesTrl", "DATABASE/Sales/EXTENDEDPROPERTIES")));
+			}
+		}
+
+		// Containment (default languages, nested triggers, noise words) comes with SQL Server 2012: older servers' properties
+		// neither ask for nor show it.
+		[Theory]
+		[InlineData("8.0.2039.0")]
+		[InlineData("10.0.1600.22")]
+		public void PropertiesBefore2012HaveNoContainmentSettings(string version)
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\t3\n",
+				"(master\\.dbo\\.sysdatabases|sys\\.databases) d\\s+WHERE d\\.name = @DatabaseName\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tLogSize float\tDataSize float\tIndexSize float\tUnusedSize float\tUnallocatedSpace float"
+				+ "\tLastFullBackupDate datetime\tLastDiffBackupDate datetime\tLastLogBackupDate datetime\tDefaultFileGroup nvarchar\tFullTextEnabled nvarchar\tIsBrokerEnabled nvarchar\tIsDbChainingOn nvarchar\tIsTrustworthyOn nvarchar\tLoginSID varbinary\tOwner nvarchar\tOriginalDbName nvarchar\tPrimaryFilePath nvarchar\tSystemObject nvarchar\tFederationMember bit\n"
+				+ "Sales\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t80\tFULL\t24\t8\t10\t2\t1\t3\tNULL\tNULL\tNULL\tPRIMARY\t1\t0\t0\t0\t0x01\tsa\t\t/data/Sales.mdf\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(new[] { "Collation", "SQL_Latin1_General_CP1_CI_AS", "Compatibility", "SQL Server 2000 (80)", "Recovery model", "FULL" },
+					BrowserTabs.Shown(BrowserTabs.At(connection, "DATABASE/Sales/PROPERTIES")).SkipWhile(s => s != "Collation").Take(6));
+				Assert.DoesNotContain(server.Statements, s => s.Contains("@DatabaseName") && s.Contains("[DefaultLanguageName]"));
 			}
 		}
 
