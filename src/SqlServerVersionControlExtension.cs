@@ -139,8 +139,8 @@ FROM
 ) t
 ", unionTriggers);
 			// A DATABASE scope switches the connection, and conn.Database then names every object.
-			// A SCHEMA scope adds a positional ? filter. Any other scope runs unfiltered against
-			// the current database.
+			// A SCHEMA scope switches it to the schema's database and adds an @schema filter. Any
+			// other scope runs unfiltered against the current database.
 			if (scopeTrl != null)
 			{
 				switch (scopeTrl.Parser.Type)
@@ -150,6 +150,7 @@ FROM
 						break;
 
 					case "SCHEMA":
+						conn.ChangeDatabase(scopeTrl.Parser.Schema);
 						command.CommandText += "\r\nWHERE t.schema_name = @schema";
 						command.Parameters.Add(new SqlParameter("@schema", scopeTrl.Name));
 						break;

@@ -635,7 +635,8 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
-	// Version control asks for the objects of a schema and when each was last changed.
+	// Version control asks for the objects of a schema and when each was last changed, in the schema's database (the
+	// connection is in master).
 	public class VersionControlTests
 	{
 		[Fact]
@@ -643,7 +644,7 @@ namespace Quest.Toad.SqlServer.Tests
 		{
 			using (var server = new TestServer("SELECT type, schema_name, name, modify_date.*@schema = N'Ops'\n\ntype nvarchar\tschema_name nvarchar\tname nvarchar\tmodify_date datetime\n" +
 				"U \tOps\tOrders\t2024-05-01 10:30:00.000\nP \tOps\tGetOrders\t2024-05-02 08:00:00.000\nTR\tOps\tOrdersAudit\t2024-05-02 09:00:00.000\nUDDT\tOps\tPhone\tNULL\n"))
-			using (SqlServerConnection connection = server.Connect("Sales"))
+			using (SqlServerConnection connection = server.Connect())
 			{
 				var vc = connection.VersionControlExtension;
 				var schema = StartTests.Provider.Scheme.ImplementTrl(connection.TypeTrlPath + "SCHEMA/Sales/Ops", connection);
