@@ -631,8 +631,8 @@ namespace Quest.Toad.SqlServer
 
         /// <summary>
         /// Column names come from the first token after "TABLE (" and the token after each
-        /// following comma, until the first ")". Nested parentheses such as "decimal(10, 2)" end
-        /// the scan early, and the comma inside them would yield "2" as a name.
+        /// following comma outside nested parentheses (as in "decimal(10, 2)"), until the ")"
+        /// that closes the table.
         /// </summary>
         private List<string> GetTableColumns(IParsable piece)
         {
@@ -642,13 +642,16 @@ namespace Quest.Toad.SqlServer
             if (tokens != null && tokens.Count > 3 && EqualIgnoreCase(tokens, 0, "DECLARE"))
             {
                 bool started = false;
+                int depth = 0;
                 for (int i = 0; i < tokens.Count; i++)
                 {
                     if (started)
                     {
-                        if (EqualIgnoreCase(tokens, i, ")"))
+                        if (EqualIgnoreCase(tokens, i, "("))
+                            depth++;
+                        else if (EqualIgnoreCase(tokens, i, ")") && depth-- == 0)
                             break;
-                        else if (EqualIgnoreCase(tokens, i, ","))
+                        else if (depth == 0 && EqualIgnoreCase(tokens, i, ","))
                         {
                             string name = TokenText(tokens, i + 1);
                             if(!string.IsNullOrEmpty(name))
@@ -664,6 +667,7 @@ namespace Quest.Toad.SqlServer
                         {
                             started = true;
                             cols.Add(name);
+                            i += 2; // past the table's "(" and this name
                         }
                     }
                 }

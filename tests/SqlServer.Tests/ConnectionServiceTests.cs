@@ -602,7 +602,8 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 
 		// The temporary tables, variables and table variables the script declares or uses before the caret are offered, from the
-		// parse of its statements (a DECLARE ends with its last declaration, with no ';').
+		// parse of its statements (a DECLARE ends with its last declaration, with no ';'); a table variable's columns are read past
+		// their types' own parentheses.
 		[Fact]
 		public void ScriptsTempTablesAndVariablesAreOffered()
 		{
@@ -612,7 +613,7 @@ namespace Quest.Toad.SqlServer.Tests
 			{
 				var dialect = StartTests.Provider.Scheme.CodeInsight(connection);
 				Func<string, object[], object> call = (name, args) => typeof(SqlServerLanguageDialect).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialect, args);
-				string script = "DECLARE @Count int, @Name nvarchar(50)\nDECLARE @Lines TABLE (Id int, Qty int)\nSELECT Id INTO #Big FROM dbo.Orders WHERE Total > @Count\nSET @";
+				string script = "DECLARE @Count int, @Name nvarchar(50)\nDECLARE @Lines TABLE (Id int, Price decimal(10, 2), Qty int)\nSELECT Id INTO #Big FROM dbo.Orders WHERE Total > @Count\nSET @";
 				Func<string, CodeInsight.Insight> parsed = typed =>
 				{
 					var insight = new CodeInsight.Insight(typed);
@@ -628,9 +629,9 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Contains("@@ROWCOUNT", variables);
 				Assert.Equal(new[] { "#Big" }, offered("TEMPTABLE", parsed("#")).Select(i => i.Name));
 				var tables = parsed("@");
-				Assert.Equal("@Lines -- TABLE (Id int, Qty int)", offered("VARTABLE", tables).Single().Description);
+				Assert.Equal("@Lines -- TABLE (Id int, Price decimal(10, 2), Qty int)", offered("VARTABLE", tables).Single().Description);
 				var table = (Quest.Toad.Trl.ITrlSynonym)((System.Collections.IEnumerable)tables.ExtraContext["TypeTables"]).Cast<object>().Single();
-				Assert.Equal(new[] { "Id", "Qty" }, ((Quest.Toad.Trl.ITrlColumnList)table.GetRealTrl()).GetColumnTrls().Select(c => c.Name));
+				Assert.Equal(new[] { "Id", "Price", "Qty" }, ((Quest.Toad.Trl.ITrlColumnList)table.GetRealTrl()).GetColumnTrls().Select(c => c.Name));
 			}
 		}
 	}
