@@ -190,7 +190,7 @@ namespace Quest.Toad.SqlServer.Tests
 		public void IndexesListOn2000KeepsUserTablesNamedSys()
 		{
 			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n",
-				Browser.Answer("\\.\\.sysindexes i.*AND OBJECTPROPERTY\\(o\\.id, N'IsMSShipped'\\) = 0\\s+\\) obj", "SchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tIndexType int\tObjectType nvarchar\tDataspaceType nvarchar\tSpatialType int\tEnabled bit",
+				Browser.Answer("\\.\\.sysindexes i.*\\) obj\\s+WHERE 1 = 1.*OBJECTPROPERTY\\(obj\\.id, N'IsMSShipped'\\) = 1", "SchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tIndexType int\tObjectType nvarchar\tDataspaceType nvarchar\tSpatialType int\tEnabled bit",
 					"dbo\tOrders\tPK_Orders\t1\tU\tFG\t0\t1|dbo\tSystemLog\tIX_SystemLog\t2\tU\tFG\t0\t1")))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{

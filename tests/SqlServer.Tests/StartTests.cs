@@ -149,6 +149,23 @@ namespace Quest.Toad.SqlServer.Tests
 				Tasks.Wait(() => settings.ShowingSystemObjects); // synced later, on this thread
 			}
 		}
+
+		// Showing system objects lists the indexes of the tables shipped with the server (msdb's jobs), as the tables list
+		// lists those tables: only the filter the option adds when off hides them, on SQL Server 2000 as from 2005.
+		[Theory]
+		[InlineData("8.0.2039.0", "^(?!.*IsMSShipped).*\\.\\.sysindexes i")]
+		[InlineData("9.0.5000.0", "^(?!.*is_ms_shipped = 0).*FROM .*sys\\.indexes i")]
+		[InlineData("15.0.2000.5", "^(?!.*is_ms_shipped = 0).*FROM .*sys\\.indexes i")]
+		public void ShowingSystemObjectsListsTheirIndexes(string version, string expression)
+		{
+			settings.ShowSystemObjects = true;
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\t3\n", Browser.Answer(expression,
+				"SchemaName nvarchar\tObjectName nvarchar\tIndexName nvarchar\tIndexType int\tObjectType nvarchar\tDataspaceType nvarchar\tSpatialType int\tEnabled bit", "dbo\tsysjobs\tclust\t1\tU\tFG\t0\t1")))
+			using (SqlServerConnection connection = server.Connect("msdb"))
+			{
+				Assert.Equal(new[] { "clust" }, Browser.Rows(Browser.List(connection, "INDEX/msdb")).Select(t => t.Name));
+			}
+		}
 	}
 
 	// The scheme maps a location's type to the Trl class the browser shows.
