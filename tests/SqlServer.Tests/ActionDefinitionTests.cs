@@ -164,6 +164,7 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("8.0", "AGENTERRORLOG/0", "Norlera.SqlServerLogs.CycleLogForm.Alter", false, false)]
 		[InlineData("9.0", "TABLE/Sales/Orders//dbo", "ActionHandler.Tables.TableMergeSql.GenerateMergeStatementToEditor", true, false)]
 		[InlineData("8.0", "TABLE/Sales/Orders//dbo", "Doe.Tables.TableEditForm.CleanupPartitionWizard", false, false)]
+		[InlineData("8.0", "USER/Sales/bob", "Doe.Users.UserChangeLoginForm.Alter", false, false)]
 		[InlineData("8.0", "LOGIN/bob", "Doe.Permissions.PermissionsEditForm.Alter", false, false)]
 		public void NamedIdleRuleDecidesTheActionsState(string version, string path, string action, bool enabled, bool visible)
 		{
