@@ -49,6 +49,17 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A datetime2(3) column's type shows its fractional digits (the catalog's scale), not its size in bytes (7).
+		[Fact]
+		public void ColumnsShowADatetime2sDigits()
+		{
+			using (var server = new TestServer(new[] { "THEN c\\.scale ELSE c\\.max_length.*" + Database.TableColumns("Placed|datetime2|3|1"), Database.TableColumns("Placed|datetime2|7|1") }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(new[] { "Placed", "datetime2(3)" }, BrowserTabs.Shown(BrowserTabs.At(connection, Orders + "/COLUMNS")).SkipWhile(s => s != "Placed").Take(2));
+			}
+		}
+
 		[Fact]
 		public void DataShowsTheTablesRows()
 		{
