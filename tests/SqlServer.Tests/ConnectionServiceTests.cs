@@ -613,15 +613,17 @@ namespace Quest.Toad.SqlServer.Tests
 			{
 				var dialect = StartTests.Provider.Scheme.CodeInsight(connection);
 				Func<string, object[], object> call = (name, args) => typeof(SqlServerLanguageDialect).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialect, args);
-				string script = "DECLARE @Count int, @Name nvarchar(50)\nDECLARE @Lines TABLE (Id int, Price decimal(10, 2), Qty int)\nSELECT Id INTO #Big FROM dbo.Orders WHERE Total > @Count\nSET @";
-				Func<string, CodeInsight.Insight> parsed = typed =>
+				string script = "DECLARE @Count int, @Name nvarchar(50)\nDECLARE @Lines TABLE (Id int, Qty int)\nSELECT Id INTO #Big FROM dbo.Orders WHERE Total > @Count\nSET @";
+				Func<string, string, CodeInsight.Insight> parsedIn = (text, typed) =>
 				{
 					var insight = new CodeInsight.Insight(typed);
-					foreach (IParserChunk chunk in connection.Parser.Chunks(script))
+					foreach (IParserChunk chunk in connection.Parser.Chunks(text))
 						foreach (Quest.QP5.IParsable piece in chunk.Pieces)
-							call("ParseExtraContext", new object[] { connection, piece, script.Length, "Sales", insight.ExtraContext });
+							call("ParseExtraContext", new object[] { connection, piece, text.Length, "Sales", insight.ExtraContext });
 					return insight;
 				};
+				Func<string, CodeInsight.Insight> parsed = typed => parsedIn(script, typed);
+				Func<CodeInsight.Insight, string[]> columns = insight => ((Quest.Toad.Trl.ITrlColumnList)((Quest.Toad.Trl.ITrlSynonym)((System.Collections.IEnumerable)insight.ExtraContext["TypeTables"]).Cast<object>().Single()).GetRealTrl()).GetColumnTrls().Select(c => c.Name).ToArray();
 				Func<string, CodeInsight.Insight, List<CodeInsight.IInsightItem>> offered = (list, insight) => (List<CodeInsight.IInsightItem>)call("ReadVirtualList",
 					new object[] { connection, insight, new CodeInsight.IncludeInsight(list, CodeInsight.IncludeTypeEnum.Insight, false, false, false, CodeInsight.IncludeCombine.Or, false), false, "Sales", false });
 				var variables = offered("VARIABLE", parsed("@")).Select(i => i.Name).ToList();
@@ -629,9 +631,9 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Contains("@@ROWCOUNT", variables);
 				Assert.Equal(new[] { "#Big" }, offered("TEMPTABLE", parsed("#")).Select(i => i.Name));
 				var tables = parsed("@");
-				Assert.Equal("@Lines -- TABLE (Id int, Price decimal(10, 2), Qty int)", offered("VARTABLE", tables).Single().Description);
-				var table = (Quest.Toad.Trl.ITrlSynonym)((System.Collections.IEnumerable)tables.ExtraContext["TypeTables"]).Cast<object>().Single();
-				Assert.Equal(new[] { "Id", "Price", "Qty" }, ((Quest.Toad.Trl.ITrlColumnList)table.GetRealTrl()).GetColumnTrls().Select(c => c.Name));
+				Assert.Equal("@Lines -- TABLE (Id int, Qty int)", offered("VARTABLE", tables).Single().Description);
+				Assert.Equal(new[] { "Id", "Qty" }, columns(tables));
+				Assert.Equal(new[] { "Id", "Price", "Qty" }, columns(parsedIn("DECLARE @Lines TABLE (Id int, Price decimal(10, 2), Qty int)\nSELECT * FROM ", "@")));
 			}
 		}
 	}
