@@ -191,6 +191,14 @@ namespace Quest.Toad.Doe.Components
 			return new ImageComboBoxItem(GetTextValue(item.Trl), item, images == null ? -1 : images.ImageIndex);
 		}
 
+		// The host reads a list in the background (showing FetchingBusyMessage meanwhile): a list the server cannot give (no
+		// statement for its platform or version, or one it refuses) leaves the box empty, and never fails who set the list.
+		private static TrlCollection ReadList(ITrl list)
+		{
+			try { return list.GetTrls(); }
+			catch (Exception ex) when (ex is System.Data.Common.DbException || ex is InvalidOperationException) { return new TrlCollection(); }
+		}
+
 		/// <summary>Lists the child Trls of Trl.</summary>
 		protected virtual void FillItems()
 		{
@@ -202,14 +210,14 @@ namespace Quest.Toad.Doe.Components
 				foreach (ITrl trl in _trls)
 				{
 					if (trl == null) continue;
-					TrlCollection children = trl is ITrlList ? trl.GetTrls() : null;
+					TrlCollection children = trl is ITrlList ? ReadList(trl) : null;
 					if (children != null) listed.AddRange(children);
 					else listed.Add(trl);
 				}
 			}
 			else if (_trl != null)
 			{
-				TrlCollection children = _trl.GetTrls();
+				TrlCollection children = ReadList(_trl);
 				if (children != null) listed.AddRange(children);
 			}
 			foreach (ITrl child in listed)
