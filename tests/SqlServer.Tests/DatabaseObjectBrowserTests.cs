@@ -169,6 +169,22 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A datetime2(3) type shows, and is scripted with, its fractional digits (the catalog's scale), not its size in bytes (7).
+		[Fact]
+		public void PropertiesAndScriptGiveADatetime2TypesDigits()
+		{
+			string properties = Answers[1].Split('\n')[2] + "\n"; // the columns of the type's properties
+			const string stamp = "258\tStamp\tdbo\tdatetime2\t{0}\t23\t3\t7\t1\t0\t0\t0\t0\t\t\t\t\t\t\t\t\t\t\t\t\t\n";
+			using (var server = new TestServer(new[] { "AS \\[CLRType\\].*AS \\[TableType\\].*AS \\[BaseType\\]\\s+FROM sys\\.types t\\s+WHERE\n\nCLRType bit\tTableType bit\tBaseType nvarchar\n0\t0\tdatetime2\n",
+				"THEN t\\.scale ELSE t\\.max_length.*@UddtName\n\n" + properties + string.Format(stamp, 3), "AS \\[TypeID\\].*@UddtName\n\n" + properties + string.Format(stamp, 7) }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				TrlCollection tabs = BrowserTabs.At(connection, "UDDT/Sales/Stamp//dbo").GetTrls();
+				Assert.Equal(new[] { "Type", "datetime2(3)" }, BrowserTabs.Shown(tabs[0]).SkipWhile(p => p != "Type").Take(2));
+				Assert.EndsWith("CREATE TYPE [dbo].[Stamp] FROM datetime2(3) NOT NULL;\nGO\n", BrowserTabs.Script(tabs.Last()));
+			}
+		}
+
 		// On SQL Server 2000 the type's recreate script adds it with sp_addtype of dbo (2000 has no sys schema).
 		[Fact]
 		public void RecreateSourceOn2000AddsTheTypeThroughDbo()
