@@ -246,6 +246,26 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "Label", "nvarchar(20)" }, BrowserTabs.Shown(columns).SkipWhile(s => s != "Label").Take(2));
 			}
 		}
+
+		// A table type's datetime2(3) column shows its fractional digits (the catalog's scale), not its size in bytes (7), on
+		// the Columns tab and among its key's columns.
+		[Fact]
+		public void TableTypesColumnsShowADatetime2sDigits()
+		{
+			const string placed = "1\tPlaced\tsys\tdatetime2\t{0}\t23\t3\t\t1\t1\tA\t1\t0\tNULL\tNULL\t0\t0\t\t\t\t\t1\t0\t\t\t0\t\n";
+			const string keyColumn = "AS \\[OrderInKey\\].*@UDTTIndexName\n\nName nvarchar\tColumnID int\tTypeSchema nvarchar\tType nvarchar\tLength int\tNumericPrecision int\tNumericScale int\tUserType nvarchar\tPosInKey int\tOrderInKey nvarchar\nPlaced\t1\tsys\tdatetime2\t{0}\t23\t3\t\t1\tA\n";
+			using (var server = new TestServer(new[] { TableTypeKind,
+				"THEN c\\.scale ELSE c\\.max_length.*WHERE c\\.object_id = \\(SELECT tt\\.type_table_object_id\n\n" + TableTypeColumns + string.Format(placed, 3),
+				"WHERE c\\.object_id = \\(SELECT tt\\.type_table_object_id\n\n" + TableTypeColumns + string.Format(placed, 7),
+				"THEN c\\.scale ELSE c\\.max_length.*" + string.Format(keyColumn, 3), string.Format(keyColumn, 7),
+				"AS \\[UniqueConstr\\]\n\nID int\tName nvarchar\tClustered bit\tIgnoreDupKey bit\tPrimaryKey bit\tUniqueConstr bit\n1\tPK__Lines__1\t1\t0\t1\t0\n" }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				TrlCollection tabs = BrowserTabs.At(connection, "UDDT/Sales/Lines//ops").GetTrls();
+				Assert.Equal(new[] { "Placed", "datetime2(3)" }, BrowserTabs.Shown(tabs[3]).SkipWhile(s => s != "Placed").Take(2));
+				Assert.Equal(new[] { "Placed", "datetime2(3)" }, BrowserTabs.Shown(tabs[5]).SkipWhile(s => s != "Placed").Take(2));
+			}
+		}
 	}
 
 	// A default's tabs: properties, the columns and types bound to it (rows that know their column and type), extended
