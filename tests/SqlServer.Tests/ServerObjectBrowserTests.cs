@@ -353,6 +353,8 @@ namespace Quest.Toad.SqlServer.Tests
 				// A daily schedule (the server's type 4) is scripted as daily.
 				ITrl schedule = BrowserTabs.At(connection, "SCHEDULE/8/8//Nightly");
 				Assert.Contains("EXECUTE msdb.dbo.sp_add_schedule @schedule_name = N'Nightly',\n   @enabled = 1,\n   @freq_type = 4,\n   @freq_interval = 1,", BrowserTabs.Script(schedule.GetTrls().Last()));
+				// The host's recreate script is the stored schedule's, not a new one's defaults.
+				Assert.Contains("@freq_type = 4,\n   @freq_interval = 1,\n   @freq_subday_type = 1,\n   @freq_subday_interval = 0,\n   @freq_relative_interval = 0,\n   @freq_recurrence_factor = 0,\n   @active_start_date = 20190102,", ((ITrlSource)schedule).RecreateSource);
 			}
 		}
 	}

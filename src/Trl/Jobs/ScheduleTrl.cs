@@ -64,12 +64,10 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
 		{
 			get
 			{
-                var operationScript = new ScheduleProperties(this.Connection)
-                {
-					ID = int.Parse(this.Parser.Schema),
-					Name = this.Parser.Extra[1]
-				}.GenerateScript(false);
-				return operationScript;
+				ScheduleProperties schedule = ScheduleListTrl.GetScheduleListTrl(this.Connection).GetSchedule(int.Parse(this.Parser.Schema));
+				schedule.ActionType = Doe.Common.Enums.EnumActionType.CreateLike;
+				schedule.Name = this.Parser.Extra[1];
+				return schedule.GenerateScript(false);
 			}
 		}
 
