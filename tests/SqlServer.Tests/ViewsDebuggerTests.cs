@@ -503,6 +503,19 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Contains("CREATE MESSAGE TYPE [ShipNotice]", Run(editor, "CREATE MESSAGE TYPE"));
 		}
 
+		// A message type validated against an XML schema collection: the user picks another collection, which the script gives.
+		[Fact]
+		public void MessageTypeTakesAnotherSchemaCollection()
+		{
+			List<TdsServer.Answer> answers = Views.Field<TdsServer.Server>(_server, "_server").Answers;
+			answers.Insert(0, new TdsServer.Answer("valid", "FROM sys\\.service_message_types\\) obj\n\nId int\tMessage Type Name nvarchar\tOwner nvarchar\tValidation nvarchar\tCollection Name nvarchar\tSchema nvarchar\n65538\tShipNotice\tdbo\tX\tOrderSchema\tdbo\n"));
+			answers.Insert(0, new TdsServer.Answer("collections", "FROM sys\\.xml_schema_collections obj\n\nName nvarchar\tSchema nvarchar\tCreated datetime\tModified datetime\nOrderSchema\tdbo\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\nShipSchema\tdbo\t2024-05-01 09:00:00.000\t2024-05-01 09:00:00.000\n"));
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.MessageTypes.MessageTypesEditForm.Alter", List("SERVICEBROKERMESSAGETYPE").GetTrls()[0]);
+			var collections = Views.Field<Quest.Toad.Doe.Components.TrlComboBoxEditWithImages>(editor, "cbSchemaCollection");
+			collections.SelectedItem = collections.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Single(i => i.Description == "ShipSchema").Value;
+			Assert.Contains("ALTER MESSAGE TYPE [ShipNotice]" + Editors.NL + "VALIDATION = VALID_XML" + Editors.NL + "WITH SCHEMA COLLECTION [dbo].[ShipSchema]", Run(editor, "ALTER MESSAGE TYPE"));
+		}
+
 		[Fact]
 		public void ConversationIsBegun()
 		{

@@ -107,9 +107,10 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.MessageTypes
 			sb.Append(Environment.NewLine);
 
 			if (_origProperties != null) {
-				// The ALTER MESSAGE TYPE statement is written only when validation changed; a
-				// schema collection change alone adds nothing here.
-				if (_origProperties.ValidationMessageTypes != ValidationMessageTypes) {
+				// The ALTER MESSAGE TYPE statement is written when validation changed, or the
+				// schema collection of a VALID_XML type.
+				if (_origProperties.ValidationMessageTypes != ValidationMessageTypes || (ValidationMessageTypes == ValidationMessageTypes.VALID_XML &&
+					(_origProperties.SchemaCollectionName != SchemaCollectionName || _origProperties.SchemaCollectionOwner != SchemaCollectionOwner))) {
 					sb.AppendFormat("ALTER MESSAGE TYPE {0}", ScriptUtils.EncloseInSquareBrackets(_typeName));
 					sb.Append(Environment.NewLine);
 					// The enum name is written as is, so member names must match the SQL
