@@ -351,6 +351,23 @@ namespace Quest.Toad.SqlServer.Tests
 	[Collection(EditionCollection.Name)]
 	public class AzureListTests
 	{
+		// An Azure server (version 12, edition 5) with the answers given, and a connection to its database Sales2: an unpaid copy
+		// may not connect to Azure, so the test's copy counts as paid while it runs.
+		private static void OnAzure(Action<TestServer, SqlServerConnection> test, params string[] answers)
+		{
+			MapValidation.AppFreeware = false;
+			try
+			{
+				using (var server = new TestServer(answers.Concat(new[] { "SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n" }).ToArray()))
+				using (SqlServerConnection connection = server.Connect("Sales2"))
+					test(server, connection);
+			}
+			finally
+			{
+				MapValidation.AppFreeware = true;
+			}
+		}
+
 		// On Azure the server's node has the firewall, whose tab lists its rules (each dropped from there, in master), and a database
 		// has its federations (a tab).
 		[Theory]
@@ -358,29 +375,20 @@ namespace Quest.Toad.SqlServer.Tests
 		[InlineData("FEDERATION/Sales2", "FROM sys\\.federations", "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\ttype_name nvarchar\ttype_length int", "1\tByCustomer\tcid\tbigint\t8|2\tByRegion\trid\tint\t4", "ByCustomer,ByRegion")]
 		public void AzureListShowsItsRows(string path, string expression, string header, string rows, string expected)
 		{
-			MapValidation.AppFreeware = false; // an unpaid copy may not connect to Azure
-			try
+			OnAzure((server, connection) =>
 			{
-				using (var server = new TestServer(Browser.Answer(expression, header, rows), "SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
-				using (SqlServerConnection connection = server.Connect("Sales2"))
+				ITrl list = Browser.List(connection, path);
+				if (path == "FIREWALL") list = list.GetTrls().Single();
+				TrlCollection nodes = Browser.Rows(list);
+				Assert.Equal(expected.Split(','), nodes.Select(t => t.Name));
+				if (path == "FIREWALL")
 				{
-					ITrl list = Browser.List(connection, path);
-					if (path == "FIREWALL") list = list.GetTrls().Single();
-					TrlCollection nodes = Browser.Rows(list);
-					Assert.Equal(expected.Split(','), nodes.Select(t => t.Name));
-					if (path == "FIREWALL")
-					{
-						string[] sent = BrowserDropTests.Drop(server, nodes.ToArray()); // rules, in no database, are dropped together
-						Assert.Contains(sent, s => s.Contains("exec sp_delete_firewall_rule @name = [Office];"));
-						Assert.Contains(sent, s => s.Contains("exec sp_delete_firewall_rule @name = [Vpn];"));
-						Assert.DoesNotContain(") to Vpn", server.Log); // in master, not in a database named after the rule
-					}
+					string[] sent = BrowserDropTests.Drop(server, nodes.ToArray()); // rules, in no database, are dropped together
+					Assert.Contains(sent, s => s.Contains("exec sp_delete_firewall_rule @name = [Office];"));
+					Assert.Contains(sent, s => s.Contains("exec sp_delete_firewall_rule @name = [Vpn];"));
+					Assert.DoesNotContain(") to Vpn", server.Log); // in master, not in a database named after the rule
 				}
-			}
-			finally
-			{
-				MapValidation.AppFreeware = true;
-			}
+			}, Browser.Answer(expression, header, rows));
 		}
 
 		// An Azure database's federations tab: its members' grid gives each member's database, size, limit and capacity, as the
@@ -388,27 +396,17 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void AzureFederationsTabShowsItsMembers()
 		{
-			MapValidation.AppFreeware = false;
-			try
+			// The server gives the columns asked for: the member's database and size columns only when the query asks for them.
+			const string members = "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int\tmember_id int\tfed_member_number bigint\tfederation_range_low bigint\tfederation_range_high bigint\tfederation_member_create_date datetime{0}\n1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0\t65536\t1\t0\t1000\tNULL{1}\n";
+			OnAzure((server, connection) =>
 			{
-				// The server gives the columns asked for: the member's database and size columns only when the query asks for them.
-				const string members = "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int\tmember_id int\tfed_member_number bigint\tfederation_range_low bigint\tfederation_range_high bigint\tfederation_member_create_date datetime{0}\n1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0\t65536\t1\t0\t1000\tNULL{1}\n";
-				using (var server = new TestServer("AS federation_db_name.*WHERE f\\.name = @FederationName\n\n" + string.Format(members, "\tfederation_db_name nvarchar\tfederation_db_size decimal\tfederation_db_sizeStr nvarchar\tfederation_db_max_size bigint\tfederation_db_max_sizeStr nvarchar\tfederation_db_capacity decimal\tfederation_db_capacityStr nvarchar", "\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL"),
-					"FROM sys\\.federations f.*WHERE f\\.name = @FederationName\n\n" + string.Format(members, "", ""),
-					Browser.Answer("FROM sys\\.federations f", "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int", "1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0|2\tByRegion\trid\tRANGE\tint\t4\t10\t0"),
-					"DM_DB_PARTITION_STATS\n\n nvarchar\t decimal\t bigint\nByCustomer_m1\t10485760\t1073741824\n",
-					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
-				using (SqlServerConnection connection = server.Connect("Sales2"))
-				{
-					string[] shown = BrowserTabs.Shown(Browser.List(connection, "FEDERATION/Sales2"));
-					Assert.Equal(new[] { "Federation Member", "Size", "Size Limit", "Capacity", "Member ID", "#", "Low Range", "High Range", "Creation Date",
-						"ByCustomer_m1", "10 MB", "1 GB", "0.98%", "65536", "1", "0", "1000", "Federation ID" }, shown.Take(18));
-				}
-			}
-			finally
-			{
-				MapValidation.AppFreeware = true;
-			}
+				string[] shown = BrowserTabs.Shown(Browser.List(connection, "FEDERATION/Sales2"));
+				Assert.Equal(new[] { "Federation Member", "Size", "Size Limit", "Capacity", "Member ID", "#", "Low Range", "High Range", "Creation Date",
+					"ByCustomer_m1", "10 MB", "1 GB", "0.98%", "65536", "1", "0", "1000", "Federation ID" }, shown.Take(18));
+			}, "AS federation_db_name.*WHERE f\\.name = @FederationName\n\n" + string.Format(members, "\tfederation_db_name nvarchar\tfederation_db_size decimal\tfederation_db_sizeStr nvarchar\tfederation_db_max_size bigint\tfederation_db_max_sizeStr nvarchar\tfederation_db_capacity decimal\tfederation_db_capacityStr nvarchar", "\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL\tNULL"),
+				"FROM sys\\.federations f.*WHERE f\\.name = @FederationName\n\n" + string.Format(members, "", ""),
+				Browser.Answer("FROM sys\\.federations f", "federation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int", "1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0|2\tByRegion\trid\tRANGE\tint\t4\t10\t0"),
+				"DM_DB_PARTITION_STATS\n\n nvarchar\t decimal\t bigint\nByCustomer_m1\t10485760\t1073741824\n");
 		}
 
 		// An Azure database's properties give its size and limit; the on-premise space rows (log, data, index, unused,
@@ -416,76 +414,46 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void AzureDatabasePropertiesShowNoOnPremiseSpaceRows()
 		{
-			MapValidation.AppFreeware = false;
-			try
+			// The server gives the columns asked for: the space rows only when the query asks for them.
+			OnAzure((server, connection) =>
 			{
-				// The server gives the columns asked for: the space rows only when the query asks for them.
-				using (var server = new TestServer("AS \\[UnallocatedSpace\\].*AS \\[MaxSize\\].*FROM sys\\.databases d\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tLogSize float\tDataSize float\tIndexSize float\tUnusedSize float\tUnallocatedSpace float\tFederationMember bit\tSystemObject nvarchar\tFullTextEnabled nvarchar\tEdition int\tMaxSize int\tLoginSID varbinary\nSales2\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t150\tFULL\t24\t8\t10\t2\t1\t0\t0\t0\t0\t1\t250\t0x01\n",
-					"AS \\[MaxSize\\].*FROM sys\\.databases d\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tFederationMember bit\tSystemObject nvarchar\tFullTextEnabled nvarchar\tEdition int\tMaxSize int\tLoginSID varbinary\nSales2\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t150\tFULL\t24\t0\t0\t0\t1\t250\t0x01\n",
-					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
-				using (SqlServerConnection connection = server.Connect("Sales2"))
-				{
-					string[] shown = BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DatabasePropertiesTrl", "DATABASE/Sales2/PROPERTIES"));
-					Assert.Equal(new[] { "Owner", "N/A", "System database", "False" }, shown.SkipWhile(s => s != "Owner").Take(4));
-					Assert.Equal(new[] { "Size limit", "250 GB", "Space Usage", "Size", "24 MB" }, shown.SkipWhile(s => s != "Size limit").Take(5));
-				}
-			}
-			finally
-			{
-				MapValidation.AppFreeware = true;
-			}
+				string[] shown = BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DatabasePropertiesTrl", "DATABASE/Sales2/PROPERTIES"));
+				Assert.Equal(new[] { "Owner", "N/A", "System database", "False" }, shown.SkipWhile(s => s != "Owner").Take(4));
+				Assert.Equal(new[] { "Size limit", "250 GB", "Space Usage", "Size", "24 MB" }, shown.SkipWhile(s => s != "Size limit").Take(5));
+			}, "AS \\[UnallocatedSpace\\].*AS \\[MaxSize\\].*FROM sys\\.databases d\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tLogSize float\tDataSize float\tIndexSize float\tUnusedSize float\tUnallocatedSpace float\tFederationMember bit\tSystemObject nvarchar\tFullTextEnabled nvarchar\tEdition int\tMaxSize int\tLoginSID varbinary\nSales2\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t150\tFULL\t24\t8\t10\t2\t1\t0\t0\t0\t0\t1\t250\t0x01\n",
+				"AS \\[MaxSize\\].*FROM sys\\.databases d\n\nName nvarchar\tDateCreated datetime\tCollation nvarchar\tCompatibilityLevel int\tRecoveryModelDescription nvarchar\tTotalSize float\tFederationMember bit\tSystemObject nvarchar\tFullTextEnabled nvarchar\tEdition int\tMaxSize int\tLoginSID varbinary\nSales2\t2024-01-02 09:00:00.000\tSQL_Latin1_General_CP1_CI_AS\t150\tFULL\t24\t0\t0\t0\t1\t250\t0x01\n");
 		}
 
 		// An Azure role's properties have no role type (every Azure role is a database role).
 		[Fact]
 		public void AzureRolePropertiesShowNoType()
 		{
-			MapValidation.AppFreeware = false;
-			try
+			// The server gives the columns asked for: a Type only when the query asks for it.
+			OnAzure((server, connection) =>
 			{
-				// The server gives the columns asked for: a Type only when the query asks for it.
-				using (var server = new TestServer("AS \\[Type\\].*AS \\[FixedRole\\]\n\nRoleID int\tName nvarchar\tType nvarchar\tFixedRole nvarchar\tOwner nvarchar\tDefaultSchema nvarchar\tDateCreated datetime\tDateModified datetime\n9\tr1\t1\t0\tdbo\tN/A\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n",
-					"AS \\[RoleID\\].*AS \\[FixedRole\\]\n\nRoleID int\tName nvarchar\tFixedRole nvarchar\tOwner nvarchar\tDefaultSchema nvarchar\tDateCreated datetime\tDateModified datetime\n9\tr1\t0\tdbo\tN/A\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n",
-					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
-				using (SqlServerConnection connection = server.Connect("Sales2"))
-				{
-					string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, "ROLE/Sales2/r1").GetTrls()[0]);
-					Assert.Equal(new[] { "Name", "r1", "Fixed role", "False", "Owner", "dbo" }, shown.SkipWhile(s => s != "Name").Skip(2).SkipWhile(s => s != "Name").Take(6));
-				}
-			}
-			finally
-			{
-				MapValidation.AppFreeware = true;
-			}
+				string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, "ROLE/Sales2/r1").GetTrls()[0]);
+				Assert.Equal(new[] { "Name", "r1", "Fixed role", "False", "Owner", "dbo" }, shown.SkipWhile(s => s != "Name").Skip(2).SkipWhile(s => s != "Name").Take(6));
+			}, "AS \\[Type\\].*AS \\[FixedRole\\]\n\nRoleID int\tName nvarchar\tType nvarchar\tFixedRole nvarchar\tOwner nvarchar\tDefaultSchema nvarchar\tDateCreated datetime\tDateModified datetime\n9\tr1\t1\t0\tdbo\tN/A\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n",
+				"AS \\[RoleID\\].*AS \\[FixedRole\\]\n\nRoleID int\tName nvarchar\tFixedRole nvarchar\tOwner nvarchar\tDefaultSchema nvarchar\tDateCreated datetime\tDateModified datetime\n9\tr1\t0\tdbo\tN/A\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\n");
 		}
 	
 		// An Azure user's script makes the user for its login, gives it its schema and adds it to its role.
 		[Fact]
 		public void AzureUserScriptCreatesTheUser()
 		{
-			MapValidation.AppFreeware = false;
-			try
+			// The server gives the columns asked for: the default language only when the query asks for it.
+			const string user = "UserID int\tName nvarchar\tLoginSID varbinary\tCertificate nvarchar\tAsymmetricKey nvarchar\tDefaultSchema nvarchar\t{0}HasDBAccess nvarchar\tDateCreated datetime\tDateModified datetime\tUserType nvarchar\tAuthType int\n5\tu1\t0x0105\t\t\tOps\t{1}1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tS\t1\n";
+			OnAzure((server, connection) =>
 			{
-				// The server gives the columns asked for: the default language only when the query asks for it.
-				const string user = "UserID int\tName nvarchar\tLoginSID varbinary\tCertificate nvarchar\tAsymmetricKey nvarchar\tDefaultSchema nvarchar\t{0}HasDBAccess nvarchar\tDateCreated datetime\tDateModified datetime\tUserType nvarchar\tAuthType int\n5\tu1\t0x0105\t\t\tOps\t{1}1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tS\t1\n";
-				using (var server = new TestServer("AS \\[DefaultLanguageLCID\\].*WHERE u\\.name = @UserName\n\n" + string.Format(user, "DefaultLanguage nvarchar\tDefaultLanguageLCID int\t", "\tNULL\t"),
-					"AS \\[UserID\\].*WHERE u\\.name = @UserName\n\n" + string.Format(user, "", ""),
-					"AS \\[RoleName\\].*WHERE u\\.name = @UserName\n\nRoleName nvarchar\ndb_datareader\n", "FROM sys\\.schemas s\\s+INNER JOIN sys\\.database_principals u .*@UserName\n\nName nvarchar\nOps\n",
-					"FROM sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nOps\tu1\t5\n",
-					"AS \\[IsAppRole\\].*FROM sys\\.database_principals\\) obj\n\nName nvarchar\tIsFixedRole bit\tIsAppRole bit\tOwner nvarchar\tDateCreated datetime\ndb_datareader\t1\t0\tdbo\t2024-01-02 09:00:00.000\n",
-					"AS \\[IsSA\\].*FROM sys\\.sql_logins\\) obj\n\nName nvarchar\tType nvarchar\tIsSA bit\tLoginSID varbinary\tDenyWindowsLogin bit\tHasAccess bit\tEnabled bit\tIsLocked bit\tIsExpired bit\tDateCreated datetime\nl1\tS\t0\t0x0105\t0\t1\t1\t0\t0\t2024-05-01 10:30:00.000\n",
-					"AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales2\t1\t0\n",
-					"SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n12.0.2000.8\t5\n"))
-				using (SqlServerConnection connection = server.Connect("Sales2"))
-				{
-					string script = BrowserTabs.Script(BrowserTabs.At(connection, "USER/Sales2/u1").GetTrls().Single(t => t.Name == "Script"));
-					Assert.Contains("CREATE USER [u1]\nFOR LOGIN [l1] WITH \nDEFAULT_SCHEMA=[Ops];\nGO\nALTER AUTHORIZATION ON SCHEMA::[Ops] TO [u1];\nGO\nEXEC sp_addrolemember N'db_datareader', N'u1';\nGO\n", script);
-				}
-			}
-			finally
-			{
-				MapValidation.AppFreeware = true;
-			}
+				string script = BrowserTabs.Script(BrowserTabs.At(connection, "USER/Sales2/u1").GetTrls().Single(t => t.Name == "Script"));
+				Assert.Contains("CREATE USER [u1]\nFOR LOGIN [l1] WITH \nDEFAULT_SCHEMA=[Ops];\nGO\nALTER AUTHORIZATION ON SCHEMA::[Ops] TO [u1];\nGO\nEXEC sp_addrolemember N'db_datareader', N'u1';\nGO\n", script);
+			}, "AS \\[DefaultLanguageLCID\\].*WHERE u\\.name = @UserName\n\n" + string.Format(user, "DefaultLanguage nvarchar\tDefaultLanguageLCID int\t", "\tNULL\t"),
+				"AS \\[UserID\\].*WHERE u\\.name = @UserName\n\n" + string.Format(user, "", ""),
+				"AS \\[RoleName\\].*WHERE u\\.name = @UserName\n\nRoleName nvarchar\ndb_datareader\n", "FROM sys\\.schemas s\\s+INNER JOIN sys\\.database_principals u .*@UserName\n\nName nvarchar\nOps\n",
+				"FROM sys\\.schemas obj\n\nName nvarchar\tOwner nvarchar\tID int\ndbo\tdbo\t1\nOps\tu1\t5\n",
+				"AS \\[IsAppRole\\].*FROM sys\\.database_principals\\) obj\n\nName nvarchar\tIsFixedRole bit\tIsAppRole bit\tOwner nvarchar\tDateCreated datetime\ndb_datareader\t1\t0\tdbo\t2024-01-02 09:00:00.000\n",
+				"AS \\[IsSA\\].*FROM sys\\.sql_logins\\) obj\n\nName nvarchar\tType nvarchar\tIsSA bit\tLoginSID varbinary\tDenyWindowsLogin bit\tHasAccess bit\tEnabled bit\tIsLocked bit\tIsExpired bit\tDateCreated datetime\nl1\tS\t0\t0x0105\t0\t1\t1\t0\t0\t2024-05-01 10:30:00.000\n",
+				"AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales2\t1\t0\n");
 		}
 	}
 }
