@@ -161,9 +161,9 @@ namespace Quest.Toad.SqlServer.Trl.Jobs
 			// change days and hours
 			int freqSubDayType = Doe.Utils.DoeUtils.ReadSqlInt32Field(r, "freq_subday_type");
 
-			// The interval is only used for recurring schedules, though every non-Once type is
-			// marked ManyTimes.
-			if (freqSubDayType == (int)Doe.Job.EnumDailyFrequencyType.Once)
+			// Subday type 1 means the schedule runs once a day; the interval is only used for
+			// recurring schedules, though every other type is marked ManyTimes.
+			if (freqSubDayType == 1)
 				schedule.OccursOnce = Doe.Job.EnumDailyFrequencyType.Once;
 			else
 			{
