@@ -48,6 +48,23 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// On SQL Server 2000 a denied Windows login's properties say it is not enabled, as its list does. The server answers the
+		// query as its text asks: Enabled from denylogin, else the constant it gives.
+		[Fact]
+		public void DeniedWindowsLoginOn2000IsNotEnabled()
+		{
+			const string columns = "SID varbinary\tName nvarchar\tLanguage nvarchar\tLanguageName nvarchar\tDefaultDatabase nvarchar\tDenyWindowsLogin nvarchar\tWindowsLoginAccessType int\tHasAccess nvarchar\tDateCreated datetime\tDateModified datetime\tLoginType nvarchar\tEnabled nvarchar\tIsSystemObject nvarchar\tPasswordHash nvarchar\n";
+			const string login = "0x0105\tCORP\\joe\tus_english\tEnglish\tSales\t1\t2\t0\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tU\t";
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n",
+				"1 - l\\.denylogin AS varchar\\(1\\)\\) AS \\[Enabled\\].*FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\n" + columns + login + "0\t0\t\n",
+				"FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\n" + columns + login + "1\t0\t\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, "LOGIN/CORP\\joe").GetTrls()[0]);
+				Assert.Equal(new[] { "Enabled", "False" }, shown.SkipWhile(p => p != "Enabled").Take(2));
+			}
+		}
+
 		[Fact]
 		public void ScriptCreatesTheLoginWithItsRolesAndUsers()
 		{
