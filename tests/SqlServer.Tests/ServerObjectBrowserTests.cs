@@ -420,6 +420,20 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// The options' Recovery model and Page verify lines show the server's names for them, as the database list does.
+		[Theory]
+		[InlineData("8.0.2039.0")]
+		[InlineData("10.0.1600.22")]
+		public void OptionsShowTheRecoveryModelAndPageVerify(string version)
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n" + version + "\t3\n", "AS \\[RecoveryModelDesc\\].*AS \\[PageVerifyDesc\\]\n\nName nvarchar\tAutoClose nvarchar\tAutoCreateStats nvarchar\tAutoShrink nvarchar\tAutoUpdateStats nvarchar\tAutoUpdateStatsAsyn nvarchar\tCloseCursorOnCommitEnabled nvarchar\tDefaultCursor nvarchar\tAnsiNullDefault nvarchar\tAnsiNullsEnabled nvarchar\tAnsiPaddingEnabled nvarchar\tAnsiWarningsEnabled nvarchar\tArithAbortEnabled nvarchar\tConcatNullYieldsNull nvarchar\tCrossDBOwnershipChainingEnabled nvarchar\tDateCorrelationOptEnabled nvarchar\tNumericRoundAbort nvarchar\tParameterization nvarchar\tQuotedIdentifiersEnabled nvarchar\tRecursiveTriggersEnabled nvarchar\tTrustworthy nvarchar\tRecoveryModel int\tRecoveryModelDesc nvarchar\tPageVerify int\tPageVerifyDesc nvarchar\tReadOnly nvarchar\tState int\tStateDesc nvarchar\tInStandBy nvarchar\tUserAccess int\tUserAccessDesc nvarchar\tComparisonStyle int\tSnapshotIsolationState int\tReadCommittedSnapshot nvarchar\tBrokerEnabled nvarchar\tVardecimalStorageFormatEnabled nvarchar\nSales\t0\t1\t0\t1\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t1\tFULL\t1\tTORN_PAGE_DETECTION\t0\t0\tONLINE\t0\t0\tMULTI_USER\t196609\t1\t1\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string[] options = BrowserTabs.Shown(BrowserTabs.Tab(connection, "Databases.DatabaseOptionsTrl", "DATABASE/Sales/OPTIONS"));
+				Assert.Equal(new[] { "Recovery model", "FULL", "Page verify", "TORN_PAGE_DETECTION" }, options.SkipWhile(s => s != "Recovery model").Take(4));
+			}
+		}
+
 		[Fact]
 		public void AgentViewShowsTheAgentsStateAndSettings()
 		{
