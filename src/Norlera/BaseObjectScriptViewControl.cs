@@ -1046,16 +1046,16 @@ namespace Quest.Toad.SqlServer.Norlera
       public static Control CreateControl(BaseObjectScriptTrl trl, Control oldControl)
       {
          BaseObjectScriptViewControl control = null;
-         // A control of this type is reused rather than rebuilt, so its saved object type stays as
-         // it was when first created.
-         if (oldControl is BaseObjectScriptViewControl)
+         TrlParser pr = new TrlParser(trl.Location);
+         ToadObjectType type = Utils.TrlTypeNameToToadObjectType(pr.Type);
+         // A control is reused only for the object type it was made for, whose saved settings it
+         // holds; another type's control is rebuilt.
+         if (oldControl is BaseObjectScriptViewControl && ((BaseObjectScriptViewControl)oldControl).toadObjectType == type)
          {
             control = (BaseObjectScriptViewControl)oldControl;
          }
          else
          {
-            TrlParser pr = new TrlParser(trl.Location);
-            ToadObjectType type = Utils.TrlTypeNameToToadObjectType(pr.Type);
             control = new BaseObjectScriptViewControl(type);
          }
          // Order matters: the properties load is started and the trl set before visibility is

@@ -39,15 +39,15 @@ namespace Quest.Toad.SqlServer.Tests
 			return (ITrl)System.Activator.CreateInstance(tab, constructors, null, new object[] { connection.TypeTrlPath + path, connection }, null);
 		}
 
-		/// <summary>What a tab's view shows once filled (grid captions and cells, property lines, tree nodes, text).</summary>
-		public static string[] Shown(ITrl tab)
+		/// <summary>What a tab's view shows once filled (grid captions and cells, property lines, tree nodes, text); the host hands it the view it showed before, if any.</summary>
+		public static string[] Shown(ITrl tab, Control previous = null)
 		{
 			using (Form window = new Form())
 			{
 				// A tab loading its rows in the background tells its view, and this, when they are in.
 				BaseSqlTrl loading = tab as BaseSqlTrl;
 				bool updated = false;
-				Control view = ((ITrlShow)tab).Show(null);
+				Control view = ((ITrlShow)tab).Show(previous);
 				// Heard after the view, so the view has taken the rows when this hears of them.
 				if (loading != null) loading.Updated += (s, e) => updated = true;
 				bool background = loading != null && loading.Processing;
@@ -76,9 +76,9 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 
 		/// <summary>The script a script tab's view shows.</summary>
-		public static string Script(ITrl tab)
+		public static string Script(ITrl tab, Control previous = null)
 		{
-			return Assert.Single(Shown(tab));
+			return Assert.Single(Shown(tab, previous));
 		}
 
 		// A view whose rows a load is changing while it is read is read again on the next round.

@@ -133,6 +133,32 @@ namespace Quest.Toad.SqlServer.Tests
 				settings.ScriptOwnerQualify = qualify;
 			}
 		}
+
+		// A server role's script tab given the collection's view by the host: it scripts with the role's settings, not the collection's.
+		[Fact]
+		public void ServerRoleScriptTabShownNextTakesTheRolesSettings()
+		{
+			ScriptSettings.BaseScriptSettings settings = SqlServerSettings.Instance.GetScriptSettings(Db.ToadObjectType.XMLSchemaCollection);
+			ScriptSettings.BaseScriptSettings role = SqlServerSettings.Instance.GetScriptSettings(Db.ToadObjectType.ServerRole);
+			bool existence = settings.ScriptExistence, roleExistence = role.ScriptExistence;
+			try
+			{
+				settings.ScriptExistence = true;
+				role.ScriptExistence = false;
+				using (var server = new TestServer(XmlSchemaCollectionBrowserTests.Answers.Concat(ServerRoleBrowserTests.Answers).ToArray()))
+				using (SqlServerConnection connection = server.Connect("Sales"))
+				using (Control previous = ((ITrlShow)BrowserTabs.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo").GetTrls().Last()).Show(null))
+				{
+					string script = BrowserTabs.Script(BrowserTabs.At(connection, "SERVERROLE/sysadmin").GetTrls().Last(), previous);
+					Assert.EndsWith("USE [master];\nGO\nCREATE SERVER ROLE [sysadmin] AUTHORIZATION [sa];\nGO\nALTER SERVER ROLE [sysadmin] ADD MEMBER [l1];\nGO\n", script);
+				}
+			}
+			finally
+			{
+				settings.ScriptExistence = existence;
+				role.ScriptExistence = roleExistence;
+			}
+		}
 	}
 
 	// A user-defined (alias) type's tabs: general and CLR properties, what uses it, grants, extended properties.
