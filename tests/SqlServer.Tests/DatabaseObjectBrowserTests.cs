@@ -322,6 +322,36 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
+	// The default's script with the Bindings setting of its script tab: the default bound again to its column and type.
+	[Collection(TestSettings.Collection)]
+	public class DefaultScriptSettingsTests
+	{
+		[Fact]
+		public void BindingsBindTheDefaultToItsColumnAndType()
+		{
+			ScriptSettings.BaseScriptSettings settings = SqlServerSettings.Instance.GetScriptSettings(Db.ToadObjectType.Default);
+			bool bindings = settings.ScriptBindings;
+			try
+			{
+				settings.ScriptBindings = true;
+				using (var server = new TestServer(DefaultBrowserTests.Answers))
+				using (SqlServerConnection connection = server.Connect("Sales"))
+				{
+					ITrlSource @default = (ITrlSource)BrowserTabs.At(connection, "DEFAULT/Sales/d1//dbo");
+					// Read apart, so a script that never ends fails the test instead of holding the run.
+					System.Threading.Tasks.Task<string> source = System.Threading.Tasks.Task.Run(() => @default.Source);
+					Assert.True(source.Wait(30000));
+					Assert.EndsWith("CREATE DEFAULT [dbo].[d1] AS 0\nGO\nEXEC [dbo].[sp_bindefault] @defname = N'[dbo].[d1]', @objname = N'[dbo].[Orders].[Qty]'\nGO\n"
+						+ "EXEC [dbo].[sp_bindefault] @defname = N'[dbo].[d1]', @objname = N'[dbo].[t1]'\nGO\n", source.Result);
+				}
+			}
+			finally
+			{
+				settings.ScriptBindings = bindings;
+			}
+		}
+	}
+
 	// A sequence's tab: its general and detail properties; its script gives the same range.
 	public class SequenceBrowserTests
 	{

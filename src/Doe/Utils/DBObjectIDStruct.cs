@@ -134,12 +134,12 @@ namespace Quest.Toad.SqlServer.Doe.Utils
                 NameEquals(SchemaName, other.SchemaName) &&
                 NameEquals(ObjectName, other.ObjectName) &&
                 NameEquals(ChildObjectName, other.ChildObjectName) &&
-                ObjectType == other.ObjectType;
+                Kind(ObjectType) == Kind(other.ObjectType);
         }
 
         public override int GetHashCode()
         {
-            int hash = (int)ObjectType;
+            int hash = (int)Kind(ObjectType);
             foreach (string s in new string[] { ServerName, DatabaseName, SchemaName, ObjectName, ChildObjectName })
             {
                 hash = unchecked(hash * 31 + (string.IsNullOrEmpty(s) ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(s)));
@@ -155,6 +155,12 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         public static bool operator !=(DBObjectIDStruct left, DBObjectIDStruct right)
         {
             return !left.Equals(right);
+        }
+
+        // The kind of a default (zeroed) identity, NONE, means "not set", as Empty's Undefined does.
+        private static ToadObjectType Kind(ToadObjectType kind)
+        {
+            return kind == ToadObjectType.NONE ? ToadObjectType.Undefined : kind;
         }
 
         private static bool NameEquals(string name1, string name2)
