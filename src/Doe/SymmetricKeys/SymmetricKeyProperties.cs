@@ -95,6 +95,7 @@ namespace Quest.Toad.SqlServer.Doe.SymmetricKeys
                 // the editor.
                 mech.ExistInEncryptingMechanism = true;
                 string enc = DoeUtils.ReadSqlStringField(item, "EncryptionType");
+                mech.NameSecurityObject = DoeUtils.ReadSqlStringField(item, "Encrypted By") ?? string.Empty;
                 // Any EncryptionType other than these five codes leaves the type fields at their
                 // defaults, and the entry is still added to the list.
                 switch (enc)
