@@ -273,6 +273,29 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A table type's script keeps its primary key and check: their rows hang on the type's table (an object of type TT, not in sys.tables).
+		[Fact]
+		public void TableTypeScriptKeepsItsKeyAndCheck()
+		{
+			const string properties = "TypeID int\tName nvarchar\tSchema nvarchar\tType nvarchar\tLength int\tNumericPrecision int\tNumericScale int\tMaxLength int\tNotNull nvarchar\tAssemblyType nvarchar\tTableType nvarchar\tAllowIdentity nvarchar\tVariableLength nvarchar\tDefault nvarchar\tDefaultSchema nvarchar\tRule nvarchar\tRuleSchema nvarchar\tCollation nvarchar\tAssemblyName nvarchar\tAssemblyClass nvarchar\tBinaryOrdered nvarchar\tFixedLength nvarchar\tProgID nvarchar\tAssemblyQualifiedName nvarchar\tSysTableObjectName nvarchar\tSysTableObjectSchema nvarchar\n";
+			const string indexes = "IndexID int\tPK bit\tName nvarchar\tCreateDate datetime\tModifyDate datetime\tUnique bit\tIsUniqueConstraint bit\tType int\tColumnList nvarchar\tPadIndex bit\tFillFactor int\tIgnoreDuplKeys bit\tStatsNorecompute bit\tAllowPageLocks bit\tAllowRowLocks bit\tIndexType int\tSpatialType int\tObjectType nvarchar\tDataspaceType nvarchar\tStorageType nvarchar\tStorageName nvarchar\tDescription nvarchar\tPartitionColumn nvarchar\tPartitionFunction nvarchar\tPartitionBoundary nvarchar\tDisabled bit\tFStreamFilegroup nvarchar\tFStreamPartitionScheme nvarchar\tFilterDefinition nvarchar\n";
+			const string onTypeTable = "sys\\.objects t ON t\\.object_id = ";
+			using (var server = new TestServer(new[] { TableTypeKind, "AS \\[TypeID\\].*@UddtName = N'Lines'\n\n" + properties + "259\tLines\tops\tLines\t-1\t0\t0\t-1\t1\t0\t1\t0\t0\t\t\t\t\t\t\t\t\t\t\t\tTT_Lines_1\tops\n",
+				"AS \\[IdentityIsNotForReplication\\].*@ObjectName = N'TT_Lines_1'\n\n" + IndexBrowserTests.Answers[2].Split('\n')[2] + "\n1\tLineNo\tsys\tint\t0\t0\t4\t10\t0\t\t1\t1\tA\t0\t0\t1\t0\tNULL\tNULL\t0\t0\t0\t\t0\t\t\t\t\t\t\t\t\t1\t0\t\t\t0\t0\t0\t0\n2\tQty\tsys\tint\t0\t0\t4\t10\t0\t\t0\t0\t\t0\t0\t0\t0\tNULL\tNULL\t0\t0\t0\t\t0\t\t\t\t\t\t\t\t\t1\t0\t\t\t0\t0\t0\t0\n",
+				"AS \\[FilterDefinition\\].*@TableName = N'TT_Lines_1'\n\n" + indexes + "1\t1\tPK__Lines__1\t2024-05-01 10:30:00.000\t2024-05-01 10:30:00.000\t1\t0\t1\t[LineNo]\t0\t0\t0\t0\t1\t1\t1\t0\tTT\t\tFG\t\t\t\t\t\t0\t\t\t\n",
+				onTypeTable + "o\\.parent_object_id\\s+WHERE o\\.type IN\n\nName nvarchar\tType nvarchar\tID int\nPK__Lines__1\tPK\t11\nCK__Lines__2\tC\t12\n",
+				"WHERE o\\.type IN \\('PK', 'UQ', 'C', 'F', 'D'\\) AND t\\.name = @table_name\n\nName nvarchar\tType nvarchar\tID int\n",
+				onTypeTable + "kc\\.parent_object_id\\s+INNER JOIN sys\\.index_columns\n\nConstraintName nvarchar\tColumnName nvarchar\tkey_ordinal int\tis_descending_key int\nPK__Lines__1\tLineNo\t1\t0\n",
+				onTypeTable + "kc\\.parent_object_id\\s+INNER JOIN sys\\.indexes\n\nConstraintName nvarchar\tFILEGROUP nvarchar\tTYPE int\tPAD_INDEX int\tFILL_FACTOR int\tIGNORE_DUP_KEY int\tSTATISTICS_NORECOMPUTE int\tALLOW_ROW_LOCKS int\tALLOW_PAGE_LOCKS int\tis_descending_key int\nPK__Lines__1\t\t1\t0\t0\t0\t0\t1\t1\t0\n",
+				onTypeTable + "cc\\.parent_object_id\n\nName nvarchar\tEnabled bit\tText nvarchar\tNotForReplication int\twithnocheck bit\nCK__Lines__2\t1\t([Qty]>(0))\t0\t0\n" }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var script = (Quest.Toad.SqlServer.Trl.BaseObjectScriptTrl)BrowserTabs.At(connection, "UDDT/Sales/Lines//ops").GetTrls().Last();
+				Assert.Contains("CREATE TYPE [ops].[Lines]\nAS TABLE (\n[LineNo] int NOT NULL,\n[Qty] int NULL,\nPRIMARY KEY CLUSTERED ([LineNo] ASC)\nWITH ( IGNORE_DUP_KEY = OFF ),\nCHECK ( ([Qty]>(0)) \n)\n);\n",
+					script.GetScript(new Quest.Toad.SqlServer.Doe.Base.ScriptOptions { PrimaryKeysEnabled = true, ChecksEnabled = true }).Replace("\r\n", "\n"));
+			}
+		}
+
 		// A table type's datetime2(3) column shows its fractional digits (the catalog's scale), not its size in bytes (7), on
 		// the Columns tab and among its key's columns.
 		[Fact]
