@@ -33,12 +33,16 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A SQL Server 2000 server, and the columns of its login properties.
+		const string On2000 = "SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n";
+		const string Properties2000 = "SID varbinary\tName nvarchar\tLanguage nvarchar\tLanguageName nvarchar\tDefaultDatabase nvarchar\tDenyWindowsLogin nvarchar\tWindowsLoginAccessType int\tHasAccess nvarchar\tDateCreated datetime\tDateModified datetime\tLoginType nvarchar\tEnabled nvarchar\tIsSystemObject nvarchar\tPasswordHash nvarchar\n";
+
 		// SQL Server 2000 has no password policy, credentials or certificate logins: the properties neither ask for nor show them.
 		[Fact]
 		public void PropertiesOn2000HaveNoLaterServersOptions()
 		{
-			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n",
-				"FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\nSID varbinary\tName nvarchar\tLanguage nvarchar\tLanguageName nvarchar\tDefaultDatabase nvarchar\tDenyWindowsLogin nvarchar\tWindowsLoginAccessType int\tHasAccess nvarchar\tDateCreated datetime\tDateModified datetime\tLoginType nvarchar\tEnabled nvarchar\tIsSystemObject nvarchar\tPasswordHash nvarchar\n"
+			using (var server = new TestServer(On2000,
+				"FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\n" + Properties2000
 				+ "0x0105\tl1\tus_english\tEnglish\tSales\t0\t1\t1\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tS\t1\t0\t\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
@@ -53,11 +57,10 @@ namespace Quest.Toad.SqlServer.Tests
 		[Fact]
 		public void DeniedWindowsLoginOn2000IsNotEnabled()
 		{
-			const string columns = "SID varbinary\tName nvarchar\tLanguage nvarchar\tLanguageName nvarchar\tDefaultDatabase nvarchar\tDenyWindowsLogin nvarchar\tWindowsLoginAccessType int\tHasAccess nvarchar\tDateCreated datetime\tDateModified datetime\tLoginType nvarchar\tEnabled nvarchar\tIsSystemObject nvarchar\tPasswordHash nvarchar\n";
 			const string login = "0x0105\tCORP\\joe\tus_english\tEnglish\tSales\t1\t2\t0\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tU\t";
-			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n",
-				"1 - l\\.denylogin AS varchar\\(1\\)\\) AS \\[Enabled\\].*FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\n" + columns + login + "0\t0\t\n",
-				"FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\n" + columns + login + "1\t0\t\n"))
+			using (var server = new TestServer(On2000,
+				"1 - l\\.denylogin AS varchar\\(1\\)\\) AS \\[Enabled\\].*FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\n" + Properties2000 + login + "0\t0\t\n",
+				"FROM master\\.dbo\\.syslogins l\\s+WHERE l\\.name = @LoginName\n\n" + Properties2000 + login + "1\t0\t\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				string[] shown = BrowserTabs.Shown(BrowserTabs.At(connection, "LOGIN/CORP\\joe").GetTrls()[0]);
