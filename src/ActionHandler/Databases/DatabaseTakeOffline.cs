@@ -33,8 +33,8 @@ namespace Quest.Toad.SqlServer.ActionHandler.Databases
 		/// </summary>
 		private static BarItem barItem;
 		/// <summary>
-		/// Set by the idle delegate and by the toggle result; it chooses whether the take-offline
-		/// confirmation is shown.
+		/// Set by the idle delegate and by the toggle result; the take-offline confirmation falls
+		/// back on it only for an item that is not a DatabaseTrl.
 		/// </summary>
 		private static bool isOnline;
 
@@ -171,7 +171,8 @@ namespace Quest.Toad.SqlServer.ActionHandler.Databases
 		{
 			// Only taking a database offline asks first; bringing it online goes ahead without
 			// asking.
-			if (isOnline)
+			DatabaseTrl dbTrl = trl as DatabaseTrl;
+			if (dbTrl != null ? dbTrl.Status != DatabaseStatus.Offline : isOnline)
 			{
 				if (ConfirmationForm.Show(new ConfButtons(
 						new ConfirmationButton(@"Ta&ke Offline", DialogResult.Yes),
