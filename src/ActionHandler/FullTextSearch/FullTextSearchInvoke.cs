@@ -41,8 +41,8 @@ namespace Quest.Toad.SqlServer.ActionHandler.FullTextSearch
 			}
 			object machineName = DoeUtils.GetServerPropertyValue(_trl.Connection, EnumServerPropertySPParameters.MachineName);
 			// When the machine name can't be read, no controller is created. Status then reports
-			// Paused, and Start, Stop and Restart throw NullReferenceException, which their catch
-			// blocks do not handle.
+			// Paused, and Start shows the error message; Stop and Restart throw NullReferenceException,
+			// which their catch blocks do not handle.
 			if (machineName != null)
 			{
 				_MSFTESQL = new ServiceController(serviceName, machineName.ToString());
@@ -94,6 +94,11 @@ namespace Quest.Toad.SqlServer.ActionHandler.FullTextSearch
 		{
 			try
 			{
+				if (MSFTESQL == null)
+				{
+					ShowMessage();
+					return;
+				}
 				MSFTESQL.Start();
 			}
 			catch (Win32Exception)
@@ -136,7 +141,7 @@ namespace Quest.Toad.SqlServer.ActionHandler.FullTextSearch
 			{
 				MSFTESQL.Stop();
 				// Start would fail while the service is still stopping. After 30 seconds the wait
-				// throws a TimeoutException, which these catch blocks do not handle.
+				// throws a TimeoutException, which is reported like the other failures.
 				MSFTESQL.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 30));
 				MSFTESQL.Start();
 			}
@@ -145,6 +150,10 @@ namespace Quest.Toad.SqlServer.ActionHandler.FullTextSearch
 				ShowMessage();
 			}
 			catch (InvalidOperationException)
+			{
+				ShowMessage();
+			}
+			catch (System.ServiceProcess.TimeoutException)
 			{
 				ShowMessage();
 			}
