@@ -61,7 +61,7 @@ namespace Quest.Toad.SqlServer.ActionHandler.Procedures
                      }
                      else if (bool.TryParse(param.Value.ToString(), out b))
                      {
-                        param.Value = b;
+                        param.Value = b ? 1 : 0;
                      }
                   }
                }
