@@ -36,10 +36,10 @@ namespace Quest.Toad.SqlServer.Common.Attributes
 			Type type = eValue.GetType();
 			MemberInfo memberInfo = type.GetField(Enum.GetName(type, eValue));
 			
-			// Indexing [0] throws when the enum member has no BrowsableAttribute, so it only works
-			// for values that carry one. Enum.GetName returns null for undefined values, and
+			// An enum member with no BrowsableAttribute yields null here and is treated as not
+			// browsable. Enum.GetName returns null for undefined values, and
 			// GetField then throws.
-			BrowsableAttribute browsableAttribute = memberInfo.GetCustomAttributes(typeof(BrowsableAttribute), true)[0] as BrowsableAttribute;
+			BrowsableAttribute browsableAttribute = memberInfo.GetCustomAttributes(typeof(BrowsableAttribute), true).FirstOrDefault() as BrowsableAttribute;
 			return (browsableAttribute != null) && browsableAttribute.Browsable;
 		}
 
