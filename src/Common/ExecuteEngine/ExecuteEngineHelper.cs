@@ -25,11 +25,11 @@ namespace Quest.Toad.SqlServer.Common.ExecuteEngine
     }
 
     /// <summary>
-    /// bnAutoCommit is accepted here, but null is what gets passed on to DoeFormExecuteScript.
+    /// bnAutoCommit is accepted here and passed on to DoeFormExecuteScript.
     /// </summary>
     public static bool ExecuteScript(ScriptInfo script, IConnection connection, string successMessage, bool? bnAutoCommit, bool bStartInBackgroundNoResult)
     {
-      return DoeFormExecuteScript.ExecuteScript(script, connection, successMessage, null, bStartInBackgroundNoResult);
+      return DoeFormExecuteScript.ExecuteScript(script, connection, successMessage, bnAutoCommit, bStartInBackgroundNoResult);
     }
   }
 }
