@@ -101,16 +101,16 @@ namespace Quest.Toad.SqlServer.Common.Processes
             {
                 string str = null;
 
-                // Path.Combine throws on a null path, so AbsolutePath must be set before the first
-                // check.
+                // A null path counts as not found, so AbsolutePath must be set before the tool can
+                // be found.
                 if (IsFullPathToToolExist(this._sAbsolutePath, out str))
                 {
                     this.SSPlatforms = new SSSqlPlatforms(SSSqlPlatforms.EnumSSSqlPlatforms.SS2005);
                 }
                 else
                 {
-                    // Clearing the path means later checks fail in Path.Combine instead of probing
-                    // a wrong folder.
+                    // Clearing the path means later checks report the tool as missing instead of
+                    // probing a wrong folder.
                     this.AbsolutePath = null;
                 }
             }
@@ -194,6 +194,13 @@ namespace Quest.Toad.SqlServer.Common.Processes
         /// </summary>
         private static bool IsFullPathToToolExist(string sPath, out string sFileSpec)
         {
+            if (sPath == null)
+            {
+                sFileSpec = null;
+
+                return false;
+            }
+
             sFileSpec = Path.Combine(sPath, "Spotlight.exe");
 
             bool bRes = File.Exists(sFileSpec);
