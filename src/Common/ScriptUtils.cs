@@ -47,7 +47,7 @@ namespace Quest.Toad.SqlServer.Common
 			if( checkForExists )
 			{
 				// The database name is passed as a quoted script string to DB_ID.
-				sbBuffer.AppendFormat("IF EXISTS(SELECT DB_ID({0}))", DoeUtils.EncloseInScriptString(databaseName));
+				sbBuffer.AppendFormat("IF DB_ID({0}) IS NOT NULL", DoeUtils.EncloseInScriptString(databaseName));
 				sbBuffer.AppendLine();
 				// The indent makes the ALTER line read as the body of the IF.
 				sbBuffer.Append("  ");
@@ -698,7 +698,7 @@ namespace Quest.Toad.SqlServer.Common
 		public static StringBuilder GetIfExistsClause([NotNull] StringBuilder sb, [NotNull] ScriptOptions scriptOptions, [NotNull] DBObjectIDStruct dbObjectIDStruct)
 		{// http://msdn.microsoft.com/en-us/library/ms177596(v=SQL.90).aspx here is a list of symbols, which specify the objects denoted by object_id
 			// Version 9 and later use the sys catalog views and object_id. Earlier servers use
-			// dbo.sysobjects and id, plus an OBJECTPROPERTY IsView check.
+			// dbo.sysobjects and id, plus an OBJECTPROPERTY IsUserTable check.
 			bool bIsSQL2005orHigher = scriptOptions.Versions.ServerVersion.Major >= 9;
 			switch (dbObjectIDStruct.ObjectType)
 			{
@@ -707,7 +707,7 @@ namespace Quest.Toad.SqlServer.Common
 					sb.Append(ConstStrings.SqlDelimiter_RoundOpen).Append(ConstStrings.SqlKeyWord_SELECT).Append(ConstStrings.SqlDelimiter_Blank);
 					sb.Append(ConstStrings.SqlDelimiter_Asterisk).Append(ConstStrings.SqlDelimiter_Blank).Append(ConstStrings.SqlKeyWord_FROM);
 					sb.Append(ConstStrings.SqlDelimiter_Blank);
-					sb.Append(bIsSQL2005orHigher ? ConstStrings.SqlPrincipal_sys_views : ConstStrings.SqlPrincipal_dbo_sysobjects).Append(ConstStrings.SqlDelimiter_Blank);
+					sb.Append(bIsSQL2005orHigher ? "sys.tables" : ConstStrings.SqlPrincipal_dbo_sysobjects).Append(ConstStrings.SqlDelimiter_Blank);
 					sb.Append(ConstStrings.SqlKeyWord_WHERE).Append(ConstStrings.SqlDelimiter_Blank);
 					sb.Append(bIsSQL2005orHigher ? ConstStrings.SqlSysColumnName_object_id : ConstStrings.SqlSysColumnName_id).Append(ConstStrings.SqlDelimiter_Blank);
 					sb.Append(ConstStrings.SqlDelimiter_Assignment).Append(ConstStrings.SqlDelimiter_Blank);
@@ -719,7 +719,7 @@ namespace Quest.Toad.SqlServer.Common
 						sb.Append(ConstStrings.SqlDelimiter_Blank).Append(ConstStrings.SqlKeyWord_AND).Append(ConstStrings.SqlDelimiter_Blank);
 						sb.Append(ConstStrings.SqlDelimiter_Blank).Append(ConstStrings.SqlKeyWord_OBJECTPROPERTY).Append(ConstStrings.SqlDelimiter_RoundOpen);
 						sb.Append(ConstStrings.SqlDelimiter_Blank).Append(ConstStrings.SqlSysColumnName_id).Append(ConstStrings.SqlDelimiter_Comma);
-						sb.Append(DoeUtils.EncloseInScriptString(ConstStrings.SqlSysParameterName_IsView)).Append(ConstStrings.SqlDelimiter_RoundClose);
+						sb.Append(DoeUtils.EncloseInScriptString("IsUserTable")).Append(ConstStrings.SqlDelimiter_RoundClose);
 						sb.Append(ConstStrings.SqlDelimiter_Blank).Append(ConstStrings.SqlDelimiter_Assignment).Append(ConstStrings.SqlDelimiter_Blank);
 						sb.Append(ConstStrings.SqlConstValue_1);
 					}
@@ -2198,6 +2198,10 @@ namespace Quest.Toad.SqlServer.Common
 		public static EditorForm OpenScriptInEditor([NotNull] StringBuilder sb, [NotNull] ScriptOptions scriptOptions, [NotNull] ITrl itrl, [NotNull] string editorCaption)
 		{
 			EditorForm editor = OpenScriptInEditor(sb, scriptOptions, itrl);
+			if (editor == null)
+			{
+				return editor;
+			}
 			((DocumentForm)editor).DocumentAlias = editorCaption;
 			// The editor starts in the unmodified state, even though the script was loaded into
 			// it.
