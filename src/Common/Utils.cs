@@ -825,6 +825,7 @@ set @group_number = 1
 				while (reader.Read()) {
 					col_type = 0;
 					typename = null;
+					columnValue = string.Empty;
 					// Column ordinals follow the SELECT lists of the query constants. Reordering
 					// the columns there breaks these reads.
 					name = reader.GetString(3);
@@ -840,8 +841,7 @@ set @group_number = 1
 						continue;
 					}
 					// The precision/scale text is built incrementally. When column 10 is null, the
-					// separators are appended to whatever columnValue held from the previous row,
-					// because it is not reset per row.
+					// separators are appended to the empty columnValue set at the start of the row.
 					if (!reader.IsDBNull(10)) {
 						int precision = reader.GetInt32(10);
 						columnValue = precision.ToString();
