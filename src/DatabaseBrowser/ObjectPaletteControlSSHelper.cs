@@ -43,9 +43,10 @@ namespace Quest.Toad.SqlServer.DatabaseBrowser
                         ((Quest.Toad.PerformanceMonitor.PerformanceControl)objectViewerForm.Controls[0]).SaveCounterProperties();
                     }
               );
-            // This throws NullReferenceException if OpenExternalNorlera found no action entry or
-            // context trl and returned null.
-            objectViewerForm.SetCanHandleConnection(false);
+            // OpenExternalNorlera returns null if it found no action entry or
+            // context trl; the click is then ignored.
+            if (objectViewerForm != null)
+                objectViewerForm.SetCanHandleConnection(false);
         }
 
         public static void OpenExternalActivityMonitor(object oSender, ITrl[] aitrls)
