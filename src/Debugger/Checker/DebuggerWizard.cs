@@ -52,6 +52,7 @@ namespace Quest.Toad.SqlServer.Debugger.Checker
 
 		private string fullText = String.Empty;
 		private DevExpress.XtraEditors.MemoEdit memoSummary;
+		private bool m_CloseOnShown = false;
 		#endregion Fields
 
 		#region Constructrors
@@ -128,10 +129,10 @@ namespace Quest.Toad.SqlServer.Debugger.Checker
 			wizard1.Pages.Remove(this.pageSQLServerCredentials);
 
 			// With the welcome page hidden, no Next click will trigger the server check, so it
-			// runs here. A failed check closes the form.
+			// runs here. A failed check closes the form once it is shown.
 			if (SqlServerSettings.Instance.HideWelcomePageDebuggerSetupWizard)
 				if (!SqlServerCredentialsCheck())
-					this.Close();
+					m_CloseOnShown = true;
 		}
 		#endregion
 
@@ -875,6 +876,11 @@ namespace Quest.Toad.SqlServer.Debugger.Checker
 
 		private void DebuggerWizard_Shown(object sender, EventArgs e)
 		{
+			if (m_CloseOnShown)
+			{
+				this.Close();
+				return;
+			}
 			
 			// When every input page has been removed, the wizard opens on the summary, which never
 			// receives ShowFromNext, so the check is started by hand here.
