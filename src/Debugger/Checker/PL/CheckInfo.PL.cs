@@ -718,7 +718,7 @@ namespace Quest.Toad.SqlServer.Debugger.Checker.PL
         {
             string ServerName;
             // A backslash after the first character separates host from instance, e.g.
-            // "HOST\\INST" gives "HOST"; a leading backslash is not split. "." and "(localhost)"
+            // "HOST\\INST" gives "HOST"; a leading backslash is not split. ".", "(local)" and "(localhost)"
             // map to this machine's name so network paths can be built from it.
             if (InstanceName.IndexOf('\\') > 0)
             {
@@ -728,7 +728,7 @@ namespace Quest.Toad.SqlServer.Debugger.Checker.PL
             {
                 ServerName = InstanceName;
             }
-            if ((ServerName == ".") || (ServerName == "(localhost)"))
+            if ((ServerName == ".") || (ServerName == "(local)") || (ServerName == "(localhost)"))
             {
                 return Environment.MachineName;
             }
