@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Sockets;
 
 namespace Quest.Toad.SqlServer.Debugger.Checker.PL
 {
@@ -22,10 +23,19 @@ namespace Quest.Toad.SqlServer.Debugger.Checker.PL
 				// gives an empty string.
 				IPHostEntry host = Dns.GetHostEntry(DNSName);
 				//If we are working with multihomed host (with two network cards)
-				//we can get two IP - only first for now
-				byte[] IP = host.AddressList[0].GetAddressBytes();
-				// Assumes four bytes. An IPv6 first address would print only the first four of its
-				// 16 bytes.
+				//we can get two IP - only first IPv4 for now
+				byte[] IP = null;
+				foreach (IPAddress address in host.AddressList)
+				{
+					if (address.AddressFamily == AddressFamily.InterNetwork)
+					{
+						IP = address.GetAddressBytes();
+						break;
+					}
+				}
+				// Only IPv4 addresses, which have four bytes, are used.
+				if (IP == null)
+					return String.Empty;
 				return String.Format("{0}.{1}.{2}.{3}",IP[0],IP[1],IP[2],IP[3]);
 
 			}
