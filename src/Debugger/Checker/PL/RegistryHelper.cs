@@ -213,9 +213,9 @@ namespace Quest.Toad.SqlServer.Debugger.Checker.PL
 			bool result = false;
 			if (con == null)
 			{
-				// OpenSubKey without the writable flag opens the key read-only, so SetValue here
-				// throws and the catch leaves result false.
-				RegistryKey retKey = GetRegistryBranch(Branch).OpenSubKey(Key);
+				// OpenSubKey with the writable flag opens the key for writing. If SetValue throws,
+				// the catch leaves result false.
+				RegistryKey retKey = GetRegistryBranch(Branch).OpenSubKey(Key, true);
 				if (retKey != null)
 				{
 					try
@@ -363,8 +363,9 @@ namespace Quest.Toad.SqlServer.Debugger.Checker.PL
 				string path = RegistryHelper.GetValue(RigistryBranches.ClassesRoot, key, "", con);
 				// The registered LocalServer32 value is assumed to be wrapped in double quotes, so
 				// the first and last characters are stripped. A null value (GetValue swallowed an
-				// error) or one shorter than two characters throws here.
-				path = path.Substring(1, path.Length-2);
+				// error) is left as it is; one shorter than two characters throws here.
+				if (path != null)
+					path = path.Substring(1, path.Length-2);
 
 				if (RegistryHelper.FileExists(path, con))
 				{
@@ -545,8 +546,8 @@ namespace Quest.Toad.SqlServer.Debugger.Checker.PL
 			// Interface ISqlPrivEventHandler
 			if (RegistryHelper.KeyExists(RigistryBranches.ClassesRoot, @"Interface\{038A9A32-25E8-429D-B05F-B17C4ADC6171}", con))
 			{
-				// The existence check and the value read use different interface keys here.
-				string retStr = RegistryHelper.GetValue(RigistryBranches.ClassesRoot, @"Interface\{F239E580-DB73-11D0-938A-00A0C9034910}\ProxyStubClsid32", "", con);
+				// The existence check and the value read use the same interface key here.
+				string retStr = RegistryHelper.GetValue(RigistryBranches.ClassesRoot, @"Interface\{038A9A32-25E8-429D-B05F-B17C4ADC6171}\ProxyStubClsid32", "", con);
 				if (retStr != @"{038A9A32-25E8-429D-B05F-B17C4ADC6171}")
 				{
 					issues += "ISqlPrivEventHandler ProxyStubClsid32 doesn't equal {038A9A32-25E8-429D-B05F-B17C4ADC6171}; ";
