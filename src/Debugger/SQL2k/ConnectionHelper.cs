@@ -22,7 +22,7 @@ namespace Quest.Toad.SqlServer.Debugger.SQL2k
 
     static public void OpenConnection(string ConnectionString)
     {
-      if (m_con.State == System.Data.ConnectionState.Open)
+      if (GetConnection().State == System.Data.ConnectionState.Open)
         m_con.Close();
 
       if (m_second_con != null)
@@ -32,6 +32,7 @@ namespace Quest.Toad.SqlServer.Debugger.SQL2k
           m_second_con = null;
         }
 
+      m_second_con = null;
       m_ConnectionString = ConnectionString;
       m_con.ConnectionString = ConnectionString;
       m_con.Open();
