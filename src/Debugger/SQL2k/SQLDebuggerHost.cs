@@ -121,17 +121,20 @@ namespace Quest.Toad.SqlServer.Debugger.SQL2k
       {
          // Errors, batches and pings are always logged, unlike the callbacks gated by Settings
          // flags.
-         UpdateEvent(new ExecutionLoggingEventArgs("OnError", string.Format("sid: {0}, spid: {1}, pid: {2}, tid: {3}, pszDBName: {4}, procid: {5}, idx: {6}, off: {7}, numErr: {8}, pszErr: {9}",sid,spid,pid,tid,pszDBName,procid,idx,off,numErr,pszErr)));
+         if (UpdateEvent != null)
+            UpdateEvent(new ExecutionLoggingEventArgs("OnError", string.Format("sid: {0}, spid: {1}, pid: {2}, tid: {3}, pszDBName: {4}, procid: {5}, idx: {6}, off: {7}, numErr: {8}, pszErr: {9}",sid,spid,pid,tid,pszDBName,procid,idx,off,numErr,pszErr)));
       }
 
       public void OnNewBatch(uint sid, uint spid, string pszCmd, ushort nlvl)
       {
-         UpdateEvent(new ExecutionLoggingEventArgs("OnNewBatch", string.Format("sid: {0}, spid: {1}, pszCmd: {2}, nlvl: {3}",sid,spid,pszCmd,nlvl)));
+         if (UpdateEvent != null)
+            UpdateEvent(new ExecutionLoggingEventArgs("OnNewBatch", string.Format("sid: {0}, spid: {1}, pszCmd: {2}, nlvl: {3}",sid,spid,pszCmd,nlvl)));
       }
 
       public void OnPing()
       {
-         UpdateEvent(new ExecutionLoggingEventArgs("OnPing",string.Empty));
+         if (UpdateEvent != null)
+            UpdateEvent(new ExecutionLoggingEventArgs("OnPing",string.Empty));
       }
 
       public void OnCloseSPID(uint sid, uint pid, uint spid)
