@@ -655,7 +655,7 @@ namespace Quest.Toad.SqlServer.Debugger.SQL2k
 
                 cm.CommandType = CommandType.Text;
 
-                if (rawCommand || m_ObjectType == ObjectType.MultiStatementFunction || m_ObjectType == ObjectType.Trigger)
+                if (rawCommand || m_ObjectType == ObjectType.Trigger)
                 {
                     cm.CommandText = m_CommandText;
                 }
