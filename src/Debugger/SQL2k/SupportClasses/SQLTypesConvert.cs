@@ -274,9 +274,9 @@ namespace Quest.Toad.SqlServer.Debugger.SQL2k.SupportClasses
                 decimal numberCopy = number;
 				decimal shift = 1;
 
-				// The test is > 256 rather than >= 256. Any unsigned value of exactly 256 at this
-				// step therefore stays undivided, and the (byte) cast truncates it.
-				while(numberCopy > 256)
+				// The test is >= 256, so the leading digit is always below 256 and fits the
+				// (byte) cast.
+				while(numberCopy >= 256)
 				{
 					numberCopy /= 256;
 					shift *= 256;
@@ -285,8 +285,12 @@ namespace Quest.Toad.SqlServer.Debugger.SQL2k.SupportClasses
 				number -= (byte)(numberCopy) * shift;
 	
 				res.Add((byte)numberCopy);
-				// The recursion adds bytes only for digits down to the lowest non-zero one. The
-				// caller reverses this list, so the byte positions depend on that cut-off.
+				// Zero digits between this digit and the leading digit of the rest (or down to
+				// weight 1 when the rest is zero) are emitted here, so every position is kept.
+				for (shift /= 256; shift >= 1 && number < shift; shift /= 256)
+				{
+					res.Add((byte)0);
+				}
 				if (number != 0)
 				{
 					DecimalToByteSupport(res, number);
