@@ -144,9 +144,11 @@ namespace Quest.Toad.SqlServer.Debugger.SQL2k.SupportClasses
 				case __MIDL___MIDL_itf_sdiclnt_0000_0002.SQL_DATETIME:
 					try
 					{
-						// Text after the last '.' is treated as milliseconds and is parsed apart
-						// from the rest of the date.
-						bool haveMilliSecs = NewValue.LastIndexOf(".") > 0;
+						// Text that does not parse whole, such as GetValue's form with the
+						// milliseconds after the time, has the text after the last '.' parsed as
+						// milliseconds apart from the rest of the date.
+						DateTime whole;
+						bool haveMilliSecs = NewValue.LastIndexOf(".") > 0 && !DateTime.TryParse(NewValue, out whole);
 						string millisecs = string.Empty;
 
 						if (haveMilliSecs)
@@ -155,7 +157,7 @@ namespace Quest.Toad.SqlServer.Debugger.SQL2k.SupportClasses
 
 							foreach (char c in millisecs)
 							{
-								if (c < 0 || c > 9)
+								if (c < '0' || c > '9')
 								{
 									haveMilliSecs = false;
 									break;
