@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Data;
+using System.Globalization;
 
 using Quest.Toad.Db;
 using Quest.Toad.Debugger;
@@ -76,11 +77,16 @@ namespace Quest.Toad.SqlServer.Debugger
                         sb.Append(s.Replace("'", "''"));
                         sb.Append("'");
                     }
+                    else if (value is DateTime)
+                    {
+                        sb.Append("'");
+                        sb.Append(((DateTime)value).ToString("yyyy-MM-dd'T'HH:mm:ss.fff", CultureInfo.InvariantCulture));
+                        sb.Append("'");
+                    }
                     else if (value != null)
                     {
-                        // Other values use their ToString text, which follows the current culture,
-                        // for example for decimals and dates.
-                        string valueString = value.ToString();
+                        // Other values use their invariant-culture text, for example for decimals.
+                        string valueString = Convert.ToString(value, CultureInfo.InvariantCulture);
                         if(valueString != null)
                             sb.Append(valueString);
                         else
