@@ -111,6 +111,7 @@ namespace Quest.Toad.SqlServer.Debugger
 
         private bool disposing;
         private bool running;
+        private bool debuggerCreated;
 
         /// <summary>
         /// Written by ContinueExecute before it pulses, read by Debugger_StepComplete after its
@@ -187,6 +188,7 @@ namespace Quest.Toad.SqlServer.Debugger
                     debugger.ExecutionFinished += new ExecutionFinishedDelegate(Debugger_ExecutionFinished);
                     debugger.ExecutionLogging += new ExecutionLoggingDelegate(Debugger_ExecutionLogging);
                     debugger.SetExectionReadResultset(new ExecutionReadResultset(Debugger_ExectionReadResultset));
+                    debuggerCreated = true;
                 }
             }
             catch (Exception e)
@@ -778,11 +780,11 @@ namespace Quest.Toad.SqlServer.Debugger
                         t.Start();
                     }
 
-                    // While the inspecting thread is alive, this waits on debuggerLock until
+                    // While a debugger exists and the inspecting thread is alive, this waits on debuggerLock until
                     // DisposeThread has taken its reference to the debugger and pulsed.
                     // DisposeThread cannot enter debuggerLock until this Wait releases it, so that
                     // pulse is not missed.
-                    if ((inspectingThread != null) && (inspectingThread.ThreadState != ThreadState.Stopped))
+                    if ((debugger != null) && (inspectingThread != null) && (inspectingThread.ThreadState != ThreadState.Stopped))
                     {
                         // We do need to Pulse because since .Dispose of Debugger can throw us out.
                         Monitor.Wait(debuggerLock);
@@ -847,6 +849,8 @@ namespace Quest.Toad.SqlServer.Debugger
         /// </summary>
         public bool ClearBreakpoint(CodeLocation breakpoint)
         {
+            RemoveQueuedBreakpoint(breakpoint);
+
             //
             // Started is needed to bypass the problem that we can't keep the debug objects for more than 1 debug session.
             //
@@ -878,6 +882,35 @@ namespace Quest.Toad.SqlServer.Debugger
             }
 
             return false;
+        }
+
+        private void RemoveQueuedBreakpoint(CodeLocation breakpoint)
+        {
+            int insideID = SqlServerScheme.ResolveObjectID(breakpoint.CodeTrl);
+            if (insideID < 0)
+            {
+                return;
+            }
+
+            lock (breakpointsAdd)
+            {
+                ArrayList breakpointAdd = (ArrayList)breakpointsAdd[insideID];
+                if (breakpointAdd != null)
+                {
+                    for (int i = breakpointAdd.Count - 1; i >= 0; i--)
+                    {
+                        if (((CodeLocation)breakpointAdd[i]).Line == breakpoint.Line)
+                        {
+                            breakpointAdd.RemoveAt(i);
+                        }
+                    }
+
+                    if (breakpointAdd.Count == 0)
+                    {
+                        breakpointsAdd.Remove(insideID);
+                    }
+                }
+            }
         }
 
         /// <summary>
@@ -1133,7 +1166,7 @@ namespace Quest.Toad.SqlServer.Debugger
                             if ((SqlServerConnection.IsNullValue(parm.Value)) || ((parm.Value is string) && (((string)parm.Value).Length == 0)))
                                 proc.Append("NULL");
                             else
-                                proc.Append(parm.Value.ToString());
+                                proc.Append(Convert.ToString(parm.Value, System.Globalization.CultureInfo.InvariantCulture));
 
                             break;
                         }
@@ -1337,11 +1370,17 @@ namespace Quest.Toad.SqlServer.Debugger
                         // those cached by an earlier session.
                         SqlServerScheme.ResetObjectIDResolveCache();
 
+                        debuggerCreated = false;
                         this.inspectingThread.Start();
                         // The inspecting thread needs startLock to pulse, and this thread holds it
                         // until Wait releases it, so the pulse always comes after this Wait has
                         // begun. It comes whether the debugger was created or creation failed.
                         Monitor.Wait(startLock);
+
+                        if (!debuggerCreated)
+                        {
+                            return;
+                        }
                     }
                 }
 
