@@ -67,9 +67,8 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon {
         }
 
         internal void AddEvent(YukonDebugEvent debugEvent) {
-            // Locks the list itself, while the exit, provider and isolate paths lock eventLock, so
-            // these two groups do not exclude each other.
-            lock (eventList) {
+            // Locks eventLock, as the exit, provider and isolate paths do.
+            lock (eventLock) {
                 if (!eventList.Contains(debugEvent)) {
                     YukonTrace.Write("COMCache Event Added: {0}", debugEvent);
                     eventList.Add(debugEvent);
@@ -78,7 +77,7 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon {
         }
 
         internal void RemoveEvent(YukonDebugEvent debugEvent) {
-            lock (eventList) {
+            lock (eventLock) {
                 if (eventList.Contains(debugEvent)) {
                     YukonTrace.Write("COMCache Event Removed: {0}", debugEvent);
                     eventList.Remove(debugEvent);
@@ -129,18 +128,23 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon {
                     }
                 }
             }
+            // The events are taken under eventLock but updated outside it: the Provider
+            // property takes the event's own lock, which its callbacks hold while removing
+            // themselves through RemoveEvent.
+            IterIsolate events;
             lock (eventLock) {
-                foreach (YukonDebugEvent evt in eventList) {
-                    try {
-                        // An old provider is disposed only when it differs from the new one, and a
-                        // failed dispose still lets the new provider be assigned.
-                        if (evt.Provider != null && (evt.Provider != yukonDebugProvider)) {
-                            evt.Provider.Dispose();
-                        }
+                events = new IterIsolate(eventList);
+            }
+            foreach (YukonDebugEvent evt in events) {
+                try {
+                    // An old provider is disposed only when it differs from the new one, and a
+                    // failed dispose still lets the new provider be assigned.
+                    if (evt.Provider != null && (evt.Provider != yukonDebugProvider)) {
+                        evt.Provider.Dispose();
                     }
-                    catch { }
-                    evt.Provider = yukonDebugProvider;
                 }
+                catch { }
+                evt.Provider = yukonDebugProvider;
             }
         }
 
@@ -150,20 +154,23 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon {
         /// </summary>
         internal void IsolateEvent(int debugSpid) {
             if (debugSpid != 0) {
+                // Iterates through a copy taken under eventLock because the loop removes entries
+                // from eventList; the events are stopped outside the lock, which their callbacks
+                // need to remove themselves.
+                IterIsolate events;
                 lock (eventLock) {
-                    // Iterates through IterIsolate because the loop removes entries from
-                    // eventList.
-                    foreach (YukonDebugEvent evt in new IterIsolate(eventList)) {
-                        try {
-                            // ServerProcessId is compared as uint; an event that throws while
-                            // stopping stays in the list.
-                            if ((uint)debugSpid != evt.ServerProcessId) {
-                                evt.HostDebug.StopDebugEvents();
-                                eventList.Remove(evt);
-                            }
+                    events = new IterIsolate(eventList);
+                }
+                foreach (YukonDebugEvent evt in events) {
+                    try {
+                        // ServerProcessId is compared as uint; an event that throws while
+                        // stopping stays in the list.
+                        if ((uint)debugSpid != evt.ServerProcessId) {
+                            evt.HostDebug.StopDebugEvents();
+                            RemoveEvent(evt);
                         }
-                        catch { }
                     }
+                    catch { }
                 }
             }
         }
