@@ -172,7 +172,7 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon.COMInterOp
         /// how much was actually filled.
         /// </summary>
         void Get(ulong offset, uint bytesToRead, [Out, MarshalAs(UnmanagedType.LPWStr)] StringBuilder buffer, out uint bytesRead);
-        void Set(uint bytesToWrite, [MarshalAs(UnmanagedType.LPStr)] IntPtr buffer);
+        void Set(uint bytesToWrite, IntPtr buffer);
         void GetSize(out uint size);
     }
 
