@@ -60,7 +60,7 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 			switch( (uint)hRes )
 			{
 				case 0x80004003: // Pointer access violation/null pointer.
-					message = Strings.GetLocalizedName("{0} returned error {1} (0x{2:x})", title, Global.GetString(typeof(YukonDebugClient), "Pointer access violation/null pointer exception.", hRes));
+					message = Strings.GetLocalizedName("{0} returned error {1} (0x{2:x})", title, Global.GetString(typeof(YukonDebugClient), "Pointer access violation/null pointer exception."), hRes);
 					break;
 				case 0x80070005: // Access denied
 					message = Strings.GetLocalizedName("{0} returned error {1} (0x{2:x})", title, Global.GetString(typeof(YukonDebugClient), "Access denied.\\r\\nYou may need to configure user DCOM privileges on Server or Client."), hRes);
@@ -75,10 +75,10 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 					message = Strings.GetLocalizedName("{0} returned error {1} (0x{2:x})", title, Global.GetString(typeof(YukonDebugClient), "Class not licensed.{0}", Global.GetString(typeof(YukonDebugClient), "\\nSQL Server 2005 client may not be properly installed.")), hRes);
 					break;
 				case 0x80004005: // Unspecified error.
-					message = Strings.GetLocalizedName("{0} returned error {1} (0x{2:x})", title, Global.GetString(typeof(YukonDebugClient), "Unspecified error.", hRes));
+					message = Strings.GetLocalizedName("{0} returned error {1} (0x{2:x})", title, Global.GetString(typeof(YukonDebugClient), "Unspecified error."), hRes);
 					break;
 				case 0x80040156: // Threading model entry point is invalid
-					message = Strings.GetLocalizedName("{0} returned error {1} (0x{2:x})", title, Global.GetString(typeof(YukonDebugClient), "Threading model entry point is invalid.", hRes));
+					message = Strings.GetLocalizedName("{0} returned error {1} (0x{2:x})", title, Global.GetString(typeof(YukonDebugClient), "Threading model entry point is invalid."), hRes);
 					break;
 			}
 			throw new InformationException(SystemIcons.Error, message, "Debugger\\Debugger.htm");
@@ -193,8 +193,10 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 									}
 									case StackAction.Pop:
 									{
-										// Stack.Pop throws on an empty stack, so Pop must only
-										// follow a matching Push.
+										// A Pop whose Push was skipped (no object registered)
+										// finds the stack empty and gives null.
+										if( stack.Count == 0 )
+											return null;
 										StackInfo tempInfo = stack.Pop();
 										// Once the last frame of the active event is popped,
 										// execution is no longer paused. Clearing activeEvent
@@ -236,6 +238,7 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 										// Signal that break has occurred.
 										this.activeEvent = debugEvent;
 										this.activeStack = stack;
+										this.globalWatchValues.Clear();
 										lock( this.activeWaitObject ) Monitor.PulseAll(this.activeWaitObject);
 										break;
 									}
@@ -288,10 +291,10 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 		/// <returns>All lines contained in the code.</returns>
 		public int[] GetLines(uint objectId, int offset)
 		{
+			YukonTrace.Write("Client  >GetLines  objectId:{0}", objectId);
+			StackInfo frame = GetStackWait(objectId);
 			lock( this.clientSynch )
 			{
-				YukonTrace.Write("Client  >GetLines  objectId:{0}", objectId);
-				StackInfo frame = GetStackWait(objectId);
 				if( frame == null )
 					return new int[0];
 
@@ -319,20 +322,21 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 		/// <param name="enabled">if set to <c>true</c> breakpoint is enabled.</param>
 		public bool SetBreakpoint(CodeLocation location, bool enabled)
 		{
+			YukonTrace.Write("Client  >SetBreakpoint  location:{0}, enabled:{1}",location, enabled);
+
+			// Lookup the proc id for the given code trl.
+			uint objectId = Provider.FindIdForTrl(location.CodeTrl);
+			if( objectId == 0 )
+				return false; // The procedure is not compiled.
+
+			// Get the stack frame.
+			// This will block if executing.
+			StackInfo info = GetStack(objectId);
+			if( info == null )
+				return false; // The procedure was not found on the stack.
+
 			lock( this.clientSynch )
 			{
-				YukonTrace.Write("Client  >SetBreakpoint  location:{0}, enabled:{1}",location, enabled);
-
-				// Lookup the proc id for the given code trl.
-				uint objectId = Provider.FindIdForTrl(location.CodeTrl);
-				if( objectId == 0 )
-					return false; // The procedure is not compiled.
-
-				// Get the stack frame.
-				// This will block if executing.
-				StackInfo info = GetStack(objectId);
-				if( info == null )
-					return false; // The procedure was not found on the stack.
 
 				// Create location collection and set the breakpoitns.
 				List<CodeLocation> locations = new List<CodeLocation>();
@@ -684,6 +688,10 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 		/// <returns>An array of variable watches.</returns>
 		public Watch[] GetWatches(ContextType contextType, int contextLevel)
 		{
+			// A frame is waited for before clientSynch is taken, as StackActionHandler needs
+			// clientSynch to end the wait.
+			if( contextType == ContextType.LocalParameters || contextType == ContextType.LocalVariables )
+				GetStackFromLevel(contextLevel);
 			lock( this.clientSynch )
 			{
 				YukonTrace.Write("Client  >GetWatches  contextType:{0}, contextLevel:{1}", contextType, contextLevel);
@@ -723,6 +731,9 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 		/// <returns>The variable value.</returns>
 		public object GetWatch(Watch watch, ContextType contextType)
 		{
+			// A frame is waited for before clientSynch is taken, as in GetWatches.
+			if( contextType == ContextType.LocalOrGlobal || contextType == ContextType.LocalParameters || contextType == ContextType.LocalVariables )
+				GetStackFromLevel(watch.ContextLevel);
 			lock( this.clientSynch )
 			{
 				YukonTrace.Write("Client  >GetWatch  watch:{0}, contextType:{1}", watch.Name, contextType);
@@ -1178,8 +1189,8 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 
 			if( stackFrame != null )
 			{
-				// Global values are cached by name and never cleared here, so a later read of the
-				// same name returns the first value fetched.
+				// Global values are cached by name until the next break, so a later read of the
+				// same name while paused returns the value already fetched.
 				if( globalWatchValues.ContainsKey(name) )
 					return (Watch)globalWatchValues[name];
 
