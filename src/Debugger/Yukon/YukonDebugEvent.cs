@@ -601,13 +601,14 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon {
           // Pop item off stack.
           StackInfo stackInfo = this.StackEvent(this,null,StackAction.Pop);
 
-          if(this.provider.MatchObject(stackInfo,this)) {
+          if(stackInfo != null && this.provider.MatchObject(stackInfo,this)) {
             // Clear out start object tracking.
             this.matchedStart = false;
 
           } // if
-          // DumpInformation runs on whatever Pop returned, so a null stackInfo throws here.
-          stackInfo.DumpInformation();
+          // MatchObject and DumpInformation run only when Pop returned an item.
+          if(stackInfo != null)
+            stackInfo.DumpInformation();
         } // if
 
         this.state = oldState;
