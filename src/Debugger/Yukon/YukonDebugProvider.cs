@@ -783,6 +783,8 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
                     // Only manages the start logic
 					lock(startInitializationObject)
 					{
+					try
+					{
 						// The resolve cache is reset so the start object gets its current id.
 						SqlServerScheme.ResetObjectIDResolveCache();
 						if (startInfo.CodeTrl.Parser.Type == "BLOCKCODE")
@@ -810,9 +812,13 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 						// The id is set before COMCache isolates events to this session.
 						YukonDebugClient.COMCache.IsolateEvent(debugSpid);
 
-						// This pulse releases StartExecution, which waits on this lock. It must
-						// come after the ids and spid are set.
+					}
+					finally
+					{
+						// This pulse releases StartExecution, which waits on this lock. It comes
+						// after the ids and spid are set, and also when the setup fails.
 						Monitor.Pulse(startInitializationObject);
+					}
                     }
                     try
                     {
@@ -1081,11 +1087,26 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 						{
 							Global.BeginInvoke(new NotificationManager.DebugStopHandler(ExecutionFinished), null,
 							                   new DebugExecutionArgs(startInfo, Quest.Toad.Debugger.ExecutionState.Finished, 0));
+							finishedCalled = true;
 						}
                         // Releasing the debug connection is queued after the finish notification.
                         Global.BeginInvoke(new MethodInvoker(CleanDebugConnection));
                     }
                 }
+				catch (System.Exception ex)
+				{
+					YukonTrace.Write("Provider>EXCEPTION - Exception");
+					YukonTrace.Write("Provider>  {0}", ex.Message);
+					if (!cancelled)
+						NotificationManager.Exception(connection, ex);
+					// A failed setup never reached the run's finally, so Finished is reported here.
+					if (!finishedCalled)
+					{
+						Global.BeginInvoke(new NotificationManager.DebugStopHandler(ExecutionFinished), null,
+						                   new DebugExecutionArgs(startInfo, Quest.Toad.Debugger.ExecutionState.Finished, 0));
+					}
+					Global.BeginInvoke(new MethodInvoker(CleanDebugConnection));
+				}
 				finally
 				{
                     runnerFinishedWait.Set();
@@ -1300,12 +1321,9 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 					YukonTrace.Write("Provider>ClearBreakpoint");
 					if (Started && !Running)
 					{
-						// The server is only told to clear breakpoints that were still pending in
-						// the list.
-						if (breakpoints.Contains(breakpoint))
-						{
-							client.SetBreakpoint(breakpoint, false);
-						}
+						// The server is told to clear the breakpoint, whether it was applied or
+						// still pending in the list.
+						client.SetBreakpoint(breakpoint, false);
 						breakpoints.Remove(breakpoint);
 						return true;
 					}
@@ -1789,7 +1807,7 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 			{
 				string[] extras = new string[parser.Extra.Length + 1];
 				parser.Extra.CopyTo(extras, 0);
-				extras[extras.Length-2] = "SOURCETRIGGER";
+				extras[extras.Length-1] = "SOURCETRIGGER";
 				parser.Extra = extras;
 			}
 			return new TriggerSourceTrl(parser.Trl, conn);
@@ -2103,7 +2121,7 @@ namespace Quest.Toad.SqlServer.Debugger.Yukon
 								}
 								else
 								{
-									exec.Append(param.Value.ToString());
+									exec.Append(Convert.ToString(param.Value, System.Globalization.CultureInfo.InvariantCulture));
 								}
 							}
 							else 
