@@ -780,9 +780,9 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties
                     }
                     else
                     {
-                        // SQL Mail always writes the fixed default profile name here, whatever
-                        // profile was chosen in the list.
-                        retVal.AppendLine("EXEC msdb.dbo.sp_set_sqlagent_properties @email_profile=N'Outlook default profile'");
+                        // SQL Mail writes the profile chosen in the list, with quotes doubled.
+                        retVal.AppendFormat("EXEC msdb.dbo.sp_set_sqlagent_properties @email_profile=N'{0}'", escapeQuotes(MailProfile.ToString()));
+                        retVal.AppendLine();
 
                         retVal.AppendLine("EXEC master.dbo.xp_instance_regwrite N'HKEY_LOCAL_MACHINE', N'SOFTWARE\\Microsoft\\MSSQLServer\\SQLServerAgent', N'UseDatabaseMail', N'REG_DWORD', 0");
 
