@@ -441,8 +441,8 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties {
         /// copies the screen into the properties and records them, then rereads, then copies the
         /// screen back. That final step matters because the rereading overwrites the properties,
         /// and the caller later sends them to the service. The login is compared only when both
-        /// sides use a manual account. The password is never compared, so a password-only change
-        /// does not count as a difference.
+        /// sides use a manual account. The password is compared the same way, so a password-only
+        /// change counts as a difference.
         /// </summary>
         private Boolean diff_found() {
             Boolean retval = false;
@@ -450,6 +450,7 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties {
             EnumStartupType old_startupType = _startupProperties.StartupType;
             EnumAccountType old_accountType = _startupProperties.AccountType;
             String old_login = _startupProperties.Login;
+            String old_password = _startupProperties.Password;
 
             _startupProperties.RereadValues();
 
@@ -460,6 +461,7 @@ namespace Quest.Toad.SqlServer.Doe.AgentProperties {
             else {
                 if(old_accountType == EnumAccountType.SpecifiedManually) {
                     if(_startupProperties.Login != old_login) retval = true;
+                    if(_startupProperties.Password != old_password) retval = true;
                 }
             }
 
