@@ -463,11 +463,12 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
 				if (_lstDBObjectIDStructDatabaseNameBrowsableItems == null)  
 				{
 					IList<DBObjectIDStruct> objList= DatabaseObjectsLoader.GetDatabaseObjects(_connection, null, Quest.Toad.Db.ToadObjectType.Database, null, _bv32NotificationState[(int)NotificationState.ListsRefreshNeed]);
-					// One extra slot is reserved for the leading "all databases" entry. AddRange
-					// throws if the loader returns null.
+					// One extra slot is reserved for the leading "all databases" entry. A null
+					// result from the loader adds no further entries.
 					_lstDBObjectIDStructDatabaseNameBrowsableItems = new List<DBObjectIDStruct>(1 + ((objList == null) ? 0 : objList.Count));
 					_lstDBObjectIDStructDatabaseNameBrowsableItems.Add(new DBObjectIDStruct(ConstStrings.ALL_DB, 0));
-					_lstDBObjectIDStructDatabaseNameBrowsableItems.AddRange(objList);
+					if (objList != null)
+						_lstDBObjectIDStructDatabaseNameBrowsableItems.AddRange(objList);
 				}
 
 				return _lstDBObjectIDStructDatabaseNameBrowsableItems;
@@ -577,10 +578,10 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
 					// A new object invalidates the counter and instance lists. Both are reloaded
 					// and reset to their first entries, and the instance list uses the newly
 					// chosen counter.
-					InitializePerformanceCountersEditor(ref this._perfCountersEditor, this._perfCondTrl, this._performanceObject, true, string.Empty);
+					InitializePerformanceCountersEditor(ref this._perfCountersEditor, this.PerformanceConditionsTrlVal, this._performanceObject, true, string.Empty);
 					this._performanceCounter = this._perfCountersEditor.ToStringValue;
 			
-					InitializePerformanceInstanceEditor(ref this._perfInstancesEditor, this._perfCondTrl, this._performanceObject, true, this._perfCountersEditor.ToStringValue, string.Empty);
+					InitializePerformanceInstanceEditor(ref this._perfInstancesEditor, this.PerformanceConditionsTrlVal, this._performanceObject, true, this._perfCountersEditor.ToStringValue, string.Empty);
 					this._performanceInstance = this._perfInstancesEditor.ToStringValue;
 					
 					OnPropertiesUpdated(this, null);
