@@ -472,7 +472,7 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
         private void OnJobsChkBoxChanged(object sender, EventArgs e)
         {
             _alertProperties.IsJobsChecked = chkBoxEnableJob.Checked;
-            if (_alertProperties.IsJobsChecked)
+            if (_alertProperties.IsJobsChecked && cmbJobsList.SelectedItem is string)
             {
                 _alertProperties.CurrentJob = _alertProperties.JobsList[(string)cmbJobsList.SelectedItem];
             }
@@ -486,7 +486,7 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
         private void OnJobSelectedIndexChanged(object sender, EventArgs e)
         {
             // With nothing selected, "as string" gives null and CurrentJob is cleared.
-            if (_alertProperties.JobsList.ContainsKey(cmbJobsList.SelectedItem as string))
+            if (cmbJobsList.SelectedItem is string && _alertProperties.JobsList.ContainsKey(cmbJobsList.SelectedItem as string))
             {
                 _alertProperties.CurrentJob = _alertProperties.JobsList[(string)cmbJobsList.SelectedItem];
             }
