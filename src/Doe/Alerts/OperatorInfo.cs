@@ -194,7 +194,7 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
             }
             if (object.ReferenceEquals(lhs, rhs))
             {
-                return false;
+                return true;
             }
             return lhs._email == rhs._email && lhs._netSend == rhs._netSend && lhs._pager == rhs._pager;
         }
