@@ -273,12 +273,13 @@ namespace Quest.Toad.SqlServer.Doe.Alerts
             string sRes = string.Empty;
 
             int iValueI;
-            // Every property runs through the integer parse, so any value that is not an integer
-            // gets the message-number error text.
-            bool bValueI = int.TryParse(System.Convert.ToString(oValueActual), out iValueI);
+            // Only MessageNumber runs through the integer parse, so a value there that is not an
+            // integer gets the message-number error text.
+            bool bValueI = true;
 
             if (propName.Equals("MessageNumber"))
             {
+                bValueI = int.TryParse(System.Convert.ToString(oValueActual), out iValueI);
                 if (bValueI)
                 {
                     // Only MessageNumber is range-checked, against MinMsgNumber through
