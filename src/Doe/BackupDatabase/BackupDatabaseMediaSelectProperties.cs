@@ -88,6 +88,8 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
                         // kept as a tape or device name. The visibility refresh then shows the
                         // editor for the new type.
                         _mediaName = string.Empty;
+                        _listBackupDevicesDisk = null;
+                        _listTapes = null;
                         OnPropertiesUpdated(this, new System.EventArgs());
                         if (OnPropertiesSet != null)
                         {
