@@ -367,10 +367,9 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
       // types they keep whatever values they last held.
       SetEditable("TruncateTransactionLog", _generalProperties.BackupType == EnumBackupType.TransactionLog);
       SetEditable("BackupTailOfLog", _generalProperties.BackupType == EnumBackupType.TransactionLog);
-      // Requires a Database backup type together with tail-log backup being set. Because tail-log
-      // itself is only editable for TransactionLog backups, this relies on the value that tail-log
-      // last held.
-      SetEditable("SetSingleUserMode", _generalProperties.BackupType == EnumBackupType.Database && BackupTailOfLog);
+      // Single-user mode wraps only a tail-log backup of the transaction log (see
+      // BackupDatabaseProperties.GetScript), so it is editable only for that.
+      SetEditable("SetSingleUserMode", _generalProperties.BackupType == EnumBackupType.TransactionLog && BackupTailOfLog);
 
       // Tape options are always visible but can be changed only when the target is a tape device.
       SetEditable("UnloadTapeAfterBackup", _generalProperties.BackupTo == EnumBackupDeviceType.Tape);
