@@ -401,10 +401,10 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
             StringBuilder verify = new StringBuilder();
             if (_generalProperties.UseLiteSpeed)
             {
-                // Rows of type 'F' are excluded when choosing the newest LiteSpeed backup set.
+                // The newest LiteSpeed backup set is chosen whatever its type.
                 verify.Append("DECLARE @i int\nSELECT @i = position FROM msdb.dbo.backupset");
                 verify.AppendLine();
-                verify.AppendFormat("WHERE database_name ={0} AND type != 'F' AND backup_set_id = ( SELECT MAX(backup_set_id) FROM msdb.dbo.backupset "
+                verify.AppendFormat("WHERE database_name ={0} AND backup_set_id = ( SELECT MAX(backup_set_id) FROM msdb.dbo.backupset "
                     , DoeUtils.EncloseInScriptString(_generalProperties.DatabasesBrowsable.Name));
                 verify.AppendLine();
                 verify.AppendFormat("WHERE database_name = {0})", DoeUtils.EncloseInScriptString(_generalProperties.DatabasesBrowsable.Name));
