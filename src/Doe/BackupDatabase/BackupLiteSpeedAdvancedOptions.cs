@@ -350,9 +350,8 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
 			{
 				if (processor.Use)
 				{
-					// Math.Pow works in double; a list of 31 or more processors exceeds what the
-					// int mask can hold.
-					mask += (int)Math.Pow(2, i);
+					// Processors past the 32nd do not fit the int mask and are left out.
+					mask = mask | (i < 32 ? 1 << i : 0);
 				}
 				else
 				{
@@ -441,6 +440,7 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
 				_maxTransferSize = this._maxTransferSize,
 				_priority = this._priority,
 				_throttle = this._throttle,
+				_useOlarMap = this._useOlarMap,
 				_throttleData = this._throttleData
 			};
 		}
