@@ -105,7 +105,7 @@ using Quest.Toad.SqlServer.Doe.Utils;
             // usable folder.
             if (string.IsNullOrEmpty(m_path))
             {
-               m_path = m_physicallocation;
+               m_path = string.IsNullOrEmpty(m_namedevice) ? m_physicallocation : string.Format("{0}.bak", m_physicallocation + m_namedevice);
             }
             return new EditorData(m_path) { Connection = m_connection, ObjectValue = m_path, ToStringValue = m_path };
          }
@@ -229,6 +229,8 @@ using Quest.Toad.SqlServer.Doe.Utils;
 
       public void SetAutomaticInput(EditorData text)
       {
+         // The typed name is kept, so PathFile can rebuild the path after a device type switch.
+         m_namedevice = text.ToString();
          if (!string.IsNullOrEmpty(text.ToString()))
          {
             // Builds "<default location><name>.bak"; for example, location "D:\Backup\" and name
