@@ -159,8 +159,8 @@ namespace Quest.Toad.SqlServer.Doe.Base
 			if (_typeLoadingActivity != null)
 			{
 				// Only one workflow load may be pending per object. LoadDoneEventRequested is
-				// cleared only when the workflow completes, or when the last trl arrives in the
-				// non-workflow path.
+				// cleared when the workflow completes or terminates, or when the last trl arrives
+				// in the non-workflow path.
 				if (_simpleEnumStates.GetState(EnumStates.LoadDoneEventRequested))
 				{
 					throw new InvalidOperationException("'StartLoadTrls' call is not allowed while previous TRLs loading does not complete");
@@ -284,15 +284,11 @@ namespace Quest.Toad.SqlServer.Doe.Base
 								LoadingId = kvp.Key,
 								Trl = kvp.Value,
 							};
-							if (invokeHolder.Trl.BackgroundProcessing)
-							{
-								invokeHolder.Trl.Updated += invokeHolder.OnTrl_Updated;
-							}
+							invokeHolder.Trl.Updated += invokeHolder.OnTrl_Updated;
 							// This call is made right away, whether or not the trl is processed in
 							// the background. If its table is already filled, loading finishes
 							// synchronously here. Otherwise the Updated subscription above
-							// completes it later, and a foreground trl whose table is not yet
-							// filled is never delivered.
+							// completes it later.
 							invokeHolder.OnTrl_Updated(null, EventArgs.Empty);
 						}
 					}
@@ -426,13 +422,14 @@ namespace Quest.Toad.SqlServer.Doe.Base
 		{
 			if ((Guid)_oWorkflowInstanceId == e.WorkflowInstance.InstanceId)
 			{
+				_simpleEnumStates.SetStateOff(EnumStates.LoadDoneEventRequested);
 				Interlocked.Exchange(ref _oWorkflowInstanceId, Guid.Empty);
 				Interlocked.Exchange(ref _workflowRuntime, null);
 
-				// The terminating exception is rethrown on the runtime's thread, not on the
-				// caller's. In the synchronous path nothing Sets the wait event, so the caller
+				// The terminating exception is traced on the runtime's thread, not rethrown. In
+				// the synchronous path nothing Sets the wait event, so the caller
 				// waits until the timeout.
-				throw e.Exception;
+				Trace.WriteLine(e.Exception);
 			}
 		}
 
