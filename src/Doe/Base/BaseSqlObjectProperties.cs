@@ -92,14 +92,17 @@ namespace Quest.Toad.SqlServer.Doe.Base
                     // Objects that are not ITrlObject always count as non-system.
                     this.SystemObject = (objectTrl != null) && objectTrl.SystemObject;
 
-                    // Assigning null as a new value dereferences its connection, so only non-null
-                    // objects may be set here.
-                    this.SSPlatforms = new SSSqlPlatforms(_itrl.Connection);
-                    // Platforms and server version are copied into the script options so generated
-                    // scripts follow the connected server.
-                    this.ScriptOptions.SSPlatforms = this.SSPlatforms;
+                    // A null object has no connection, so platforms and script options are only
+                    // recomputed for non-null objects.
+                    if (_itrl != null)
+                    {
+                        this.SSPlatforms = new SSSqlPlatforms(_itrl.Connection);
+                        // Platforms and server version are copied into the script options so generated
+                        // scripts follow the connected server.
+                        this.ScriptOptions.SSPlatforms = this.SSPlatforms;
 
-                    this.ScriptOptions.Versions.ServerVersion = _itrl.Connection.Version;
+                        this.ScriptOptions.Versions.ServerVersion = _itrl.Connection.Version;
+                    }
                 }
             }
         }
