@@ -138,7 +138,7 @@ public class BaseTreeItem<TItemType, TPopertyType> : IPropertiesEnumerable, IEnu
         // lazy and only runs when enumerated.
         return 
                 from baseTreeItemParam in baseTreeItemBranch
-                where baseTreeItemParam.ItemValue.Equals(titemTypeValue)
+                where object.Equals(baseTreeItemParam.ItemValue, titemTypeValue)
               select baseTreeItemParam;
     }
     /////////////////////////////////////////////////////////////////////////////////////
