@@ -256,7 +256,7 @@ namespace Quest.Toad.SqlServer.Doe.Certificates
 			// the other errors point at a grid property by name.
 			errorProvider.Clear();
 			ScriptError error;
-			if (ActionType != EnumActionType.Delete)
+			if (ActionType == EnumActionType.Create)
 			{
 				if (String.IsNullOrEmpty(_certificateProperties.NameCertificate))
 				{
@@ -337,7 +337,7 @@ namespace Quest.Toad.SqlServer.Doe.Certificates
             }
 			
 
-			// Also true when no check fails, for example a delete with RemovePrivateKey set.
+			// Also true when no check fails, for example an alter with RemovePrivateKey set.
 			return script.Errors.Count <= 0;
 		}
 
