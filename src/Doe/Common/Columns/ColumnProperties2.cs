@@ -1412,10 +1412,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Columns
                 {
                     sbScript.Append(ConstStrings.SqlDelimiter_Blank).Append(ConstStrings.SqlKeyWord_DEFAULT).Append(
                         ConstStrings.SqlDelimiter_Blank);
-                    // Appends the script form of the default, not the raw value. That form is kept
-                    // in step only when tracking was turned on by a non-null
-                    // DefaultValueOrBindingForScript.
-                    sbScript.Append(columnProperties.DefaultValueOrBindingForScript);
+                    // Appends the script form of the default when tracking was turned on by a
+                    // non-null DefaultValueOrBindingForScript; otherwise the raw value is used.
+                    sbScript.Append(columnProperties.DefaultValueOrBindingForScript ?? columnProperties.DefaultValueOrBinding);
                 }
 
                 // Uses the effective NotNull, so an identity column is always scripted as NOT
