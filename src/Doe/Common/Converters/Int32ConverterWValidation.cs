@@ -24,7 +24,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Converters
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             object retObj = base.ConvertFrom(context, culture, value);
-            if (value.GetType() == typeof(string) && context.Instance is IValueValidatingInvoker)
+            if (value.GetType() == typeof(string) && context != null && context.Instance is IValueValidatingInvoker)
             {
                 string strError = ValueValidatingValidator.ValidateValue(context, ref retObj);
                 if (!string.IsNullOrEmpty(strError))
