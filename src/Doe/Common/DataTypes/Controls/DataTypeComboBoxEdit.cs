@@ -44,10 +44,11 @@ namespace Quest.Toad.SqlServer.Doe.Common.DataTypes.Controls
             get { return _dataTypeComboBoxItemEditValue; }
             set
             {
-                // Loading passes the raw value down and leaves this field unchanged.
+                // Loading passes the raw value down and also keeps the converted item in this field.
                 if (IsLoading)
                 {
-                    //No need for our conversion here
+                    //The base receives the raw value here
+                    _dataTypeComboBoxItemEditValue = BaseImageComboBoxItem.ConvertFrom<DataTypeComboBoxItem>(value);
                     base.EditValue = value;
                     return;
                 }
