@@ -123,7 +123,10 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors.CollectionEditor
             {
                 T tmpInstance = default(T);
                 tmpInstance = new T();
-                (tmpInstance as BaseGlobalizedObject).ActivatePropertiesValidator();
+                if (tmpInstance is BaseGlobalizedObject)
+                {
+                    (tmpInstance as BaseGlobalizedObject).ActivatePropertiesValidator();
+                }
                 return tmpInstance;
             };
 		    return tmpForm;
