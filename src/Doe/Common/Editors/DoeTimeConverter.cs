@@ -32,10 +32,10 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
                 }
             }
 
-            // Converting the parsed DateTime back to a string keeps the property as text rather
+            // Returning the original string form keeps the property as text rather
             // than a DateTime.
             object temp = base.ConvertFrom(context, culture, value);
-            return temp.ToString();
+            return value is string ? value : temp.ToString();
         }
 
         public override object ConvertTo(
