@@ -51,10 +51,10 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors.TrlEditors
                     object standard = prpInfo.GetValue(context.Instance, null);
                     IEnumerable<string> custAsString = standard as IEnumerable<string>;
                     // A related value that is not a string sequence is cast to an ITrl sequence.
-                    // Any other type throws InvalidCastException, and null fails when enumerated.
+                    // Null or any other type yields no custom values.
                     if (custAsString == null)
                     {
-                        IEnumerable<ITrl> custAsTrl = (IEnumerable<ITrl>)standard;
+                        IEnumerable<ITrl> custAsTrl = standard as IEnumerable<ITrl> ?? new ITrl[0];
                         // Capacity is the base count plus the custom count, or 16 when the count
                         // cannot be read cheaply.
                         custList = new ArrayList(items.Count + ((custAsTrl as ICollection<ITrl>) == null ? 16 : ((ICollection<ITrl>)custAsTrl).Count));
