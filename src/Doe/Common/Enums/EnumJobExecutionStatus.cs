@@ -25,7 +25,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
         Suspended=5,
         [GlobalizedName("The job is waiting for another branch of logic to finish before it can continue")]
         WaitingForStepToFinish=6,
-        [GlobalizedName("The job is waiting to retry after a failure")]
+        [GlobalizedName("The job is performing its completion action")]
         PerformingCompletionAction=7
     }
     
