@@ -131,7 +131,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
 		/// The member name differs from the script text, so any lookup by script text must read the
 		/// attribute rather than the member name.
 		/// </summary>
-		[ScriptString("backup compression default")]
+		[ScriptString("backup compression default"), DatabaseVersions("10.0")]
 		compress_backup,
 
 		[ScriptString("min memory per query (KB)"), AdvancedElement]
