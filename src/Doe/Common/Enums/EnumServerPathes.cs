@@ -14,9 +14,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
 		DefaultErrorLogDir = 4,
 		FullTextDefaultDir = 8,
 		/// <summary>
-		/// 9 equals DefaultDataDir | FullTextDefaultDir (1 + 8), so a HasFlag test on either of
-		/// those flags is also true for BackupDir.
+		/// 16 is a distinct bit, so BackupDir can be combined with and told apart from the other flags.
 		/// </summary>
-		BackupDir = 9
+		BackupDir = 16
 	}
 }
