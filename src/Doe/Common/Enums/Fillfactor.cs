@@ -264,7 +264,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Enums
         [ScriptString("81")]
         [GlobalizedName("81")]
         _81 = 81,
-        [ScriptString("")]
+        [ScriptString("82")]
         [GlobalizedName("82")]
         _82 = 82,
         [ScriptString("83")]
