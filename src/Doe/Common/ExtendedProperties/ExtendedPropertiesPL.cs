@@ -214,6 +214,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.ExtendedProperties
         public void Initialize(ExtendedPropertiesPL extendedPropertiesPL)
         {
             Initialize(extendedPropertiesPL.Properties, extendedPropertiesPL.actType, extendedPropertiesPL.objInfo, extendedPropertiesPL.iconnection);
+            initialProperties.Clear();
             initialProperties.AddRange(extendedPropertiesPL.initialProperties);
 
         }
@@ -356,7 +357,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.ExtendedProperties
                 foreach (ExtendedProperty ext in beforeProperties)
                 {
                     ext.CancelUpdate();
-                    AddProperty(ext);
+                    Properties.Add(ext);
                 }
             }
         }
