@@ -491,8 +491,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.ExtendedProperties
       /// <returns></returns>
       public static ExtendedPropsObjectInfo GetSynonymInfo( string databaseName, string schemaName, string synonymName )
       {
-         // The schema name is placed at level 0 with the USER type, not SCHEMA.
-         ExtendedPropsObjectInfo info = GetUserObjectInfo( databaseName, schemaName );
+         // The schema name is placed at level 0 with the SCHEMA type.
+         ExtendedPropsObjectInfo info = GetSchemaObjectInfo( databaseName, schemaName );
          info.level1type = ConstStrings.SqlKeyWord_SYNONYM;
          info.level1name = synonymName;
          return info;
