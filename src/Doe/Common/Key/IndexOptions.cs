@@ -44,10 +44,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Key {
 
 
         /// <summary>
-        /// Only the version is set here, so the flags keep their field defaults: AllowRowLocks and
-        /// AllowPageLocks start false, unlike the parameterless constructor.
+        /// Starts from the same defaults as the parameterless constructor and then sets the version.
         /// </summary>
-        public IndexOptions(int sqlServerVersion) {
+        public IndexOptions(int sqlServerVersion) : this() {
             majorVersion = sqlServerVersion;
         }
 
