@@ -53,9 +53,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Key
 
         #region Public methods
         /// <summary>
-        /// Splits the collection's columns between the two lists and keeps the order of
-        /// AllColumnCollection, not the collection's key order. Call it once per instance, because
-        /// the lists are appended to and never cleared first.
+        /// Splits the collection's columns between the two lists; available columns keep the order
+        /// of AllColumnCollection and key columns keep the collection's key order. Call it once per
+        /// instance, because the lists are appended to and never cleared first.
         /// </summary>
         public void Activate(KeyColumnPropertiesCollection collection)
         {
@@ -81,15 +81,27 @@ namespace Quest.Toad.SqlServer.Doe.Common.Key
                     availColumns.Add(column);
                 }
             }
+            keyColumns.Sort((a, b) => KeyIndex(collection, a.Column).CompareTo(KeyIndex(collection, b.Column)));
             gridLeft.DataSource = availColumns;
             gridRight.DataSource = keyColumns;
         }
 
+        private static int KeyIndex(KeyColumnPropertiesCollection collection, ColumnProperties2 column)
+        {
+            for (int i = 0; i < collection.Count; i++)
+            {
+                if (collection[i].Column == column)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
         /// <summary>
         /// Writes the edited key list back into the collection given to Activate and must not run
-        /// before Activate, when col is still null. Sort orders are updated in place and new
-        /// columns are appended, so a column's existing position in the collection is kept even
-        /// after it is reordered here.
+        /// before Activate, when col is still null. Sort orders are updated in place, new
+        /// columns are appended, and the collection is then put in the edited key order.
         /// </summary>
         public void UpdateColletcion()
         {
@@ -128,6 +140,21 @@ namespace Quest.Toad.SqlServer.Doe.Common.Key
                 if (!isIncluded)
                 {
                     col.RemoveAt(i);
+                }
+            }
+
+            // apply key order
+            foreach (KeyColumn oKeyColumn in keyColumns)
+            {
+                for (int i = 0; i < col.Count; i++)
+                {
+                    KeyColumn collectionColumn = col[i];
+                    if (collectionColumn.Column == oKeyColumn.Column)
+                    {
+                        col.RemoveAt(i);
+                        col.Add(collectionColumn);
+                        break;
+                    }
                 }
             }
         }
