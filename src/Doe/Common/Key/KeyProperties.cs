@@ -222,8 +222,9 @@ namespace Quest.Toad.SqlServer.Doe.Common.Key
                 IndexOptions = properties.IndexOptions.Clone() as IndexOptions;
                 IndexType = properties.IndexType;
                 Type = properties.Type;
-                // Key columns are appended to the existing list, not replacing it. Each copy
+                // Key columns replace the existing list. Each copy
                 // shares the source's Column but keeps its own sort order.
+                keyColumns = new KeyColumnPropertiesCollection(columnCollection);
                 foreach (KeyColumn keyColumn in properties.KeyColumns)
                 {
                     KeyColumns.Add(new KeyColumn(keyColumn.Column, keyColumn.SortOrder));
