@@ -602,8 +602,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
                 foreach (ParameterProperties parameterProperties in parametersCollectionTarget)
                 {
                     int nIndexOriginal = parametersCollectionOriginal.IndexOf(parameterProperties);
-                    // Throws if the target description is null.
-                    if (nIndexOriginal >= 0 && !parameterProperties.Description.Equals(parametersCollectionOriginal[nIndexOriginal].Description))
+                    // A null description on either side compares without throwing.
+                    if (nIndexOriginal >= 0 && !string.Equals(parameterProperties.Description, parametersCollectionOriginal[nIndexOriginal].Description))
                     {
                         ExtendedPropsObjectInfo extendedPropsObjectInfo = dbObjectIDStruct.ObjectType == ToadObjectType.Function
                             ? ExtendedPropsObjectInfo.GetFunctionParameterInfo(iconnection.Version, dbObjectIDStruct.DatabaseName, dbObjectIDStruct.SchemaName, dbObjectIDStruct.ObjectName, null)
