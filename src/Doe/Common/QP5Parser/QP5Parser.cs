@@ -439,8 +439,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.QP5Parser
             return (xelementColumnSpec != null);
         }
         /// <summary>
-        /// Builds one entry per SELECT_ITEM found in the parse info of every parsable chunk. The
-        /// remark is always empty.
+        /// Builds one entry per SELECT_ITEM of the first select list in the parse info of every
+        /// parsable chunk. The remark is always empty.
         /// </summary>
         public static List<ViewColumnProperties> GetColumnsInQueryTextView(string script)
         {
@@ -465,10 +465,10 @@ namespace Quest.Toad.SqlServer.Doe.Common.QP5Parser
                                 {
                                     if (xmlReader.NodeType == XmlNodeType.Element && string.Compare(xmlReader.Name, "SELECT_LIST") == 0)
                                     {
-                                        // This reads the subtree of the whole PARSEINFO node
-                                        // again, not just SELECT_LIST, so every SELECT_ITEM under
-                                        // that node is visited.
-                                        XmlReader xmlSelectReader = iterator.Current.ReadSubtree();
+                                        // Only the first SELECT_LIST is read: the view's columns
+                                        // are those of its first select, not of a union's other
+                                        // branches or of subqueries.
+                                        XmlReader xmlSelectReader = xmlReader.ReadSubtree();
                                         while (xmlSelectReader.Read())
                                         {
                                             if (xmlSelectReader.NodeType == XmlNodeType.Element && xmlSelectReader.Name == "SELECT_ITEM")
@@ -497,6 +497,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.QP5Parser
                                                 arrayColumnsProperty.Add(viewColumnProperties);
                                             }
                                         }
+                                        break;
                                     }
                                 }
                             }
