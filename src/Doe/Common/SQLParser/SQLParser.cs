@@ -176,9 +176,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.SQLParser
             {
                 if (_regexCommentsAndQuotedConstsRegex == null)
                 {
-                    // This property compiles only the quoted-name pattern, not
-                    // CommentsAndQuotedConstsTmpl.
-                    _regexCommentsAndQuotedConstsRegex = new Regex(ObjectQuotedNameRegexTmpl, RegexOptions.ExplicitCapture | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace);
+                    // This property compiles CommentsAndQuotedConstsTmpl.
+                    _regexCommentsAndQuotedConstsRegex = new Regex(CommentsAndQuotedConstsTmpl, RegexOptions.ExplicitCapture | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace);
                 }
                 return _regexCommentsAndQuotedConstsRegex;
             }
