@@ -452,14 +452,12 @@ namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
 			}
 
 			System.Text.StringBuilder sbLineOptions = new System.Text.StringBuilder(ScriptMachine.DefaultObjectScriptLength);
-			// The first option in the list is preceded by a comma and a line break, later ones by
+			// The first option in the list has no separator, later ones are preceded by
 			// ", ". The default database option does not call this, so when it is present it
 			// starts the list without a separator.
 			EventHandler eventHandlerLineOptions = (object sender, EventArgs eventArgs) =>
 			{
-				if (sbLineOptions.Length == 0)
-				{ sbLineOptions.AppendLine(","); }
-				else
+				if (sbLineOptions.Length != 0)
 				{ sbLineOptions.Append(", "); }
 			};
 
@@ -997,8 +995,8 @@ namespace Quest.Toad.SqlServer.Doe.Common.ScriptMachine
 		public enum DelimitersUsing
 		{
 			None = 0x0000,
-			BatchSeparator = Delimiters.BatchSeparator,
-			CommandEnd = Delimiters.CommandEnd,
+			BatchSeparator = (int)Delimiters.BatchSeparator,
+			CommandEnd = (int)Delimiters.CommandEnd,
 			Default = BatchSeparator | CommandEnd,
 		}
 
