@@ -96,7 +96,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.TimeEditor
                // "1". int.Parse throws if what remains is not a whole number.
                string l_s = value.ObjectValue.ToString().ToLower().Replace("am",string.Empty).Replace("pm",string.Empty).Replace(" ",string.Empty);
                iValue = int.Parse(l_s);
-               if(value.ObjectValue.ToString().ToLower().Contains("am"))
+               if(!value.ObjectValue.ToString().ToLower().Contains("pm"))
                {
 
                   hours = iValue;
@@ -106,7 +106,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.TimeEditor
                else if(value.ObjectValue.ToString().ToLower().Contains("pm"))
                {
                   // A PM value below 12 gains 12, so "1 PM" gives 13 while "12 PM" stays 12. Text
-                  // with neither suffix leaves hours unchanged.
+                  // with neither suffix is taken as a plain hour by the branch above.
                   hours = iValue < 12 ? iValue+12 : iValue;
                   hoursData.ToStringValue = hours.ToString();
                   hoursData.ObjectValue = hours.ToString();
