@@ -275,7 +275,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects
         }
 
         /// <summary>
-        /// Replaces the local aliases "(local)" and ".\" with the machine name reported by the
+        /// Replaces the local aliases "(local)", "." and ".\" with the machine name reported by the
         /// server, so the name can be used from another machine, for example as the DTS DataSource
         /// or the dtsRun /S argument. Each ComputerName read opens its own connection, so this can
         /// query the server twice.
@@ -284,10 +284,14 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects
         {
             get
             {
-                // A name that is exactly "." has no backslash, so the StartsWith check below does
-                // not change it.
+                // A name that is exactly "." stands for the local default instance and is replaced
+                // with the machine name.
                 string serverName = this.ServerName.Replace("(local)", this.ComputerName);
-                if (serverName.StartsWith(".\\"))
+                if (serverName == ".")
+                {
+                    serverName = this.ComputerName;
+                }
+                else if (serverName.StartsWith(".\\"))
                 {
                     // Substring(1) keeps the backslash. For example, ".\SQLEXPRESS" becomes
                     // "MACHINE\SQLEXPRESS".
@@ -1339,10 +1343,16 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects
                 System.Threading.Thread.Sleep(1000);
                 bool isWorking = true;
                 // Polls until run status 4 ("Idle") is reached, with no timeout. If the status
-                // query keeps failing, it returns int.MinValue and the loop never ends.
+                // query fails, it returns int.MinValue and the test counts as failed.
                 while (isWorking)
                 {
-                    if (this.GetCurrentRunStatusJob(job) == 4)
+                    int runStatus = this.GetCurrentRunStatusJob(job);
+                    if (runStatus == int.MinValue)
+                    {
+                        return false;
+                    }
+
+                    if (runStatus == 4)
                     {
                         isWorking = false;
                     }
