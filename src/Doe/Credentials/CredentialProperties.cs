@@ -197,7 +197,7 @@ namespace Quest.Toad.SqlServer.Doe.Credentials
 
                 if (scriptops.CheckForExistenceEnabled)
                 {
-                    sb.Append("IF NOT EXISTS ");
+                    sb.Append((_actiontype != EnumActionType.Create) ? "IF EXISTS " : "IF NOT EXISTS ");
                     sb.AppendLine(ScriptUtils.GetIfExistsClause(this._trl));
                     sb.AppendLine("BEGIN");
                 }
