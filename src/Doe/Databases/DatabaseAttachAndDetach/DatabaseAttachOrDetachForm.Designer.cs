@@ -608,9 +608,15 @@ namespace Quest.Toad.SqlServer.Doe.Databases.DatabaseAttachAndDetach
                     DatabaseToAttachProperties dp = FindPrimaryFile(paths);
                     if (dp != null)
                     {
+                        int index = _databasesPropertiesToAttach.IndexOf(d);
+                        if (index >= 0)
+                        {
+                            _databasesPropertiesToAttach[index] = dp;
+                        }
                         d = dp;
                         GridView gvPrimaryFile = gridPrimaryFile.GridControl.MainView as GridView;
                         gvPrimaryFile.RefreshRow(gridPrimaryFile.GridView.FocusedRowHandle);
+                        RefreshGridChild();
                     }
                 }
 
