@@ -271,7 +271,7 @@ namespace Quest.Toad.SqlServer.Doe.Databases.DatabaseAttachAndDetach
                 // a major version above 8.
                 if(item.DropConnections && item.Trl.Connection.Version.Major > 8)
                 {
-                    script.AppendLine("DECLARE @sess_id int;");
+                    script.AppendLine("DECLARE @sess_id nvarchar(10);");
                     // The name is passed as a string literal to db_id, so it is quoted as a script
                     // string rather than as a bracketed identifier.
                     script.AppendFormat("DECLARE records CURSOR LOCAL FOR SELECT spid FROM sys.sysprocesses WHERE dbid = db_id({0}); ", DoeUtils.EncloseInScriptString(item.NameDataBase)).AppendLine();
@@ -282,8 +282,8 @@ namespace Quest.Toad.SqlServer.Doe.Databases.DatabaseAttachAndDetach
                     // Each session id is printed before it is killed, which gives a record of the
                     // sessions that were ended.
                     script.AppendLine("  PRINT @sess_id;");
-                    // The session id is an int concatenated into a string, so SQL Server converts
-                    // it implicitly when building the kill command.
+                    // @sess_id holds the session id as a string, so it can be concatenated into the
+                    // kill command.
                     script.AppendLine("  EXEC (N'kill ' + @sess_id);");
                     script.AppendLine("  FETCH NEXT FROM records INTO @sess_id;");
                     script.AppendLine("END;");
