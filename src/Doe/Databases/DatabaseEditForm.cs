@@ -204,11 +204,11 @@ namespace Quest.Toad.SqlServer.Doe.Databases
                 textName.Text = Trl.Parser.Schema;
 
                 if (ActionType == EnumActionType.Create)
-                    textName.Enabled = false;
+                    textName.Enabled = true;
             }
             else
             {
-                textName.Text = String.Empty;
+                textName.Text = SqlObject.PropertiesTarget.DatabaseName;
             }
 
             this.SetEditableFilesGrid(this.IsEditableMember(SetEditableFilesGrid_MethodName));
@@ -835,8 +835,8 @@ namespace Quest.Toad.SqlServer.Doe.Databases
             {
                 KeyValuePair<string, string>[] aHashSetEditableGroupedMembers = null;
 
-                // On Azure, or for master or model, the table is empty, so nothing is editable.
-                if (ssSqlPlatforms.IsAzure || sSystemDBName == "master" || sSystemDBName == "model")
+                // On Azure the table is empty, so nothing is editable.
+                if (ssSqlPlatforms.IsAzure)
                     aHashSetEditableGroupedMembers = new KeyValuePair<string, string>[0];
                 else
                     aHashSetEditableGroupedMembers = new KeyValuePair<string, string>[]
