@@ -12,8 +12,8 @@ namespace Quest.Toad.SqlServer.Doe.Databases
 		// Private members
 		private DatabaseFileAutogrowthProperties initProp;
 		/// <summary>
-		/// Both fields are set to the same object passed in by the caller, and the grid edits that
-		/// object directly.
+		/// currentProp is the object passed in by the caller, and the grid edits that object directly;
+		/// initProp holds a copy taken when the dialog opens.
 		/// </summary>
 		private DatabaseFileAutogrowthProperties currentProp;
 
@@ -26,7 +26,7 @@ namespace Quest.Toad.SqlServer.Doe.Databases
 		{
 			this.InitializeComponent();
 			this.propertyGrid.SelectedObject = properties;
-			this.initProp = properties;
+			this.initProp = (DatabaseFileAutogrowthProperties)properties.Clone();
 			this.currentProp = properties;
 
             // Falls back to a localized "<Untitled>" caption when no file name is given.
