@@ -487,7 +487,7 @@ namespace Quest.Toad.SqlServer.Doe.Databases
 					{
 						if (file.Type == EnumDatabaseFileType.Filestream)
 						{
-							file.Filegroup = primaryFilegroupForFileStream;
+							file.Filegroup = fg;
 						}
 					}
 				);
