@@ -117,9 +117,8 @@ namespace Quest.Toad.SqlServer.Doe.Databases
 
         public object Clone()
         {
-            // The clone uses the private constructor and copies no field, so it holds default
-            // values only.
-            DatabasePropertiesAzure dProp = new DatabasePropertiesAzure();
+            // The clone is a shallow copy of all fields, including the collation and script options.
+            DatabasePropertiesAzure dProp = (DatabasePropertiesAzure)MemberwiseClone();
             return dProp;
         }
 
