@@ -387,6 +387,8 @@ namespace Quest.Toad.SqlServer.Doe.Databases
 		private void SubscribeEventHandlers()
 		{
 			_gridFilegroupView.FocusedRowChanged += new FocusedRowChangedEventHandler(gridFilegroupView_FocusedRowChanged);
+			_gridFilegroupView.ValidatingEditor -= new BaseContainerValidateEditorEventHandler(OnColumn_ValidatingEditor);
+			_gridFilegroupView.ValidatingEditor += new BaseContainerValidateEditorEventHandler(OnColumn_ValidatingEditor);
 			// A lambda subscribed on each activation is never removed, so every call to
 			// ActivationFilegroupGrid adds one more CellValueChanged handler. The handler only
 			// recomputes the Add button state, so the repeats give the same result.
