@@ -587,9 +587,10 @@ namespace Quest.Toad.SqlServer.Doe.Databases
             // LogicalName is copied after Filename; since the copy's Filename is already pinned,
             // SetFilename leaves it alone.
             fp.LogicalName = LogicalName;
-            // Copies the computed Path, so a filestream copy stores the folder including the
-            // logical name.
-            fp.Path = Path;
+            // Copies the stored path and its manual-entry flag, so a filestream copy derives the
+            // same folder.
+            fp.Path = path;
+            fp._fileStreamPathManuallyEntered = _fileStreamPathManuallyEntered;
             fp.bv32ExternalState = this.bv32ExternalState;
             return fp;
         }
