@@ -167,10 +167,11 @@ namespace Quest.Toad.SqlServer.Doe.Databases.Shrink
         #region ICloneable Members
         public object Clone()
         {
-            // The clone shares the same database translator and does not copy shrinkMode, so a
-            // clone always starts at the NONE mode.
+            // The clone shares the same database translator and copies shrinkMode, so a
+            // clone keeps the chosen mode.
             return new DatabaseShrinkProperties(m_databaseTrl)
             {
+                shrinkMode = shrinkMode,
                 databaseName = databaseName,
                 allocatedSpace = allocatedSpace,
                 availableSpace = availableSpace,
