@@ -233,11 +233,16 @@ namespace Quest.Toad.SqlServer.Doe.Defaults
 			{
 				if (confirmationResult == DialogResult.Yes || confirmationResult == DialogResult.OK)
 				{
-					// Both flags are cleared, but only tables are reloaded here. UDDTs reload
-					// lazily the next time their page is activated.
+					// Both flags are cleared and tables are reloaded here. UDDTs are reloaded here
+					// only when their page has already been opened.
 					_bv32DataLoaded[(int)DataIDFlags.Tables] = false;
 					_bv32DataLoaded[(int)DataIDFlags.UDDTs] = false;
 					LoadTables();
+					if (_bv32PagesActivated[(int)PageIndexIDFlags.BoundUDTs])
+					{
+						LoadUDTs();
+						RefreshUIBoundUDTsList();
+					}
 				}
 			}
 		}
@@ -448,6 +453,11 @@ namespace Quest.Toad.SqlServer.Doe.Defaults
 			// This runs on every page switch, so edits made on the page being left are saved to
 			// the model.
 			RefreshDataFromUI();
+			if (pageIndexIDFlags == PageIndexIDFlags.BoundUDTs && !_bv32DataLoaded[(int)DataIDFlags.UDDTs])
+			{
+				LoadUDTs();
+				RefreshUIBoundUDTsList();
+			}
 		}
 
 		private void OnGeneralActivated(object sender, EventArgs e)
@@ -584,7 +594,17 @@ namespace Quest.Toad.SqlServer.Doe.Defaults
 			{
 				boundUDTPropertiesList.Add(new BoundUDTProperties(Common.Enums.EnumActionType.Alter, boundUDTPropertiesStruct));
 			}
-			_defaultBoundUDTsControl.ActivateControl(ActionType, boundUDTPropertiesList);
+			// Once the page has been opened the control is only given the new list, so its
+			// handlers are not attached again.
+			if (_bv32PagesActivated[(int)PageIndexIDFlags.BoundUDTs])
+			{
+				_defaultBoundUDTsControl.UDTProperties = boundUDTPropertiesList;
+				_defaultBoundUDTsControl.RefreshControl();
+			}
+			else
+			{
+				_defaultBoundUDTsControl.ActivateControl(ActionType, boundUDTPropertiesList);
+			}
 		}
 
 
