@@ -344,6 +344,7 @@ namespace Quest.Toad.SqlServer.Doe.Defaults
 			}
 			else
 			{
+				eObjectActivity = ObjectActivity.Created;
 				trlObject = DefaultTrl.GetDefaultTrl(this._trl.Connection, this.DatabaseName, this.SchemaName, this.DefaultName);
 			}
 			List<TableTrl> listTablesTrls = new List<TableTrl>();
@@ -367,7 +368,7 @@ namespace Quest.Toad.SqlServer.Doe.Defaults
 			int j = 1;
 			foreach (TableTrl tableTrlCurr in listTablesTrls)
 			{
-				arrNotificationInfo[j] = new NotificationInfo(eObjectActivity, tableTrlCurr);
+				arrNotificationInfo[j] = new NotificationInfo(ObjectActivity.Modified, tableTrlCurr);
 				j++;
 			}
 			return new NotificationInfoCollection(arrNotificationInfo);
@@ -972,9 +973,9 @@ namespace Quest.Toad.SqlServer.Doe.Defaults
 					if (is2005 && !string.IsNullOrEmpty(sSchemaNameFiltered))
 					{
 						dbo2005Filter.SchemaName.CriteriaType = StringCriteriaType.Equal;
-						// When the schema criterion is case sensitive, the value is lower-cased
+						// When the schema criterion is not case sensitive, the value is lower-cased
 						// before it is set.
-						sSchemaNameFiltered = dbo2005Filter.SchemaName.CaseSensitive ? sSchemaNameFiltered.ToLower() : sSchemaNameFiltered;
+						sSchemaNameFiltered = !dbo2005Filter.SchemaName.CaseSensitive ? sSchemaNameFiltered.ToLower() : sSchemaNameFiltered;
 						dbo2005Filter.SchemaName.Criteria = sSchemaNameFiltered;
 					}
 				}
@@ -988,7 +989,7 @@ namespace Quest.Toad.SqlServer.Doe.Defaults
 					if (is2005 && !string.IsNullOrEmpty(sSchemaNameFiltered))
 					{
 						dboFilter.SchemaName.CriteriaType = StringCriteriaType.Equal;
-						sSchemaNameFiltered = dboFilter.SchemaName.CaseSensitive ? sSchemaNameFiltered.ToLower() : sSchemaNameFiltered;
+						sSchemaNameFiltered = !dboFilter.SchemaName.CaseSensitive ? sSchemaNameFiltered.ToLower() : sSchemaNameFiltered;
 						dboFilter.SchemaName.Criteria = sSchemaNameFiltered;
 					}
 				}
