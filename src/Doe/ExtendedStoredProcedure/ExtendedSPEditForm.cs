@@ -265,7 +265,7 @@ namespace Quest.Toad.SqlServer.Doe.ExtendedStoredProcedure
           // above, not from the source object. This page exists only when the version check in
           // Initialize created it, so both checks must use the same version rule.
           pageExtended.SetObjectInfo(
-            ExtendedPropsObjectInfo.GetProcedureInfo(Connection.Version, "master", schemaName, procedureName));
+            ExtendedPropsObjectInfo.GetExProcedureInfo(Connection, "master", schemaName, procedureName));
         }
       }
       else
