@@ -223,6 +223,7 @@ namespace Quest.Toad.SqlServer.Doe.FullTextCatalog
 			}
 			else
 			{
+				this._textCatalogsProperties = null;
 				this.cmbUniqueIndex.SelectedItem = null;
 				gridElibleColumns.DataSource = null;
 				ActivationEligibleColumnsGrid();
