@@ -715,7 +715,8 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
     }
 
     /// <summary>
-    /// Rebuilds the Id lookup from ObjectsList, keeping the first record for each Id, then tells
+    /// Updates the Id lookup from ObjectsList, keeping the first record for each Id and leaving
+    /// entries for Ids not yet reloaded in place, then tells
     /// listeners the data changed. It runs after each loader finishes and once at the end of
     /// fillObjectsList.
     /// </summary>
@@ -723,12 +724,13 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
     {
       lock (_objectListHash)
       {
-        _objectListHash.Clear();
+        Dictionary<String, Boolean> seen = new Dictionary<String, Boolean>();
         foreach (var rec in ObjectsList)
         {
-          if (!_objectListHash.ContainsKey(rec.Id))
+          if (!seen.ContainsKey(rec.Id))
           {
-            _objectListHash.Add(rec.Id, rec);
+            seen.Add(rec.Id, true);
+            _objectListHash[rec.Id] = rec;
           }
         }
       }
