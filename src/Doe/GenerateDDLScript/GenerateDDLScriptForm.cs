@@ -286,16 +286,24 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
 			// if ScriptAction is output to file then try check file has any errors
 			if (_ddlScriptProperties.DDLScriptOptions.ScriptAction == EnumScriptAction.WriteToFile)
 			{
+				bool fileExisted = File.Exists(_ddlScriptProperties.DDLScriptOptions.FileName);
 				try
 				{
-					// try delete file if it exists and test create new file
+					// test the file can be opened for writing, or created if it does not exist
 					try
 					{
-						// Checks the target file can be written by deleting it and writing a test
-						// line. Any earlier content at that path is lost, even when validation
-						// later fails.
-						DeleteFile(_ddlScriptProperties.DDLScriptOptions.FileName);
-						File.WriteAllText(_ddlScriptProperties.DDLScriptOptions.FileName, "Test record");
+						// Checks the target file can be written. An existing file is opened for
+						// writing without changing its content; otherwise a test line is written.
+						if (fileExisted)
+						{
+							using (File.Open(_ddlScriptProperties.DDLScriptOptions.FileName, FileMode.Open, FileAccess.Write))
+							{
+							}
+						}
+						else
+						{
+							File.WriteAllText(_ddlScriptProperties.DDLScriptOptions.FileName, "Test record");
+						}
 					}
 					catch (Exception ioexcep)
 					{
@@ -310,8 +318,12 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
 				}
 				finally
 				{
-					// Runs even after a failed write, so no test file is left behind.
-					DeleteFile(_ddlScriptProperties.DDLScriptOptions.FileName);
+					// Runs even after a failed write, so no test file is left behind. An existing
+					// file is removed only when validation passes.
+					if (!fileExisted || script.Errors.Count <= 0)
+					{
+						DeleteFile(_ddlScriptProperties.DDLScriptOptions.FileName);
+					}
 				}
 			}
 
