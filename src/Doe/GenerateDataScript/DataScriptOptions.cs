@@ -28,6 +28,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDataScript
         private readonly Toad.SqlServer.ScriptSettings.BaseScriptSettings _scriptSettings;
         private readonly bool _isAzure;
         private readonly IConnection _connection;
+        private bool _useTransactions;
 
         public DataScriptOptions(bool isAzure, IConnection connection)
         {
@@ -40,9 +41,12 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDataScript
             // stay consistent between data and table scripting.
             _tableDDLScriptOptions = new DDLScriptOptions(true, isAzure);
 
-            // All getters and setters below read and write this shared table script settings
-            // object, so changes here also change the table script defaults used elsewhere.
+            // All getters and setters below but UseTransactions read and write this shared table
+            // script settings object, so changes here also change the table script defaults used
+            // elsewhere. UseTransactions starts from the value it used to share with the USE
+            // statement setting.
             _scriptSettings = SqlServerSettings.Instance.GetScriptSettings(ToadObjectType.Table);
+            _useTransactions = _scriptSettings.ScriptUseDbStatement;
 
 
 
@@ -121,12 +125,11 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDataScript
         PropertyOrder(40)]
         public bool UseTransactions
         {
-            // This reads the same setting as UseStatementEnabled, so toggling one toggles the
-            // other.
-            get { return _scriptSettings.ScriptUseDbStatement; }
+            // Held separately from UseStatementEnabled, so the two can be set independently.
+            get { return _useTransactions; }
             // Raising the update event recalculates editability, which enables or disables
             // NumberRecordsPerTransaction.
-            set { _scriptSettings.ScriptUseDbStatement = value; OnPropertiesUpdated(); }
+            set { _useTransactions = value; OnPropertiesUpdated(); }
         }
 
         /// <summary>
