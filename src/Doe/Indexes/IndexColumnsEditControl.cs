@@ -30,6 +30,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         List<IndexColumnProperties> _objectColumnsList;
         bool _isActivated;
         GridHitInfo currentHitInfo;
+        int _pendingKeyColumns;
 
         public delegate void ChangedEventHandler(object sender, EventArgs e);
 
@@ -346,9 +347,9 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
             gc.OptionsFilter.AllowFilter = false;
             gc.OptionsColumn.AllowGroup = DefaultBoolean.False;
             gc.OptionsColumn.AllowMerge = DefaultBoolean.False;
-            // Every column allows sorting, so the number == 2 branches in InitializeGrid set a
-            // value that is already set.
-            gc.OptionsColumn.AllowSort = DefaultBoolean.True;
+            // Sorting is off by default, and the number == 2 branches in InitializeGrid turn it
+            // on for the left grid only.
+            gc.OptionsColumn.AllowSort = DefaultBoolean.False;
         }
 
         static void SetGridVisualSettings(ref Base.BaseGridControl gridControl)
@@ -474,7 +475,10 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 
                 // showMessages is true, so each rejected column overwrites the warning, and the
                 // last rejection is the one left showing.
-                if (this.CheckCanColumnCanBeAdded(editRowAsIndexColumn, this._indexColumnType, true))
+                this._pendingKeyColumns = columnsForAdding.Count;
+                bool canAdd = this.CheckCanColumnCanBeAdded(editRowAsIndexColumn, this._indexColumnType, true);
+                this._pendingKeyColumns = 0;
+                if (canAdd)
                 {
                     editRowAsIndexColumn.ColumnType = this._indexColumnType;    //attribute is important for the correct displaying of data to a user
                     columnsForAdding.Add(editRowAsIndexColumn);
@@ -515,9 +519,13 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
             // Add all works all or nothing. A single column that fails the check stops the move,
             // and the warning that check raised stays shown.
             if (this._objectColumnsList.Count == 0) return;
+            int pending = 0;
             foreach (IndexColumnProperties cp in this._objectColumnsList)
             {
-                if (!this.CheckCanColumnCanBeAdded(cp, this._indexColumnType, true))
+                this._pendingKeyColumns = pending++;
+                bool canAdd = this.CheckCanColumnCanBeAdded(cp, this._indexColumnType, true);
+                this._pendingKeyColumns = 0;
+                if (!canAdd)
                 {
                     return;
                 }
@@ -858,9 +866,9 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
                         return result;
                     }
 
-                    // Spatial and XML indexes take exactly one key column, so any existing key
-                    // column blocks the add.
-                    if (this._indexProperties.IndexColumns.Count(enumIndexColumnType) > 0)
+                    // Spatial and XML indexes take exactly one key column, so any existing or
+                    // pending key column blocks the add.
+                    if (this._indexProperties.IndexColumns.Count(enumIndexColumnType) + this._pendingKeyColumns > 0)
                     {
                         errorMessage = Global.GetString(typeof(IndexColumnsEditControl), "Only one column can be used in a Spatial index.");
                         if (showMessages)
@@ -924,7 +932,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
                         }
                         return result;
                     }
-                    if (this._indexProperties.IndexColumns.Count(enumIndexColumnType) > 0)
+                    if (this._indexProperties.IndexColumns.Count(enumIndexColumnType) + this._pendingKeyColumns > 0)
                     {
                         errorMessage = Global.GetString(typeof(IndexColumnsEditControl), "Only one column can be used in a XML index.");
                         if (showMessages)
