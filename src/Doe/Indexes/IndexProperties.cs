@@ -829,8 +829,8 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
     {
       get { return (int)EnumUnique; }
       // Changing uniqueness also adjusts dependent options. Ignore-duplicates follows uniqueness
-      // on create but is turned off on alter, and online is forced off on alter or on elsewhere
-      // when it becomes unallowed.
+      // on create but is turned off on alter, and online is forced off when it becomes
+      // unallowed.
       set
       {
         if ((int)EnumUnique != value)
@@ -849,7 +849,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
           }
           if (DoesNeedOff_Online())
           {
-            this.EnumOnline = (this.ActionType == EnumActionType.Alter) ? EnumBoolTriplicate.False : EnumBoolTriplicate.True;
+            this.EnumOnline = EnumBoolTriplicate.False;
           }
           OnPropertiesUpdated(this, null);
         }
@@ -870,7 +870,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 
           if (DoesNeedOff_Online())
           {
-            EnumOnline = (this.ActionType == EnumActionType.Alter) ? EnumBoolTriplicate.False : EnumBoolTriplicate.True;
+            EnumOnline = EnumBoolTriplicate.False;
           }
 
           if (DoesNeedOn_Unique())
