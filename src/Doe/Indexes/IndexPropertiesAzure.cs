@@ -697,9 +697,9 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 
             if (IndexType == EnumIndexType.Spatial)
             {
-                // The dropExisting argument is not passed on here. A spatial create never carries
+                // The dropExisting argument is passed on, so a spatial recreate carries
                 // DROP_EXISTING from this path.
-                GetCreateIndexSpatialScript(sbScript, false);
+                GetCreateIndexSpatialScript(sbScript, dropExisting);
             }
             else
             {
@@ -830,7 +830,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
                 else if (IsIndexChanged())
                 {
                     // This block opens a second existence check inside the one GetScript may
-                    // already have opened, and it is never closed here.
+                    // already have opened, and closes it after the options.
                     if (ScriptOptions.CheckForExistenceEnabled)
                     {
                         ScriptUtils.GetScriptIfNotExistsObjectOpen(sbScript, ScriptOptions,BaseTrl);
@@ -840,6 +840,10 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
                     // isRebuildReq is always false at this point, so the options are emitted after
                     // SET. ONLINE is also left out.
                     AddIndexOptions(sbScript, isRebuildReq);
+                    if (ScriptOptions.CheckForExistenceEnabled)
+                    {
+                        ScriptUtils.GetScriptIfNotExistsObjectClose(sbScript, ScriptOptions);
+                    }
                     ScriptUtils.AppendGoCommand(sbScript, ScriptOptions);
                 }
             }
