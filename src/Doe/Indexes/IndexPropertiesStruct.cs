@@ -139,7 +139,21 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         /// <param name="tableIDStructStruct">Object to compare.</param>
         /// <returns>If true - equal, else -false.</returns>        
         public Boolean Equals(IndexPropertiesStruct tableIDStructStruct)
-        { return base.Equals(tableIDStructStruct); }
+        {
+            if (DatabaseName != tableIDStructStruct.DatabaseName || SchemaName != tableIDStructStruct.SchemaName ||
+                ObjectName != tableIDStructStruct.ObjectName || IndexName != tableIDStructStruct.IndexName)
+                return false;
+            if (Columns == null || tableIDStructStruct.Columns == null)
+                return Columns == tableIDStructStruct.Columns;
+            if (Columns.Count != tableIDStructStruct.Columns.Count)
+                return false;
+            for (int i = 0; i < Columns.Count; i++)
+            {
+                if (!Columns[i].Equals(tableIDStructStruct.Columns[i]))
+                    return false;
+            }
+            return true;
+        }
 
         #endregion
 
@@ -151,7 +165,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         /// <param name="oTriggerPropertiesStruct">Object to compare.</param>
         /// <returns>If true - equal, else -false.</returns>
         public override Boolean Equals(Object oTriggerPropertiesStruct)
-        { return base.Equals(oTriggerPropertiesStruct); }
+        { return oTriggerPropertiesStruct is IndexPropertiesStruct && Equals((IndexPropertiesStruct)oTriggerPropertiesStruct); }
 
         #endregion
 
@@ -162,7 +176,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         /// </summary>
         /// <returns>Hash code value.</returns>
         public override Int32 GetHashCode()
-        { return base.GetHashCode(); }
+        { return IndexName == null ? 0 : IndexName.GetHashCode(); }
 
         #endregion
 
