@@ -69,7 +69,8 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 
             // _baseView is still null here on first use, since the constructor has not yet
             // assigned it.
-            mainView.SynchronizeData(_baseView);
+            if (_baseView != null)
+                mainView.SynchronizeData(_baseView);
 
             // Template view holding the column layout; it is synchronized into the grid's main
             // view after the data source is set, and disposed with the dialog.
@@ -109,7 +110,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
             gc.FieldName = "ColumnName";
             gc.Caption = Global.GetString(typeof(SelectTableColumnsDialog), "Name");
             gc.VisibleIndex = 1;
-            SetColumnOptions(gc, false);
+            SetColumnOptions(gc, true);
 
             // 
             // DataType
