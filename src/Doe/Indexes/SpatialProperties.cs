@@ -111,7 +111,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 		/// </summary>
 		protected override void CalculateEditable()
 		{
-			if (_indexProperties.IndexType != EnumIndexType.Spatial)
+			if (_indexProperties == null || _indexProperties.IndexType != EnumIndexType.Spatial)
 				return;
 
 			// With no key column yet the scheme cannot be inferred, so the user picks it.
@@ -223,7 +223,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 		/// <param name="spatialProp">object that will be copied</param>
 		public SpatialProperties(SpatialProperties spatialProp)
 		{
-			// The index properties link is not copied, so a clone built here must not run the
+			// The index properties link is not copied, so a clone built here skips the
 			// editability check.
 			_level1 = spatialProp._level1;
 			_level2 = spatialProp._level2;
