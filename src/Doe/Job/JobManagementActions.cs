@@ -125,7 +125,7 @@ namespace Quest.Toad.SqlServer.Doe.Job
                 return;
            
             reconstructJobTrls(jobTrls);
-            reconstructScheduleTrls(scheduleTrl);
+            scheduleTrl = reconstructScheduleTrl(scheduleTrl);
 
             JobEditForm.AlterSchedule(sender,jobTrls, scheduleTrl);
         }
@@ -133,13 +133,11 @@ namespace Quest.Toad.SqlServer.Doe.Job
          public override void DropJobSchedule(object sender, ITrl[] jobTrls, ITrl scheduleTrl)
         {
             base.DropJobSchedule(sender, jobTrls, scheduleTrl);
-            // The base alter-schedule handler also runs here, after the base drop handler.
-            base.AlterJobSchedule(sender, jobTrls, scheduleTrl);
             if (jobTrls == null || scheduleTrl == null || sender == null)
                 return;
            
             reconstructJobTrls(jobTrls);
-            reconstructScheduleTrls(scheduleTrl);
+            scheduleTrl = reconstructScheduleTrl(scheduleTrl);
 
             JobEditForm.DropSchedule(sender,jobTrls ,scheduleTrl);
         }
@@ -162,11 +160,12 @@ namespace Quest.Toad.SqlServer.Doe.Job
             }
         }
 
-        private void reconstructScheduleTrls(ITrl scheduleTrl)
+        /// <summary>
+        /// Returns the schedule looked up again by name and schema; callers assign the result.
+        /// </summary>
+        private ITrl reconstructScheduleTrl(ITrl scheduleTrl)
         {
-            // Only the local parameter is reassigned; the caller's schedule object is not
-            // replaced.
-            scheduleTrl = ScheduleTrl.GetScheduleTrl(scheduleTrl.Connection, scheduleTrl.Parser.DatabaseObject, scheduleTrl.Parser.Schema );
+            return ScheduleTrl.GetScheduleTrl(scheduleTrl.Connection, scheduleTrl.Parser.DatabaseObject, scheduleTrl.Parser.Schema );
         }
 
        
