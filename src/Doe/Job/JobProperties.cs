@@ -103,9 +103,10 @@ namespace Quest.Toad.SqlServer.Doe.Job
 		{
             foreach (JobStepProperties step in m_steps)
             {
-                // Every step is queued for deletion, including steps that were never saved; the
-                // alter script then reads InitialStepData.ID from each queued step.
-                deletedSteps.Add(step);
+                // Only steps loaded from the server are queued for deletion; the alter script then
+                // reads InitialStepData.ID from each queued step.
+                if (step.InitialStepData != null)
+                    deletedSteps.Add(step);
             }
             m_steps.Clear();
 		}
@@ -832,11 +833,11 @@ namespace Quest.Toad.SqlServer.Doe.Job
 			TrlSQLServer.Jobs.JobAlertsTrl altrl = new TrlSQLServer.Jobs.JobAlertsTrl(m_trl.Location + "/JOBALERTS", m_trl.Connection);
 			List<AlertInfo> jobAlertsList = altrl.GetAlertsList;
 			List<AlertInfo> clonedAlertsList = new List<AlertInfo>(alerts);
-			// When the server reports no alerts, all alerts are cleared, including ones that are
-			// not yet bound.
+			// When the server reports no alerts, all bound alerts are cleared; alerts that are
+			// not yet bound are kept.
 			if(jobAlertsList.Count == 0)
 			{
-				alerts.Clear();
+				alerts.RemoveAll(delegate(AlertInfo a) { return !a.NotBindToJob; });
 				return;
 			}
 			int cnt=-1;
