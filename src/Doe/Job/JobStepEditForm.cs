@@ -442,9 +442,9 @@ namespace Quest.Toad.SqlServer.Doe.Job
             if (openFile.ShowDialog(this) == DialogResult.OK)
             {
                 System.IO.FileInfo fileInfo = new System.IO.FileInfo(openFile.FileName);
-                // The file dialog does not require the file to exist, so OpenText throws for a
-                // missing path.
-                if (fileInfo != null)
+                // The file dialog does not require the file to exist, so a missing path is
+                // skipped rather than opened.
+                if (fileInfo.Exists)
                 {
                     System.IO.StreamReader reader = fileInfo.OpenText();
                     if (reader != null)
