@@ -69,7 +69,8 @@ namespace Quest.Toad.SqlServer.Doe.Job
             // In this mode Execute defers to the base form and GetScript builds the script; pl
             // stays null until Initialize creates it.
             lhsMode = true;
-            init();
+            if (pl != null)
+                init();
         }
 
         #endregion
