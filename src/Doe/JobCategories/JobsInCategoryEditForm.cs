@@ -331,11 +331,11 @@ namespace Quest.Toad.SqlServer.Doe.JobCategories
                 sb.AppendLine();
             }
 
-            // One Alter notification for the category carries the whole script, including the
-            // per-job statements.
+            // One notification for the category (Create for a new category, Alter otherwise)
+            // carries the whole script, including the per-job statements.
             JobCategoryTrl trl = JobCategoryTrl.GetJobCategoryTrl(Connection, info.Name);
             alterScript = sb.ToString();
-            NotificationInfo activityInfo = new NotificationInfo(ObjectActivity.Alter, trl);
+            NotificationInfo activityInfo = new NotificationInfo(newCategory ? ObjectActivity.Create : ObjectActivity.Alter, trl);
             activityInfo.Append(alterScript);
             scriptInfo.NotificationInfo.Add(activityInfo);
             return scriptInfo;
