@@ -337,8 +337,8 @@ namespace Quest.Toad.SqlServer.Doe.MaintenancePlans
 
         /// <summary>
         /// Runs on a worker thread. On success it sets Processed; on failure it sets Error and
-        /// stores the exception. If no plan matches, the status stays Processing, so the splash
-        /// screen keeps running.
+        /// stores the exception. If no plan matches, it sets Error without an exception, so the
+        /// form closes.
         /// </summary>
         private void ReadPlan()
         {
@@ -392,6 +392,10 @@ namespace Quest.Toad.SqlServer.Doe.MaintenancePlans
                     // The name is recorded only after a plan is loaded; for CreateLike this lets
                     // Execute detect that the name was never changed.
                     _originalPlanName = _iplanForEdit.Name;
+                }
+                else
+                {
+                    _loadPLanStatus = EnumProcessStatus.Error;
                 }
             }
             catch (FileNotFoundException ex)
