@@ -353,9 +353,9 @@ namespace Quest.Toad.SqlServer.Doe.Operators
             bool needRefresh = false;
             if (!this._bAJobsLoaded)
             {
-                // Jobs are queried only for Create; for other actions the flag is still set so the
+                // Jobs are queried only for an existing operator; for Create the flag is still set so the
                 // control is reactivated once without a load.
-                if (this.ActionType == EnumActionType.Create)
+                if (this.ActionType != EnumActionType.Create)
                 {
                     _operatorProperties.LoadJobs(sOperatorName);
                 }
