@@ -134,7 +134,8 @@ namespace Quest.Toad.SqlServer.Doe.Operators
                     if(enumActionType != EnumActionType.Alter)
                          SetAlertUseOperatorAsNew(_ilstalertUseOperatorProperties);
                 }
-
+            }
+            {
                 // 
                 // gcColumnJobName
                 // 
@@ -186,7 +187,7 @@ namespace Quest.Toad.SqlServer.Doe.Operators
                                                                                                     this.gcColumnNetSendWhen,
                                                                                                     this.gcColumnEmailPagerWhen});
             }
-            else
+            if (!ShowJobsNotAlerts)
             {
                 if(ilstalertUseOperatorPropertiesStruct == null)
                 {
@@ -201,7 +202,8 @@ namespace Quest.Toad.SqlServer.Doe.Operators
                 {
                     _ilstjobUseOperatorProperties = SetGridList<JobUseOperatorProperties, JobUseOperatorPropertiesStruct>(ilstjobUseOperatorPropertiesStruct, enumActionType);
                 }
-
+            }
+            {
                 // 
                 // gcColumnAlertName
                 // 
