@@ -641,9 +641,10 @@ namespace Quest.Toad.SqlServer.Doe.PartitionFunctions
             sb.AppendFormat("AS RANGE {0}", Torritix.Common.Attributes.AttributeUtils.GetScriptString(LeftOrRight));
             sb.AppendLine();
             sb.Append("FOR VALUES ( ");
-            // The first entry is read without a check, so this method expects at least one range
-            // value.
-            sb.Append(Quote(RangeValuesList[0].RangeValueBrowsable, PartFuncType));
+            // The first entry is read only when there is at least one range value; otherwise the
+            // list is left empty.
+            if (RangeValuesList.Count > 0)
+                sb.Append(Quote(RangeValuesList[0].RangeValueBrowsable, PartFuncType));
             // With more than two values, each one after the first goes on its own line after a
             // comma. With two, they stay on a single line.
             if (RangeValuesList.Count == 2)
