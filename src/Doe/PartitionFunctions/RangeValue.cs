@@ -203,8 +203,13 @@ namespace Quest.Toad.SqlServer.Doe.PartitionFunctions
                         
                         
                         // These fixed offsets assume the input is laid out as "yyyy-MM-dd HH:mm:ss
-                        // zzz", e.g. "2024-02-30 10:00:00 +01:00"; shorter text makes Substring
-                        // throw.
+                        // zzz", e.g. "2024-02-30 10:00:00 +01:00"; shorter text keeps the value
+                        // from before the edit.
+                        if (value.Length < 26)
+                        {
+                            RValue = tmpRValue;
+                            return;
+                        }
                         string year = value.Substring(0, 4);
                         string month = value.Substring(5, 2);
                         string day = value.Substring(8, 2);
