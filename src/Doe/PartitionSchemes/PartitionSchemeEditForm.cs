@@ -265,10 +265,10 @@ namespace Quest.Toad.SqlServer.Doe.PartitionSchemes
                 return result;
             }
 
-            // Only creation is reported as a created object; alter and create-like send activity
+            // Creation and create-like are reported as a created object; alter sends activity
             // None.
             ObjectActivity activity = ObjectActivity.None;
-            if (this._actionType == EnumActionType.Create)
+            if (this._actionType == EnumActionType.Create || this._actionType == EnumActionType.CreateLike)
             {
                 activity = ObjectActivity.Created;
             }
