@@ -237,6 +237,8 @@ namespace Quest.Toad.SqlServer.Doe.Permissions {
             get { return _grant; }
             set {
                 _grant = value;
+                if (_grant == false)
+                    _with_grant = false;
                 if (_grant == true)
                     _deny = false;
             }
