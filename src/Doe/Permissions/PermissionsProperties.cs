@@ -81,7 +81,8 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
 		/// </summary>
 		public PermissionsProperties()
 		{
-			// Leaves the object fields unset. Only the two collections are filled, by Copy.
+			// Leaves the object fields unset; Copy sets those GetBuiltinPermissions reads and
+			// fills the two collections.
 			this._principalList = new List<PrincipalProperties>();
 			this._permissionsList = new Hashtable();
 		}
@@ -120,6 +121,10 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
 			// Deep copy: new permission and column objects, so editing the copy leaves this
 			// instance unchanged. A null Columns list stays null in the copy.
 			PermissionsProperties copy = new PermissionsProperties();
+			copy.object_trl = this.object_trl;
+			copy.database = this.database;
+			copy._isFunction = this._isFunction;
+			copy._isTableTypeFunction = this._isTableTypeFunction;
 
 			foreach( PrincipalProperties item in this.PrincipalList ) {
 				copy.PrincipalList.Add( new PrincipalProperties( item.PrincipalName, item.PrincipalType, item.IsServerPrincipal, null ) );
