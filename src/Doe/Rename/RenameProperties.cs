@@ -479,7 +479,7 @@ namespace Quest.Toad.SqlServer.Doe.Rename {
                 else
                 // rename database
                     sb.AppendFormat("EXEC sp_renamedb {0}, {1}", DoeUtils.EncloseInScriptString(this._oldNameObject), DoeUtils.EncloseInScriptString(this._newNameObject));
-                ScriptUtils.AppendSemicolumnAndGo(sb, dropOptionsDB.ScriptOptions);
+                ScriptUtils.AppendSemicolumnAndGo(sb, dropOptionsDB != null ? dropOptionsDB.ScriptOptions : new ScriptOptions());
                 if (oldUserAccess != null) {
                     // This uses the new name because the rename has already run by this point in
                     // the script.
