@@ -359,8 +359,12 @@ namespace Quest.Toad.SqlServer.Doe.Rename
 		protected override void RefreshButtonExecute()
 		{
 			base.RefreshButtonExecute();
-			// Refresh always reloads the schema list, even when the form changes a schema's owner.
-			LoadSchemas(Trl, Trl.Parser.Schema);
+			// Refresh reloads roles and users when the form changes a schema's or an assembly's owner,
+			// as Initialize loads them, else the schema list.
+			if (Trl is SchemaListTrl || Trl is Quest.Toad.SqlServer.Trl.Assemblies.AssemblyListTrl)
+				LoadRoles(Trl, Trl.Parser.Schema);
+			else
+				LoadSchemas(Trl, Trl.Parser.Schema);
 		}
 
 		public static void IdleDelegate(BarItem item)
