@@ -229,9 +229,8 @@ namespace Quest.Toad.SqlServer.Doe.ResourceGovernor
             }
 
 
-            // The USE master header and the trailing RECONFIGURE are added only when use
-            // statements are enabled and there is a body. Otherwise the body is returned alone and
-            // no RECONFIGURE is issued.
+            // The USE master header is added only when use statements are enabled and there is
+            // a body. Any non-empty body is followed by the trailing RECONFIGURE.
             if (this.ScriptOptions.UseStatementEnabled && sbBodyScript.Length > 0)
             {
                 sbScript.AppendFormat("USE {0}", DoeUtils.EncloseInSquareBrackets("master"));
@@ -241,9 +240,11 @@ namespace Quest.Toad.SqlServer.Doe.ResourceGovernor
                 sbScript.Append( ConstStrings.SqlKeyWord_ALTER_RESOURCE_GOVERNOR_RECONFIGURE);
                 ScriptUtils.AppendSemicolumnAndGo(sbScript, this.ScriptOptions);
             }
-            else
+            else if (sbBodyScript.Length > 0)
             {
                 sbScript.Append(sbBodyScript.ToString());
+                sbScript.Append( ConstStrings.SqlKeyWord_ALTER_RESOURCE_GOVERNOR_RECONFIGURE);
+                ScriptUtils.AppendSemicolumnAndGo(sbScript, this.ScriptOptions);
             }
             return sbScript.ToString();
         }
