@@ -41,9 +41,9 @@ namespace Quest.Toad.SqlServer.Doe.ResourceGovernor
         /// </summary>
         protected override bool HandleType(ITrl trl)
         {
-            // Only steps that run on this form's own connection are handled here, so a step
-            // recorded against another connection is not replayed through this dialog.
-            return trl.Connection == this.Connection;
+            // Steps are never replayed through this dialog, because applying it has side
+            // effects.
+            return false;
         }
 
         /// <summary>
@@ -86,7 +86,9 @@ namespace Quest.Toad.SqlServer.Doe.ResourceGovernor
             {
                 try
                 {
-                    if (!e.Cancelled)
+                    if (e.Error != null)
+                        NotificationManager.Exception(this, e.Error);
+                    else if (!e.Cancelled)
                     {
                         var properties = ((SelectClassifierFunctionProperties)e.Result);
                         // The properties object was built on the worker thread; it is rebound to
