@@ -103,8 +103,9 @@ namespace Quest.Toad.SqlServer.Doe.ResourceGovernor
             get { return this._request_max_cpu_time_sec; }
             set
             {
-                // Values outside 0 to 100 are dropped without error and the old value stays.
-                if(value < 101 && value >- 1)
+                // Negative values are dropped without error and the old value stays; the server
+                // takes any number of seconds.
+                if(value >- 1)
                 this._request_max_cpu_time_sec = value;
                 
             }
@@ -140,9 +141,8 @@ namespace Quest.Toad.SqlServer.Doe.ResourceGovernor
             get { return this._group_max_requests; }
             set
             {
-                // Group_max_requests, Max_dop and the timeout are all capped at 100 here, the same
-                // 0 to 100 range as the percent fields.
-                if(value < 101 && value > -1)
+                // Only negative values are dropped; the server takes any number of requests.
+                if(value > -1)
                 {
                     _group_max_requests = value;
                 }
@@ -208,7 +208,8 @@ namespace Quest.Toad.SqlServer.Doe.ResourceGovernor
             get { return this._request_memory_grant_timeout_sec; }
             set
             {
-                if(value< 101 && value > -1)
+                // Only negative values are dropped; the server takes any number of seconds.
+                if(value > -1)
                 this._request_memory_grant_timeout_sec = value;
                 
             }
