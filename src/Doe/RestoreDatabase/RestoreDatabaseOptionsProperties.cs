@@ -202,7 +202,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 			{
 				if (processor.Use)
 				{
-					BitMaskProcessors = BitMaskProcessors + (Convert.ToInt32(System.Math.Pow(2, i)));
+					BitMaskProcessors = BitMaskProcessors | (i < 32 ? 1 << i : 0);
 				}
 				else
 				{
