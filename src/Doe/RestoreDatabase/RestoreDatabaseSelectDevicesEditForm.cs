@@ -78,7 +78,8 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 
 		private void RestoreDatabaseSelectDevicesEditForm_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			PressOk();
+			if (e.KeyChar == (char)Keys.Enter)
+				PressOk();
 		}
 
 		private void btnOK_Click(object sender, System.EventArgs e)
@@ -394,10 +395,10 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
         {
             errorMessage = string.Empty;
 
-            // Only a plain file (reported as Undefingd here) or a named backup device can be read;
+            // Only a plain file or a named backup device can be read;
             // any other media type fails at once, before any query runs, and leaves the lists
             // unset.
-            if ((_mediaSourceProperties.MediaType != Quest.Toad.SqlServer.Doe.Common.Enums.EnumBackupMedia.Undefingd) &&
+            if ((_mediaSourceProperties.MediaType != Quest.Toad.SqlServer.Doe.Common.Enums.EnumBackupMedia.File) &&
                 (_mediaSourceProperties.MediaType != Quest.Toad.SqlServer.Doe.Common.Enums.EnumBackupMedia.BackupDevice))
             {
                 errorMessage = Global.GetString(typeof(RestoreDatabaseDeviceContentsProperties), "Invalid media type. Backup file or backup device expecting");
