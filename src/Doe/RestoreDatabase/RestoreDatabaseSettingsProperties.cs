@@ -1161,6 +1161,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
                         item.Restore = prevItem.Restore;
                    }
                 }
+                SourceTransactions = GetSourceForTransactions;
             }
             else
             {
