@@ -258,9 +258,12 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 
         private void RestoreDatabaseBackupMediaEditForm_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Every key press on the form goes through the same OK path as the OK button,
+            // Enter on the form goes through the same OK path as the OK button,
             // including its check.
-            PressOk();
+            if (e.KeyChar == (char) Keys.Enter)
+            {
+                PressOk();
+            }
         }
 
         private void RestoreDatabaseBackupMediaEditForm_KeyEscapePressed(object source, EventArgs arg)
