@@ -300,9 +300,9 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                 }
                 foreach (BoundUddtClass col in boundUddtNew)
                 {
-                    // The type name is always owner-qualified here, whatever the schema-qualify
-                    // option says.
-                    script.AppendFormat("EXEC {0}.sp_bindrule @rulename={1}, @objname={2}", ScriptUtils.SysOrDbo(this._trl), DoeUtils.NBr(this.owner, this.name, base.ScriptOptions.SchemaQualifyEnabled), DoeUtils.NBr(col.TableOwner, col.TableName, true));
+                    // The type name is owner-qualified according to the server version, whatever
+                    // the schema-qualify option says.
+                    script.AppendFormat("EXEC {0}.sp_bindrule @rulename={1}, @objname=N'{2}'", ScriptUtils.SysOrDbo(this._trl), DoeUtils.NBr(this.owner, this.name, base.ScriptOptions.SchemaQualifyEnabled), this.packUddtName(col.TableOwner, col.TableName).Replace("'", "''"));
                     if (col.FutureOnly)
                     {
                         script.Append(", @futureonly = 'futureonly'");
