@@ -97,9 +97,6 @@ namespace Quest.Toad.SqlServer.Doe.Schemas
             }
             else if (IsCreate || IsCreateLike)
             {
-                // A copy keeps the schema it copies, whose name the new one must not take.
-                if (IsCreateLike)
-                    properties = new SchemaProperties(this.Trl);
                 NameControl.ActivateControl(this.Trl, this.Trl.Parser.Schema);
             }
 
@@ -182,7 +179,8 @@ namespace Quest.Toad.SqlServer.Doe.Schemas
                 errors.Errors.Add(scriptError);
             }
 
-            if (IsCreateLike && NameControl.ObjectName == properties.SchemaNameOriginal)
+            // A copy must not take the name of the schema it copies (the form's Trl).
+            if (IsCreateLike && NameControl.ObjectName == this.Trl.Name)
             {
                 string description = Global.GetString(typeof(SchemaEditForm), "Invalid Name");
                 string message = Global.GetString(typeof(SchemaEditForm), "This schema already exists. Please specify a different schema name.");
