@@ -42,8 +42,8 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
         {
             SecurablesSelectObjectsEditForm objectsForm = null;
             SecureblesSelectObjectsTypesEditForm objectTypesForm = null;
-            // Only the schema/owner checks clear this, so every other mode closes the form with
-            // OK, even when a child dialog was cancelled and the list kept its previous contents.
+            // The schema/owner checks and a cancelled child dialog clear this; otherwise the form
+            // closes with OK.
             var canClose = true;
 
             // Dialogs shown with ShowDialog are not disposed on close, so the finally block
@@ -56,6 +56,8 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
                         objectsForm = new SecurablesSelectObjectsEditForm(_trl, _securablesAddObjectProperties.ListObjectsTypes);
                         if (objectsForm.ShowDialog() == DialogResult.OK)
                             _securablesAddObjectProperties.ListSecurablesObjects = objectsForm.SelectDBObjectsSorted;
+                        else
+                            canClose = false;
                         break;
 
                     case EnumSecurablesTypeObject.AllObjectsOfTheTypes:
@@ -65,6 +67,8 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
                             _securablesAddObjectProperties.ListSecurablesObjects = objectTypesForm.SelectDBObjectsSorted;
                             DialogResult = DialogResult.OK;
                         }
+                        else
+                            canClose = false;
                         break;
 
                     case EnumSecurablesTypeObject.AllObjectsBelongingSchema:
