@@ -672,7 +672,6 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
                     }
                     if (securale.TypeObject == ToadObjectType.Table || securale.TypeObject == ToadObjectType.View)
                     {
-                        addedSecurables.Add(securale);
                         ITrl trl = CreateTrlForSecurableObject(securale);
                         // Columns are loaded when the securable is added, so column-level grants
                         // can be edited before any permission is loaded.
@@ -813,6 +812,7 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
             this.DatabaseName = databaseName;
             this.SchemaName = schema;
             this.ObjectName = objectName;
+            this._lastScriptedDB = this._initialDB;
 
             StringBuilder sb = new StringBuilder();
                 foreach (SecurableObjectProperties sop in _originalSecurablesProperties.SecurablesList)
