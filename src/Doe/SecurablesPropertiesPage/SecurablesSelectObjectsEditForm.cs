@@ -244,11 +244,13 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
 
         /// <summary>
         /// Ticks every object in the current list, then refreshes the grid because changing the
-        /// items alone does not redraw it. Throws if no object type has been loaded yet, since
-        /// ListObjects is then null.
+        /// items alone does not redraw it. Does nothing if no object type has been loaded yet,
+        /// since ListObjects is then null.
         /// </summary>
         private void buttonSelectAll_Click(object sender, EventArgs e)
         {
+            if (_securablesSelectObjectsProperties.ListObjects == null)
+                return;
             foreach (SecurableObjectProperties item in _securablesSelectObjectsProperties.ListObjects)
             {
                 item.Use = true;
@@ -258,10 +260,12 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
         }
 
         /// <summary>
-        /// Same as Select All but clears Use; it also needs a loaded list.
+        /// Same as Select All but clears Use; it also does nothing without a loaded list.
         /// </summary>
         private void buttonDeselectAll_Click(object sender, EventArgs e)
         {
+            if (_securablesSelectObjectsProperties.ListObjects == null)
+                return;
             foreach (SecurableObjectProperties item in _securablesSelectObjectsProperties.ListObjects)
             {
                 item.Use = false;
