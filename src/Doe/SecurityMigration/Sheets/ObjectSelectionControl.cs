@@ -213,7 +213,7 @@ namespace Quest.Toad.SqlServer.Doe.SecurityMigration.Sheets
             if (!string.IsNullOrEmpty(_sNodeNameFieldID) && e.Node.Nodes != null)
             {
                 BeforeExpandEventHandler eventLoadBranch = (BeforeExpandEventHandler)Events[s_oNeedLoadBranchEvent];
-                if ((e.Node.Nodes.Count == 0) && (HasChildren) && (eventLoadBranch != null))
+                if ((e.Node.Nodes.Count == 0) && (e.Node.HasChildren) && (eventLoadBranch != null))
                 {
                     BeginInvoke(eventLoadBranch, new object[] { sender, e });
                 }
@@ -290,7 +290,7 @@ namespace Quest.Toad.SqlServer.Doe.SecurityMigration.Sheets
         {
             // KeyData matches only Space pressed with no modifier keys. This path does not raise
             // TreeCheckedStateChanged.
-            if (e.KeyData == Keys.Space)
+            if (e.KeyData == Keys.Space && FocusedNode != null)
             {
                 // Получили ввод с клавиатуры на выполнение команды SetChecked
 
