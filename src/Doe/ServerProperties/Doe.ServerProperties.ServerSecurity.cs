@@ -153,6 +153,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
             // ProxyPassword through its setter. The same value is then written back into the
             // struct.
             ProxyPasswordConfirmation = _serverSecurityStruct.ProxyPassword;
+            _serverSecurityStruct.ProxyPassword = _sProxyPasswordConfirmation;
 		}
 		#endregion
 
