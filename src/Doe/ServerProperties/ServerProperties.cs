@@ -1188,9 +1188,12 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
             ServerProperties serverPropertiesOriginal = serverProperties.OriginalServerProperties;
             // Order in the script: registry writes first, then sp_configure with RECONFIGURE, then
             // the proxy credential.
-            GetScriptAll_Registry(serverProperties, serverPropertiesOriginal, sb, databaseVersion);
-            GetScriptAll_Sp_Configure(serverProperties, serverPropertiesOriginal, sb, databaseVersion);
-            GetScriptAll_Credentials(serverProperties, serverPropertiesOriginal, sb, databaseVersion);
+            if (serverProperties._serverSecurity != null)
+            {
+                GetScriptAll_Registry(serverProperties, serverPropertiesOriginal, sb, databaseVersion);
+                GetScriptAll_Sp_Configure(serverProperties, serverPropertiesOriginal, sb, databaseVersion);
+                GetScriptAll_Credentials(serverProperties, serverPropertiesOriginal, sb, databaseVersion);
+            }
             string sRet = sbScript == null ? sb.ToString() : null;
             return sRet;
         }
@@ -1208,7 +1211,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
         {
             ServerProperties serverProperties = new ServerProperties(Trl, _actionType);
             serverProperties._bShowAdvancedOptionsRunning = _bShowAdvancedOptionsRunning;
-            if (serverProperties.OriginalServerProperties != null) serverProperties.OriginalServerProperties = (ServerProperties)OriginalServerProperties.CloneDeep();
+            if (OriginalServerProperties != null) serverProperties.OriginalServerProperties = (ServerProperties)OriginalServerProperties.CloneDeep();
             serverProperties._serverPropertiesStruct = this._serverPropertiesStruct;
             if (_ilstStartupParameters != null) serverProperties._ilstStartupParameters = new List<ServerStarupParamsStruct>(this._ilstStartupParameters);
             if (_serverResources != null) serverProperties._serverResources = (ServerResources)this._serverResources.CloneDeep();
