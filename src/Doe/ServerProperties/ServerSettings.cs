@@ -669,7 +669,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
 			{
 				_sDefaultLanguageName = _sDefaultLanguageName,
 				_nTapeLoadWaitTimeoutPrev = _nTapeLoadWaitTimeoutPrev,
-				Languages = new List<DBObjectIDStruct>(Languages)
+				Languages = (Languages != null) ? new List<DBObjectIDStruct>(Languages) : null
             };
 		}
 		#endregion
