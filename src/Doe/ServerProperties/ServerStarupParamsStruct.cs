@@ -87,18 +87,19 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
             enumServerPathesFound = EnumServerPathes.None;
             string paramClearValue = null;
             int indexFound;
+            int indexBest = -1;
             foreach (KeyValuePair<EnumServerPathes, string> keyValue in StartupParamsPrefixes)
             {
-                // The prefix is searched case-insensitively anywhere in the text, and the first
-                // match in enumeration order wins. "-dC:\Data" gives DefaultDataDir with
+                // The prefix is searched case-insensitively anywhere in the text, and the
+                // earliest match in the text wins. "-dC:\Data" gives DefaultDataDir with
                 // "C:\Data"; "-DC:\Data" gives the same.
                 indexFound = sParamFullSpec.IndexOf(keyValue.Value, StringComparison.OrdinalIgnoreCase);
-                if (indexFound >= 0)
+                if (indexFound >= 0 && (indexBest < 0 || indexFound < indexBest))
                 {
+                    indexBest = indexFound;
                     enumServerPathesFound = keyValue.Key;
                     // The value is everything after the prefix, including any leading spaces.
-                    paramClearValue = sParamFullSpec.Substring(indexFound += keyValue.Value.Length);
-                    break;
+                    paramClearValue = sParamFullSpec.Substring(indexFound + keyValue.Value.Length);
                 }
             }
             return paramClearValue;
