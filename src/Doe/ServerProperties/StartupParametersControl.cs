@@ -56,10 +56,16 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
 			IList<ServerStarupParamsStruct> ParametersList = (IList<ServerStarupParamsStruct>)(object)(_baseGridControlList.DataSource);
 			ColumnView gridView = _baseGridControlList.CurrentView;
 			int[] selHandles = gridView.GetSelectedRows();
-			// Row handles are sorted ascending and then removed from the highest down. Earlier
-			// removals therefore never shift the indexes still to be removed. Handles are used
-			// directly as list indexes, which holds only while the view is unsorted and
-			// unfiltered.
+			// Row handles are converted to list indexes, sorted ascending and then removed from
+			// the highest down. Earlier removals therefore never shift the indexes still to be
+			// removed.
+			for (int j = 0; j < selHandles.Length; j++)
+			{
+				if (selHandles[j] != DevExpress.XtraGrid.GridControl.InvalidRowHandle)
+				{
+					selHandles[j] = gridView.GetDataSourceRowIndex(selHandles[j]);
+				}
+			}
 			Array.Sort<int>(selHandles);
 			
 			int handle = Int32.MinValue;
