@@ -197,14 +197,15 @@ namespace Quest.Toad.SqlServer.Doe.ServerRoles
 
     private void _currentView_CustomDrawCell(object sender, RowCellCustomDrawEventArgs e) {
       if (e.Column.FieldName == _gcMemberIcon.FieldName) {
-        // The cell value is cast to int, so every row's ImageIndex must be an int index valid in
-        // the global image list.
+        // The cell value is cast to int, so every row's ImageIndex must be an int; indexes
+        // outside the global image list draw no icon.
         int imageIndex = (int)e.CellValue;
         Rectangle ir, r = e.Bounds;
         // Draws at the cell's top-left at fixed 16x16, then blanks the text so the number is not
         // shown beside the icon.
         ir = new Rectangle(r.X, (e.Bounds.Y), 16, 16);
-        e.Graphics.DrawImage(GlobalImageListManager.ImageList.Images[imageIndex], ir);
+        if (imageIndex >= 0 && imageIndex < GlobalImageListManager.ImageList.Images.Count)
+          e.Graphics.DrawImage(GlobalImageListManager.ImageList.Images[imageIndex], ir);
         e.DisplayText = "";
       }
     }
