@@ -1056,7 +1056,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerTriggers
 
             // Body-only scripting always emits ALTER, even when a Create action was requested.
             bool bOption = (actionType == Common.Enums.EnumActionType.Alter) ? true : false;
-            if (ScriptOptions.AlterBodyScript)
+            if (scriptOptions.AlterBodyScript)
             {
                 bOption = true;
             }
