@@ -387,7 +387,7 @@ namespace Quest.Toad.SqlServer.Doe.StoredProcs
                     // A plain BaseTrl is one of the execute-as modes rather than a named
                     // principal, so the name is cleared and the mode is found by matching its
                     // globalized name.
-                    if (_itrlExecutePrincipalNameBrowsable.GetType() == typeof(BaseTrl))
+                    if (_itrlExecutePrincipalNameBrowsable != null && _itrlExecutePrincipalNameBrowsable.GetType() == typeof(BaseTrl))
                     {
                         ExecutePrincipalName = null;
                         // First throws if no mode's globalized name equals the item name,
