@@ -57,19 +57,20 @@ namespace Quest.Toad.SqlServer.Doe.Tables.Columns {
 				return value;
 			}
 
-			// A missing or empty default list means no drop-down at all, even on servers that have
+			// A missing or empty default list means no drop-down at all on servers that have no
 			// sequences to offer.
-			if (defaultListTrl.FastTable == null) {
+			if (defaultListTrl.FastTable == null && conn.Version.Major < 11) {
 				return value;
 			}
 
-			if (defaultListTrl.FastTable.Rows.Count < 1) {
+			if (defaultListTrl.FastTable != null && defaultListTrl.FastTable.Rows.Count < 1 && conn.Version.Major < 11) {
 				return value;
 			}
 
 			EditorData data = new EditorData();
 			data.ValuesList = new ArrayList();
 
+			if (defaultListTrl.FastTable != null)
 			foreach (FastData.FastRow row in defaultListTrl.FastTable.Rows) {
 				// Column 1 holds the owner and column 0 the name; for owner dbo and name d1 the
 				// entry reads "dbo.d1".
@@ -114,6 +115,10 @@ namespace Quest.Toad.SqlServer.Doe.Tables.Columns {
 					d.ValuesList.Add(ToadObjectType.Sequence);
 					data.ValuesList.Add(d);
 				}
+			}
+
+			if (data.ValuesList.Count < 1) {
+				return value;
 			}
 
 			// Preselection is built only when both owner and name are set, and always as a
