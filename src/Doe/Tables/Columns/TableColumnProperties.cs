@@ -1343,13 +1343,12 @@ namespace Quest.Toad.SqlServer.Doe.Tables.Columns {
                         if (_tableProperties != null && !_tableProperties.LoadingIndicator)
                         {
                             // On uniqueidentifier, turning rowguid on adds a newid() default when
-                            // none exists. Turning it off, or on with a default already set,
-                            // removes a plain newid() default.
+                            // none exists. Turning it off removes a plain newid() default.
                             if (value && string.IsNullOrEmpty(DefaultValueOrBinding))
                             {
                                 DefaultValueOrBinding = "newid()";
                             }
-                            else if (string.Compare(DefaultValueOrBinding, "newid()", true) == 0)
+                            else if (!value && string.Compare(DefaultValueOrBinding, "newid()", true) == 0)
                             {
                                 DefaultValueOrBinding = "";
                             }
