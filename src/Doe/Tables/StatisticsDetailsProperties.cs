@@ -153,9 +153,9 @@ namespace Quest.Toad.SqlServer.Doe.Tables
             {
                 // One space later, here comes the histogram
                 sbScript.Append(Environment.NewLine);                // Histogram's header
-                // Captions start at the second column while row values start at the first, so
-                // values sit one cell left of their captions.
-                for (i = 1; i < this._HISTOGRAM.Columns.Count; i++)
+                // Captions and row values both start at the first column, so each value sits
+                // under its caption.
+                for (i = 0; i < this._HISTOGRAM.Columns.Count; i++)
                 {
                     sbScript.AppendFormat("{0, -32}", this._HISTOGRAM.Columns[i].Caption);
                 }
