@@ -1009,9 +1009,13 @@ namespace Quest.Toad.SqlServer.Doe.Tables {
 										scriptBuilder.Append(exAlter.Script);
 									}
 									_tableProperties.RestoreColumnNames();
+									if (exAlter.Exception != null) {
+										throw exAlter.Exception;
+									}
 									// A recreated table loses its permissions, so a script to
 									// grant them again follows.
 									if (exAlter.TableRecreated) {
+										_tableRecreated = true;
 										string restorePermissionScript = _tableProperties.GetRestorePermissionScript();
 										if (!string.IsNullOrEmpty(restorePermissionScript)) {
 											scriptBuilder.AppendLine();
