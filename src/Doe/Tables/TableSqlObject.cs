@@ -354,7 +354,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables
             baseTrlLoadingDataProviderManager.Remove(ePar.WorkflowInstance.InstanceId);
             if (baseTrlLoadingDataProviderManager.Count <= 0)
             {
-                workflowRuntime.RemoveService(baseTrlLoadingDataProviderManager);
+                externalDataExchangeService.RemoveService(baseTrlLoadingDataProviderManager);
             }
 
             ClearTemporaryTrls();
