@@ -697,7 +697,7 @@ namespace Quest.Toad.SqlServer.Doe.Traces
     }
 
     /// <summary>
-    /// Normalizes the rollover file count before it is stored. An empty value is left untouched. A
+    /// Normalizes the rollover file count before it is stored. An empty value or the default entry is left untouched. A
     /// negative integer becomes the default entry, and any other integer is rewritten in canonical
     /// form, for example "-3" becomes the default and "007" becomes "7". Text that does not parse
     /// returns the message, which names the default entry as the only non-numeric choice.
@@ -712,7 +712,7 @@ namespace Quest.Toad.SqlServer.Doe.Traces
       case TraceImportProperties.NumberRolloverFiles_PropertyName:
         {
           string sValue = (string)oValueActual;
-          if ( !string.IsNullOrEmpty( sValue ) )
+          if ( !string.IsNullOrEmpty( sValue ) && sValue != ConstStrings.Default )
           {
             int n;
             if ( int.TryParse( sValue, out n ) )
