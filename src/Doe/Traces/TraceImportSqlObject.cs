@@ -161,9 +161,9 @@ namespace Quest.Toad.SqlServer.Doe.Traces
         protected override Enum Initialize(IConnection iconnection, EnumStates enumStatesToLoad, bool bBackground)
         {
             var enumTrlsLoading = base.Initialize(iconnection, enumStatesToLoad, bBackground);
-            // Properties are built only with a connection or for a Create action, because
+            // Properties are built only with a connection, because
             // InitializeProperties reads the connection's scheme.
-            if (iconnection != null || this.ActionType == EnumActionType.Create)
+            if (iconnection != null)
             {
                 InitializeProperties(iconnection);
             }
