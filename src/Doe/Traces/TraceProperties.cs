@@ -371,7 +371,7 @@ namespace Quest.Toad.SqlServer.Doe.Traces
     /// <summary>
     /// Makes the rollover count canonical: a non-negative integer is stored as its own digits, a
     /// negative one becomes the default entry, and non-numeric text returns an error message. Null
-    /// or empty input, and every other property, pass without change. Example: "-3" becomes the
+    /// or empty input, the default entry, and every other property, pass without change. Example: "-3" becomes the
     /// default, "02" becomes "2", "abc" is rejected.
     /// </summary>
     private static string OnValidateValue(
@@ -386,7 +386,7 @@ namespace Quest.Toad.SqlServer.Doe.Traces
       {
         case NumberRolloverFiles_PropertyName:
           string sValue = (string)oValueActual;
-          if (!string.IsNullOrEmpty(sValue))
+          if (!string.IsNullOrEmpty(sValue) && sValue != ConstStrings.Default)
           {
             if (Int32.TryParse(sValue, out nValue))
             {
