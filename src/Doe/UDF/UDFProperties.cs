@@ -1151,10 +1151,10 @@ namespace Quest.Toad.SqlServer.Doe.UDF
 
 		private string GetScriptDrop() 
 		{
-			// The check looks at old.Owner but names the object with this.Owner and this.Name;
+			// The object is named with old.Owner and old.Name;
 			// without an owner it uses old.Name alone.
 			string name = DoeUtils.EncloseInSquareBrackets(string.IsNullOrEmpty(old.Owner) ? 
-					new string[] {old.Name} : new string[] {this.Owner, this.Name});
+					new string[] {old.Name} : new string[] {old.Owner, old.Name});
 			StringBuilder script = new StringBuilder();
 			script.AppendFormat("DROP FUNCTION {0};", name);
 			script.AppendLine();
