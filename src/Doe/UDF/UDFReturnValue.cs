@@ -129,10 +129,10 @@ namespace Quest.Toad.SqlServer.Doe.UDF
             if (IsMultistatementTableValued)
             {
                 string sTableName = TableName.Trim();
-                // TableName is trimmed but never checked for length here; this branch runs only
-                // when TableName is non-empty, since an empty name makes the value inline
-                // table-valued, so index 0 exists unless the name is all whitespace.
-                if (sTableName[0] != '@')
+                // This branch runs only when TableName is non-empty, since an empty name makes
+                // the value inline table-valued; a name of only whitespace trims to empty and
+                // becomes a bare "@".
+                if (!sTableName.StartsWith("@", StringComparison.Ordinal))
                     sTableName = '@' + sTableName;
 
                 sbScript.Append(sTableName + " ");
