@@ -360,7 +360,7 @@ namespace Quest.Toad.SqlServer.Doe.UDF
 			// a new one.
 			if (providerManager.Count <= 0)
 			{
-				runtime.RemoveService(providerManager);
+				exchangeService.RemoveService(providerManager);
 			}
 		}
 
