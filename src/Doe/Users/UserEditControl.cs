@@ -706,6 +706,13 @@ namespace Quest.Toad.SqlServer.Doe.Users
             trlCmbDefSchema.Trls = _userProperties.DefaultSchemasList;
             trlCmbDefSchema.SelectedTrl = _userProperties.VirtualNotSpecified;           
 
+            if (_userProperties.ActionType != EnumActionType.Alter)
+            {
+                trlcmbCertificates.Trl = CertificateListTrl.GetCertificateListTrl(_userProperties.Connection, _userProperties.Database);
+                trlCmbKeys.Trl = AsymmetricKeyListTrl.GetAsymmetricKeyListTrl(_userProperties.Connection, _userProperties.Database);
+                trlCmbSqlServerLogins.RestrictList = LoginProperties.GetOccupiedLoginList(_userProperties.Connection, _userProperties.Database);
+            }
+
             this.refreshData();
         }
 
@@ -932,6 +939,12 @@ namespace Quest.Toad.SqlServer.Doe.Users
                     trlCmbDefLanguage.Visible = false;
 
                     _userProperties.For = EnumUseLogin.SameNameLogin;
+
+                    if (_userProperties.ActionType == EnumActionType.Create)
+                    {
+                        _userProperties.LoginName = (trlCmbSqlServerLogins.SelectedTrl != null && trlCmbSqlServerLogins.SelectedTrl != _userProperties.VirtualNotSpecified)
+                            ? trlCmbSqlServerLogins.SelectedTrl.Name : string.Empty;
+                    }
 
                     // Editing fills the name from the stored login even when no LoginTrl is
                     // selected, because the login combo then holds only a text EditValue.
