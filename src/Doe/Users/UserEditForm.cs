@@ -365,8 +365,8 @@ namespace Quest.Toad.SqlServer.Doe.Users
                 this.errorProvider.SetError(userEditControl.UserNameControl, error.Description);
                 script.Errors.Add(error);
             }
-            // Any letter case of "dbo" is rejected for every action type except Create.
-            if ((_userProperties.ActionType != EnumActionType.Create) && string.Compare(_userProperties.UserName, "dbo", true) == 0)
+            // Any letter case of "dbo" is rejected for a new user (Create or CreateLike).
+            if ((_userProperties.ActionType != EnumActionType.Alter) && string.Compare(_userProperties.UserName, "dbo", true) == 0)
             {
                 string errorHeader = Global.GetString(typeof(UserEditForm), "Invalid Name");
                 string errorMessage = Global.GetString(typeof(UserEditForm), "This user already exists. Please specify a different user name.");
