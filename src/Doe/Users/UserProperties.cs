@@ -89,6 +89,7 @@ namespace Quest.Toad.SqlServer.Doe.Users
             {
                 this.Database = this._connection.DefaultSchema;
                 this._userName=this._trl.Parser.Schema;
+                LoginName=this._trl.Parser.Schema;
                 For=EnumUseLogin.Login;     
             }
             else
