@@ -45,9 +45,10 @@ namespace Quest.Toad.SqlServer.Filter
             : base(copy)
         {
             // The owner filter is cloned so that edits to the copy do not change the source.
-            // UseFilter is not copied.
+            // UseFilter is copied as well.
             schemaName = (StringFilterInfo)copy.schemaName.Clone();
             BackupDeviceType = copy.BackupDeviceType;
+            UseFilter = copy.UseFilter;
         }
 
         /// <summary>
@@ -155,8 +156,9 @@ namespace Quest.Toad.SqlServer.Filter
 
             var other = obj as BackupDeviceFilterInfo;
 
-            // Equal only when the base state, the owner filter and the device type all match.
+            // Equal only when the base state, the owner filter, the use-filter flag and the device type all match.
             return other != null && (schemaName.Equals(other.schemaName)
+                && (_useFilter == other._useFilter)
                 && (backupDeviceType == other.backupDeviceType));
         }
 
