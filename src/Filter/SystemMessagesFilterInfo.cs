@@ -35,7 +35,7 @@ namespace Quest.Toad.SqlServer.Filter
 
         /// <summary>
         /// The four column filters are cloned deeply so the copy can be edited on its own;
-        /// _isUserDefinedMsg is not copied and starts as false.
+        /// _isUserDefinedMsg is copied as well.
         /// </summary>
         public SystemMessagesFilterInfo(SystemMessagesFilterInfo copy)
             : base(copy)
@@ -46,6 +46,7 @@ namespace Quest.Toad.SqlServer.Filter
             _description = (StringFilterInfo)copy._description.Clone();
             _severityLevel = (StringFilterInfo)copy._severityLevel.Clone();
             _isEventLogged = (StringFilterInfo)copy._isEventLogged.Clone();
+            _isUserDefinedMsg = copy._isUserDefinedMsg;
         }
 
         private void Init()
