@@ -25,6 +25,12 @@ namespace Quest.Toad.SqlServer.LiveCache
             TrlParser parser = new TrlParser(this.TrlPath);
             Connection connection = TrlScheme.ResolveConnection(this.TrlPath, false);
             ExtendedPropsObjectInfo info;
+            if (connection == null)
+            {
+                LiveCache.InvalidateCache(this.TrlPath + "/FULLDEPENDENCES", update);
+                base.InvalidateCache(update);
+                return;
+            }
 
             info = ExtendedPropsObjectInfo.GetProcedureInfo(
                 connection.Version,
