@@ -63,7 +63,7 @@ namespace Quest.Toad.SqlServer.Tests
 
 		[Theory]
 		[InlineData(false, "ALTER DATABASE [Sa]]les] SET SINGLE_USER WITH ROLLBACK IMMEDIATE;\nGO\n")]
-		[InlineData(true, "IF EXISTS(SELECT DB_ID(N'Sa]les'))\n  ALTER DATABASE [Sa]]les] SET SINGLE_USER WITH ROLLBACK IMMEDIATE;\nGO\n")]
+		[InlineData(true, "IF DB_ID(N'Sa]les') IS NOT NULL\n  ALTER DATABASE [Sa]]les] SET SINGLE_USER WITH ROLLBACK IMMEDIATE;\nGO\n")]
 		public void SingleUserStatementRollsBackOthers(bool checkForExists, string expected)
 		{
 			Assert.Equal(expected.Replace("\n", NL), ScriptUtils.GenerateSetSingleUserDatabaseAndGo("Sa]les", new ScriptOptions(), checkForExists));
