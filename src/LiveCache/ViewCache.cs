@@ -40,7 +40,12 @@ namespace Quest.Toad.SqlServer.LiveCache
             Quest.Toad.Cache.LiveCache.InvalidateCache(TrlPath + "/INDEXES", update);
             Quest.Toad.Cache.LiveCache.InvalidateCache(TrlPath + "/TRIGGERS", update);
 
-            // Extended properties
+            // Extended properties; without an open connection there are no lists to locate.
+            if (conn == null)
+            {
+                base.InvalidateCache(update);
+                return;
+            }
             ExtendedPropsObjectInfo objInfo = ExtendedPropsObjectInfo.GetViewInfo(conn, schema, database, objectName);
             string trlLocation = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(conn, objInfo);
             Quest.Toad.Cache.LiveCache.InvalidateCache(trlLocation, update);
