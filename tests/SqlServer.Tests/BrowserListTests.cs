@@ -244,6 +244,16 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A copied messages filter still keeps only the user-defined messages.
+		[Fact]
+		public void CopiedMessagesFilterKeepsOnlyUserDefinedMessages()
+		{
+			var filter = new SystemMessagesFilterInfo { IsUserDefinedMessage = true };
+			var copy = (SystemMessagesFilterInfo)filter.Clone();
+			Assert.False(copy.Unfiltered);
+			Assert.Contains("(sm.message_id > 50000)", copy.GetSql());
+		}
+
 		// The pattern's * and ? are the user's wildcards; LIKE's own (_, %, [) match only themselves.
 		[Theory]
 		[InlineData("emp_?", "(LOWER(obj.name) LIKE N'%emp[_]_%')", "emp_1")]
