@@ -121,7 +121,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Controls
 
 		public void ActivateControl(ITrl trl, ToadObjectType parentType)
 		{
-			// Extra[1] is passed as the database name and Schema as the schema; the new object
+			// A trl keeps the database in Parser.Schema and the schema in Extra[1]; the new object
 			// name starts empty and the action is always Create.
 			this.ActivateControl(trl.Parser.Schema, trl.Parser.Extra[1], trl.Parser.DatabaseObject,
 					string.Empty, trl, EnumActionType.Create, parentType);
