@@ -50,7 +50,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Converters
             if (value == null || value.GetType() == typeof(string))
             {
                 //Parameters validation
-                if (context.Instance is IValueValidatingInvoker)
+                if (context != null && context.Instance is IValueValidatingInvoker)
                 {
                     // The validator may replace retVal through ref. A non-empty result is treated
                     // as an error message and thrown, so the property grid rejects the entry.
