@@ -31,7 +31,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Converters
             // just in case to avoid the explicit validation launch at the getter - decided to manage this at the setter;
             if (value == null || value.GetType() == typeof(System.String))
             {
-                IValueValidatingInvoker valueValidatingInitializer = context.Instance as IValueValidatingInvoker;
+                IValueValidatingInvoker valueValidatingInitializer = context == null ? null : context.Instance as IValueValidatingInvoker;
                 if (valueValidatingInitializer != null)
                 {
                     // Run the validation only for instances that support it;
