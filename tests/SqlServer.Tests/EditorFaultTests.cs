@@ -46,6 +46,27 @@ namespace Quest.Toad.SqlServer.Tests
 		}
 	}
 
+	// Extended properties of an object being created (a new filegroup's, a new column's): an edit of them that is cancelled
+	// puts back the properties as they were, and they are still scripted.
+	public class ExtendedPropertiesCancelTests
+	{
+		[Fact]
+		public void CancelledEditKeepsTheNewObjectsProperties()
+		{
+			using (var server = new TestServer())
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var pl = new Doe.Common.ExtendedProperties.ExtendedPropertiesPL();
+				pl.InitializeEmpty(Doe.Common.Enums.EnumActionType.Create, Doe.Common.ExtendedProperties.ExtendedPropsObjectInfo.GetFilegroupInfo("Sales", "Archive"), connection);
+				pl.Properties.Add(new Doe.Common.ExtendedProperties.ExtendedProperty { Name = "Owner", Value = "Sales" });
+				pl.BeginUpdate();
+				pl.Properties[0].Value = "Finance";
+				pl.CancelUpdate();
+				Assert.Contains("@name = N'Owner', @value = N'Sales'", pl.GenerateScript(false));
+			}
+		}
+	}
+
 	// Databases: the collations that the database editor refuses on a client OS older than Windows Vista
 	// are those of the locales Vista added, not the _100 versions of older collations.
 	public class VistaCollationTests
