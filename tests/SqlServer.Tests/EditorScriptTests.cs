@@ -90,4 +90,22 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Equal(expected, ScriptUtils.GetIfExistsClause(Editors.Trl(type, "Shop", "Orders", "sa]les")));
 		}
 	}
+
+	// Column scripts: a column's line in the definition of a function's returned table.
+	public class ColumnScriptTests
+	{
+		// A column made without the script form of its default (as the columns of a returned table loaded from the server are)
+		// is scripted with its default as it is held.
+		[Fact]
+		public void DefaultOfAReturnedTablesColumnIsScripted()
+		{
+			var connection = StartTests.NewConnection();
+			var column = new Doe.Common.Columns.ColumnProperties2(connection, () => "Sales", null, true, EnumActionType.Alter,
+				new Doe.Common.DataTypes.DataTypeClass2(connection, () => "Sales", null, true, EnumDataTypeStandard.int_));
+			column.ColumnName = "Qty";
+			column.DefaultValueOrBinding = "((0))";
+			string script = Doe.Common.Columns.ColumnProperties2.GetScriptColumn(column, new StringBuilder(), new ScriptOptions()).ToString();
+			Assert.Equal("[Qty] int DEFAULT ((0)) NULL", script);
+		}
+	}
 }
