@@ -1046,6 +1046,21 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 	}
+
+	// A watch of the debugger that names a function: the function is called on the server with the watch's arguments.
+	public class DebuggerEvaluatorTests
+	{
+		[Fact]
+		public void FunctionIsCalledWithADateArgument()
+		{
+			using (var server = new TestServer("^SELECT dbo\\.DaysLeft\\('2024-05-01T10:30:00\\.000'\\)$\n\n int\n3\n"))
+			using (SqlServerConnection connection = server.Connect())
+			{
+				var function = new Debugger.SqlServerDebugEvaluatorValue("dbo.DaysLeft", connection);
+				Assert.Equal(3, function.Evaluate(new DateTime(2024, 5, 1, 10, 30, 0)));
+			}
+		}
+	}
 }
 
 namespace Quest.Toad.SqlServer.Tests
