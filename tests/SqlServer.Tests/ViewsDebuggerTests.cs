@@ -1025,6 +1025,32 @@ namespace Quest.Toad.SqlServer.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void FailedCheckClosesTheWizardOpenedWithoutItsWelcomePage()
+		{
+			using (var server = new TestServer(
+				"select \\(PERMISSIONS \\(@sp_id\\) & 32\\)\n\n int\n32\n",
+				"^select @@version$\nerror 229 14 The SELECT permission was denied.\n"))
+			using (SqlServerConnection connection = server.Connect())
+			{
+				Global.CurrentConnection = connection;
+				bool hidden = SqlServerSettings.Instance.HideWelcomePageDebuggerSetupWizard;
+				SqlServerSettings.Instance.HideWelcomePageDebuggerSetupWizard = true;
+				try
+				{
+					// The check runs as the wizard is made; its failure is told, and the wizard closes once shown.
+					string[] shown = EditorHost.Dialogs(() => Debugger.SqlServerDebugProvider.InvokeSetupWizard());
+					Assert.Contains(shown, text => text.Contains("The SELECT permission was denied."));
+					Assert.DoesNotContain(connection.TypeTrl.Location, SqlServerSettings.Instance.ConnectionDebuggerWizard);
+				}
+				finally
+				{
+					SqlServerSettings.Instance.HideWelcomePageDebuggerSetupWizard = hidden;
+					Global.CurrentConnection = null;
+				}
+			}
+		}
 	}
 
 	// The SQL 2005+ debugger's start as the host asks for it: the parameters to ask the user for (the procedure's inputs and
