@@ -589,7 +589,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL
             // Kills every session in the database and then detaches it so its files can be copied.
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("USE master;");
-            sb.AppendLine("declare @sess_id int;");
+            sb.AppendLine("declare @sess_id nvarchar(10);");
             
             if( !is2000 )
                 sb.AppendFormat("declare records cursor LOCAL for select spid from sys.sysprocesses where dbid = db_id({0});",DoeUtils.EncloseInScriptString(dbname));
