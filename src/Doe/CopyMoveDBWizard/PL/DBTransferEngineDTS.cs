@@ -535,8 +535,15 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL
                 while (waitJobEnd)
                 {
                     // Polls without a timeout until the run status equals 4, so a job that never
-                    // reaches it blocks this thread.
-                    if (m_options.TargetServer.GetCurrentRunStatusJob(job) == 4) // end status
+                    // reaches it blocks this thread; a status that can't be read fails the step.
+                    int runStatus = m_options.TargetServer.GetCurrentRunStatusJob(job);
+                    if (runStatus == int.MinValue)
+                    {
+                        OnTransferFailed(new TransferEventArgs("Job status is not accessible.", TransferSteps.ExecuteAgentJob, false));
+                        return;
+                    }
+
+                    if (runStatus == 4) // end status
                         waitJobEnd = false;
                     else
                         Thread.Sleep(300); // wait and try again
