@@ -176,11 +176,12 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
         }
 
         /// <summary>
-        /// Any key press on the form closes it with OK.
+        /// Enter pressed on the form closes it with OK.
         /// </summary>
         private void RestoreDatabaseSelectMarkedTranEditForm_KeyPress(object sender, KeyPressEventArgs e)
         {
-            PressOk();
+            if (e.KeyChar == (char)Keys.Enter)
+                PressOk();
         }
 
         private void btnOK_Click(object sender, EventArgs e)
