@@ -33,6 +33,13 @@ namespace Quest.Toad.SqlServer.LiveCache
             //Fulldependences cache
             Quest.Toad.Cache.LiveCache.InvalidateCache(base.TrlPath + "/FULLDEPENDENCES", update);
 
+            // Without an open connection there are no lists to locate.
+            if (conn == null)
+            {
+                base.InvalidateCache(update);
+                return;
+            }
+
             //Refresh Parameters:
             Quest.Toad.Cache.LiveCache.InvalidateCache(UdfTableParameterColumnsTrl.GetTrlLocator(conn, schema, type, function), update);
 
