@@ -32,6 +32,11 @@ namespace Quest.Toad.SqlServer.LiveCache
             ExtendedPropsObjectInfo synonymInfo =
                                         ExtendedPropsObjectInfo.GetSynonymInfo(schemaFullName, serverName, synonymName);
 
+            if (connection == null)
+            {
+                base.InvalidateCache(update);
+                return;
+            }
             string extPropsTrl = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(connection,
                                                                                               synonymInfo);
             // The cached extended-properties list of the synonym is invalidated before the synonym
