@@ -20,6 +20,11 @@ namespace Quest.Toad.SqlServer.LiveCache
         {
             TrlParser trl = new TrlParser(TrlPath);
             Connection connection = TrlScheme.ResolveConnection(TrlPath, false);
+            if (connection == null)
+            {
+                base.InvalidateCache(update);
+                return;
+            }
 
             // The extended-properties list cached under a separate location is dropped along with
             // this default, so its properties are not served stale after the default changes.
