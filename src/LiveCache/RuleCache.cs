@@ -29,6 +29,11 @@ namespace Quest.Toad.SqlServer.LiveCache
 			string schemaName = parser.Schema;
 			string ownerName = parser.Extra[1];
 			string ruleName = parser.DatabaseObject;
+			if (connection == null)
+			{
+				base.InvalidateCache(update);
+				return;
+			}
 
 			ExtendedPropsObjectInfo objInfo = ExtendedPropsObjectInfo.GetRuleInfo(connection, schemaName, ownerName, ruleName);
             // The location is built from the same connection and names as the rule, so it matches
