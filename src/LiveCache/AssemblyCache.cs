@@ -27,6 +27,12 @@ namespace Quest.Toad.SqlServer.LiveCache
       Connection conn = TrlScheme.ResolveConnection(TrlPath, false);
       string schema = tp.Schema;
       string name = tp.DatabaseObject;
+      if (conn == null)
+      {
+        Quest.Toad.Cache.LiveCache.InvalidateCache(TrlPath + "/FULLDEPENDENCES", update);
+        base.InvalidateCache(update);
+        return;
+      }
       ExtendedPropsObjectInfo objInfo = ExtendedPropsObjectInfo.GetAssemblyInfo( schema, name );
       string extPropTrl = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(conn, objInfo);
 
