@@ -34,6 +34,11 @@ namespace Quest.Toad.SqlServer.LiveCache
             Quest.Toad.Db.Connection conn = TrlScheme.ResolveConnection(this.TrlPath, false);
             string schemaname = parser.Schema;
             string t_name = parser.DatabaseObject;
+            if (conn == null)
+            {
+                base.InvalidateCache(update);
+                return;
+            }
             
             // Invalidate and refresh the child extended properties object cache for this schema
             ExtendedPropsObjectInfo objectI = ExtendedPropsObjectInfo.GetSchemaObjectInfo(schemaname, t_name);
