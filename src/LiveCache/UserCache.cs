@@ -28,6 +28,11 @@ namespace Quest.Toad.SqlServer.LiveCache
             TrlParser parser = new TrlParser(base.TrlPath);
             string schema = parser.Schema;
             string user = parser.DatabaseObject;
+            if (conn == null)
+            {
+                base.InvalidateCache(update);
+                return;
+            }
             // Built from the Schema part and the object part of the path, so the extended
             // properties list of this user is cleared with it.
             ExtendedPropsObjectInfo exInfo = ExtendedPropsObjectInfo.GetUserObjectInfo(schema, user);
