@@ -26,6 +26,11 @@ namespace Quest.Toad.SqlServer.LiveCache
             TrlParser parser = new TrlParser(TrlPath);
             Quest.Toad.Cache.LiveCache.InvalidateCache(TrlPath + "/EXTENDEDPROPERTIES", update);
             Connection conn = TrlScheme.ResolveConnection(TrlPath, false);
+            if (conn == null)
+            {
+                base.InvalidateCache(update);
+                return;
+            }
             string schemaName = parser.Schema;
             // Extra[1] and Extra[2] are read without a length check, so the path must carry at
             // least three extra segments or this throws.
