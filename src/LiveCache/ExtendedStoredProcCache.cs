@@ -27,6 +27,11 @@ namespace Quest.Toad.SqlServer.LiveCache
             string databaseName = trl.Schema;
             string procedureName = trl.Extra[1];
             string schemaName = trl.DatabaseObject;
+            if (conn == null)
+            {
+                base.InvalidateCache(update);
+                return;
+            }
             // The procedure's extended properties live under their own TRL, which the procedure
             // cache does not cover, so that list is cleared explicitly here.
             ExtendedPropsObjectInfo refObject = ExtendedPropsObjectInfo.GetExProcedureInfo(conn, databaseName, procedureName, schemaName);
