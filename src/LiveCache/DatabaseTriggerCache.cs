@@ -21,6 +21,11 @@ namespace Quest.Toad.SqlServer.LiveCache
 			TrlParser parser = new TrlParser(TrlPath);
 			string schema = parser.Schema;
 			string value = parser.DatabaseObject;
+			if (connection == null)
+			{
+				base.InvalidateCache(update);
+				return;
+			}
 
 
 			// Extended properties of the trigger are cached under their own path, so clearing only
