@@ -17,7 +17,8 @@ namespace Quest.Toad.SqlServer.LiveCache
       // Also invalidates the connection's job category info. The cast assumes the path resolves to
       // a Db.Connection.
       Db.Connection conn = (Db.Connection)TrlScheme.ResolveConnection(TrlPath, false);
-      Quest.Toad.Cache.LiveCache.InvalidateCache(conn.TypeTrl + "JOBCATEGORYINFO", update);
+      if (conn != null)
+        Quest.Toad.Cache.LiveCache.InvalidateCache(conn.TypeTrl + "JOBCATEGORYINFO", update);
       base.InvalidateCache(update);
     }
   }
