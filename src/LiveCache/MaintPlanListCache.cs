@@ -17,7 +17,8 @@ namespace Quest.Toad.SqlServer.LiveCache
       // Also invalidates the connection's JOB list. The cast assumes the path resolves to a
       // Db.Connection.
       Db.Connection conn = (Db.Connection)TrlScheme.ResolveConnection(TrlPath, false);
-      Quest.Toad.Cache.LiveCache.InvalidateCache(conn.TypeTrl + "JOB", update);
+      if (conn != null)
+        Quest.Toad.Cache.LiveCache.InvalidateCache(conn.TypeTrl + "JOB", update);
       base.InvalidateCache(update);
     }
   }
