@@ -20,7 +20,8 @@ namespace Quest.Toad.SqlServer.LiveCache
          // The connection is resolved from this cache's own path so the JOB cache key matches the
          // same server.
          var conn = TrlScheme.ResolveConnection(TrlPath, false);
-         Quest.Toad.Cache.LiveCache.InvalidateCache(conn.TypeTrl + "JOB", update);
+         if (conn != null)
+            Quest.Toad.Cache.LiveCache.InvalidateCache(conn.TypeTrl + "JOB", update);
          base.InvalidateCache(update);
       }
    }
