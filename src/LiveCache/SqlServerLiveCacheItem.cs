@@ -62,13 +62,17 @@ namespace Quest.Toad.SqlServer.LiveCache
 
             // Extended properties and filegroups use their own TRL locations built from the
             // database schema, not child paths under TrlPath, so they are resolved separately.
-            var extendedPropsObjInfo = ExtendedPropsObjectInfo.GetDatabaseInfo(databaseSchema);
+            // Without an open connection there are no such lists to locate.
+            if (connection != null)
+            {
+                var extendedPropsObjInfo = ExtendedPropsObjectInfo.GetDatabaseInfo(databaseSchema);
 
-            var extPropsListTrlLoc = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(connection, extendedPropsObjInfo);
-            Quest.Toad.Cache.LiveCache.InvalidateCache(extPropsListTrlLoc, update);
+                var extPropsListTrlLoc = ExtendedPropertiesListTrl.GetExtendedPropertiesListTrlLocation(connection, extendedPropsObjInfo);
+                Quest.Toad.Cache.LiveCache.InvalidateCache(extPropsListTrlLoc, update);
 
-            var databaseFilegroupsTrlLoc = DatabaseFilegroupsTrl.GetDatabaseFilegroupsTrlLocation(connection, databaseSchema);
-            Quest.Toad.Cache.LiveCache.InvalidateCache(databaseFilegroupsTrlLoc, update);
+                var databaseFilegroupsTrlLoc = DatabaseFilegroupsTrl.GetDatabaseFilegroupsTrlLocation(connection, databaseSchema);
+                Quest.Toad.Cache.LiveCache.InvalidateCache(databaseFilegroupsTrlLoc, update);
+            }
             // These suffixes must match the child path names used when the lists were cached; a
             // name that does not match is simply not cleared.
             Quest.Toad.Cache.LiveCache.InvalidateCache(TrlPath + @"/DATABASEFILES", update);
