@@ -143,9 +143,9 @@ namespace Quest.Toad.SqlServer.Trl
 					if (versionCurrent >= verMinBase && !String.IsNullOrEmpty(sSchemaNameFiltered))
 					{
 						newFilter2005.SchemaName.CriteriaType = StringCriteriaType.Like;
-						// When the schema criterion is case-sensitive, the pattern is lower-cased
+						// When the schema criterion is not case-sensitive, the pattern is lower-cased
 						// before it is stored.
-						sSchemaNameFiltered = newFilter2005.SchemaName.CaseSensitive ? sSchemaNameFiltered.ToLower() : sSchemaNameFiltered;
+						sSchemaNameFiltered = !newFilter2005.SchemaName.CaseSensitive ? sSchemaNameFiltered.ToLower() : sSchemaNameFiltered;
 						newFilter2005.SchemaName.Criteria = sSchemaNameFiltered;
 					}
 				}
@@ -157,7 +157,7 @@ namespace Quest.Toad.SqlServer.Trl
 					if (versionCurrent >= verMinBase && !String.IsNullOrEmpty(sSchemaNameFiltered))
 					{
 						newFilter2K.SchemaName.CriteriaType = StringCriteriaType.Like;
-						sSchemaNameFiltered = newFilter2K.SchemaName.CaseSensitive ? sSchemaNameFiltered.ToLower() : sSchemaNameFiltered;
+						sSchemaNameFiltered = !newFilter2K.SchemaName.CaseSensitive ? sSchemaNameFiltered.ToLower() : sSchemaNameFiltered;
 						newFilter2K.SchemaName.Criteria = sSchemaNameFiltered;
 					}
 				}
