@@ -187,10 +187,9 @@ namespace Quest.Toad.SqlServer.Doe.Utils
 								if (curConnectionVersion >= version9 && !string.IsNullOrEmpty(sSchemaName))
 								{
 									objectType2005FilterInfo.SchemaName.CriteriaType = StringCriteriaType.EqualTo;
-									// When the criterion is case sensitive the schema name is
-									// lowered first, so it only matches names stored in lower
-									// case.
-									objectType2005FilterInfo.SchemaName.Criteria = objectType2005FilterInfo.SchemaName.CaseSensitive ? sSchemaName.ToLower() : sSchemaName;
+									// When the criterion is not case sensitive the schema name is
+									// lowered first.
+									objectType2005FilterInfo.SchemaName.Criteria = !objectType2005FilterInfo.SchemaName.CaseSensitive ? sSchemaName.ToLower() : sSchemaName;
 								}
 							}
 						}
