@@ -51,11 +51,12 @@ namespace Quest.Toad.SqlServer.Common.Base.XtraEditors
             get { return _baseImageComboBoxItemEditValue; }
             set
             {
-                // While loading, the raw value goes to the base editor and this field is left as
-                // it was.
+                // While loading, the raw value goes to the base editor and this field also keeps
+                // the converted item.
                 if (IsLoading)
                 {
-                    //No need for our conversion here
+                    //The base receives the raw value here
+                    _baseImageComboBoxItemEditValue = BaseImageComboBoxItem.ConvertFrom<BaseImageComboBoxItem>(value);
                     base.EditValue = value;
                     return;
                 }
