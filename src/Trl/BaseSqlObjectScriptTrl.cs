@@ -463,9 +463,9 @@ namespace Quest.Toad.SqlServer.Trl
             Interlocked.Exchange(ref _oWorkflowInstanceId, Guid.Empty);
             Interlocked.Exchange(ref _workflowRuntime, null);
 
-            // The exception is rethrown on the runtime's thread, not on the caller of
-            // StartLoadObjects. The id is cleared first so that a later load is not blocked.
-            throw ePar.Exception;
+            // The exception is traced on the runtime's thread, not rethrown. The id is cleared
+            // first so that a later load is not blocked.
+            System.Diagnostics.Trace.WriteLine(ePar.Exception);
          }
       } //end of OnWorkflowTerminated
 
