@@ -514,10 +514,10 @@ namespace Quest.Toad.SqlServer.Doe.Traces
         { 
             get 
             {
-                // Created on first access from the current location and action type.
+                // Created on first access from the current location, action type and connection.
                 if (_traceImportSqlObject == null)
                 {
-                    _traceImportSqlObject = new TraceImportSqlObject(this.Trl.Location, this.ActionType);
+                    _traceImportSqlObject = new TraceImportSqlObject(this.Trl.Location, this.ActionType, this.Connection, false);
                 }
                 return _traceImportSqlObject; 
             }
