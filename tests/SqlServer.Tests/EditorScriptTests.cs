@@ -63,7 +63,7 @@ namespace Quest.Toad.SqlServer.Tests
 
 		[Theory]
 		[InlineData(false, "ALTER DATABASE [Sa]]les] SET SINGLE_USER WITH ROLLBACK IMMEDIATE;\nGO\n")]
-		[InlineData(true, "IF EXISTS(SELECT DB_ID(N'Sa]les'))\n  ALTER DATABASE [Sa]]les] SET SINGLE_USER WITH ROLLBACK IMMEDIATE;\nGO\n")]
+		[InlineData(true, "IF DB_ID(N'Sa]les') IS NOT NULL\n  ALTER DATABASE [Sa]]les] SET SINGLE_USER WITH ROLLBACK IMMEDIATE;\nGO\n")]
 		public void SingleUserStatementRollsBackOthers(bool checkForExists, string expected)
 		{
 			Assert.Equal(expected.Replace("\n", NL), ScriptUtils.GenerateSetSingleUserDatabaseAndGo("Sa]les", new ScriptOptions(), checkForExists));
@@ -88,6 +88,24 @@ namespace Quest.Toad.SqlServer.Tests
 		public void ExistenceCheckNamesTheObjectOfTheLocation(string type, string expected)
 		{
 			Assert.Equal(expected, ScriptUtils.GetIfExistsClause(Editors.Trl(type, "Shop", "Orders", "sa]les")));
+		}
+	}
+
+	// Column scripts: a column's line in the definition of a function's returned table.
+	public class ColumnScriptTests
+	{
+		// A column made without the script form of its default (as the columns of a returned table loaded from the server are)
+		// is scripted with its default as it is held.
+		[Fact]
+		public void DefaultOfAReturnedTablesColumnIsScripted()
+		{
+			var connection = StartTests.NewConnection();
+			var column = new Doe.Common.Columns.ColumnProperties2(connection, () => "Sales", null, true, EnumActionType.Alter,
+				new Doe.Common.DataTypes.DataTypeClass2(connection, () => "Sales", null, true, EnumDataTypeStandard.int_));
+			column.ColumnName = "Qty";
+			column.DefaultValueOrBinding = "((0))";
+			string script = Doe.Common.Columns.ColumnProperties2.GetScriptColumn(column, new StringBuilder(), new ScriptOptions()).ToString();
+			Assert.Equal("[Qty] int DEFAULT ((0)) NULL", script);
 		}
 	}
 }

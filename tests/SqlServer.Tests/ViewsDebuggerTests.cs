@@ -1025,6 +1025,32 @@ namespace Quest.Toad.SqlServer.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void FailedCheckClosesTheWizardOpenedWithoutItsWelcomePage()
+		{
+			using (var server = new TestServer(
+				"select \\(PERMISSIONS \\(@sp_id\\) & 32\\)\n\n int\n32\n",
+				"^select @@version$\nerror 229 14 The SELECT permission was denied.\n"))
+			using (SqlServerConnection connection = server.Connect())
+			{
+				Global.CurrentConnection = connection;
+				bool hidden = SqlServerSettings.Instance.HideWelcomePageDebuggerSetupWizard;
+				SqlServerSettings.Instance.HideWelcomePageDebuggerSetupWizard = true;
+				try
+				{
+					// The check runs as the wizard is made; its failure is told, and the wizard closes once shown.
+					string[] shown = EditorHost.Dialogs(() => Debugger.SqlServerDebugProvider.InvokeSetupWizard());
+					Assert.Contains(shown, text => text.Contains("The SELECT permission was denied."));
+					Assert.DoesNotContain(connection.TypeTrl.Location, SqlServerSettings.Instance.ConnectionDebuggerWizard);
+				}
+				finally
+				{
+					SqlServerSettings.Instance.HideWelcomePageDebuggerSetupWizard = hidden;
+					Global.CurrentConnection = null;
+				}
+			}
+		}
 	}
 
 	// The SQL 2005+ debugger's start as the host asks for it: the parameters to ask the user for (the procedure's inputs and
@@ -1043,6 +1069,21 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "@CustomerId", "@Note" }, inputs.Select(p => p.ParameterName));
 				inputs[0].Value = 7;
 				Assert.EndsWith("EXEC Sales.dbo.AddOrder \n    7,\n    @Note out ;", provider.DefaultCallback(location, inputs).Replace("\r", ""));
+			}
+		}
+	}
+
+	// A watch of the debugger that names a function: the function is called on the server with the watch's arguments.
+	public class DebuggerEvaluatorTests
+	{
+		[Fact]
+		public void FunctionIsCalledWithADateArgument()
+		{
+			using (var server = new TestServer("^SELECT dbo\\.DaysLeft\\('2024-05-01T10:30:00\\.000'\\)$\n\n int\n3\n"))
+			using (SqlServerConnection connection = server.Connect())
+			{
+				var function = new Debugger.SqlServerDebugEvaluatorValue("dbo.DaysLeft", connection);
+				Assert.Equal(3, function.Evaluate(new DateTime(2024, 5, 1, 10, 30, 0)));
 			}
 		}
 	}
