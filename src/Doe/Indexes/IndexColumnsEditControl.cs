@@ -30,7 +30,6 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         List<IndexColumnProperties> _objectColumnsList;
         bool _isActivated;
         GridHitInfo currentHitInfo;
-        int _pendingKeyColumns;
 
         public delegate void ChangedEventHandler(object sender, EventArgs e);
 
@@ -475,10 +474,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 
                 // showMessages is true, so each rejected column overwrites the warning, and the
                 // last rejection is the one left showing.
-                this._pendingKeyColumns = columnsForAdding.Count;
-                bool canAdd = this.CheckCanColumnCanBeAdded(editRowAsIndexColumn, this._indexColumnType, true);
-                this._pendingKeyColumns = 0;
-                if (canAdd)
+                if (this.CheckCanColumnCanBeAdded(editRowAsIndexColumn, this._indexColumnType, true, columnsForAdding.Count))
                 {
                     editRowAsIndexColumn.ColumnType = this._indexColumnType;    //attribute is important for the correct displaying of data to a user
                     columnsForAdding.Add(editRowAsIndexColumn);
@@ -522,10 +518,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
             int pending = 0;
             foreach (IndexColumnProperties cp in this._objectColumnsList)
             {
-                this._pendingKeyColumns = pending++;
-                bool canAdd = this.CheckCanColumnCanBeAdded(cp, this._indexColumnType, true);
-                this._pendingKeyColumns = 0;
-                if (!canAdd)
+                if (!this.CheckCanColumnCanBeAdded(cp, this._indexColumnType, true, pending++))
                 {
                     return;
                 }
@@ -821,12 +814,13 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         /// <param name="indexColumnProperties">the current column properties</param>
         /// <param name="enumIndexColumnType">a type of the index column, for whose appropriated list the column should be checked</param>
         /// <param name="showMessages">whether the message should be shown (both in-form and in the full window Messages tab)</param>
+        /// <param name="pendingKeyColumns">key columns already accepted in the same move but not yet added</param>
         /// <returns>Bool flag indicating if the current column added successfully</returns>
-        bool CheckCanColumnCanBeAdded(IndexColumnProperties indexColumnProperties, EnumIndexColumnType enumIndexColumnType, bool showMessages)
+        bool CheckCanColumnCanBeAdded(IndexColumnProperties indexColumnProperties, EnumIndexColumnType enumIndexColumnType, bool showMessages, int pendingKeyColumns = 0)
         {
             string errorMessage;
 
-            return CheckCanColumnCanBeAdded(indexColumnProperties, enumIndexColumnType, showMessages, out errorMessage);
+            return CheckCanColumnCanBeAdded(indexColumnProperties, enumIndexColumnType, showMessages, out errorMessage, pendingKeyColumns);
         }
 
         /// <summary>
@@ -836,8 +830,9 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
         /// <param name="enumIndexColumnType">a type of the index column, for whose appropriated list the column should be checked</param>
         /// <param name="showMessages">whether the message should be shown (both in-form and in the full window Messages tab)</param>
         /// <param name="errorMessage">Text of error message</param>
+        /// <param name="pendingKeyColumns">key columns already accepted in the same move but not yet added</param>
         /// <returns>Bool flag indicating if the current column added successfully</returns>
-        bool CheckCanColumnCanBeAdded(IndexColumnProperties indexColumnProperties, EnumIndexColumnType enumIndexColumnType, bool showMessages, out string errorMessage)
+        bool CheckCanColumnCanBeAdded(IndexColumnProperties indexColumnProperties, EnumIndexColumnType enumIndexColumnType, bool showMessages, out string errorMessage, int pendingKeyColumns = 0)
         {
             const bool result = false;
             GetDatabaseNameDelegate getDatabaseNameDelegate = null;
@@ -868,7 +863,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
 
                     // Spatial and XML indexes take exactly one key column, so any existing or
                     // pending key column blocks the add.
-                    if (this._indexProperties.IndexColumns.Count(enumIndexColumnType) + this._pendingKeyColumns > 0)
+                    if (this._indexProperties.IndexColumns.Count(enumIndexColumnType) + pendingKeyColumns > 0)
                     {
                         errorMessage = Global.GetString(typeof(IndexColumnsEditControl), "Only one column can be used in a Spatial index.");
                         if (showMessages)
@@ -932,7 +927,7 @@ namespace Quest.Toad.SqlServer.Doe.Indexes
                         }
                         return result;
                     }
-                    if (this._indexProperties.IndexColumns.Count(enumIndexColumnType) + this._pendingKeyColumns > 0)
+                    if (this._indexProperties.IndexColumns.Count(enumIndexColumnType) + pendingKeyColumns > 0)
                     {
                         errorMessage = Global.GetString(typeof(IndexColumnsEditControl), "Only one column can be used in a XML index.");
                         if (showMessages)
