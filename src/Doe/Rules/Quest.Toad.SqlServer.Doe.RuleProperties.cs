@@ -302,7 +302,7 @@ namespace Quest.Toad.SqlServer.Doe.Rules
                 {
                     // The type name is owner-qualified according to the server version, whatever
                     // the schema-qualify option says.
-                    script.AppendFormat("EXEC {0}.sp_bindrule @rulename={1}, @objname=N'{2}'", ScriptUtils.SysOrDbo(this._trl), DoeUtils.NBr(this.owner, this.name, base.ScriptOptions.SchemaQualifyEnabled), this.packUddtName(col.TableOwner, col.TableName).Replace("'", "''"));
+                    script.AppendFormat("EXEC {0}.sp_bindrule @rulename={1}, @objname={2}", ScriptUtils.SysOrDbo(this._trl), DoeUtils.NBr(this.owner, this.name, base.ScriptOptions.SchemaQualifyEnabled), DoeUtils.EncloseInScriptString(this.packUddtName(col.TableOwner, col.TableName)));
                     if (col.FutureOnly)
                     {
                         script.Append(", @futureonly = 'futureonly'");
