@@ -724,12 +724,11 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDDLScript
     {
       lock (_objectListHash)
       {
-        Dictionary<String, Boolean> seen = new Dictionary<String, Boolean>();
+        HashSet<String> seen = new HashSet<String>();
         foreach (var rec in ObjectsList)
         {
-          if (!seen.ContainsKey(rec.Id))
+          if (seen.Add(rec.Id))
           {
-            seen.Add(rec.Id, true);
             _objectListHash[rec.Id] = rec;
           }
         }
