@@ -86,19 +86,22 @@ namespace Quest.Toad.SqlServer.Norlera.Activity
         catch (Exception ex)
         {
           // If the cast at the top failed, result is null here, this line throws, and the outer
-          // catch reports it with busy still set.
+          // catch reports it.
           result.Result = null;
           result.Exception = ex;
         }
         // Raised on the pool thread; handlers must marshal to the UI themselves.
         RiseDataLoaded(result);
-        // Busy is cleared only after the handlers return, so a handler calling StartQuery again
-        // gets false.
-        Interlocked.Exchange(ref _busy, 0);
       }
       catch (Exception ex2)
       {
         NotificationManager.Exception(this, ex2);
+      }
+      finally
+      {
+        // Busy is cleared only after the handlers return, so a handler calling StartQuery again
+        // gets false.
+        Interlocked.Exchange(ref _busy, 0);
       }
     }
 
