@@ -311,8 +311,19 @@ namespace Quest.Toad.SqlServer.Norlera.Availability
             {
                 var treeNodeBoundData = treeListNodeParent.BoundData(this);
 
-                // A node filled earlier keeps its rows, so a late or repeated update cannot append
-                // the same children twice.
+                // A node filled earlier has its old rows cleared first, so a later update replaces
+                // the children instead of appending the same children twice.
+                if (treeNodeBoundData.IsFilled && treeListNodeParent != null)
+                {
+                    foreach (TreeListNode treeListNodeOld in treeListNodeParent.Nodes)
+                    {
+                        ClearChildren(treeListNodeOld);
+                    }
+
+                    treeListNodeParent.Nodes.Clear();
+                    treeNodeBoundData.IsFilled = false;
+                }
+
                 if (!treeNodeBoundData.IsFilled)
                 {
                     // BeginUnboundLoad/EndUnboundLoad bracket the appends so the tree rebuilds
@@ -517,8 +528,8 @@ namespace Quest.Toad.SqlServer.Norlera.Availability
                                                     nodeExpandingBoundData.Node != null &&
                                                     nodeExpandingBoundData.Node.IsVisibleExpanded());
 
-            // Expanded nodes keep their rows; invalidating the live cache with true is expected to
-            // set off a new update that goes back through OnTrlUpdated.
+            // Expanded nodes keep their rows until then: invalidating the live cache with true is
+            // expected to set off a new update that goes back through OnTrlUpdated, which replaces them.
             foreach (var nodeExpandingBoundData in nodeExpandingBoundDatasToClose)
             {
                 Quest.Toad.Cache.LiveCache.InvalidateCache(nodeExpandingBoundData.Parser, true);
