@@ -244,6 +244,26 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.DoesNotContain(labels, a => labels.Any(b => b != a && a.Bounds.IntersectsWith(b.Bounds)));
 			}
 		}
+
+		// A replica that lacks one of the first replica's databases shows each database's health under that database's name.
+		[Fact]
+		public void GroupPageMatchesTheReplicasDatabasesByName()
+		{
+			const string SalesOnly = "dm_hadr_database_replica_states r.*21111111-2222\n\nId uniqueidentifier\tName nvarchar\tSynchronizationHealth int\tIsFailoverReadness int\n31111111-2222-3333-4444-555555555555\tSales\t1\t1\n";
+			const string Both = "dm_hadr_database_replica_states r\n\nId uniqueidentifier\tName nvarchar\tSynchronizationHealth int\tIsFailoverReadness int\n41111111-2222-3333-4444-555555555555\tInventory\t0\t1\n31111111-2222-3333-4444-555555555555\tSales\t2\t1\n";
+			using (var server = new TestServer(Groups, Replicas, SalesOnly, Both))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, "Quest.Toad.SqlServer.DatabaseBrowser.ObjectPaletteControlSSHelper.OpenExternalAvailabilityBrowser"))
+			{
+				Views.Pump(() => Views.Find<Norlera.Availability.AvailibilityGroupPage>(viewer).Any());
+				DevExpress.XtraVerticalGrid.VGridControl grid = Views.Field<DevExpress.XtraVerticalGrid.VGridControl>(Views.Find<Norlera.Availability.AvailibilityGroupPage>(viewer).Single(), "_vgridCtrl");
+				Views.Pump(() => grid.Rows["miltiEditorRowDB1"] != null);
+				DevExpress.XtraVerticalGrid.Rows.MultiEditorRowPropertiesCollection sales = ((DevExpress.XtraVerticalGrid.Rows.MultiEditorRow)grid.Rows["miltiEditorRowDB1"]).PropertiesCollection;
+				Assert.Equal("Sales", sales[1].Caption);
+				Assert.Equal(new object[] { EnumAvailabilityHealthState.Healthy, EnumAvailabilityHealthState.PartiallyHealthy }, new[] { grid.GetCellValue(sales[0], 0), grid.GetCellValue(sales[0], 1) });
+			}
+		}
 	}
 }
 
@@ -1071,6 +1091,7 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.EndsWith("EXEC Sales.dbo.AddOrder \n    7,\n    @Note out ;", provider.DefaultCallback(location, inputs).Replace("\r", ""));
 			}
 		}
+
 	}
 
 	// A watch of the debugger that names a function: the function is called on the server with the watch's arguments.

@@ -427,9 +427,9 @@ namespace Quest.Toad.SqlServer.Norlera.Availability
 
                foreach (var kvp in replicaDatabaseDictList)
                {
-                   // Databases are matched across replicas by position, not by name. A replica
-                   // with fewer databases gets null here, and its cell stays blank.
-                   dictList.Add(kvp.Key, i < kvp.Value.Length ? kvp.Value[i] : null);
+                   // Databases are matched across replicas by name. A replica lacking this
+                   // database gets null here, and its cell stays blank.
+                   dictList.Add(kvp.Key, kvp.Value.FirstOrDefault(db => db != null && db.Name == firstReplicaDbTrls[i].Name));
                }
                var multiRowParameters = new MultiEditorRowProperties();
                var multiRowParameterFirstRow = new MultiEditorRowProperties();
@@ -492,7 +492,7 @@ namespace Quest.Toad.SqlServer.Norlera.Availability
                    Trl.Availability.AvailabilityDatabaseTrl availabilityDatabaseTrl =
                        replicaDatabaseTrlDict[replicaTrl.Parser.AsReadOnly()];
                    
-                   // A null entry means this replica has no database at this position, so the cell
+                   // A null entry means this replica has no database with this name, so the cell
                    // gets no value.
                    if (availabilityDatabaseTrl != null)
                    {
