@@ -412,8 +412,7 @@ namespace Quest.Toad.SqlServer.Norlera
          scriptOptions.BindingsEnabled = cedBindingsOption.Checked;
          scriptOptions.ScriptCollationEnabled = cedScriptCollationOption.Checked;
          scriptOptions.ScriptPartitionSchemeEnabled = cedPartitionSchemeOption.Checked;
-         // The batch separator is always on for this page, whatever its check box shows.
-         scriptOptions.BatchSeparatorEnabled = true;
+         scriptOptions.BatchSeparatorEnabled = cedBatchSeparatorOption.Checked;
          scriptOptions.ExtendedPropertiesEnabled = cedExtendedPropsOption.Checked;
          scriptOptions.ChecksEnabled = cedCheckConstraintsOption.Checked;
          scriptOptions.DefaultsEnabled = cedCheckDefaultConstraintsOption.Checked;

@@ -159,6 +159,25 @@ namespace Quest.Toad.SqlServer.Tests
 				role.ScriptExistence = roleExistence;
 			}
 		}
+
+		// With the batch separator setting off (its box unchecked), the script tab's script has no GO lines.
+		[Fact]
+		public void ScriptWithoutBatchSeparatorHasNoGoLines()
+		{
+			ScriptSettings.BaseScriptSettings settings = SqlServerSettings.Instance.GetScriptSettings(Db.ToadObjectType.XMLSchemaCollection);
+			bool separator = settings.ScriptBatchSeparator;
+			try
+			{
+				settings.ScriptBatchSeparator = false;
+				using (var server = new TestServer(XmlSchemaCollectionBrowserTests.Answers))
+				using (SqlServerConnection connection = server.Connect("Sales"))
+					Assert.DoesNotContain("\nGO\n", BrowserTabs.Script(BrowserTabs.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo").GetTrls().Last()));
+			}
+			finally
+			{
+				settings.ScriptBatchSeparator = separator;
+			}
+		}
 	}
 
 	// A user-defined (alias) type's tabs: general and CLR properties, what uses it, grants, extended properties.
