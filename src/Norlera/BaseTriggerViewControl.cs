@@ -126,11 +126,12 @@ namespace Quest.Toad.SqlServer.Norlera
                                 TrlCollection trls = shwList.GetTrls();
                                 if (trls.Count > 0)
                                 {
-                                    // The grid row index is used directly as a position in the Trl
-                                    // list, so both must be in the same order.
-                                    if (rowIndex < trls.Count)
+                                    // The grid row handle is mapped to its data source index, which
+                                    // is the position in the Trl list.
+                                    int dataIndex = gridView.GetDataSourceRowIndex(rowIndex);
+                                    if (dataIndex >= 0 && dataIndex < trls.Count)
                                     {
-                                        ITrl trl = trls[rowIndex];
+                                        ITrl trl = trls[dataIndex];
                                         // A hard cast: it throws if the item does not implement
                                         // ITrlSource, so the null check after it only catches a
                                         // null item.
@@ -186,10 +187,10 @@ namespace Quest.Toad.SqlServer.Norlera
                 BaseSqlTrl trlNew = trl as BaseSqlTrl;
                 if ((trlOld == null) && (trlNew == null))
                 {
-                    // Unlike the SQL branch below, reuse here requires a different callback. This
+                    // As in the SQL branch below, reuse here requires the same callback. This
                     // path also reads trl.GetType(), so a null trl throws here.
                     if (ctlExisting.Trl != null && trl.GetType() == ctlExisting.Trl.GetType()
-                        && ctlExisting.CreateTrlCallback != createTrlCallback)
+                        && ctlExisting.CreateTrlCallback == createTrlCallback)
                     {
                         ctlExisting.DisplayTriggerScript(0, ctlExisting.Trl);
                         return ctlExisting;
