@@ -3,19 +3,32 @@ using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 namespace Quest.Toad.SqlServer.Norlera.DatabaseHealthCheck.Converters
 {
     internal static class WinFormsConvertation
     {
         /// <summary>
-        /// GetHbitmap creates a GDI handle that is never released here, so every call leaves one
-        /// handle behind.
+        /// GetHbitmap creates a GDI handle that is released here once the image source has been
+        /// created.
         /// </summary>
         public static BitmapSource ToBitmapSource(this Bitmap value)
         {
-            return Imaging.CreateBitmapSourceFromHBitmap(value.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            IntPtr hBitmap = value.GetHbitmap();
+            try
+            {
+                return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         public static BitmapSource ToBitmapSource(this Image value)
         {
