@@ -315,9 +315,9 @@ namespace Quest.Toad.SqlServer.Norlera.DatabaseHealthCheck
             lock (currentStepSyncObject)
             {
                 currentStep++;
-                // Finished is signalled exactly when the count reaches the number of checks; extra
-                // completions push it past without signalling again.
-                if (currentStep == _checkers.Count) SetCheckingFinished(true);
+                // Finished is signalled exactly when the count reaches the number of checks, unless
+                // the run was cancelled; extra completions push it past without signalling again.
+                if (currentStep == _checkers.Count && !_cancelling) SetCheckingFinished(true);
             }
             // Integer percentage, e.g. 2 of 3 checks done gives 2 * 100 / 3 = 66. Read outside the
             // lock, so it may already include a later increment.
