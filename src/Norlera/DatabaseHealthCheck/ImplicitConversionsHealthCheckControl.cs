@@ -76,7 +76,7 @@ namespace Quest.Toad.SqlServer.Norlera.DatabaseHealthCheck
 		private void SendFocusedStatementToEditor()
 		{
 			// Handle -1 means no focused row, so nothing is sent.
-			if (Grid.GridView.FocusedRowHandle != -1)
+			if (Grid.GridView.FocusedRowHandle != -1 && Grid.GridView.GetRow(Grid.GridView.FocusedRowHandle) != null)
 			{
 				var currentRow = (FastRow)Grid.GridView.GetRow(Grid.GridView.FocusedRowHandle);
 				// The statement opens in a new editor on the same connection as the health check.
