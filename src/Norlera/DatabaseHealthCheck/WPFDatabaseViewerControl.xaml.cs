@@ -102,6 +102,7 @@ namespace Quest.Toad.SqlServer.Norlera.DatabaseHealthCheck
             if (_focusedCheckers != null)
                 _focusedCheckers.SelectionChanged -= FocusedCheckers_SelectionChanged;
 
+            _focusedCheckers = null;
             ListBoxItem lbi = null;
 
             if (mainList.SelectedIndex != -1)
