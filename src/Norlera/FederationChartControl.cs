@@ -81,8 +81,11 @@ namespace Quest.Toad.SqlServer.Norlera
             m_diag.AxisX.Range.Auto = false;
             m_diag.AxisX.Range.MinValueSerializable = "0";
             // This runs before the loop below assigns ToChart, so it reads the value left by Init.
-            // An empty table throws here, because index Count - 1 is -1.
-            m_diag.AxisX.Range.MaxValueSerializable = m_list[m_list.Count - 1].ToChart.ToString();
+            // An empty table has no last member, so the serialized maximum is skipped.
+            if (m_list.Count > 0)
+            {
+                m_diag.AxisX.Range.MaxValueSerializable = m_list[m_list.Count - 1].ToChart.ToString();
+            }
             // MaxValue is set after the serialized maximum, so MAX_TO is the value that applies.
             m_diag.AxisX.Range.MaxValue = MAX_TO;
             m_diag.AxisX.Range.ScrollingRange.SideMarginsEnabled = true;

@@ -465,5 +465,13 @@ namespace Quest.Toad.SqlServer.Tests
 				"AS \\[IsSA\\].*FROM sys\\.sql_logins\\) obj\n\nName nvarchar\tType nvarchar\tIsSA bit\tLoginSID varbinary\tDenyWindowsLogin bit\tHasAccess bit\tEnabled bit\tIsLocked bit\tIsExpired bit\tDateCreated datetime\nl1\tS\t0\t0x0105\t0\t1\t1\t0\t0\t2024-05-01 10:30:00.000\n",
 				"AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales2\t1\t0\n");
 		}
+
+		// A federation whose query gives no members gets an empty chart.
+		[Fact]
+		public void AzureFederationWithoutMembersIsCharted()
+		{
+			using (var chart = new Quest.Toad.SqlServer.Norlera.FederationChartControl())
+				chart.Init(new Quest.FastData.FastTable());
+		}
 	}
 }
