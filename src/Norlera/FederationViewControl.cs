@@ -147,8 +147,8 @@ namespace Quest.Toad.SqlServer.Norlera
                 if (sqlTrl == null && trlSqlTrl == null)
                 {
                     // Reuse is allowed only when neither trl is a BaseSqlTrl, the types match, and
-                    // the callback differs. The current Trl is redisplayed, not trl.
-                    if ((control.Trl != null) && (trl.GetType() == control.Trl.GetType()) && (control.CreateTrlCallback != createTrlCallback))
+                    // the callback is the same. The current Trl is redisplayed, not trl.
+                    if ((control.Trl != null) && (trl.GetType() == control.Trl.GetType()) && (control.CreateTrlCallback == createTrlCallback))
                     {
                         control.DisplayFederationRanges(0, control.Trl);
                         return control;
