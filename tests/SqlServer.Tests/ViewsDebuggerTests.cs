@@ -1281,6 +1281,25 @@ namespace Quest.Toad.SqlServer.Tests
 				}
 			}
 		}
+
+		// The connection given again keeps the databases' text; another connection given keeps the first one's databases saved.
+		[Fact]
+		public void ConnectionGivenAgainKeepsTheDatabases()
+		{
+			using (var server = new TestServer(Browser.Sales2))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (SqlServerConnection other = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Open(connection, host, new[] { "Sales2" }, view =>
+				{
+					view.Connection = connection;
+					Assert.Equal("Sales2", Views.Field<TextEdit>(view, "textEditDatabases").Text);
+					view.Connection = other;
+					Assert.Equal(new[] { "Sales2" }, SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection));
+				});
+			}
+		}
 	}
 }
 

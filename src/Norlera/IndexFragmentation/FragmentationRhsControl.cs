@@ -548,12 +548,14 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
 		{
 			_connection = connection;
 			_dbList = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(_connection);
+			string dbText = string.Empty;
 			for(int i = 0; i < _dbList.Count; i++)
 			{
 				// Builds "a; b; c", the format GetDbList splits on ';'.
-				if(i > 0) textEditDatabases.Text += "; ";
-				textEditDatabases.Text += _dbList[i];
+				if(i > 0) dbText += "; ";
+				dbText += _dbList[i];
 			}
+			textEditDatabases.Text = dbText;
 			// Subscribe TextEdit only once - Connection property can be changed several times
 			textEditDatabases.TextChanged -= new EventHandler(textEditDatabases_TextChanged);
             textEditDatabases.TextChanged += new EventHandler(textEditDatabases_TextChanged);
@@ -1563,6 +1565,7 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
                     // Cancel any running scan before the state is cleared, so no late Updated
                     // callback writes into the emptied lists.
                     this.buttonCancelSearch_Click(null, null);
+                    textEditDatabases.TextChanged -= new EventHandler(textEditDatabases_TextChanged);
                     textEditDatabases.Text = string.Empty;
                     _dbListStr = string.Empty;
                     _invalidDbs.Clear();
