@@ -113,15 +113,15 @@ namespace Quest.Toad.SqlServer.Norlera
 				//check if sql trls statements are equal also
 				if (oldSqlTrl == null && newSqlTrl == null)
 				{
-					// With no SQL trls on either side, reuse needs the same trl type and a
-					// different callback; the refresh then keeps the old trl.
-					if (result.Trl != null && trl.GetType() == result.Trl.GetType() && result.CreateTrlCallback != createTrlCallback)
+					// With no SQL trls on either side, reuse needs the same trl type and the
+					// same callback; the refresh then shows the new trl.
+					if (result.Trl != null && trl.GetType() == result.Trl.GetType() && result.CreateTrlCallback == createTrlCallback)
 					{
-						result.DisplayIndexProperties(result.Trl as ShowTrl);
+						result.DisplayIndexProperties(trl as ShowTrl);
 						return result;
 					}
 				}
-				else if (oldSqlTrl != null && oldSqlTrl.GetType() == newSqlTrl.GetType()
+				else if (oldSqlTrl != null && newSqlTrl != null && oldSqlTrl.GetType() == newSqlTrl.GetType()
 					&& oldSqlTrl.Statement == newSqlTrl.Statement 
 					&& result.CreateTrlCallback == createTrlCallback)
 				{
