@@ -447,6 +447,7 @@ namespace Quest.Toad.SqlServer.Norlera
 						this._trl.Adapter.Cancel();
 				}
 				this._trl = null;
+				base.Trl = value;
 				if (value != null && !value.Disposed && value.Connection != null)
 				{
 					string parentLocation = JobTrl.GetJobTrlLocation(value.Connection, value.Parser.DatabaseObject, value.Parser.Schema);
@@ -458,7 +459,7 @@ namespace Quest.Toad.SqlServer.Norlera
 					this._trl.BackgroundProcessing = true;
 					// If data is already cached, the tree is filled at once instead of waiting for
 					// an Updated event.
-					if (this._trl.FastTable.Rows.Count > 0 || this._trl.FastTable.Columns.Count > 0)
+					if (this._trl.FastTable.Rows.Count > 0)
 						this.trl_Updated(null, null);
 
 					// Nothing is cached and no load is running, so the cache is invalidated to
