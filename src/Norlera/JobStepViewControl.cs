@@ -78,14 +78,14 @@ namespace Quest.Toad.SqlServer.Norlera
         BaseSqlTrl oldTrl = ctlTriggersView.Trl as BaseSqlTrl;
         BaseSqlTrl newTrl = trl as BaseSqlTrl;
 
-        // When neither is a BaseSqlTrl, reuse needs the same type and a different callback.
+        // When neither is a BaseSqlTrl, reuse needs the same type and the same callback.
         if (null == oldTrl && null == newTrl)
         {
           if (null != ctlTriggersView.Trl &&
             trl.GetType() == ctlTriggersView.Trl.GetType() &&
-            ctlTriggersView.CreateTrlCallback != createTrlCallback)
+            ctlTriggersView.CreateTrlCallback == createTrlCallback)
           {
-            ctlTriggersView.DisplayJobStepScript(0, ctlTriggersView.Trl);
+            ctlTriggersView.DisplayJobStepScript(0, trl);
 
             return ctlTriggersView;
           }
