@@ -225,9 +225,9 @@ namespace Quest.Toad.SqlServer.Norlera
                 var castTrl = trl as BaseSqlTrl;
                 if (ownerTrl == null && castTrl == null)
                 {
-                    // For non-SQL Trls reuse needs the same Trl type and a different callback,
-                    // while SQL Trls need the same callback.
-                    if (owner.Trl != null && trl.GetType() == owner.Trl.GetType() && owner.CreateTrlCallback != createTrlCallback)
+                    // For non-SQL Trls reuse needs the same Trl type and the same callback,
+                    // as SQL Trls also need the same callback.
+                    if (owner.Trl != null && trl.GetType() == owner.Trl.GetType() && owner.CreateTrlCallback == createTrlCallback)
                     {
                         owner.DisplayPartitionInformation(owner.Trl as ShowTrl);
 
