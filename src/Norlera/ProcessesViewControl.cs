@@ -436,7 +436,7 @@ namespace Quest.Toad.SqlServer.Norlera
     }
 
     /// <summary>
-    /// Setting the monitor also enables the interval editor, if it has been created. Both bar items
+    /// Setting the monitor also enables the refresh toggle and the interval editor, if they have been created. Both bar items
     /// are disabled while the monitor is null.
     /// </summary>
     public IntervalTrlRefreshMonitor Monitor
@@ -445,6 +445,10 @@ namespace Quest.Toad.SqlServer.Norlera
       set
       {
         _sessionsMonitor = value;
+        if (_barCheckItemEnableRefresh != null)
+        {
+          _barCheckItemEnableRefresh.Enabled = (this.Monitor != null);
+        }
         if (beInterval != null)
         {
           beInterval.Enabled = (this.Monitor != null);
