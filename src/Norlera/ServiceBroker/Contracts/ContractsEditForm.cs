@@ -283,7 +283,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts
             if(_origProperties != null)
             {
                 sb.AppendFormat("DROP CONTRACT {0}",
-                    DoeUtils.EncloseInSquareBrackets(ContractName));
+                    DoeUtils.EncloseInSquareBrackets(_origProperties.ContractName));
                 sb.Append(System.Environment.NewLine);
             }
             sb.AppendFormat("CREATE CONTRACT {0}",
