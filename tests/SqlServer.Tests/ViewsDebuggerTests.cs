@@ -571,6 +571,16 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Contains("CREATE EVENT NOTIFICATION [ViewChanges]" + Editors.NL + "ON DATABASE" + Editors.NL + "FOR CREATE_VIEW" + Editors.NL + "TO SERVICE N'AuditService', 'current database';",
 				Run(editor, "CREATE EVENT NOTIFICATION"));
 		}
+
+		// Select All on a contract whose message types are ticked keeps each of them once.
+		[Fact]
+		public void ContractKeepsEachMessageTypeOnceOnSelectAll()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts.ContractsEditForm.Alter", List("SERVICEBROKERCONTRACTS").GetTrls()[0]);
+			EditorsA.Pick(editor, "gcMessageTypes", 0, "SendBy", "TARGET");
+			Views.Field<DevExpress.XtraEditors.SimpleButton>(Views.Field<object>(editor, "editContractControl"), "btnSelectAll").PerformClick();
+			Assert.Contains("([OrderRequest] SENT BY TARGET" + Editors.NL + ", [OrderReply] SENT BY TARGET" + Editors.NL + ")", Run(editor, "CREATE CONTRACT"));
+		}
 	}
 }
 

@@ -249,7 +249,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts
             {
                 messageType.IsSelected = true;
 
-                if (!_properties.MessageTypes.Contains(messageType))
+                if (_properties.MessageTypes.Find(mts => mts.MessageTypeName == messageType.MessageTypeName) == null)
                 {
                     _properties.MessageTypes.Add(messageType);
                 }
