@@ -814,6 +814,14 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]", sent);
 			Assert.Contains(Editors.NL + "Done." + Editors.NL, summary);
 		}
+
+		// The wizard's endpoint ALTER for a user named with STATE in it (a domain in capitals) drops only the AUTHORIZATION clause.
+		[Fact]
+		public void EndpointAlterKeepsItsStateForAUserNamedWithState()
+		{
+			var endpoint = new Norlera.ServiceBroker.Endpoint.EndpointProperties(Quest.Toad.SqlServer.Trl.ServiceBroker.ServiceBrokerEndpointTrl.GetTrl(_connection), true) { Owner = "REALESTATE\\svc", Port = 4023 };
+			Assert.Contains("ALTER ENDPOINT [BrokerEndpoint] \r\nSTATE = STARTED \r\nAS TCP \r\n( LISTENER_PORT = 4023", endpoint.GetScript());
+		}
 	}
 }
 

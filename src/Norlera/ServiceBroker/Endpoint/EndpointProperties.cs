@@ -160,16 +160,16 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Endpoint
             if (_origProperties != null && !Equals(_origProperties))
             {
                 string creation = GetCreationScript();
-                // Replace swaps every "CREATE" in the text, so a name, owner or certificate
-                // containing that word is changed too.
-                creation = creation.Replace("CREATE", "ALTER");
+                // Only the leading "CREATE" keyword is swapped, so names, owner and certificate
+                // are left as they are.
+                creation = "ALTER" + creation.Substring("CREATE".Length);
                 if (Owner != string.Empty)
                 {
                     // ALTER ENDPOINT takes no AUTHORIZATION clause, so the text from
                     // "AUTHORIZATION" up to "STATE" is cut out; this relies on both keywords being
                     // present in GetCreationScript in that order.
-                    int authi = creation.IndexOf("AUTHORIZATION");
-                    int statei = creation.IndexOf("STATE");
+                    int authi = creation.IndexOf("\r\nAUTHORIZATION ", ("ALTER ENDPOINT " + DoeUtils.EncloseInSquareBrackets(_name)).Length);
+                    int statei = creation.IndexOf("\r\nSTATE = ", authi + ("\r\nAUTHORIZATION " + DoeUtils.EncloseInSquareBrackets(_owner)).Length);
                     creation = creation.Remove(authi, statei - authi);
                 }
                 script.AppendLine(creation);
