@@ -244,7 +244,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Priorities
         if (_priority != _origProperties.Priority)
         {
           // PRIORITY_LEVEL has no trailing separator, so it is always the last item.
-          script.AppendFormat("PRIORITY_LEVEL = {0}", _priority);
+          script.AppendFormat("PRIORITY_LEVEL = {0}", _priority == 0 ? "DEFAULT" : _priority.ToString());
         }
         else
         {
