@@ -364,8 +364,11 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Queues
             builder.Append(Environment.NewLine);
             if (UseActivation)
             {
-                // Assumes Procedure is set whenever UseActivation is true; a null Procedure here
-                // throws.
+                // A procedure must be chosen whenever UseActivation is true.
+                if (Procedure == null)
+                {
+                    throw new InvalidOperationException("An activation procedure must be selected when activation is used.");
+                }
                 string procedureName = DoeUtils.EncloseInSquareBrackets(
                     Procedure.Parser.Schema,
                     Procedure.Parser.Extra[1],
