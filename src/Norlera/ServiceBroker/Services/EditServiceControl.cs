@@ -306,10 +306,9 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Services
             foreach (Contract contract in (List<Contract>)gcContracts.DataSource)
             {
                 contract.IsSelected = true;
-                // Contains compares references here, unlike the name-and-owner match in the
-                // checkbox handler, so an equal contract held as a different object is added a
-                // second time.
-                if (!_properties.Contracts.Contains(contract))
+                // Matches by name and owner, as in the checkbox handler, so an equal contract
+                // held as a different object is not added a second time.
+                if (_properties.Contracts.Find(c => c.ContractName == contract.ContractName && c.OwnerName == contract.OwnerName) == null)
                     _properties.Contracts.Add(contract);
             } 
 
