@@ -32,11 +32,12 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
             Wizard.NextEnabled = false;
             Wizard.BackEnabled = false;
             lblProgressStep.Text = Global.GetString(GetType(), "Target side");
-            // Each ContinueWith runs only if the task before it did not fault, and the fault
-            // handlers observe exceptions so they are not left unobserved.
+            // The source step checks for a target fault itself; the other ContinueWith calls run
+            // only if the task before it did not fault, and the fault handlers observe exceptions
+            // so they are not left unobserved.
             Task.Factory.StartNew(ExecuteTargetScript)
                 //Setting the progress bar after execution of the target side.
-                .ContinueWith(ExecuteSourceScript, TaskContinuationOptions.NotOnFaulted)
+                .ContinueWith(ExecuteSourceScript, TaskContinuationOptions.None)
                 .ContinueWith(HandleException, TaskContinuationOptions.OnlyOnFaulted)
                 //If no exception ocurred go to the next page
                 .ContinueWith(ExecutionFinished, TaskContinuationOptions.NotOnFaulted)
@@ -52,6 +53,12 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
 
         private void ExecuteSourceScript(Task task)
         {
+            if (task.IsFaulted)
+            {
+                HandleException(task);
+                return;
+            }
+
             SetProgress();
 
             var command = Context.Connection.CreateCommand(Context.GetSourceScriptForExecution());
@@ -116,6 +123,7 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
         private void HandleException(Task task)
         {
             var exception = task.Exception;
+            Context.Exception = exception.GetBaseException();
         }
     }
 }
