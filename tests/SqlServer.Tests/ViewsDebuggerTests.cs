@@ -1529,5 +1529,26 @@ namespace Quest.Toad.SqlServer.Tests
 				foreach (var child in Nodes(n.Nodes)) yield return child;
 			}
 		}
+
+		// The drives can't be read (no permission): the drives tab shows the server's error instead of loading forever.
+		[Fact]
+		public void DriveReadErrorIsShown()
+		{
+			using (var server = new TestServer(Browser.Sales2, Files, "FROM sys\\.master_files AS mf\\s+LEFT JOIN sys\\.dm_io_virtual_file_stats\nerror 297 16 The user does not have permission to perform this action.\n"))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+				ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.StorageManagement.MainStorageManagementControl.StorageManagement");
+				entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
+				using (var view = Application.OpenForms.OfType<Norlera.StorageManagement.MainStorageManagementControl>().Single())
+				{
+					var label = Views.Field<DevExpress.XtraEditors.LabelControl>(Views.Field<Norlera.StorageManagement.DiskListControl>(view, "storageManagementDiskListControl1"), "labelWait");
+					Views.Pump(() => label.Text.Contains("permission"));
+					Assert.StartsWith("The user does not have permission to perform this action.", label.Text);
+				}
+			}
+		}
 	}
 }

@@ -276,12 +276,16 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement {
             // Errors reported after disposal are ignored, as in FillControl.
             if (IsHandleCreated && !IsDisposed && !Disposing) {
                 SqlException inner = exc.InnerException as SqlException;
-                // Only a SqlException inner exception with this error code shows the Ole
+                // Only a SqlException inner exception with this error number shows the Ole
                 // Automation Procedures explanation.
-                if (inner != null && inner.ErrorCode == -2146232060) {
+                if (inner != null && inner.Number == 15281) {
                     string message = Global.GetString(typeof(DiskListControl), "SQL Server blocked access to procedures of component 'Ole Automation Procedures' \r\nbecause this component is turned off as part of the security configuration for this server.\r\nA system administrator can enable the use of 'Ole Automation Procedures' by using sp_configure. \r\nFor more information about enabling 'Ole Automation Procedures', see \"Surface Area Configuration\" in SQL Server Books Online. ");
                     ShowLabelWithText(message);
                 }
+                else {
+                    ShowLabelWithText(exc.Message);
+                }
+                EnableBarItems(true);
             }
         }
 
