@@ -111,9 +111,12 @@ namespace Quest.Toad.SqlServer.Doe.Operators
         }
         public bool Equals(OperatorPropertiesStruct operatorPropertiesStruct)
         {
-            // Field-wise check first, with Alerts and Jobs included as fields. Only if that passes
+            // Field-wise check first, with Alerts and Jobs left out of it. Only if that passes
             // are the list contents compared through Compare.
-            bool bRv = base.Equals(operatorPropertiesStruct);
+            OperatorPropertiesStruct operatorPropertiesStructCopy = operatorPropertiesStruct;
+            operatorPropertiesStructCopy.Alerts = Alerts;
+            operatorPropertiesStructCopy.Jobs = Jobs;
+            bool bRv = base.Equals(operatorPropertiesStructCopy);
 
             if(!bRv)
             {
