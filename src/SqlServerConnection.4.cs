@@ -163,6 +163,7 @@ namespace Quest.Toad.SqlServer
                 newTable = newViews = 0;
                 foreach (ITrl trl in notInSchema)
                 {
+                    lastTrl = trl;
                     typeTrlList.Add(trl.Parser.Type, trl);
                     if (trl.Parser.Type == "TABLE")
                         newTable = 1;
