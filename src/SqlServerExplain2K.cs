@@ -116,12 +116,20 @@ namespace Quest.Toad.SqlServer
                     {
                         object value = param.Value;
                         string setString = "set {0} = {1}\n";
-                        if (Global.IsDbTypeStringType(param.DbType))
+                        if (value == null || value == DBNull.Value)
+                        {
+                            value = "null";
+                        }
+                        else if (Global.IsDbTypeStringType(param.DbType) || IsDateTimeDbType(param.DbType))
                         {
                             setString = "set {0} = '{1}'\n";
-                            // String-typed values are quoted and embedded single quotes doubled,
+                            // String and date/time values are quoted and embedded single quotes doubled,
                             // so a value like O'Brien becomes 'O''Brien'. Other types are
                             // formatted with the invariant culture and inserted unquoted.
+                            if (value is DateTime)
+                                value = ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
+                            else if (value is DateTimeOffset)
+                                value = ((DateTimeOffset)value).ToString("yyyy-MM-ddTHH:mm:ss.fffzzz", CultureInfo.InvariantCulture);
                             value = Convert.ToString(value, CultureInfo.InvariantCulture).Replace("'", "''");
                         }
                         sqlCommand.Insert(0, string.Format(CultureInfo.InvariantCulture, setString, param.ParameterName, value));
@@ -151,6 +159,12 @@ namespace Quest.Toad.SqlServer
             }
         }
 
+        internal static bool IsDateTimeDbType(DbType type)
+        {
+            return type == DbType.Date || type == DbType.DateTime || type == DbType.DateTime2
+                || type == DbType.DateTimeOffset || type == DbType.Time;
+        }
+
         public string IncludeActualExecutionPlan(Connection connection, string sql)
         {
 
@@ -167,7 +181,8 @@ namespace Quest.Toad.SqlServer
             {
                 // STATISTICS PROFILE output is recognised only by its first three column names
                 // being Rows, Executes and StmtText, in that order.
-                if (ft.Columns[0].ColumnName == "Rows" &&
+                if (ft.Columns.Count >= 3 &&
+                    ft.Columns[0].ColumnName == "Rows" &&
                     ft.Columns[1].ColumnName == "Executes" &&
                     ft.Columns[2].ColumnName == "StmtText")
                 {
