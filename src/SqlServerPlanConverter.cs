@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Data;
+using System.Globalization;
 using Quest.Toad.ExplainPlan;
 using Quest.Toad.SqlServer.Common.Attributes;
 
@@ -702,11 +703,11 @@ namespace Quest.Toad.SqlServer
                     string tmpChildValue;
                     foreach (BasePlanStepInfo tmpChildLoop in Children)
                     {
-                        tmpChildValue = string.Concat(tmpChildLoop.GetValue(C_TotalSubtreeCost));
+                        tmpChildValue = Convert.ToString(tmpChildLoop.GetValue(C_TotalSubtreeCost), CultureInfo.InvariantCulture);
                         // A child cost that is missing or cannot be parsed counts as 0, because
                         // TryParse sets the out value to 0 when it fails. This parse uses the
-                        // current culture.
-                        double.TryParse(tmpChildValue, out tmpChildCost);
+                        // invariant culture.
+                        double.TryParse(tmpChildValue, NumberStyles.Float, CultureInfo.InvariantCulture, out tmpChildCost);
                         tmpResult += tmpChildCost;
                     }
 
@@ -745,7 +746,7 @@ namespace Quest.Toad.SqlServer
                 get
                 {
                     double result;
-                    double.TryParse(string.Concat(GetValue(C_TotalSubtreeCost)), out result);
+                    double.TryParse(Convert.ToString(GetValue(C_TotalSubtreeCost), CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out result);
                     return result;
                 }
             }
@@ -881,7 +882,7 @@ namespace Quest.Toad.SqlServer
                 }
                 else
                 {
-                    double.TryParse(string.Concat(RootParent.GetValue(C_TotalSubtreeCost)), out tmpRootCost);
+                    double.TryParse(Convert.ToString(RootParent.GetValue(C_TotalSubtreeCost), CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out tmpRootCost);
                 }
 
                 CalculateCost(TotalChildrenCost, tmpRootCost);

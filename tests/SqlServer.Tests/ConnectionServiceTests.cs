@@ -164,6 +164,27 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Equal("dbo.T (a, b) INCLUDE (c)", index.Description);
 			Assert.Equal("Missing index implact is 85.3%", explain.GetMissingIndexesImpactMessageFromXml(missing, null));
 		}
+
+		// The plan's costs are read as the server writes them, whatever the user's culture.
+		[Fact]
+		public void PlanCostsAreReadUnderACommaCulture()
+		{
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			using (var server = new TestServer("^SELECT c FROM T WHERE a = 1$" + Showplan))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				try
+				{
+					connection.GenerateExplainPlan("SELECT c FROM T WHERE a = 1", "Sales", null);
+					Assert.Equal(0.5, connection.TotalCost);
+				}
+				finally
+				{
+					System.Globalization.CultureInfo.CurrentCulture = culture;
+				}
+			}
+		}
 	}
 
 	// The results of a statement, read as the host's grids read them: the server's types kept as the plug-in maps them.
