@@ -1016,7 +1016,7 @@ namespace Quest.Toad.SqlServer
 				{
 					return new TableCheckConstraintsTrl(trl, conn);
 				}
-				else if (parser.Type == "TRIGGER" && parser.Extra.Length >= 3)
+				else if (parser.Extra[2] == "TRIGGERS" && parser.Extra.Length >= 3)
 				{
 					return new Triggers.DMLTriggersTrl(trl, conn);
 				}
