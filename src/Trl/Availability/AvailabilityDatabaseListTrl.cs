@@ -85,7 +85,7 @@ public sealed class AvailabilityDatabaseListTrl : SSFilteredSqlTrl, ITrlExtraCol
 		//     Gets the string to use for seperating the filter from the rest of the statement
 	protected override string FilterString{ get { return "WHERE"; } }// Summary:
 		//     Gets the collection of extra columns that are available for grid
-	public List<TrlExtraColumn> ExtraColumnsAvailable{ get{ return new List<TrlExtraColumn>{ new SimpleExtraColumn(Global.GetString(typeof(AvailabilityDatabaseListTrl), "Database ID"), "dbcs.group_database_id", false), new SimpleExtraColumn(Global.GetString(typeof(AvailabilityDatabaseListTrl), "Health"), "ISNULL(CAST(dbr.synchronization_state AS int), -1)", false), new SimpleExtraColumn(Global.GetString(typeof(AvailabilityDatabaseListTrl), "Failover Readiness"), "ISNULL(dbcs.is_failover_ready, 0)", false) }; } }// Summary:
+	public List<TrlExtraColumn> ExtraColumnsAvailable{ get{ return new List<TrlExtraColumn>{ new SimpleExtraColumn(Global.GetString(typeof(AvailabilityDatabaseListTrl), "Database ID"), "dbcs.group_database_id", false), new SimpleExtraColumn(Global.GetString(typeof(AvailabilityDatabaseListTrl), "Health"), "ISNULL(CAST(dbr.synchronization_health AS int), -1)", false), new SimpleExtraColumn(Global.GetString(typeof(AvailabilityDatabaseListTrl), "Failover Readiness"), "ISNULL(dbcs.is_failover_ready, 0)", false) }; } }// Summary:
 		//     Gets the index to use with Image List
 	public int ImageIndex{ get { return 206; } }// Summary:
 		//     Gets the index to use with Image List
