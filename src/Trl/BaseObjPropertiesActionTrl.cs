@@ -72,6 +72,7 @@ namespace Quest.Toad.SqlServer.Trl
 
         protected override void OnQueryDone(object sender, FastTable fastTable)
         {
+            properties = null;
             base.OnQueryDone(sender, fastTable);
             // Filling the cache as soon as the query completes lets later GetProperties calls
             // avoid reading FastTable.
