@@ -49,7 +49,7 @@ namespace Quest.Toad.SqlServer.Trl
 		}
 
 		/// <summary>
-		/// Visits items offset through offset+maxCount-1, so the list must hold that many items;
+		/// Visits items offset through offset+maxCount-1, stopping at the end of the list;
 		/// the result may be shorter than maxCount after filtering. Example: offset 10, maxCount 5
 		/// checks items 10 to 14.
 		/// </summary>
@@ -59,7 +59,7 @@ namespace Quest.Toad.SqlServer.Trl
 			{
 				TrlCollection retval = new TrlCollection();
 				TrlCollection trls = GetTrls();
-				for (int i=offset; i<maxCount+offset; i++)
+				for (int i=offset; i<maxCount+offset && i<trls.Count; i++)
 				{
 					Toad.Trl.ITrl trl = trls[i];
 					if (info.IncludeTrl (trl))
