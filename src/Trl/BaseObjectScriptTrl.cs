@@ -331,10 +331,10 @@ namespace Quest.Toad.SqlServer.Trl
                 // to the schema when no object is set.
                 string targetDatabaseText = string.Format("USE {0};", ScriptUtils.EncloseInSquareBrackets(ObjectName));
 
-                // For a database script, a USE of the new database is added only when no "USE "
-                // text already appears anywhere in the script so far, so the USE from the header
-                // block (which names the parent, not the object) suppresses it.
-                if(ObjectType == ToadObjectType.DATABASE && !isAzure && !sbScript.ToString().Contains("USE "))
+                // For a database script, a USE of the new database is added unless that same
+                // statement already appears in the script so far; a USE of the parent from the
+                // header block does not suppress it.
+                if(ObjectType == ToadObjectType.DATABASE && !isAzure && !sbScript.ToString().Contains(targetDatabaseText))
                 {
                     sbScript.Append(targetDatabaseText);
                     ScriptUtils.AppendGo(sbScript, scriptOptionsForEA).AppendLine();
