@@ -473,5 +473,20 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var chart = new Quest.Toad.SqlServer.Norlera.FederationChartControl())
 				chart.Init(new Quest.FastData.FastTable());
 		}
+
+		// A federation's members, as the federation's query gives them (the rows given after the header), and its federation.
+		const string FederationMembers = "FROM sys\\.federations f.*WHERE f\\.name = @FederationName\n\nfederation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int\tmember_id int\tfed_member_number bigint\tfederation_range_low bigint\tfederation_range_high bigint\tfederation_member_create_date datetime\n";
+		const string Federations = "FROM sys\\.federations f\n\nfederation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int\n1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0\n";
+
+		// A member whose range lies below zero is read in itself, not in the member that holds zero.
+		[Fact]
+		public void AzureFederationMemberBelowZeroIsReadInItself()
+		{
+			OnAzure((server, connection) =>
+			{
+				BrowserTabs.Shown(Browser.List(connection, "FEDERATION/Sales2"));
+				Assert.Contains(server.Statements, s => s.Contains("USE FEDERATION [ByCustomer]([cid]=-1000)"));
+			}, FederationMembers + "1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0\t65536\t1\t-1000\t0\tNULL\n", Federations);
+		}
 	}
 }

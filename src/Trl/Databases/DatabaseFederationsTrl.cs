@@ -129,10 +129,10 @@ internal sealed class DatabaseFederationsTrl : SSSqlTrl
 							try
 							{
 								long num2 = DoeUtils.ReadLongIntField(item["federation_range_low"], 0L);
-								// A negative or missing low range is clamped to 0 before it goes
-								// into the statement. The federation and distribution names are
+								// A missing low range is read as 0 before it goes into the
+								// statement. The federation and distribution names are
 								// quoted because they are placed directly in the SQL text.
-								var num3 = Connection.CreateCommand(dbConnection, String.Format("USE FEDERATION {0}({1}={2}) WITH RESET, FILTERING=OFF;", QuoteIdentifier(item["federation_name"]), QuoteIdentifier(item["distribution_name"]), num2 > 0 ? num2 : 0));
+								var num3 = Connection.CreateCommand(dbConnection, String.Format("USE FEDERATION {0}({1}={2}) WITH RESET, FILTERING=OFF;", QuoteIdentifier(item["federation_name"]), QuoteIdentifier(item["distribution_name"]), num2));
 								try
 								{
 									num3.ExecuteNonQuery();
