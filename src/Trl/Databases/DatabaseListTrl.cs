@@ -682,9 +682,9 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 		{
 			if (connection != null)
 			{
-				DatabaseListTrl dblsttrl = connection.SchemaTrl as DatabaseListTrl;
-				// This changes the shared SchemaTrl instance, so every later caller also sees only
-				// accessible databases.
+				DatabaseListTrl dblsttrl = new DatabaseListTrl(GetDatabaseListTrlLocation(connection), connection);
+				// A separate instance is used, so the shared SchemaTrl instance keeps listing all
+				// databases.
 				dblsttrl.ShowAll = false;
 				return dblsttrl;
 			}
