@@ -594,6 +594,10 @@ namespace Quest.Toad.SqlServer.Trl.Databases
         {
             get
             {
+                if (Connection.Version.Major < 9)
+                {
+                    return EnumShapshotIsolation.Disallowed;
+                }
                 if (properties == null)
                 {
                     getProperties();
