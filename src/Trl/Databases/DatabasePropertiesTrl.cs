@@ -471,9 +471,9 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 	    {
 	        get
 	        {
-	            // On Azure this reports false without reading the row, even though the Azure query
-	            // has a FederationMember column.
-	            if (Utils.IsAzure(this.Connection))
+	            // Only the Azure query has a FederationMember column, so other servers report false
+	            // without reading the row.
+	            if (!Utils.IsAzure(this.Connection))
 	            {
 	                return false;
 	            }
@@ -502,9 +502,9 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 			get
 			{
 				if (properties == null) getProperties();
-				// Convert.ToBoolean works on this column only before the row is converted. After
-				// that it holds localized text.
-				return Convert.ToBoolean(properties["IsTrustworthyOn"]);
+				// The row already holds localized text at this point, so the comparison uses
+				// localizedTrue and not "1".
+				return ((string)properties["IsTrustworthyOn"]).Equals(localizedTrue);
 			}
 		}
 
