@@ -98,7 +98,7 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 				}
 			}
 
-			if( sqlTable != null )
+			if( sqlTable != null && sqlTable.Columns.Count > 0 )
 			{
 				System.Collections.Specialized.StringCollection keepList= new System.Collections.Specialized.StringCollection();
 				keepList.AddRange( new string[]{
