@@ -615,9 +615,9 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 				{
 					// use other procedure to load cache
 					FastData.FastTable table = (FastData.FastTable) liveCache;
-					// A cached table without columns gives no clone, and the fallback below is
+					// A cached table without columns or rows gives no clone, and the fallback below is
 					// used.
-					if (table.Columns.Count > 0)
+					if (table.Columns.Count > 0 && table.Rows.Count > 0)
 						clone = DatabaseListTrl.CreateTrl(table.Rows[0], Connection, false);
 				}
 
