@@ -60,8 +60,9 @@ namespace Quest.Toad.SqlServer.Trl.Defaults {
         {
             TrlParser parser = TrlHelper.GetParser(connection, databaseName);
             parser.Type = "DEFAULT";
-            // The location does not include the owner, so lists for different owners share it; the
-            // cache is invalidated so each call reads again.
+            // The owner is stored in Extra[1] so that lists for different owners have their own
+            // location; the cache is invalidated so each call reads again.
+            parser.Extra = new[] { string.Empty, ownerName };
             DefaultOwnerListTrl trl = new DefaultOwnerListTrl(parser.Trl + "/DEFAULTOWNERLIST", ownerName, connection);
             trl.InvalidateCache();
             return trl;
