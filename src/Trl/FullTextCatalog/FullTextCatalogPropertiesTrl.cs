@@ -339,7 +339,7 @@ namespace Quest.Toad.SqlServer.Trl.FullTextCatalog
                 }
                 // Returns -1 when the value equals SqlInt32.Null, the same marker the handler uses
                 // for a missing status.
-                if (!properties["PopulateStatus"].Equals(System.Data.SqlTypes.SqlInt32.Null))
+                if (!properties["PopulateStatus"].Equals(System.Data.SqlTypes.SqlInt32.Null) && properties["PopulateStatus"] != DBNull.Value)
                 {
                     return (int)properties["PopulateStatus"];
                 }
