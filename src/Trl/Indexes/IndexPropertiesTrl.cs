@@ -136,9 +136,9 @@ namespace Quest.Toad.SqlServer.Trl.Indexes {
 
 				// translate descriptions to human redable text:
 				foreach (FastRow row in table.Rows) {
-					// This reads the IndexType field with a default of -1, while indexMode above
-					// reads Type. Codes not listed here, 5 among them, leave the text empty.
-					int intType = DoeUtils.ReadIntField(row, "IndexType", -1);
+					// This reads the Type field with a default of -1, as indexMode above does.
+					// Codes not listed here, 5 among them, leave the text empty.
+					int intType = DoeUtils.ReadIntField(row, "Type", -1);
 					switch (intType) {
 						case 0:
 							row["TypeDescr"] = Global.GetString(typeof(IndexPropertiesTrl), "Heap");
