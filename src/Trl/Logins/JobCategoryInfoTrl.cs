@@ -57,8 +57,8 @@ namespace Quest.Toad.SqlServer.Trl.Logins
 					job = new JobCategoryInfo(
 						DoeUtils.ReadSqlStringField(row, "name"),
 						category);
-					// Owner is read from the same "name" column as the job name.
-					job.Owner = DoeUtils.ReadSqlStringField(row, "name");
+					// Owner is read from the "owner" column.
+					job.Owner = DoeUtils.ReadSqlStringField(row, "owner");
 
 					category.JobsInCategory.Add(job);
 				}
