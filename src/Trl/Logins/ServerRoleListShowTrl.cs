@@ -171,6 +171,7 @@ namespace Quest.Toad.SqlServer.Trl.Logins
                         {
                             ft.Rows.Remove(publicRow);
                         }
+                        ft.AcceptChanges();
                     }
                 }
                 finally
