@@ -203,6 +203,19 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "SRV1", "Nightly", "Subplan_1", "00:02:30" }, BrowserTabs.Shown(nightly[1]).Skip(9).Take(4));
 			}
 		}
+
+		// A plan's job deleted before its details are read: the Jobs tab still lists it, as the plan's query gave it.
+		[Fact]
+		public void JobGoneBeforeItsDetailsIsListed()
+		{
+			using (var server = new TestServer("AS \\[Legacy\\]\n\nLegacy bit\n1\n", "sp_help_job\n\njob_id uniqueidentifier\n", "FROM msdb\\.dbo\\.sysdbmaintplan_jobs mj\n\nJobID uniqueidentifier\tOriginatingSrvr nvarchar\tName nvarchar\tEnabled tinyint\tDescription nvarchar\tCategory nvarchar\tOwner nvarchar\tCreateDate datetime\tModifyDate datetime\n" +
+				"33333333-3333-3333-3333-333333333333\tSRV1\tOld Backup\t1\t\t\tsa\t2019-01-02 09:00:00.000\t2019-01-02 09:00:00.000\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl jobs = BrowserTabs.At(connection, "MAINTPLAN/11111111-1111-1111-1111-111111111111/Legacy").GetTrls()[3];
+				Assert.Contains("Old Backup", BrowserTabs.Shown(jobs));
+			}
+		}
 	}
 
 	// A trace's tabs: properties, the events it records and, for a file trace, the data in its file.

@@ -85,9 +85,12 @@ namespace Quest.Toad.SqlServer.Trl.MaintenancePlans
                     object[] jobParameters = new object[] { new SqlParameter("@JobID", row[0]) };
                     using (IDataReader reader = Connection.Query("exec msdb..sp_help_job @job_aspect = 'JOB', @job_id = @JobID", jobParameters))
                     {
-                        // The Read result is not checked; a job that no longer exists leaves the
-                        // reader without a row and the Get calls throw.
-                        reader.Read();
+                        // A job that no longer exists leaves the reader without a row; its grid
+                        // row keeps the values from the plan query.
+                        if (!reader.Read())
+                        {
+                            continue;
+                        }
                         row[1] = reader.GetString(1);
                         row[2] = reader.GetString(2);
                         row[3] = reader.GetByte(3);
