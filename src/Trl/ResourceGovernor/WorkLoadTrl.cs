@@ -143,6 +143,7 @@ namespace Quest.Toad.SqlServer.Trl.ResourceGovernor
 			// The group name comes from Schema and is bracketed; the batch separator is appended
 			// after it.
 			s.AppendFormat("DROP WORKLOAD GROUP {0}", DoeUtils.EncloseInSquareBrackets(new string[] { this.Parser.Schema }));
+			s.AppendLine();
 			s.AppendLine(SqlServerSettings.Instance.BatchSeparator);
 
 			return s.ToString();
