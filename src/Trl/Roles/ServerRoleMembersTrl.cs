@@ -70,14 +70,14 @@ namespace Quest.Toad.SqlServer.Trl.Roles {
         }
 
         /// <summary>
-        /// This list is built from each child's Parser.Schema, which CreateChildTrl copies from the
-        /// role, not from the member.
+        /// This list is built from each child's Parser.DatabaseObject, which CreateChildTrl sets to
+        /// the member name.
         /// </summary>
         public List<string> RoleMembersList {
             get {
                 List<string> list = new List<string>();
                 foreach (ITrl trl in GetTrls()) {
-                    list.Add(trl.Parser.Schema);
+                    list.Add(trl.Parser.DatabaseObject);
                 }
                 return list;
             }
