@@ -143,8 +143,8 @@ namespace Quest.Toad.SqlServer.Trl.Sequences
 
         public static void Init()
         {
-            // Sequences are registered only for SQL Server 11.0 and later, while the factory
-            // methods admit version 9.
+            // Sequences are registered only for SQL Server 11.0 and later, and the factory
+            // methods admit the same versions.
             CommonSql.ListSequences.Add(Query.Sequence.SequenceList2012, "SqlServer", "11.0");
         }
 
@@ -159,8 +159,8 @@ namespace Quest.Toad.SqlServer.Trl.Sequences
         public static SequenceListTrl GetSequenceListTrl(IConnection conn, string database)
         {
             // Returns null rather than a node for a missing connection or a server below version
-            // 9.
-            if (conn == null || conn.Version.Major < 9) return null;
+            // 11.
+            if (conn == null || conn.Version.Major < 11) return null;
             return new SequenceListTrl(GetSequenceListTrlLocation(conn, database), conn);
         }
 
@@ -176,8 +176,8 @@ namespace Quest.Toad.SqlServer.Trl.Sequences
         public static List<string> GetSequenceNameList(IConnection conn, string database)
         {
             // Returns null, not an empty list, for a missing connection or a server below version
-            // 9.
-            if (conn == null || conn.Version.Major < 9) return null;
+            // 11.
+            if (conn == null || conn.Version.Major < 11) return null;
             SequenceListTrl listTrl = new SequenceListTrl(GetSequenceListTrlLocation(conn, database), conn);
 
             List<string> sequenceNames = new List<string>();
