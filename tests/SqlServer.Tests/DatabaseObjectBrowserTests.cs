@@ -466,6 +466,21 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.EndsWith("CREATE SEQUENCE [ops].[Ticket]\n\tAS int\n\tSTART WITH -10\n\tINCREMENT BY -2\n\tMINVALUE -100\n\tMAXVALUE 0\n\tNO CACHE\n\tCYCLE\nGO\n", BrowserTabs.Script(sequence.GetTrls().Last()));
 			}
 		}
+
+		// A decimal(38,0) sequence whose start and maximum are beyond bigint: the script keeps them.
+		[Fact]
+		public void ScriptKeepsADecimalSequencesValuesBeyondBigint()
+		{
+			string header = Answers[0].Split('\n')[2].Replace("_value bigint", "_value decimal(38,0)");
+			const string big = "Big\tdbo\t1208\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\t100000000000000000000\t1\t1\t999999999999999999999\t1\t0\t0\tNULL\t108\tnumeric\t108\tnumeric\tsys\t1\t38\t0\t0\n";
+			using (var server = new TestServer("FROM \\[Sales\\]\\.sys\\.sequences obj\n\n" + header + "\n" + big))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string script = BrowserTabs.Script(BrowserTabs.At(connection, "SEQUENCE/Sales/Big//dbo").GetTrls().Last());
+				Assert.Contains("\tSTART WITH 100000000000000000000\n", script);
+				Assert.Contains("\tMAXVALUE 999999999999999999999\n", script);
+			}
+		}
 	}
 
 	// A system data type's one tab: its properties.

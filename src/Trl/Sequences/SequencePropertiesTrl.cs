@@ -309,9 +309,9 @@ namespace Quest.Toad.SqlServer.Trl.Sequences
                 {
                     getProperties();
                 }
-                // A missing value gives "0". The value goes through Int64, so decimal values are
-                // converted as well.
-                return DoeUtils.ConvertToInt64(properties["start_value"],0).ToString();
+                // A missing value gives "0". The value is taken as text, so decimal values keep
+                // their full range.
+                return DoeUtils.ValueIsNull(properties["start_value"]) ? "0" : properties["start_value"].ToString();
             }
         }
         public long Increment
@@ -334,7 +334,7 @@ namespace Quest.Toad.SqlServer.Trl.Sequences
                 {
                     getProperties();
                 }
-                return DoeUtils.ConvertToInt64(properties["minimum_value"], 0).ToString();
+                return DoeUtils.ValueIsNull(properties["minimum_value"]) ? "0" : properties["minimum_value"].ToString();
             }
         }
         public string MaximumValue
@@ -345,7 +345,7 @@ namespace Quest.Toad.SqlServer.Trl.Sequences
                 {
                     getProperties();
                 }
-                return DoeUtils.ConvertToInt64(properties["maximum_value"],0).ToString();
+                return DoeUtils.ValueIsNull(properties["maximum_value"]) ? "0" : properties["maximum_value"].ToString();
             }
         }
 
