@@ -71,8 +71,7 @@ namespace Quest.Toad.SqlServer.Trl.ServerProperties
             TrlParser _trlParser = TrlHelper.GetParser(iconnection);
             _trlParser.Type = "SERVER";
 
-            // The action and service name are not passed on: the creation delegate always uses
-            // QueryState on MSSQLSERVER.
+            // The action and service name are passed on to the creation delegate.
             SQLServiceStateTrl _trlResult = SQLServiceStateTrl.GetTrl(new IndependentObjectTrlParser(_trlParser), iconnection, enumServiceControlActions, sServiceName);
 
             return _trlResult;
@@ -87,26 +86,26 @@ namespace Quest.Toad.SqlServer.Trl.ServerProperties
                     objectTrlParser,
                     iconnection,
                     Quest.Toad.Db.ToadObjectType.SQLServiceState,
-                    new TrlHelperWTrlType<SQLServiceStateTrl>.BaseTrlCreateDelegate(SQLServiceStateTrl.CreateTrl)
+                    new TrlHelperWTrlType<SQLServiceStateTrl>.BaseTrlCreateDelegate(delegate(string sTrlURI, IConnection iconn) { return SQLServiceStateTrl.CreateTrl(sTrlURI, iconn, enumServiceControlActions, sServiceName); })
                     );
         }
         /// <summary>
-        /// This overload likewise ignores the action and service name arguments.
+        /// This overload likewise passes the action and service name arguments on.
         /// </summary>
         static public SQLServiceStateTrl GetTrl(ITrl baseTrl, EnumServiceControlActions enumServiceControlActions, string sServiceName)
         {
             return TrlHelperWTrlType<SQLServiceStateTrl>.GetIndependentObjectTrl(
                     baseTrl,
                     Quest.Toad.Db.ToadObjectType.SQLServiceState,
-                    new TrlHelperWTrlType<SQLServiceStateTrl>.BaseTrlCreateDelegate(SQLServiceStateTrl.CreateTrl)
+                    new TrlHelperWTrlType<SQLServiceStateTrl>.BaseTrlCreateDelegate(delegate(string sTrlURI, IConnection iconn) { return SQLServiceStateTrl.CreateTrl(sTrlURI, iconn, enumServiceControlActions, sServiceName); })
                     );
         }
 
-        static private SQLServiceStateTrl CreateTrl(string sURI, IConnection iconnection)
+        static private SQLServiceStateTrl CreateTrl(string sURI, IConnection iconnection, EnumServiceControlActions enumServiceControlActions, string sServiceName)
         {
             SQLServiceStateTrl columnListTrl = new SQLServiceStateTrl(
                 sURI + @"/ServiceInfo",
-                iconnection, EnumServiceControlActions.QueryState, "MSSQLSERVER");
+                iconnection, enumServiceControlActions, sServiceName);
 
             return columnListTrl;
         }
