@@ -196,13 +196,13 @@ namespace Quest.Toad.SqlServer.Trl.ServiceBroker
 		}
 
 		/// <summary>
-		/// An empty QueueName means DATABASE scope. Any other value, including null, gives QUEUE
+		/// A null or empty QueueName means DATABASE scope. Any other value gives QUEUE
 		/// [schema].[queue].
 		/// </summary>
 		private string GetScope()
 		{
-			// A null QueueName is not equal to String.Empty, so it takes the QUEUE branch.
-			if (this.QueueName != String.Empty)
+			// A null QueueName is treated like String.Empty, so it takes the DATABASE branch.
+			if (!String.IsNullOrEmpty(this.QueueName))
 			{
 				return "QUEUE " + 
 					DoeUtils.EncloseInSquareBrackets(this.SchemaQueue, this.QueueName);
