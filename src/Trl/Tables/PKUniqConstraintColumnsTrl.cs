@@ -61,8 +61,8 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 
       foreach (FastRow row in ft.Rows)
       {
-        // Only the value 1 shows as DESC. Any other value, including null, shows as ASC.
-        row["Order"] = ((Object)row["is_descending_key"]).Equals(1) ?
+        // A true or positive value shows as DESC. Any other value, including null, shows as ASC.
+        row["Order"] = DoeUtils.ReadBoolOrIntField(row, "is_descending_key", 0) > 0 ?
               Global.GetString(typeof(PKUniqConstraintColumnsTrl), "DESC") :
               Global.GetString(typeof(PKUniqConstraintColumnsTrl), "ASC");
       }
