@@ -91,7 +91,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
             // Only the first row is filled, and only for a locator that names a constraint; for
             // four segments with an empty name, FindRecord gets an empty string and Clustered
             // yields false.
-            if (Parser.Extra.Length == 4)
+            if (Parser.Extra.Length == 4 && table.Rows.Count > 0)
             {
                 var row = table.Rows[0];
                 row["Clustered"] = Clustered(Parser.Extra[3]);
