@@ -266,5 +266,27 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.DoesNotContain(sent, s => s.StartsWith("USE [9]")); // a schedule's id is no database
 			}
 		}
+
+		// A key's drop checked for existence asks for the key in its table's schema, not in the user's default one.
+		[Fact]
+		public void KeyDropCheckedForExistenceLooksInTheTablesSchema()
+		{
+			using (var server = new TestServer(DropAnswers.Concat(new[] { "o\\.type IN \\('PK', 'UQ'\n\nEnumConstraintType int\tName nvarchar\tEnabled bit\tRelativeTableSchema nvarchar\tRelativeTableName nvarchar\tUpdateRule int\tDeleteRule int\n4\tPK_Orders\t1\t\t\t-1\t-1\n" }).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Util.Global.CurrentConnection = connection;
+				try
+				{
+					string location = StartTests.Provider.Scheme.ImplementTrl(connection.TypeTrlPath + "TABLE/Sales2/Orders//ops", connection).Location + "/CONSTRAINTS";
+					ITrl key = Browser.Rows(new Trl.Tables.TableConstraintsTrl(location, connection)).Single();
+					((Trl.Tables.TableConstraintDropOptions)((ITrlDropOption)key).DropOptions).ScriptCheckIfExists = true;
+					Assert.Contains(Drop(server, key), s => s.Contains("IF (OBJECT_ID('[ops].[PK_Orders]') IS NOT NULL)\nALTER TABLE [ops].[Orders]"));
+				}
+				finally
+				{
+					Util.Global.CurrentConnection = null;
+				}
+			}
+		}
 	}
 }

@@ -61,12 +61,13 @@ namespace Quest.Toad.SqlServer.Trl.Tables
             // other connection type gets a bare ALTER TABLE ... DROP CONSTRAINT.
             if (Connection.Type == "SqlServer")
             {
-                // The guard checks the constraint name alone, so single quotes are doubled to keep
+                // The guard checks the owner-qualified constraint name, so single quotes are doubled to keep
                 // it inside the string literal, e.g. O'Key becomes 'O''Key'.
                 if (constraintOptions != null && constraintOptions.ScriptCheckIfExists)
                 {
-                    _sTempSQL = string.Format("IF (OBJECT_ID('{0}') IS NOT NULL)" + Environment.NewLine,
-                            Parser.DatabaseObject.Replace("'", "''"));
+                    _sTempSQL = string.Format("IF (OBJECT_ID('[{0}].[{1}]') IS NOT NULL)" + Environment.NewLine,
+                            Parser.Extra[1].Replace("]", "]]").Replace("'", "''"),
+                            Parser.DatabaseObject.Replace("]", "]]").Replace("'", "''"));
                 }
 
                 // Closing brackets are doubled so names stay inside the [ ] delimiters, e.g. a]b
