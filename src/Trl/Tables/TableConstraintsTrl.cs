@@ -134,8 +134,11 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 				EnumConstraintType cType = (EnumConstraintType)row["EnumConstraintType"];
 				row["EnumConstraintTypeDescr"] = cType;
 				// Produces a bracketed schema.table name from the related table's schema and name;
-				// this assumes both fields hold strings, since a DBNull would make the cast throw.
-				row["ReferencedFromTable"] = DoeUtils.EncloseInSquareBrackets(new string[] { (string)row["RelativeTableSchema"], (string)row["RelativeTableName"] });
+				// rows whose related schema or table name is null get an empty string.
+				if (row["RelativeTableSchema"] == DBNull.Value || row["RelativeTableName"] == DBNull.Value)
+					row["ReferencedFromTable"] = string.Empty;
+				else
+					row["ReferencedFromTable"] = DoeUtils.EncloseInSquareBrackets(new string[] { (string)row["RelativeTableSchema"], (string)row["RelativeTableName"] });
 
 				// -1 is the fallback when the field cannot be read; it and any value outside 0..3
 				// give an empty description.
