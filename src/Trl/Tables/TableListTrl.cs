@@ -28,7 +28,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
         /// <summary>
         /// Built on first use and thread-safe. The Azure text gets the sys.dm_db_partition_stats
         /// join so that "ps.row_count" in the Row Count extra column resolves; index_id &lt; 2
-        /// keeps only the heap or clustered index, one row per partition.
+        /// keeps only the heap or clustered index, summed over partitions to one row per table.
         /// </summary>
         private static Lazy<Sql> s_lzListTablesExtendedSql = new Lazy<Sql>(
             () =>
@@ -39,7 +39,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
                     "Get a list of tables with row count",
                     Stmts.AzureTableList1_0.Replace(
                         "{{HasViewDatabaseState}}",
-                        "INNER JOIN sys.dm_db_partition_stats ps ON ps.object_id = obj.object_id AND ps.index_id < 2"),
+                        "INNER JOIN (SELECT object_id, SUM(row_count) AS row_count FROM sys.dm_db_partition_stats WHERE index_id < 2 GROUP BY object_id) ps ON ps.object_id = obj.object_id"),
                     "SqlAzure",
                     "10.25");
                 listTablesExtendedSql.Add(Stmts.TableList2K, "SqlServer", "8.0");
