@@ -440,6 +440,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
                         break;
                     }
                     case Quest.Toad.SqlServer.Trl.Tables.TableObjectScriptTrl.EnumTasks.TableIndexes:
+                    case Quest.Toad.SqlServer.Trl.Tables.TableObjectScriptTrl.EnumTasks.IndexSqlObject:
                     {
                         // This relies on OnConstraintsLoaded and OnIndexesLoaded having stored
                         // both lists before the indexes task asks for its data. If either list is
