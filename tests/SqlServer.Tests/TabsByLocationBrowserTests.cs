@@ -254,6 +254,21 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Contains("Orders over ten", BrowserTabs.Shown(BrowserTabs.Tab(connection, "Views.ViewExtendedPropertiesTrl", view + "/EXTENDEDPROPERTIES")));
 			}
 		}
+
+		// The tables that reference this one: each relation pairs this table with its own key columns and the other with its
+		// foreign key's columns.
+		[Fact]
+		public void ReferencingRelationsPairEachTableWithItsColumns()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var orders = (Trl.Tables.TableTrl)BrowserTabs.At(connection, Orders);
+				TrlRelation relation = Assert.Single(orders.GetReferedTo());
+				Assert.Equal(orders.Location + "/COLUMNS/OrderID", Assert.Single(relation.ThisColumns).Location);
+				Assert.Equal(relation.OtherTrl.Location + "/COLUMNS/OrderID", Assert.Single(relation.OtherColumns).Location);
+			}
+		}
 	}
 
 	// An index's tabs (its columns with the index's properties, spatial settings, extended properties) and its script.

@@ -358,14 +358,14 @@ namespace Quest.Toad.SqlServer.Trl.Tables
 
                     // The referenced-side column belongs to this table, and the referencing column
                     // belongs to the other table whose location is built below.
-                    otherTrlCollection.Add(new BaseTrl(Location + "/COLUMNS/" + TrlParser.Encode((string)row["PKTableColumnName"]), Connection));
+                    thisTrlCollection.Add(new BaseTrl(Location + "/COLUMNS/" + TrlParser.Encode((string)row["PKTableColumnName"]), Connection));
 
                     TrlParser parser = new TrlParser(this);
                     parser.Extra[1] = (string)row["FKTableSchema"];
                     parser.DatabaseObject = (string)row["FKTableName"];
                     parser.Schema = (string)row["FKTableQualifier"];
                     otherLocation = parser.ToString();
-                    thisTrlCollection.Add(new BaseTrl(otherLocation + "/COLUMNS/" + TrlParser.Encode((string)row["FKTableColumnName"])));
+                    otherTrlCollection.Add(new BaseTrl(otherLocation + "/COLUMNS/" + TrlParser.Encode((string)row["FKTableColumnName"])));
                 }
 
                 // Flushes the last group, which the loop itself never closes.
