@@ -255,9 +255,9 @@ namespace Quest.Toad.SqlServer.Trl.Traces
                     if (properties == null)
                         getProperties();
 
-                    // Casts straight to int, so a NULL in MaxFiles makes this throw even though
-                    // the display path showed "Not set".
-                    return (int)properties["MaxFiles"];
+                    // A NULL in MaxFiles gives -1, matching the "Not set" shown by the display path.
+                    object maxFiles = properties["MaxFiles"];
+                    return maxFiles is int ? (int)maxFiles : -1;
                 }
 
                 // -1 stands for "not available" on servers before 9.0, and the other numeric
