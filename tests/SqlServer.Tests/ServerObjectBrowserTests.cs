@@ -234,6 +234,17 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "Sales", "sa" }, BrowserTabs.Shown(tabs[2]).Skip(6).Take(2));
 			}
 		}
+
+		// A SQL Server 2000 trace without a file (its rows go to a reader) has no data tab.
+		[Fact]
+		public void TraceWithoutAFileHasNoDataTab()
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039\t3\n", "AS \\[IsShutdown\\].*fn_trace_getinfo\n\nIsRunning bit\tTraceFile nvarchar\tIsShutdown bit\tIsDefault bit\n1\t\t0\t0\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(new[] { "Properties", "Events" }, BrowserTabs.At(connection, "TRACE/1").GetTrls().Select(t => t.Name));
+			}
+		}
 	}
 
 	// A resource pool's tabs: properties and its workload groups (rows of their own); its script creates both.

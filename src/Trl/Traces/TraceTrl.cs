@@ -145,7 +145,7 @@ namespace Quest.Toad.SqlServer.Trl.Traces
             {
                 // On servers before version 9 ".trc" is appended to the file name. Later versions
                 // report the full file name.
-                string traceFile = (Connection.Version.Major > 8) ?
+                string traceFile = (Connection.Version.Major > 8 || string.IsNullOrEmpty(InternalData.TraceFile)) ?
                     InternalData.TraceFile : InternalData.TraceFile + ".trc";
                 return traceFile;
             }
