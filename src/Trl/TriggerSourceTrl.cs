@@ -52,12 +52,21 @@ namespace Quest.Toad.SqlServer.Trl
                             // connection is run.
                             rdr.Close();
                             rdr = Connection.Query(dbCon,
-                                string.Format("select text from syscomments where id = {0}", id));
-                            if (rdr.Read())
+                                string.Format("select text from syscomments where id = {0} order by colid", id));
+                            StringBuilder sb = null;
+                            while (rdr.Read())
                             {
-                                // Only the first syscomments row is read, so text stored over
-                                // several rows comes back truncated.
-                                src = rdr.GetString(0);
+                                // The syscomments rows are read in colid order and joined, so
+                                // text stored over several rows comes back whole.
+                                if (sb == null)
+                                {
+                                    sb = new StringBuilder();
+                                }
+                                sb.Append(rdr.GetString(0));
+                            }
+                            if (sb != null)
+                            {
+                                src = sb.ToString();
                             }
                         }
                     }

@@ -1110,6 +1110,17 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A trigger's text stored over several catalog rows is read whole, in its rows' order.
+		[Fact]
+		public void TriggerSourceIsReadWhole()
+		{
+			using (var server = new TestServer("sysobjects where name='trLong'\n\nid int\n7\n", "from syscomments where id = 7\n\ntext nvarchar\nCREATE TRIGGER dbo.trLong ON dbo.Orders AFTER INSERT AS \nSET NOCOUNT ON\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var trigger = new Trl.TriggerSourceTrl(new TrlParser(connection.TypeTrl) { Type = "TRIGGER", Schema = "Sales", DatabaseObject = "trLong" }.Trl, connection);
+				Assert.Equal("CREATE TRIGGER dbo.trLong ON dbo.Orders AFTER INSERT AS SET NOCOUNT ON", trigger.Source);
+			}
+		}
 	}
 
 	// A watch of the debugger that names a function: the function is called on the server with the watch's arguments.
