@@ -334,6 +334,23 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "Placed", "datetime2(3)" }, BrowserTabs.Shown(tabs[5]).SkipWhile(s => s != "Placed").Take(2));
 			}
 		}
+
+		// The type's script with its rule and bindings: the rule is bound to the type after the type is created, not before.
+		[Fact]
+		public void ScriptWithItsRuleBindsTheRuleAfterTheType()
+		{
+			using (var server = new TestServer(new[] { "AS \\[RuleID\\]\n\nRuleID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tText nvarchar\n7\tr1\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tCREATE RULE dbo.r1 AS @v > 0\n",
+				"AS \\[TypeName\\].*rule_object_id\n\nTypeName nvarchar\tSchemaName nvarchar\tBaseType nvarchar\nt1\tdbo\tint\n",
+				"FROM sys\\.types obj\\s+WHERE obj\\.is_user_defined = 1\n\nName nvarchar\tSchema nvarchar\tCLRType bit\tTableType bit\tBaseType nvarchar\tLength int\tPrecision int\tScale int\nt1\tdbo\t0\t0\tint\t4\t10\t0\n" }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl type = BrowserTabs.At(connection, "UDDT/Sales/t1//dbo");
+				Doe.Base.ScriptOptions options = Doe.Base.ScriptOptions.GetScriptOptionsForSource(type);
+				options.ScriptRulesEnabled = options.BindingsEnabled = true;
+				string script = ((Trl.BaseObjectScriptTrl)type.GetTrls().Last()).GetScript(options);
+				Assert.InRange(script.IndexOf("sp_bindrule"), script.IndexOf("CREATE TYPE [dbo].[t1]"), script.Length);
+			}
+		}
 	}
 
 	// A default's tabs: properties, the columns and types bound to it (rows that know their column and type), extended

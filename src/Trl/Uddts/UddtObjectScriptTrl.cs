@@ -104,10 +104,13 @@ namespace Quest.Toad.SqlServer.Trl.Uddts
 
                 if ((scriptOptions.ScriptRulesEnabled) && (!String.IsNullOrEmpty(oUDDT.UddtProperties.RuleName)) && (!String.IsNullOrEmpty(oUDDT.UddtProperties.RuleOwner)))
                 {
-                    // Rules are scripted with bindings left on.
+                    // Rules are scripted with bindings turned off, for the same reason as defaults.
+                    bool curentRuleBindingsEnabled = scriptOptions.BindingsEnabled;
+                    scriptOptions.BindingsEnabled = false;
                     string ruleTRL = RuleTrl.GetRuleTrlLocation(Connection, oUDDT.UddtProperties.UdtDb, oUDDT.UddtProperties.RuleOwner, oUDDT.UddtProperties.RuleName);
                     RuleObjectScriptTrl objectScript = RuleObjectScriptTrl.GetRuleObjectScriptTrl(ruleTRL, this.Connection);
                     sb.AppendLine(objectScript.GetScript(scriptOptions));
+                    scriptOptions.BindingsEnabled = curentRuleBindingsEnabled;
                 }
             }
             #endregion
