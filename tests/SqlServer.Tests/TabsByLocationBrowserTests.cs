@@ -384,6 +384,18 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Contains("Sales tax", BrowserTabs.Shown(BrowserTabs.Tab(connection, "Udfs.UdfExtendedPropertiesTrl", function + "/EXTENDEDPROPERTIES")));
 			}
 		}
+
+		// A table function's parameters: the row of the table it returns, focused first, shows with the rest.
+		[Fact]
+		public void TableFunctionsParametersShowTheReturnedTable()
+		{
+			string returned = Parameters.Replace("\n1\t@Customer", "\n0\t\t\ttable type\t0\t0\t0\t0\t0\t\t0\t1\t0\t0\t\t0\t\n1\t@Customer");
+			using (var server = new TestServer(returned))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(new[] { "0", "table type" }, BrowserTabs.Shown(BrowserTabs.At(connection, "UDF/Sales/Split//ops/PARAMS")).SkipWhile(s => s != "0").Take(2));
+			}
+		}
 	}
 
 	// A database trigger's and a server trigger's tabs, reached as their nodes make them (the nodes' child lists hold

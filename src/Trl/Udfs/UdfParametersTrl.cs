@@ -245,7 +245,7 @@ namespace Quest.Toad.SqlServer.Trl.Udfs
         {
             if (((string)row["Type"]).Equals(Global.GetString(typeof(UdfParametersTrl), "table type")))
             {
-                if (!((SqlBoolean)row["IsTableType"]).Value)
+                if (!(bool)row["IsTableType"])
                 {
                     UdfTableParameterColumnsTrl trl = UdfTableParameterColumnsTrl.GetTrl(Connection, Parser.Schema, Parser.Extra[1], Parser.DatabaseObject);
                     // The cache is cleared before returning, so the columns are read from the
