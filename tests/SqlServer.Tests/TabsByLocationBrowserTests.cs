@@ -396,6 +396,20 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "0", "table type" }, BrowserTabs.Shown(BrowserTabs.At(connection, "UDF/Sales/Split//ops/PARAMS")).SkipWhile(s => s != "0").Take(2));
 			}
 		}
+
+		// On SQL Server 2000 a function made with ANSI_NULLS on shows the setting on.
+		[Fact]
+		public void FunctionPropertiesOn2000ShowAnsiNullsOn()
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n",
+				"AS \\[UdfID\\].*FROM sysobjects o\n\nUdfID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tIsSystemObject nvarchar\tFunctionType nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsSchemaBound nvarchar\tIsEncrypted nvarchar\tIsDeterministic nvarchar\tSortColumn int\tNumber int\tStatus int\tDefinition nvarchar\n"
+				+ "902\tTax\tdbo\t2024-05-01 10:30:00.000\t0\tFN\t1\t1\t0\t0\t1\t-1\t0\t0\tCREATE FUNCTION dbo.Tax (@Amount money) RETURNS money AS BEGIN RETURN @Amount * 0.2 END\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string[] properties = BrowserTabs.Shown(BrowserTabs.At(connection, "UDF/Sales/Tax//dbo/PROPERTIES"));
+				Assert.Equal(new[] { "Setting of ANSI_NULLS at creation time", "True" }, properties.SkipWhile(s => s != "Setting of ANSI_NULLS at creation time").Take(2));
+			}
+		}
 	}
 
 	// A database trigger's and a server trigger's tabs, reached as their nodes make them (the nodes' child lists hold

@@ -178,12 +178,12 @@ namespace Quest.Toad.SqlServer.Trl.Udfs
         }
         else
         {
-          // Before version 9 this runs after the block above, so a value that is already localized
-          // would fail the "1" test and read as false. A DBNull value here shows as N/A instead of
+          // Before version 9 this runs after the block above, so the value is already localized
+          // and is compared against localizedTrue. A DBNull value here shows as N/A instead of
           // a reading error.
           if (!r["AnsiNullsStatus"].Equals(DBNull.Value))
           {
-            r["AnsiNullsStatus"] = (((string)r["AnsiNullsStatus"]).Equals("1") ? localizedTrue : localizedFalse);
+            r["AnsiNullsStatus"] = (((string)r["AnsiNullsStatus"]).Equals(localizedTrue) ? localizedTrue : localizedFalse);
           }
           else
           {
