@@ -42,10 +42,12 @@ namespace Quest.Toad.SqlServer.Norlera
         JobProperties jp = new JobProperties(jobTrl, EnumActionType.CreateLike);
         JobStepProperties jsp = new JobStepProperties(jp.Steps, Connection);
 
-        // Grid row handles can be negative, so the range is checked before indexing.
-        if (rowIndex >= 0 && rowIndex < jsp.JobStepCollection.Count)
+        // The grid row handle is mapped to its data source index, the position in the step
+        // list; a negative index is checked before indexing.
+        int dataIndex = Grid.GridView.GetDataSourceRowIndex(rowIndex);
+        if (dataIndex >= 0 && dataIndex < jsp.JobStepCollection.Count)
         {
-          sStmt = jsp.JobStepCollection[rowIndex].JobStepCommand;
+          sStmt = jsp.JobStepCollection[dataIndex].JobStepCommand;
         }
       }
 
