@@ -61,6 +61,15 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
         }
 
         /// <summary>
+        /// False while activation is on and no procedure is chosen, as the queue can't be scripted
+        /// then.
+        /// </summary>
+        public bool HasActivationProcedure
+        {
+            get { return _properties == null || !_properties.UseActivation || _properties.Procedure != null; }
+        }
+
+        /// <summary>
         /// The bracketed name of the activation procedure; empty without activation.
         /// </summary>
         public string ProcedureName

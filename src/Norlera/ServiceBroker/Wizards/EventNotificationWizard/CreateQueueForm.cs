@@ -1,5 +1,7 @@
+using System.Windows.Forms;
 using Quest.Toad.Db;
 using Quest.Toad.Gui;
+using Quest.Toad.Util;
 
 namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWizard
 {
@@ -58,6 +60,19 @@ namespace Quest.Toad.SqlServer.Norlera.ServiceBroker.Wizards.EventNotificationWi
     public string QueueSchema
     {
       get { return createQueueControl.QueueSchema; }
+    }
+
+    protected override void OnFormClosing(FormClosingEventArgs e)
+    {
+      // As in the queue editor, activation needs its procedure: the dialog stays open until one
+      // is chosen.
+      if (DialogResult == DialogResult.OK && !createQueueControl.HasActivationProcedure)
+      {
+        e.Cancel = true;
+        MessageBox.Show(this, Global.GetString(GetType(), "You must specify the activation procedure"), Text,
+          MessageBoxButtons.OK, MessageBoxIcon.Warning);
+      }
+      base.OnFormClosing(e);
     }
 
     private void Valid(bool isValid)
