@@ -213,10 +213,16 @@ namespace Quest.Toad.SqlServer
 		    {
 		      setstm = "set {0} = {1}\n";
 		      object value = param.Value;
-		      if (Global.IsDbTypeStringType(param.DbType))
+		      if (value == null || value == DBNull.Value)
+		        value = "null";
+		      else if (Global.IsDbTypeStringType(param.DbType) || SqlServerExplain2K.IsDateTimeDbType(param.DbType))
 		      { 
 		        setstm = "set {0} = '{1}'\n"; 
-		        value = Convert.ToString(param.Value, CultureInfo.InvariantCulture).Replace("'", "''");
+		        if (value is DateTime)
+		          value = ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
+		        else if (value is DateTimeOffset)
+		          value = ((DateTimeOffset)value).ToString("yyyy-MM-ddTHH:mm:ss.fffzzz", CultureInfo.InvariantCulture);
+		        value = Convert.ToString(value, CultureInfo.InvariantCulture).Replace("'", "''");
 		      }
 		      cand.Insert(0, string.Format(CultureInfo.InvariantCulture, setstm, param.ParameterName, value));
 		      cand.Insert(0, string.Format(CultureInfo.InvariantCulture, "declare {0} {1}\n", param.ParameterName, param.SqlDbType));

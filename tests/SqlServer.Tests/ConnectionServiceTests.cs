@@ -165,6 +165,22 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Equal("Missing index implact is 85.3%", explain.GetMissingIndexesImpactMessageFromXml(missing, null));
 		}
 
+		// A date parameter is set from a quoted literal, a parameter without a value to null.
+		[Fact]
+		public void DateAndNullParametersAreSetForThePlan()
+		{
+			using (var server = new TestServer("^declare @b NVarChar\n" + Showplan))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				object[] parameters = Util.Global.StatementParameters(connection, "SELECT c FROM T WHERE a = :a AND b = :b");
+				((IDataParameter)parameters[0]).DbType = DbType.DateTime;
+				((IDataParameter)parameters[0]).Value = new DateTime(2024, 5, 1, 10, 30, 0);
+				((IDataParameter)parameters[1]).Value = DBNull.Value;
+				connection.GenerateExplainPlan("SELECT c FROM T WHERE a = :a AND b = :b", "Sales", parameters.Cast<IDataParameter>().ToArray());
+				Assert.Contains(server.Statements, s => s.StartsWith("declare @b NVarChar\nset @b = null\ndeclare @a DateTime\nset @a = '2024-05-01T10:30:00.000'\n"));
+			}
+		}
+
 		// The plan's costs are read as the server writes them, whatever the user's culture.
 		[Fact]
 		public void PlanCostsAreReadUnderACommaCulture()
