@@ -67,6 +67,7 @@ namespace Quest.Toad.SqlServer.Trl
       private static readonly object s_oSourcesReadyEvent = new object();
       private ScriptOptions _scriptOptions_ITrlSourceAsynchronous = null;
       private EventArgs _eventArgsAsynchronousCalled = null;
+      private AutoResetEvent _resetEventWorkflow = null;
 
       #endregion Private Members
 
@@ -174,6 +175,7 @@ namespace Quest.Toad.SqlServer.Trl
          if (bProcessSynchronously && bTrlBackgroundProcess)
          {
             resetEventWorkflow = new AutoResetEvent(false);
+            Interlocked.Exchange(ref _resetEventWorkflow, resetEventWorkflow);
          }
 
          try
@@ -221,6 +223,7 @@ namespace Quest.Toad.SqlServer.Trl
             // that arrives later still receives the closed handle through the output parameters.
             if (resetEventWorkflow != null)
             {
+               Interlocked.Exchange(ref _resetEventWorkflow, null);
                resetEventWorkflow.Close();
                resetEventWorkflow = null;
             }
@@ -394,11 +397,12 @@ namespace Quest.Toad.SqlServer.Trl
       private void OnWorkflowCompleted(Object sender, WorkflowCompletedEventArgs ePar)
       {
          // The runtime is shared, so events from other objects' workflows arrive here as well and
-         // are ignored. The termination handler is not detached here.
+         // are ignored. Both handlers are detached once this instance finishes.
          if (_oWorkflowInstanceId.Equals(ePar.WorkflowInstance.InstanceId))
          {
             WorkflowRuntime runtime = ePar.WorkflowInstance.WorkflowRuntime;
             runtime.WorkflowCompleted -= this.OnWorkflowCompleted;
+            runtime.WorkflowTerminated -= this.OnWorkflowTerminated;
 
             try
             {
@@ -460,12 +464,48 @@ namespace Quest.Toad.SqlServer.Trl
       {
          if (_oWorkflowInstanceId.Equals(ePar.WorkflowInstance.InstanceId))
          {
+            WorkflowRuntime runtime = ePar.WorkflowInstance.WorkflowRuntime;
+            runtime.WorkflowCompleted -= this.OnWorkflowCompleted;
+            runtime.WorkflowTerminated -= this.OnWorkflowTerminated;
+
+            ExternalDataExchangeService edes = runtime.GetService<ExternalDataExchangeService>();
+            if (edes != null)
+            {
+               BaseTrlLoadingDataProviderManager _trlLoadingDataProviderManager = (BaseTrlLoadingDataProviderManager)edes.GetService(typeof(BaseTrlLoadingDataProviderManager));
+               if (_trlLoadingDataProviderManager != null)
+               {
+                  _trlLoadingDataProviderManager.Remove(ePar.WorkflowInstance.InstanceId);
+                  if (_trlLoadingDataProviderManager.Count <= 0)
+                  {
+                     edes.RemoveService(_trlLoadingDataProviderManager);
+                  }
+               }
+            }
+
             Interlocked.Exchange(ref _oWorkflowInstanceId, Guid.Empty);
             Interlocked.Exchange(ref _workflowRuntime, null);
 
+            BaseTrlUpdatedMonitorManager trlUpdatedMonitorManager = runtime.GetService<BaseTrlUpdatedMonitorManager>();
+            if (trlUpdatedMonitorManager != null)
+            {
+               trlUpdatedMonitorManager.Remove(ePar.WorkflowInstance.InstanceId);
+            }
+
             // The exception is traced on the runtime's thread, not rethrown. The id is cleared
-            // first so that a later load is not blocked.
+            // first so that a later load is not blocked, then a waiting caller of
+            // StartLoadObjects is released.
             System.Diagnostics.Trace.WriteLine(ePar.Exception);
+            AutoResetEvent resetEventWorkflow = Interlocked.Exchange(ref _resetEventWorkflow, null);
+            if (resetEventWorkflow != null)
+            {
+               try
+               {
+                  resetEventWorkflow.Set();
+               }
+               catch (ObjectDisposedException)
+               {
+               }
+            }
          }
       } //end of OnWorkflowTerminated
 
@@ -544,12 +584,12 @@ namespace Quest.Toad.SqlServer.Trl
       {
          get
          {
-            // Reading the property triggers a load when nothing is ready yet. The load is
-            // synchronous and waits only off the UI thread, so on the UI thread this getter
+            // Reading the property triggers a load when nothing is ready or loading yet. The load
+            // is synchronous and waits only off the UI thread, so on the UI thread this getter
             // usually returns null and the text arrives later with SourcesReady.
-            if (this.SqlObject == null || this.SqlObject.IsReady == false)
+            if ((this.SqlObject == null || this.SqlObject.IsReady == false) && (Guid)_oWorkflowInstanceId == Guid.Empty)
             {
-               this.StartLoadObjects(false, ScriptOptions.GetScriptOptionsForSource(this), !Global.InvokeRequired);
+               this.StartLoadObjects(false, ScriptOptions.GetScriptOptionsForSource(this), Global.InvokeRequired);
             }
 
             return (this.SqlObject != null && this.SqlObject.IsReady == true) ? base.Source : null;
@@ -560,9 +600,9 @@ namespace Quest.Toad.SqlServer.Trl
       {
          get
          {
-            if (this.SqlObject == null || this.SqlObject.IsReady == false)
+            if ((this.SqlObject == null || this.SqlObject.IsReady == false) && (Guid)_oWorkflowInstanceId == Guid.Empty)
             {
-               this.StartLoadObjects(false, ScriptOptions.GetScriptOptionsForRecreateSource(this.Connection), !Global.InvokeRequired);
+               this.StartLoadObjects(false, ScriptOptions.GetScriptOptionsForRecreateSource(this.Connection), Global.InvokeRequired);
             }
 
             return (this.SqlObject != null && this.SqlObject.IsReady == true) ? base.RecreateSource : null;
