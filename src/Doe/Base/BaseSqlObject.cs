@@ -50,6 +50,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
 		/// <summary>Single currently loading TRLs workflow instance id;
 		/// <see cref="System.Guid.Empty" /> if none TRLs loading process is in progress.</summary>
 		private object _oWorkflowInstanceId;
+		private AutoResetEvent _autoResetEvent;
 		private SimpleEnumStates<EnumStates> _simpleEnumStates;
 		private Enum _enumLoadingState;
 		private bool _bLoadingWOWF;
@@ -171,8 +172,8 @@ namespace Quest.Toad.SqlServer.Doe.Base
 
 				var bSynchronously = !bBackground;
 				var workflowRuntime = GetRuntime(iconnection, false);
-				// Handlers are added on every call, but only WorkflowCompleted is removed again in
-				// its handler. The instance-id check in each handler filters out events from other
+				// Handlers are added on every call and both are removed again when the instance
+				// finishes. The instance-id check in each handler filters out events from other
 				// instances.
 				workflowRuntime.WorkflowCompleted += OnWorkflowCompleted;
 				workflowRuntime.WorkflowTerminated += OnWorkflowTerminated;
@@ -180,6 +181,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
 				var autoResetEvent = (bSynchronously
 					? new AutoResetEvent(false)
 					: null);
+				Interlocked.Exchange(ref _autoResetEvent, autoResetEvent);
 
 				try
 				{
@@ -230,6 +232,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
 				{
 					if (autoResetEvent != null)
 					{
+						Interlocked.Exchange(ref _autoResetEvent, null);
 						autoResetEvent.Close();
 						autoResetEvent = null;
 					}
@@ -379,6 +382,7 @@ namespace Quest.Toad.SqlServer.Doe.Base
 				var workflowRuntime = ePar.WorkflowInstance.WorkflowRuntime;
 
 				workflowRuntime.WorkflowCompleted -= OnWorkflowCompleted;
+				workflowRuntime.WorkflowTerminated -= OnWorkflowTerminated;
 				// The flag is cleared before OnUpdated runs, so LoadDone handlers already see
 				// IsReady as true.
 				_simpleEnumStates.SetStateOff(EnumStates.LoadDoneEventRequested);
@@ -422,14 +426,32 @@ namespace Quest.Toad.SqlServer.Doe.Base
 		{
 			if ((Guid)_oWorkflowInstanceId == e.WorkflowInstance.InstanceId)
 			{
+				var workflowRuntime = e.WorkflowInstance.WorkflowRuntime;
+				workflowRuntime.WorkflowCompleted -= OnWorkflowCompleted;
+				workflowRuntime.WorkflowTerminated -= OnWorkflowTerminated;
 				_simpleEnumStates.SetStateOff(EnumStates.LoadDoneEventRequested);
 				Interlocked.Exchange(ref _oWorkflowInstanceId, Guid.Empty);
 				Interlocked.Exchange(ref _workflowRuntime, null);
+				var baseTrlUpdatedMonitorManager = workflowRuntime.GetService<BaseTrlUpdatedMonitorManager>();
+				if (baseTrlUpdatedMonitorManager != null)
+				{
+					baseTrlUpdatedMonitorManager.Remove(e.WorkflowInstance.InstanceId);
+				}
 
 				// The terminating exception is traced on the runtime's thread, not rethrown. In
-				// the synchronous path nothing Sets the wait event, so the caller
-				// waits until the timeout.
+				// the synchronous path the waiting caller is released.
 				Trace.WriteLine(e.Exception);
+				var autoResetEvent = Interlocked.Exchange(ref _autoResetEvent, null);
+				if (autoResetEvent != null)
+				{
+					try
+					{
+						autoResetEvent.Set();
+					}
+					catch (ObjectDisposedException)
+					{
+					}
+				}
 			}
 		}
 
