@@ -77,7 +77,7 @@ namespace Quest.Toad.SqlServer.Trl.Rules {
 		public static RuleOwnerListTrl GetRuleOwnerListTrl(IConnection connection, string databaseName, string ownerName) {
 			// The cache is invalidated right after creation, so every caller gets a fresh read
 			// instead of a list cached under the same location.
-			RuleOwnerListTrl ruleOwnerListTrl = new RuleOwnerListTrl(GetRuleOwnerListTrlLocation(connection, databaseName), ownerName, connection);
+			RuleOwnerListTrl ruleOwnerListTrl = new RuleOwnerListTrl(GetRuleOwnerListTrlLocation(connection, databaseName, ownerName), ownerName, connection);
 			ruleOwnerListTrl.InvalidateCache();
 			return ruleOwnerListTrl;
 		}
@@ -89,12 +89,13 @@ namespace Quest.Toad.SqlServer.Trl.Rules {
         /// <param name="connection"></param>
         /// <param name="databaseName"></param>
         /// <returns>The Trl Location.</returns>
-        public static string GetRuleOwnerListTrlLocation(IConnection connection, string databaseName)
+        public static string GetRuleOwnerListTrlLocation(IConnection connection, string databaseName, string ownerName)
         {
-            // The owner name is not part of the location, so lists for different owners in one
-            // database share this location.
+            // The owner is stored in Extra[1] so that lists for different owners in one database
+            // have their own location.
             TrlParser parser = TrlHelper.GetParser(connection, databaseName);
             parser.Type = "RULEOWNERLIST";
+            parser.Extra = new[] { string.Empty, ownerName };
             return parser.Trl;
         }
 		#endregion
