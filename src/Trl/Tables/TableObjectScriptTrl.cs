@@ -160,7 +160,10 @@ namespace Quest.Toad.SqlServer.Trl.Tables
             {
                 // The rule list may contain entries taken both from UDTs and from columns. Every
                 // entry is scripted ahead of the UDTs and the table so that later binds refer to
-                // existing rules.
+                // existing rules. Bindings are turned off, as for defaults below: the rule's
+                // binds would refer to columns and types that are not created yet.
+                bool ruleBindingsEnabled = newScriptOptions.BindingsEnabled;
+                newScriptOptions.BindingsEnabled = false;
                 foreach (DbObject ruleObject in rulesList)
                 {
                     //get script for an object
@@ -170,6 +173,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
                     //append ddl of the script to main script
                     ddl.AppendLine(ruleObjectScriptTrl.GetScript(newScriptOptions));
                 }
+                newScriptOptions.BindingsEnabled = ruleBindingsEnabled;
             }
             // Clearing the flag keeps the UDT and table scripts below from emitting sp_bindrule
             // calls. The rules were already scripted above, or scripting them is switched off, so
