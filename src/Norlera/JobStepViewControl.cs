@@ -42,10 +42,12 @@ namespace Quest.Toad.SqlServer.Norlera
         JobProperties jp = new JobProperties(jobTrl, EnumActionType.CreateLike);
         JobStepProperties jsp = new JobStepProperties(jp.Steps, Connection);
 
-        // Grid row handles can be negative, so the range is checked before indexing.
-        if (rowIndex >= 0 && rowIndex < jsp.JobStepCollection.Count)
+        // The grid row handle is mapped to its data source index, the position in the step
+        // list; a negative index is checked before indexing.
+        int dataIndex = Grid.GridView.GetDataSourceRowIndex(rowIndex);
+        if (dataIndex >= 0 && dataIndex < jsp.JobStepCollection.Count)
         {
-          sStmt = jsp.JobStepCollection[rowIndex].JobStepCommand;
+          sStmt = jsp.JobStepCollection[dataIndex].JobStepCommand;
         }
       }
 
@@ -78,14 +80,14 @@ namespace Quest.Toad.SqlServer.Norlera
         BaseSqlTrl oldTrl = ctlTriggersView.Trl as BaseSqlTrl;
         BaseSqlTrl newTrl = trl as BaseSqlTrl;
 
-        // When neither is a BaseSqlTrl, reuse needs the same type and a different callback.
+        // When neither is a BaseSqlTrl, reuse needs the same type and the same callback.
         if (null == oldTrl && null == newTrl)
         {
           if (null != ctlTriggersView.Trl &&
             trl.GetType() == ctlTriggersView.Trl.GetType() &&
-            ctlTriggersView.CreateTrlCallback != createTrlCallback)
+            ctlTriggersView.CreateTrlCallback == createTrlCallback)
           {
-            ctlTriggersView.DisplayJobStepScript(0, ctlTriggersView.Trl);
+            ctlTriggersView.DisplayJobStepScript(0, trl);
 
             return ctlTriggersView;
           }

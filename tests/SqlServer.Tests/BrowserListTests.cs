@@ -465,5 +465,28 @@ namespace Quest.Toad.SqlServer.Tests
 				"AS \\[IsSA\\].*FROM sys\\.sql_logins\\) obj\n\nName nvarchar\tType nvarchar\tIsSA bit\tLoginSID varbinary\tDenyWindowsLogin bit\tHasAccess bit\tEnabled bit\tIsLocked bit\tIsExpired bit\tDateCreated datetime\nl1\tS\t0\t0x0105\t0\t1\t1\t0\t0\t2024-05-01 10:30:00.000\n",
 				"AS \\[CurrentDatabase\\].*AS \\[VIEWDATABASESTATE\\]\n\nCurrentDatabase nvarchar\tVIEWDATABASESTATE bit\tVIEWSERVERSTATE bit\nSales2\t1\t0\n");
 		}
+
+		// A federation whose query gives no members gets an empty chart.
+		[Fact]
+		public void AzureFederationWithoutMembersIsCharted()
+		{
+			using (var chart = new Quest.Toad.SqlServer.Norlera.FederationChartControl())
+				chart.Init(new Quest.FastData.FastTable());
+		}
+
+		// A federation's members, as the federation's query gives them (the rows given after the header), and its federation.
+		const string FederationMembers = "FROM sys\\.federations f.*WHERE f\\.name = @FederationName\n\nfederation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int\tmember_id int\tfed_member_number bigint\tfederation_range_low bigint\tfederation_range_high bigint\tfederation_member_create_date datetime\n";
+		const string Federations = "FROM sys\\.federations f\n\nfederation_id int\tfederation_name nvarchar\tdistribution_name nvarchar\tdistribution_type nvarchar\ttype_name nvarchar\ttype_length int\ttype_precision int\ttype_scale int\n1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0\n";
+
+		// A member whose range lies below zero is read in itself, not in the member that holds zero.
+		[Fact]
+		public void AzureFederationMemberBelowZeroIsReadInItself()
+		{
+			OnAzure((server, connection) =>
+			{
+				BrowserTabs.Shown(Browser.List(connection, "FEDERATION/Sales2"));
+				Assert.Contains(server.Statements, s => s.Contains("USE FEDERATION [ByCustomer]([cid]=-1000)"));
+			}, FederationMembers + "1\tByCustomer\tcid\tRANGE\tbigint\t8\t19\t0\t65536\t1\t-1000\t0\tNULL\n", Federations);
+		}
 	}
 }

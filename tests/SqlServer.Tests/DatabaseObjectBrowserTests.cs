@@ -159,6 +159,25 @@ namespace Quest.Toad.SqlServer.Tests
 				role.ScriptExistence = roleExistence;
 			}
 		}
+
+		// With the batch separator setting off (its box unchecked), the script tab's script has no GO lines.
+		[Fact]
+		public void ScriptWithoutBatchSeparatorHasNoGoLines()
+		{
+			ScriptSettings.BaseScriptSettings settings = SqlServerSettings.Instance.GetScriptSettings(Db.ToadObjectType.XMLSchemaCollection);
+			bool separator = settings.ScriptBatchSeparator;
+			try
+			{
+				settings.ScriptBatchSeparator = false;
+				using (var server = new TestServer(XmlSchemaCollectionBrowserTests.Answers))
+				using (SqlServerConnection connection = server.Connect("Sales"))
+					Assert.DoesNotContain("\nGO\n", BrowserTabs.Script(BrowserTabs.At(connection, "XMLSCHEMACOLLECTION/Sales/x1//dbo").GetTrls().Last()));
+			}
+			finally
+			{
+				settings.ScriptBatchSeparator = separator;
+			}
+		}
 	}
 
 	// A user-defined (alias) type's tabs: general and CLR properties, what uses it, grants, extended properties.
@@ -315,6 +334,23 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "Placed", "datetime2(3)" }, BrowserTabs.Shown(tabs[5]).SkipWhile(s => s != "Placed").Take(2));
 			}
 		}
+
+		// The type's script with its rule and bindings: the rule is bound to the type after the type is created, not before.
+		[Fact]
+		public void ScriptWithItsRuleBindsTheRuleAfterTheType()
+		{
+			using (var server = new TestServer(new[] { "AS \\[RuleID\\]\n\nRuleID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tDateModified datetime\tText nvarchar\n7\tr1\tdbo\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\tCREATE RULE dbo.r1 AS @v > 0\n",
+				"AS \\[TypeName\\].*rule_object_id\n\nTypeName nvarchar\tSchemaName nvarchar\tBaseType nvarchar\nt1\tdbo\tint\n",
+				"FROM sys\\.types obj\\s+WHERE obj\\.is_user_defined = 1\n\nName nvarchar\tSchema nvarchar\tCLRType bit\tTableType bit\tBaseType nvarchar\tLength int\tPrecision int\tScale int\nt1\tdbo\t0\t0\tint\t4\t10\t0\n" }.Concat(Answers).ToArray()))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl type = BrowserTabs.At(connection, "UDDT/Sales/t1//dbo");
+				Doe.Base.ScriptOptions options = Doe.Base.ScriptOptions.GetScriptOptionsForSource(type);
+				options.ScriptRulesEnabled = options.BindingsEnabled = true;
+				string script = ((Trl.BaseObjectScriptTrl)type.GetTrls().Last()).GetScript(options);
+				Assert.InRange(script.IndexOf("sp_bindrule"), script.IndexOf("CREATE TYPE [dbo].[t1]"), script.Length);
+			}
+		}
 	}
 
 	// A default's tabs: properties, the columns and types bound to it (rows that know their column and type), extended
@@ -445,6 +481,21 @@ namespace Quest.Toad.SqlServer.Tests
 			{
 				ITrl sequence = BrowserTabs.At(connection, "SEQUENCE/Sales/Ticket//ops");
 				Assert.EndsWith("CREATE SEQUENCE [ops].[Ticket]\n\tAS int\n\tSTART WITH -10\n\tINCREMENT BY -2\n\tMINVALUE -100\n\tMAXVALUE 0\n\tNO CACHE\n\tCYCLE\nGO\n", BrowserTabs.Script(sequence.GetTrls().Last()));
+			}
+		}
+
+		// A decimal(38,0) sequence whose start and maximum are beyond bigint: the script keeps them.
+		[Fact]
+		public void ScriptKeepsADecimalSequencesValuesBeyondBigint()
+		{
+			string header = Answers[0].Split('\n')[2].Replace("_value bigint", "_value decimal(38,0)");
+			const string big = "Big\tdbo\t1208\t2024-05-01 10:30:00.000\t2024-05-02 11:00:00.000\t0\t100000000000000000000\t1\t1\t999999999999999999999\t1\t0\t0\tNULL\t108\tnumeric\t108\tnumeric\tsys\t1\t38\t0\t0\n";
+			using (var server = new TestServer("FROM \\[Sales\\]\\.sys\\.sequences obj\n\n" + header + "\n" + big))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string script = BrowserTabs.Script(BrowserTabs.At(connection, "SEQUENCE/Sales/Big//dbo").GetTrls().Last());
+				Assert.Contains("\tSTART WITH 100000000000000000000\n", script);
+				Assert.Contains("\tMAXVALUE 999999999999999999999\n", script);
 			}
 		}
 	}

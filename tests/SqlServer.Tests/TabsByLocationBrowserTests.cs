@@ -254,6 +254,21 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Contains("Orders over ten", BrowserTabs.Shown(BrowserTabs.Tab(connection, "Views.ViewExtendedPropertiesTrl", view + "/EXTENDEDPROPERTIES")));
 			}
 		}
+
+		// The tables that reference this one: each relation pairs this table with its own key columns and the other with its
+		// foreign key's columns.
+		[Fact]
+		public void ReferencingRelationsPairEachTableWithItsColumns()
+		{
+			using (var server = new TestServer(Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var orders = (Trl.Tables.TableTrl)BrowserTabs.At(connection, Orders);
+				TrlRelation relation = Assert.Single(orders.GetReferedTo());
+				Assert.Equal(orders.Location + "/COLUMNS/OrderID", Assert.Single(relation.ThisColumns).Location);
+				Assert.Equal(relation.OtherTrl.Location + "/COLUMNS/OrderID", Assert.Single(relation.OtherColumns).Location);
+			}
+		}
 	}
 
 	// An index's tabs (its columns with the index's properties, spatial settings, extended properties) and its script.
@@ -367,6 +382,32 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.Equal(new[] { "NightlyLoad", "Orders" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "Udfs.UdfDependencyTrl", function + "/FULLDEPENDENCES")));
 				Assert.Equal(new[] { "dbo", "auditors", "View Definition", "False", "False", "True" }, BrowserTabs.Shown(BrowserTabs.Tab(connection, "Udfs.UdfGrantsTrl", function + "/GRANTS")).Skip(12));
 				Assert.Contains("Sales tax", BrowserTabs.Shown(BrowserTabs.Tab(connection, "Udfs.UdfExtendedPropertiesTrl", function + "/EXTENDEDPROPERTIES")));
+			}
+		}
+
+		// A table function's parameters: the row of the table it returns, focused first, shows with the rest.
+		[Fact]
+		public void TableFunctionsParametersShowTheReturnedTable()
+		{
+			string returned = Parameters.Replace("\n1\t@Customer", "\n0\t\t\ttable type\t0\t0\t0\t0\t0\t\t0\t1\t0\t0\t\t0\t\n1\t@Customer");
+			using (var server = new TestServer(returned))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Assert.Equal(new[] { "0", "table type" }, BrowserTabs.Shown(BrowserTabs.At(connection, "UDF/Sales/Split//ops/PARAMS")).SkipWhile(s => s != "0").Take(2));
+			}
+		}
+
+		// On SQL Server 2000 a function made with ANSI_NULLS on shows the setting on.
+		[Fact]
+		public void FunctionPropertiesOn2000ShowAnsiNullsOn()
+		{
+			using (var server = new TestServer("SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n",
+				"AS \\[UdfID\\].*FROM sysobjects o\n\nUdfID int\tName nvarchar\tSchema nvarchar\tDateCreated datetime\tIsSystemObject nvarchar\tFunctionType nvarchar\tAnsiNullsStatus nvarchar\tQuotedIdentifierStatus nvarchar\tIsSchemaBound nvarchar\tIsEncrypted nvarchar\tIsDeterministic nvarchar\tSortColumn int\tNumber int\tStatus int\tDefinition nvarchar\n"
+				+ "902\tTax\tdbo\t2024-05-01 10:30:00.000\t0\tFN\t1\t1\t0\t0\t1\t-1\t0\t0\tCREATE FUNCTION dbo.Tax (@Amount money) RETURNS money AS BEGIN RETURN @Amount * 0.2 END\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				string[] properties = BrowserTabs.Shown(BrowserTabs.At(connection, "UDF/Sales/Tax//dbo/PROPERTIES"));
+				Assert.Equal(new[] { "Setting of ANSI_NULLS at creation time", "True" }, properties.SkipWhile(s => s != "Setting of ANSI_NULLS at creation time").Take(2));
 			}
 		}
 	}

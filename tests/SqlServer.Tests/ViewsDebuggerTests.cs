@@ -244,6 +244,26 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.DoesNotContain(labels, a => labels.Any(b => b != a && a.Bounds.IntersectsWith(b.Bounds)));
 			}
 		}
+
+		// A replica that lacks one of the first replica's databases shows each database's health under that database's name.
+		[Fact]
+		public void GroupPageMatchesTheReplicasDatabasesByName()
+		{
+			const string SalesOnly = "dm_hadr_database_replica_states r.*21111111-2222\n\nId uniqueidentifier\tName nvarchar\tSynchronizationHealth int\tIsFailoverReadness int\n31111111-2222-3333-4444-555555555555\tSales\t1\t1\n";
+			const string Both = "dm_hadr_database_replica_states r\n\nId uniqueidentifier\tName nvarchar\tSynchronizationHealth int\tIsFailoverReadness int\n41111111-2222-3333-4444-555555555555\tInventory\t0\t1\n31111111-2222-3333-4444-555555555555\tSales\t2\t1\n";
+			using (var server = new TestServer(Groups, Replicas, SalesOnly, Both))
+			using (SqlServerConnection connection = server.Connect())
+			using (MainWindow host = new MainWindow())
+			using (ObjectViewerForm viewer = Views.OpenViewer(host, connection, "Quest.Toad.SqlServer.DatabaseBrowser.ObjectPaletteControlSSHelper.OpenExternalAvailabilityBrowser"))
+			{
+				Views.Pump(() => Views.Find<Norlera.Availability.AvailibilityGroupPage>(viewer).Any());
+				DevExpress.XtraVerticalGrid.VGridControl grid = Views.Field<DevExpress.XtraVerticalGrid.VGridControl>(Views.Find<Norlera.Availability.AvailibilityGroupPage>(viewer).Single(), "_vgridCtrl");
+				Views.Pump(() => grid.Rows["miltiEditorRowDB1"] != null);
+				DevExpress.XtraVerticalGrid.Rows.MultiEditorRowPropertiesCollection sales = ((DevExpress.XtraVerticalGrid.Rows.MultiEditorRow)grid.Rows["miltiEditorRowDB1"]).PropertiesCollection;
+				Assert.Equal("Sales", sales[1].Caption);
+				Assert.Equal(new object[] { EnumAvailabilityHealthState.Healthy, EnumAvailabilityHealthState.PartiallyHealthy }, new[] { grid.GetCellValue(sales[0], 0), grid.GetCellValue(sales[0], 1) });
+			}
+		}
 	}
 }
 
@@ -551,6 +571,16 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Contains("CREATE EVENT NOTIFICATION [ViewChanges]" + Editors.NL + "ON DATABASE" + Editors.NL + "FOR CREATE_VIEW" + Editors.NL + "TO SERVICE N'AuditService', 'current database';",
 				Run(editor, "CREATE EVENT NOTIFICATION"));
 		}
+
+		// Select All on a contract whose message types are ticked keeps each of them once.
+		[Fact]
+		public void ContractKeepsEachMessageTypeOnceOnSelectAll()
+		{
+			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts.ContractsEditForm.Alter", List("SERVICEBROKERCONTRACTS").GetTrls()[0]);
+			EditorsA.Pick(editor, "gcMessageTypes", 0, "SendBy", "TARGET");
+			Views.Field<DevExpress.XtraEditors.SimpleButton>(Views.Field<object>(editor, "editContractControl"), "btnSelectAll").PerformClick();
+			Assert.Contains("([OrderRequest] SENT BY TARGET" + Editors.NL + ", [OrderReply] SENT BY TARGET" + Editors.NL + ")", Run(editor, "CREATE CONTRACT"));
+		}
 	}
 }
 
@@ -783,6 +813,14 @@ namespace Quest.Toad.SqlServer.Tests
 			Assert.Contains("CREATE SERVICE [EventNotificationService_Sales] ON QUEUE [sales].[AuditQueue]", sent);
 			Assert.Contains("CREATE EVENT NOTIFICATION [EventNotification_Sales]", sent);
 			Assert.Contains(Editors.NL + "Done." + Editors.NL, summary);
+		}
+
+		// The wizard's endpoint ALTER for a user named with STATE in it (a domain in capitals) drops only the AUTHORIZATION clause.
+		[Fact]
+		public void EndpointAlterKeepsItsStateForAUserNamedWithState()
+		{
+			var endpoint = new Norlera.ServiceBroker.Endpoint.EndpointProperties(Quest.Toad.SqlServer.Trl.ServiceBroker.ServiceBrokerEndpointTrl.GetTrl(_connection), true) { Owner = "REALESTATE\\svc", Port = 4023 };
+			Assert.Contains("ALTER ENDPOINT [BrokerEndpoint] \r\nSTATE = STARTED \r\nAS TCP \r\n( LISTENER_PORT = 4023", endpoint.GetScript());
 		}
 	}
 }
@@ -1071,6 +1109,18 @@ namespace Quest.Toad.SqlServer.Tests
 				Assert.EndsWith("EXEC Sales.dbo.AddOrder \n    7,\n    @Note out ;", provider.DefaultCallback(location, inputs).Replace("\r", ""));
 			}
 		}
+
+		// A trigger's text stored over several catalog rows is read whole, in its rows' order.
+		[Fact]
+		public void TriggerSourceIsReadWhole()
+		{
+			using (var server = new TestServer("sysobjects where name='trLong'\n\nid int\n7\n", "from syscomments where id = 7\n\ntext nvarchar\nCREATE TRIGGER dbo.trLong ON dbo.Orders AFTER INSERT AS \nSET NOCOUNT ON\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var trigger = new Trl.TriggerSourceTrl(new TrlParser(connection.TypeTrl) { Type = "TRIGGER", Schema = "Sales", DatabaseObject = "trLong" }.Trl, connection);
+				Assert.Equal("CREATE TRIGGER dbo.trLong ON dbo.Orders AFTER INSERT AS SET NOCOUNT ON", trigger.Source);
+			}
+		}
 	}
 
 	// A watch of the debugger that names a function: the function is called on the server with the watch's arguments.
@@ -1258,6 +1308,25 @@ namespace Quest.Toad.SqlServer.Tests
 				{
 					SqlServerSettings.Instance.FragmentationSettings.SelectMode = mode;
 				}
+			}
+		}
+
+		// The connection given again keeps the databases' text; another connection given keeps the first one's databases saved.
+		[Fact]
+		public void ConnectionGivenAgainKeepsTheDatabases()
+		{
+			using (var server = new TestServer(Browser.Sales2))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (SqlServerConnection other = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Open(connection, host, new[] { "Sales2" }, view =>
+				{
+					view.Connection = connection;
+					Assert.Equal("Sales2", Views.Field<TextEdit>(view, "textEditDatabases").Text);
+					view.Connection = other;
+					Assert.Equal(new[] { "Sales2" }, SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(connection));
+				});
 			}
 		}
 	}
@@ -1469,6 +1538,27 @@ namespace Quest.Toad.SqlServer.Tests
 			{
 				yield return n;
 				foreach (var child in Nodes(n.Nodes)) yield return child;
+			}
+		}
+
+		// The drives can't be read (no permission): the drives tab shows the server's error instead of loading forever.
+		[Fact]
+		public void DriveReadErrorIsShown()
+		{
+			using (var server = new TestServer(Browser.Sales2, Files, "FROM sys\\.master_files AS mf\\s+LEFT JOIN sys\\.dm_io_virtual_file_stats\nerror 297 16 The user does not have permission to perform this action.\n"))
+			using (SqlServerConnection connection = server.Connect("Sales2"))
+			using (MainWindow host = new MainWindow())
+			{
+				Views.Show(host);
+				ActionManager.LoadActions(typeof(SqlServerProvider).Assembly);
+				ActionEntry entry = ActionManager.GetActionByName("Quest.Toad.SqlServer.Norlera.StorageManagement.MainStorageManagementControl.StorageManagement");
+				entry.Invoker.Invoke(entry, new ITrl[] { connection.TypeTrl }, host);
+				using (var view = Application.OpenForms.OfType<Norlera.StorageManagement.MainStorageManagementControl>().Single())
+				{
+					var label = Views.Field<DevExpress.XtraEditors.LabelControl>(Views.Field<Norlera.StorageManagement.DiskListControl>(view, "storageManagementDiskListControl1"), "labelWait");
+					Views.Pump(() => label.Text.Contains("permission"));
+					Assert.StartsWith("The user does not have permission to perform this action.", label.Text);
+				}
 			}
 		}
 	}
