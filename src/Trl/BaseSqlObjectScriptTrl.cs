@@ -417,27 +417,9 @@ namespace Quest.Toad.SqlServer.Trl
             }
             finally
             {
-               ExternalDataExchangeService edes = runtime.GetService<ExternalDataExchangeService>();
-               if (edes != null)
-               {
-                  BaseTrlLoadingDataProviderManager _trlLoadingDataProviderManager = (BaseTrlLoadingDataProviderManager)edes.GetService(typeof(BaseTrlLoadingDataProviderManager));
-                  if (_trlLoadingDataProviderManager != null)
-                  {
-                     _trlLoadingDataProviderManager.Remove(ePar.WorkflowInstance.InstanceId);
-                     if (_trlLoadingDataProviderManager.Count <= 0)
-                     {
-                        edes.RemoveService(_trlLoadingDataProviderManager);
-                     }
-                  }
-               }
-
                // The id is reset before the waiting caller is released, so the caller can start
                // another load right away without an InvalidOperationException.
-               Interlocked.Exchange(ref _oWorkflowInstanceId, Guid.Empty);
-               Interlocked.Exchange(ref _workflowRuntime, null);
-
-               BaseTrlUpdatedMonitorManager trlUpdatedMonitorManager = runtime.GetService<BaseTrlUpdatedMonitorManager>();
-               trlUpdatedMonitorManager.Remove(ePar.WorkflowInstance.InstanceId);
+               this.EndWorkflow(runtime, ePar.WorkflowInstance.InstanceId);
 
                if (ePar.OutputParameters.ContainsKey(TrlLoadingWaiter.WorkflowCompletedProperty.Name) == true)
                {
@@ -467,29 +449,7 @@ namespace Quest.Toad.SqlServer.Trl
             WorkflowRuntime runtime = ePar.WorkflowInstance.WorkflowRuntime;
             runtime.WorkflowCompleted -= this.OnWorkflowCompleted;
             runtime.WorkflowTerminated -= this.OnWorkflowTerminated;
-
-            ExternalDataExchangeService edes = runtime.GetService<ExternalDataExchangeService>();
-            if (edes != null)
-            {
-               BaseTrlLoadingDataProviderManager _trlLoadingDataProviderManager = (BaseTrlLoadingDataProviderManager)edes.GetService(typeof(BaseTrlLoadingDataProviderManager));
-               if (_trlLoadingDataProviderManager != null)
-               {
-                  _trlLoadingDataProviderManager.Remove(ePar.WorkflowInstance.InstanceId);
-                  if (_trlLoadingDataProviderManager.Count <= 0)
-                  {
-                     edes.RemoveService(_trlLoadingDataProviderManager);
-                  }
-               }
-            }
-
-            Interlocked.Exchange(ref _oWorkflowInstanceId, Guid.Empty);
-            Interlocked.Exchange(ref _workflowRuntime, null);
-
-            BaseTrlUpdatedMonitorManager trlUpdatedMonitorManager = runtime.GetService<BaseTrlUpdatedMonitorManager>();
-            if (trlUpdatedMonitorManager != null)
-            {
-               trlUpdatedMonitorManager.Remove(ePar.WorkflowInstance.InstanceId);
-            }
+            this.EndWorkflow(runtime, ePar.WorkflowInstance.InstanceId);
 
             // The exception is traced on the runtime's thread, not rethrown. The id is cleared
             // first so that a later load is not blocked, then a waiting caller of
@@ -508,6 +468,31 @@ namespace Quest.Toad.SqlServer.Trl
             }
          }
       } //end of OnWorkflowTerminated
+
+      // Removes the load's data provider and monitor entries and clears its id, so that another
+      // load can start.
+      private void EndWorkflow(WorkflowRuntime runtime, Guid instanceId)
+      {
+         ExternalDataExchangeService edes = runtime.GetService<ExternalDataExchangeService>();
+         if (edes != null)
+         {
+            BaseTrlLoadingDataProviderManager _trlLoadingDataProviderManager = (BaseTrlLoadingDataProviderManager)edes.GetService(typeof(BaseTrlLoadingDataProviderManager));
+            if (_trlLoadingDataProviderManager != null)
+            {
+               _trlLoadingDataProviderManager.Remove(instanceId);
+               if (_trlLoadingDataProviderManager.Count <= 0)
+               {
+                  edes.RemoveService(_trlLoadingDataProviderManager);
+               }
+            }
+         }
+
+         Interlocked.Exchange(ref _oWorkflowInstanceId, Guid.Empty);
+         Interlocked.Exchange(ref _workflowRuntime, null);
+
+         BaseTrlUpdatedMonitorManager trlUpdatedMonitorManager = runtime.GetService<BaseTrlUpdatedMonitorManager>();
+         trlUpdatedMonitorManager.Remove(instanceId);
+      }
 
       private void RaiseSourcesReady()
       {
