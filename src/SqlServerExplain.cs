@@ -204,27 +204,13 @@ namespace Quest.Toad.SqlServer
 		  if (parameters != null)
 		  {
 		    StringBuilder cand = new StringBuilder(sqlText);
-		    string setstm;
 		    // Each parameter is put at the start of the buffer, its "set" line first and then its
 		    // "declare" line. So every declare ends up directly above its own set, and the last
 		    // parameter's pair ends up first. For a string-typed value of O'Brien, the set line
 		    // becomes set @p = 'O''Brien'.
 		    foreach (SqlParameter param in parameters)
 		    {
-		      setstm = "set {0} = {1}\n";
-		      object value = param.Value;
-		      if (value == null || value == DBNull.Value)
-		        value = "null";
-		      else if (Global.IsDbTypeStringType(param.DbType) || SqlServerExplain2K.IsDateTimeDbType(param.DbType))
-		      { 
-		        setstm = "set {0} = '{1}'\n"; 
-		        if (value is DateTime)
-		          value = ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
-		        else if (value is DateTimeOffset)
-		          value = ((DateTimeOffset)value).ToString("yyyy-MM-ddTHH:mm:ss.fffzzz", CultureInfo.InvariantCulture);
-		        value = Convert.ToString(value, CultureInfo.InvariantCulture).Replace("'", "''");
-		      }
-		      cand.Insert(0, string.Format(CultureInfo.InvariantCulture, setstm, param.ParameterName, value));
+		      cand.Insert(0, SqlServerExplain2K.SetStatement(param));
 		      cand.Insert(0, string.Format(CultureInfo.InvariantCulture, "declare {0} {1}\n", param.ParameterName, param.SqlDbType));
 		    }
 		    // This replaces the evaluated text set above, so when parameters are given the plan is

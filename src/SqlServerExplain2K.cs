@@ -114,25 +114,7 @@ namespace Quest.Toad.SqlServer
                     StringBuilder sqlCommand = new StringBuilder(sqlText);
                     foreach (SqlParameter param in parameters)
                     {
-                        object value = param.Value;
-                        string setString = "set {0} = {1}\n";
-                        if (value == null || value == DBNull.Value)
-                        {
-                            value = "null";
-                        }
-                        else if (Global.IsDbTypeStringType(param.DbType) || IsDateTimeDbType(param.DbType))
-                        {
-                            setString = "set {0} = '{1}'\n";
-                            // String and date/time values are quoted and embedded single quotes doubled,
-                            // so a value like O'Brien becomes 'O''Brien'. Other types are
-                            // formatted with the invariant culture and inserted unquoted.
-                            if (value is DateTime)
-                                value = ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
-                            else if (value is DateTimeOffset)
-                                value = ((DateTimeOffset)value).ToString("yyyy-MM-ddTHH:mm:ss.fffzzz", CultureInfo.InvariantCulture);
-                            value = Convert.ToString(value, CultureInfo.InvariantCulture).Replace("'", "''");
-                        }
-                        sqlCommand.Insert(0, string.Format(CultureInfo.InvariantCulture, setString, param.ParameterName, value));
+                        sqlCommand.Insert(0, SetStatement(param));
                         sqlCommand.Insert(0, string.Format(CultureInfo.InvariantCulture, "declare {0} {1}\n", param.ParameterName, param.SqlDbType));
                     }
                     // Replaces the evaluated SQL set above, so with parameters the explained text
@@ -159,7 +141,34 @@ namespace Quest.Toad.SqlServer
             }
         }
 
-        internal static bool IsDateTimeDbType(DbType type)
+        /// <summary>
+        /// The set line of a parameter declared ahead of the explained statement. String and
+        /// date/time values are quoted and embedded single quotes doubled, so a value like O'Brien
+        /// becomes 'O''Brien'; dates are written as the server reads them in any language. No
+        /// value gives null. Other types are formatted with the invariant culture and inserted
+        /// unquoted.
+        /// </summary>
+        internal static string SetStatement(SqlParameter param)
+        {
+            object value = param.Value;
+            string setString = "set {0} = {1}\n";
+            if (value == null || value == DBNull.Value)
+            {
+                value = "null";
+            }
+            else if (Global.IsDbTypeStringType(param.DbType) || IsDateTimeDbType(param.DbType))
+            {
+                setString = "set {0} = '{1}'\n";
+                if (value is DateTime)
+                    value = ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
+                else if (value is DateTimeOffset)
+                    value = ((DateTimeOffset)value).ToString("yyyy-MM-ddTHH:mm:ss.fffzzz", CultureInfo.InvariantCulture);
+                value = Convert.ToString(value, CultureInfo.InvariantCulture).Replace("'", "''");
+            }
+            return string.Format(CultureInfo.InvariantCulture, setString, param.ParameterName, value);
+        }
+
+        private static bool IsDateTimeDbType(DbType type)
         {
             return type == DbType.Date || type == DbType.DateTime || type == DbType.DateTime2
                 || type == DbType.DateTimeOffset || type == DbType.Time;
