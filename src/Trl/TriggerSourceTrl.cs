@@ -53,20 +53,11 @@ namespace Quest.Toad.SqlServer.Trl
                             rdr.Close();
                             rdr = Connection.Query(dbCon,
                                 string.Format("select text from syscomments where id = {0} order by colid", id));
-                            StringBuilder sb = null;
                             while (rdr.Read())
                             {
                                 // The syscomments rows are read in colid order and joined, so
                                 // text stored over several rows comes back whole.
-                                if (sb == null)
-                                {
-                                    sb = new StringBuilder();
-                                }
-                                sb.Append(rdr.GetString(0));
-                            }
-                            if (sb != null)
-                            {
-                                src = sb.ToString();
+                                src += rdr.GetString(0);
                             }
                         }
                     }
