@@ -548,14 +548,8 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
 		{
 			_connection = connection;
 			_dbList = SqlServerSettings.Instance.IndexDefragmentationDatabases.GetDatabases(_connection);
-			string dbText = string.Empty;
-			for(int i = 0; i < _dbList.Count; i++)
-			{
-				// Builds "a; b; c", the format GetDbList splits on ';'.
-				if(i > 0) dbText += "; ";
-				dbText += _dbList[i];
-			}
-			textEditDatabases.Text = dbText;
+			// Builds "a; b; c", the format GetDbList splits on ';'.
+			textEditDatabases.Text = string.Join("; ", _dbList);
 			// Subscribe TextEdit only once - Connection property can be changed several times
 			textEditDatabases.TextChanged -= new EventHandler(textEditDatabases_TextChanged);
             textEditDatabases.TextChanged += new EventHandler(textEditDatabases_TextChanged);
