@@ -61,13 +61,12 @@ namespace Quest.Toad.SqlServer.Trl.Tables
             // other connection type gets a bare ALTER TABLE ... DROP CONSTRAINT.
             if (Connection.Type == "SqlServer")
             {
-                // The guard checks the owner-qualified constraint name, so single quotes are doubled to keep
-                // it inside the string literal, e.g. O'Key becomes 'O''Key'.
+                // The guard checks the owner-qualified constraint name as a string literal, e.g.
+                // [dbo].[O'Key] becomes '[dbo].[O''Key]'.
                 if (constraintOptions != null && constraintOptions.ScriptCheckIfExists)
                 {
-                    _sTempSQL = string.Format("IF (OBJECT_ID('[{0}].[{1}]') IS NOT NULL)" + Environment.NewLine,
-                            Parser.Extra[1].Replace("]", "]]").Replace("'", "''"),
-                            Parser.DatabaseObject.Replace("]", "]]").Replace("'", "''"));
+                    _sTempSQL = string.Format("IF (OBJECT_ID({0}) IS NOT NULL)" + Environment.NewLine,
+                            DoeUtils.EncloseInSquareBrackets(Parser.Extra[1], Parser.DatabaseObject).EncloseInScriptStringWithoutN());
                 }
 
                 // Closing brackets are doubled so names stay inside the [ ] delimiters, e.g. a]b
