@@ -1,6 +1,0 @@
-namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Controls
-{
-    sealed internal partial class SQLServerCredentialsControl : Base.BaseControl
-    {
-    }
-}
