@@ -9,6 +9,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects
     using System.IO;
     using System.Text;
     using Quest.Toad.Gui.Confirmations;
+    using Quest.Toad.SqlServer.Doe.Common.Enums;
     using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL;
     using Quest.Toad.SqlServer.Doe.Utils;
     using Quest.Toad.Util;
@@ -1352,7 +1353,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects
                         return false;
                     }
 
-                    if (runStatus == 4)
+                    if (runStatus == (int)EnumJobExecutionStatus.Idle)
                     {
                         isWorking = false;
                     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Quest.Toad.SqlServer.Doe;
+using Quest.Toad.SqlServer.Doe.Common.Enums;
 using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard;
 using Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects;
 using Quest.Toad.SqlServer.Doe.Job;
@@ -543,7 +544,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL
                         return;
                     }
 
-                    if (runStatus == 4) // end status
+                    if (runStatus == (int)EnumJobExecutionStatus.Idle) // end status
                         waitJobEnd = false;
                     else
                         Thread.Sleep(300); // wait and try again
