@@ -43,8 +43,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDataScript
 
             // All getters and setters below but UseTransactions read and write this shared table
             // script settings object, so changes here also change the table script defaults used
-            // elsewhere. UseTransactions starts from the value it used to share with the USE
-            // statement setting.
+            // elsewhere. UseTransactions starts from the USE statement setting.
             _scriptSettings = SqlServerSettings.Instance.GetScriptSettings(ToadObjectType.Table);
             _useTransactions = _scriptSettings.ScriptUseDbStatement;
 
