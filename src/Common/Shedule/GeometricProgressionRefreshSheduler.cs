@@ -26,8 +26,7 @@ namespace Quest.Toad.SqlServer.Common.Shedule
 		CalculateNextTime(int nPrevTime)
 		{
 			// 5000, 10000, 20000 ms and so on, never above the maximum interval.
-			int	nNextTime = CalculateNextTime_GeometricProgression(nPrevTime, GeometricProgressionCoefficient, MaxIntervalMS);
-			return nNextTime;
+			return CalculateNextTime_GeometricProgression(nPrevTime, GeometricProgressionCoefficient, MaxIntervalMS);
 		} // protected override int CalculateNextTime(int nPrevTime)
 
 	} // public sealed class GeometricProgressionRefreshSheduler : RefreshScheduler
