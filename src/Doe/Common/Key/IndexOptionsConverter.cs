@@ -22,8 +22,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Key
             IndexOptions indexOptions = value as IndexOptions;
             if (destinationType == typeof(string) && indexOptions != null)
             {
-                StringBuilder sb = indexOptions.GenerateScript(new StringBuilder(), ScriptOptions.ScriptOptionsForRecreateSource);
-                return sb.ToString().Trim();
+                return indexOptions.GenerateScript(new StringBuilder(), ScriptOptions.ScriptOptionsForRecreateSource).ToString().Trim();
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }
