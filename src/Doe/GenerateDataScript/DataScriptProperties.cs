@@ -221,8 +221,7 @@ namespace Quest.Toad.SqlServer.Doe.GenerateDataScript
       {
         try
         {
-          string script = GetScript(tables);
-          DeliverScript(script);
+          DeliverScript(GetScript(tables));
         }
         catch (Exception ex)
         {
