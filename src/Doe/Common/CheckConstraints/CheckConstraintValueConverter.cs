@@ -38,12 +38,12 @@ namespace Quest.Toad.SqlServer.Doe.Common.CheckConstraints
                 return string.Empty;
             }
 
-            Action<object, StringBuilder> rp = (oCheckConstraint, sbPar) => ((CheckConstraint)oCheckConstraint).GetScript(sbPar, null);
-            var message = new StringBuilder(ScriptUtils.DefaultObjectScriptLength);
+            Action<object, StringBuilder> scriptConstraint = (oCheckConstraint, sbPar) => ((CheckConstraint)oCheckConstraint).GetScript(sbPar, null);
+            var script = new StringBuilder(ScriptUtils.DefaultObjectScriptLength);
             var scriptOptions = ScriptUtils.ConvertToScriptingOptions(ScriptOptions.ScriptOptionsForRecreateSource);
-            ScriptMachine.ScriptMachine.GetScriptList(checkConstraints.Cast<object>(), rp, message, scriptOptions);
+            ScriptMachine.ScriptMachine.GetScriptList(checkConstraints.Cast<object>(), scriptConstraint, script, scriptOptions);
 
-            return message.ToString();
+            return script.ToString();
         }
     }
 }
