@@ -85,7 +85,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Controls
                 error = Global.GetString(typeof(PackagePropertiesControl), "Specify the package name.");
                 place = m_txtPackageName;
             }
-            else if (Array.Exists(m_existingPackages, delegate(string s) { return string.Compare(s, PackageName, StringComparison.OrdinalIgnoreCase) == 0; }))
+            else if (Array.Exists(m_existingPackages, delegate(string existingPackage) { return string.Compare(existingPackage, PackageName, StringComparison.OrdinalIgnoreCase) == 0; }))
             {
                 error = Global.GetString(typeof(PackagePropertiesControl), "A package with this name already exists on the target server.");
                 place = m_txtPackageName;
