@@ -126,10 +126,10 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
                 names.Add(Convert.ToString(dataRow[nColName, version]));
             }
             string name;
-            int n = 1;
+            int accountNumber = 1;
             do
             {
-                name = string.Format("{0}{1}", Global.GetString(typeof(DBMailAccountsControl), "Account"), n++);
+                name = string.Format("{0}{1}", Global.GetString(typeof(DBMailAccountsControl), "Account"), accountNumber++);
             }
             while (names.Contains(name));
 
