@@ -3,6 +3,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects
     using System;
     using System.Collections.Generic;
     using System.Text;
+    using Quest.Toad.SqlServer.Doe.Common.Enums;
     using Quest.Toad.SqlServer.Doe.Utils;
 
     /// <summary>
@@ -47,7 +48,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.Objects
         public string GenerateScriptAddJob()
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("EXEC msdb.dbo.sp_add_job @job_name = N'{0}', @enabled = 1, @delete_level = {1};", QuotedName, m_autoDelete ? 3 : 0).AppendLine();
+            sb.AppendFormat("EXEC msdb.dbo.sp_add_job @job_name = N'{0}', @enabled = 1, @delete_level = {1};", QuotedName, m_autoDelete ? (int)EnumNotifyWhen.OnComplete : (int)EnumNotifyWhen.Never).AppendLine();
             sb.AppendFormat("EXEC msdb.dbo.sp_add_jobserver @job_name = N'{0}', @server_name = N'(local)';", QuotedName).AppendLine();
             return sb.ToString();
         }
