@@ -446,7 +446,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
             IEnumerable<ParameterProperties> parameterPropertiesWithPhraseIList = spProperties.Parameters.Where(paramPropPar => paramPropPar.ParsePhrases != null).ToArray();
             // Each parsed parameter gives a definition phrase, and also a default-assignment
             // phrase when one was parsed. Offset.X is the start and Offset.Y is the length.
-            IEnumerable<dp<ParameterProperties, bool, Point>> parameterPropertiesUnionIList = parameterPropertiesWithPhraseIList.Select(paramPropPar => new dp<ParameterProperties, bool, Point>(paramPropPar, true, paramPropPar.ParsePhrases.Definition.Offset)).Union(parameterPropertiesWithPhraseIList.Where(paramPropPar => paramPropPar.ParsePhrases.DefaultAssigning != null).Select(paramPropPar => new dp<ParameterProperties, bool, Point>(paramPropPar, false, paramPropPar.ParsePhrases.DefaultAssigning.Offset)));
+            IEnumerable<ParameterPhrase<ParameterProperties, bool, Point>> parameterPropertiesUnionIList = parameterPropertiesWithPhraseIList.Select(paramPropPar => new ParameterPhrase<ParameterProperties, bool, Point>(paramPropPar, true, paramPropPar.ParsePhrases.Definition.Offset)).Union(parameterPropertiesWithPhraseIList.Where(paramPropPar => paramPropPar.ParsePhrases.DefaultAssigning != null).Select(paramPropPar => new ParameterPhrase<ParameterProperties, bool, Point>(paramPropPar, false, paramPropPar.ParsePhrases.DefaultAssigning.Offset)));
 
             string sSourceScript = spProperties.ScriptDocumentToParse.Script;
             int nPrefixLength = 0; // ... there's no unmodified first part of PL yet
@@ -494,7 +494,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
             };
 
             // Sorted by start offset, as the prefix copying above requires.
-            foreach (dp<ParameterProperties, bool, Point> vPhrase in parameterPropertiesUnionIList.OrderBy(vPhrasePar => vPhrasePar.Offset.X))
+            foreach (ParameterPhrase<ParameterProperties, bool, Point> vPhrase in parameterPropertiesUnionIList.OrderBy(vPhrasePar => vPhrasePar.Offset.X))
             {
                 Point p = vPhrase.Offset;
                 c = p.X;

@@ -5,13 +5,13 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
     /// its definition (or else its default assignment), and where the phrase stands (X is the
     /// start, Y the length).
     /// </summary>
-    internal sealed class dp<TParameter, TIsDefinition, TOffset>
+    internal sealed class ParameterPhrase<TParameter, TIsDefinition, TOffset>
     {
         private readonly TParameter _parameter;
         private readonly TIsDefinition _isDefinition;
         private readonly TOffset _offset;
 
-        public dp(TParameter parameter, TIsDefinition isDefinition, TOffset offset)
+        public ParameterPhrase(TParameter parameter, TIsDefinition isDefinition, TOffset offset)
         {
             _parameter = parameter;
             _isDefinition = isDefinition;
