@@ -61,8 +61,7 @@ namespace Quest.Toad.SqlServer.Trl.Operators {
             // connection, not as the operator node itself.
             TrlParser parser = TrlHelper.GetParser(connection);
             parser.Type = "JOB";
-            OperatorJobsListTrl trl = new OperatorJobsListTrl(parser.Trl + "/" + typeof(OperatorJobsListTrl).Name, connection);
-            return trl;
+            return new OperatorJobsListTrl(parser.Trl + "/" + typeof(OperatorJobsListTrl).Name, connection);
         }
     }
 }
