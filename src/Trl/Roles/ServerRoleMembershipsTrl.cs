@@ -79,11 +79,9 @@ namespace Quest.Toad.SqlServer.Trl.Roles {
                 // A type code of "R" (case and padding ignored) marks a server role; a role can
                 // only belong to roles, but the type is checked the same way as for members.
                 if (type.Trim().ToUpper() == "R") {
-                    ServerRoleTrl t = ServerRoleTrl.GetTrl(Connection, member);
-                    trls.Add(t);
+                    trls.Add(ServerRoleTrl.GetTrl(Connection, member));
                 } else {
-                    Logins.LoginTrl t = Logins.LoginTrl.GetTrl(Connection, member);
-                    trls.Add(t);
+                    trls.Add(Logins.LoginTrl.GetTrl(Connection, member));
                 }
             }
             return trls;
@@ -96,9 +94,7 @@ namespace Quest.Toad.SqlServer.Trl.Roles {
         }
 
         public static ServerRoleMembershipsTrl GetTrl(IConnection connection, string roleName) {
-            string trlPath = GetTrlLocation(connection, roleName);
-            ServerRoleMembershipsTrl trl = new ServerRoleMembershipsTrl(trlPath, connection);
-            return trl;
+            return new ServerRoleMembershipsTrl(GetTrlLocation(connection, roleName), connection);
         }
     }
 }
