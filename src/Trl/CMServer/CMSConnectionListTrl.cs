@@ -139,15 +139,12 @@ namespace Quest.Toad.SqlServer.Trl.CMServer
        /// </summary>
        public static string GetTrlLocation(IConnection connection)
             {
-                string connLoc = connection.TypeTrlPath+"CMSCONNECTIONS";
-               return connLoc;
+               return connection.TypeTrlPath+"CMSCONNECTIONS";
             }
 
             public static CMSConnectionListTrl GetTrl(IConnection connection)
             {
-                string loc = GetTrlLocation (connection);
-                CMSConnectionListTrl retVal = new CMSConnectionListTrl(loc, connection);
-                return retVal;
+                return new CMSConnectionListTrl(GetTrlLocation (connection), connection);
             }
     }
 }
