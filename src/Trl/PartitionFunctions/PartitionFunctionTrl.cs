@@ -122,9 +122,7 @@ namespace Quest.Toad.SqlServer.Trl.PartitionFunctions
 		/// <returns>Trl.</returns>
 		public static PartitionFunctionTrl GetTrl(IConnection iconnection, string databaseName, string functionName)
 		{
-			string trl = GetTrlLocator(iconnection, databaseName, functionName);
-			PartitionFunctionTrl partitionFunctionTrl = new PartitionFunctionTrl(trl, iconnection);
-			return partitionFunctionTrl;
+			return new PartitionFunctionTrl(GetTrlLocator(iconnection, databaseName, functionName), iconnection);
 		}
 
 		/// <summary>
