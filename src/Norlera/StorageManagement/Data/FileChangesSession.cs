@@ -116,8 +116,7 @@ namespace Quest.Toad.SqlServer.Norlera.StorageManagement.Data
                 {
                     changes.Add(change);
                 }
-                FileChangesSession session = new FileChangesSession(changes, connection, stored.Step);
-                return session;
+                return new FileChangesSession(changes, connection, stored.Step);
             }
             catch (SerializationException)
             {
