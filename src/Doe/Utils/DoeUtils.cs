@@ -2145,8 +2145,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         /// </summary>
         public static ITrl GetDataOrContextTrl(this BarItem item)
         {
-            ITrl trl = SqlServer.Common.Utils.GetDataTrl(item);
-            return trl ?? SqlServer.Common.Utils.GetContextTrl(item);
+            return SqlServer.Common.Utils.GetDataTrl(item) ?? SqlServer.Common.Utils.GetContextTrl(item);
         }
 
         /// <summary>
