@@ -82,38 +82,38 @@ namespace Quest.Toad.SqlServer.Trl.RestoreDatabase
             if (fastTable == null || fastTable.Columns.Count == 0)
                 return list;
 
-            foreach (FastRow r in fastTable.Rows)
+            foreach (FastRow row in fastTable.Rows)
             {
-                RestoreDatabaseSourceProperties p = new RestoreDatabaseSourceProperties();
-                p.Name = DoeUtils.ReadSqlStringField(r, "BackupName") ?? string.Empty;
-                p.BackupSetGUID = DoeUtils.ReadSqlGuidField(r, "BackupSetGUID");
+                RestoreDatabaseSourceProperties source = new RestoreDatabaseSourceProperties();
+                source.Name = DoeUtils.ReadSqlStringField(row, "BackupName") ?? string.Empty;
+                source.BackupSetGUID = DoeUtils.ReadSqlGuidField(row, "BackupSetGUID");
                 // Every set of the history is offered for restore.
-                p.Restore = true;
-                p.UserName = DoeUtils.ReadSqlStringField(r, "UserName");
-                p.ServerName = DoeUtils.ReadSqlStringField(r, "ServerName");
-                p.DatabaseName = DoeUtils.ReadSqlStringField(r, "DatabaseName");
-                p.Position = DoeUtils.ReadSqlInt32Field(r, "Position");
-                p.FirstLSN = ReadDecimal(r, "FirstLsn");
-                p.LastLSN = ReadDecimal(r, "LastLsn");
-                p.ChekPointLSN = ReadDecimal(r, "CheckpointLsn");
-                p.FullLSN = ReadDecimal(r, "DatabaseBackupLsn");
-                p.BackupStartDate = (DateTime)DoeUtils.ReadField(r, "BackupStartDate");
-                p.BackupFinishDate = (DateTime)DoeUtils.ReadField(r, "BackupFinishDate");
-                p.BackupSize = FormatBackupSize(ReadDecimal(r, "BackupSize"));
-                p.DateExpiration = DoeUtils.ReadSqlStringField(r, "ExpirationDate");
-                p.BackupSetDescription = DoeUtils.ReadSqlStringField(r, "BackupDescription");
+                source.Restore = true;
+                source.UserName = DoeUtils.ReadSqlStringField(row, "UserName");
+                source.ServerName = DoeUtils.ReadSqlStringField(row, "ServerName");
+                source.DatabaseName = DoeUtils.ReadSqlStringField(row, "DatabaseName");
+                source.Position = DoeUtils.ReadSqlInt32Field(row, "Position");
+                source.FirstLSN = ReadDecimal(row, "FirstLsn");
+                source.LastLSN = ReadDecimal(row, "LastLsn");
+                source.ChekPointLSN = ReadDecimal(row, "CheckpointLsn");
+                source.FullLSN = ReadDecimal(row, "DatabaseBackupLsn");
+                source.BackupStartDate = (DateTime)DoeUtils.ReadField(row, "BackupStartDate");
+                source.BackupFinishDate = (DateTime)DoeUtils.ReadField(row, "BackupFinishDate");
+                source.BackupSize = FormatBackupSize(ReadDecimal(row, "BackupSize"));
+                source.DateExpiration = DoeUtils.ReadSqlStringField(row, "ExpirationDate");
+                source.BackupSetDescription = DoeUtils.ReadSqlStringField(row, "BackupDescription");
                 // The history keeps the backup type as a letter (D, I, L, F, G, P, Q), the names
                 // of the enum members.
-                string backupType = (DoeUtils.ReadSqlStringField(r, "BackupType") ?? string.Empty).Trim();
-                p.MediaSourceType = Enum.IsDefined(typeof(EnumBackupMediaSourceType), backupType)
+                string backupType = (DoeUtils.ReadSqlStringField(row, "BackupType") ?? string.Empty).Trim();
+                source.MediaSourceType = Enum.IsDefined(typeof(EnumBackupMediaSourceType), backupType)
                     ? (EnumBackupMediaSourceType)Enum.Parse(typeof(EnumBackupMediaSourceType), backupType)
                     : EnumBackupMediaSourceType.NULL;
-                p.FamilyGUID = DoeUtils.ReadSqlGuidField(r, "FamilyGUID");
-                p.MediaSetID = DoeUtils.ReadSqlInt32Field(r, "MediaSetID");
-                p.BackupID = DoeUtils.ReadSqlInt32Field(r, "BackupID");
-                p.MediaSourceProperties = new List<RestoreDatabaseBackupMediaSourceProperties>();
+                source.FamilyGUID = DoeUtils.ReadSqlGuidField(row, "FamilyGUID");
+                source.MediaSetID = DoeUtils.ReadSqlInt32Field(row, "MediaSetID");
+                source.BackupID = DoeUtils.ReadSqlInt32Field(row, "BackupID");
+                source.MediaSourceProperties = new List<RestoreDatabaseBackupMediaSourceProperties>();
 
-                list.Add(p);
+                list.Add(source);
             }
             return list;
         }

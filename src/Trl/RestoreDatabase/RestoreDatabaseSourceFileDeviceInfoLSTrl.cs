@@ -47,41 +47,41 @@ namespace Quest.Toad.SqlServer.Trl.RestoreDatabase {
       get {
         List<RestoreDatabaseSourceProperties> list = new List<RestoreDatabaseSourceProperties>();
         FastTable fastTable = FastTable;
-        RestoreDatabaseSourceProperties p;
+        RestoreDatabaseSourceProperties source;
 
-        foreach (FastRow r in fastTable.Rows) {
-          p = new RestoreDatabaseSourceProperties();
-          p.Name = DoeUtils.ReadSqlStringField(r, "BackupName") ?? string.Empty;
+        foreach (FastRow row in fastTable.Rows) {
+          source = new RestoreDatabaseSourceProperties();
+          source.Name = DoeUtils.ReadSqlStringField(row, "BackupName") ?? string.Empty;
           // A backup name containing INCOMPLETE, in any case, aborts the whole list with an
           // exception.
-          if (p.Name.ToUpper().Contains("INCOMPLETE")) {
+          if (source.Name.ToUpper().Contains("INCOMPLETE")) {
             throw new DatabaseException(backupCorruptedMessage, -1, Connection);
           }
 
-          p.BackupSetGUID = DoeUtils.ReadSqlGuidField(r, "BackupSetGUID");
+          source.BackupSetGUID = DoeUtils.ReadSqlGuidField(row, "BackupSetGUID");
           // Restore is preselected only when the file holds exactly one backup set.
-          p.Restore = fastTable.Rows.Count == 1;
-          p.UserName = DoeUtils.ReadSqlStringField(r, "UserName");
-          p.ServerName = DoeUtils.ReadSqlStringField(r, "ServerName");
-          p.DatabaseName = DoeUtils.ReadSqlStringField(r, "DatabaseName");
-          p.Position = DoeUtils.ReadSqlInt32Field(r, "Position");
+          source.Restore = fastTable.Rows.Count == 1;
+          source.UserName = DoeUtils.ReadSqlStringField(row, "UserName");
+          source.ServerName = DoeUtils.ReadSqlStringField(row, "ServerName");
+          source.DatabaseName = DoeUtils.ReadSqlStringField(row, "DatabaseName");
+          source.Position = DoeUtils.ReadSqlInt32Field(row, "Position");
           // LSNs are too large for Int64, so they are read as decimals.
-          p.FirstLSN = RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(r, "FirstLsn");
-          p.LastLSN = RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(r, "LastLsn");
-          p.ChekPointLSN = RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(r, "CheckpointLsn");
-          p.FullLSN = RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(r, "CheckpointLsn");
-          p.BackupStartDate = (DateTime)DoeUtils.ReadField(r, "BackupStartDate");
-          p.BackupFinishDate = (DateTime)DoeUtils.ReadField(r, "BackupFinishDate");
-          p.BackupSize = RestoreDatabaseSourceDatabaseInfoTrl.FormatBackupSize(RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(r, "BackupSize"));
-          p.DateExpiration = DoeUtils.ReadSqlStringField(r, "ExpirationDate");
-          p.BackupSetDescription = DoeUtils.ReadSqlStringField(r, "BackupDescription");
+          source.FirstLSN = RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(row, "FirstLsn");
+          source.LastLSN = RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(row, "LastLsn");
+          source.ChekPointLSN = RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(row, "CheckpointLsn");
+          source.FullLSN = RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(row, "CheckpointLsn");
+          source.BackupStartDate = (DateTime)DoeUtils.ReadField(row, "BackupStartDate");
+          source.BackupFinishDate = (DateTime)DoeUtils.ReadField(row, "BackupFinishDate");
+          source.BackupSize = RestoreDatabaseSourceDatabaseInfoTrl.FormatBackupSize(RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(row, "BackupSize"));
+          source.DateExpiration = DoeUtils.ReadSqlStringField(row, "ExpirationDate");
+          source.BackupSetDescription = DoeUtils.ReadSqlStringField(row, "BackupDescription");
           // The header gives the numeric backup type, the same codes as the enum.
-          p.MediaSourceType = (EnumBackupMediaSourceType)(int)RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(r, "BackupType");
-          p.FamilyGUID = DoeUtils.ReadSqlGuidField(r, "FamilyGUID");
-          p.LiteSpeedBackup = true;
-          p.MediaSourceProperties = new List<RestoreDatabaseBackupMediaSourceProperties>();
+          source.MediaSourceType = (EnumBackupMediaSourceType)(int)RestoreDatabaseSourceDatabaseInfoTrl.ReadDecimal(row, "BackupType");
+          source.FamilyGUID = DoeUtils.ReadSqlGuidField(row, "FamilyGUID");
+          source.LiteSpeedBackup = true;
+          source.MediaSourceProperties = new List<RestoreDatabaseBackupMediaSourceProperties>();
 
-          list.Add(p);
+          list.Add(source);
         }
         return list;
       }
