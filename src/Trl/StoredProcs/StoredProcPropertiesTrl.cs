@@ -50,116 +50,116 @@ namespace Quest.Toad.SqlServer.Trl.StoredProcs
 
     protected override void QueryDone_EventHandler(object sender, EventArgs e)
     {
-      FastTable t = FastTable;
+      FastTable table = FastTable;
       // All the values are taken from row 0, so an empty result skips the formatting entirely.
-      if ((t != null) && (t.Columns.Count > 0) && (t.Rows.Count > 0))
+      if ((table != null) && (table.Columns.Count > 0) && (table.Rows.Count > 0))
       {
-        t.BeginLoadData();
-        FastUtil.RenameCaption(t, "ProcID", Global.GetString(typeof(StoredProcPropertiesTrl), "ID"));
-        FastUtil.RenameCaption(t, "Name", Global.GetString(typeof(StoredProcPropertiesTrl), "Name"));
-        FastUtil.RenameCaption(t, "DateCreated", Global.GetString(typeof(StoredProcPropertiesTrl), "Creation date"));
-        FastUtil.RenameCaption(t, "IsSystemObject", Global.GetString(typeof(StoredProcPropertiesTrl), "System stored procedure"));
+        table.BeginLoadData();
+        FastUtil.RenameCaption(table, "ProcID", Global.GetString(typeof(StoredProcPropertiesTrl), "ID"));
+        FastUtil.RenameCaption(table, "Name", Global.GetString(typeof(StoredProcPropertiesTrl), "Name"));
+        FastUtil.RenameCaption(table, "DateCreated", Global.GetString(typeof(StoredProcPropertiesTrl), "Creation date"));
+        FastUtil.RenameCaption(table, "IsSystemObject", Global.GetString(typeof(StoredProcPropertiesTrl), "System stored procedure"));
 
-        int nextPos = t.Columns.IndexOf("IsSystemObject");
+        int nextPos = table.Columns.IndexOf("IsSystemObject");
         // IsCLRObject is a computed column that is inserted just after IsSystemObject. Servers
         // before version 9 have no CLR procedures, so it is hidden there.
-        t.Columns.Insert(++nextPos, new FastColumn("IsCLRObject", typeof(string)));
+        table.Columns.Insert(++nextPos, new FastColumn("IsCLRObject", typeof(string)));
         if (Connection.Version.Major >= 9) {
-          FastUtil.RenameCaption(t, "IsCLRObject", Global.GetString(typeof(StoredProcPropertiesTrl), "CLR stored procedure"));
+          FastUtil.RenameCaption(table, "IsCLRObject", Global.GetString(typeof(StoredProcPropertiesTrl), "CLR stored procedure"));
         } else {
-          FastUtil.HideColumn(t, "IsCLRObject");
+          FastUtil.HideColumn(table, "IsCLRObject");
         }
-        FastUtil.RenameCaption(t, "AnsiNullsStatus", Global.GetString(typeof(StoredProcPropertiesTrl), "Setting of ANSI_NULLS at creation time"));
-        FastUtil.RenameCaption(t, "QuotedIdentifierStatus", Global.GetString(typeof(StoredProcPropertiesTrl), "Setting of QUOTED_IDENTIFIER at creation time"));
-        FastUtil.RenameCaption(t, "IsEncrypted", Global.GetString(typeof(StoredProcPropertiesTrl), "Encrypted"));
-        FastUtil.RenameCaption(t, "ForReplication", Global.GetString(typeof(StoredProcPropertiesTrl), "For replication"));
-        FastUtil.RenameCaption(t, "Recompile", Global.GetString(typeof(StoredProcPropertiesTrl), "Recompile"));
+        FastUtil.RenameCaption(table, "AnsiNullsStatus", Global.GetString(typeof(StoredProcPropertiesTrl), "Setting of ANSI_NULLS at creation time"));
+        FastUtil.RenameCaption(table, "QuotedIdentifierStatus", Global.GetString(typeof(StoredProcPropertiesTrl), "Setting of QUOTED_IDENTIFIER at creation time"));
+        FastUtil.RenameCaption(table, "IsEncrypted", Global.GetString(typeof(StoredProcPropertiesTrl), "Encrypted"));
+        FastUtil.RenameCaption(table, "ForReplication", Global.GetString(typeof(StoredProcPropertiesTrl), "For replication"));
+        FastUtil.RenameCaption(table, "Recompile", Global.GetString(typeof(StoredProcPropertiesTrl), "Recompile"));
 
-        FastUtil.HideColumn(t, "ProcType");
-        FastUtil.HideColumn(t, "Definition");
+        FastUtil.HideColumn(table, "ProcType");
+        FastUtil.HideColumn(table, "Definition");
 
         if (Connection.Version.Major >= 9)
         {
-          FastUtil.RenameCaption(t, "Schema", Global.GetString(typeof(StoredProcPropertiesTrl), "Schema"));
-          FastUtil.RenameCaption(t, "DateModified", Global.GetString(typeof(StoredProcPropertiesTrl), "Modification date"));
+          FastUtil.RenameCaption(table, "Schema", Global.GetString(typeof(StoredProcPropertiesTrl), "Schema"));
+          FastUtil.RenameCaption(table, "DateModified", Global.GetString(typeof(StoredProcPropertiesTrl), "Modification date"));
           if (Connection.Type == "SqlServer") {
-            FastUtil.RenameCaption(t, "AssemblyName", Global.GetString(typeof(StoredProcPropertiesTrl), "Assembly name"));
-            FastUtil.RenameCaption(t, "ClassName", Global.GetString(typeof(StoredProcPropertiesTrl), "Assembly class"));
-            FastUtil.RenameCaption(t, "MethodName", Global.GetString(typeof(StoredProcPropertiesTrl), "Method name"));
+            FastUtil.RenameCaption(table, "AssemblyName", Global.GetString(typeof(StoredProcPropertiesTrl), "Assembly name"));
+            FastUtil.RenameCaption(table, "ClassName", Global.GetString(typeof(StoredProcPropertiesTrl), "Assembly class"));
+            FastUtil.RenameCaption(table, "MethodName", Global.GetString(typeof(StoredProcPropertiesTrl), "Method name"));
           }
-          FastUtil.HideColumn(t, "ExecutionContext");
-          FastUtil.RenameCaption(t, "ExecutionContextPrincipal", Global.GetString(typeof(StoredProcPropertiesTrl), "Execution context"));
+          FastUtil.HideColumn(table, "ExecutionContext");
+          FastUtil.RenameCaption(table, "ExecutionContextPrincipal", Global.GetString(typeof(StoredProcPropertiesTrl), "Execution context"));
         }
         else
         {
-          FastUtil.RenameCaption(t, "Schema", Global.GetString(typeof(StoredProcPropertiesTrl), "Owner"));
-          FastUtil.HideColumn(t, "SortColumn");
-          FastUtil.HideColumn(t, "Number");
-          FastUtil.HideColumn(t, "Status");
+          FastUtil.RenameCaption(table, "Schema", Global.GetString(typeof(StoredProcPropertiesTrl), "Owner"));
+          FastUtil.HideColumn(table, "SortColumn");
+          FastUtil.HideColumn(table, "Number");
+          FastUtil.HideColumn(table, "Status");
         }
 
-        FastRow r = t.Rows[0] as FastRow;
+        FastRow firstRow = table.Rows[0] as FastRow;
         // The bit flags come back as the strings "1" or "0". They are replaced in place by
         // localized text, and the properties below compare against that text.
-        bool isSystem = ((string)r["IsSystemObject"]).Equals("1");
-        r["IsSystemObject"] = (isSystem ? localizedTrue : localizedFalse);
-        bool isClr = Utils.CheckIfCLRType(((string)r["ProcType"]).Trim());
-        r["IsCLRObject"] = isClr ? localizedTrue : localizedFalse;
+        bool isSystem = ((string)firstRow["IsSystemObject"]).Equals("1");
+        firstRow["IsSystemObject"] = (isSystem ? localizedTrue : localizedFalse);
+        bool isClr = Utils.CheckIfCLRType(((string)firstRow["ProcType"]).Trim());
+        firstRow["IsCLRObject"] = isClr ? localizedTrue : localizedFalse;
         // The T-SQL settings do not apply to CLR procedures, so for those rows they are all set
         // to localizedNA.
         if (!isClr)
         {
-          r["AnsiNullsStatus"] = ToLocalizedFlag(r["AnsiNullsStatus"]);
-          r["QuotedIdentifierStatus"] = ToLocalizedFlag(r["QuotedIdentifierStatus"]);
-          r["IsEncrypted"] = ToLocalizedFlag(r["IsEncrypted"]);
-          r["ForReplication"] = ToLocalizedFlag(r["ForReplication"]);
-          r["Recompile"] = ToLocalizedFlag(r["Recompile"]);
+          firstRow["AnsiNullsStatus"] = ToLocalizedFlag(firstRow["AnsiNullsStatus"]);
+          firstRow["QuotedIdentifierStatus"] = ToLocalizedFlag(firstRow["QuotedIdentifierStatus"]);
+          firstRow["IsEncrypted"] = ToLocalizedFlag(firstRow["IsEncrypted"]);
+          firstRow["ForReplication"] = ToLocalizedFlag(firstRow["ForReplication"]);
+          firstRow["Recompile"] = ToLocalizedFlag(firstRow["Recompile"]);
         }
         else
         {
-          r["AnsiNullsStatus"] = r["QuotedIdentifierStatus"]
-            = r["IsEncrypted"] = r["ForReplication"] = r["Recompile"] = localizedNA;
+          firstRow["AnsiNullsStatus"] = firstRow["QuotedIdentifierStatus"]
+            = firstRow["IsEncrypted"] = firstRow["ForReplication"] = firstRow["Recompile"] = localizedNA;
         }
         if (Connection.Version.Major >= 9)
         {
           // On SqlServer, the assembly fields of a non-CLR procedure become N/A. For a system CLR
           // procedure they become "Unavailable".
           if (Connection.Type == "SqlServer" && !isClr) {
-            r["AssemblyName"] = r["ClassName"] = r["MethodName"] = localizedNA;
+            firstRow["AssemblyName"] = firstRow["ClassName"] = firstRow["MethodName"] = localizedNA;
           } else if (isSystem && isClr) {
-            r["AssemblyName"] = r["ClassName"] = r["MethodName"] = localizedNotAvailable;
+            firstRow["AssemblyName"] = firstRow["ClassName"] = firstRow["MethodName"] = localizedNotAvailable;
           }
 
           // A missing ExecutionContext reads as 0, and then the principal from the query is kept.
           // 1 maps to CALLER and 2 maps to OWNER.
-          int execContext = DoeUtils.ReadIntField(r, "ExecutionContext", 0);
+          int execContext = DoeUtils.ReadIntField(firstRow, "ExecutionContext", 0);
           switch(execContext)
           {
             case 1:
-              r["ExecutionContextPrincipal"] = "CALLER";
+              firstRow["ExecutionContextPrincipal"] = "CALLER";
               break;
             case 2:
-              r["ExecutionContextPrincipal"] = "OWNER";
+              firstRow["ExecutionContextPrincipal"] = "OWNER";
               break;
           }
         }
         else
         {
           // The encryption flag is localized above, so the comparison is against localizedTrue.
-          if (((string)r["IsEncrypted"]).Equals(localizedTrue))
+          if (((string)firstRow["IsEncrypted"]).Equals(localizedTrue))
           {//if the source code is encrypted replace it with the empty string
-            r["Definition"] = string.Empty;
+            firstRow["Definition"] = string.Empty;
           }
           else
           {
             // Before version 9 the definition arrives split over several rows. They are joined in
             // descending SortColumn order, and the caller's sort direction is restored afterwards.
             // Only the first row keeps the joined text.
-            ListSortDirection saveSortDirection = t.SortDirection;
-            t.SortDirection = ListSortDirection.Descending;
-            t.SortColumn = t.Columns["SortColumn"];
+            ListSortDirection saveSortDirection = table.SortDirection;
+            table.SortDirection = ListSortDirection.Descending;
+            table.SortColumn = table.Columns["SortColumn"];
             StringBuilder sb = new StringBuilder();
-            foreach (FastRow row in t)
+            foreach (FastRow row in table)
             {//concatenate the column 'Definition' to read the full definition
               if ((DoeUtils.ReadIntField(row, "Number", 0) <= 0)
                   || (DoeUtils.ReadIntField(row, "Status", -1) != 0))
@@ -167,14 +167,14 @@ namespace Quest.Toad.SqlServer.Trl.StoredProcs
                 sb.Append((string)row["Definition"]);
               }
             }
-            t.SortDirection = saveSortDirection;
-            r["Definition"] = sb.ToString();
+            table.SortDirection = saveSortDirection;
+            firstRow["Definition"] = sb.ToString();
           }
         }
         // The base handler runs after every value has been localized, inside the same
         // BeginLoadData/EndLoadData pair.
         base.QueryDone_EventHandler(sender, e);
-        t.EndLoadData();
+        table.EndLoadData();
       }
     }
 
