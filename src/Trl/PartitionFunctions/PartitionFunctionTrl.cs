@@ -150,10 +150,10 @@ namespace Quest.Toad.SqlServer.Trl.PartitionFunctions
 			get 
 			{
 				// Help related variables
-				string dpndUsesFile = "TS20.chm";
-				string dpndUsesTopic = "Tables\\Tables.htm";
+				string dpndUsedByFile = "TS20.chm";
+				string dpndUsedByTopic = "Tables\\Tables.htm";
 
-				return new ObjDependencyTrl(this.Location + "/DEPUSEDBY", this.Connection, Common.ObjDependency.PartitionFunction, dpndUsesFile, dpndUsesTopic);
+				return new ObjDependencyTrl(this.Location + "/DEPUSEDBY", this.Connection, Common.ObjDependency.PartitionFunction, dpndUsedByFile, dpndUsedByTopic);
 			}
 		}
 
