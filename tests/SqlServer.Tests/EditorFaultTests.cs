@@ -56,13 +56,13 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer())
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				var pl = new Doe.Common.ExtendedProperties.ExtendedPropertiesPL();
-				pl.InitializeEmpty(Doe.Common.Enums.EnumActionType.Create, Doe.Common.ExtendedProperties.ExtendedPropsObjectInfo.GetFilegroupInfo("Sales", "Archive"), connection);
-				pl.Properties.Add(new Doe.Common.ExtendedProperties.ExtendedProperty { Name = "Owner", Value = "Sales" });
-				pl.BeginUpdate();
-				pl.Properties[0].Value = "Finance";
-				pl.CancelUpdate();
-				Assert.Contains("@name = N'Owner', @value = N'Sales'", pl.GenerateScript(false));
+				var extendedProperties = new Doe.Common.ExtendedProperties.ExtendedPropertiesPL();
+				extendedProperties.InitializeEmpty(Doe.Common.Enums.EnumActionType.Create, Doe.Common.ExtendedProperties.ExtendedPropsObjectInfo.GetFilegroupInfo("Sales", "Archive"), connection);
+				extendedProperties.Properties.Add(new Doe.Common.ExtendedProperties.ExtendedProperty { Name = "Owner", Value = "Sales" });
+				extendedProperties.BeginUpdate();
+				extendedProperties.Properties[0].Value = "Finance";
+				extendedProperties.CancelUpdate();
+				Assert.Contains("@name = N'Owner', @value = N'Sales'", extendedProperties.GenerateScript(false));
 			}
 		}
 	}
