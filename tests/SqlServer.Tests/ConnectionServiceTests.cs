@@ -690,13 +690,13 @@ namespace Quest.Toad.SqlServer.Tests
 				var schema = StartTests.Provider.Scheme.ImplementTrl(connection.TypeTrlPath + "SCHEMA/Sales/Ops", connection);
 				var stamps = vc.GetLastModificationStamps(schema);
 				Assert.Equal(new[] { "TABLE Sales.Ops.Orders 2024-05-01", "STOREDPROC Sales.Ops.GetOrders 2024-05-02", "UDDT Sales.Ops.Phone " },
-					stamps.Select(p => p.Key.Parser.Type + " " + TrlSchemeName(p.Key) + " " + (p.Value.HasValue ? p.Value.Value.ToString("yyyy-MM-dd") : "")));
+					stamps.Select(p => p.Key.Parser.Type + " " + QualifiedName(p.Key) + " " + (p.Value.HasValue ? p.Value.Value.ToString("yyyy-MM-dd") : "")));
 				Assert.True(vc.GetVCSupported(stamps.Keys.First()));
 				Assert.Contains("TABLE.CHANGE", vc.GetVCTypes().Cast<string>());
 			}
 		}
 
-		private static string TrlSchemeName(Quest.Toad.Trl.ITrl trl)
+		private static string QualifiedName(Quest.Toad.Trl.ITrl trl)
 		{
 			return trl.Parser.Schema + "." + trl.Parser.Extra[1] + "." + trl.Parser.DatabaseObject;
 		}
