@@ -39,8 +39,7 @@ namespace Quest.Toad.SqlServer.Tests
 		{
 			using (var updated = new ManualResetEventSlim())
 			{
-				BaseTrl trl = (BaseTrl)list;
-				trl.Updated += (s, e) => updated.Set();
+				((BaseTrl)list).Updated += (s, e) => updated.Set();
 				TrlCollection rows = list.GetTrls();
 				if (!(list is BaseSqlTrl) || !((BaseSqlTrl)list).BackgroundProcessing) return rows;
 				Tasks.Wait(() => updated.IsSet); // told on this thread, when it pumps
