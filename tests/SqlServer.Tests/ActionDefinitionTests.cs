@@ -155,7 +155,7 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
-		// The idle rules the definitions now name decide their action's state on a node of a server of that version.
+		// The idle rules the definitions name decide their action's state on a node of a server of that version.
 		[Theory]
 		[InlineData("12.0", "USER/Sales/dbo", "SqlServer.DropUser", false, true)]
 		[InlineData("12.0", "SERVERROLE/public", "Doe.ServerRoles.ServerRolesEditForm.Alter", false, true)]
