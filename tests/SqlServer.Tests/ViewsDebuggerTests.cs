@@ -509,8 +509,8 @@ namespace Quest.Toad.SqlServer.Tests
 		public void ContractTakesTheSendByPickedInEachRow()
 		{
 			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts.ContractsEditForm.Alter", List("SERVICEBROKERCONTRACTS").GetTrls()[0]);
-			EditorsA.Pick(editor, "gcMessageTypes", 0, "SendBy", "TARGET");
-			EditorsA.Pick(editor, "gcMessageTypes", 1, "SendBy", "INITIATOR");
+			ObjectEditorHost.Pick(editor, "gcMessageTypes", 0, "SendBy", "TARGET");
+			ObjectEditorHost.Pick(editor, "gcMessageTypes", 1, "SendBy", "INITIATOR");
 			Assert.Contains("([OrderRequest] SENT BY TARGET" + Editors.NL + ", [OrderReply] SENT BY INITIATOR" + Editors.NL + ")", Run(editor, "CREATE CONTRACT"));
 		}
 
@@ -577,7 +577,7 @@ namespace Quest.Toad.SqlServer.Tests
 		public void ContractKeepsEachMessageTypeOnceOnSelectAll()
 		{
 			var editor = ServiceBrokerAnswers.Open("Quest.Toad.SqlServer.Norlera.ServiceBroker.Contracts.ContractsEditForm.Alter", List("SERVICEBROKERCONTRACTS").GetTrls()[0]);
-			EditorsA.Pick(editor, "gcMessageTypes", 0, "SendBy", "TARGET");
+			ObjectEditorHost.Pick(editor, "gcMessageTypes", 0, "SendBy", "TARGET");
 			Views.Field<DevExpress.XtraEditors.SimpleButton>(Views.Field<object>(editor, "editContractControl"), "btnSelectAll").PerformClick();
 			Assert.Contains("([OrderRequest] SENT BY TARGET" + Editors.NL + ", [OrderReply] SENT BY TARGET" + Editors.NL + ")", Run(editor, "CREATE CONTRACT"));
 		}
@@ -1212,11 +1212,11 @@ namespace Quest.Toad.SqlServer.Tests
 					// works in it, not in a database named by the list's text).
 					Views.Field<DevExpress.XtraBars.BarButtonItem>(view, "barButtonDefragment").PerformClick();
 					RebuildIndexesForm form = Application.OpenForms.OfType<RebuildIndexesForm>().Single();
-					Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+					Assert.Empty(ObjectEditorHost.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
 					// The rebuild's SORT_IN_TEMPDB, which its script sets, is offered for the picked rowstore index.
 					Assert.True(Views.Field<DefragmentProperties>(form, "_defragProps").GetVisible("UseSortInTempDb"));
-					EditorsA.Ok(form, "The index is successfully defragmented.");
-					EditorsA.Sent(server, "ALTER INDEX [PK_Orders]\nON [Sales2].[dbo].[Orders]\nREBUILD PARTITION = ALL");
+					ObjectEditorHost.Ok(form, "The index is successfully defragmented.");
+					ObjectEditorHost.Sent(server, "ALTER INDEX [PK_Orders]\nON [Sales2].[dbo].[Orders]\nREBUILD PARTITION = ALL");
 					Assert.DoesNotContain(server.Statements, s => s.StartsWith("use [Sales2;"));
 				});
 			}
@@ -1346,10 +1346,10 @@ namespace Quest.Toad.SqlServer.Tests
 			using (var server = new TestServer(IndexBrowserTests.Answers.Select(a => a.Replace("IX_Orders_Customer\t0\t0\t2\t2\t1\t80\t", "IX_Orders_Customer\t0\t0\t2\t2\t1\t0\t")).ToArray()))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
-				var form = EditorsA.Open<RebuildIndexesForm>("Quest.Toad.SqlServer.Norlera.IndexFragmentation.RebuildIndexesForm.Alter", EditorsA.Node(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders"));
-				Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
-				EditorsA.Ok(form, "The index is successfully defragmented.");
-				EditorsA.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 100,");
+				var form = ObjectEditorHost.Open<RebuildIndexesForm>("Quest.Toad.SqlServer.Norlera.IndexFragmentation.RebuildIndexesForm.Alter", ObjectEditorHost.Node(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders"));
+				Assert.Empty(ObjectEditorHost.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+				ObjectEditorHost.Ok(form, "The index is successfully defragmented.");
+				ObjectEditorHost.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 100,");
 			}
 		}
 
@@ -1365,16 +1365,16 @@ namespace Quest.Toad.SqlServer.Tests
 			{
 				try
 				{
-					var form = EditorsA.Open<RebuildIndexesForm>("Quest.Toad.SqlServer.Norlera.IndexFragmentation.RebuildIndexesForm.Alter", EditorsA.Node(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders"));
-					Assert.Empty(EditorsA.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
-					EditorsA.Grid(form, "propertyGrid", "FillFactorAdvance", EnumFillFactorAdvance.Custom);
-					EditorsA.Grid(form, "propertyGrid", "FillfactorCustomBrowsable", "70");
+					var form = ObjectEditorHost.Open<RebuildIndexesForm>("Quest.Toad.SqlServer.Norlera.IndexFragmentation.RebuildIndexesForm.Alter", ObjectEditorHost.Node(connection, "INDEX/Sales/IX_Orders_Customer//dbo/Orders"));
+					Assert.Empty(ObjectEditorHost.Dialogs(() => Views.Pump(() => Views.Field<DefragmentProperties>(form, "_defragProps") != null)));
+					ObjectEditorHost.Grid(form, "propertyGrid", "FillFactorAdvance", EnumFillFactorAdvance.Custom);
+					ObjectEditorHost.Grid(form, "propertyGrid", "FillfactorCustomBrowsable", "70");
 					Assert.Contains("FILLFACTOR = 70,", form.GetScript().Script);
-					EditorsA.Grid(form, "propertyGrid", "FillFactorAdvance", EnumFillFactorAdvance.KeepExisting);
+					ObjectEditorHost.Grid(form, "propertyGrid", "FillFactorAdvance", EnumFillFactorAdvance.KeepExisting);
 					Assert.Contains("FILLFACTOR = 80,", form.GetScript().Script);
-					EditorsA.Grid(form, "propertyGrid", "FillFactorAdvance", EnumFillFactorAdvance.OLTP);
-					EditorsA.Ok(form, "The index is successfully defragmented.");
-					EditorsA.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 85,");
+					ObjectEditorHost.Grid(form, "propertyGrid", "FillFactorAdvance", EnumFillFactorAdvance.OLTP);
+					ObjectEditorHost.Ok(form, "The index is successfully defragmented.");
+					ObjectEditorHost.Sent(server, "ALTER INDEX [IX_Orders_Customer]\nON [Sales].[dbo].[Orders]\nREBUILD PARTITION = ALL WITH ( \nFILLFACTOR = 85,");
 				}
 				finally
 				{
@@ -1504,7 +1504,7 @@ namespace Quest.Toad.SqlServer.Tests
 				{
 					var button = (DevExpress.XtraEditors.SimpleButton)drives.Controls.Find(step, true).Single();
 					Assert.True(button.Enabled, step);
-					Assert.Empty(EditorsA.Dialogs(() => button.PerformClick()));
+					Assert.Empty(ObjectEditorHost.Dialogs(() => button.PerformClick()));
 				}
 				Assert.Equal(new[] { "ALTER DATABASE [Sales2] SET SINGLE_USER WITH ROLLBACK IMMEDIATE;", "ALTER DATABASE [Sales2] SET OFFLINE;", modify + ";",
 					"ALTER DATABASE [Sales2] SET ONLINE;", "ALTER DATABASE [Sales2] SET MULTI_USER WITH ROLLBACK IMMEDIATE;" }, server.Statements.Where(s => s.StartsWith("ALTER DATABASE")));
