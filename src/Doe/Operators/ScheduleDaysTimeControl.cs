@@ -132,9 +132,9 @@ namespace Quest.Toad.SqlServer.Doe.Operators
             get { return TimeOf(_dtpWeekdayStart); }
             set
             {
-                DateTime value2 = ClampToPicker(_dtpWeekdayStart, value);
-                if (_dtpWeekdayStart.Value != value2)
-                    _dtpWeekdayStart.Value = value2;
+                DateTime clamped = ClampToPicker(_dtpWeekdayStart, value);
+                if (_dtpWeekdayStart.Value != clamped)
+                    _dtpWeekdayStart.Value = clamped;
             }
         }
 
@@ -146,9 +146,9 @@ namespace Quest.Toad.SqlServer.Doe.Operators
             get { return TimeOf(_dtpWeekdayEnd); }
             set
             {
-                DateTime value2 = ClampToPicker(_dtpWeekdayEnd, value);
-                if (_dtpWeekdayEnd.Value != value2)
-                    _dtpWeekdayEnd.Value = value2;
+                DateTime clamped = ClampToPicker(_dtpWeekdayEnd, value);
+                if (_dtpWeekdayEnd.Value != clamped)
+                    _dtpWeekdayEnd.Value = clamped;
             }
         }
 
@@ -160,9 +160,9 @@ namespace Quest.Toad.SqlServer.Doe.Operators
             get { return TimeOf(_dtpSaturdayStart); }
             set
             {
-                DateTime value2 = ClampToPicker(_dtpSaturdayStart, value);
-                if (_dtpSaturdayStart.Value != value2)
-                    _dtpSaturdayStart.Value = value2;
+                DateTime clamped = ClampToPicker(_dtpSaturdayStart, value);
+                if (_dtpSaturdayStart.Value != clamped)
+                    _dtpSaturdayStart.Value = clamped;
             }
         }
 
@@ -174,9 +174,9 @@ namespace Quest.Toad.SqlServer.Doe.Operators
             get { return TimeOf(_dtpSaturdayEnd); }
             set
             {
-                DateTime value2 = ClampToPicker(_dtpSaturdayEnd, value);
-                if (_dtpSaturdayEnd.Value != value2)
-                    _dtpSaturdayEnd.Value = value2;
+                DateTime clamped = ClampToPicker(_dtpSaturdayEnd, value);
+                if (_dtpSaturdayEnd.Value != clamped)
+                    _dtpSaturdayEnd.Value = clamped;
             }
         }
 
@@ -188,9 +188,9 @@ namespace Quest.Toad.SqlServer.Doe.Operators
             get { return TimeOf(_dtpSundayStart); }
             set
             {
-                DateTime value2 = ClampToPicker(_dtpSundayStart, value);
-                if (_dtpSundayStart.Value != value2)
-                    _dtpSundayStart.Value = value2;
+                DateTime clamped = ClampToPicker(_dtpSundayStart, value);
+                if (_dtpSundayStart.Value != clamped)
+                    _dtpSundayStart.Value = clamped;
             }
         }
 
@@ -202,9 +202,9 @@ namespace Quest.Toad.SqlServer.Doe.Operators
             get { return TimeOf(_dtpSundayEnd); }
             set
             {
-                DateTime value2 = ClampToPicker(_dtpSundayEnd, value);
-                if (_dtpSundayEnd.Value != value2)
-                    _dtpSundayEnd.Value = value2;
+                DateTime clamped = ClampToPicker(_dtpSundayEnd, value);
+                if (_dtpSundayEnd.Value != clamped)
+                    _dtpSundayEnd.Value = clamped;
             }
         }
 
