@@ -85,8 +85,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
     /// </summary>
     public ServerConnectionsStruct CloneDeep()
     {
-      ServerConnectionsStruct serverConnectionsStruct = this;
-      return serverConnectionsStruct;
+      return this;
     }
 
     #endregion

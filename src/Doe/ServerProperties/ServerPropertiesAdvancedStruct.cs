@@ -103,8 +103,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
     /// </summary>
     public ServerPropertiesAdvancedStruct CloneDeep()
     {
-      ServerPropertiesAdvancedStruct serverPropertiesAdvancedStruct = this;
-      return serverPropertiesAdvancedStruct;
+      return this;
     }
 
     #endregion

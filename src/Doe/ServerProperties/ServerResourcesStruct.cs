@@ -101,8 +101,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
     /// </summary>
     public ServerResourcesStruct CloneDeep()
     {
-      ServerResourcesStruct serverResourcesStruct = this;
-      return serverResourcesStruct;
+      return this;
     }
 
     #endregion

@@ -105,8 +105,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
     /// </summary>
     public ServerSettingsStruct CloneDeep()
     {
-      ServerSettingsStruct serverSettingsStruct = this;
-      return serverSettingsStruct;
+      return this;
     }
 
     #endregion
