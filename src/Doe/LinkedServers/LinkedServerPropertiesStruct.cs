@@ -101,21 +101,21 @@ namespace Quest.Toad.SqlServer.Doe.LinkedServers
         /// </summary>
         public LinkedServerPropertiesStruct CloneDeep()
         {
-            LinkedServerPropertiesStruct temp = this;
+            LinkedServerPropertiesStruct clone = this;
             if (Logins != null)
             {
-                temp.Logins = new List<LoginMappedProperties>(Logins.Count);
+                clone.Logins = new List<LoginMappedProperties>(Logins.Count);
                 foreach (LoginMappedProperties loginMappedProperties in Logins)
                 {
-                    temp.Logins.Add(loginMappedProperties == null ? null : loginMappedProperties.CloneDeep());
+                    clone.Logins.Add(loginMappedProperties == null ? null : loginMappedProperties.CloneDeep());
                 }
             }
             if (LoginsUnmappedDefault != null)
             {
-                temp.LoginsUnmappedDefault = LoginsUnmappedDefault.CloneDeep();
+                clone.LoginsUnmappedDefault = LoginsUnmappedDefault.CloneDeep();
             }
 
-            return temp;
+            return clone;
         }
 
         /// <summary>
