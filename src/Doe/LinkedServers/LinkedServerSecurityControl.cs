@@ -155,8 +155,7 @@ namespace Quest.Toad.SqlServer.Doe.LinkedServers
         private void _btnAdd_Click(object sender, EventArgs e)
         {
             _gridView.CloseEditor();
-            LoginMappedProperties loginMappedProperties = LoginMappedProperties.DefaultSpecial;
-            _logins.Add(loginMappedProperties);
+            _logins.Add(LoginMappedProperties.DefaultSpecial);
             _grid.RefreshDataSource();
             _gridView.FocusedRowHandle = _gridView.GetRowHandle(_logins.Count - 1);
             UpdateState();

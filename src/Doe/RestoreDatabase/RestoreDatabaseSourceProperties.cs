@@ -113,8 +113,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
         /// </summary>
         public void LoadAttachedFiles(string backupFilePath, IConnection connection)
         {
-            RestoreDatabaseSourceAttachedFilesTrl trl = RestoreDatabaseSourceAttachedFilesTrl.GetRestoreDatabaseSourceAttachedFilesTrl(backupFilePath, connection);
-            AttachedFiles = trl.AttachedFiles;
+            AttachedFiles = RestoreDatabaseSourceAttachedFilesTrl.GetRestoreDatabaseSourceAttachedFilesTrl(backupFilePath, connection).AttachedFiles;
         }
 
         public int CountMarkTransactions

@@ -137,8 +137,7 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
             if (_trl == null || _listDevices.Count == 0)
                 return;
 
-            var devicesListTrl = new RestoreDatabaseDevicesListTrl(_trl.Location + "/RESTOREDATABASEDEVICESLIST", _trl.Connection);
-            List<RestoreDatabaseBackupMediaDeviceProperties> serverDevices = devicesListTrl.ListDevices;
+            List<RestoreDatabaseBackupMediaDeviceProperties> serverDevices = new RestoreDatabaseDevicesListTrl(_trl.Location + "/RESTOREDATABASEDEVICESLIST", _trl.Connection).ListDevices;
             if (serverDevices == null)
                 return;
 
@@ -213,10 +212,9 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
             error = null;
             try
             {
-                var infoTrl = RestoreDatabaseSourceFileDeviceInfoTrl.GetRestoreDatabaseSourceFileInfoTrl(
+                List<RestoreDatabaseSourceProperties> sets = RestoreDatabaseSourceFileDeviceInfoTrl.GetRestoreDatabaseSourceFileInfoTrl(
                     RestoreDatabaseSettingsProperties.GetScriptForMediaFileOrDevice(media, files, false),
-                    _trl.Connection);
-                List<RestoreDatabaseSourceProperties> sets = infoTrl.SourseInfo;
+                    _trl.Connection).SourseInfo;
                 media.LiteSpeedBackup = false;
                 return sets == null ? 0 : sets.Count;
             }
@@ -232,11 +230,10 @@ namespace Quest.Toad.SqlServer.Doe.RestoreDatabase
 
             try
             {
-                var infoLsTrl = RestoreDatabaseSourceFileDeviceInfoLSTrl.GetRestoreDatabaseSourceFileDeviceInfoLSTrl(
+                List<RestoreDatabaseSourceProperties> sets = RestoreDatabaseSourceFileDeviceInfoLSTrl.GetRestoreDatabaseSourceFileDeviceInfoLSTrl(
                     RestoreDatabaseSettingsProperties.GetScriptForMediaFileOrDevice(media, files, true),
                     media.Path,
-                    _trl.Connection);
-                List<RestoreDatabaseSourceProperties> sets = infoLsTrl.SourseInfo;
+                    _trl.Connection).SourseInfo;
                 if (sets != null && sets.Count > 0)
                 {
                     media.LiteSpeedBackup = true;
