@@ -263,28 +263,28 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
             {
                 ColumnProperties column = columns == null ? null : columns.Find(c => c.ColumnName == columnName);
                 ColumnProperties originalColumn = originalColumns == null ? null : originalColumns.Find(c => c.ColumnName == columnName);
-                bool cGrant = column != null && column.Grant;
-                bool cWithGrant = column != null && column.With_Grant;
-                bool cDeny = column != null && column.Deny;
-                bool oGrant = originalColumn != null && originalColumn.Grant;
-                bool oWithGrant = originalColumn != null && originalColumn.With_Grant;
-                bool oDeny = originalColumn != null && originalColumn.Deny;
-                if (cGrant == oGrant && cWithGrant == oWithGrant && cDeny == oDeny)
+                bool columnGrant = column != null && column.Grant;
+                bool columnWithGrant = column != null && column.With_Grant;
+                bool columnDeny = column != null && column.Deny;
+                bool originalColumnGrant = originalColumn != null && originalColumn.Grant;
+                bool originalColumnWithGrant = originalColumn != null && originalColumn.With_Grant;
+                bool originalColumnDeny = originalColumn != null && originalColumn.Deny;
+                if (columnGrant == originalColumnGrant && columnWithGrant == originalColumnWithGrant && columnDeny == originalColumnDeny)
                 {
                     continue;
                 }
                 StringBuilder sb = new StringBuilder();
-                if (oGrant || oWithGrant || oDeny)
+                if (originalColumnGrant || originalColumnWithGrant || originalColumnDeny)
                 {
-                    AppendStatement(sb, "REVOKE", type, columnName, "FROM", principalName, oWithGrant ? " CASCADE" : null);
+                    AppendStatement(sb, "REVOKE", type, columnName, "FROM", principalName, originalColumnWithGrant ? " CASCADE" : null);
                 }
-                if (cDeny)
+                if (columnDeny)
                 {
                     AppendStatement(sb, "DENY", type, columnName, "TO", principalName, null);
                 }
-                else if (cGrant || cWithGrant)
+                else if (columnGrant || columnWithGrant)
                 {
-                    AppendStatement(sb, "GRANT", type, columnName, "TO", principalName, cWithGrant ? " WITH GRANT OPTION" : null);
+                    AppendStatement(sb, "GRANT", type, columnName, "TO", principalName, columnWithGrant ? " WITH GRANT OPTION" : null);
                 }
                 result.Add(new TablePermissionScriptSlice(columnName, sb.ToString().TrimEnd()));
             }
