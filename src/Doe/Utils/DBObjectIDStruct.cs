@@ -140,9 +140,9 @@ namespace Quest.Toad.SqlServer.Doe.Utils
         public override int GetHashCode()
         {
             int hash = (int)Kind(ObjectType);
-            foreach (string s in new string[] { ServerName, DatabaseName, SchemaName, ObjectName, ChildObjectName })
+            foreach (string name in new string[] { ServerName, DatabaseName, SchemaName, ObjectName, ChildObjectName })
             {
-                hash = unchecked(hash * 31 + (string.IsNullOrEmpty(s) ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(s)));
+                hash = unchecked(hash * 31 + (string.IsNullOrEmpty(name) ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(name)));
             }
             return hash;
         }
