@@ -63,9 +63,9 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
                 DoeUtils.SortArrayList(arr);
 
                 List<SecurableObjectProperties> list = new List<SecurableObjectProperties>();
-                foreach (SecurableObjectProperties atbp in arr)
+                foreach (SecurableObjectProperties securable in arr)
                 {
-                    list.Add(atbp);
+                    list.Add(securable);
                 }
                 return list;
             }
