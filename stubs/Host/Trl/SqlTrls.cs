@@ -441,8 +441,8 @@ namespace Quest.Toad.Trl
 			if (BackgroundProcessing || FilterInfo != null || !(this is ShowListTrl)) return false;
 			lock (shown)
 			{
-				BaseSqlTrl view = shown.FirstOrDefault(t => t != this && SameList(t, this));
-				fastTable = view == null || view.processing ? null : view.fastTable;
+				BaseSqlTrl shownList = shown.FirstOrDefault(t => t != this && SameList(t, this));
+				fastTable = shownList == null || shownList.processing ? null : shownList.fastTable;
 			}
 			return fastTable != null;
 		}
