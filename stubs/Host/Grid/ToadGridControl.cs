@@ -143,7 +143,7 @@ namespace Quest.Toad.Grid
 		private readonly GridView _view;
 		private readonly string[] _keyColumns;
 		private object[] _focusedKey;
-		private int _topRowIndex;
+		private int _focusedRowHandle;
 
 		public GridControlRefreshHelper(GridView view, string[] keyColumns)
 		{
@@ -161,7 +161,7 @@ namespace Quest.Toad.Grid
 			{
 				_focusedKey[i] = _view.GetRowCellValue(handle, _keyColumns[i]);
 			}
-			_topRowIndex = handle;
+			_focusedRowHandle = handle;
 		}
 
 		public void LoadViewInfo()
@@ -182,7 +182,7 @@ namespace Quest.Toad.Grid
 			}
 			if (_view.RowCount > 0)
 			{
-				_view.FocusedRowHandle = Math.Min(_topRowIndex, _view.RowCount - 1);
+				_view.FocusedRowHandle = Math.Min(_focusedRowHandle, _view.RowCount - 1);
 			}
 		}
 	}
@@ -598,8 +598,8 @@ namespace Quest.Toad.Grid
 			set
 			{
 				_showNavigatorPanelEditButtons = value;
-				NavigatorButtons b = _grid.EmbeddedNavigator.Buttons;
-				b.Append.Visible = b.Remove.Visible = b.Edit.Visible = b.EndEdit.Visible = b.CancelEdit.Visible = value;
+				NavigatorButtons buttons = _grid.EmbeddedNavigator.Buttons;
+				buttons.Append.Visible = buttons.Remove.Visible = buttons.Edit.Visible = buttons.EndEdit.Visible = buttons.CancelEdit.Visible = value;
 			}
 		}
 
