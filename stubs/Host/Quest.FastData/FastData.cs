@@ -586,7 +586,7 @@ namespace Quest.FastData
 		public FastTable Copy()
 		{
 			FastTable t = Clone();
-			foreach (FastRow r in Rows) { FastRow n = t.NewRow(); n.ItemArray = r.ItemArray; t.Rows.Add(n); n.RowState = r.RowState; }
+			foreach (FastRow r in Rows) { FastRow copy = t.NewRow(); copy.ItemArray = r.ItemArray; t.Rows.Add(copy); copy.RowState = r.RowState; }
 			return t;
 		}
 
@@ -647,10 +647,10 @@ namespace Quest.FastData
 			{
 				if (result == null) result = r.Table.Clone();
 				if (predicate != null && !predicate(r)) continue;
-				FastRow n = result.NewRow();
-				n.ItemArray = r.ItemArray;
-				result.Rows.Add(n);
-				n.AcceptChanges();
+				FastRow copy = result.NewRow();
+				copy.ItemArray = r.ItemArray;
+				result.Rows.Add(copy);
+				copy.AcceptChanges();
 			}
 			return result ?? new FastTable();
 		}
