@@ -230,37 +230,37 @@ namespace Quest.QP5
 			int nameIndex = Math.Min(NameIndex(sig), sig.Count);
 			for (int i = 0; i < nameIndex; i++)
 				view.AppendChild(TokenElement(doc, sig[i]));
-			int i2 = AppendName(doc, view, sig, nameIndex);
-			if (i2 < sig.Count && sig[i2].Text == "(")
+			int index = AppendName(doc, view, sig, nameIndex);
+			if (index < sig.Count && sig[index].Text == "(")
 			{
-				int end = SkipParens(sig, i2, sig.Count);
-				XmlElement spec = Element(doc, "COLUMN_SPEC", sig, i2, end);
-				for (int k = i2 + 1; k < end - 1; k++)
+				int end = SkipParens(sig, index, sig.Count);
+				XmlElement spec = Element(doc, "COLUMN_SPEC", sig, index, end);
+				for (int k = index + 1; k < end - 1; k++)
 				{
 					if (IsName(sig[k]))
 						k = AppendName(doc, spec, sig, k) - 1;
 				}
 				view.AppendChild(spec);
-				i2 = end;
+				index = end;
 			}
-			while (i2 < sig.Count && !sig[i2].IsWord("AS"))
+			while (index < sig.Count && !sig[index].IsWord("AS"))
 			{
-				view.AppendChild(TokenElement(doc, sig[i2]));
-				i2++;
+				view.AppendChild(TokenElement(doc, sig[index]));
+				index++;
 			}
-			if (i2 >= sig.Count)
+			if (index >= sig.Count)
 				return;
-			view.AppendChild(TokenElement(doc, sig[i2]));
-			i2++;
-			XmlElement createAs = Element(doc, "CREATE_AS", sig, i2, sig.Count);
+			view.AppendChild(TokenElement(doc, sig[index]));
+			index++;
+			XmlElement createAs = Element(doc, "CREATE_AS", sig, index, sig.Count);
 			int exprEnd = sig.Count;
-			if (exprEnd - 1 > i2 && sig[exprEnd - 1].Text == ";")
+			if (exprEnd - 1 > index && sig[exprEnd - 1].Text == ";")
 				exprEnd--;
 			int checkStart = exprEnd;
-			if (exprEnd - 3 >= i2 && sig[exprEnd - 3].IsWord("WITH") && sig[exprEnd - 2].IsWord("CHECK") && sig[exprEnd - 1].IsWord("OPTION"))
+			if (exprEnd - 3 >= index && sig[exprEnd - 3].IsWord("WITH") && sig[exprEnd - 2].IsWord("CHECK") && sig[exprEnd - 1].IsWord("OPTION"))
 				checkStart = exprEnd - 3;
-			XmlElement expr = Element(doc, "EXPR", sig, i2, checkStart);
-			BuildPlain(doc, expr, sig, i2, checkStart);
+			XmlElement expr = Element(doc, "EXPR", sig, index, checkStart);
+			BuildPlain(doc, expr, sig, index, checkStart);
 			createAs.AppendChild(expr);
 			for (int k = checkStart; k < sig.Count; k++)
 				createAs.AppendChild(TokenElement(doc, sig[k]));
@@ -389,9 +389,9 @@ namespace Quest.QP5
 			{
 				int close = SkipParens(sig, k, end);
 				List<string> args = new List<string>();
-				for (int a = k + 1; a < close - 1; a++)
-					if (sig[a].Text != ",")
-						args.Add(sig[a].Text);
+				for (int argIndex = k + 1; argIndex < close - 1; argIndex++)
+					if (sig[argIndex].Text != ",")
+						args.Add(sig[argIndex].Text);
 				if (args.Count > 0)
 					type.AppendChild(Value(doc, "SIZE", args[0]));
 				if (args.Count > 1)
