@@ -222,25 +222,25 @@ namespace Quest.Toad.CodeInsight
 		protected void MergeDialect(XmlDocument doc)
 		{
 			if (doc == null || doc.DocumentElement == null) return;
-			foreach (XmlElement c in doc.DocumentElement.SelectNodes("Chunk"))
+			foreach (XmlElement chunkElement in doc.DocumentElement.SelectNodes("Chunk"))
 			{
 				ChunkTypes type;
-				if (!Enum.TryParse(c.GetAttribute("type"), true, out type)) continue;
-				ChunkInsight ci;
-				if (!chunks.TryGetValue(type, out ci)) chunks[type] = ci = new ChunkInsight();
-				foreach (XmlElement i in c.SelectNodes("Include"))
+				if (!Enum.TryParse(chunkElement.GetAttribute("type"), true, out type)) continue;
+				ChunkInsight chunk;
+				if (!chunks.TryGetValue(type, out chunk)) chunks[type] = chunk = new ChunkInsight();
+				foreach (XmlElement include in chunkElement.SelectNodes("Include"))
 				{
-					IncludeTypeEnum it;
-					IncludeCombine ic;
-					Enum.TryParse(i.GetAttribute("type"), true, out it);
-					Enum.TryParse(i.GetAttribute("combine"), true, out ic);
-					ci.DefaultInclude.Add(new IncludeInsight(i.GetAttribute("name"), it, false, false, false, ic, false));
+					IncludeTypeEnum includeType;
+					IncludeCombine combine;
+					Enum.TryParse(include.GetAttribute("type"), true, out includeType);
+					Enum.TryParse(include.GetAttribute("combine"), true, out combine);
+					chunk.DefaultInclude.Add(new IncludeInsight(include.GetAttribute("name"), includeType, false, false, false, combine, false));
 				}
-				foreach (XmlElement st in c.SelectNodes("Start"))
+				foreach (XmlElement start in chunkElement.SelectNodes("Start"))
 				{
-					ObjectInsight oi = new ObjectInsight(null);
-					oi.Types.AddRange(st.GetAttribute("types").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()));
-					ci.StartObjectDefinition.Add(oi);
+					ObjectInsight startObjects = new ObjectInsight(null);
+					startObjects.Types.AddRange(start.GetAttribute("types").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()));
+					chunk.StartObjectDefinition.Add(startObjects);
 				}
 			}
 		}
