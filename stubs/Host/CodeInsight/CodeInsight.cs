@@ -317,7 +317,7 @@ namespace Quest.Toad.CodeInsight
 			if (comparer != null) list.Sort(comparer);
 			foreach (ITrl t in list)
 			{
-				string owner = t.Parser.Extra != null && t.Parser.Extra.Length > 1 ? t.Parser.Extra[1] : null;
+				string owner = t.Parser.Extra != null && t.Parser.Extra.Length > (int)TrlPos.Owner ? t.Parser.Extra[(int)TrlPos.Owner] : null;
 				if (owners != null && owners.Count > 0 && owner != null && !MatchOwner(owner, owners)) continue;
 				// the owner part (none for a hidden owner), then the name
 				string caption = string.Empty;
@@ -436,7 +436,7 @@ namespace Quest.Toad.CodeInsight
 			TrlCollection trls = TrlScheme.ListTypes(true, connection, type, schema);
 			if (trls == null) return null;
 			return trls.FirstOrDefault(t => EqualIgnoreCase(t.Name, name)
-				&& (owner == null || (t.Parser.Extra != null && t.Parser.Extra.Length > 1 && EqualIgnoreCase(t.Parser.Extra[1], owner))));
+				&& (owner == null || (t.Parser.Extra != null && t.Parser.Extra.Length > (int)TrlPos.Owner && EqualIgnoreCase(t.Parser.Extra[(int)TrlPos.Owner], owner))));
 		}
 
 		protected virtual List<IncludeInsight> ProcessInclude(IncludeInsight include) { return new List<IncludeInsight> { include }; }

@@ -99,7 +99,7 @@ namespace Quest.Toad.Trl
 		public virtual ToadObjectType ObjectType { get { return ToadObjectType.Unknown; } }
 		public virtual string DatabaseName { get { return parser.Schema; } }
 		public virtual string ObjectName { get { return parser.DatabaseObject; } }
-		public virtual string ObjectOwner { get { return parser.Extra != null && parser.Extra.Length > 1 ? parser.Extra[1] : null; } }
+		public virtual string ObjectOwner { get { return parser.Extra != null && parser.Extra.Length > (int)TrlPos.Owner ? parser.Extra[(int)TrlPos.Owner] : null; } }
 		public virtual bool? IsCLR { get { return null; } }
 		public virtual bool? IsEncrypted { get { return null; } }
 		public virtual bool SystemObject { get; set; }
