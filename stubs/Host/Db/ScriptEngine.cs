@@ -65,10 +65,10 @@ namespace Quest.Toad.Db
 		public IList<CommandResult> ExecuteScript(string script)
 		{
 			List<CommandResult> results = new List<CommandResult>();
-			foreach (string b in Batches(script, ((Connection)Connection).BatchTerminator))
+			foreach (string batch in Batches(script, ((Connection)Connection).BatchTerminator))
 			{
 				if (IsCancelled) break;
-				results.Add(ExecuteStatement(b));
+				results.Add(ExecuteStatement(batch));
 			}
 			return results;
 		}
