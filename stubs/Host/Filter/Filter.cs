@@ -305,14 +305,14 @@ namespace Quest.Toad.Filter
 				string op = CriteriaType == FilterCriteriaType.Equals ? "=" : CriteriaType == FilterCriteriaType.NotLike ? "NOT LIKE" : "LIKE";
 				parts.Add("(" + column + " " + op + " N" + literal + ")");
 			}
-			foreach (PropertyInfo p in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+			foreach (PropertyInfo property in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
 			{
-				SqlFilterColumnAttribute a = (SqlFilterColumnAttribute)Attribute.GetCustomAttribute(p, typeof(SqlFilterColumnAttribute));
-				if (a == null || p.GetIndexParameters().Length > 0) continue;
-				StringFilterInfo sub = p.GetValue(this, null) as StringFilterInfo;
+				SqlFilterColumnAttribute columnAttribute = (SqlFilterColumnAttribute)Attribute.GetCustomAttribute(property, typeof(SqlFilterColumnAttribute));
+				if (columnAttribute == null || property.GetIndexParameters().Length > 0) continue;
+				StringFilterInfo sub = property.GetValue(this, null) as StringFilterInfo;
 				if (sub == null) continue;
-				string s = sub.GetSql(sub.CaseSensitive ? a.Column : a.LowerColumn);
-				if (!string.IsNullOrEmpty(s)) parts.Add(s);
+				string condition = sub.GetSql(sub.CaseSensitive ? columnAttribute.Column : columnAttribute.LowerColumn);
+				if (!string.IsNullOrEmpty(condition)) parts.Add(condition);
 			}
 			return string.Join(" AND ", parts);
 		}
