@@ -214,8 +214,7 @@ namespace Quest.Toad.GlobalizedProperties
 		{
 			UITypeEditor inner = Inner(context);
 			if (inner == null) return value;
-			object result = inner.EditValue(context, provider, value);
-			return result ?? value;
+			return inner.EditValue(context, provider, value) ?? value;
 		}
 	}
 

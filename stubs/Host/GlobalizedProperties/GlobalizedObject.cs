@@ -55,8 +55,7 @@ namespace Quest.Toad.GlobalizedProperties
 		private string Globalize(Type attributeType, string key)
 		{
 			if (key == null) return null;
-			Type resourceType = FindAttributeType(ComponentType, Name, attributeType);
-			return Global.GetString(resourceType, key);
+			return Global.GetString(FindAttributeType(ComponentType, Name, attributeType), key);
 		}
 
 		public override string DisplayName
@@ -160,8 +159,7 @@ namespace Quest.Toad.GlobalizedProperties
 				if (context != null && context.PropertyDescriptor != null)
 				{
 					Type type = context.PropertyDescriptor.PropertyType;
-					Type underlying = Nullable.GetUnderlyingType(type);
-					return underlying ?? type;
+					return Nullable.GetUnderlyingType(type) ?? type;
 				}
 				return value == null ? null : value.GetType();
 			}
