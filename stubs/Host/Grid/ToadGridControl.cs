@@ -130,8 +130,7 @@ namespace Quest.Toad.Grid
 				GlobalizedNameAttribute name = (GlobalizedNameAttribute)Attribute.GetCustomAttribute(field, typeof(GlobalizedNameAttribute));
 				IconIndexAttribute icon = (IconIndexAttribute)Attribute.GetCustomAttribute(field, typeof(IconIndexAttribute));
 				string text = name == null || name.Value == null ? field.Name : Quest.Toad.Util.Global.GetString(enumType, name.Value);
-				bool images = withImages != false;
-				items.Add(new ImageComboBoxItem(withImages == null ? string.Empty : text, value, images && icon != null ? icon.Index : -1));
+				items.Add(new ImageComboBoxItem(withImages == null ? string.Empty : text, value, withImages != false && icon != null ? icon.Index : -1));
 			}
 			return items;
 		}
@@ -412,8 +411,7 @@ namespace Quest.Toad.Grid
 			_gridView.PopulateColumns();
 			foreach (GridColumn column in _gridView.Columns)
 			{
-				Type type = column.ColumnType;
-				RepositoryItem editor = _repositoryGenerator.RepositoryItem(type);
+				RepositoryItem editor = _repositoryGenerator.RepositoryItem(column.ColumnType);
 				if (editor != null) column.ColumnEdit = editor;
 				column.OptionsColumn.AllowEdit = _editable;
 				if (column.FieldName == ImageIndexColumn) { _gridView.CustomDrawCell -= DrawImageIndexCell; _gridView.CustomDrawCell += DrawImageIndexCell; }

@@ -27,9 +27,8 @@ namespace Quest.QP5
 			if (sig.Count == 0)
 				return doc;
 
-			int first = 0;
 			string kind = Shell.StatementKind(sig, 0, sig.Count);
-			XmlElement statement = Element(doc, kind, sig, first, sig.Count);
+			XmlElement statement = Element(doc, kind, sig, 0, sig.Count);
 			chunk.AppendChild(statement);
 			switch (kind)
 			{

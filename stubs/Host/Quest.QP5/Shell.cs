@@ -195,8 +195,7 @@ namespace Quest.QP5
 					continue;
 				LexToken before = previous;
 				previous = token;
-				bool first = FirstSignificant(tokens, statementStart, i);
-				if (first)
+				if (FirstSignificant(tokens, statementStart, i))
 				{
 					depth = 0;
 					string kind = StatementKind(tokens, i, to);

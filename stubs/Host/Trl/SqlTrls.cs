@@ -526,8 +526,7 @@ namespace Quest.Toad.Trl
 
 		public TrlCollection GetFilteredTrls(FilterInfo info, int offset, int maxCount)
 		{
-			TrlCollection all = GetFilteredTrls(info);
-			return new TrlCollection(all.Skip(offset).Take(maxCount));
+			return new TrlCollection(GetFilteredTrls(info).Skip(offset).Take(maxCount));
 		}
 
 		public int GetFilteredTrlCount(FilterInfo info) { return GetFilteredTrls(info).Count; }
