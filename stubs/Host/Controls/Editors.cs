@@ -89,7 +89,6 @@ namespace Quest.Toad.Controls
 		}
 	}
 
-	/// <summary>Images of the global image list drawn over each other (a base image and overlays), added to the list once.</summary>
 	/// <summary>How an image index is coloured when composed.</summary>
 	public enum EnumBWConversionMode
 	{
@@ -99,6 +98,7 @@ namespace Quest.Toad.Controls
 		DesaturateBackground,
 	}
 
+	/// <summary>Images of the global image list drawn over each other (a base image and overlays), added to the list once.</summary>
 	public static class CompositeImageManager
 	{
 		private static readonly Dictionary<string, int> s_composites = new Dictionary<string, int>();

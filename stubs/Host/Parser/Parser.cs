@@ -6,7 +6,6 @@ using Quest.QP5;
 
 namespace Quest.Toad.Parser
 {
-	/// <summary>A platform's SQL parser, as a connection gives it.</summary>
 	/// <summary>SQL chunk kinds beyond the lexer's own chunk types; numbered past them.</summary>
 	public enum SQLChunkType
 	{
@@ -15,6 +14,7 @@ namespace Quest.Toad.Parser
 		PackageBody
 	}
 
+	/// <summary>A platform's SQL parser, as a connection gives it.</summary>
 	public interface IParser
 	{
 		/// <summary>The script's chunks (statements and batches), in order.</summary>

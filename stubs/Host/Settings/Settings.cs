@@ -33,7 +33,6 @@ namespace Quest.Toad.Settings
 		}
 	}
 
-	/// <summary>Settings of the host application that plug-ins read.</summary>
 	/// <summary>A setting: its default and the value now in force.</summary>
 	public class Setting<T>
 	{
@@ -45,6 +44,7 @@ namespace Quest.Toad.Settings
 		public override string ToString() { return Convert.ToString(CurrentValue); }
 	}
 
+	/// <summary>Settings of the host application that plug-ins read.</summary>
 	public class ToadSettings
 	{
 		public enum LookAndFeelEnum { Default, Skin }

@@ -166,7 +166,6 @@ namespace Quest.Toad.Trl
 
 		public event EventHandler QueryDone;
 
-		/// <summary>The result table, filled on first use.</summary>
 		/// <summary>
 		/// The result table, filled on first use. With BackgroundProcessing the query starts on a
 		/// worker thread and an empty table is given until it is done; Updated fires then.
