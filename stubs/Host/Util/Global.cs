@@ -52,8 +52,8 @@ namespace Quest.Toad.Util
 		/// <summary>The open tool window of the type, or null.</summary>
 		public Control FindOpenedToolWin(Type type)
 		{
-			Control c;
-			return toolWindows.TryGetValue(type, out c) && !c.IsDisposed ? c : null;
+			Control toolWindow;
+			return toolWindows.TryGetValue(type, out toolWindow) && !toolWindow.IsDisposed ? toolWindow : null;
 		}
 
 		/// <summary>The tool window of the type; when create is set one is made (with its parameterless constructor) and docked at the window's foot.</summary>
@@ -64,24 +64,24 @@ namespace Quest.Toad.Util
 
 		public Control GetToolWin(Type type, bool create, bool show)
 		{
-			Control c = FindOpenedToolWin(type);
-			if (c == null && create)
+			Control toolWindow = FindOpenedToolWin(type);
+			if (toolWindow == null && create)
 			{
-				c = (Control)Activator.CreateInstance(type);
-				toolWindows[type] = c;
-				c.Dock = DockStyle.Bottom;
-				Controls.Add(c);
+				toolWindow = (Control)Activator.CreateInstance(type);
+				toolWindows[type] = toolWindow;
+				toolWindow.Dock = DockStyle.Bottom;
+				Controls.Add(toolWindow);
 			}
-			if (c != null && show) c.Show();
-			return c;
+			if (toolWindow != null && show) toolWindow.Show();
+			return toolWindow;
 		}
 
 		public void ShowToolWin(Guid id, bool show, bool activate)
 		{
-			Control c;
-			if (!toolWindowsById.TryGetValue(id, out c)) return;
-			c.Visible = show;
-			if (activate) c.Focus();
+			Control toolWindow;
+			if (!toolWindowsById.TryGetValue(id, out toolWindow)) return;
+			toolWindow.Visible = show;
+			if (activate) toolWindow.Focus();
 		}
 
 		public void OpenFile(string fileName, object parameters)
@@ -308,13 +308,13 @@ namespace Quest.Toad.Util
 		public static string SubstituteParameters(string sql, IDataParameter[] parameters)
 		{
 			if (parameters == null) return sql;
-			foreach (IDataParameter p in parameters.OrderByDescending(x => x.ParameterName.Length))
+			foreach (IDataParameter parameter in parameters.OrderByDescending(x => x.ParameterName.Length))
 			{
-				object v = p.Value;
-				string literal = v == null || v is DBNull ? "NULL"
-					: (v is string || v is DateTime || v is Guid || IsDbTypeStringType(p.DbType)) ? "'" + Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''") + "'"
-					: Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
-				sql = Regex.Replace(sql, @"(?<![:\w]):" + Regex.Escape(p.ParameterName.TrimStart('@', ':')) + @"\b", literal.Replace("$", "$$"));
+				object value = parameter.Value;
+				string literal = value == null || value is DBNull ? "NULL"
+					: (value is string || value is DateTime || value is Guid || IsDbTypeStringType(parameter.DbType)) ? "'" + Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''") + "'"
+					: Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+				sql = Regex.Replace(sql, @"(?<![:\w]):" + Regex.Escape(parameter.ParameterName.TrimStart('@', ':')) + @"\b", literal.Replace("$", "$$"));
 			}
 			return sql;
 		}
@@ -325,12 +325,12 @@ namespace Quest.Toad.Util
 			if (string.IsNullOrEmpty(sql)) return null;
 			List<object> result = new List<object>();
 			HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-			foreach (Match m in Regex.Matches(sql, @"(?<![:\w]):([A-Za-z_]\w*)"))
+			foreach (Match match in Regex.Matches(sql, @"(?<![:\w]):([A-Za-z_]\w*)"))
 			{
-				if (!seen.Add(m.Groups[1].Value)) continue;
-				IDataParameter p = connection.CreateParameter(null, null);
-				p.ParameterName = connection.ParameterMarker + m.Groups[1].Value;
-				result.Add(p);
+				if (!seen.Add(match.Groups[1].Value)) continue;
+				IDataParameter parameter = connection.CreateParameter(null, null);
+				parameter.ParameterName = connection.ParameterMarker + match.Groups[1].Value;
+				result.Add(parameter);
 			}
 			return result.Count == 0 ? null : result.ToArray();
 		}
