@@ -67,10 +67,10 @@ namespace Quest.Toad.Cache
 		{
 			lock (listenPaths)
 			{
-				foreach (object p in paths ?? new object[0])
+				foreach (object path in paths ?? new object[0])
 				{
-					string s = p is ITrl ? ((ITrl)p).Location : Convert.ToString(p);
-					if (!string.IsNullOrEmpty(s) && !listenPaths.Contains(s)) listenPaths.Add(s);
+					string listenPath = path is ITrl ? ((ITrl)path).Location : Convert.ToString(path);
+					if (!string.IsNullOrEmpty(listenPath) && !listenPaths.Contains(listenPath)) listenPaths.Add(listenPath);
 				}
 			}
 		}
@@ -117,9 +117,9 @@ namespace Quest.Toad.Cache
 		/// <summary>The cache of the Trl's location, locked until Release; null when there is none.</summary>
 		public static ILiveCache FindAndLockCache(ITrl trl)
 		{
-			LiveCache c = (LiveCache)Find(trl == null ? null : trl.Location);
-			if (c != null) Monitor.Enter(c);
-			return c;
+			LiveCache cache = (LiveCache)Find(trl == null ? null : trl.Location);
+			if (cache != null) Monitor.Enter(cache);
+			return cache;
 		}
 
 		public static bool IsLocationInPaths(string location, IEnumerable<string> paths)
