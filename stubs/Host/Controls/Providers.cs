@@ -286,19 +286,19 @@ namespace Quest.Toad.Controls
 			{
 				g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 				float radius = Math.Min(size.Width, size.Height) / 2f - 2.5f;
-				float dot = Math.Max(2f, radius / 2.5f);
+				float dotSize = Math.Max(2f, radius / 2.5f);
 				PointF centre = new PointF(size.Width / 2f, size.Height / 2f);
-				for (int n = 0; n < ProgressStepCount; n++)
+				for (int dotIndex = 0; dotIndex < ProgressStepCount; dotIndex++)
 				{
-					double angle = 2 * Math.PI * n / ProgressStepCount - Math.PI / 2;
-					float x = centre.X + (float)(radius * Math.Cos(angle)) - dot / 2;
-					float y = centre.Y + (float)(radius * Math.Sin(angle)) - dot / 2;
+					double angle = 2 * Math.PI * dotIndex / ProgressStepCount - Math.PI / 2;
+					float x = centre.X + (float)(radius * Math.Cos(angle)) - dotSize / 2;
+					float y = centre.Y + (float)(radius * Math.Sin(angle)) - dotSize / 2;
 					// The dot of this step is dark, the one before it mid-grey, the rest light.
-					int age = (step - n + ProgressStepCount) % ProgressStepCount;
+					int age = (step - dotIndex + ProgressStepCount) % ProgressStepCount;
 					Color colour = age == 0 ? Color.FromArgb(64, 64, 64) : age == 1 ? Color.FromArgb(140, 140, 140) : Color.FromArgb(210, 210, 210);
 					using (SolidBrush brush = new SolidBrush(colour))
 					{
-						g.FillEllipse(brush, x, y, dot, dot);
+						g.FillEllipse(brush, x, y, dotSize, dotSize);
 					}
 				}
 			}
