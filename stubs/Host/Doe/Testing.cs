@@ -289,18 +289,18 @@ namespace Quest.Toad.Doe.Testing.Changes
 			bool last = index == parts.Length - 1;
 			if (bracket >= 0)
 			{
-				int item = int.Parse(part.Substring(bracket + 1, part.Length - bracket - 2));
+				int itemIndex = int.Parse(part.Substring(bracket + 1, part.Length - bracket - 2));
 				IList list = property.GetValue(target, null) as IList;
 				if (list == null) return;
-				if (item >= list.Count)
+				if (itemIndex >= list.Count)
 				{
-					TestingCollectionAttribute collection = (TestingCollectionAttribute)Attribute.GetCustomAttribute(property, typeof(TestingCollectionAttribute), true);
-					MethodInfo create = collection == null ? null : target.GetType().GetMethod(collection.CreateMethod, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+					TestingCollectionAttribute collectionAttribute = (TestingCollectionAttribute)Attribute.GetCustomAttribute(property, typeof(TestingCollectionAttribute), true);
+					MethodInfo create = collectionAttribute == null ? null : target.GetType().GetMethod(collectionAttribute.CreateMethod, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 					if (create == null) return;
 					object created = create.Invoke(target, create.GetParameters().Length == 0 ? null : new object[create.GetParameters().Length]);
 					if (created != null && !list.Contains(created)) list.Add(created);
 				}
-				if (!last && item < list.Count) Apply(list[item], parts, index + 1, value);
+				if (!last && itemIndex < list.Count) Apply(list[itemIndex], parts, index + 1, value);
 				return;
 			}
 			if (last)
