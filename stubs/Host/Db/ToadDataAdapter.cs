@@ -99,9 +99,9 @@ namespace Quest.Toad.Db
 				do
 				{
 					if (reader.FieldCount == 0) continue;
-					FastTable t = new FastTable();
-					ReadInto(reader, t);
-					tables.Add(t);
+					FastTable table = new FastTable();
+					ReadInto(reader, table);
+					tables.Add(table);
 				}
 				while (!cancelled && reader.NextResult());
 			}

@@ -91,9 +91,9 @@ namespace Quest.Toad.ExplainPlan
 			get
 			{
 				if (Parent == null) return null;
-				BasePlanStepInfo p = Parent;
-				while (p.Parent != null) p = p.Parent;
-				return p;
+				BasePlanStepInfo root = Parent;
+				while (root.Parent != null) root = root.Parent;
+				return root;
 			}
 		}
 

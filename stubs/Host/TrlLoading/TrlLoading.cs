@@ -189,17 +189,17 @@ namespace Quest.Toad.Common.Workflows
 		{
 			lock (runtimes)
 			{
-				WorkflowRuntime r;
-				if (!runtimes.TryGetValue(connection, out r))
+				WorkflowRuntime runtime;
+				if (!runtimes.TryGetValue(connection, out runtime))
 				{
-					r = new WorkflowRuntime();
-					r.AddService(new ExternalDataExchangeService());
-					r.AddService(new BaseTrlUpdatedMonitorManager());
-					r.AddService(connection);
-					r.StartRuntime();
-					runtimes[connection] = r;
+					runtime = new WorkflowRuntime();
+					runtime.AddService(new ExternalDataExchangeService());
+					runtime.AddService(new BaseTrlUpdatedMonitorManager());
+					runtime.AddService(connection);
+					runtime.StartRuntime();
+					runtimes[connection] = runtime;
 				}
-				return r;
+				return runtime;
 			}
 		}
 
