@@ -143,12 +143,12 @@ namespace TdsServer
 			{
 				// TABNAME: the one table; COLINFO: each column of it, its keys marked
 				MemoryStream names = new MemoryStream(), info = new MemoryStream();
-				BinaryWriter n = new BinaryWriter(names, Encoding.Unicode), i = new BinaryWriter(info);
-				n.Write((byte)BaseTable.Length);
-				foreach (string part in BaseTable) Tds.WriteUsVarChar(n, part);
+				BinaryWriter namesWriter = new BinaryWriter(names, Encoding.Unicode), infoWriter = new BinaryWriter(info);
+				namesWriter.Write((byte)BaseTable.Length);
+				foreach (string part in BaseTable) Tds.WriteUsVarChar(namesWriter, part);
 				for (int c = 0; c < Columns.Length; c++)
 				{
-					i.Write(new[] { (byte)(c + 1), (byte)1, (byte)(Keys.Contains(Columns[c].Name) ? 0x08 : 0) });
+					infoWriter.Write(new[] { (byte)(c + 1), (byte)1, (byte)(Keys.Contains(Columns[c].Name) ? 0x08 : 0) });
 				}
 				w.Write((byte)0xA4);
 				w.Write((ushort)names.Length);

@@ -299,11 +299,11 @@ namespace TdsServer
 			EnvChange(w, 1, _database, "master");
 			EnvChange(w, 7, Tds.Collation, new byte[0]);
 			MemoryStream ack = new MemoryStream();
-			BinaryWriter a = new BinaryWriter(ack, Encoding.Unicode);
-			a.Write((byte)1); // SQL interface
-			a.Write(new byte[] { 0x74, 0x00, 0x00, 0x04 }); // TDS 7.4
-			Tds.WriteBVarChar(a, "Microsoft SQL Server");
-			a.Write(new[] { (byte)_server.Version.Major, (byte)_server.Version.Minor, (byte)(_server.Version.Build >> 8), (byte)_server.Version.Build });
+			BinaryWriter ackWriter = new BinaryWriter(ack, Encoding.Unicode);
+			ackWriter.Write((byte)1); // SQL interface
+			ackWriter.Write(new byte[] { 0x74, 0x00, 0x00, 0x04 }); // TDS 7.4
+			Tds.WriteBVarChar(ackWriter, "Microsoft SQL Server");
+			ackWriter.Write(new[] { (byte)_server.Version.Major, (byte)_server.Version.Minor, (byte)(_server.Version.Build >> 8), (byte)_server.Version.Build });
 			w.Write((byte)0xAD); // LOGINACK
 			w.Write((ushort)ack.Length);
 			w.Write(ack.ToArray());
@@ -413,14 +413,14 @@ namespace TdsServer
 		private void Error(BinaryWriter w, int number, byte errorClass, string message)
 		{
 			MemoryStream token = new MemoryStream();
-			BinaryWriter t = new BinaryWriter(token, Encoding.Unicode);
-			t.Write(number);
-			t.Write((byte)1); // state
-			t.Write(errorClass);
-			Tds.WriteUsVarChar(t, message);
-			Tds.WriteBVarChar(t, Environment.MachineName);
-			Tds.WriteBVarChar(t, ""); // procedure
-			t.Write(1); // line
+			BinaryWriter tokenWriter = new BinaryWriter(token, Encoding.Unicode);
+			tokenWriter.Write(number);
+			tokenWriter.Write((byte)1); // state
+			tokenWriter.Write(errorClass);
+			Tds.WriteUsVarChar(tokenWriter, message);
+			Tds.WriteBVarChar(tokenWriter, Environment.MachineName);
+			Tds.WriteBVarChar(tokenWriter, ""); // procedure
+			tokenWriter.Write(1); // line
 			w.Write((byte)(errorClass > 10 ? 0xAA : 0xAB)); // ERROR, or INFO for a message
 			w.Write((ushort)token.Length);
 			w.Write(token.ToArray());
