@@ -137,10 +137,10 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemTextEdit;
-			if (s == null) return;
-			maxLength = s.maxLength; passwordChar = s.passwordChar; useSystemPasswordChar = s.useSystemPasswordChar; CharacterCasing = s.CharacterCasing;
-			Mask.MaskType = s.Mask.MaskType; Mask.EditMask = s.Mask.EditMask; Mask.UseMaskAsDisplayFormat = s.Mask.UseMaskAsDisplayFormat;
+			var source = item as RepositoryItemTextEdit;
+			if (source == null) return;
+			maxLength = source.maxLength; passwordChar = source.passwordChar; useSystemPasswordChar = source.useSystemPasswordChar; CharacterCasing = source.CharacterCasing;
+			Mask.MaskType = source.Mask.MaskType; Mask.EditMask = source.Mask.EditMask; Mask.UseMaskAsDisplayFormat = source.Mask.UseMaskAsDisplayFormat;
 		}
 	}
 
@@ -154,8 +154,8 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemMemoEdit;
-			if (s != null) { ScrollBars = s.ScrollBars; WordWrap = s.WordWrap; AcceptsReturn = s.AcceptsReturn; AcceptsTab = s.AcceptsTab; }
+			var source = item as RepositoryItemMemoEdit;
+			if (source != null) { ScrollBars = source.ScrollBars; WordWrap = source.WordWrap; AcceptsReturn = source.AcceptsReturn; AcceptsTab = source.AcceptsTab; }
 		}
 	}
 
@@ -191,13 +191,13 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemButtonEdit;
-			if (s == null) return;
-			fTextEditStyle = s.fTextEditStyle;
+			var source = item as RepositoryItemButtonEdit;
+			if (source == null) return;
+			fTextEditStyle = source.fTextEditStyle;
 			Buttons.Clear();
-			foreach (EditorButton b in s.Buttons) Buttons.Add(b);
-			ButtonClick += (o, e) => s.RaiseButtonClick(o, e);
-			ButtonPressed += (o, e) => s.RaiseButtonPressed(o, e);
+			foreach (EditorButton b in source.Buttons) Buttons.Add(b);
+			ButtonClick += (o, e) => source.RaiseButtonClick(o, e);
+			ButtonPressed += (o, e) => source.RaiseButtonPressed(o, e);
 		}
 	}
 
@@ -211,9 +211,9 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemHyperLinkEdit;
-			if (s == null) return;
-			Caption = s.Caption; SingleClick = s.SingleClick; LinkColor = s.LinkColor;
+			var source = item as RepositoryItemHyperLinkEdit;
+			if (source == null) return;
+			Caption = source.Caption; SingleClick = source.SingleClick; LinkColor = source.LinkColor;
 		}
 	}
 
@@ -233,13 +233,13 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemPopupBase;
-			if (s == null) return;
-			ShowDropDown = s.ShowDropDown;
-			QueryPopUp += (o, e) => s.RaiseQueryPopUp(o, e);
-			Popup += (o, e) => s.RaisePopup(o, e);
-			CloseUp += (o, e) => s.RaiseCloseUp(o, e);
-			Closed += (o, e) => s.RaiseClosed(o, e);
+			var source = item as RepositoryItemPopupBase;
+			if (source == null) return;
+			ShowDropDown = source.ShowDropDown;
+			QueryPopUp += (o, e) => source.RaiseQueryPopUp(o, e);
+			Popup += (o, e) => source.RaisePopup(o, e);
+			CloseUp += (o, e) => source.RaiseCloseUp(o, e);
+			Closed += (o, e) => source.RaiseClosed(o, e);
 		}
 	}
 
@@ -273,13 +273,13 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemComboBox;
-			if (s == null) return;
-			DropDownRows = s.DropDownRows; AutoComplete = s.AutoComplete; Sorted = s.Sorted; CaseSensitiveSearch = s.CaseSensitiveSearch;
-			items.BeginUpdate(); items.Clear(); foreach (var o in s.Items) items.Add(o); items.EndUpdate();
-			DrawItem += (o, e) => s.RaiseDrawItem(o, e);
-			SelectedIndexChanged += (o, e) => s.RaiseSelectedIndexChanged(o, e);
-			SelectedValueChanged += (o, e) => s.RaiseSelectedValueChanged(o, e);
+			var source = item as RepositoryItemComboBox;
+			if (source == null) return;
+			DropDownRows = source.DropDownRows; AutoComplete = source.AutoComplete; Sorted = source.Sorted; CaseSensitiveSearch = source.CaseSensitiveSearch;
+			items.BeginUpdate(); items.Clear(); foreach (var o in source.Items) items.Add(o); items.EndUpdate();
+			DrawItem += (o, e) => source.RaiseDrawItem(o, e);
+			SelectedIndexChanged += (o, e) => source.RaiseSelectedIndexChanged(o, e);
+			SelectedValueChanged += (o, e) => source.RaiseSelectedValueChanged(o, e);
 		}
 	}
 
@@ -302,8 +302,8 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemImageComboBox;
-			if (s != null) { SmallImages = s.SmallImages; LargeImages = s.LargeImages; GlyphAlignment = s.GlyphAlignment; }
+			var source = item as RepositoryItemImageComboBox;
+			if (source != null) { SmallImages = source.SmallImages; LargeImages = source.LargeImages; GlyphAlignment = source.GlyphAlignment; }
 		}
 	}
 
@@ -325,8 +325,8 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemSpinEdit;
-			if (s != null) { MinValue = s.MinValue; MaxValue = s.MaxValue; IsFloatValue = s.IsFloatValue; Increment = s.Increment; }
+			var source = item as RepositoryItemSpinEdit;
+			if (source != null) { MinValue = source.MinValue; MaxValue = source.MaxValue; IsFloatValue = source.IsFloatValue; Increment = source.Increment; }
 		}
 	}
 
@@ -354,12 +354,12 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemCheckEdit;
-			if (s == null) return;
-			caption = s.caption; checkStyle = s.checkStyle; RadioGroupIndex = s.RadioGroupIndex; AllowGrayed = s.AllowGrayed;
-			ValueChecked = s.ValueChecked; ValueUnchecked = s.ValueUnchecked; ValueGrayed = s.ValueGrayed; NullStyle = s.NullStyle; GlyphAlignment = s.GlyphAlignment;
-			CheckedChanged += (o, e) => s.RaiseCheckedChanged(o, e);
-			CheckStateChanged += (o, e) => s.RaiseCheckStateChanged(o, e);
+			var source = item as RepositoryItemCheckEdit;
+			if (source == null) return;
+			caption = source.caption; checkStyle = source.checkStyle; RadioGroupIndex = source.RadioGroupIndex; AllowGrayed = source.AllowGrayed;
+			ValueChecked = source.ValueChecked; ValueUnchecked = source.ValueUnchecked; ValueGrayed = source.ValueGrayed; NullStyle = source.NullStyle; GlyphAlignment = source.GlyphAlignment;
+			CheckedChanged += (o, e) => source.RaiseCheckedChanged(o, e);
+			CheckStateChanged += (o, e) => source.RaiseCheckStateChanged(o, e);
 		}
 	}
 
@@ -377,10 +377,10 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemRadioGroup;
-			if (s == null) return;
-			Columns = s.Columns;
-			Items.Clear(); foreach (RadioGroupItem i in s.Items) Items.Add(i);
+			var source = item as RepositoryItemRadioGroup;
+			if (source == null) return;
+			Columns = source.Columns;
+			Items.Clear(); foreach (RadioGroupItem i in source.Items) Items.Add(i);
 		}
 	}
 
@@ -398,8 +398,8 @@ namespace DevExpress.XtraEditors.Repository
 		protected override void AssignCore(RepositoryItem item)
 		{
 			base.AssignCore(item);
-			var s = item as RepositoryItemPictureEdit;
-			if (s != null) { SizeMode = s.SizeMode; ShowMenu = s.ShowMenu; InitialImage = s.InitialImage; PictureAlignment = s.PictureAlignment; }
+			var source = item as RepositoryItemPictureEdit;
+			if (source != null) { SizeMode = source.SizeMode; ShowMenu = source.ShowMenu; InitialImage = source.InitialImage; PictureAlignment = source.PictureAlignment; }
 		}
 	}
 
