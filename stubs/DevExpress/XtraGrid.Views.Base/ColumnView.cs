@@ -901,29 +901,29 @@ namespace DevExpress.XtraGrid.Views.Base
 		protected virtual AppearanceObject RowStyleAppearance(int rowHandle, GridColumn column)
 		{
 			if (RowCellStyle == null) return null;
-			var a = new AppearanceObject();
-			RowCellStyle(this, new RowCellStyleEventArgs(rowHandle, column, a));
-			return a;
+			var appearance = new AppearanceObject();
+			RowCellStyle(this, new RowCellStyleEventArgs(rowHandle, column, appearance));
+			return appearance;
 		}
 		void OnCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
 		{
 			if (CustomDrawCell == null || e.RowIndex < 0) return;
 			var column = ColumnOf(e.ColumnIndex);
 			if (column == null) return;
-			var a = new AppearanceObject();
-			a.BackColor = e.CellStyle.BackColor; a.ForeColor = e.CellStyle.ForeColor; a.Font = e.CellStyle.Font;
-			a.Options.UseBackColor = false; a.Options.UseForeColor = false; a.Options.UseFont = false;
+			var appearance = new AppearanceObject();
+			appearance.BackColor = e.CellStyle.BackColor; appearance.ForeColor = e.CellStyle.ForeColor; appearance.Font = e.CellStyle.Font;
+			appearance.Options.UseBackColor = false; appearance.Options.UseForeColor = false; appearance.Options.UseFont = false;
 			const DataGridViewPaintParts background = DataGridViewPaintParts.Background | DataGridViewPaintParts.SelectionBackground | DataGridViewPaintParts.Border;
 			e.Paint(e.ClipBounds, e.PaintParts & background); // the background before the handler, the content after it: what the handler draws stays
 			e.Handled = true;
 			using (var cache = new GraphicsCache(e.Graphics))
 			{
-				var args = new RowCellCustomDrawEventArgs(cache, e.CellBounds, a, e.RowIndex, column, GetRowCellValue(e.RowIndex, column), GetRowCellDisplayText(e.RowIndex, column));
+				var args = new RowCellCustomDrawEventArgs(cache, e.CellBounds, appearance, e.RowIndex, column, GetRowCellValue(e.RowIndex, column), GetRowCellDisplayText(e.RowIndex, column));
 				CustomDrawCell(this, args);
 				if (args.Handled) return;
-				if (a.Options.UseBackColor) { e.CellStyle.BackColor = a.BackColor; e.Paint(e.ClipBounds, e.PaintParts & (DataGridViewPaintParts.Background | DataGridViewPaintParts.Border)); }
-				if (a.Options.UseForeColor) e.CellStyle.ForeColor = a.ForeColor;
-				if (a.Options.UseFont) e.CellStyle.Font = a.Font;
+				if (appearance.Options.UseBackColor) { e.CellStyle.BackColor = appearance.BackColor; e.Paint(e.ClipBounds, e.PaintParts & (DataGridViewPaintParts.Background | DataGridViewPaintParts.Border)); }
+				if (appearance.Options.UseForeColor) e.CellStyle.ForeColor = appearance.ForeColor;
+				if (appearance.Options.UseFont) e.CellStyle.Font = appearance.Font;
 				// the text is the handler's DisplayText: a blanked one draws nothing
 				new DataGridViewCellPaintingEventArgs(grid, e.Graphics, e.ClipBounds, e.CellBounds, e.RowIndex, e.ColumnIndex, e.State, e.Value, e.FormattedValue is string ? args.DisplayText : e.FormattedValue, e.ErrorText, e.CellStyle, e.AdvancedBorderStyle, e.PaintParts).Paint(e.ClipBounds, e.PaintParts & ~background);
 			}

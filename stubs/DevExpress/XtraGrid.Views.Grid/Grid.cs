@@ -158,17 +158,17 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool GetRowExpanded(int rowHandle) { return false; }
 		protected override AppearanceObject RowStyleAppearance(int rowHandle, GridColumn column)
 		{
-			var a = base.RowStyleAppearance(rowHandle, column);
-			if (RowStyle == null) return a;
-			var r = new AppearanceObject();
-			if (a != null) r.Assign(a);
+			var cellAppearance = base.RowStyleAppearance(rowHandle, column);
+			if (RowStyle == null) return cellAppearance;
+			var rowAppearance = new AppearanceObject();
+			if (cellAppearance != null) rowAppearance.Assign(cellAppearance);
 			var state = GridRowCellState.Default;
 			if (rowHandle == FocusedRowHandle) state |= GridRowCellState.Focused;
 			if (IsRowSelected(rowHandle)) state |= GridRowCellState.Selected;
 			if (GridControl != null && GridControl.ContainsFocus) state |= GridRowCellState.GridFocused;
 			if (rowHandle % 2 == 0) state |= GridRowCellState.Even; else state |= GridRowCellState.Odd;
-			RowStyle(this, new RowStyleEventArgs(rowHandle, r, state));
-			return r;
+			RowStyle(this, new RowStyleEventArgs(rowHandle, rowAppearance, state));
+			return rowAppearance;
 		}
 		protected override void ApplyViewOptions(DataGridView g)
 		{

@@ -528,17 +528,17 @@ namespace DevExpress.XtraTreeList
 					int w = i == 0 ? Math.Max(0, bounds[i].Item2 + bounds[i].Item3 - e.Bounds.X) : bounds[i].Item3;
 					var r = new Rectangle(x, e.Bounds.Y, w, e.Bounds.Height);
 					if (r.Width <= 0) continue;
-					var a = new AppearanceObject();
-					a.Assign(col.AppearanceCell);
+					var appearance = new AppearanceObject();
+					appearance.Assign(col.AppearanceCell);
 					object value = node.GetValue(col);
-					var args = new CustomDrawNodeCellEventArgs(cache, r, a, node, col, value, node.GetDisplayText(col)) { Focused = selected };
+					var args = new CustomDrawNodeCellEventArgs(cache, r, appearance, node, col, value, node.GetDisplayText(col)) { Focused = selected };
 					CustomDrawNodeCell?.Invoke(this, args);
 					if (args.Handled) continue;
-					if (a.Options.UseBackColor && !selected) e.Graphics.FillRectangle(cache.GetSolidBrush(a.BackColor), r);
+					if (appearance.Options.UseBackColor && !selected) e.Graphics.FillRectangle(cache.GetSolidBrush(appearance.BackColor), r);
 					if (value is bool b && col.ColumnEdit is RepositoryItemCheckEdit)
 						ControlPaint.DrawCheckBox(e.Graphics, new Rectangle(r.X + 2, r.Y + (r.Height - 13) / 2, 13, 13), b ? ButtonState.Checked : ButtonState.Normal);
 					else
-						TextRenderer.DrawText(e.Graphics, args.CellText, a.Options.UseFont ? a.Font : view.Font, new Rectangle(r.X + 2, r.Y, r.Width - 4, r.Height), a.Options.UseForeColor && !selected ? a.ForeColor : fore, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+						TextRenderer.DrawText(e.Graphics, args.CellText, appearance.Options.UseFont ? appearance.Font : view.Font, new Rectangle(r.X + 2, r.Y, r.Width - 4, r.Height), appearance.Options.UseForeColor && !selected ? appearance.ForeColor : fore, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
 				}
 			}
 		}
