@@ -449,7 +449,7 @@ namespace DevExpress.XtraTreeList
 		void ApplyNodeImages(TreeListNode node, TreeNode t)
 		{
 			int image = node.ImageIndex, select = node.SelectImageIndex >= 0 ? node.SelectImageIndex : node.ImageIndex, state = node.StateImageIndex;
-			if (GetSelectImage != null) { var e = new GetSelectImageEventArgs(node, image, false); GetSelectImage(this, e); image = e.NodeImageIndex; var f = new GetSelectImageEventArgs(node, select, true); GetSelectImage(this, f); select = f.NodeImageIndex; }
+			if (GetSelectImage != null) { var imageArgs = new GetSelectImageEventArgs(node, image, false); GetSelectImage(this, imageArgs); image = imageArgs.NodeImageIndex; var selectArgs = new GetSelectImageEventArgs(node, select, true); GetSelectImage(this, selectArgs); select = selectArgs.NodeImageIndex; }
 			if (GetStateImage != null) { var e = new GetStateImageEventArgs(node, state); GetStateImage(this, e); state = e.NodeImageIndex; }
 			if (view.ImageList != null) { t.ImageIndex = image; t.SelectedImageIndex = select; }
 			if (view.StateImageList != null) t.StateImageIndex = state;
