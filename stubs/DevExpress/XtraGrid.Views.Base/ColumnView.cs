@@ -858,8 +858,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			else if (grid != null) LayoutChanged();
 			ApplySortInfo();
 			ApplyFilter();
-			int newFocus = grid != null && grid.CurrentCell != null ? grid.CurrentCell.RowIndex : (RowCount > 0 ? 0 : InvalidRowHandle);
-			SetFocusedRow(newFocus);
+			SetFocusedRow(grid != null && grid.CurrentCell != null ? grid.CurrentCell.RowIndex : (RowCount > 0 ? 0 : InvalidRowHandle));
 			RaiseDataSourceChanged(EventArgs.Empty);
 		}
 		void OnDataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
