@@ -285,8 +285,7 @@ namespace Shell
 				ClickStubActionControlItem item = new ClickStubActionControlItem(context, action, trls);
 				action.RunIdle(item);
 				if (item.Visibility == BarItemVisibility.Never) continue;
-				ActionEntry entry = action;
-				ToolStripMenuItem menuItem = new ToolStripMenuItem(item.Caption, null, delegate { Run(entry, trls, context); });
+				ToolStripMenuItem menuItem = new ToolStripMenuItem(item.Caption, null, delegate { Run(action, trls, context); });
 				menuItem.Enabled = item.Enabled;
 				menuItem.ToolTipText = action.ActionID;
 				items.Add(menuItem);

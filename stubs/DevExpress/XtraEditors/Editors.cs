@@ -271,10 +271,9 @@ namespace DevExpress.XtraEditors
 			SuspendLayout();
 			foreach (var old in shownButtons) { Controls.Remove(old); old.Dispose(); }
 			shownButtons.Clear();
-			foreach (EditorButton b in GetShownButtons())
+			foreach (EditorButton eb in GetShownButtons())
 			{
-				if (!b.Visible) continue;
-				var eb = b;
+				if (!eb.Visible) continue;
 				var btn = new Button
 				{
 					Text = "",
