@@ -380,11 +380,11 @@ namespace DevExpress.XtraBars
 		ContextMenuStrip shownMenu;
 		internal ContextMenuStrip BuildMenu()
 		{
-			var m = new ContextMenuStrip();
-			Fill(m, true);
-			m.Opened += (s, e) => Popup?.Invoke(this, EventArgs.Empty);
-			m.Closed += (s, e) => CloseUp?.Invoke(this, EventArgs.Empty);
-			return m;
+			var menu = new ContextMenuStrip();
+			Fill(menu, true);
+			menu.Opened += (s, e) => Popup?.Invoke(this, EventArgs.Empty);
+			menu.Closed += (s, e) => CloseUp?.Invoke(this, EventArgs.Empty);
+			return menu;
 		}
 		/// <summary>Shows the menu at a screen point unless a BeforePopup handler cancels.</summary>
 		public void ShowPopup(Point screenPoint)
@@ -526,9 +526,9 @@ namespace DevExpress.XtraBars
 			var control = (Control)sender;
 			PopupMenu menu;
 			if (!contextMenus.TryGetValue(control, out menu)) return;
-			var q = new QueryShowPopupMenuEventArgs(menu, control, e.Location);
-			QueryShowPopupMenu?.Invoke(this, q);
-			if (!q.Cancel) menu.ShowPopup(control.PointToScreen(e.Location));
+			var args = new QueryShowPopupMenuEventArgs(menu, control, e.Location);
+			QueryShowPopupMenu?.Invoke(this, args);
+			if (!args.Cancel) menu.ShowPopup(control.PointToScreen(e.Location));
 		}
 	}
 }
