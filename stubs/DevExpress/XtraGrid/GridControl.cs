@@ -77,16 +77,16 @@ namespace DevExpress.XtraGrid
 			if (navigatorStrip == null) { navigatorStrip = new ToolStrip { Dock = DockStyle.Bottom, GripStyle = ToolStripGripStyle.Hidden }; Controls.Add(navigatorStrip); }
 			navigatorStrip.Items.Clear();
 			var view = mainView as ColumnView;
-			var b = EmbeddedNavigator.Buttons;
-			Add(b.First, "|<", () => view?.MoveFirst());
-			Add(b.Prev, "<", () => view?.MovePrev());
-			Add(b.Next, ">", () => view?.MoveNext());
-			Add(b.Last, ">|", () => view?.MoveLast());
-			Add(b.Append, "+", () => view?.AddNewRow());
-			Add(b.Remove, "-", () => { if (view != null) view.DeleteRow(view.FocusedRowHandle); });
-			Add(b.Edit, "Edit", () => view?.ShowEditor());
-			Add(b.EndEdit, "OK", () => view?.CloseEditor());
-			Add(b.CancelEdit, "Cancel", () => view?.HideEditor());
+			var buttons = EmbeddedNavigator.Buttons;
+			Add(buttons.First, "|<", () => view?.MoveFirst());
+			Add(buttons.Prev, "<", () => view?.MovePrev());
+			Add(buttons.Next, ">", () => view?.MoveNext());
+			Add(buttons.Last, ">|", () => view?.MoveLast());
+			Add(buttons.Append, "+", () => view?.AddNewRow());
+			Add(buttons.Remove, "-", () => { if (view != null) view.DeleteRow(view.FocusedRowHandle); });
+			Add(buttons.Edit, "Edit", () => view?.ShowEditor());
+			Add(buttons.EndEdit, "OK", () => view?.CloseEditor());
+			Add(buttons.CancelEdit, "Cancel", () => view?.HideEditor());
 			navigatorStrip.Visible = true;
 		}
 		void Add(NavigatorButton button, string text, Action action)
