@@ -132,10 +132,10 @@ namespace DevExpress.Utils
 		public void ShowHint(string text) { ShowHint(text, Cursor.Position); }
 		public void ShowHint(string text, Point screenLocation)
 		{
-			var f = Form.ActiveForm;
-			if (f != null) tip.Show(text, f, f.PointToClient(new Point(screenLocation.X + 12, screenLocation.Y + 12)), 5000);
+			var form = Form.ActiveForm;
+			if (form != null) tip.Show(text, form, form.PointToClient(new Point(screenLocation.X + 12, screenLocation.Y + 12)), 5000);
 		}
-		public void HideHint() { var f = Form.ActiveForm; if (f != null) tip.Hide(f); }
+		public void HideHint() { var form = Form.ActiveForm; if (form != null) tip.Hide(form); }
 		/// <summary>Called by a control that uses this controller: on mouse moves over the control (or its parts)
 		/// asks the GetActiveObjectInfo handlers what to show, in the owner's coordinates, and shows it.</summary>
 		public void Attach(Control owner) { Attach(owner, owner); }
@@ -151,10 +151,10 @@ namespace DevExpress.Utils
 			var p = owner == control ? point : owner.PointToClient(control.PointToScreen(point));
 			var args = new ToolTipControllerGetActiveObjectInfoEventArgs(owner, null, null, p);
 			GetActiveObjectInfo?.Invoke(this, args);
-			var obj = args.Info?.Object;
+			var activeObject = args.Info?.Object;
 			if (args.Info == null || string.IsNullOrEmpty(args.Info.Text)) { if (lastObject != null) tip.SetToolTip(control, null); lastObject = null; return; }
-			if (!Equals(obj, lastObject) || tip.GetToolTip(control) != args.Info.Text) tip.SetToolTip(control, args.Info.Text);
-			lastObject = obj ?? args.Info.Text;
+			if (!Equals(activeObject, lastObject) || tip.GetToolTip(control) != args.Info.Text) tip.SetToolTip(control, args.Info.Text);
+			lastObject = activeObject ?? args.Info.Text;
 		}
 		protected override void Dispose(bool disposing) { if (disposing) tip.Dispose(); base.Dispose(disposing); }
 	}

@@ -32,8 +32,8 @@ namespace DevExpress.XtraEditors.ViewInfo
 		protected override void Assign(BaseControlViewInfo info)
 		{
 			base.Assign(info);
-			var b = info as BaseEditViewInfo;
-			if (b != null) { editValue = b.editValue; fDisplayText = b.fDisplayText; }
+			var source = info as BaseEditViewInfo;
+			if (source != null) { editValue = source.editValue; fDisplayText = source.fDisplayText; }
 		}
 		public override void Reset() { base.Reset(); editValue = null; fDisplayText = ""; }
 	}
