@@ -436,23 +436,23 @@ namespace DevExpress.XtraTreeList
 		}
 		TreeNode CreateViewNode(TreeListNode node)
 		{
-			var t = new TreeNode(NodeText(node)) { Tag = node };
-			node.ViewNode = t;
-			ApplyNodeImages(node, t);
+			var viewNode = new TreeNode(NodeText(node)) { Tag = node };
+			node.ViewNode = viewNode;
+			ApplyNodeImages(node, viewNode);
 			if (node.Expanded) EnsureChildren(node);
 			bool any = false;
-			foreach (TreeListNode c in node.Nodes) if (c.Visible) { t.Nodes.Add(CreateViewNode(c)); any = true; }
-			if (!any && (!node.ChildrenLoaded || node.HasChildren)) t.Nodes.Add(new TreeNode("..."));
-			if (node.Expanded && t.Nodes.Count > 0) t.Expand();
-			return t;
+			foreach (TreeListNode c in node.Nodes) if (c.Visible) { viewNode.Nodes.Add(CreateViewNode(c)); any = true; }
+			if (!any && (!node.ChildrenLoaded || node.HasChildren)) viewNode.Nodes.Add(new TreeNode("..."));
+			if (node.Expanded && viewNode.Nodes.Count > 0) viewNode.Expand();
+			return viewNode;
 		}
-		void ApplyNodeImages(TreeListNode node, TreeNode t)
+		void ApplyNodeImages(TreeListNode node, TreeNode viewNode)
 		{
 			int image = node.ImageIndex, select = node.SelectImageIndex >= 0 ? node.SelectImageIndex : node.ImageIndex, state = node.StateImageIndex;
 			if (GetSelectImage != null) { var imageArgs = new GetSelectImageEventArgs(node, image, false); GetSelectImage(this, imageArgs); image = imageArgs.NodeImageIndex; var selectArgs = new GetSelectImageEventArgs(node, select, true); GetSelectImage(this, selectArgs); select = selectArgs.NodeImageIndex; }
 			if (GetStateImage != null) { var e = new GetStateImageEventArgs(node, state); GetStateImage(this, e); state = e.NodeImageIndex; }
-			if (view.ImageList != null) { t.ImageIndex = image; t.SelectedImageIndex = select; }
-			if (view.StateImageList != null) t.StateImageIndex = state;
+			if (view.ImageList != null) { viewNode.ImageIndex = image; viewNode.SelectedImageIndex = select; }
+			if (view.StateImageList != null) viewNode.StateImageIndex = state;
 		}
 		void RebuildView()
 		{
@@ -592,11 +592,11 @@ namespace DevExpress.XtraTreeList
 				}
 			}
 		}
-		TreeListColumn ColumnAt(int x, TreeNode t)
+		TreeListColumn ColumnAt(int x, TreeNode viewNode)
 		{
 			var bounds = ColumnBounds();
 			for (int i = bounds.Count - 1; i >= 0; i--)
-				if (x >= (i == 0 ? (t == null ? 0 : t.Bounds.X) : bounds[i].Item2)) return bounds[i].Item1;
+				if (x >= (i == 0 ? (viewNode == null ? 0 : viewNode.Bounds.X) : bounds[i].Item2)) return bounds[i].Item1;
 			return null;
 		}
 		/// <summary>What is at a point of the control.</summary>
