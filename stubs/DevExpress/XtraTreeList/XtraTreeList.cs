@@ -34,18 +34,18 @@ namespace DevExpress.XtraTreeList
 		/// <summary>True when a value meets the condition (an empty Value1 passes everything for text conditions).</summary>
 		public bool CheckValue(object value)
 		{
-			string s = value == null ? "" : value.ToString();
-			string v1 = value1 == null ? "" : value1.ToString();
+			string valueText = value == null ? "" : value.ToString();
+			string value1Text = value1 == null ? "" : value1.ToString();
 			switch (Condition)
 			{
 				case FilterConditionEnum.Like:
-				case FilterConditionEnum.Contains: return v1.Length == 0 || s.IndexOf(v1.Replace("%", "").Replace("*", ""), StringComparison.CurrentCultureIgnoreCase) >= 0;
+				case FilterConditionEnum.Contains: return value1Text.Length == 0 || valueText.IndexOf(value1Text.Replace("%", "").Replace("*", ""), StringComparison.CurrentCultureIgnoreCase) >= 0;
 				case FilterConditionEnum.NotLike:
-				case FilterConditionEnum.NotContains: return v1.Length == 0 || s.IndexOf(v1.Replace("%", "").Replace("*", ""), StringComparison.CurrentCultureIgnoreCase) < 0;
-				case FilterConditionEnum.BeginsWith: return s.StartsWith(v1, StringComparison.CurrentCultureIgnoreCase);
-				case FilterConditionEnum.EndsWith: return s.EndsWith(v1, StringComparison.CurrentCultureIgnoreCase);
-				case FilterConditionEnum.Equals: return Equals(value, value1) || s == v1;
-				case FilterConditionEnum.NotEquals: return !(Equals(value, value1) || s == v1);
+				case FilterConditionEnum.NotContains: return value1Text.Length == 0 || valueText.IndexOf(value1Text.Replace("%", "").Replace("*", ""), StringComparison.CurrentCultureIgnoreCase) < 0;
+				case FilterConditionEnum.BeginsWith: return valueText.StartsWith(value1Text, StringComparison.CurrentCultureIgnoreCase);
+				case FilterConditionEnum.EndsWith: return valueText.EndsWith(value1Text, StringComparison.CurrentCultureIgnoreCase);
+				case FilterConditionEnum.Equals: return Equals(value, value1) || valueText == value1Text;
+				case FilterConditionEnum.NotEquals: return !(Equals(value, value1) || valueText == value1Text);
 				case FilterConditionEnum.Less: return Compare(value, value1) < 0;
 				case FilterConditionEnum.LessOrEqual: return Compare(value, value1) <= 0;
 				case FilterConditionEnum.Greater: return Compare(value, value1) > 0;
