@@ -223,8 +223,8 @@ namespace DevExpress.XtraEditors.Controls
 		}
 		public string GetItemDescription(object item)
 		{
-			var i = item as ImageComboBoxItem ?? GetItem(item);
-			return i != null ? i.Description : (item == null ? "" : item.ToString());
+			var imageItem = item as ImageComboBoxItem ?? GetItem(item);
+			return imageItem != null ? imageItem.Description : (item == null ? "" : item.ToString());
 		}
 	}
 

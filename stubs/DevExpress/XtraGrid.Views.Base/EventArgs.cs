@@ -137,11 +137,11 @@ namespace DevExpress.XtraGrid.Views.Base
 	{
 		public event EventHandler Changed;
 		public ViewColumnFilterInfo this[int index] { get { return (ViewColumnFilterInfo)List[index]; } }
-		public ViewColumnFilterInfo this[GridColumn column] { get { foreach (ViewColumnFilterInfo i in List) if (i.Column == column) return i; return null; } }
+		public ViewColumnFilterInfo this[GridColumn column] { get { foreach (ViewColumnFilterInfo info in List) if (info.Column == column) return info; return null; } }
 		public int Add(ViewColumnFilterInfo info) { return List.Add(info); }
 		public void Add(GridColumn column, ColumnFilterInfo filter) { List.Add(new ViewColumnFilterInfo(column, filter)); }
 		public void Remove(ViewColumnFilterInfo info) { List.Remove(info); }
-		public void Remove(GridColumn column) { var i = this[column]; if (i != null) List.Remove(i); }
+		public void Remove(GridColumn column) { var info = this[column]; if (info != null) List.Remove(info); }
 		public bool IsEmpty { get { return Count == 0; } }
 		/// <summary>The conditions joined with AND, in row-filter syntax.</summary>
 		public string Expression
