@@ -882,11 +882,11 @@ namespace DevExpress.XtraGrid.Views.Base
 			var column = ColumnOf(e.ColumnIndex);
 			if (column == null || e.RowIndex < 0) return;
 			int row = e.RowIndex;
-			var prop = grid.Columns[e.ColumnIndex].DataPropertyName;
-			object value = string.IsNullOrEmpty(prop) ? GetRowCellValue(row, column) : e.Value;
+			var dataPropertyName = grid.Columns[e.ColumnIndex].DataPropertyName;
+			object value = string.IsNullOrEmpty(dataPropertyName) ? GetRowCellValue(row, column) : e.Value;
 			if (grid.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn || grid.Columns[e.ColumnIndex] is DataGridViewImageColumn)
 			{
-				if (string.IsNullOrEmpty(prop)) { e.Value = value; e.FormattingApplied = true; }
+				if (string.IsNullOrEmpty(dataPropertyName)) { e.Value = value; e.FormattingApplied = true; }
 			}
 			else
 			{
