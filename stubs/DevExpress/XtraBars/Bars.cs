@@ -147,7 +147,7 @@ namespace DevExpress.XtraBars
 			var menu = DropDownControl as PopupMenu;
 			if (menu != null && (ButtonStyle == BarButtonStyle.DropDown || ActAsDropDown))
 			{
-				ToolStripDropDownItem d = inMenu ? (ToolStripDropDownItem)new ToolStripMenuItem() : ActAsDropDown ? (ToolStripDropDownItem)new ToolStripDropDownButton() : new ToolStripSplitButton();
+				ToolStripDropDownItem d = inMenu ? new ToolStripMenuItem() : ActAsDropDown ? new ToolStripDropDownButton() : new ToolStripSplitButton();
 				d.DropDown = menu.BuildMenu();
 				d.DropDownOpening += (s, e) => { d.DropDown = menu.BuildMenu(); };
 				if (d is ToolStripSplitButton sb) sb.ButtonClick += (s, e) => PerformClick(link);

@@ -761,7 +761,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		void OnGridKeyPress(object s, KeyPressEventArgs e)
 		{
 			RaiseKeyPress(e);
-			if (!e.Handled && !char.IsControl(e.KeyChar) && grid.IsHandleCreated) grid.BeginInvoke((Action)(() => { if (activeEditor is TextEdit edit) edit.SelectedText = e.KeyChar.ToString(); })); // the key typed on a cell is the first of its editor's text
+			if (!e.Handled && !char.IsControl(e.KeyChar) && grid.IsHandleCreated) grid.BeginInvoke(() => { if (activeEditor is TextEdit edit) edit.SelectedText = e.KeyChar.ToString(); }); // the key typed on a cell is the first of its editor's text
 		}
 		void OnGridGotFocus(object s, EventArgs e) { RaiseGotFocus(e); }
 		void OnGridLostFocus(object s, EventArgs e) { RaiseLostFocus(e); }
@@ -1002,8 +1002,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			var column = OwningColumn?.Tag as GridColumn;
 			bool viewField = column != null && DataGridView != null && OwningColumn.DataPropertyName.Length == 0 && column.UnboundType == UnboundColumnType.Bound && column.View != null;
 			object value = viewField ? column.View.GetRowCellValue(rowIndex, column) : base.GetValue(rowIndex); // a field the grid doesn't bind (not browsable) is the view's to read: Mono's check box cell shows its value as it is, unformatted
-			if (Equals(value, TrueValue)) return ThreeState ? (object)CheckState.Checked : true;
-			if (Equals(value, FalseValue)) return ThreeState ? (object)CheckState.Unchecked : false;
+			if (Equals(value, TrueValue)) return ThreeState ? CheckState.Checked : true;
+			if (Equals(value, FalseValue)) return ThreeState ? CheckState.Unchecked : false;
 			return ThreeState && Equals(value, IndeterminateValue) ? CheckState.Indeterminate : value;
 		}
 

@@ -145,7 +145,7 @@ namespace DevExpress.XtraGrid
 		/// <summary>Re-reads the rows of DataSource.</summary>
 		public void RefreshDataSource()
 		{
-			if (((RowsGrid)grid).Keying) { BeginInvoke((Action)RefreshDataSource); return; } // read once the grid's key has moved its current cell: Mono's grid fails on rows reset under that move
+			if (((RowsGrid)grid).Keying) { BeginInvoke(RefreshDataSource); return; } // read once the grid's key has moved its current cell: Mono's grid fails on rows reset under that move
 			if (dataSource != null && !(dataSource is IList || dataSource is IListSource)) { Bind(); return; }
 			if (dataSource != null && BindingContext != null)
 			{
@@ -194,7 +194,7 @@ namespace DevExpress.XtraGrid
 				if (view != null && CurrentCellAddress != new System.Drawing.Point(columnIndex, rowIndex))
 				{
 					view.CloseEditor();
-					if (view.ActiveEditor != null) { BeginInvoke((Action)KeepSelection); return false; } // the cell kept stays selected (a click selects the row clicked, a key none)
+					if (view.ActiveEditor != null) { BeginInvoke(KeepSelection); return false; } // the cell kept stays selected (a click selects the row clicked, a key none)
 				}
 				bool was = leavingNewRow;
 				leavingNewRow |= CurrentCellAddress.Y == NewRowIndex && rowIndex != NewRowIndex;

@@ -777,7 +777,7 @@ namespace Quest.Toad.Db
 
 		public void ReadRow(IDataReader reader, FastTable datatable, FastReadOptions options)
 		{
-			ReadRow(reader, datatable, options ?? new FastReadOptions(), (PrePostProcessHandler)null);
+			ReadRow(reader, datatable, options ?? new FastReadOptions(), null);
 		}
 
 		public virtual void ReadRow(IDataReader reader, FastTable datatable, FastReadOptions options, ToadDataAdapter.PrePostProcessHandler prePostProcessHandler)

@@ -434,7 +434,7 @@ namespace Quest.Toad.Debugger
 					for (int i = 0; i < parameters.Count; i++)
 					{
 						object value = grid.Rows[i].Cells[1].Value;
-						parameters[i].Value = value == null ? (object)DBNull.Value : ValueOf(parameters[i], value);
+						parameters[i].Value = value == null ? DBNull.Value : ValueOf(parameters[i], value);
 					}
 				}
 			}

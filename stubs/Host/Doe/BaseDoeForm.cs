@@ -154,7 +154,7 @@ namespace Quest.Toad.Doe
 			{
 				if (_pageList.SelectedIndex >= 0 && _pageList.SelectedIndex < _pageList.Items.Count)
 				{
-					ImageListBoxItem item = _pageList.Items[_pageList.SelectedIndex] as ImageListBoxItem;
+					ImageListBoxItem item = _pageList.Items[_pageList.SelectedIndex];
 					DoePageControl page = item == null ? null : item.Value as DoePageControl;
 					if (page != null) ActivatePage(page);
 				}
@@ -1110,7 +1110,7 @@ namespace Quest.Toad.Doe
 		{
 			for (int i = 0; i < _pageList.Items.Count; i++)
 			{
-				ImageListBoxItem item = _pageList.Items[i] as ImageListBoxItem;
+				ImageListBoxItem item = _pageList.Items[i];
 				if (item != null && item.Value == page)
 				{
 					if (_pageList.SelectedIndex != i) _pageList.SelectedIndex = i;

@@ -488,7 +488,7 @@ namespace Quest.Toad.Grid
 		public bool ShowCardView
 		{
 			get { return _grid.MainView == _cardView; }
-			set { _grid.MainView = value && _allowCardView ? (BaseView)_cardView : _gridView; }
+			set { _grid.MainView = value && _allowCardView ? _cardView : _gridView; }
 		}
 
 		/// <summary>The connection the data comes from.</summary>

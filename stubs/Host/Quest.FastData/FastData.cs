@@ -728,7 +728,7 @@ namespace Quest.FastData
 				for (int j = 0; j < values.Length; j++)
 				{
 					object v = values[j];
-					withIndex[j] = v is System.Data.SqlTypes.INullable ? (((System.Data.SqlTypes.INullable)v).IsNull ? (object)DBNull.Value : v.ToString()) : v;
+					withIndex[j] = v is System.Data.SqlTypes.INullable ? (((System.Data.SqlTypes.INullable)v).IsNull ? DBNull.Value : v.ToString()) : v;
 				}
 				withIndex[values.Length] = i;
 				dt.Rows.Add(withIndex);

@@ -225,7 +225,7 @@ namespace Quest.MaintenancePlan.Factory
 
 		public IHistoryItem[] GetHistory(IPlan plan)
 		{
-			return ReadHistory(plan == null ? (Guid?)null : plan.ID);
+			return ReadHistory(plan == null ? null : plan.ID);
 		}
 
 		internal void SavePlan(Guid id, string name, string description)
@@ -293,7 +293,7 @@ namespace Quest.MaintenancePlan.Factory
 			using (SqlConnection connection = Open())
 			using (SqlCommand command = new SqlCommand(sql, connection))
 			{
-				command.Parameters.Add("@plan_id", SqlDbType.UniqueIdentifier).Value = planId.HasValue ? (object)planId.Value : DBNull.Value;
+				command.Parameters.Add("@plan_id", SqlDbType.UniqueIdentifier).Value = planId.HasValue ? planId.Value : DBNull.Value;
 				using (SqlDataReader reader = command.ExecuteReader())
 				{
 					while (reader.Read())
