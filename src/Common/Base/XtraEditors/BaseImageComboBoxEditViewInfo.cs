@@ -34,7 +34,7 @@ namespace Quest.Toad.SqlServer.Common.Base.XtraEditors
             object l_oValue = ((BaseImageComboBoxEdit)OwnerEdit).PopupForm.ResultValue;
             if (l_oValue is TItem)
             {
-               this.EditValue = (BaseImageComboBoxItem)(TItem)l_oValue;
+               this.EditValue = (TItem)l_oValue;
             }
             else
             {
@@ -53,7 +53,7 @@ namespace Quest.Toad.SqlServer.Common.Base.XtraEditors
 
          if (EditValue != null)
          {
-            l_item = (BaseImageComboBoxItem)GetItem(EditValue);
+            l_item = GetItem(EditValue);
             // A value that matches no item is shown with its own ToString text.
             this.fDisplayText = l_item == null ? EditValue.ToString() : l_item.Description;
          }
