@@ -399,7 +399,7 @@ namespace Quest.Toad.SqlServer.Doe.Job
 			m_con = m_trl.Connection;
 			// CreateLike is loaded as Create so that the copy is scripted as a new job; any other
 			// action loads the job for Alter.
-			actionType = (Enums.EnumActionType)(action == Enums.EnumActionType.CreateLike ? Enums.EnumActionType.Create : Enums.EnumActionType.Alter);
+			actionType = action == Enums.EnumActionType.CreateLike ? Enums.EnumActionType.Create : Enums.EnumActionType.Alter;
 
 			// init must run before the notification settings are read, because they look up
 			// operator names in the list it loads.

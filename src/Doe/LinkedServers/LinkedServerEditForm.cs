@@ -377,7 +377,7 @@ namespace Quest.Toad.SqlServer.Doe.LinkedServers
                 ScriptError scrErr = new ScriptError(strTitle, strDescription, _doePageControlGeneral, this._linkedServerPropertiesEditControl.LinkedServerNameControl.MissingNameExceptionPlace, null);
 
                 scriptInfo.Errors.Add(scrErr);
-                errorProvider.SetError((Control)this._linkedServerPropertiesEditControl.LinkedServerNameControl.MissingNameExceptionPlace, scrErr.Description);
+                errorProvider.SetError(this._linkedServerPropertiesEditControl.LinkedServerNameControl.MissingNameExceptionPlace, scrErr.Description);
             }
 
             if (!_linkedServerProperties.IsLinkedServerNameCorrect)
@@ -385,7 +385,7 @@ namespace Quest.Toad.SqlServer.Doe.LinkedServers
                 ScriptError scrErr = new ScriptError(Global.GetString(typeof(LinkedServerEditForm), "Invalid Name"), Global.GetString(typeof(LinkedServerEditForm), "This linked server already exists. Please specify a different name."), _doePageControlGeneral, this._linkedServerPropertiesEditControl.LinkedServerNameControl.MissingNameExceptionPlace, null);
 
                 scriptInfo.Errors.Add(scrErr);
-                errorProvider.SetError((Control)this._linkedServerPropertiesEditControl.LinkedServerNameControl.MissingNameExceptionPlace, scrErr.Description);
+                errorProvider.SetError(this._linkedServerPropertiesEditControl.LinkedServerNameControl.MissingNameExceptionPlace, scrErr.Description);
             }
 
             // Returns true only when no error was added to the ScriptInfo.

@@ -660,7 +660,7 @@ namespace Quest.Toad.SqlServer.Doe.Operators
 			{
 				// For Alter, a deep copy of the loaded values is the baseline that GetScriptCreate
 				// compares with to write only changed parameters.
-				_operatorPropertiesStructOriginal = (OperatorPropertiesStruct) _operatorPropertiesStruct.CloneDeep() ;
+				_operatorPropertiesStructOriginal = _operatorPropertiesStruct.CloneDeep() ;
 			}
 		} 
 		#endregion

@@ -98,7 +98,7 @@ namespace Quest.Toad.SqlServer.Doe.ResourceGovernor
                         m_properties = properties;
                         m_properties.SelectedFunctionChanged += new EventHandler(prop_SelectedFunctionChanged);
 
-                        m_PropertyGrid.SelectedObject = (object)m_properties;
+                        m_PropertyGrid.SelectedObject = m_properties;
                         m_editorControl.SelectedText = m_properties.Definition;
                         this.EnableUI();
                     }

@@ -144,7 +144,7 @@ namespace Quest.Toad.SqlServer.Doe.SecurablesPropertiesPage
             {
                 listTypeObject.Add(EnumSecurablesTypeObject.CurrentServer);
             }
-            _listTypeObjectItems = (IList)listTypeObject;
+            _listTypeObjectItems = listTypeObject;
 
             // Only non-server principals have schemas, so the default schema is preselected just
             // for them.

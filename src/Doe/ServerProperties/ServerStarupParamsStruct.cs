@@ -128,7 +128,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerProperties
         {
             // ValueType.Equals compares fields, so equality comes down to ordinal, case-sensitive
             // comparison of ParameterValue. Two null values are equal.
-            bool bMatched = base.Equals(serverStarupParamsStruct as ValueType);
+            bool bMatched = base.Equals(serverStarupParamsStruct);
             if (!bMatched)
             {
                 return bMatched;

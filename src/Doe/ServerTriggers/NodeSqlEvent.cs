@@ -54,7 +54,7 @@ namespace Quest.Toad.SqlServer.Doe.ServerTriggers
 
                 bool templateValue = ChildNodes[0].Checked.Value;
                 
-                bool hasChecked = (bool)ChildNodes[0].Checked.Value;
+                bool hasChecked = ChildNodes[0].Checked.Value;
 
                 foreach (NodeSqlEvent subNode in ChildNodes)
                 {

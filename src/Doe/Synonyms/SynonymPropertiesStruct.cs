@@ -63,7 +63,7 @@ namespace Quest.Toad.SqlServer.Doe.Synonyms
         {
             // ValueType.Equals compares all seven fields, and strings by value, so a null name and
             // an empty name differ.
-            return base.Equals((object)synonymPropertiesStruct);
+            return base.Equals(synonymPropertiesStruct);
         }
 
         public override bool Equals(object oSynonymPropertiesStruct)

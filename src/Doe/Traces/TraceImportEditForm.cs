@@ -248,7 +248,7 @@ namespace Quest.Toad.SqlServer.Doe.Traces
 
         protected override void NotifySuccess()
         {
-            TraceImportProperties traceImportProperties = SqlObject.PropertiesTarget as TraceImportProperties;
+            TraceImportProperties traceImportProperties = SqlObject.PropertiesTarget;
 
             // With the profiler selected, success starts the profiler runner instead of showing
             // the import message.
@@ -422,7 +422,7 @@ namespace Quest.Toad.SqlServer.Doe.Traces
             // Clears marks from a previous check, so only current errors show.
             errorProvider.Clear();
 
-            TraceImportProperties tableProps = SqlObject.PropertiesTarget as TraceImportProperties;
+            TraceImportProperties tableProps = SqlObject.PropertiesTarget;
             
             if (string.IsNullOrEmpty(tableProps.TableName))
             {

@@ -78,7 +78,7 @@ namespace Quest.Toad.SqlServer.Doe.UDT
             DropDownEditor<EditorData> editor=new DropDownEditor<EditorData>();
 			EditorData e=(EditorData)editor.EditValue(context,provider,ed);
 			// Only an OK result returns the choice; anything else keeps the previous value.
-			if (editor.DialogResult  == System.Windows.Forms.DialogResult.OK) return (EditorData)e;
+			if (editor.DialogResult  == System.Windows.Forms.DialogResult.OK) return e;
 			else return value;
 		}
 

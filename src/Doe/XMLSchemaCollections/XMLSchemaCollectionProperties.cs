@@ -108,10 +108,10 @@ namespace Quest.Toad.SqlServer.Doe.XMLSchemaCollections
             // name; single quotes are doubled to stay inside the N'' literal.
             sb.AppendLine( String.Format(
              "IF NOT EXISTS (SELECT * FROM sys.xml_schema_collections c, sys.schemas s WHERE c.schema_id = s.schema_id AND (quotename(s.name) + '.' + quotename(c.name)) = N'{0}')",
-             (object)( nameInBrackets ?? string.Empty ).Replace( "'", "''" ) ) );
+             ( nameInBrackets ?? string.Empty ).Replace( "'", "''" ) ) );
          }
 
-         sb.AppendLine( String.Format( "CREATE XML SCHEMA COLLECTION {0} AS", (object)nameInBracketsUse ) );
+         sb.AppendLine( String.Format( "CREATE XML SCHEMA COLLECTION {0} AS", nameInBracketsUse ) );
          // Single quotes in the XML are doubled, so O'Neil becomes O''Neil inside the N'' literal;
          // null becomes an empty literal.
          sb.AppendLine( String.Format( "N'{0}'", ( XML ?? string.Empty ).Replace( "'", "''" ) ) );

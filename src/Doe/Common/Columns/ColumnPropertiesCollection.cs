@@ -117,7 +117,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Columns
                 columnPropertiesCollection.Cast<ColumnProperties2>(),
                 columnPropertiesPar => columnPropertiesPar.ColumnName,
                 columnPropertiesPar => columnPropertiesPar.ExtendedProperties,
-                bProcessMSDescriptionSeparately ? true : (bool?)null);
+                bProcessMSDescriptionSeparately ? true : null);
             if (bProcessMSDescriptionSeparately)
             {
                 Dictionary<ColumnProperties2, ExtendedPropertiesPL> dicDescriptions = new Dictionary<ColumnProperties2, ExtendedPropertiesPL>(columnPropertiesCollection.Count);

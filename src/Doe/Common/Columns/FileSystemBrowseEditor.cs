@@ -43,7 +43,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Columns
             }
 
             object ret = value;
-            EnumBrowseType type = (EnumBrowseType)(a == null ? EnumBrowseType.HDD : a.DialogType);
+            EnumBrowseType type = a == null ? EnumBrowseType.HDD : a.DialogType;
             using (AdvBrowseDialog _databaseFilesDialog = 
                 new AdvBrowseDialog(type, null, ed.Connection, true, type == EnumBrowseType.FoldersOnly, type == EnumBrowseType.FoldersOnly, false))
             {

@@ -298,7 +298,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
             set
             {
                 // Reference comparison only. Assigning the same instance is a no-op.
-                if ((object)_extendedPropertiesPL != (object)value)
+                if (_extendedPropertiesPL != value)
                 {
                     _extendedPropertiesPL = value;
                 }

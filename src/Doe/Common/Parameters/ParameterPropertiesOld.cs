@@ -191,7 +191,7 @@ namespace Quest.Toad.SqlServer.Doe.Common.Parameters
             {
                 // Only a different instance replaces the field; assigning the same instance again
                 // does nothing.
-                if ((object)_extendedPropertiesPL != (object)value)
+                if (_extendedPropertiesPL != value)
                 {
                     _extendedPropertiesPL = value;
                 }

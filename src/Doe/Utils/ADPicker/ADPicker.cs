@@ -264,7 +264,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils.ADPicker
 					Guid iid = IID;
 					// Flag 0x5 is passed as the class context; the picker object is created once
 					// and reused on later calls.
-					m_Picker = (IDSObjectPicker)UnmanagedCode.CoCreateInstance(ref clsid, null, (int)0x5, ref iid);
+					m_Picker = (IDSObjectPicker)UnmanagedCode.CoCreateInstance(ref clsid, null, 0x5, ref iid);
 				}
 				catch (COMException ex)
 				{
