@@ -50,7 +50,7 @@ namespace Quest.Toad.SqlServer.Trl
                 int i = parser.Extra.Length - 1;
                 string[] SmartItem = i <= 0 ? null : new string[i];
                 if (SmartItem != null)
-                    Array.Copy((Array)parser.Extra, (Array)SmartItem, i);
+                    Array.Copy((Array)parser.Extra, SmartItem, i);
                 parser.Extra = SmartItem;
             }
             else

@@ -323,7 +323,7 @@ namespace Quest.Toad.SqlServer.Trl.Databases
 					dbTrlData.ContainmentStatus = ((EnumDatabaseContainmentStatus)intContainment);
 				}
 			}
-			return new DatabaseTrl(sLocation, iconnection, (DatabaseTrlData)dbTrlData);
+			return new DatabaseTrl(sLocation, iconnection, dbTrlData);
 		}
 
 		protected override string ReplaceCount(string currentSql)

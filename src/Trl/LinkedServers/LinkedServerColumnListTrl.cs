@@ -15,10 +15,10 @@ namespace Quest.Toad.SqlServer.Trl.LinkedServers
         {
             base.Sql = sql;
             SqlParameter pServer = new SqlParameter("@LinkedServerName", Parser.Schema);
-            SqlParameter pDatabase = new SqlParameter("@DatabaseName", string.IsNullOrEmpty(Parser.DatabaseObject) ? (object)System.DBNull.Value : Parser.DatabaseObject);
+            SqlParameter pDatabase = new SqlParameter("@DatabaseName", string.IsNullOrEmpty(Parser.DatabaseObject) ? System.DBNull.Value : Parser.DatabaseObject);
             // Extra[0] carries the table type and is not passed to the query; only owner and name
             // are, a catalog or owner the source has none of as NULL.
-            SqlParameter pSchema = new SqlParameter("@TableSchema", string.IsNullOrEmpty(Parser.Extra[1]) ? (object)System.DBNull.Value : Parser.Extra[1]);
+            SqlParameter pSchema = new SqlParameter("@TableSchema", string.IsNullOrEmpty(Parser.Extra[1]) ? System.DBNull.Value : Parser.Extra[1]);
             SqlParameter pTable = new SqlParameter("@TableName", Parser.Extra[2]);
             Parameters = new SqlParameter[] { pServer, pDatabase, pSchema, pTable };
         }

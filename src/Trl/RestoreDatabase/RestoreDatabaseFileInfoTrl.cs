@@ -23,7 +23,7 @@ namespace Quest.Toad.SqlServer.Trl.RestoreDatabase {
     }
     public RestoreDatabaseFileInfoTrl(string pathFile, string uri, IConnection conn): base(uri, conn) {
       // Cast to object so the constructor overload that takes a value is the one selected.
-      SqlParameter namePatch = new SqlParameter("@PathFile", (object)pathFile);
+      SqlParameter namePatch = new SqlParameter("@PathFile", pathFile);
 
       Sql = sqlStatement;
       this.Parameters = new object[] { namePatch };

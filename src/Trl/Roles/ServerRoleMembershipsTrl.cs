@@ -48,7 +48,7 @@ namespace Quest.Toad.SqlServer.Trl.Roles {
 
         new public static System.Windows.Forms.Control CreateControl(ShowTrl trl, System.Windows.Forms.Control oldControl) {
             Toad.Norlera.BaseGridViewControl control = Toad.Norlera.BaseGridViewControl.CheckControl(trl, oldControl, null);
-            ((Toad.Norlera.NorleraUserControl)control).Trl = trl;
+            control.Trl = trl;
             return control;
         }
 

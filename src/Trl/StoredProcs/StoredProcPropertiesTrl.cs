@@ -98,7 +98,7 @@ namespace Quest.Toad.SqlServer.Trl.StoredProcs
           FastUtil.HideColumn(table, "Status");
         }
 
-        FastRow firstRow = table.Rows[0] as FastRow;
+        FastRow firstRow = table.Rows[0];
         // The bit flags come back as the strings "1" or "0". They are replaced in place by
         // localized text, and the properties below compare against that text.
         bool isSystem = ((string)firstRow["IsSystemObject"]).Equals("1");

@@ -153,7 +153,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
                 {
                     if (_oTempProps.Name == ConstStrings.SqlPrincipal_MS_Description)
                     {
-                        _oProp = _oTempProps as ExtendedProperty;
+                        _oProp = _oTempProps;
                         break;
                     }
                 }

@@ -87,7 +87,7 @@ namespace Quest.Toad.SqlServer.Trl.Tables
             // while the script is built. The caller's options object must not be changed by that.
             ScriptOptions newScriptOptions = scriptOptions.CloneDeep();
             StringBuilder ddl = new StringBuilder(ScriptUtils.DefaultObjectScriptLength);
-            TableProperties tableProperties = (TableProperties)SqlObject.PropertiesTarget;
+            TableProperties tableProperties = SqlObject.PropertiesTarget;
 
             //set scripting options of the properties for the context
             tableProperties.ScriptOptions = newScriptOptions;

@@ -51,7 +51,7 @@ namespace Quest.Toad.SqlServer.Trl.Traces
 		public static Control CreateControl(ShowTrl trl, Control oldControl)
 		{
 			BaseGridViewControl control = BaseGridViewControl.CheckControl(trl, oldControl, null);
-			((NorleraUserControl)control).Trl = trl;
+			control.Trl = trl;
 			return control;
 		}
 

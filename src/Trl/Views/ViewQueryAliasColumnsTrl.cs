@@ -33,7 +33,7 @@ namespace Quest.Toad.SqlServer.Trl.Views
             SSSqlPlatforms sSqlPlatform = new SSSqlPlatforms(conn);
             SSSqlPlatforms.EnumSSSqlPlatforms platformVersion;
 
-            platformVersion = (SSSqlPlatforms.EnumSSSqlPlatforms)(sSqlPlatform.IsAzure ? SSSqlPlatforms.EnumSSSqlPlatforms.SSAzure : SSSqlPlatforms.EnumSSSqlPlatforms.SS2000OrEarlier);
+            platformVersion = sSqlPlatform.IsAzure ? SSSqlPlatforms.EnumSSSqlPlatforms.SSAzure : SSSqlPlatforms.EnumSSSqlPlatforms.SS2000OrEarlier;
 
             Quest.Toad.Db.DatabaseVersion minVersion = Utils.MinDatabaseVersion(platformVersion);                                
             
