@@ -240,7 +240,7 @@ namespace Quest.Toad.SqlServer
 		{
 			SqlDataAdapter adapter = new SqlDataAdapter();
 			adapter.ReturnProviderSpecificTypes = true; 
-			return (IDbDataAdapter)adapter;
+			return adapter;
 		}
 
 		/// <summary>

@@ -272,7 +272,7 @@ namespace Quest.Toad.SqlServer
                         // is kept.
                         int nextI = i + 1;
                         if(nextI < dt.Rows.Count) {
-                            drNext = (DataRow)dt.Rows[nextI];
+                            drNext = dt.Rows[nextI];
                         }
 
                         if(AddStatement(p, drNext)) {

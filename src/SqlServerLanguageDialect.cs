@@ -426,7 +426,7 @@ namespace Quest.Toad.SqlServer
                 {
                     while (reader.Read())
                     {
-                        string schema = (string)reader.GetString(0);
+                        string schema = reader.GetString(0);
                         // dbo and sys are left out here because they are appended in fixed order
                         // afterwards, avoiding duplicates.
                         if(schema != "sys" && schema != "dbo")

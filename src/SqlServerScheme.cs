@@ -239,7 +239,7 @@ namespace Quest.Toad.SqlServer
 			{
 				// Extra[1] is used as the schema owner; a Trl of this type without Extra throws
 				// here.
-				return ServiceBrokerQueueMessagesTrl.GetTrl(parser.Schema, parser.Extra[1], parser.DatabaseObject, (SqlServerConnection)conn);
+				return ServiceBrokerQueueMessagesTrl.GetTrl(parser.Schema, parser.Extra[1], parser.DatabaseObject, conn);
 			}
 			else if (parser.Type == "EVENTTYPES")
 			{
@@ -251,7 +251,7 @@ namespace Quest.Toad.SqlServer
 			}
 			else if (parser.Type == "SERVICEBROKERCONVERSATIONMESSAGES")
 			{
-				return ServiceBrokerConversationMessagesTrl.GetTrl(parser.Schema, parser.Extra[1], parser.DatabaseObject, parser.Extra[2], (SqlServerConnection)conn);
+				return ServiceBrokerConversationMessagesTrl.GetTrl(parser.Schema, parser.Extra[1], parser.DatabaseObject, parser.Extra[2], conn);
 			}
 			else if (parser.Type == "SERVER" && parser.Extra != null && parser.Extra[1] == "DATABASEHCBLOCKS")
 			{
