@@ -122,9 +122,7 @@ namespace Quest.Toad.SqlServer.Trl.PartitionFunctions
 		/// <returns>Trl.</returns>
 		public static PartitionFunctionTrl GetTrl(IConnection iconnection, string databaseName, string functionName)
 		{
-			string trl = GetTrlLocator(iconnection, databaseName, functionName);
-			PartitionFunctionTrl partitionFunctionTrl = new PartitionFunctionTrl(trl, iconnection);
-			return partitionFunctionTrl;
+			return new PartitionFunctionTrl(GetTrlLocator(iconnection, databaseName, functionName), iconnection);
 		}
 
 		/// <summary>
@@ -152,10 +150,10 @@ namespace Quest.Toad.SqlServer.Trl.PartitionFunctions
 			get 
 			{
 				// Help related variables
-				string dpndUsesFile = "TS20.chm";
-				string dpndUsesTopic = "Tables\\Tables.htm";
+				string dpndUsedByFile = "TS20.chm";
+				string dpndUsedByTopic = "Tables\\Tables.htm";
 
-				return new ObjDependencyTrl(this.Location + "/DEPUSEDBY", this.Connection, Common.ObjDependency.PartitionFunction, dpndUsesFile, dpndUsesTopic);
+				return new ObjDependencyTrl(this.Location + "/DEPUSEDBY", this.Connection, Common.ObjDependency.PartitionFunction, dpndUsedByFile, dpndUsedByTopic);
 			}
 		}
 

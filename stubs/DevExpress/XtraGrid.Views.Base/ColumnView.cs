@@ -761,7 +761,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		void OnGridKeyPress(object s, KeyPressEventArgs e)
 		{
 			RaiseKeyPress(e);
-			if (!e.Handled && !char.IsControl(e.KeyChar) && grid.IsHandleCreated) grid.BeginInvoke((Action)(() => { if (activeEditor is TextEdit edit) edit.SelectedText = e.KeyChar.ToString(); })); // the key typed on a cell is the first of its editor's text
+			if (!e.Handled && !char.IsControl(e.KeyChar) && grid.IsHandleCreated) grid.BeginInvoke(() => { if (activeEditor is TextEdit edit) edit.SelectedText = e.KeyChar.ToString(); }); // the key typed on a cell is the first of its editor's text
 		}
 		void OnGridGotFocus(object s, EventArgs e) { RaiseGotFocus(e); }
 		void OnGridLostFocus(object s, EventArgs e) { RaiseLostFocus(e); }
@@ -858,8 +858,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			else if (grid != null) LayoutChanged();
 			ApplySortInfo();
 			ApplyFilter();
-			int newFocus = grid != null && grid.CurrentCell != null ? grid.CurrentCell.RowIndex : (RowCount > 0 ? 0 : InvalidRowHandle);
-			SetFocusedRow(newFocus);
+			SetFocusedRow(grid != null && grid.CurrentCell != null ? grid.CurrentCell.RowIndex : (RowCount > 0 ? 0 : InvalidRowHandle));
 			RaiseDataSourceChanged(EventArgs.Empty);
 		}
 		void OnDataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
@@ -883,11 +882,11 @@ namespace DevExpress.XtraGrid.Views.Base
 			var column = ColumnOf(e.ColumnIndex);
 			if (column == null || e.RowIndex < 0) return;
 			int row = e.RowIndex;
-			var prop = grid.Columns[e.ColumnIndex].DataPropertyName;
-			object value = string.IsNullOrEmpty(prop) ? GetRowCellValue(row, column) : e.Value;
+			var dataPropertyName = grid.Columns[e.ColumnIndex].DataPropertyName;
+			object value = string.IsNullOrEmpty(dataPropertyName) ? GetRowCellValue(row, column) : e.Value;
 			if (grid.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn || grid.Columns[e.ColumnIndex] is DataGridViewImageColumn)
 			{
-				if (string.IsNullOrEmpty(prop)) { e.Value = value; e.FormattingApplied = true; }
+				if (string.IsNullOrEmpty(dataPropertyName)) { e.Value = value; e.FormattingApplied = true; }
 			}
 			else
 			{
@@ -901,29 +900,29 @@ namespace DevExpress.XtraGrid.Views.Base
 		protected virtual AppearanceObject RowStyleAppearance(int rowHandle, GridColumn column)
 		{
 			if (RowCellStyle == null) return null;
-			var a = new AppearanceObject();
-			RowCellStyle(this, new RowCellStyleEventArgs(rowHandle, column, a));
-			return a;
+			var appearance = new AppearanceObject();
+			RowCellStyle(this, new RowCellStyleEventArgs(rowHandle, column, appearance));
+			return appearance;
 		}
 		void OnCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
 		{
 			if (CustomDrawCell == null || e.RowIndex < 0) return;
 			var column = ColumnOf(e.ColumnIndex);
 			if (column == null) return;
-			var a = new AppearanceObject();
-			a.BackColor = e.CellStyle.BackColor; a.ForeColor = e.CellStyle.ForeColor; a.Font = e.CellStyle.Font;
-			a.Options.UseBackColor = false; a.Options.UseForeColor = false; a.Options.UseFont = false;
+			var appearance = new AppearanceObject();
+			appearance.BackColor = e.CellStyle.BackColor; appearance.ForeColor = e.CellStyle.ForeColor; appearance.Font = e.CellStyle.Font;
+			appearance.Options.UseBackColor = false; appearance.Options.UseForeColor = false; appearance.Options.UseFont = false;
 			const DataGridViewPaintParts background = DataGridViewPaintParts.Background | DataGridViewPaintParts.SelectionBackground | DataGridViewPaintParts.Border;
 			e.Paint(e.ClipBounds, e.PaintParts & background); // the background before the handler, the content after it: what the handler draws stays
 			e.Handled = true;
 			using (var cache = new GraphicsCache(e.Graphics))
 			{
-				var args = new RowCellCustomDrawEventArgs(cache, e.CellBounds, a, e.RowIndex, column, GetRowCellValue(e.RowIndex, column), GetRowCellDisplayText(e.RowIndex, column));
+				var args = new RowCellCustomDrawEventArgs(cache, e.CellBounds, appearance, e.RowIndex, column, GetRowCellValue(e.RowIndex, column), GetRowCellDisplayText(e.RowIndex, column));
 				CustomDrawCell(this, args);
 				if (args.Handled) return;
-				if (a.Options.UseBackColor) { e.CellStyle.BackColor = a.BackColor; e.Paint(e.ClipBounds, e.PaintParts & (DataGridViewPaintParts.Background | DataGridViewPaintParts.Border)); }
-				if (a.Options.UseForeColor) e.CellStyle.ForeColor = a.ForeColor;
-				if (a.Options.UseFont) e.CellStyle.Font = a.Font;
+				if (appearance.Options.UseBackColor) { e.CellStyle.BackColor = appearance.BackColor; e.Paint(e.ClipBounds, e.PaintParts & (DataGridViewPaintParts.Background | DataGridViewPaintParts.Border)); }
+				if (appearance.Options.UseForeColor) e.CellStyle.ForeColor = appearance.ForeColor;
+				if (appearance.Options.UseFont) e.CellStyle.Font = appearance.Font;
 				// the text is the handler's DisplayText: a blanked one draws nothing
 				new DataGridViewCellPaintingEventArgs(grid, e.Graphics, e.ClipBounds, e.CellBounds, e.RowIndex, e.ColumnIndex, e.State, e.Value, e.FormattedValue is string ? args.DisplayText : e.FormattedValue, e.ErrorText, e.CellStyle, e.AdvancedBorderStyle, e.PaintParts).Paint(e.ClipBounds, e.PaintParts & ~background);
 			}
@@ -1003,8 +1002,8 @@ namespace DevExpress.XtraGrid.Views.Base
 			var column = OwningColumn?.Tag as GridColumn;
 			bool viewField = column != null && DataGridView != null && OwningColumn.DataPropertyName.Length == 0 && column.UnboundType == UnboundColumnType.Bound && column.View != null;
 			object value = viewField ? column.View.GetRowCellValue(rowIndex, column) : base.GetValue(rowIndex); // a field the grid doesn't bind (not browsable) is the view's to read: Mono's check box cell shows its value as it is, unformatted
-			if (Equals(value, TrueValue)) return ThreeState ? (object)CheckState.Checked : true;
-			if (Equals(value, FalseValue)) return ThreeState ? (object)CheckState.Unchecked : false;
+			if (Equals(value, TrueValue)) return ThreeState ? CheckState.Checked : true;
+			if (Equals(value, FalseValue)) return ThreeState ? CheckState.Unchecked : false;
 			return ThreeState && Equals(value, IndeterminateValue) ? CheckState.Indeterminate : value;
 		}
 

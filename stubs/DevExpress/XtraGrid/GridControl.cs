@@ -77,16 +77,16 @@ namespace DevExpress.XtraGrid
 			if (navigatorStrip == null) { navigatorStrip = new ToolStrip { Dock = DockStyle.Bottom, GripStyle = ToolStripGripStyle.Hidden }; Controls.Add(navigatorStrip); }
 			navigatorStrip.Items.Clear();
 			var view = mainView as ColumnView;
-			var b = EmbeddedNavigator.Buttons;
-			Add(b.First, "|<", () => view?.MoveFirst());
-			Add(b.Prev, "<", () => view?.MovePrev());
-			Add(b.Next, ">", () => view?.MoveNext());
-			Add(b.Last, ">|", () => view?.MoveLast());
-			Add(b.Append, "+", () => view?.AddNewRow());
-			Add(b.Remove, "-", () => { if (view != null) view.DeleteRow(view.FocusedRowHandle); });
-			Add(b.Edit, "Edit", () => view?.ShowEditor());
-			Add(b.EndEdit, "OK", () => view?.CloseEditor());
-			Add(b.CancelEdit, "Cancel", () => view?.HideEditor());
+			var buttons = EmbeddedNavigator.Buttons;
+			Add(buttons.First, "|<", () => view?.MoveFirst());
+			Add(buttons.Prev, "<", () => view?.MovePrev());
+			Add(buttons.Next, ">", () => view?.MoveNext());
+			Add(buttons.Last, ">|", () => view?.MoveLast());
+			Add(buttons.Append, "+", () => view?.AddNewRow());
+			Add(buttons.Remove, "-", () => { if (view != null) view.DeleteRow(view.FocusedRowHandle); });
+			Add(buttons.Edit, "Edit", () => view?.ShowEditor());
+			Add(buttons.EndEdit, "OK", () => view?.CloseEditor());
+			Add(buttons.CancelEdit, "Cancel", () => view?.HideEditor());
 			navigatorStrip.Visible = true;
 		}
 		void Add(NavigatorButton button, string text, Action action)
@@ -145,7 +145,7 @@ namespace DevExpress.XtraGrid
 		/// <summary>Re-reads the rows of DataSource.</summary>
 		public void RefreshDataSource()
 		{
-			if (((RowsGrid)grid).Keying) { BeginInvoke((Action)RefreshDataSource); return; } // read once the grid's key has moved its current cell: Mono's grid fails on rows reset under that move
+			if (((RowsGrid)grid).Keying) { BeginInvoke(RefreshDataSource); return; } // read once the grid's key has moved its current cell: Mono's grid fails on rows reset under that move
 			if (dataSource != null && !(dataSource is IList || dataSource is IListSource)) { Bind(); return; }
 			if (dataSource != null && BindingContext != null)
 			{
@@ -194,7 +194,7 @@ namespace DevExpress.XtraGrid
 				if (view != null && CurrentCellAddress != new System.Drawing.Point(columnIndex, rowIndex))
 				{
 					view.CloseEditor();
-					if (view.ActiveEditor != null) { BeginInvoke((Action)KeepSelection); return false; } // the cell kept stays selected (a click selects the row clicked, a key none)
+					if (view.ActiveEditor != null) { BeginInvoke(KeepSelection); return false; } // the cell kept stays selected (a click selects the row clicked, a key none)
 				}
 				bool was = leavingNewRow;
 				leavingNewRow |= CurrentCellAddress.Y == NewRowIndex && rowIndex != NewRowIndex;

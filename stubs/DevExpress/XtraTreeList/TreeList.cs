@@ -436,23 +436,23 @@ namespace DevExpress.XtraTreeList
 		}
 		TreeNode CreateViewNode(TreeListNode node)
 		{
-			var t = new TreeNode(NodeText(node)) { Tag = node };
-			node.ViewNode = t;
-			ApplyNodeImages(node, t);
+			var viewNode = new TreeNode(NodeText(node)) { Tag = node };
+			node.ViewNode = viewNode;
+			ApplyNodeImages(node, viewNode);
 			if (node.Expanded) EnsureChildren(node);
 			bool any = false;
-			foreach (TreeListNode c in node.Nodes) if (c.Visible) { t.Nodes.Add(CreateViewNode(c)); any = true; }
-			if (!any && (!node.ChildrenLoaded || node.HasChildren)) t.Nodes.Add(new TreeNode("..."));
-			if (node.Expanded && t.Nodes.Count > 0) t.Expand();
-			return t;
+			foreach (TreeListNode c in node.Nodes) if (c.Visible) { viewNode.Nodes.Add(CreateViewNode(c)); any = true; }
+			if (!any && (!node.ChildrenLoaded || node.HasChildren)) viewNode.Nodes.Add(new TreeNode("..."));
+			if (node.Expanded && viewNode.Nodes.Count > 0) viewNode.Expand();
+			return viewNode;
 		}
-		void ApplyNodeImages(TreeListNode node, TreeNode t)
+		void ApplyNodeImages(TreeListNode node, TreeNode viewNode)
 		{
 			int image = node.ImageIndex, select = node.SelectImageIndex >= 0 ? node.SelectImageIndex : node.ImageIndex, state = node.StateImageIndex;
-			if (GetSelectImage != null) { var e = new GetSelectImageEventArgs(node, image, false); GetSelectImage(this, e); image = e.NodeImageIndex; var f = new GetSelectImageEventArgs(node, select, true); GetSelectImage(this, f); select = f.NodeImageIndex; }
+			if (GetSelectImage != null) { var imageArgs = new GetSelectImageEventArgs(node, image, false); GetSelectImage(this, imageArgs); image = imageArgs.NodeImageIndex; var selectArgs = new GetSelectImageEventArgs(node, select, true); GetSelectImage(this, selectArgs); select = selectArgs.NodeImageIndex; }
 			if (GetStateImage != null) { var e = new GetStateImageEventArgs(node, state); GetStateImage(this, e); state = e.NodeImageIndex; }
-			if (view.ImageList != null) { t.ImageIndex = image; t.SelectedImageIndex = select; }
-			if (view.StateImageList != null) t.StateImageIndex = state;
+			if (view.ImageList != null) { viewNode.ImageIndex = image; viewNode.SelectedImageIndex = select; }
+			if (view.StateImageList != null) viewNode.StateImageIndex = state;
 		}
 		void RebuildView()
 		{
@@ -528,17 +528,17 @@ namespace DevExpress.XtraTreeList
 					int w = i == 0 ? Math.Max(0, bounds[i].Item2 + bounds[i].Item3 - e.Bounds.X) : bounds[i].Item3;
 					var r = new Rectangle(x, e.Bounds.Y, w, e.Bounds.Height);
 					if (r.Width <= 0) continue;
-					var a = new AppearanceObject();
-					a.Assign(col.AppearanceCell);
+					var appearance = new AppearanceObject();
+					appearance.Assign(col.AppearanceCell);
 					object value = node.GetValue(col);
-					var args = new CustomDrawNodeCellEventArgs(cache, r, a, node, col, value, node.GetDisplayText(col)) { Focused = selected };
+					var args = new CustomDrawNodeCellEventArgs(cache, r, appearance, node, col, value, node.GetDisplayText(col)) { Focused = selected };
 					CustomDrawNodeCell?.Invoke(this, args);
 					if (args.Handled) continue;
-					if (a.Options.UseBackColor && !selected) e.Graphics.FillRectangle(cache.GetSolidBrush(a.BackColor), r);
+					if (appearance.Options.UseBackColor && !selected) e.Graphics.FillRectangle(cache.GetSolidBrush(appearance.BackColor), r);
 					if (value is bool b && col.ColumnEdit is RepositoryItemCheckEdit)
 						ControlPaint.DrawCheckBox(e.Graphics, new Rectangle(r.X + 2, r.Y + (r.Height - 13) / 2, 13, 13), b ? ButtonState.Checked : ButtonState.Normal);
 					else
-						TextRenderer.DrawText(e.Graphics, args.CellText, a.Options.UseFont ? a.Font : view.Font, new Rectangle(r.X + 2, r.Y, r.Width - 4, r.Height), a.Options.UseForeColor && !selected ? a.ForeColor : fore, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+						TextRenderer.DrawText(e.Graphics, args.CellText, appearance.Options.UseFont ? appearance.Font : view.Font, new Rectangle(r.X + 2, r.Y, r.Width - 4, r.Height), appearance.Options.UseForeColor && !selected ? appearance.ForeColor : fore, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
 				}
 			}
 		}
@@ -592,11 +592,11 @@ namespace DevExpress.XtraTreeList
 				}
 			}
 		}
-		TreeListColumn ColumnAt(int x, TreeNode t)
+		TreeListColumn ColumnAt(int x, TreeNode viewNode)
 		{
 			var bounds = ColumnBounds();
 			for (int i = bounds.Count - 1; i >= 0; i--)
-				if (x >= (i == 0 ? (t == null ? 0 : t.Bounds.X) : bounds[i].Item2)) return bounds[i].Item1;
+				if (x >= (i == 0 ? (viewNode == null ? 0 : viewNode.Bounds.X) : bounds[i].Item2)) return bounds[i].Item1;
 			return null;
 		}
 		/// <summary>What is at a point of the control.</summary>

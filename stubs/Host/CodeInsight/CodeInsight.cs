@@ -222,25 +222,25 @@ namespace Quest.Toad.CodeInsight
 		protected void MergeDialect(XmlDocument doc)
 		{
 			if (doc == null || doc.DocumentElement == null) return;
-			foreach (XmlElement c in doc.DocumentElement.SelectNodes("Chunk"))
+			foreach (XmlElement chunkElement in doc.DocumentElement.SelectNodes("Chunk"))
 			{
 				ChunkTypes type;
-				if (!Enum.TryParse(c.GetAttribute("type"), true, out type)) continue;
-				ChunkInsight ci;
-				if (!chunks.TryGetValue(type, out ci)) chunks[type] = ci = new ChunkInsight();
-				foreach (XmlElement i in c.SelectNodes("Include"))
+				if (!Enum.TryParse(chunkElement.GetAttribute("type"), true, out type)) continue;
+				ChunkInsight chunk;
+				if (!chunks.TryGetValue(type, out chunk)) chunks[type] = chunk = new ChunkInsight();
+				foreach (XmlElement include in chunkElement.SelectNodes("Include"))
 				{
-					IncludeTypeEnum it;
-					IncludeCombine ic;
-					Enum.TryParse(i.GetAttribute("type"), true, out it);
-					Enum.TryParse(i.GetAttribute("combine"), true, out ic);
-					ci.DefaultInclude.Add(new IncludeInsight(i.GetAttribute("name"), it, false, false, false, ic, false));
+					IncludeTypeEnum includeType;
+					IncludeCombine combine;
+					Enum.TryParse(include.GetAttribute("type"), true, out includeType);
+					Enum.TryParse(include.GetAttribute("combine"), true, out combine);
+					chunk.DefaultInclude.Add(new IncludeInsight(include.GetAttribute("name"), includeType, false, false, false, combine, false));
 				}
-				foreach (XmlElement st in c.SelectNodes("Start"))
+				foreach (XmlElement start in chunkElement.SelectNodes("Start"))
 				{
-					ObjectInsight oi = new ObjectInsight(null);
-					oi.Types.AddRange(st.GetAttribute("types").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()));
-					ci.StartObjectDefinition.Add(oi);
+					ObjectInsight startObjects = new ObjectInsight(null);
+					startObjects.Types.AddRange(start.GetAttribute("types").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()));
+					chunk.StartObjectDefinition.Add(startObjects);
 				}
 			}
 		}
@@ -317,7 +317,7 @@ namespace Quest.Toad.CodeInsight
 			if (comparer != null) list.Sort(comparer);
 			foreach (ITrl t in list)
 			{
-				string owner = t.Parser.Extra != null && t.Parser.Extra.Length > 1 ? t.Parser.Extra[1] : null;
+				string owner = t.Parser.Extra != null && t.Parser.Extra.Length > (int)TrlPos.Owner ? t.Parser.Extra[(int)TrlPos.Owner] : null;
 				if (owners != null && owners.Count > 0 && owner != null && !MatchOwner(owner, owners)) continue;
 				// the owner part (none for a hidden owner), then the name
 				string caption = string.Empty;
@@ -436,7 +436,7 @@ namespace Quest.Toad.CodeInsight
 			TrlCollection trls = TrlScheme.ListTypes(true, connection, type, schema);
 			if (trls == null) return null;
 			return trls.FirstOrDefault(t => EqualIgnoreCase(t.Name, name)
-				&& (owner == null || (t.Parser.Extra != null && t.Parser.Extra.Length > 1 && EqualIgnoreCase(t.Parser.Extra[1], owner))));
+				&& (owner == null || (t.Parser.Extra != null && t.Parser.Extra.Length > (int)TrlPos.Owner && EqualIgnoreCase(t.Parser.Extra[(int)TrlPos.Owner], owner))));
 		}
 
 		protected virtual List<IncludeInsight> ProcessInclude(IncludeInsight include) { return new List<IncludeInsight> { include }; }

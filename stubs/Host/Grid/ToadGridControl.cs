@@ -130,8 +130,7 @@ namespace Quest.Toad.Grid
 				GlobalizedNameAttribute name = (GlobalizedNameAttribute)Attribute.GetCustomAttribute(field, typeof(GlobalizedNameAttribute));
 				IconIndexAttribute icon = (IconIndexAttribute)Attribute.GetCustomAttribute(field, typeof(IconIndexAttribute));
 				string text = name == null || name.Value == null ? field.Name : Quest.Toad.Util.Global.GetString(enumType, name.Value);
-				bool images = withImages != false;
-				items.Add(new ImageComboBoxItem(withImages == null ? string.Empty : text, value, images && icon != null ? icon.Index : -1));
+				items.Add(new ImageComboBoxItem(withImages == null ? string.Empty : text, value, withImages != false && icon != null ? icon.Index : -1));
 			}
 			return items;
 		}
@@ -143,7 +142,7 @@ namespace Quest.Toad.Grid
 		private readonly GridView _view;
 		private readonly string[] _keyColumns;
 		private object[] _focusedKey;
-		private int _topRowIndex;
+		private int _focusedRowHandle;
 
 		public GridControlRefreshHelper(GridView view, string[] keyColumns)
 		{
@@ -161,7 +160,7 @@ namespace Quest.Toad.Grid
 			{
 				_focusedKey[i] = _view.GetRowCellValue(handle, _keyColumns[i]);
 			}
-			_topRowIndex = handle;
+			_focusedRowHandle = handle;
 		}
 
 		public void LoadViewInfo()
@@ -182,7 +181,7 @@ namespace Quest.Toad.Grid
 			}
 			if (_view.RowCount > 0)
 			{
-				_view.FocusedRowHandle = Math.Min(_topRowIndex, _view.RowCount - 1);
+				_view.FocusedRowHandle = Math.Min(_focusedRowHandle, _view.RowCount - 1);
 			}
 		}
 	}
@@ -412,8 +411,7 @@ namespace Quest.Toad.Grid
 			_gridView.PopulateColumns();
 			foreach (GridColumn column in _gridView.Columns)
 			{
-				Type type = column.ColumnType;
-				RepositoryItem editor = _repositoryGenerator.RepositoryItem(type);
+				RepositoryItem editor = _repositoryGenerator.RepositoryItem(column.ColumnType);
 				if (editor != null) column.ColumnEdit = editor;
 				column.OptionsColumn.AllowEdit = _editable;
 				if (column.FieldName == ImageIndexColumn) { _gridView.CustomDrawCell -= DrawImageIndexCell; _gridView.CustomDrawCell += DrawImageIndexCell; }
@@ -490,7 +488,7 @@ namespace Quest.Toad.Grid
 		public bool ShowCardView
 		{
 			get { return _grid.MainView == _cardView; }
-			set { _grid.MainView = value && _allowCardView ? (BaseView)_cardView : _gridView; }
+			set { _grid.MainView = value && _allowCardView ? _cardView : _gridView; }
 		}
 
 		/// <summary>The connection the data comes from.</summary>
@@ -598,8 +596,8 @@ namespace Quest.Toad.Grid
 			set
 			{
 				_showNavigatorPanelEditButtons = value;
-				NavigatorButtons b = _grid.EmbeddedNavigator.Buttons;
-				b.Append.Visible = b.Remove.Visible = b.Edit.Visible = b.EndEdit.Visible = b.CancelEdit.Visible = value;
+				NavigatorButtons buttons = _grid.EmbeddedNavigator.Buttons;
+				buttons.Append.Visible = buttons.Remove.Visible = buttons.Edit.Visible = buttons.EndEdit.Visible = buttons.CancelEdit.Visible = value;
 			}
 		}
 

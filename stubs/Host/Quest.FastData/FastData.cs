@@ -586,7 +586,7 @@ namespace Quest.FastData
 		public FastTable Copy()
 		{
 			FastTable t = Clone();
-			foreach (FastRow r in Rows) { FastRow n = t.NewRow(); n.ItemArray = r.ItemArray; t.Rows.Add(n); n.RowState = r.RowState; }
+			foreach (FastRow r in Rows) { FastRow copy = t.NewRow(); copy.ItemArray = r.ItemArray; t.Rows.Add(copy); copy.RowState = r.RowState; }
 			return t;
 		}
 
@@ -647,10 +647,10 @@ namespace Quest.FastData
 			{
 				if (result == null) result = r.Table.Clone();
 				if (predicate != null && !predicate(r)) continue;
-				FastRow n = result.NewRow();
-				n.ItemArray = r.ItemArray;
-				result.Rows.Add(n);
-				n.AcceptChanges();
+				FastRow copy = result.NewRow();
+				copy.ItemArray = r.ItemArray;
+				result.Rows.Add(copy);
+				copy.AcceptChanges();
 			}
 			return result ?? new FastTable();
 		}
@@ -728,7 +728,7 @@ namespace Quest.FastData
 				for (int j = 0; j < values.Length; j++)
 				{
 					object v = values[j];
-					withIndex[j] = v is System.Data.SqlTypes.INullable ? (((System.Data.SqlTypes.INullable)v).IsNull ? (object)DBNull.Value : v.ToString()) : v;
+					withIndex[j] = v is System.Data.SqlTypes.INullable ? (((System.Data.SqlTypes.INullable)v).IsNull ? DBNull.Value : v.ToString()) : v;
 				}
 				withIndex[values.Length] = i;
 				dt.Rows.Add(withIndex);

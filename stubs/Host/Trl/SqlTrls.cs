@@ -166,7 +166,6 @@ namespace Quest.Toad.Trl
 
 		public event EventHandler QueryDone;
 
-		/// <summary>The result table, filled on first use.</summary>
 		/// <summary>
 		/// The result table, filled on first use. With BackgroundProcessing the query starts on a
 		/// worker thread and an empty table is given until it is done; Updated fires then.
@@ -441,8 +440,8 @@ namespace Quest.Toad.Trl
 			if (BackgroundProcessing || FilterInfo != null || !(this is ShowListTrl)) return false;
 			lock (shown)
 			{
-				BaseSqlTrl view = shown.FirstOrDefault(t => t != this && SameList(t, this));
-				fastTable = view == null || view.processing ? null : view.fastTable;
+				BaseSqlTrl shownList = shown.FirstOrDefault(t => t != this && SameList(t, this));
+				fastTable = shownList == null || shownList.processing ? null : shownList.fastTable;
 			}
 			return fastTable != null;
 		}
@@ -526,8 +525,7 @@ namespace Quest.Toad.Trl
 
 		public TrlCollection GetFilteredTrls(FilterInfo info, int offset, int maxCount)
 		{
-			TrlCollection all = GetFilteredTrls(info);
-			return new TrlCollection(all.Skip(offset).Take(maxCount));
+			return new TrlCollection(GetFilteredTrls(info).Skip(offset).Take(maxCount));
 		}
 
 		public int GetFilteredTrlCount(FilterInfo info) { return GetFilteredTrls(info).Count; }
