@@ -852,7 +852,6 @@ namespace Quest.Toad.SqlServer
                     {
                         command.ExecuteNonQuery();
                     }
-					// Issue 285048 - Filling left tree controls crash TOAD.
 					using (SqlCommand command = new SqlCommand("SET NOCOUNT ON;", conn))
 					{
 						command.ExecuteNonQuery();

@@ -305,7 +305,7 @@ namespace Quest.Toad.SqlServer
             {
                 var sqlParam = param as SqlParameter;
                 if ((sqlParam != null && sqlParam.DbType == DbType.Object) ||
-                    (sqlParam != null && sqlParam.DbType == DbType.Binary)) // bug 24625: some user-type image columns are reported as DbType.Binary
+                    (sqlParam != null && sqlParam.DbType == DbType.Binary)) // some user-type image columns are reported as DbType.Binary
                 {
                     if (paramsTrl == null)
                     {
@@ -485,7 +485,6 @@ namespace Quest.Toad.SqlServer
 								}
 								else
 								{
-									// bug 50547: Single Quote Issue 
 									if (isUnicode)
 									{
 										setvals.AppendFormat("\r\nSET {0} = N'{1}';", param.ParameterName, iparam.Value.ToString().Replace("'", "''"));
@@ -554,7 +553,6 @@ namespace Quest.Toad.SqlServer
 									{
 										if (paramIsReturnParam)
 										{
-											// bug 20095 fix variant issues
 											codeBlock.AppendFormat("DECLARE {0} sql_variant;\n", param.ParameterName);
 										}
 									}
@@ -593,7 +591,6 @@ namespace Quest.Toad.SqlServer
 										case "":
 											if (param.SqlDbType == SqlDbType.Variant)
 											{
-												// bug 20095 fix variant issues
 												setvals.AppendFormat("\nSET {0} = {1};", iparam.ParameterName, iparam.Value);
 											}
 											else
@@ -611,7 +608,6 @@ namespace Quest.Toad.SqlServer
 							}
 							else
 							{
-								// bug 20095 Solve variant issues: added else if check to handle variant
 								if (nullVal)
 								{
 									// A table-valued parameter without a value is passed as its
@@ -651,7 +647,6 @@ namespace Quest.Toad.SqlServer
 										case "":
 											if (param.SqlDbType == SqlDbType.Variant)
 											{
-												// bug 20095 fix variant issues
 												sbParamCall.Append(param.Value);
 											}
 											else
@@ -712,7 +707,6 @@ namespace Quest.Toad.SqlServer
 										var val = (SqlBoolean)iparam.Value;
 										if (val.IsNull)
 										{
-                                            //bug 57954
                                             setvals.AppendFormat("\r\nSET {0} = '{1}';", param.ParameterName, "NULL");
 										}
 										else
@@ -1101,7 +1095,7 @@ namespace Quest.Toad.SqlServer
             else if (inputValue is DateTime)
             {
                 var dt = (DateTime)inputValue;
-                // bug 50644 Time part uses datestamp of the current date
+                // Time part uses datestamp of the current date
                 val = new DateTimeOffset(dt, TimeSpan.Zero);
             }
             return val;

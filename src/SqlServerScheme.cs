@@ -1036,7 +1036,6 @@ namespace Quest.Toad.SqlServer
 				{
 					return new TableIndexesTrl(trl, conn);
 				}
-					//DM20090928 'Bug 2176.-Sub-object unavailable when parsing a trl for a table contraint' 
 					//(all code below manages sub-nodes for table constraints, generated in routine TableConstraintsTrl, properties 'LastExtraValue' and 'Trl').
 				else if (parser.Extra[2].ToString() == "TABLE-CONSTRAINT-PK-OPTIONS")
 				{
@@ -1778,7 +1777,6 @@ return new TableTrl(trl, conn);
 
 		/// <summary>
 		/// 20100818: Rutina que controla una limitación del llamado AddSpotlightConsole
-		/// (DE20120319 57291)
 		/// </summary>
 		/// <param name="iconnection"></param>
 		/// <param name="sDefaultRunnerFullSpec"></param>

@@ -156,7 +156,6 @@ namespace Quest.Toad.SqlServer.ActionHandler
 			}
 			else if (this.Trl is SqlServer.Trl.TypeListTrl)
 			{
-				//Tfs item 17854
 				//Work around for creating a new database level e.g. new database role, new user...
 				int lastDotPos		= Entry.InvocationClassName.LastIndexOf(".");
 				string sInovation	= Entry.InvocationClassName.Substring(lastDotPos+1);

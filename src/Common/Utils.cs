@@ -1728,7 +1728,6 @@ set @group_number = 1
 				defaultSchemaName = _dbo;
 			}
 
-			//60756: [Object Explorer] Toad Freezes when opening DDL Trigger in Editor
 			string filterName = string.Empty;
 			TrlCollection fcTrlCollection = null;
 			Quest.Toad.Filter.FilterInfo filterInfo = Global.Settings.FilterContext[_trl];

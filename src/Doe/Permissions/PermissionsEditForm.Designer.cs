@@ -74,7 +74,6 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
         }
         #endregion
 
-        //Task #19465: V5.3 TS22 - DOX Title (object name) does not appear.
         private bool ShowPermissionPage
         {
             get
@@ -236,7 +235,6 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                     {
                         ServerRoleTrl servRoleTrl = parOrContTrl as ServerRoleTrl;
 
-                        // Task #18121: Server Security - Logins - 49.45 - Right click listbox did not have the "Edit Permissions"
                         if ((servRoleTrl != null) && servRoleTrl.IsFixedRole
                             && (String.Compare(servRoleTrl.Name, "public", true) != 0))
                         {
@@ -307,7 +305,6 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                 } //if
             } //if
 
-            // Task #18947: Databases - 43.30: List box right click Edit Permissions
             item.Enabled = enabled;
         }
 
@@ -335,7 +332,6 @@ namespace Quest.Toad.SqlServer.Doe.Permissions
                 }
             }
 
-            // Task #19381: 2043077 - (Schema User) Permissions : Exception has been thrown when you try Modify Permissions on the Schema User
             // USE script line should terminate ALL GRANTs.
             if (String.IsNullOrEmpty(headerScript) || headerScript.Trim().Length < 1)
             {

@@ -52,7 +52,6 @@ namespace Quest.Toad.SqlServer.Doe.Storage
       _storageProperties = storageProperties;
       _isAzure = Quest.Toad.SqlServer.Common.Utils.IsAzure(_generalProperties.Connection);
 
-      // TFS 35962: Show Compression Settings List With One Row Per Partition
       if (!_isAzure && _generalProperties.Connection.Version.Major >= 10)
       {
         _isPartitionedOriginal = _storageProperties.IsPartitioned;
@@ -252,7 +251,7 @@ namespace Quest.Toad.SqlServer.Doe.Storage
     {
       get
       {
-        // TFS 16432: this is new object, so initialize the list
+        // this is new object, so initialize the list
         if (_storageProperties.Compression == null)
         {
           _storageProperties.Compression = new List<PartitionCompressionRecord>();

@@ -215,7 +215,7 @@ namespace Quest.Toad.SqlServer.Doe.StoredProcs
             this.SetCurrentDatabase(this.objectNameControl.DatabaseName);
 
             this.propGridOptions.SelectedObject = properties;
-            this.propGridOptions.SelectedProperty = "Parameters"; // bug 18335: Need to set the selected property when control is about to be shown (next step is initializing the parameters control)
+            this.propGridOptions.SelectedProperty = "Parameters"; // Need to set the selected property when control is about to be shown (next step is initializing the parameters control)
 
             // The flag says whether parameters came from a parsed script; it is true only when a
             // custom-mode script with a non-blank first chunk was given.

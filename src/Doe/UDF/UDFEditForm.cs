@@ -178,7 +178,6 @@ namespace Quest.Toad.SqlServer.Doe.UDF
 
             //7731 - Flag it that it is a resource governor function 
             pl.IsResourceGovernorFunction = IsResourceGovernorFunction;
-            //#7731
             pl.ScriptOptions.UseStatementEnabled = !IsResourceGovernorFunction;
 
             SetOptionsEditor();

@@ -50,7 +50,6 @@ namespace Quest.Toad.SqlServer.Doe.Common.Converters
             {
                 if (value is EditorData)
                 {
-                    //18069696: Waitng, while SQL View validates or inserts SQL into Edit window
                     return (value as EditorData).ObjectValue;
                 }
             }

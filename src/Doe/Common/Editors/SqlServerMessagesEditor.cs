@@ -28,7 +28,6 @@ namespace Quest.Toad.SqlServer.Doe.Common.Editors
 
             try
             {
-                //30108159: Exception if SQL Server server is not connected  
                 EditorData editData = value as EditorData;
                 // The original value is returned unchanged when it is not EditorData, when there
                 // is no connection, or when editing is banned. This means no dialog opens when no
