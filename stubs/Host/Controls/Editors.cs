@@ -137,31 +137,31 @@ namespace Quest.Toad.Controls
 				Bitmap bitmap = new Bitmap(list.ImageSize.Width, list.ImageSize.Height);
 				using (Graphics g = Graphics.FromImage(bitmap))
 				{
-					for (int n = 0; n < imageIndexes.Length; n++)
+					for (int layer = 0; layer < imageIndexes.Length; layer++)
 					{
-						int i = imageIndexes[n];
-						if (i < 0 || i >= list.Images.Count) continue;
+						int imageIndex = imageIndexes[layer];
+						if (imageIndex < 0 || imageIndex >= list.Images.Count) continue;
 						bool grey = mode == EnumBWConversionMode.BWNormal || mode == EnumBWConversionMode.BWM_Dimmed
-							|| (mode == EnumBWConversionMode.DesaturateBackground && n == 0);
+							|| (mode == EnumBWConversionMode.DesaturateBackground && layer == 0);
 						Rectangle r = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
 						if (!grey)
 						{
-							g.DrawImage(list.Images[i], r);
+							g.DrawImage(list.Images[imageIndex], r);
 							continue;
 						}
-						float k = mode == EnumBWConversionMode.BWM_Dimmed ? 0.5f : 0f;
-						var m = new System.Drawing.Imaging.ColorMatrix(new float[][]
+						float dim = mode == EnumBWConversionMode.BWM_Dimmed ? 0.5f : 0f;
+						var matrix = new System.Drawing.Imaging.ColorMatrix(new float[][]
 						{
-							new float[] { 0.3f * (1 - k), 0.3f * (1 - k), 0.3f * (1 - k), 0, 0 },
-							new float[] { 0.59f * (1 - k), 0.59f * (1 - k), 0.59f * (1 - k), 0, 0 },
-							new float[] { 0.11f * (1 - k), 0.11f * (1 - k), 0.11f * (1 - k), 0, 0 },
+							new float[] { 0.3f * (1 - dim), 0.3f * (1 - dim), 0.3f * (1 - dim), 0, 0 },
+							new float[] { 0.59f * (1 - dim), 0.59f * (1 - dim), 0.59f * (1 - dim), 0, 0 },
+							new float[] { 0.11f * (1 - dim), 0.11f * (1 - dim), 0.11f * (1 - dim), 0, 0 },
 							new float[] { 0, 0, 0, 1, 0 },
-							new float[] { k, k, k, 0, 1 },
+							new float[] { dim, dim, dim, 0, 1 },
 						});
 						using (var attributes = new System.Drawing.Imaging.ImageAttributes())
 						{
-							attributes.SetColorMatrix(m);
-							Image img = list.Images[i];
+							attributes.SetColorMatrix(matrix);
+							Image img = list.Images[imageIndex];
 							g.DrawImage(img, r, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attributes);
 						}
 					}
