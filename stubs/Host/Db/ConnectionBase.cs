@@ -462,10 +462,10 @@ namespace Quest.Toad.Db
 			List<object> values = new List<object>();
 			if (args != null)
 			{
-				foreach (object a in args)
+				foreach (object argument in args)
 				{
-					IDataParameter p = a as IDataParameter;
-					if (p == null) values.Add(a);
+					IDataParameter p = argument as IDataParameter;
+					if (p == null) values.Add(argument);
 					else if (!TryAdd(cmd, p)) cmd.Parameters.Add(((ICloneable)p).Clone()); // one still held by an earlier query goes as a copy
 				}
 			}
@@ -491,16 +491,16 @@ namespace Quest.Toad.Db
 				text.Append(ReplaceMarkers(sql.Substring(pos, m.Index - pos), cmd, valueFor));
 				string arg = m.Groups[2].Value.Trim();
 				object v = arg == "?" || arg.StartsWith(":") ? valueFor(arg == "?" ? "?" : arg.Substring(1)) : arg;
-				string s = Convert.ToString(v, CultureInfo.InvariantCulture) ?? string.Empty;
+				string name = Convert.ToString(v, CultureInfo.InvariantCulture) ?? string.Empty;
 				switch (m.Groups[1].Value)
 				{
 					case "Quote":
 						// A name left out or empty (a list of the current database has none) names the connection's current database.
-						if (s.Length == 0 && cmd.Connection != null) s = cmd.Connection.Database;
-						text.Append(Scheme != null ? Scheme.Quote(this, s, true) : s);
+						if (name.Length == 0 && cmd.Connection != null) name = cmd.Connection.Database;
+						text.Append(Scheme != null ? Scheme.Quote(this, name, true) : name);
 						break;
 					default:
-						text.Append(s);
+						text.Append(name);
 						break;
 				}
 				pos = m.Index + m.Length;
@@ -690,9 +690,9 @@ namespace Quest.Toad.Db
 
 		public ToadDataAdapter Adapter(ConnectionType type, string sql, params object[] args)
 		{
-			ToadDataAdapter a = Adapter(Db(type), sql, args);
-			a.OwnsConnection = true;
-			return a;
+			ToadDataAdapter adapter = Adapter(Db(type), sql, args);
+			adapter.OwnsConnection = true;
+			return adapter;
 		}
 
 		public ToadDataAdapter Adapter(IDbConnection connection, Sql sql, params object[] args)
