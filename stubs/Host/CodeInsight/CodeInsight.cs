@@ -315,15 +315,15 @@ namespace Quest.Toad.CodeInsight
 			List<ITrl> list = trls.Where(t => string.IsNullOrEmpty(partialMatch) || t.Name.StartsWith(partialMatch, StringComparison.OrdinalIgnoreCase)).ToList();
 			Comparer<ITrl> comparer = GetTrlComparerByOwner(defaultOwners);
 			if (comparer != null) list.Sort(comparer);
-			foreach (ITrl t in list)
+			foreach (ITrl trl in list)
 			{
-				string owner = t.Parser.Extra != null && t.Parser.Extra.Length > (int)TrlPos.Owner ? t.Parser.Extra[(int)TrlPos.Owner] : null;
+				string owner = trl.Parser.Extra != null && trl.Parser.Extra.Length > (int)TrlPos.Owner ? trl.Parser.Extra[(int)TrlPos.Owner] : null;
 				if (owners != null && owners.Count > 0 && owner != null && !MatchOwner(owner, owners)) continue;
 				// the owner part (none for a hidden owner), then the name
 				string caption = string.Empty;
 				string text = string.Empty;
 				if (owner != null && !IsHiddenOwner(owner)) SetOwnerForInsightItem(connection, owner, defaultOwners, false, ref caption, ref text);
-				items.Add(new InsightItem(GetImageIndex(t), InsightItemTypeEnum.Object, connection.GetToadObjectType(t.Parser.Type), caption + t.Name, text + Quote(connection, t.Name), t.Description, include));
+				items.Add(new InsightItem(GetImageIndex(trl), InsightItemTypeEnum.Object, connection.GetToadObjectType(trl.Parser.Type), caption + trl.Name, text + Quote(connection, trl.Name), trl.Description, include));
 			}
 			return items;
 		}
