@@ -246,8 +246,7 @@ namespace Quest.Toad.Controls.Wizard
 			if (_current == null && _pages.Count > 0)
 			{
 				WizardPage first = _pages[0];
-				PageEventArgs args = new PageEventArgs(first);
-				first.RaiseShowFromNext(args);
+				first.RaiseShowFromNext(new PageEventArgs(first));
 				ShowPage(first);
 			}
 			Form form = FindForm();
