@@ -75,7 +75,7 @@ namespace Quest.Toad.QueryBuilder
 		protected virtual string SchemaName(ITrl trl)
 		{
 			string[] extra = trl.Parser.Extra;
-			return extra != null && extra.Length > 1 ? extra[1] : null;
+			return extra != null && extra.Length > (int)TrlPos.Owner ? extra[(int)TrlPos.Owner] : null;
 		}
 
 		public virtual string BuildTableName(TableObject table, ITrlScheme quotingScheme)
