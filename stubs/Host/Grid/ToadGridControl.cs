@@ -749,8 +749,7 @@ namespace Quest.Toad.Grid
 
 		protected virtual void btnOk_Click(object sender, EventArgs e)
 		{
-			DateTime date = monthCalendar.SelectionStart.Date;
-			_editValue = date + timeEdit.Value.TimeOfDay;
+			_editValue = monthCalendar.SelectionStart.Date + timeEdit.Value.TimeOfDay;
 			if (Closed != null) Closed(this, EventArgs.Empty);
 		}
 

@@ -171,8 +171,7 @@ namespace Quest.QP5
 				LexToken name = ItemName(sig, item[0], item[1]);
 				if (name != null)
 				{
-					XmlElement value = TokenElement(doc, name, name.Kind == LexTokenKind.String || name.Kind == LexTokenKind.Number ? "LITERAL" : "QNAME");
-					element.AppendChild(value);
+					element.AppendChild(TokenElement(doc, name, name.Kind == LexTokenKind.String || name.Kind == LexTokenKind.Number ? "LITERAL" : "QNAME"));
 				}
 				list.AppendChild(element);
 			}
@@ -455,8 +454,7 @@ namespace Quest.QP5
 				if (end > start && sig[start].Kind == LexTokenKind.Variable)
 				{
 					XmlElement varDecl = Element(doc, "VAR_DECL", sig, start, end);
-					XmlElement name = TokenElement(doc, sig[start], "QNAME");
-					varDecl.AppendChild(name);
+					varDecl.AppendChild(TokenElement(doc, sig[start], "QNAME"));
 					for (int k = start; k < end; k++)
 					{
 						varDecl.AppendChild(TokenElement(doc, sig[k]));
