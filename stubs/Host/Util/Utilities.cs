@@ -48,7 +48,6 @@ namespace Quest.Toad.Util
 		}
 	}
 
-	/// <summary>Encodes stored passwords so they are not kept as plain text, and decodes them.</summary>
 	public static class StringExtensions
 	{
 		/// <summary>string.Format with the string as the format.</summary>
@@ -58,6 +57,7 @@ namespace Quest.Toad.Util
 		}
 	}
 
+	/// <summary>Encodes stored passwords so they are not kept as plain text, and decodes them.</summary>
 	public static class Encryption
 	{
 		private const string Prefix = "enc:";
