@@ -22,12 +22,12 @@ namespace Quest.Toad.Util
 		public static string GlobalizedName(this Enum value)
 		{
 			if (value == null) return null;
-			FieldInfo f = Field(value, typeof(Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute));
-			if (f != null)
+			FieldInfo field = Field(value, typeof(Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute));
+			if (field != null)
 			{
-				Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute a =
-					(Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute)Attribute.GetCustomAttribute(f, typeof(Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute));
-				if (a != null) return Global.GetString(value.GetType(), a.Value);
+				Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute attribute =
+					(Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute)Attribute.GetCustomAttribute(field, typeof(Quest.Toad.GlobalizedProperties.GlobalizedNameAttribute));
+				if (attribute != null) return Global.GetString(value.GetType(), attribute.Value);
 			}
 			return value.ToString();
 		}
@@ -36,10 +36,10 @@ namespace Quest.Toad.Util
 		public static int IconIndex(this Enum value)
 		{
 			if (value == null) return -1;
-			FieldInfo f = Field(value, typeof(Quest.Toad.Controls.IconIndexAttribute));
-			Quest.Toad.Controls.IconIndexAttribute a = f == null ? null
-				: (Quest.Toad.Controls.IconIndexAttribute)Attribute.GetCustomAttribute(f, typeof(Quest.Toad.Controls.IconIndexAttribute));
-			return a == null ? -1 : a.Index;
+			FieldInfo field = Field(value, typeof(Quest.Toad.Controls.IconIndexAttribute));
+			Quest.Toad.Controls.IconIndexAttribute attribute = field == null ? null
+				: (Quest.Toad.Controls.IconIndexAttribute)Attribute.GetCustomAttribute(field, typeof(Quest.Toad.Controls.IconIndexAttribute));
+			return attribute == null ? -1 : attribute.Index;
 		}
 
 		public static string[] GlobalizedNames(Type enumType)
@@ -123,8 +123,8 @@ namespace Quest.Toad.Util
 		/// <summary>A valid file name made from the text: invalid characters replaced, surrounding spaces and dots trimmed.</summary>
 		public static string CorrectFileNameToValid(string text)
 		{
-			string s = ReplaceInvalidFileNameChars(text);
-			return s == null ? null : s.Trim().TrimEnd('.');
+			string fileName = ReplaceInvalidFileNameChars(text);
+			return fileName == null ? null : fileName.Trim().TrimEnd('.');
 		}
 	}
 
