@@ -11,23 +11,23 @@ namespace Quest.Toad.Settings
 		/// <summary>Writes the object's readable and writable public properties.</summary>
 		public static void CustomSerializer(object obj, SerializationInfo info, StreamingContext context)
 		{
-			foreach (PropertyInfo p in obj.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+			foreach (PropertyInfo property in obj.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
 			{
-				if (!p.CanRead || p.GetIndexParameters().Length > 0) continue;
-				object v = p.GetValue(obj, null);
-				if (v == null || v.GetType().IsSerializable) info.AddValue(p.Name, v);
+				if (!property.CanRead || property.GetIndexParameters().Length > 0) continue;
+				object value = property.GetValue(obj, null);
+				if (value == null || value.GetType().IsSerializable) info.AddValue(property.Name, value);
 			}
 		}
 
 		/// <summary>Reads back what CustomSerializer wrote into the writable properties.</summary>
 		public static void CustomDeserializer(object obj, SerializationInfo info, StreamingContext context)
 		{
-			foreach (SerializationEntry e in info)
+			foreach (SerializationEntry entry in info)
 			{
-				PropertyInfo p = obj.GetType().GetProperty(e.Name, BindingFlags.Public | BindingFlags.Instance);
-				if (p != null && p.CanWrite && p.GetIndexParameters().Length == 0)
+				PropertyInfo property = obj.GetType().GetProperty(entry.Name, BindingFlags.Public | BindingFlags.Instance);
+				if (property != null && property.CanWrite && property.GetIndexParameters().Length == 0)
 				{
-					try { p.SetValue(obj, e.Value, null); } catch (ArgumentException) { }
+					try { property.SetValue(obj, entry.Value, null); } catch (ArgumentException) { }
 				}
 			}
 		}
