@@ -37,12 +37,12 @@ namespace Quest.Toad.ImportExport
 			List<ColumnInfo> columns = new List<ColumnInfo>();
 			for (int i = 0; i < table.Columns.Count; i++)
 			{
-				FastColumn c = table.Columns[i];
-				if (c.ExtendedProperties.ContainsKey("skip")) continue;
+				FastColumn column = table.Columns[i];
+				if (column.ExtendedProperties.ContainsKey("skip")) continue;
 				if (columns.Count > 0) sql.Append(", ");
-				sql.Append(scheme != null ? scheme.Quote(connection, c.ColumnName, true) : c.ColumnName);
-				bool binary = c.DataType == typeof(byte[]) || c.DataType == typeof(System.Data.SqlTypes.SqlBinary) || c.DataType == typeof(System.Data.SqlTypes.SqlBytes);
-				columns.Add(new ColumnInfo(i, c.ColumnName, binary, c.ExtendedProperties.ContainsKey("UNICODE")));
+				sql.Append(scheme != null ? scheme.Quote(connection, column.ColumnName, true) : column.ColumnName);
+				bool binary = column.DataType == typeof(byte[]) || column.DataType == typeof(System.Data.SqlTypes.SqlBinary) || column.DataType == typeof(System.Data.SqlTypes.SqlBytes);
+				columns.Add(new ColumnInfo(i, column.ColumnName, binary, column.ExtendedProperties.ContainsKey("UNICODE")));
 			}
 			return columns.ToArray();
 		}

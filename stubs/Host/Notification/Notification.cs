@@ -208,9 +208,9 @@ namespace Quest.Toad.Notification
 		{
 			List<IExceptionEventSink> sinks = Subscribers<IExceptionEventSink>();
 			ExceptionEventArgs args = new ExceptionEventArgs(exception);
-			foreach (IExceptionEventSink s in sinks)
+			foreach (IExceptionEventSink sink in sinks)
 			{
-				s.HandleException(sender, args);
+				sink.HandleException(sender, args);
 				if (args.Handled) return;
 			}
 			if (args.Exception is Quest.Toad.Exceptions.IgnoredException) return;

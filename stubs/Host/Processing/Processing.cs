@@ -98,10 +98,10 @@ namespace Quest.Toad.Processing
 		/// <summary>An engine on a connection of its own, for work off the owner's thread.</summary>
 		public ScriptEngine CreateScriptEngine()
 		{
-			Connection c = (Connection)Owner.Connection;
-			ScriptEngine e = new ScriptEngine(c, c.Db(ConnectionType.ThreadSafe));
-			lock (engines) engines.Add(e);
-			return e;
+			Connection connection = (Connection)Owner.Connection;
+			ScriptEngine engine = new ScriptEngine(connection, connection.Db(ConnectionType.ThreadSafe));
+			lock (engines) engines.Add(engine);
+			return engine;
 		}
 
 		public void ReleaseEngine(ScriptEngine engine)

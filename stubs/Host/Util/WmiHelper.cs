@@ -46,9 +46,9 @@ namespace Quest.Toad.Util
 		/// <summary>The Win32_Service object of the service.</summary>
 		public static ManagementObject GetManagementObject(ManagementScope scope, string serviceName)
 		{
-			ManagementObject mo = new ManagementObject(scope, new ManagementPath("Win32_Service.Name='" + serviceName.Replace("'", "\\'") + "'"), null);
-			mo.Get();
-			return mo;
+			ManagementObject service = new ManagementObject(scope, new ManagementPath("Win32_Service.Name='" + serviceName.Replace("'", "\\'") + "'"), null);
+			service.Get();
+			return service;
 		}
 
 		public static object GetServiceProperty(ManagementObject service, string property)
