@@ -424,11 +424,11 @@ namespace Quest.Toad.Trl
 
 		private static string BatchLocation(Quest.Toad.Db.IConnection connection, string database, uint batchId)
 		{
-			TrlParser p = new TrlParser(connection == null ? string.Empty : connection.TypeTrlPath);
-			p.Type = "BLOCKCODE";
-			p.Schema = database;
-			p.DatabaseObject = batchId.ToString(System.Globalization.CultureInfo.InvariantCulture);
-			return p.Trl;
+			TrlParser parser = new TrlParser(connection == null ? string.Empty : connection.TypeTrlPath);
+			parser.Type = "BLOCKCODE";
+			parser.Schema = database;
+			parser.DatabaseObject = batchId.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			return parser.Trl;
 		}
 
 		public uint BatchId { get; private set; }

@@ -98,10 +98,10 @@ namespace Quest.Toad.Trl
 			{
 				object result = null;
 				Exception error = null;
-				Thread t = new Thread(() => { try { result = BackgroundData; } catch (Exception ex) { error = ex; } });
-				t.IsBackground = true;
-				t.Start();
-				t.Join();
+				Thread thread = new Thread(() => { try { result = BackgroundData; } catch (Exception ex) { error = ex; } });
+				thread.IsBackground = true;
+				thread.Start();
+				thread.Join();
 				if (error != null) throw error;
 				return result;
 			}
@@ -256,12 +256,12 @@ namespace Quest.Toad.Trl
 
 		private FastTable RunQuery()
 		{
-			IDbConnection c = fixedConnection ?? Connection.Db(ConnectionType);
+			IDbConnection dbConnection = fixedConnection ?? Connection.Db(ConnectionType);
 			try
 			{
 				FastTable table = new FastTable(Name);
 				// The Trls that load in the background share connections: one query at a time runs on each.
-				lock (((Connection)Connection).SyncObject(c))
+				lock (((Connection)Connection).SyncObject(dbConnection))
 				{
 					// A Trl in a database runs its query in that database, and the connection goes back to the database it
 					// was in; one whose schema part names no database (an availability group's id, say) runs where the
@@ -269,13 +269,13 @@ namespace Quest.Toad.Trl
 					string previous = null;
 					if (fixedConnection == null && InSchema && SchemaIsDatabase(this))
 					{
-						previous = c.Database;
-						try { Connection.ChangeSchema(c, Parser.Schema); }
+						previous = dbConnection.Database;
+						try { Connection.ChangeSchema(dbConnection, Parser.Schema); }
 						catch (System.Data.Common.DbException) { }
 					}
 					try
 					{
-						using (ToadDataAdapter adapter = CreateAdapter(c, FilterInfo, false))
+						using (ToadDataAdapter adapter = CreateAdapter(dbConnection, FilterInfo, false))
 						{
 							runningAdapter = adapter;
 							adapter.Fill(table);
@@ -283,7 +283,7 @@ namespace Quest.Toad.Trl
 					}
 					finally
 					{
-						((Connection)Connection).ReturnToSchema(c, previous);
+						((Connection)Connection).ReturnToSchema(dbConnection, previous);
 					}
 				}
 				return table;
@@ -291,7 +291,7 @@ namespace Quest.Toad.Trl
 			finally
 			{
 				runningAdapter = null;
-				if (fixedConnection == null) Connection.Release(c);
+				if (fixedConnection == null) Connection.Release(dbConnection);
 			}
 		}
 
@@ -359,13 +359,13 @@ namespace Quest.Toad.Trl
 				return;
 			}
 			processing = true;
-			Thread t = new Thread(() =>
+			Thread thread = new Thread(() =>
 			{
 				try { ExecuteQuery(); }
 				catch (Exception ex) { LastFetchException = ex; CompletelyDone(); }
 			});
-			t.IsBackground = true;
-			t.Start();
+			thread.IsBackground = true;
+			thread.Start();
 		}
 
 		/// <summary>The table's columns are known: the table is given out while its rows are still read.</summary>

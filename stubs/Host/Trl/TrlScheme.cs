@@ -100,10 +100,10 @@ namespace Quest.Toad.Trl
 		/// <summary>The Trls of one type in a database, as the type's list gives them.</summary>
 		public static TrlCollection ListTypes(bool includeSystem, IConnection connection, string type, string database)
 		{
-			TrlParser p = new TrlParser(connection.TypeTrl);
-			p.Type = type;
-			p.Schema = database;
-			ITrlList list = connection.Scheme.ImplementTrl(p.Trl, connection) as ITrlList;
+			TrlParser parser = new TrlParser(connection.TypeTrl);
+			parser.Type = type;
+			parser.Schema = database;
+			ITrlList list = connection.Scheme.ImplementTrl(parser.Trl, connection) as ITrlList;
 			if (list == null) return null;
 			TrlCollection all = list.GetTrls();
 			if (all == null || includeSystem) return all;
