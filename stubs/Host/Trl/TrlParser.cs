@@ -51,8 +51,8 @@ namespace Quest.Toad.Trl
 			set
 			{
 				string v = value ?? string.Empty;
-				int p = v.IndexOf("://", StringComparison.Ordinal);
-				if (p >= 0 && v.IndexOf('/', p + 3) < 0) v += "/";
+				int schemeEnd = v.IndexOf("://", StringComparison.Ordinal);
+				if (schemeEnd >= 0 && v.IndexOf('/', schemeEnd + 3) < 0) v += "/";
 				else if (v.Length > 0 && !v.EndsWith("/")) v += "/";
 				baseTrl = v;
 			}
@@ -67,8 +67,8 @@ namespace Quest.Toad.Trl
 		{
 			get
 			{
-				int p = baseTrl.IndexOf("://", StringComparison.Ordinal);
-				return p < 0 ? null : baseTrl.Substring(0, p);
+				int schemeEnd = baseTrl.IndexOf("://", StringComparison.Ordinal);
+				return schemeEnd < 0 ? null : baseTrl.Substring(0, schemeEnd);
 			}
 		}
 
@@ -97,10 +97,10 @@ namespace Quest.Toad.Trl
 				string v = value ?? string.Empty;
 				string path = v;
 				baseTrl = string.Empty;
-				int p = v.IndexOf("://", StringComparison.Ordinal);
-				if (p >= 0)
+				int schemeEnd = v.IndexOf("://", StringComparison.Ordinal);
+				if (schemeEnd >= 0)
 				{
-					int end = v.IndexOf('/', p + 3);
+					int end = v.IndexOf('/', schemeEnd + 3);
 					if (end < 0) { baseTrl = v + "/"; path = string.Empty; }
 					else { baseTrl = v.Substring(0, end + 1); path = v.Substring(end + 1); }
 				}

@@ -97,9 +97,9 @@ namespace Quest.Toad.TrlLoading.Conditions
 		{
 			string id = LoadingIdToCheck ?? (activity == null ? null : activity.Name);
 			if (mask == null || string.IsNullOrEmpty(id)) return false;
-			Type t = mask.GetType();
-			if (!Enum.IsDefined(t, id)) return false;
-			long flag = Convert.ToInt64(Enum.Parse(t, id));
+			Type enumType = mask.GetType();
+			if (!Enum.IsDefined(enumType, id)) return false;
+			long flag = Convert.ToInt64(Enum.Parse(enumType, id));
 			long value = Convert.ToInt64(mask);
 			return flag != 0 && (value & flag) == flag;
 		}
@@ -144,9 +144,9 @@ namespace Quest.Toad.TrlLoading.Utils
 		/// <summary>Tells the workflow's monitor that a Trl has its table.</summary>
 		public void TrlUpdated(Guid workflowInstanceId, ITrlUpdate trl, Enum loadingId, FastTable table)
 		{
-			ITrlUpdatedMonitorService m;
-			lock (monitors) monitors.TryGetValue(workflowInstanceId, out m);
-			if (m != null) m.TrlUpdated(trl, loadingId, table);
+			ITrlUpdatedMonitorService monitor;
+			lock (monitors) monitors.TryGetValue(workflowInstanceId, out monitor);
+			if (monitor != null) monitor.TrlUpdated(trl, loadingId, table);
 		}
 	}
 
