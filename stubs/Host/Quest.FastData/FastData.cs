@@ -36,11 +36,11 @@ namespace Quest.FastData
 		/// <summary>A DataColumn with this column's name, type and caption.</summary>
 		public DataColumn GetDataColumn()
 		{
-			DataColumn c = new DataColumn(ColumnName, Nullable.GetUnderlyingType(DataType) ?? DataType);
-			c.Caption = Caption;
-			c.ReadOnly = ReadOnly;
-			foreach (System.Collections.DictionaryEntry e in ExtendedProperties) c.ExtendedProperties[e.Key] = e.Value;
-			return c;
+			DataColumn column = new DataColumn(ColumnName, Nullable.GetUnderlyingType(DataType) ?? DataType);
+			column.Caption = Caption;
+			column.ReadOnly = ReadOnly;
+			foreach (System.Collections.DictionaryEntry e in ExtendedProperties) column.ExtendedProperties[e.Key] = e.Value;
+			return column;
 		}
 
 		public string ColumnName { get; set; }
@@ -265,13 +265,13 @@ namespace Quest.FastData
 			return t;
 		}
 
-		private static object SystemValue(object v)
+		private static object SystemValue(object value)
 		{
-			System.Data.SqlTypes.INullable n = v as System.Data.SqlTypes.INullable;
-			if (n == null) return v ?? DBNull.Value;
-			if (n.IsNull) return DBNull.Value;
-			System.Reflection.PropertyInfo p = v.GetType().GetProperty("Value");
-			return p == null ? v.ToString() : p.GetValue(v, null);
+			System.Data.SqlTypes.INullable nullable = value as System.Data.SqlTypes.INullable;
+			if (nullable == null) return value ?? DBNull.Value;
+			if (nullable.IsNull) return DBNull.Value;
+			System.Reflection.PropertyInfo valueProperty = value.GetType().GetProperty("Value");
+			return valueProperty == null ? value.ToString() : valueProperty.GetValue(value, null);
 		}
 
 		public override DataTable CreateDataTable(FastTable table)
@@ -430,9 +430,9 @@ namespace Quest.FastData
 
 		internal bool OnRowChanging(FastRow row, FastRowChangedArgs.RowOperation op, object[] oldValues, object[] newValues)
 		{
-			FastRowChangedHandler h = RowChanged;
-			if (h == null) return false;
-			h(this, new FastRowChangedArgs(row, op, oldValues, newValues));
+			FastRowChangedHandler handler = RowChanged;
+			if (handler == null) return false;
+			handler(this, new FastRowChangedArgs(row, op, oldValues, newValues));
 			return true;
 		}
 
@@ -539,15 +539,15 @@ namespace Quest.FastData
 		/// </summary>
 		public static FastTable CreateTable(FastRow row, IDictionary<string, string> properties)
 		{
-			FastTable t = new FastTable();
+			FastTable table = new FastTable();
 			List<object> values = new List<object>();
-			foreach (KeyValuePair<string, string> p in properties)
+			foreach (KeyValuePair<string, string> property in properties)
 			{
-				t.Columns.Add(new FastColumn(p.Key, row.Table.Columns.Contains(p.Key) ? row.Table.Columns[p.Key].DataType : typeof(object)) { Caption = p.Value });
-				values.Add(row.Table.Columns.Contains(p.Key) ? row[p.Key] : DBNull.Value);
+				table.Columns.Add(new FastColumn(property.Key, row.Table.Columns.Contains(property.Key) ? row.Table.Columns[property.Key].DataType : typeof(object)) { Caption = property.Value });
+				values.Add(row.Table.Columns.Contains(property.Key) ? row[property.Key] : DBNull.Value);
 			}
-			t.AddRowAccepted(values.ToArray());
-			return t;
+			table.AddRowAccepted(values.ToArray());
+			return table;
 		}
 
 		/// <summary>Reads the reader's schema and all its rows into a new table.</summary>
@@ -585,16 +585,16 @@ namespace Quest.FastData
 
 		public FastTable Copy()
 		{
-			FastTable t = Clone();
-			foreach (FastRow r in Rows) { FastRow copy = t.NewRow(); copy.ItemArray = r.ItemArray; t.Rows.Add(copy); copy.RowState = r.RowState; }
-			return t;
+			FastTable table = Clone();
+			foreach (FastRow r in Rows) { FastRow copy = table.NewRow(); copy.ItemArray = r.ItemArray; table.Rows.Add(copy); copy.RowState = r.RowState; }
+			return table;
 		}
 
 		public FastTable Clone()
 		{
-			FastTable t = new FastTable(TableName);
-			foreach (FastColumn c in Columns) t.Columns.Add(new FastColumn(c.ColumnName, c.DataType) { Caption = c.Caption, Visible = c.Visible, ReadOnly = c.ReadOnly });
-			return t;
+			FastTable table = new FastTable(TableName);
+			foreach (FastColumn c in Columns) table.Columns.Add(new FastColumn(c.ColumnName, c.DataType) { Caption = c.Caption, Visible = c.Visible, ReadOnly = c.ReadOnly });
+			return table;
 		}
 
 		public DataTable GetDataTable() { return GetDataTable(null); }
@@ -716,9 +716,9 @@ namespace Quest.FastData
 			DataTable dt = new DataTable();
 			foreach (FastColumn c in table.Columns)
 			{
-				Type t = Nullable.GetUnderlyingType(c.DataType) ?? c.DataType;
-				if (t.Namespace == "System.Data.SqlTypes") t = typeof(string);
-				dt.Columns.Add(c.ColumnName, t);
+				Type type = Nullable.GetUnderlyingType(c.DataType) ?? c.DataType;
+				if (type.Namespace == "System.Data.SqlTypes") type = typeof(string);
+				dt.Columns.Add(c.ColumnName, type);
 			}
 			DataColumn index = dt.Columns.Add("__row", typeof(int));
 			for (int i = 0; i < table.Rows.Count; i++)
