@@ -217,10 +217,10 @@ namespace Quest.QP5
 		/// <summary>Index of the object-type keyword's name: CREATE [OR ALTER] VIEW|PROC|... name.</summary>
 		private static int NameIndex(List<LexToken> sig)
 		{
-			int k = 1;
+			int typeIndex = 1;
 			if (sig.Count > 2 && sig[1].IsWord("OR") && sig[2].IsWord("ALTER"))
-				k = 3;
-			return k + 1;
+				typeIndex = 3;
+			return typeIndex + 1;
 		}
 
 		private static void BuildView(XmlDocument doc, XmlElement view, List<LexToken> sig)
@@ -376,55 +376,55 @@ namespace Quest.QP5
 		}
 
 		/// <summary>[AS] type[(size[, scale])] [= default]: TYPE and DEFAULT elements. A negative number default of a parameter is EXPR cat="unary_minus" around the LITERAL.</summary>
-		private static void AppendTypeAndDefault(XmlDocument doc, XmlElement parent, List<LexToken> sig, int k, int end, bool parameter)
+		private static void AppendTypeAndDefault(XmlDocument doc, XmlElement parent, List<LexToken> sig, int index, int end, bool parameter)
 		{
-			if (k < end && sig[k].IsWord("AS"))
-				k++;
-			int typeStart = k;
+			if (index < end && sig[index].IsWord("AS"))
+				index++;
+			int typeStart = index;
 			XmlElement type = doc.CreateElement("TYPE");
-			k = AppendName(doc, type, sig, k);
-			if (k < end && sig[k].Text == "(")
+			index = AppendName(doc, type, sig, index);
+			if (index < end && sig[index].Text == "(")
 			{
-				int close = SkipParens(sig, k, end);
+				int close = SkipParens(sig, index, end);
 				List<string> args = new List<string>();
-				for (int argIndex = k + 1; argIndex < close - 1; argIndex++)
+				for (int argIndex = index + 1; argIndex < close - 1; argIndex++)
 					if (sig[argIndex].Text != ",")
 						args.Add(sig[argIndex].Text);
 				if (args.Count > 0)
 					type.AppendChild(Value(doc, "SIZE", args[0]));
 				if (args.Count > 1)
 					type.AppendChild(Value(doc, "SCALE", args[1]));
-				k = close;
+				index = close;
 			}
-			if (k > typeStart)
+			if (index > typeStart)
 			{
-				XmlElement typeWithPosition = Element(doc, "TYPE", sig, typeStart, k);
+				XmlElement typeWithPosition = Element(doc, "TYPE", sig, typeStart, index);
 				while (type.FirstChild != null)
 					typeWithPosition.AppendChild(type.FirstChild);
 				parent.AppendChild(typeWithPosition);
 			}
-			while (k < end && sig[k].Text != "=")
-				k++;
-			if (k + 1 >= end)
+			while (index < end && sig[index].Text != "=")
+				index++;
+			if (index + 1 >= end)
 				return;
 			int valueEnd = end;
 			if (parameter)
-				while (valueEnd - 1 > k + 1 && (sig[valueEnd - 1].IsWord("OUT") || sig[valueEnd - 1].IsWord("OUTPUT") || sig[valueEnd - 1].IsWord("READONLY")))
+				while (valueEnd - 1 > index + 1 && (sig[valueEnd - 1].IsWord("OUT") || sig[valueEnd - 1].IsWord("OUTPUT") || sig[valueEnd - 1].IsWord("READONLY")))
 					valueEnd--;
-			XmlElement def = Element(doc, "DEFAULT", sig, k + 1, valueEnd);
-			if (parameter && valueEnd - (k + 1) == 2 && sig[k + 1].Text == "-" && sig[k + 2].Kind == LexTokenKind.Number)
+			XmlElement def = Element(doc, "DEFAULT", sig, index + 1, valueEnd);
+			if (parameter && valueEnd - (index + 1) == 2 && sig[index + 1].Text == "-" && sig[index + 2].Kind == LexTokenKind.Number)
 			{
-				XmlElement expr = Element(doc, "EXPR", sig, k + 1, valueEnd);
+				XmlElement expr = Element(doc, "EXPR", sig, index + 1, valueEnd);
 				expr.SetAttribute("cat", "unary_minus");
-				XmlElement literal = Element(doc, "LITERAL", sig, k + 2, valueEnd);
-				literal.SetAttribute("value", sig[k + 2].Text);
+				XmlElement literal = Element(doc, "LITERAL", sig, index + 2, valueEnd);
+				literal.SetAttribute("value", sig[index + 2].Text);
 				expr.AppendChild(literal);
 				def.AppendChild(expr);
 			}
 			else
 			{
-				XmlElement literal = Element(doc, "LITERAL", sig, k + 1, valueEnd);
-				literal.SetAttribute("value", SourceText(sig, k + 1, valueEnd));
+				XmlElement literal = Element(doc, "LITERAL", sig, index + 1, valueEnd);
+				literal.SetAttribute("value", SourceText(sig, index + 1, valueEnd));
 				def.AppendChild(literal);
 			}
 			parent.AppendChild(def);

@@ -297,10 +297,10 @@ namespace Quest.QP5
 				case "CREATE" when words.Count > 1 && words[1] == "TABLE": return "CREATE_TABLE";
 				case "CREATE":
 				case "ALTER":
-					int k = 1;
+					int typeIndex = 1;
 					if (words.Count > 2 && words[1] == "OR" && words[2] == "ALTER")
-						k = 3;
-					string what = words.Count > k ? words[k] : string.Empty;
+						typeIndex = 3;
+					string what = words.Count > typeIndex ? words[typeIndex] : string.Empty;
 					if (what == "PROC" || what == "PROCEDURE") return "PROCEDURE_BODY";
 					if (what == "FUNCTION") return "FUNCTION_BODY";
 					if (what == "TRIGGER") return "TRIGGER_BODY";
