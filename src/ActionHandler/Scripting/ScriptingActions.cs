@@ -170,7 +170,7 @@ namespace Quest.Toad.SqlServer.ActionHandler.Scripting
 			}
 			// The cache is invalidated first so that the following Get returns a TRL that has to
 			// fetch its data again.
-			Quest.Toad.Cache.LiveCache.InvalidateCache(trl);
+			Quest.Toad.Cache.LiveCache.InvalidateCache((ITrl)trl);
 			ITrlData	trlDatabases	= DatabaseListTrl.GetDatabaseListTrl(((ITrl)trl).Connection);
 			c_itrl_FetchngInfinitive = (ITrlUpdateExtended)trlDatabases;
 			c_itrl_FetchngInfinitive.Updated += handlerUpdated;
