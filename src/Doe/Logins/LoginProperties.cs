@@ -1066,7 +1066,7 @@ namespace Quest.Toad.SqlServer.Doe.Logins
 
                     // A deep copy is taken so that switching on USE and switching off headers does
                     // not change this object's options.
-                    ScriptOptions opt = ScriptOptions.CloneDeep();
+                    ScriptOptions opt = (ScriptOptions)ScriptOptions.CloneDeep();
                     opt.UseStatementEnabled = true;
                     opt.HeadersEnabled = false;
                     sb.Append(trl.GetScript(opt));

@@ -78,7 +78,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables.Constraints
         {
             EditorData result = new EditorData();
             result.ObjectValue = onDelete;
-            result.ToStringValue = DoeUtils.GetGlobalizedName( onDelete );
+            result.ToStringValue = DoeUtils.GetGlobalizedName( ( System.Enum ) onDelete );
             return result;
         }
 		/// <summary>
