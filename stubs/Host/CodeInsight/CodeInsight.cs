@@ -317,7 +317,7 @@ namespace Quest.Toad.CodeInsight
 			if (comparer != null) list.Sort(comparer);
 			foreach (ITrl trl in list)
 			{
-				string owner = trl.Parser.Extra != null && trl.Parser.Extra.Length > (int)TrlPos.Owner ? trl.Parser.Extra[(int)TrlPos.Owner] : null;
+				string owner = BaseTrl.OwnerOf(trl.Parser);
 				if (owners != null && owners.Count > 0 && owner != null && !MatchOwner(owner, owners)) continue;
 				// the owner part (none for a hidden owner), then the name
 				string caption = string.Empty;
@@ -436,7 +436,7 @@ namespace Quest.Toad.CodeInsight
 			TrlCollection trls = TrlScheme.ListTypes(true, connection, type, schema);
 			if (trls == null) return null;
 			return trls.FirstOrDefault(t => EqualIgnoreCase(t.Name, name)
-				&& (owner == null || (t.Parser.Extra != null && t.Parser.Extra.Length > (int)TrlPos.Owner && EqualIgnoreCase(t.Parser.Extra[(int)TrlPos.Owner], owner))));
+				&& (owner == null || EqualIgnoreCase(BaseTrl.OwnerOf(t.Parser), owner)));
 		}
 
 		protected virtual List<IncludeInsight> ProcessInclude(IncludeInsight include) { return new List<IncludeInsight> { include }; }

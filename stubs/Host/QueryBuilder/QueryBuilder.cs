@@ -74,8 +74,7 @@ namespace Quest.Toad.QueryBuilder
 		/// <summary>The schema (owner) part of an object's location.</summary>
 		protected virtual string SchemaName(ITrl trl)
 		{
-			string[] extra = trl.Parser.Extra;
-			return extra != null && extra.Length > (int)TrlPos.Owner ? extra[(int)TrlPos.Owner] : null;
+			return BaseTrl.OwnerOf(trl.Parser);
 		}
 
 		public virtual string BuildTableName(TableObject table, ITrlScheme quotingScheme)

@@ -695,11 +695,6 @@ namespace Quest.Toad.Trl
 		public LhsObjectInSchemaTrl(string trl, IConnection conn) : base(trl, conn) { owner = OwnerOf(Parser); }
 		public LhsObjectInSchemaTrl(ITrlParser parser, IConnection conn) : base(parser, conn) { owner = OwnerOf(Parser); }
 
-		private static string OwnerOf(ITrlParser parser)
-		{
-			return parser.Extra != null && parser.Extra.Length > (int)TrlPos.Owner ? parser.Extra[(int)TrlPos.Owner] : null;
-		}
-
 		/// <summary>Whether the object is implemented in a CLR assembly.</summary>
 		public virtual bool IsCLRType { get; set; }
 

@@ -99,9 +99,16 @@ namespace Quest.Toad.Trl
 		public virtual ToadObjectType ObjectType { get { return ToadObjectType.Unknown; } }
 		public virtual string DatabaseName { get { return parser.Schema; } }
 		public virtual string ObjectName { get { return parser.DatabaseObject; } }
-		public virtual string ObjectOwner { get { return parser.Extra != null && parser.Extra.Length > (int)TrlPos.Owner ? parser.Extra[(int)TrlPos.Owner] : null; } }
+		public virtual string ObjectOwner { get { return OwnerOf(parser); } }
 		public virtual bool? IsCLR { get { return null; } }
 		public virtual bool? IsEncrypted { get { return null; } }
+
+		/// <summary>The owner (schema) part of a location, or null when it has none.</summary>
+		internal static string OwnerOf(ITrlParser parser)
+		{
+			return parser.Extra != null && parser.Extra.Length > (int)TrlPos.Owner ? parser.Extra[(int)TrlPos.Owner] : null;
+		}
+
 		public virtual bool SystemObject { get; set; }
 		public virtual bool InSchema { get { return !string.IsNullOrEmpty(parser.Schema); } }
 		public virtual object Data { get { return null; } }
