@@ -837,8 +837,8 @@ namespace Quest.Toad.SqlServer.Doe.FullTextCatalog
             TableProperties.EigibleColumns.Add(columnsProperies);
           }
         }
-        // IsEnabled is saved and restored around ShowIsEnabled, which suggests that setting it may
-        // change IsEnabled. The view loop does not do this.
+        // IsEnabled is saved and restored around ShowIsEnabled, which also sets IsEnabled, so the
+        // loaded state is kept. The view loop does the same.
         bool boolTemp = TableProperties.IsEnabled;
         TableProperties.ShowIsEnabled = show;
         TableProperties.IsEnabled = boolTemp;
@@ -885,7 +885,9 @@ namespace Quest.Toad.SqlServer.Doe.FullTextCatalog
               ViewProperties.EigibleColumns.Add(columnsProperies);
             }
           }
+          bool boolTemp = ViewProperties.IsEnabled;
           ViewProperties.ShowIsEnabled = show;
+          ViewProperties.IsEnabled = boolTemp;
 
           if (_name == ViewProperties.CatalogName & ViewProperties.IsHaveFullTextCatalog)
           {
