@@ -3167,11 +3167,12 @@ namespace Quest.Toad.SqlServer.Doe.Job
         /// </summary>
         public void DBObjectDropNotification(object sender, DBObjectEventArgs args)
         {
-            // Invoke has already run the handler on the UI thread, but execution then continues
-            // into the body on the calling thread as well.
+            // From another thread the handler is run on the UI thread by Invoke, and the body is
+            // not run again on the calling thread.
             if (InvokeRequired)
             {
                 Invoke(new DBObjectDropHandler(DBObjectDropNotification), sender, args);
+                return;
             }
 
             if (args.Connection == Connection && args.Trl.Parser.Type == "ALERT")
