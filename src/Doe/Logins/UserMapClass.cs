@@ -279,9 +279,9 @@ namespace Quest.Toad.SqlServer.Doe.Logins
                 //Set check state of the list.
                 if (userRoles.ContainsKey(this.DatabaseName))
                 {
-                    // The role map holds one string per database, so this is a substring test: a
-                    // role whose name is contained in another role's name also shows as checked.
-                    item.Checked = userRoles[this.DatabaseName].Contains(item.Name);
+                    // The role map holds one string per database, the roles joined with the list
+                    // separator, so it is split back into the role names before the test.
+                    item.Checked = System.Array.IndexOf(userRoles[this.DatabaseName].Split(new string[] { System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator + " " }, System.StringSplitOptions.None), item.Name) >= 0;
                 }
 
                 this.RolesList.Add(item);
