@@ -130,7 +130,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils.ADPicker
 			m_Scope.FilterFlags.Uplevel.flNativeModeOnly = 0x282;
 
             // The pointer is taken only while m_Scope is pinned; the object can move afterwards,
-            // which is why RunDialog takes it again just before Initialize.
+            // which is why RunDialog takes it again and keeps m_Scope pinned while Initialize runs.
             fixed (dsopScopeInitInfo* pDsopScopeInitInfo = &m_Scope)
             {
                 m_Options.aDsScopeInfos = pDsopScopeInitInfo;
@@ -278,10 +278,10 @@ namespace Quest.Toad.SqlServer.Doe.Utils.ADPicker
                 fixed (dsopScopeInitInfo* pDsopScopeInitInfo = &m_Scope)
                 {
                     m_Options.aDsScopeInfos = pDsopScopeInitInfo;
+                    // Initialize is repeated only after a property setter or Reset has changed the
+                    // settings; it reads m_Scope through the pointer, so it runs while m_Scope is pinned.
+                    m_Picker.Initialize(ref m_Options);
                 }
-				// Initialize is repeated only after a property setter or Reset has changed the
-				// settings.
-				m_Picker.Initialize(ref m_Options);
 				m_MustInit = false;
 			}
 
