@@ -3954,7 +3954,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables
 					{
 						foreach (var fr in ftct.Rows)
 						{
-							var tt = new TableTrl(Trl.Location, Connection);
+							var tt = TableTrl.GetTableTrl(Connection, TablePropertiesOriginal.TableDatabase, (string)fr["FKTableSchema"], (string)fr["FKTableName"]);
 							if (!ht.ContainsKey(tt.Location))
 							{
 								ht.Add(tt.Location, tt);
