@@ -351,13 +351,10 @@ namespace Quest.Toad.SqlServer.Doe.Views {
 			this.CreateButton();
 
 			#region Event Handlers
-			// The name change handlers are attached only when editing an existing view.
-			if (ActionType != EnumActionType.Create)
-			{
-				this.viewNameControl.DataBaseNameChanged += delegate(object senderPar, EventArgs ePar){SetDatabaseName(viewNameControl.DatabaseName);};
-				this.viewNameControl.SchemaNameChanged += delegate(object senderPar, EventArgs ePar){SetSchemaName(viewNameControl.SchemaName);};
-				this.viewNameControl.ObjectNameChanged += delegate(object senderPar, EventArgs ePar){SetObjectName(viewNameControl.ObjectName);};
-			}
+			// The name change handlers copy the names changed in the control into PropertiesTarget.
+			this.viewNameControl.DataBaseNameChanged += delegate(object senderPar, EventArgs ePar){SetDatabaseName(viewNameControl.DatabaseName);};
+			this.viewNameControl.SchemaNameChanged += delegate(object senderPar, EventArgs ePar){SetSchemaName(viewNameControl.SchemaName);};
+			this.viewNameControl.ObjectNameChanged += delegate(object senderPar, EventArgs ePar){SetObjectName(viewNameControl.ObjectName);};
 
 			// System views are read-only, so the query editor's text handler is never attached.
 			// The validate button then keeps the state that CreateButton gave it.
