@@ -336,7 +336,7 @@ namespace Quest.Toad.SqlServer.Doe.BackupDatabase
 
         fileGroup.ListFiles = new List<FileStruct>();
         foreach (FileStruct origFile in origFileGroup.ListFiles)
-          fileGroup.ListFiles.Add(new FileStruct(origFile.Use, origFile.LogicalName, origFile.PhysicalName));
+          fileGroup.ListFiles.Add(new FileStruct(origFile.Use, origFile.LogicalName, origFile.PhysicalName) { TypeFile = origFile.TypeFile });
 
         fileGroups.Add(fileGroup);
       }
