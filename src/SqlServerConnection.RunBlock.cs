@@ -509,9 +509,9 @@ namespace Quest.Toad.SqlServer
 							}
 							break;
 						case DbType.Object:
-							// For geometry and geography inputs with a value, and for every output
-							// parameter, a variable is declared here; the SET that fills it and
-							// its use in the call are written further down.
+							// For geometry, geography and hierarchyid inputs with a value, and for
+							// every output parameter, a variable is declared here; the SET that
+							// fills it and its use in the call are written further down.
 							switch (param.UdtTypeName)
 							{
 
@@ -536,7 +536,10 @@ namespace Quest.Toad.SqlServer
 									codeBlock.AppendFormat("DECLARE {0} {1};\n", param.ParameterName, SqlServerConnection.SqlGeographyTypeName.ToLower());
 									break;
 								case SqlServerConnection.SqlHierarchyIdTypeName:
-									sbParamCall.Append(param.ParameterName);
+									if (paramIsReturnParam || !nullVal)
+									{
+										codeBlock.AppendFormat("DECLARE {0} {1};\n", param.ParameterName, SqlServerConnection.SqlHierarchyIdTypeName.ToLower());
+									}
 									break;
 								case SqlServerConnection.SqlUdttTypeName:
 									// A table-valued parameter is always passed as a declared
@@ -638,6 +641,7 @@ namespace Quest.Toad.SqlServer
 											sbParamCall.Append(param.ParameterName);
 											break;
 										case SqlServerConnection.SqlHierarchyIdTypeName:
+											setvals.AppendFormat("\nSET {0} = hierarchyid::Parse('{1}');", param.ParameterName, param.Value.ToString().Replace("'", "''"));
 											sbParamCall.Append(param.ParameterName);
 											break;
 										case SqlServerConnection.SqlUdttTypeName:
