@@ -151,6 +151,9 @@ namespace Quest.Toad.SqlServer
                     ExecuteNonQuery("INSERT INTO {{Quote(:Owner)}}.{{Quote(:Table)}} SELECT " + allColumnList + " FROM #DupTable2", parameters);
 
                     connection.CommitConnection(conn);
+                    // The temp copy now holds rows already written back; it is built again from
+                    // the table, as Refresh does, so the next post does not insert them twice.
+                    btnRefresh_click(this, EventArgs.Empty);
                 }
             }
             catch (Exception ex)
