@@ -72,6 +72,7 @@ namespace Quest.Toad.SqlServer
 			SqlServerSettings settings = SqlServerSettings.Instance;
 
 			cedShowSystemObjects.Checked = settings.ShowSystemObjects;
+			cedShowNestedDeps.Checked = settings.ShowNestedDependencies;
 
 			newConnectionScriptCheck.Checked = settings.NewConnectionScriptEnabled;
 			newConnectionScript.EditValue = settings.NewConnectionScript;
@@ -115,6 +116,7 @@ namespace Quest.Toad.SqlServer
 			SqlServerSettings settings = SqlServerSettings.Instance;
 
 			settings.ShowSystemObjects = cedShowSystemObjects.Checked;
+			settings.ShowNestedDependencies = cedShowNestedDeps.Checked;
 
 			// A direct cast means a non-string EditValue throws here; a null EditValue passes
 			// through as a null script path.

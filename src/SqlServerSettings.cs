@@ -88,6 +88,8 @@ namespace Quest.Toad.SqlServer
         private IntRange _backupDaysCheck = new IntRange(0, 365, 7);
         private IntRange _backupHoursCheck = new IntRange(0, 23, 0);
         private bool _isSplitterCollapsed;
+        [OptionalField]
+        private bool _showNestedDependencies;
         private bool _hideWelcomePageDebuggerSetupWizard;
         private bool _hideWelcomePageCopyMoveDatabaseWizard;
         private List<string> _connectionDebuggerWizard = new List<string>();
@@ -275,6 +277,19 @@ namespace Quest.Toad.SqlServer
             set
             {
                 _isSplitterCollapsed = value;
+                Save();
+            }
+        }
+
+        /// <summary>
+        /// The options page's Show nested dependencies box, kept between sessions.
+        /// </summary>
+        public bool ShowNestedDependencies
+        {
+            get { return _showNestedDependencies; }
+            set
+            {
+                _showNestedDependencies = value;
                 Save();
             }
         }

@@ -49,7 +49,7 @@ namespace Quest.Toad.SqlServer.Tests
 	{
 		private readonly SqlServerSettings settings = SqlServerSettings.Instance;
 		private readonly string script = SqlServerSettings.Instance.NewConnectionScript, separator = SqlServerSettings.Instance.BatchSeparator;
-		private readonly bool enabled = SqlServerSettings.Instance.NewConnectionScriptEnabled, system = SqlServerSettings.Instance.ShowSystemObjects;
+		private readonly bool enabled = SqlServerSettings.Instance.NewConnectionScriptEnabled, system = SqlServerSettings.Instance.ShowSystemObjects, nested = SqlServerSettings.Instance.ShowNestedDependencies;
 		private readonly int minimumClass = SqlServerSettings.Instance.OutputMinClass;
 
 		public void Dispose()
@@ -58,6 +58,7 @@ namespace Quest.Toad.SqlServer.Tests
 			settings.NewConnectionScriptEnabled = enabled;
 			settings.BatchSeparator = separator;
 			settings.ShowSystemObjects = system;
+			settings.ShowNestedDependencies = nested;
 			settings.OutputMinClass = minimumClass;
 			settings.SyncShowing(null, EventArgs.Empty);
 		}
@@ -112,6 +113,24 @@ namespace Quest.Toad.SqlServer.Tests
 				page.SaveConfig();
 			}
 			Assert.Equal("RUN", StartTests.NewConnection().BatchTerminator);
+		}
+
+		// The nested dependencies box: the page shows the setting and OK stores what the box shows.
+		[Fact]
+		public void OptionsPageStoresTheNestedDependencies()
+		{
+			settings.ShowNestedDependencies = false;
+			foreach (bool on in new[] { true, false })
+			{
+				using (var page = new SqlServerConfigControl())
+				{
+					var box = (DevExpress.XtraEditors.CheckEdit)page.Controls.Find("cedShowNestedDeps", true).Single();
+					Assert.Equal(!on, box.Checked);
+					box.Checked = on;
+					page.SaveConfig();
+				}
+				Assert.Equal(on, settings.ShowNestedDependencies);
+			}
 		}
 
 		// The output's minimum class emptied on the page: OK keeps the number the spin edit holds.
