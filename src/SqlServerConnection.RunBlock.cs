@@ -589,7 +589,7 @@ namespace Quest.Toad.SqlServer
 										case SqlServerConnection.SqlHierarchyIdTypeName:
 										case SqlServerConnection.SqlGeographyTypeName:
 										case SqlServerConnection.SqlGeometryTypeName:
-											setvals.AppendFormat("\nSET {0} = {1};", iparam.ParameterName, iparam.Value);
+											setvals.AppendFormat("\nSET {0} = {1}::Parse('{2}');", iparam.ParameterName, param.UdtTypeName.ToLower(), iparam.Value.ToString().Replace("'", "''"));
 											break;
 										case "":
 											if (param.SqlDbType == SqlDbType.Variant)

@@ -401,21 +401,22 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
-		// A procedure's hierarchyid argument is passed as a variable declared and set from the value given.
+		// A procedure's hierarchyid arguments, an input and an output, are passed as variables declared and set from the values given.
 		[Fact]
 		public void ProcedureRunsWithAHierarchyIdValue()
 		{
 			using (var server = new TestServer(
 				"^exec \\[Sales\\]\\.\\[sys\\]\\.\\[sp_procedure_params_100_managed\\]\n\nPARAMETER_NAME nvarchar\tPARAMETER_TYPE smallint\tMANAGED_DATA_TYPE smallint\tCHARACTER_MAXIMUM_LENGTH int\tNUMERIC_PRECISION smallint\tNUMERIC_SCALE smallint\tTYPE_CATALOG_NAME nvarchar\tTYPE_SCHEMA_NAME nvarchar\tTYPE_NAME nvarchar\n" +
-					"@RETURN_VALUE\t4\t8\tNULL\t10\t0\tNULL\tNULL\tNULL\n@Node\t1\t29\t892\tNULL\tNULL\tSales\tsys\thierarchyid\n",
+					"@RETURN_VALUE\t4\t8\tNULL\t10\t0\tNULL\tNULL\tNULL\n@Node\t1\t29\t892\tNULL\tNULL\tSales\tsys\thierarchyid\n@Parent\t2\t29\t892\tNULL\tNULL\tSales\tsys\thierarchyid\n",
 				"FROM sys\\.all_parameters\n\nPos int\tName nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tIsTableType bit\tIsOutput bit\tIsCursor bit\tCLRHasDefaultValue bit\tCLRDefaultValue nvarchar\tIsReadOnly bit\tDescription nvarchar\n" +
-					"1\t@Node\tsys\thierarchyid\t1\t0\t892\t0\t0\thierarchyid\t0\t0\t0\t0\t\t0\t\n"))
+					"1\t@Node\tsys\thierarchyid\t1\t0\t892\t0\t0\thierarchyid\t0\t0\t0\t0\t\t0\t\n2\t@Parent\tsys\thierarchyid\t1\t0\t892\t0\t0\thierarchyid\t0\t1\t0\t0\t\t0\t\n"))
 			using (SqlServerConnection connection = server.Connect("Sales"))
 			{
 				Quest.Toad.Trl.ITrl procedure = ObjectModel.Object(connection, "STOREDPROC", "Sales", "GetOrders", "dbo");
 				var parameters = connection.GetRunParameters(procedure).Select(p => p.Parameter).ToArray();
 				parameters[0].Value = "/1/3/";
-				Assert.Equal("DECLARE @Node hierarchyid;\n\n\nSET @Node = hierarchyid::Parse('/1/3/');\n\nEXEC Sales.dbo.GetOrders \n    @Node = @Node;", connection.GetRunBlock(procedure, parameters).Replace("\r\n", "\n"));
+				parameters[1].Value = "/1/";
+				Assert.Equal("DECLARE @Node hierarchyid;\nDECLARE @Parent hierarchyid;\n\n\nSET @Node = hierarchyid::Parse('/1/3/');\nSET @Parent = hierarchyid::Parse('/1/');\n\nEXEC Sales.dbo.GetOrders \n    @Node = @Node,\n    @Parent = @Parent out;", connection.GetRunBlock(procedure, parameters).Replace("\r\n", "\n"));
 			}
 		}
 
