@@ -33,6 +33,19 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A login's securables are read for the login the location names, not for its database.
+		[Fact]
+		public void SecurablesAreThoseOfTheLogin()
+		{
+			const string securables = "ObjectName nvarchar\tObjectSchema nvarchar\tObjectType nvarchar\tObjectClass int\n";
+			using (var server = new TestServer("WHERE gee\\.name = @login_name.*@login_name = N'l1'\n\n" + securables + "SRV1\tNULL\tNULL\t100\n", "WHERE gee\\.name = @login_name\n\n" + securables))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				var list = new Trl.SecurablesProperties.SecurablesLoginListTrl(connection.TypeTrlPath + "SECURABLESLOGINLIST/Sales/l1", connection);
+				Assert.Equal(new[] { "SRV1" }, list.GetSecurables.Select(s => s.Name));
+			}
+		}
+
 		// A SQL Server 2000 server, and the columns of its login properties.
 		const string On2000 = "SERVERPROPERTY\\('ProductVersion'\\)\n\n nvarchar\t int\n8.0.2039.0\t3\n";
 		const string Properties2000 = "SID varbinary\tName nvarchar\tLanguage nvarchar\tLanguageName nvarchar\tDefaultDatabase nvarchar\tDenyWindowsLogin nvarchar\tWindowsLoginAccessType int\tHasAccess nvarchar\tDateCreated datetime\tDateModified datetime\tLoginType nvarchar\tEnabled nvarchar\tIsSystemObject nvarchar\tPasswordHash nvarchar\n";

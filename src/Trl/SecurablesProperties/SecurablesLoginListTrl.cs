@@ -20,8 +20,8 @@ namespace Quest.Toad.SqlServer.Trl.SecurablesProperties {
 
     public SecurablesLoginListTrl(string trl, IConnection conn) : base(trl, conn) {
       SqlParameter dbParam = new SqlParameter("@DatabaseName", Parser.Schema);
-      // The login name parameter is filled from Parser.Schema.
-      SqlParameter principalNameParam = new SqlParameter("@login_name", Parser.Schema);
+      // Parser.Schema holds the database name and Parser.DatabaseObject holds the login name.
+      SqlParameter principalNameParam = new SqlParameter("@login_name", Parser.DatabaseObject);
       this.Parameters = new object[] { dbParam, principalNameParam };
       Sql = securablesList;
     }
