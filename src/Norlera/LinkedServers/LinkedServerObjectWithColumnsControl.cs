@@ -296,6 +296,10 @@ namespace Quest.Toad.SqlServer.Norlera.LinkedServers
             }
             set
             {
+                // The source left stops refilling the grids (and stops holding this panel).
+                LinkedServerObjectsTrl oldTrl = base.Trl as LinkedServerObjectsTrl;
+                if (oldTrl != null)
+                    oldTrl.Updated -= trl_Updated;
                 base.Trl = value;
                 // Every assignment starts a fresh fill of the object list for the new source.
                 FillControl();
@@ -409,9 +413,10 @@ namespace Quest.Toad.SqlServer.Norlera.LinkedServers
                 gridColumns.DataSource = null;
                 gridObjects.DataSource = null;
                 trl.BackgroundProcessing = true;
-                // Each call adds another Updated handler, so assigning Trl repeatedly or repeated
-                // updates leave several handlers that each refill the grids.
-                trl.Updated += delegate { FillControl(); };
+                // The source holds one Updated handler however often the grids are filled, so each
+                // update refills them once.
+                trl.Updated -= trl_Updated;
+                trl.Updated += trl_Updated;
 
                 if (trl.FastTable != null && trl.FastTable.Columns.Count > 0)
                 {
@@ -423,6 +428,11 @@ namespace Quest.Toad.SqlServer.Norlera.LinkedServers
                 else
                     ShowFetchingMessageObjectsGrid();
             }
+        }
+
+        private void trl_Updated(object sender, EventArgs e)
+        {
+            FillControl();
         }
 
         private void FillColumnList(FastRow objectRow, LinkedServerColumnListTrl columnListTrl = null)
