@@ -32,5 +32,15 @@ namespace Quest.Toad.SqlServer.Tests
 			properties.GetProperty("ScriptDocument").SetValue(editor, new QP5ParserDocument { Script = script });
 			Assert.Equal(body, properties.GetProperty("Body").GetValue(editor));
 		}
+
+		// The view editor reads the columns of a view's body: each body's read runs that body, though another was read after it.
+		[Fact]
+		public void ViewColumnsReadRunsItsOwnBody()
+		{
+			var conn = ObjectModel.Connect();
+			var first = Trl.Views.ViewQueryAliasColumnsTrl.GetTrl(conn, "Sales", "SELECT 1 AS a");
+			Trl.Views.ViewQueryAliasColumnsTrl.GetTrl(conn, "Sales", "SELECT 2 AS b");
+			Assert.Contains("SELECT 1 AS a", first.Statement);
+		}
 	}
 }

@@ -12,6 +12,7 @@ using Quest.Toad.SqlServer;
 using Quest.Toad.SqlServer.Doe.Base;
 using Quest.Toad.SqlServer.Doe.Common;
 using Quest.Toad.SqlServer.Common;
+using Quest.Toad.SqlServer.Common.Attributes;
 using Quest.Toad.SqlServer.Trl.StoredProcs;
 using Quest.Toad.SqlServer.Doe.Views;
 using Quest.Toad.Trl;
@@ -45,14 +46,10 @@ namespace Quest.Toad.SqlServer.Trl.Views
 
             string strScriptFinal = GetScript(script, sSqlPlatform);
 
-            // Both Sql and OriginalSql are overwritten so the placeholder text registered in Init
-            // is never what runs.
-            sqlVersion.Sql = strScriptFinal;
-            sqlVersion.OriginalSql = strScriptFinal;
-
-            // The Sql object is static and shared, so the last constructed instance decides the
-            // script held in it.
-            this.Sql = sqlStatement;
+            // This trl runs its own statement, holding its script for the version entry found
+            // above, so the placeholder text registered in Init is never what runs and trls made
+            // for other scripts do not change it.
+            this.Sql = new Sql(typeof(ViewQueryAliasColumnsTrl), sqlStatement.Name, sqlStatement.Description, strScriptFinal, sqlVersion.Database, platformVersion.GetDbVersionAttr());
         }
 
         /// <summary>
