@@ -140,8 +140,8 @@ namespace Quest.Toad.SqlServer.Doe.FullTextCatalog
                 else
                 {
                     // The step is added only on Create, so an existing job keeps its own steps on
-                    // Alter.
-                    if ((actiontype == EnumActionType.Create) && (_jobStep.Length > 0))
+                    // Alter, and only once, as the job's properties keep it for the next script.
+                    if ((actiontype == EnumActionType.Create) && (_jobStep.Length > 0) && (_jobProp.Steps.Count == 0))
                     {
                         frm.AddStep("Full-Text Indexing Step", _jobStep, true);
                     }
