@@ -109,8 +109,8 @@ namespace Quest.Toad.SqlServer.Doe.FullTextCatalog
         }
 
         /// <summary>
-        /// Builds the script through an edit form that is never shown; any exception is swallowed
-        /// and an empty string comes back, so callers cannot tell a failure from an empty script.
+        /// Builds the script through an edit form that is never shown; an exception while building it
+        /// reaches the caller, so a failure is not taken for an empty script.
         /// </summary>
         private string GetScript(EnumActionType actiontype)
         {
@@ -147,9 +147,6 @@ namespace Quest.Toad.SqlServer.Doe.FullTextCatalog
                     }
                     scr = frm.GetScript().ToString();
                 }
-            }
-            catch
-            {
             }
             finally
             {
