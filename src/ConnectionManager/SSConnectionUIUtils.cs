@@ -256,8 +256,10 @@ namespace Quest.Toad.SqlServer.ConnectionManager
             //-----
             connMediatorChild.SavePassword = false;
             connMediatorChild.AutoConnect = false;
-            // Clears the copied marker so each child server can load its own CMS connections.
+            // Clears the copied marker so each child server can load its own CMS connections, and
+            // the copied description, so a child has only its own.
             connMediatorChild.ExtraParameters.Remove(Quest.Toad.Db.Connection.IsCMSConnectionsInitialized);
+            connMediatorChild.ExtraParameters.Remove(Quest.Toad.Db.Connection.NodeDescription);
             //-----
             if(bIsGroup)
             {
