@@ -167,7 +167,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils.ADPicker
 
 			if (string.IsNullOrEmpty(serverName))
 			{
-				return userName;
+				return previousValue;
 			}
 
 			// A named instance such as HOST\INST is reduced to HOST, since the picker targets a
@@ -186,7 +186,7 @@ namespace Quest.Toad.SqlServer.Doe.Utils.ADPicker
 
 			if (string.IsNullOrEmpty(serverName))
 			{
-				return userName;
+				return previousValue;
 			}
 
 			// Every failure inside is swallowed, so a picker error falls back to previousValue.
