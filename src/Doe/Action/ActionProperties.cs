@@ -138,10 +138,11 @@ namespace Quest.Toad.SqlServer.Doe.Action
                     GenerateUseDatabase(sbScript, Trl, ref prevDatabase);
                     GenerateScriptForTableIndexCheck(sbScript);
                     break;
-                // The unbind and job cases emit their own USE statement or run against msdb, so
-                // prevDatabase is left unchanged for them.
+                // The unbind cases emit their own USE statement, so prevDatabase is set to their
+                // database after them. The job cases run against msdb and leave it unchanged.
                 case EnumActionRHSType.TableColumnUnbindFromDefault:
                     GenerateScriptForTableColumnUnbindFromDefault(sbScript);
+                    prevDatabase = Trl.Parser.Schema;
                     break;
                 case EnumActionRHSType.TableConstraintEnable:
                     GenerateUseDatabase(sbScript, Trl, ref prevDatabase);
@@ -165,6 +166,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
                     break;
                 case EnumActionRHSType.TableColumnUnbindFromRule:
                     GenerateScriptForTableColumnUnbindFromRule(sbScript);
+                    prevDatabase = Trl.Parser.Schema;
                     break;
                 case EnumActionRHSType.JobStart:
                     GenerateScriptForStartAndStopJob(sbScript, (extraProperties as JobStartOptions), true);
@@ -180,9 +182,11 @@ namespace Quest.Toad.SqlServer.Doe.Action
                     break;
                 case EnumActionRHSType.RuleColumnUnbind:
                     GenerateScriptForRuleColumnUnbind(sbScript);
+                    prevDatabase = Trl.Parser.Schema;
                     break;
                 case EnumActionRHSType.RuleDatatypeUnbind:
                     GenerateScriptForRuleDatatypeUnbind(sbScript);
+                    prevDatabase = Trl.Parser.Schema;
                     break;
                 case EnumActionRHSType.SQLMailEnable:
                 case EnumActionRHSType.SQLMailDisable:
@@ -200,15 +204,19 @@ namespace Quest.Toad.SqlServer.Doe.Action
                     break;
                 case EnumActionRHSType.UDDTUnbindFromDefault:
                     GenerateScriptForUDDTUnbindFromDefault(sbScript);
+                    prevDatabase = Trl.Parser.Schema;
                     break;
                 case EnumActionRHSType.UDDTUnbindFromRule:
                     GenerateScriptForUDDTUnbindFromRule(sbScript);
+                    prevDatabase = Trl.Parser.Schema;
                     break;
                 case EnumActionRHSType.FullTextIndexingEnable:
                     GenerateScriptForFullTextIndexing(sbScript, true);
+                    prevDatabase = Trl.Parser.Schema;
                     break;
                 case EnumActionRHSType.FullTextIndexingDisable:
                     GenerateScriptForFullTextIndexing(sbScript, false);
+                    prevDatabase = Trl.Parser.Schema;
                     break;
                 case EnumActionRHSType.TriggerEnable:
                     GenerateScriptForTrigger(sbScript, true);
