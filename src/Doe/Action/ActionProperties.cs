@@ -287,6 +287,8 @@ namespace Quest.Toad.SqlServer.Doe.Action
         /// <param name="options">the options for check database</param>
         private void GenerateScriptForCheckDatabase(StringBuilder script, CheckDatabaseOptions options)
         {
+            // Without options the check runs with the defaults the database's options start with.
+            options = options ?? new CheckDatabaseOptions(Trl.Connection);
             string sCurrDatabase = Trl.Parser.Schema;
             //check if to set single mode
             if (options.SetSingleUser)
