@@ -328,7 +328,7 @@ namespace Quest.Toad.SqlServer.Doe.Assemblies
                 {
                     if (ScriptOptions.CheckForExistenceEnabled && _itrl != null)
                     {
-                        resultsb.AppendLine(@"IF NOT EXISTS " + ScriptUtils.GetIfExistsClause(_itrl));
+                        resultsb.AppendLine((_actionType == EnumActionType.Alter ? @"IF EXISTS " : @"IF NOT EXISTS ") + ScriptUtils.GetIfExistsClause(_itrl));
                     }
                     resultsb.AppendFormat("{0} ASSEMBLY {1}\n", (_actionType != EnumActionType.Alter) ? "CREATE" : "ALTER", DoeUtils.EncloseInSquareBrackets(NameAssembly));
                 }
