@@ -495,7 +495,9 @@ namespace Quest.Toad.SqlServer.Doe.AsymmetricKeys
                 if (EnumPvtKeyEncryptionType.ENCRYPTED_BY_PASSWORD == PvtKeyEncryptionType)
                 {
                     result.AppendLine();
-                    result.AppendFormat("ENCRYPTION BY PASSWORD = {0}", GetScriptPassword(_encryptionPassword, execute));
+                    // Until a password is typed, the field holds the mask: the statement keeps the
+                    // placeholder, as a shown script does, so the mask never becomes the new key's password.
+                    result.AppendFormat("ENCRYPTION BY PASSWORD = {0}", GetScriptPassword(_encryptionPassword, execute && _changedPassword));
                 }
                 result.AppendLine(";");
 

@@ -514,7 +514,7 @@ namespace Quest.Toad.SqlServer.Doe.Certificates
                 else
                 {
                     // A certificate scripted from the server keeps the protection it has: a password only when its private key is encrypted by one.
-                    if (!string.IsNullOrEmpty(_encryptionPassword) && (_actionType == EnumActionType.Create || _pvtKeyEncryptionType == EnumPvtKeyEncryptionType.ENCRYPTED_BY_PASSWORD)) sb.AppendFormat("\nENCRYPTION BY PASSWORD = {0}", EncryptPassword(_encryptionPassword, execute));
+                    if (!string.IsNullOrEmpty(_encryptionPassword) && (_actionType == EnumActionType.Create || _pvtKeyEncryptionType == EnumPvtKeyEncryptionType.ENCRYPTED_BY_PASSWORD)) sb.AppendFormat("\nENCRYPTION BY PASSWORD = {0}", EncryptPassword(_encryptionPassword, execute && (_actionType == EnumActionType.Create || _changedPassword)));
                     sb.AppendFormat("\nWITH SUBJECT = {0}", DoeUtils.EncloseInScriptString(_subjectCertificate));
 
                     if (_startDateCertificate.HasValue || _expiryDateCertificate.HasValue)
