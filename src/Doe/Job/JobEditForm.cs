@@ -3804,13 +3804,15 @@ namespace Quest.Toad.SqlServer.Doe.Job
         }
 
         /// <summary>
-        /// Also sets pl directly, since the combo's item is a presentation object and setting the
-        /// enum value there may not select anything.
+        /// The combo's items are presentation objects, so the one whose value is OnSuccess is
+        /// selected; GetScript reads the condition back from it. pl is also set directly.
         /// </summary>
         internal void SetDropJobOnSuccess()
         {
             checkAutoDeleteJob.Checked = true;
-            comboDeleteCondition.SelectedItem = EnumNotifyWhen.OnSuccess;
+            foreach (GlobalizedEnumPresentation gep in comboDeleteCondition.Properties.Items)
+                if (EnumNotifyWhen.OnSuccess.Equals(gep.Value))
+                    comboDeleteCondition.SelectedItem = gep;
             pl.DeleteJob = true;
             pl.DeleteCondition = EnumNotifyWhen.OnSuccess;
          
