@@ -743,6 +743,20 @@ namespace Quest.Toad.SqlServer.Doe.DBMail
                 ProfilesListChanged(this, new EventArgs());
             }
 
+            // A profile added and removed before saving leaves a detached row with no version to
+            // read; its accounts table is the one under an ID that no profile row holds.
+            if (!e.Row.HasVersion(DataRowVersion.Original))
+            {
+                foreach (int nID in new List<int>(ProfilesAccounts.Keys))
+                {
+                    if (nID != TemplateDataSourceID && e.Row.Table.Rows.Find(nID) == null)
+                    {
+                        ProfilesAccounts.Remove(nID);
+                    }
+                }
+                return;
+            }
+
             // A deleted row's Current version cannot be read, so the profile ID comes from the
             // Original version. The ID may be boxed as SqlInt32 or as int.
             object oValue = e.Row[m_nLinkedIdColumnNumber, DataRowVersion.Original];  // get old value page id
