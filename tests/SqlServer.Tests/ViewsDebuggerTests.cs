@@ -1415,6 +1415,19 @@ namespace Quest.Toad.SqlServer.Tests
 				}
 			}
 		}
+
+		// Indexes of the same name in two databases, picked together, are both defragmented: neither is taken for the other.
+		[Fact]
+		public void SameNamedIndexesOfTwoDatabasesAreBothListed()
+		{
+			using (var server = new TestServer(IndexBrowserTests.Answers))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				ITrl index = Trl.Indexes.IndexTrl.GetTrl(connection, "Sales", "dbo", "Orders", "IX_Orders_Customer");
+				var props = new DefragmentProperties(index, new TrlCollection { index, Trl.Indexes.IndexTrl.GetTrl(connection, "Sales2", "dbo", "Orders", "IX_Orders_Customer") });
+				Assert.Equal(new[] { "Sales", "Sales2" }, props.DataSource.Select(r => r.DatabaseName));
+			}
+		}
 	}
 }
 

@@ -163,13 +163,12 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
     }
 
     /// <summary>
-    /// The key is schema.object.index and leaves out the database, so objects with the same names
-    /// in two databases are treated as duplicates. For a heap the index part is empty, which gives
-    /// a key like "dbo.T.".
+    /// The key is database.schema.object.index, so objects with the same names in two databases
+    /// are both kept. For a heap the index part is empty, which gives a key like "db.dbo.T.".
     /// </summary>
     private void AddDataSource(IndexDefragmentRecord record, List<string> addedList)
     {
-      string fullName = string.Format("{0}.{1}.{2}", record.SchemaName, record.ObjectName, record.IndexName);
+      string fullName = string.Format("{0}.{1}.{2}.{3}", record.DatabaseName, record.SchemaName, record.ObjectName, record.IndexName);
       if(!addedList.Contains(fullName))
       {
         addedList.Add(fullName);
