@@ -252,6 +252,11 @@ namespace Quest.Toad.SqlServer.Norlera.SqlServerLogs
 				if (!ignoreNextupdate && adapter != null && adapter.IsAlive)
 				{
 					ignoreNextupdate = true;
+					// The cancelled adapter's engine is given back when that adapter is done with it:
+					// adapter_Done no longer matches it, and a new engine is taken below.
+					ScriptEngine cancelledEngine;
+					lock(engineLock) { cancelledEngine = connectionEngine; connectionEngine = null; }
+					adapter.Done += delegate { if (cancelledEngine != null) scriptManager.ReleaseEngine(cancelledEngine); };
 					adapter.Cancel();
 					adapter.Dispose();
 					adapter = null;
@@ -260,6 +265,11 @@ namespace Quest.Toad.SqlServer.Norlera.SqlServerLogs
 				{
 					ignoreNextupdate = false;
 				}
+
+				// An engine still held here belongs to a read that was not cancelled above (ReadData);
+				// as in TrlUpdated, a second read is refused rather than run beside it.
+				lock (engineLock) if (connectionEngine != null)
+					throw new InformationException(Global.GetString(typeof(AgentLogData), "Already busy fetching data"));
 
 				_trl.ReadRows = -1;
 

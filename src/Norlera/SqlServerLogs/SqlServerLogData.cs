@@ -503,6 +503,11 @@ namespace Quest.Toad.SqlServer.Norlera.SqlServerLogs
 					if(!ignoreNextupdate && adapter != null && adapter.IsAlive)
 					{
 						ignoreNextupdate = true;
+						// The cancelled adapter's engine is given back when that adapter is done
+						// with it: adapter_Done no longer matches it, and a new engine is taken below.
+						ScriptEngine cancelledEngine;
+						lock(engineLock) { cancelledEngine = connectionEngine; connectionEngine = null; }
+						adapter.Done += delegate { if (cancelledEngine != null) scriptManager.ReleaseEngine(cancelledEngine); };
 						adapter.Cancel();
 						adapter.Dispose();
 						adapter = null;
@@ -510,6 +515,15 @@ namespace Quest.Toad.SqlServer.Norlera.SqlServerLogs
 					else
 					{
 						ignoreNextupdate = false;
+					}
+					// An engine still held here belongs to a read that was not cancelled above
+					// (ReadData); as in TrlUpdated, a second read is refused rather than run beside it.
+					lock (engineLock)
+					{
+						if (connectionEngine != null)
+						{
+							throw new InformationException(Global.GetString(typeof(SqlServerLogData), "Already busy fetching data"));
+						}
 					}
 					// -1 marks the Trl as reading every row, and later refreshes keep that because
 					// the Math.Max step only applies to non-negative counts.
