@@ -545,10 +545,7 @@ namespace Quest.Toad.SqlServer
 									// A table-valued parameter is always passed as a declared
 									// variable, even when it is empty, because NULL cannot stand
 									// in for a table type.
-									if (paramIsReturnParam || nullVal)
-									{
-										codeBlock.AppendFormat("DECLARE {0} {1};\n", param.ParameterName, param.TypeName);
-									}
+									codeBlock.AppendFormat("DECLARE {0} {1};\n", param.ParameterName, param.TypeName);
 									break;
 
 								case "":

@@ -401,6 +401,24 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// A table-valued argument with a value is passed as a declared variable of its table type too.
+		[Fact]
+		public void ProcedureRunsWithAGivenTableValue()
+		{
+			using (var server = new TestServer(
+				"^exec \\[Sales\\]\\.\\[sys\\]\\.\\[sp_procedure_params_100_managed\\]\n\nPARAMETER_NAME nvarchar\tPARAMETER_TYPE smallint\tMANAGED_DATA_TYPE smallint\tCHARACTER_MAXIMUM_LENGTH int\tNUMERIC_PRECISION smallint\tNUMERIC_SCALE smallint\tTYPE_CATALOG_NAME nvarchar\tTYPE_SCHEMA_NAME nvarchar\tTYPE_NAME nvarchar\n" +
+					"@RETURN_VALUE\t4\t8\tNULL\t10\t0\tNULL\tNULL\tNULL\n@Ids\t1\t30\tNULL\tNULL\tNULL\tSales\tdbo\tIdList\n",
+				"FROM sys\\.all_parameters\n\nPos int\tName nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tIsTableType bit\tIsOutput bit\tIsCursor bit\tCLRHasDefaultValue bit\tCLRDefaultValue nvarchar\tIsReadOnly bit\tDescription nvarchar\n" +
+					"1\t@Ids\tdbo\tIdList\t0\t1\t-1\t0\t0\tIdList\t1\t0\t0\t0\t\t1\t\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Quest.Toad.Trl.ITrl procedure = ObjectModel.Object(connection, "STOREDPROC", "Sales", "GetOrders", "dbo");
+				var parameters = connection.GetRunParameters(procedure).Select(p => p.Parameter).ToArray();
+				parameters[0].Value = new DataTable();
+				Assert.Equal("DECLARE @Ids dbo.IdList;\n\n\n\nEXEC Sales.dbo.GetOrders \n    @Ids = @Ids;", connection.GetRunBlock(procedure, parameters).Replace("\r\n", "\n"));
+			}
+		}
+
 		// A procedure's hierarchyid arguments, an input and an output, are passed as variables declared and set from the values given.
 		[Fact]
 		public void ProcedureRunsWithAHierarchyIdValue()
