@@ -261,10 +261,10 @@ namespace Quest.Toad.SqlServer
 				SqlConnection connection = (SqlConnection)tada.DbDataAdapter.SelectCommand.Connection;
 				tada.DbDataAdapter.SelectCommand = new SqlCommand(adapter.SelectCommand.CommandText, connection);
 				tada.DbDataAdapter.SelectCommand.CommandTimeout = Global.Settings.CommandTimeout; //for BC14458
-				// The parameter objects themselves are moved to the new command, not copies of
-				// them.
+				// Copies of the parameter objects go to the new command, since a parameter can
+				// belong to one command only.
 				foreach (IDataParameter par in adapter.SelectCommand.Parameters)
-					tada.DbDataAdapter.SelectCommand.Parameters.Add(par);
+					tada.DbDataAdapter.SelectCommand.Parameters.Add(((ICloneable)par).Clone());
 
 				object syncObj = SyncObject(connection);
 				Quest.Toad.Processing.Lock.Acquire(syncObj);

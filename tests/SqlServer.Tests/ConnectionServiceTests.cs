@@ -820,6 +820,25 @@ namespace Quest.Toad.SqlServer.Tests
 					"@p1 = 2\n@p2 = N'Smyth'\n@p3 = NULL\n@p4 = 2\n@p5 = NULL\n@p6 = N'Smith'", update);
 			}
 		}
+
+		// A row read by a query that takes a parameter is written back too.
+		[Fact]
+		public void ChangedRowOfAQueryWithAParameterIsWrittenBack()
+		{
+			using (var server = new TestServer(
+				"NO_BROWSETABLE ON.*FROM \\[Sales\\]\\.\\[dbo\\]\\.\\[Orders\\]\ntable Sales.dbo.Orders Id\nId int\tCustomer nvarchar\n",
+				"^SELECT \\* FROM \\[Sales\\]\\.\\[dbo\\]\\.\\[Orders\\] WHERE Id > @Min\n\nId int\tCustomer nvarchar\n2\tSmith\n",
+				"^UPDATE \\[Sales\\]\\.\\[dbo\\]\\.\\[Orders\\]\nrows 1\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			using (ToadDataAdapter adapter = connection.Adapter("SELECT * FROM [Sales].[dbo].[Orders] WHERE Id > :Min", 1))
+			{
+				var rows = new FastTable();
+				adapter.Fill(rows);
+				rows.AcceptChanges();
+				rows.Rows[0]["Customer"] = "Smyth";
+				Assert.Equal(1, adapter.Update(rows));
+			}
+		}
 	}
 
 	// Import of rows into a table: the host hands the connection the rows read; the connection inserts them in blocks.
