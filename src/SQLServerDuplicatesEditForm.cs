@@ -259,10 +259,11 @@ namespace Quest.Toad.SqlServer
                     }
                 }
                 // Add on text fields the join is dumb and wont join on text since it cant do comparisions.  If we let them
-                // edit text they may not get correct results during an update, so we skip text types
+                // edit text they may not get correct results during an update, so we skip text types.
+                // A timestamp column is written back as NULL, which has the server fill in a new value.
                 else
                 {
-                    allColumnList.Append(quotedColumnName);
+                    allColumnList.Append(child.Datatype == "timestamp" ? "NULL" : quotedColumnName);
                 }
             }
         }
@@ -325,7 +326,7 @@ namespace Quest.Toad.SqlServer
             TrlScheme scheme = connection.Scheme;
             for (int i = 0; i < resultTable.Columns.Count; i++)
             {
-                if (!resultTable.Columns[i].ExtendedProperties.ContainsKey("AutoInc"))
+                if (!resultTable.Columns[i].ExtendedProperties.ContainsKey("AutoInc") && !resultTable.Columns[i].ExtendedProperties.ContainsKey("skip"))
                 {
                     IDbDataParameter param = dupsAdapter.DbDataAdapter.InsertCommand.CreateParameter();
                     param.ParameterName = "@P" + x++;
@@ -372,7 +373,7 @@ namespace Quest.Toad.SqlServer
             TrlScheme scheme = connection.Scheme;
             for (int i = 0; i < resultTable.Columns.Count; i++)
             {
-                if (resultTable.Columns[i].ColumnName != "DupPrimaryID")
+                if (resultTable.Columns[i].ColumnName != "DupPrimaryID" && !resultTable.Columns[i].ExtendedProperties.ContainsKey("skip"))
                 {
                     IDbDataParameter param = dupsAdapter.DbDataAdapter.UpdateCommand.CreateParameter();
                     param.ParameterName = "@P" + x++;

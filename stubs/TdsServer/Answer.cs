@@ -17,7 +17,7 @@ namespace TdsServer
 		private static readonly Regex RowsLine = new Regex(@"^rows\s+(\d+)$", RegexOptions.IgnoreCase);
 		private static readonly Regex TableLine = new Regex(@"^table\s+(\S+)((?:\s+\S+)*)$", RegexOptions.IgnoreCase);
 		private static readonly Regex TypeName = new Regex(@"^(\w+)(?:\((\d+)\s*,\s*(\d+)\))?$");
-		private static readonly string[] Types = { "int", "bigint", "smallint", "tinyint", "bit", "decimal", "float", "real", "nvarchar", "datetime", "uniqueidentifier", "varbinary" };
+		private static readonly string[] Types = { "int", "bigint", "smallint", "tinyint", "bit", "decimal", "float", "real", "nvarchar", "datetime", "uniqueidentifier", "varbinary", "timestamp" };
 
 		public string Name { get; private set; }
 		public Regex Pattern { get; private set; }
@@ -134,7 +134,7 @@ namespace TdsServer
 			w.Write((ushort)Columns.Length);
 			for (int c = 0; c < Columns.Length; c++)
 			{
-				w.Write(0u); // user type
+				w.Write(Columns[c].Type == "timestamp" ? 80u : 0u); // user type: 80 marks a binary(8) as a timestamp
 				w.Write((ushort)0x0009); // nullable; updatability unknown (not read-only), as a server tells of a table's columns
 				Columns[c].WriteTypeInfo(w, plp[c]);
 				Tds.WriteBVarChar(w, Columns[c].Name);
@@ -179,7 +179,7 @@ namespace TdsServer
 		private static readonly Regex Escape = new Regex(@"\\[nt\\]");
 
 		/// <summary>Whether the type's values are sent with a USHORT length (and as PLP when long).</summary>
-		private bool Long { get { return Type == "nvarchar" || Type == "varbinary"; } }
+		private bool Long { get { return Type == "nvarchar" || Type == "varbinary" || Type == "timestamp"; } }
 
 		/// <summary>The value of a cell, as the bytes of its type (without their length).</summary>
 		public byte[] Encode(string text)
@@ -196,6 +196,7 @@ namespace TdsServer
 				case "real": return BitConverter.GetBytes(float.Parse(text, inv));
 				case "uniqueidentifier": return Guid.Parse(text).ToByteArray();
 				case "nvarchar": return Encoding.Unicode.GetBytes(Escape.Replace(text, m => m.Value == @"\n" ? "\n" : m.Value == @"\t" ? "\t" : @"\"));
+				case "timestamp":
 				case "varbinary":
 					if (!text.StartsWith("0x", StringComparison.OrdinalIgnoreCase)) throw new FormatException("varbinary values start with 0x");
 					return Enumerable.Range(0, (text.Length - 2) / 2).Select(i => byte.Parse(text.Substring(2 + i * 2, 2), NumberStyles.HexNumber)).ToArray();
@@ -228,6 +229,7 @@ namespace TdsServer
 				case "datetime": w.Write(new byte[] { 0x6F, 8 }); break;
 				case "uniqueidentifier": w.Write(new byte[] { 0x24, 16 }); break;
 				case "decimal": w.Write(new byte[] { 0x6A, 17, Precision, Scale }); break;
+				case "timestamp": w.Write((byte)0xAD); w.Write((ushort)8); break; // binary(8)
 				case "varbinary":
 					w.Write((byte)0xA5);
 					w.Write(plp ? (ushort)0xFFFF : (ushort)8000);

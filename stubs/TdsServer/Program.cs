@@ -20,9 +20,9 @@
 //   then result sets, each after a blank line:
 //     a header line: the columns, tab-separated, each "name type" (a type alone for a column without a name); the types:
 //       int, bigint, smallint, tinyint, bit, decimal (or decimal(p,s); 18,0 when not given), float, real, nvarchar, datetime,
-//       uniqueidentifier, varbinary;
+//       uniqueidentifier, varbinary, timestamp;
 //     then the rows, one a line, the values tab-separated: NULL for null; bit 1/0 or true/false; datetime as
-//     2024-05-01 10:30:00.000; varbinary as 0x0A1B; in nvarchar, \n and \t stand for a line end and a tab, \\ for a
+//     2024-05-01 10:30:00.000; varbinary and timestamp as 0x0A1B; in nvarchar, \n and \t stand for a line end and a tab, \\ for a
 //     backslash (any other backslash stays as it is). A set without rows is its header alone.
 //   before a header, a line "table <schema>.<table> <key column> ...": the table the set's columns are read from and its
 //     key, as browse mode (SET NO_BROWSETABLE ON, which a command builder asks for) tells them;
