@@ -210,9 +210,8 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
     }
 
     /// <summary>
-    /// Heaps (IndexType 0) keep their flags. The Rebuild or Reorganize flag is set but the other
-    /// one is not cleared, so lowering the threshold and raising it again can leave both set on a
-    /// record. GetScript then checks Rebuild first.
+    /// Heaps (IndexType 0) keep their flags. Setting Rebuild or Reorganize clears the other one,
+    /// so each record is left with the one its fragmentation calls for.
     /// </summary>
     private void ApplyReorganizeRebuildThreshold()
     {
