@@ -42,7 +42,8 @@ namespace Quest.Toad.SqlServer.Doe.Job
             if (trls == null || sender == null)
                 return;
             reconstructJobTrls(trls);
-            // Dropping goes through the Alter form, with the same job objects as an alter.
+            // The form opened is the one the sender's action names, with the same job objects as an
+            // alter.
             BaseDoeForm.Alter(sender, trls);
         }
 
