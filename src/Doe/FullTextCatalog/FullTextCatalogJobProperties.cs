@@ -109,8 +109,8 @@ namespace Quest.Toad.SqlServer.Doe.FullTextCatalog
         }
 
         /// <summary>
-        /// Builds the script through an edit form that is never shown; any exception is swallowed
-        /// and an empty string comes back, so callers cannot tell a failure from an empty script.
+        /// Builds the script through an edit form that is never shown; an exception while building it
+        /// reaches the caller, so a failure is not taken for an empty script.
         /// </summary>
         private string GetScript(EnumActionType actiontype)
         {
@@ -140,16 +140,13 @@ namespace Quest.Toad.SqlServer.Doe.FullTextCatalog
                 else
                 {
                     // The step is added only on Create, so an existing job keeps its own steps on
-                    // Alter.
-                    if ((actiontype == EnumActionType.Create) && (_jobStep.Length > 0))
+                    // Alter, and only once, as the job's properties keep it for the next script.
+                    if ((actiontype == EnumActionType.Create) && (_jobStep.Length > 0) && (_jobProp.Steps.Count == 0))
                     {
                         frm.AddStep("Full-Text Indexing Step", _jobStep, true);
                     }
                     scr = frm.GetScript().ToString();
                 }
-            }
-            catch
-            {
             }
             finally
             {

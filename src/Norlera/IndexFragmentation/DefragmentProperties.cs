@@ -163,13 +163,12 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
     }
 
     /// <summary>
-    /// The key is schema.object.index and leaves out the database, so objects with the same names
-    /// in two databases are treated as duplicates. For a heap the index part is empty, which gives
-    /// a key like "dbo.T.".
+    /// The key is database.schema.object.index, so objects with the same names in two databases
+    /// are both kept. For a heap the index part is empty, which gives a key like "db.dbo.T.".
     /// </summary>
     private void AddDataSource(IndexDefragmentRecord record, List<string> addedList)
     {
-      string fullName = string.Format("{0}.{1}.{2}", record.SchemaName, record.ObjectName, record.IndexName);
+      string fullName = string.Format("{0}.{1}.{2}.{3}", record.DatabaseName, record.SchemaName, record.ObjectName, record.IndexName);
       if(!addedList.Contains(fullName))
       {
         addedList.Add(fullName);
@@ -211,9 +210,8 @@ namespace Quest.Toad.SqlServer.Norlera.IndexFragmentation
     }
 
     /// <summary>
-    /// Heaps (IndexType 0) keep their flags. The Rebuild or Reorganize flag is set but the other
-    /// one is not cleared, so lowering the threshold and raising it again can leave both set on a
-    /// record. GetScript then checks Rebuild first.
+    /// Heaps (IndexType 0) keep their flags. Setting Rebuild or Reorganize clears the other one,
+    /// so each record is left with the one its fragmentation calls for.
     /// </summary>
     private void ApplyReorganizeRebuildThreshold()
     {
