@@ -982,34 +982,7 @@ namespace Quest.Toad.SqlServer.Tests
 				int read = reads();
 				Views.Pump(() => false, 50);
 				Assert.Equal(read, reads());
-			}
-		}
-
-		[Fact]
-		public void EachUpdateOfTheTablesRefillsOnce()
-		{
-			using (var server = new TestServer(Browser.Lists["LINKEDSERVER"],
-				"sp_catalogs.*@LinkedServerName = N'Remote'\n\ncatalog_name nvarchar\tdescription nvarchar\nStock\tNULL\n",
-				"sp_tables_ex.*@LinkedServerName = N'Remote'.*@DatabaseName = N'Stock'.*@TableType = N'TABLE'\n\nTABLE_CAT nvarchar\tTABLE_SCHEM nvarchar\tTABLE_NAME nvarchar\tTABLE_TYPE nvarchar\tREMARKS nvarchar\nStock\tdbo\tItems\tTABLE\tNULL\n",
-				"sp_columns_ex.*@LinkedServerName = N'Remote'\n\nTABLE_NAME nvarchar\tCOLUMN_NAME nvarchar\tTYPE_NAME nvarchar\tNULLABLE smallint\tCOLUMN_DEF nvarchar\tORDINAL_POSITION int\nItems\tId\tint\t0\tNULL\t1\n"))
-			using (SqlServerConnection connection = server.Connect())
-			using (MainWindow host = new MainWindow())
-			using (Form window = new Form())
-			{
-				Views.Show(host);
-				ITrl remote = Browser.Rows(Browser.List(connection, "LINKEDSERVER")).Cast<ITrl>().Single(t => t.Name == "Remote");
-				Control view = remote.GetTrls().OfType<Quest.Toad.SqlServer.Trl.LinkedServers.LinkedServerDatabaseListTrl>().Single().Show(null);
-				window.Controls.Add(view);
-				window.Show();
-				DevExpress.XtraEditors.ImageComboBoxEdit catalogs = Views.Field<DevExpress.XtraEditors.ImageComboBoxEdit>(view, "cbDatabases");
-				Views.Pump(() => catalogs.Properties.Items.Count == 1);
-				catalogs.SelectedIndex = 0;
-				var tables = Views.Find<Norlera.LinkedServers.LinkedServerObjectWithColumnsControl>(view).First(c => c.Visible);
-				ToadGridControl columns = Views.Field<ToadGridControl>(tables, "gridColumns");
-				Views.Pump(() => columns.DataSource is FastTable);
 				// Each update of the tables list refills the grids once, as the first fill did: the focused table's columns are read as often again.
-				Func<int> reads = () => server.Statements.Count(t => t.Contains("sp_columns_ex"));
-				int read = reads();
 				((BaseTrl)tables.Trl).OnUpdated();
 				((BaseTrl)tables.Trl).OnUpdated();
 				Views.Pump(() => false, 50);
