@@ -482,8 +482,9 @@ namespace Quest.Toad.SqlServer.Doe.Action
                     TableIndexesTrl tableIndexesTrl = new TableIndexesTrl(sLocation + "/INDEXES", Trl.Connection);
                     indexesTrls = tableIndexesTrl.GetTrls();
                 }
-                //sort so that clustered index will be the last
-                indexesTrls.Sort(SortIndexTrl);
+                //sort so that clustered index will be the last when disabling and the first when enabling
+                //(while it is disabled the table can't be read, so the others can't be rebuilt before it)
+                indexesTrls.Sort((x, y) => enableScript ? SortIndexTrl(y, x) : SortIndexTrl(x, y));
             }
             foreach (IndexTrl trl in indexesTrls)
             {
@@ -520,7 +521,7 @@ namespace Quest.Toad.SqlServer.Doe.Action
 
         /// <summary>
         /// Comparer for the index list. A trail that is not an IndexTrl counts as non-clustered, so
-        /// it sorts ahead of the clustered index.
+        /// it compares below the clustered index.
         /// </summary>
         private int SortIndexTrl(ITrl x, ITrl y)
         {
