@@ -73,9 +73,9 @@ namespace Quest.Toad.SqlServer.Doe.BindToDefault
             BindToDefaultProperties.BindToType bindToType =  IsBindToColumn? BindToDefaultProperties.BindToType.Column : IsBindToUDDT? BindToDefaultProperties.BindToType.UDDT : BindToDefaultProperties.BindToType.UDT;
             _bindToDefaultProperties = new BindToDefaultProperties(bindToType, ActionType, Trl);
             gridPropertes.SelectedObject = _bindToDefaultProperties;
-            // The action type selects the mode. New means bind to a default. Any other action,
-            // including CreateLike, means bind to a rule.
-            if (ActionType == EnumActionType.New)
+            // The action type selects the mode. CreateLike means bind to a rule. Any other action,
+            // including New and Alter, means bind to a default.
+            if (ActionType != EnumActionType.CreateLike)
             {
                 _text = Global.GetString(typeof(BindToDefaultEditForm), "Bind To Default");
                 _successText = Global.GetString(typeof(BindToDefaultEditForm), "Binding has completed successfully");

@@ -198,14 +198,14 @@ namespace Quest.Toad.SqlServer.Doe.BindToDefault
 
             ScriptUtils.GetScriptChangeDB(NameDatabase, sbSql, scriptOptions);
 
-            // Alter binds a default through sp_bindefault; any other action type binds a rule
-            // through sp_bindrule, and line 200 picks the matching name list.
-            ScriptUtils.GetScriptExecSP(sbSql, scriptOptions, (_actionType == EnumActionType.Alter) ? ConstStrings.SysName_sp_bindefault : ConstStrings.SysName_sp_bindrule);
+            // CreateLike binds a rule through sp_bindrule; any other action type binds a default
+            // through sp_bindefault, and the name below is taken from the matching picker.
+            ScriptUtils.GetScriptExecSP(sbSql, scriptOptions, (_actionType != EnumActionType.CreateLike) ? ConstStrings.SysName_sp_bindefault : ConstStrings.SysName_sp_bindrule);
 
             sbSql.Append(ConstStrings.SqlDelimiter_Blank);
 
             // Add object name for these sp_binding* sps
-            sbSql.Append(DoeUtils.EncloseInScriptString(DoeUtils.EncloseInSquareBrackets(new string[] { OwnersBrowsable.Name, (_actionType == EnumActionType.Alter) ? DefaultsBrowsable.Name : RulesBrowsable.Name })));
+            sbSql.Append(DoeUtils.EncloseInScriptString(DoeUtils.EncloseInSquareBrackets(new string[] { OwnersBrowsable.Name, (_actionType != EnumActionType.CreateLike) ? DefaultsBrowsable.Name : RulesBrowsable.Name })));
            
             sbSql.Append(ConstStrings.SqlDelimiter_Comma).Append(ConstStrings.SqlDelimiter_Blank);
             
@@ -258,7 +258,7 @@ namespace Quest.Toad.SqlServer.Doe.BindToDefault
             }
             // Only one of the default and rule pickers is shown, matching the procedure GetScript
             // chooses for the same action type.
-            SetVisible("DefaultsBrowsable", _actionType == EnumActionType.Alter);
+            SetVisible("DefaultsBrowsable", _actionType != EnumActionType.CreateLike);
             SetVisible("RulesBrowsable", _actionType == EnumActionType.CreateLike);
         }
     }
