@@ -478,7 +478,7 @@ namespace Quest.Toad.SqlServer.Doe.CopyMoveDBWizard.PL
                         {
                             // Filestream data is a folder: it is created and then copied
                             // recursively with xcopy /E.
-                            arg = string.Format("mkdir \"{0}\" | ", string.Format("{0}\\{1}", vv.TargetFilePath, vv.TargetFileName));
+                            arg = string.Format("mkdir \"{0}\" & ", string.Format("{0}\\{1}", vv.TargetFilePath, vv.TargetFileName));
                             arg += string.Format("xcopy \"{0}\" \"{1}\" /E ", string.Format("{0}\\{1}", vv.SharedFilePath, vv.FileName),
                                     string.Format("{0}\\{1}", vv.TargetFilePath, vv.TargetFileName));
                         }
