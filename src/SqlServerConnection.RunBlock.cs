@@ -987,8 +987,9 @@ namespace Quest.Toad.SqlServer
         }
         
         /// <summary>
-        /// Returns the text for the parentheses after a type name. Character lengths are capped at
-        /// 8000 and Unicode lengths at 4000, and decimal gives "precision,scale", for example 18,2.
+        /// Returns the text for the parentheses after a type name. Character and binary lengths are
+        /// capped at 8000 and Unicode lengths at 4000, a length of -1 gives max, and decimal gives
+        /// "precision,scale", for example 18,2.
         /// Text types return null and all other types return an empty string, so neither gets
         /// parentheses.
         /// </summary>
@@ -1004,6 +1005,8 @@ namespace Quest.Toad.SqlServer
                     break;
                 case SqlDbType.VarChar:
                 case SqlDbType.Char:
+                case SqlDbType.VarBinary:
+                case SqlDbType.Binary:
                     if (sqlParam.Size > maxSize)
                     {
                         parameterSizeSpecification = maxSize.ToString();
@@ -1011,7 +1014,7 @@ namespace Quest.Toad.SqlServer
                     else
                     {
                         int paramSize = sqlParam.Size;
-                        parameterSizeSpecification = paramSize.ToString();
+                        parameterSizeSpecification = paramSize == -1 ? "max" : paramSize.ToString();
                     }
                     break;
                 case SqlDbType.NVarChar:
@@ -1022,7 +1025,7 @@ namespace Quest.Toad.SqlServer
                     }
                     else
                     {
-                        parameterSizeSpecification = sqlParam.Size.ToString();
+                        parameterSizeSpecification = sqlParam.Size == -1 ? "max" : sqlParam.Size.ToString();
                     }
                     break;
                 case SqlDbType.Decimal:

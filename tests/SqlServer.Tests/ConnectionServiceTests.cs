@@ -438,6 +438,25 @@ namespace Quest.Toad.SqlServer.Tests
 			}
 		}
 
+		// Output arguments of max and binary types are declared with their sizes: varbinary(16) and nvarchar(max) (-1 from the server).
+		[Fact]
+		public void ProcedureRunsWithMaxAndBinaryOutputs()
+		{
+			using (var server = new TestServer(
+				"^exec \\[Sales\\]\\.\\[sys\\]\\.\\[sp_procedure_params_100_managed\\]\n\nPARAMETER_NAME nvarchar\tPARAMETER_TYPE smallint\tMANAGED_DATA_TYPE smallint\tCHARACTER_MAXIMUM_LENGTH int\tNUMERIC_PRECISION smallint\tNUMERIC_SCALE smallint\n" +
+					"@RETURN_VALUE\t4\t8\tNULL\t10\t0\n@Hash\t2\t21\t16\tNULL\tNULL\n@Note\t2\t12\t-1\tNULL\tNULL\n",
+				"FROM sys\\.all_parameters\n\nPos int\tName nvarchar\tTypeSchema nvarchar\tType nvarchar\tCLRType bit\tUserDefined bit\tLength int\tNumericPrecision int\tNumericScale int\tBaseType nvarchar\tIsTableType bit\tIsOutput bit\tIsCursor bit\tCLRHasDefaultValue bit\tCLRDefaultValue nvarchar\tIsReadOnly bit\tDescription nvarchar\n" +
+					"1\t@Hash\tsys\tvarbinary\t0\t0\t16\t0\t0\tvarbinary\t0\t1\t0\t0\t\t0\t\n2\t@Note\tsys\tnvarchar\t0\t0\t-1\t0\t0\tnvarchar\t0\t1\t0\t0\t\t0\t\n"))
+			using (SqlServerConnection connection = server.Connect("Sales"))
+			{
+				Quest.Toad.Trl.ITrl procedure = ObjectModel.Object(connection, "STOREDPROC", "Sales", "GetOrders", "dbo");
+				var parameters = connection.GetRunParameters(procedure).Select(p => p.Parameter).ToArray();
+				parameters[0].Value = new SqlBinary(new byte[] { 1, 0xAB });
+				parameters[1].Value = "Hello";
+				Assert.Equal("DECLARE @Hash varbinary(16);\nDECLARE @Note nvarchar(max);\n\nSET @Hash = 0x01AB;\nSET @Note = N'Hello';\n\nEXEC Sales.dbo.GetOrders \n    @Hash = @Hash out,\n    @Note = @Note out;", connection.GetRunBlock(procedure, parameters).Replace("\r\n", "\n"));
+			}
+		}
+
 		// A function's binary argument is written as a literal in the SELECT that calls it, a table-valued one as a variable of its table type.
 		[Fact]
 		public void FunctionRunsWithBinaryAndTableValues()
